@@ -1,0 +1,28 @@
+namespace WCATSWPF.DataModel.Strategy
+{
+    /// <summary>
+    /// Every input is valid, and the text passes through unchanged in both directions.
+    /// </summary>
+    public class StringAlgoParameter : BaseAlgoParam
+    {
+        public override bool IsStringValueValide(string stringValue)
+        {
+            return true;
+        }
+
+        public override object Convert()
+        {
+            return this.StringValue;
+        }
+
+        public override string ConvertBack(object value)
+        {
+            return value.ToString();
+        }
+
+        public override string ConvertToDisplayValue()
+        {
+            return this.StringValue;
+        }
+    }
+}

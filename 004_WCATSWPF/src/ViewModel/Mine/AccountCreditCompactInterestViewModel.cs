@@ -1,0 +1,10 @@
+namespace WCATSWPF.ViewModel.Mine
+{
+    public class AccountCreditCompactInterestViewModel : AccountCreditCompactViewModel
+    {
+        public AccountCreditCompactInterestViewModel() : base()
+        {
+
+        }
+    }
+}

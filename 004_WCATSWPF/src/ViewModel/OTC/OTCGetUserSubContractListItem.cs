@@ -1,0 +1,16 @@
+using WCATSWPF.Common;
+using Newtonsoft.Json;
+
+namespace WCATSWPF.ViewModel.OTC
+{
+    /// <summary>
+    /// Sub-contract row linking a contract to its parent; every field defaults to empty, never
+    /// null.
+    /// </summary>
+    public class OTCGetUserSubContractListItem
+    {
+        public string PARENT_CONTRACT_ID { get; set; } = string.Empty;
+        public string CONTRACT_ID { get; set; } = string.Empty;
+        public string SEQ_NO { get; set; } = string.Empty;
+    }
+}

@@ -1,0 +1,14 @@
+using WCATSWPF.DataModel;
+using WCATSWPF.DataModel.SecuritiesLending;
+using WCATSWPF.ViewModel.Trade;
+
+namespace WCATSWPF.ViewModel.SecuritiesLending;
+/// <summary>
+/// Adds no state or behaviour beyond BaseViewModel.
+/// </summary>
+public class AgreeMarginNotificationSettingViewModel : BaseViewModel
+{
+    public AgreeMarginNotificationSettingViewModel()
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using WCATSWPF.DataModel.SecuritiesLending;
+
+namespace WCATSWPF.ViewModel.SecuritiesLending;
+
+/// <summary>
+/// Adds no state or behaviour beyond BaseViewModel.
+/// </summary>
+public class AgreeMarginParameterSettingViewModel : BaseViewModel
+{
+    public AgreeMarginParameterSettingViewModel()
+    {
+    }
+}

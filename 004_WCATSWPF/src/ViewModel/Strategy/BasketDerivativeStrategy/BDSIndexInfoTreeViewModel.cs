@@ -1,0 +1,30 @@
+using CATSBizManager_CSharp;
+using WCATSBackground.GlobalMarketData;
+using WCATSWPF.CATSAdapter;
+using WCATSWPF.DataModel;
+using WCATSWPF.Helper;
+using WCATSWPF.Common;
+using CATSCommTool;
+using WCATSWPF.ViewModel.Base;
+using WCATSWPF.View;
+using CATSCommTool.MVVM.Contracts;
+using CATSCommTool.MVVM.Messages;
+using WCATSWPF.ViewModel.Base.BaseBSViewModel;
+using WCATSWPF.ViewModel.Base.BaseSpreadDataModel;
+using WCATSWPF.ViewModel.Common;
+using WCATSWPF.ViewModel.Base.BaseSpreadViewModel;
+using WCATSWPF.ViewModel.Strategy.SpreadStrategy;
+using WCATSWPF.ViewModel.Trade;
+using WCATSWPF.ViewModel.Strategy;
+using WCATSWPF.View.MarketData;
+using WCATSWPF.View.Trade;
+using System.Speech;
+using MarketDataEntity.MarketData;
+using WCATSBackground.GlobalTradeSubsystem;
+using WCATSWPF.Service;
+using System.Windows;
+using WCATSWPF.View.Strategy;
+
+namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
+{
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using MessageBoxUtils;
+using WCATSWPF.CATSAdapter;
+using WCATSWPF.Common;
+using WCATSWPF.Const;
+using WCATSWPF.Files;
+using WCATSWPF.Helper;
+using WCATSWPF.PaaSDataInterface;
+using WCATSWPF.Templates;
+
+namespace WCATSWPF.ViewModel.Strategy.ETF
+{
+    /// <summary>
+    /// Tab view model for ETF self-trade; all behaviour comes from the base strategy tab.
+    /// </summary>
+    public class ETFSelfTradeTabHeaderedContentViewModel : StrategyTabHeaderedContentViewModel
+    {
+        public ETFSelfTradeTabHeaderedContentViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using WCATSWPF.ViewModel.Strategy.FutureStockArb;
+using CATSBizManager_CSharp;
+using CATSBizManager_CSharp.Common;
+using CATSBizManager_CSharp.Import.Data;
+
+namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
+{
+    /// <summary>
+    /// This hedge offers only order sequences "0" and "1". The add screen picks the first one when
+    /// no default is saved.
+    /// </summary>
+    public class BasketFuturesIndexArbOtherParamViewModel : FutureStockArbZQOtherParamViewModel
+    {
+        protected override IEnumerable<string> GetOrderSequenceList()
+        {
+            return new List<string>() 
+            { 
+                "0",
+                "1"
+            };
+        }
+    }
+}

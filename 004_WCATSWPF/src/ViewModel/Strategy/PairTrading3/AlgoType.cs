@@ -1,0 +1,16 @@
+using CATSBizManager_CSharp;
+using System.Windows.Controls.Primitives;
+using WCATSWPF.ViewModel.Component.Order;
+using WCATSWPF.ViewModel.Strategy.Pair3;
+
+namespace WCATSWPF.ViewModel.Strategy.PairTrading3;
+
+public enum AlgoType
+{
+    /// <summary>
+    /// The names are lowercase and may be used as text keys, so renaming them changes those keys.
+    /// </summary>
+    twap,
+    vwap,
+    pov
+}

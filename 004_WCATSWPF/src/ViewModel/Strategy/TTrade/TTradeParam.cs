@@ -1,0 +1,15 @@
+using WCATSWPF.ViewModel.Strategy.GYT0;
+
+namespace WCATSWPF.ViewModel.Strategy.TTrade
+{
+    /// <summary>
+    /// Adds nothing to GYT0Param, so T+0 settings behave exactly like the GYT0 ones.
+    /// </summary>
+    public class TTradeParam : GYT0Param
+    {
+        public TTradeParam() : base()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using CommonLib;
+using dbbase;
+
+namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
+{
+    /// <summary>
+    /// Writes results one at a time until Close is called.
+    /// </summary>
+    public interface IUniversalResultWriter
+    {
+        void Write(UniversalResultItem item);
+
+        void Close();
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Windows;
+using CommonLib;
+using dbbase;
+
+namespace WCATSWPF.ViewModel.Trade.ClientTrade
+{
+    /// <summary>
+    /// Reads client instructions from input, polled every InputIntervalMillseconds.
+    /// </summary>
+    public interface IClientInstructionInput
+    {
+        IList<ClientInstruction> ReadInstructions();
+
+        int InputIntervalMillseconds { get; set; }
+
+        void Close();
+    }
+}

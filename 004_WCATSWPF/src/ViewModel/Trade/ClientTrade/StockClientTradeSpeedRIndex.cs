@@ -1,0 +1,32 @@
+using CATSBizManager_CSharp;
+using System.Windows;
+using System.Windows.Controls;
+using MessageBoxUtils;
+using Const;
+using WCATSWPF.Helper;
+using WCATSResource;
+using Communication;
+using System.Security.Cryptography;
+
+
+namespace WCATSWPF.ViewModel.Trade.ClientTrade
+{
+    /// <summary>
+    /// Order-rate limit that applies only to stock instructions.
+    /// </summary>
+    public class StockClientTradeSpeedRIndex:ClientTradeSpeedRIndex
+    {
+
+        public StockClientTradeSpeedRIndex(int orderCountPerTimeUnit, int timeUnitMilliseconds)
+            : base(orderCountPerTimeUnit, timeUnitMilliseconds)
+        {
+            
+        }
+
+        public  override bool IsMatchInstruction(ClientInstruction inst)
+        {
+            return ClientInstructionUtils.IsStockOrderInstruction(inst);
+        }
+
+    }
+}

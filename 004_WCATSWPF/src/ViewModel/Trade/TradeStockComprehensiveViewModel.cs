@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using WCATSWPF.Performance;
+using WCATSWPF.ViewModel.Strategy;
+
+namespace WCATSWPF.ViewModel.Trade
+{
+    /// <summary>
+    /// Stock-account trade screen: order panels, multi-account panels, the watch-list quote panel
+    /// and syncing of multi-account selection.
+    /// </summary>
+    public class TradeStockComprehensiveViewModel : TradeComprehensiveViewModel
+    {
+        protected override void InitWidgets()
+        {
+            if (this.Widgets == null)
+            {
+                this.Widgets = new ObservableCollection<TradeWidgetBaseViewModel>();
+
+                this.Widgets.Add(new StockLimitPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                this.Widgets.Add(new StockMarketPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                this.Widgets.Add(new StockFollowPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                this.Widgets.Add(new StockCLTradeWidgetViewModel() { IsAllowCodeInput = true });
+                this.Widgets.Add(new StockCJTradeWidgetViewModel() { IsAllowCodeInput = true });
+                this.Widgets.Add(new StockGradientCJTradeWidgetViewModel() { IsAllowCodeInput = true });//跟踪成交界面
+                this.Widgets.Add(new StockMoneyBuyTradeWidgetViewModel() { IsAllowCodeInput = true });
+
+                // The algo order panel is added only when the algo strategy privilege is both
+                // enabled and visible, so panel positions after it shift when it is absent.
+                StrategyPrivileges AlgPrivileges = new StrategyPrivileges(StrategyType.Alog);
+                if (AlgPrivileges.IsEnable && AlgPrivileges.IsVisible)
+                {
+                    this.Widgets.Add(new StockAlgoTradeWidgetViewModel() { IsAllowCodeInput = true });//算法单
+                }
+
+                this.Widgets.Add(new StockBackHandTradeWidgetViewModel() { IsAllowCodeInput = true });
+                this.Widgets.Add(new StockPHPTradeWidgetViewModel() { IsAllowCodeInput = true });
+            }
+        }
+
+        protected override void InitMultiAccountWidgets()
+        {
+            if (this.MultiAccountWidgets == null)
+            {
+                // Equal-amount, equal-quantity and batch-sell panels for trading across several
+                // accounts.
+                this.MultiAccountWidgets = new ObservableCollection<TradeWidgetBaseViewModel>();
+                this.MultiAccountWidgets.Add(new MultiAccountEqualTradeWidgetViewModel() { IsAllowCodeInput = true }); //等额
+                this.MultiAccountWidgets.Add(new MultiAccountEqualQtyWidgetViewModel() { IsAllowCodeInput = true });//等量
+                this.MultiAccountWidgets.Add(new MultiAccountBatchSellwidgetViewModel() { IsAllowCodeInput = true });//批量卖出
+            }
+        }
+
+        public override AccountComprehensiveInfoViewModel CreateAccountComprehensiveInfo()
+        {
+            return new StockAccountComprehensiveInfoViewModel();
+        }
+
+        public static string _MyPortfolioID { get { return "Res_OptionalShares"; } }
+
+        /// <summary>
+        /// The watch-list name is always resolved in Chinese, whatever the current UI language.
+        /// </summary>
+        public static string _MyPortfolioID_Chs { get { return ResourcesHelper.GetResource("Res_OptionalShares", LocalizationHelper.Chs); } }
+
+        #region OnlineTool
+        protected override void InitPortfolioHQList()
+        {
+            if (this.PortfolioHQList == null)
+            {
+                this.PortfolioHQList = new PortfolioHQListViewModel(_MyPortfolioID);
+            }
+        }
+
+        #endregion
+
+        public override void OnMultiSelectAccountChanged()
+        {
+            // Waits 100 ms and then marshals to the UI thread, so the selection is read after it
+            // has settled. The cast assumes the order list is the multi-account type.
+            Task.Delay(100).ContinueWith(x =>
+            {
+                Application.Current.Dispatcher.BeginInvoke(
+                 (Action)(() =>
+                 {
+                     IList<DataModel.ModelAccount> accounts = this.AccountComprehensiveInfoForMultiSelect.GetSelectedAccount();
+                     MultiAccountOnlineStockTradeOrderListViewModel _idelist = this.OnlineStockTradeOrderList as MultiAccountOnlineStockTradeOrderListViewModel;
+                     if (_idelist.SelectedAccounts == null)
+                     {
+                         _idelist.SelectedAccounts = new List<DataModel.ModelAccount>();
+                     }
+                     // Accounts are copied into the existing lists rather than replacing them, so
+                     // holders of those list references see the new selection.
+                     _idelist.SelectedAccounts.Clear();
+                     _idelist.SelectedAccounts.AddRange(accounts.ToList());
+                     _idelist.RefreshView();
+                     if (this.MultiAccountWidgets != null)
+                     {
+                         foreach (TradeWidgetBaseViewModel item in MultiAccountWidgets)
+                         {
+                             // Panels whose order is not an equal-order model keep their account
+                             // list unchanged, but all three panel types still update credit
+                             // button visibility.
+                             MultiAccountEqualOrderViewModel order = item.Order as MultiAccountEqualOrderViewModel;
+                             if (order != null)
+                             {
+                                 order.SelectedAccounts.Clear();
+                                 order.SelectedAccounts.AddRange(accounts.ToList());
+                             }
+
+                             if (item is MultiAccountEqualTradeWidgetViewModel)
+                             {
+                                 (item as MultiAccountEqualTradeWidgetViewModel).SetCreditOprationButtonVisible();
+                             }
+                             if (item is MultiAccountEqualQtyWidgetViewModel)
+                             {
+                                 (item as MultiAccountEqualQtyWidgetViewModel).SetCreditOprationButtonVisible();
+                             }
+                             if (item is MultiAccountBatchSellwidgetViewModel)
+                             {
+                                 (item as MultiAccountBatchSellwidgetViewModel).SetCreditOprationButtonVisible();
+                             }
+                         }
+                     }
+                 }));
+            });
+        }
+    }
+}
