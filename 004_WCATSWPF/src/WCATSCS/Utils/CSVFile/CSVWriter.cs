@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace WCATSCS.Utils.CSVFile
+{
+    /// <summary>
+    /// Writes a CSV file (exports, templates) in UTF-8 with a byte order mark, lines ended by CRLF.
+    /// A field holding the separator, the quote character or a line break is quoted, its quotes
+    /// doubled; null writes an empty field. CSVReader reads the file back field for field.
+    /// </summary>
+    public class CSVWriter : IDisposable
+    {
+        private readonly TextWriter _writer;
+        private readonly char _separator;
+        private readonly char _quote;
+
+        public CSVWriter(string fileName, char separator = ',', char quote = '"')
+        {
+            _separator = separator;
+            _quote = quote;
+            _writer = new StreamWriter(fileName, false, Encoding.UTF8);
+        }
+
+        public void WriteLine(IEnumerable<string> fields)
+        {
+            _writer.Write(string.Join(_separator.ToString(), fields.Select(Escape)));
+            _writer.Write("\r\n");
+        }
+
+        private string Escape(string field)
+        {
+            if (field == null)
+            {
+                return string.Empty;
+            }
+            if (field.IndexOf(_separator) < 0 && field.IndexOf(_quote) < 0 && field.IndexOfAny(new[] { '\r', '\n' }) < 0)
+            {
+                return field;
+            }
+            string q = _quote.ToString();
+            return q + field.Replace(q, q + q) + q;
+        }
+
+        public void Dispose()
+        {
+            _writer.Dispose();
+        }
+    }
+}
