@@ -228,8 +228,6 @@ public static partial class WHelper
     /// </summary>
     private static string _strExeFileFullName = string.Empty;
 
-    private static Dictionary<string, string> _externalSettings = new Dictionary<string, string>();
-    private static readonly object _externalSettingsLock = new object();
     public static int HSCreditAlgoLimit = 0;
 
     [StructLayout(LayoutKind.Sequential)]

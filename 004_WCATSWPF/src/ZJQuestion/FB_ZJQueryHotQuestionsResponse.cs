@@ -7,7 +7,7 @@ namespace ZJQuestion
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct FB_ZJQueryHotQuestionsResponse : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct FB_ZJQueryHotQuestionsResponse : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static FB_ZJQueryHotQuestionsResponse GetRootAsFB_ZJQueryHotQuestionsResponse(ByteBuffer _bb) { return GetRootAsFB_ZJQueryHotQuestionsResponse(_bb, new FB_ZJQueryHotQuestionsResponse()); }
   public static FB_ZJQueryHotQuestionsResponse GetRootAsFB_ZJQueryHotQuestionsResponse(ByteBuffer _bb, FB_ZJQueryHotQuestionsResponse obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public FB_ZJQueryHotQuestionsResponse __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public ZJQuestion.FB_ZJQuestion? Questions(int j) { int o = __p.__offset(4); return o != 0 ? (ZJQuestion.FB_ZJQuestion?)(new ZJQuestion.FB_ZJQuestion()).__assign(__p.__indirect(__p.__vector(o) + j * 4), __p.bb) : null; }
@@ -32,21 +32,21 @@ public struct FB_ZJQueryHotQuestionsResponse : IFlatbufferObject
       VectorOffset questionsOffset = default(VectorOffset),
       StringOffset ret_msgOffset = default(StringOffset),
       int ret_code = 0) {
-    builder.StartObject(3);
+    builder.StartTable(3);
     FB_ZJQueryHotQuestionsResponse.AddRetCode(builder, ret_code);
     FB_ZJQueryHotQuestionsResponse.AddRetMsg(builder, ret_msgOffset);
     FB_ZJQueryHotQuestionsResponse.AddQuestions(builder, questionsOffset);
     return FB_ZJQueryHotQuestionsResponse.EndFB_ZJQueryHotQuestionsResponse(builder);
   }
 
-  public static void StartFB_ZJQueryHotQuestionsResponse(FlatBufferBuilder builder) { builder.StartObject(3); }
+  public static void StartFB_ZJQueryHotQuestionsResponse(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddQuestions(FlatBufferBuilder builder, VectorOffset questionsOffset) { builder.AddOffset(0, questionsOffset.Value, 0); }
   public static VectorOffset CreateQuestionsVector(FlatBufferBuilder builder, Offset<ZJQuestion.FB_ZJQuestion>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartQuestionsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static void AddRetMsg(FlatBufferBuilder builder, StringOffset retMsgOffset) { builder.AddOffset(1, retMsgOffset.Value, 0); }
   public static void AddRetCode(FlatBufferBuilder builder, int retCode) { builder.AddInt(2, retCode, 0); }
   public static Offset<ZJQuestion.FB_ZJQueryHotQuestionsResponse> EndFB_ZJQueryHotQuestionsResponse(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<ZJQuestion.FB_ZJQueryHotQuestionsResponse>(o);
   }
   public static void FinishFB_ZJQueryHotQuestionsResponseBuffer(FlatBufferBuilder builder, Offset<ZJQuestion.FB_ZJQueryHotQuestionsResponse> offset) { builder.Finish(offset.Value); }

@@ -7,7 +7,7 @@ namespace ZJQuestion
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct FB_ZJQuestion : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct FB_ZJQuestion : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static FB_ZJQuestion GetRootAsFB_ZJQuestion(ByteBuffer _bb) { return GetRootAsFB_ZJQuestion(_bb, new FB_ZJQuestion()); }
   public static FB_ZJQuestion GetRootAsFB_ZJQuestion(ByteBuffer _bb, FB_ZJQuestion obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public FB_ZJQuestion __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string Question { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -34,17 +34,17 @@ public struct FB_ZJQuestion : IFlatbufferObject
   public static Offset<ZJQuestion.FB_ZJQuestion> CreateFB_ZJQuestion(FlatBufferBuilder builder,
       StringOffset questionOffset = default(StringOffset),
       StringOffset answerOffset = default(StringOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     FB_ZJQuestion.AddAnswer(builder, answerOffset);
     FB_ZJQuestion.AddQuestion(builder, questionOffset);
     return FB_ZJQuestion.EndFB_ZJQuestion(builder);
   }
 
-  public static void StartFB_ZJQuestion(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartFB_ZJQuestion(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddQuestion(FlatBufferBuilder builder, StringOffset questionOffset) { builder.AddOffset(0, questionOffset.Value, 0); }
   public static void AddAnswer(FlatBufferBuilder builder, StringOffset answerOffset) { builder.AddOffset(1, answerOffset.Value, 0); }
   public static Offset<ZJQuestion.FB_ZJQuestion> EndFB_ZJQuestion(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<ZJQuestion.FB_ZJQuestion>(o);
   }
 };

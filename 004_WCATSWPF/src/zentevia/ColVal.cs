@@ -7,7 +7,7 @@ namespace zentevia
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct ColVal : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct ColVal : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static ColVal GetRootAsColVal(ByteBuffer _bb) { return GetRootAsColVal(_bb, new ColVal()); }
   public static ColVal GetRootAsColVal(ByteBuffer _bb, ColVal obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public ColVal __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string SzColName { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -34,17 +34,17 @@ public struct ColVal : IFlatbufferObject
   public static Offset<zentevia.ColVal> CreateColVal(FlatBufferBuilder builder,
       StringOffset szColNameOffset = default(StringOffset),
       StringOffset szColValueOffset = default(StringOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     ColVal.AddSzColValue(builder, szColValueOffset);
     ColVal.AddSzColName(builder, szColNameOffset);
     return ColVal.EndColVal(builder);
   }
 
-  public static void StartColVal(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartColVal(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddSzColName(FlatBufferBuilder builder, StringOffset szColNameOffset) { builder.AddOffset(0, szColNameOffset.Value, 0); }
   public static void AddSzColValue(FlatBufferBuilder builder, StringOffset szColValueOffset) { builder.AddOffset(1, szColValueOffset.Value, 0); }
   public static Offset<zentevia.ColVal> EndColVal(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<zentevia.ColVal>(o);
   }
 }

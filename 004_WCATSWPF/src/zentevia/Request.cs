@@ -7,7 +7,7 @@ namespace zentevia
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct Request : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct Request : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static Request GetRootAsRequest(ByteBuffer _bb) { return GetRootAsRequest(_bb, new Request()); }
   public static Request GetRootAsRequest(ByteBuffer _bb, Request obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public Request __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string SzSvcName { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -31,19 +31,19 @@ public struct Request : IFlatbufferObject
       StringOffset szSvcNameOffset = default(StringOffset),
       Offset<zentevia.Row> stHeaderOffset = default(Offset<zentevia.Row>),
       Offset<zentevia.Row> stInputOffset = default(Offset<zentevia.Row>)) {
-    builder.StartObject(3);
+    builder.StartTable(3);
     Request.AddStInput(builder, stInputOffset);
     Request.AddStHeader(builder, stHeaderOffset);
     Request.AddSzSvcName(builder, szSvcNameOffset);
     return Request.EndRequest(builder);
   }
 
-  public static void StartRequest(FlatBufferBuilder builder) { builder.StartObject(3); }
+  public static void StartRequest(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddSzSvcName(FlatBufferBuilder builder, StringOffset szSvcNameOffset) { builder.AddOffset(0, szSvcNameOffset.Value, 0); }
   public static void AddStHeader(FlatBufferBuilder builder, Offset<zentevia.Row> stHeaderOffset) { builder.AddOffset(1, stHeaderOffset.Value, 0); }
   public static void AddStInput(FlatBufferBuilder builder, Offset<zentevia.Row> stInputOffset) { builder.AddOffset(2, stInputOffset.Value, 0); }
   public static Offset<zentevia.Request> EndRequest(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<zentevia.Request>(o);
   }
 }

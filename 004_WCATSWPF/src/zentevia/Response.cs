@@ -7,7 +7,7 @@ namespace zentevia
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct Response : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct Response : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static Response GetRootAsResponse(ByteBuffer _bb) { return GetRootAsResponse(_bb, new Response()); }
   public static Response GetRootAsResponse(ByteBuffer _bb, Response obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public Response __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string SzSvcName { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -39,7 +39,7 @@ public struct Response : IFlatbufferObject
       int iRetCode = 0,
       StringOffset szErrInfoOffset = default(StringOffset),
       VectorOffset astOutputOffset = default(VectorOffset)) {
-    builder.StartObject(4);
+    builder.StartTable(4);
     Response.AddAstOutput(builder, astOutputOffset);
     Response.AddSzErrInfo(builder, szErrInfoOffset);
     Response.AddIRetCode(builder, iRetCode);
@@ -47,7 +47,7 @@ public struct Response : IFlatbufferObject
     return Response.EndResponse(builder);
   }
 
-  public static void StartResponse(FlatBufferBuilder builder) { builder.StartObject(4); }
+  public static void StartResponse(FlatBufferBuilder builder) { builder.StartTable(4); }
   public static void AddSzSvcName(FlatBufferBuilder builder, StringOffset szSvcNameOffset) { builder.AddOffset(0, szSvcNameOffset.Value, 0); }
   public static void AddIRetCode(FlatBufferBuilder builder, int iRetCode) { builder.AddInt(1, iRetCode, 0); }
   public static void AddSzErrInfo(FlatBufferBuilder builder, StringOffset szErrInfoOffset) { builder.AddOffset(2, szErrInfoOffset.Value, 0); }
@@ -55,7 +55,7 @@ public struct Response : IFlatbufferObject
   public static VectorOffset CreateAstOutputVector(FlatBufferBuilder builder, Offset<zentevia.Row>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartAstOutputVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<zentevia.Response> EndResponse(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<zentevia.Response>(o);
   }
 }

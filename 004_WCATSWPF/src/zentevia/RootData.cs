@@ -7,7 +7,7 @@ namespace zentevia
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct RootData : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct RootData : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static RootData GetRootAsRootData(ByteBuffer _bb) { return GetRootAsRootData(_bb, new RootData()); }
   public static RootData GetRootAsRootData(ByteBuffer _bb, RootData obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public RootData __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public zentevia.TransData StDataType { get { int o = __p.__offset(4); return o != 0 ? (zentevia.TransData)__p.bb.Get(o + __p.bb_pos) : zentevia.TransData.NONE; } }
@@ -24,17 +24,17 @@ public struct RootData : IFlatbufferObject
   public static Offset<zentevia.RootData> CreateRootData(FlatBufferBuilder builder,
       zentevia.TransData stData_type = zentevia.TransData.NONE,
       int stDataOffset = 0) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     RootData.AddStData(builder, stDataOffset);
     RootData.AddStDataType(builder, stData_type);
     return RootData.EndRootData(builder);
   }
 
-  public static void StartRootData(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartRootData(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddStDataType(FlatBufferBuilder builder, zentevia.TransData stDataType) { builder.AddByte(0, (byte)stDataType, 0); }
   public static void AddStData(FlatBufferBuilder builder, int stDataOffset) { builder.AddOffset(1, stDataOffset, 0); }
   public static Offset<zentevia.RootData> EndRootData(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<zentevia.RootData>(o);
   }
   public static void FinishRootDataBuffer(FlatBufferBuilder builder, Offset<zentevia.RootData> offset) { builder.Finish(offset.Value); }

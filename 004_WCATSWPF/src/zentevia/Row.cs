@@ -7,7 +7,7 @@ namespace zentevia
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct Row : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct Row : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static Row GetRootAsRow(ByteBuffer _bb) { return GetRootAsRow(_bb, new Row()); }
   public static Row GetRootAsRow(ByteBuffer _bb, Row obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public Row __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public int IRowId { get { int o = __p.__offset(4); return o != 0 ? __p.bb.GetInt(o + __p.bb_pos) : (int)0; } }
@@ -25,19 +25,19 @@ public struct Row : IFlatbufferObject
   public static Offset<zentevia.Row> CreateRow(FlatBufferBuilder builder,
       int iRowId = 0,
       VectorOffset astColValOffset = default(VectorOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     Row.AddAstColVal(builder, astColValOffset);
     Row.AddIRowId(builder, iRowId);
     return Row.EndRow(builder);
   }
 
-  public static void StartRow(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartRow(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddIRowId(FlatBufferBuilder builder, int iRowId) { builder.AddInt(0, iRowId, 0); }
   public static void AddAstColVal(FlatBufferBuilder builder, VectorOffset astColValOffset) { builder.AddOffset(1, astColValOffset.Value, 0); }
   public static VectorOffset CreateAstColValVector(FlatBufferBuilder builder, Offset<zentevia.ColVal>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartAstColValVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<zentevia.Row> EndRow(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<zentevia.Row>(o);
   }
 }
