@@ -165,7 +165,7 @@ namespace CATSUpdateDll
 
             using var ms = new MemoryStream();
             root.Save(ms);
-            return Encoding.UTF8.GetString(ms.ToArray());
+            return Encoding.UTF8.GetString(ms.ToArray()).TrimStart('\uFEFF'); // XElement.Save writes a byte order mark
         }
     }
 }

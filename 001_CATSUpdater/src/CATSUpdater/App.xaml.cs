@@ -17,8 +17,8 @@ namespace CATSUpdater
         public App()
         {
             {
-                // The executable's own location and the host program path are passed on to
-                // Helpers.Initialize.
+                // The executable's own location and the language (the third argument the terminal
+                // passes) are passed on to Helpers.Initialize.
                 FileInfo currentFile = new FileInfo(Assembly.GetExecutingAssembly().Location);
                 string updateHostExe = null;
                 string[] args = Environment.GetCommandLineArgs();

@@ -23,6 +23,7 @@ namespace CATSUpdater
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            (Content as MainWindowViewModel)?.LoadCommand.Execute(null);
         }
     }
 }
