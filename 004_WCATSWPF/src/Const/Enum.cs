@@ -20,7 +20,25 @@ namespace WCATSWPF.Const
 		/// </summary>
 		ConsoleEvent = 3,
 		ConsoleEventAlert = 11,
-		ConsoleEventMsgBox = 7
+		ConsoleEventMsgBox = 7,
+		/// <summary>
+		/// Other names the callers give the same targets: the event (message) window, the alert
+		/// window, the message box, and the two consoles together.
+		/// </summary>
+		EventLog = EventWindow,
+		NotifyErrorLog = EventWindow,
+		Trade = EventWindow,
+		ResultArea = EventWindow,
+		AlertLabel = AlertWindow,
+		Notice = AlertWindow,
+		ShowInPopCenter = AlertWindow,
+		OutMsgWindow = AlertWindow,
+		MsgInBoth = ConsoleEvent,
+		MsgAndWindow = EventWindow | AlertWindow,
+		MsgAndBox = EventWindow | MsgBox,
+		CSharpAndLocalAlert = DebugWindow | AlertWindow,
+		/// <summary>The account tree is checked again after the message (added, deleted accounts).</summary>
+		CheckAccountTreeview = 16
 	}
 
 	/// <summary>

@@ -24,6 +24,15 @@ namespace WCATSWPF.Const
         /// <summary>
         /// 关键错误日志
         /// </summary>
-        Fatal = 5
+        Fatal = 5,
+        /// <summary>
+        /// Other names the callers give the levels; None logs nothing.
+        /// </summary>
+        None = 0,
+        Verbose = Debug,
+        DEBUG = Debug,
+        INFO = Info,
+        Warning = Warn,
+        ERROR = Error
     }
 }
