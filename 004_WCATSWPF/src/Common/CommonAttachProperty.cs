@@ -1,6 +1,5 @@
 using CefSharp.DevTools.Emulation;
 using FlatBuffers;
-using Microsoft.Xaml.Behaviors.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using Microsoft.Xaml.Behaviors.Core;
 using System.Windows.Input;
 using System.Windows;
 

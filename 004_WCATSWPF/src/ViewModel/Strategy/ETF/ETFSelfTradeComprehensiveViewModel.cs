@@ -10,7 +10,6 @@ using static WCATSWPF.Const.MarketDataConst;
 using static WCATSWPF.Const.SettingConst;
 using CATSBizManager_CSharp;
 using CATSBizManager_CSharp.DataModelFB;
-using Microsoft.Xaml.Behaviors.Core;
 using System.Collections.ObjectModel;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF

@@ -1,6 +1,5 @@
 using ICSharpCode.AvalonEdit.Rendering;
 using MessageBoxUtils;
-using Microsoft.Xaml.Behaviors.Layout;
 using PaaSLib;
 using System;
 using System.Collections;

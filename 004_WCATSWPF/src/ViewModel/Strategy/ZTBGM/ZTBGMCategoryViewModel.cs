@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using CATSBizManager_CSharp;
 using CATSUpdateDll;
-using Microsoft.Xaml.Behaviors.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

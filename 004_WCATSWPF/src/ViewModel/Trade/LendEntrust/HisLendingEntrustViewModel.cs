@@ -1,4 +1,3 @@
-using Microsoft.Xaml.Behaviors.Core;
 using System;
 using WCATSWPF.Common;
 using WCATSWPF.Model;
