@@ -46,7 +46,6 @@ using WCATSWPF.ViewModel.Other;
 using WCATSWPF.Utils;
 using System.Windows.Threading;
 using WCATSCS.Utils;
-using CefSharp.DevTools.Debugger;
 using CefSharp;
 using WCATSWPF.HA;
 using System.Security.Principal;

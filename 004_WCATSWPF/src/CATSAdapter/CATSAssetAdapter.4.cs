@@ -21,7 +21,6 @@ using System.Reactive.Subjects;
 using WCATSWPF.OFT.BundleTaskAPI;
 using System.Windows.Threading;
 using Xceed.Wpf.AvalonDock;
-using CefSharp.DevTools.Log;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -23,7 +23,6 @@ using WCATSWPF.ViewModel.Strategy.Condition.Buyticks;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.ViewModel.Strategy.RealApplication.OrderCheck;
 using WCATSWPF.ViewModel.Strategy.RealApplication.OrderingError;
-using Xceed.Wpf.AvalonDock.Controls;
 namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSDLIAwaitAdapter

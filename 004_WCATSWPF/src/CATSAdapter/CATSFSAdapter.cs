@@ -9,7 +9,6 @@ using WCATSWPF.Helper;
 using System.Windows.Controls;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel;
-using ICSharpCode.AvalonEdit.Highlighting;
 using System.Windows.Threading;
 using System.Diagnostics;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;

@@ -1,4 +1,3 @@
-using CefSharp.DevTools.Emulation;
 using FlatBuffers;
 using System;
 using System.Collections.Generic;

@@ -19,8 +19,6 @@ using Newtonsoft.Json.Linq;
 using static WCATSWPF.ViewModel.Strategy.PythonBackTest.BackTestViewModel;
 using System.Collections;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
-using ICSharpCode.AvalonEdit.Document;
-using ICSharpCode.AvalonEdit.Highlighting;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Market;
 using System.Diagnostics;

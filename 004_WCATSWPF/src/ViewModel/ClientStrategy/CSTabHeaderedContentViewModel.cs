@@ -1,4 +1,3 @@
-using ICSharpCode.AvalonEdit.Document;
 using CATSBizManager_CSharp;
 using WCATSWPF.DataService;
 

@@ -16,7 +16,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Trade.EQD;
-using static ICSharpCode.AvalonEdit.Highlighting.Xshd.XshdColor;
 
 
 namespace WCATSWPF.ViewModel.OTC

@@ -1,10 +1,5 @@
 using CATSKernal.SocketNetwork;
 using CATSPB;
-using ICSharpCode.AvalonEdit.Document;
-using ICSharpCode.AvalonEdit.Folding;
-using ICSharpCode.AvalonEdit.Rendering;
-using ICSharpCode.AvalonEdit.Highlighting;
-using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using System;
 using System.Windows;
 using WCATSWPF.Communication;

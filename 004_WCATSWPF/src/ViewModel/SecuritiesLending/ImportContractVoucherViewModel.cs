@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using CefSharp;
 using DynamicData;
-using ICSharpCode.AvalonEdit.Highlighting;
 using MessageBoxUtils;
 using Microsoft.Win32;
 using Newtonsoft.Json;

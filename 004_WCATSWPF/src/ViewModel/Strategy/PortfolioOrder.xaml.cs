@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using CATSPluginCS;
 using CATSUpdateDllCS;
-using ICSharpCode.AvalonEdit.Utils;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LiveCharts.Wpf;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.CATSAdapter;

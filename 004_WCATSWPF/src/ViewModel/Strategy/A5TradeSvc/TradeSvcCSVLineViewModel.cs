@@ -2,8 +2,6 @@ using CATSBizManager_CSharp;
 using CATSDataStructure;
 using CefSharp;
 using DynamicData;
-using ICSharpCode.AvalonEdit.Highlighting;
-using ICSharpCode.AvalonEdit.Search;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PaaSLib;

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using ICSharpCode.AvalonEdit.Search;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -22,7 +21,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using static ICSharpCode.AvalonEdit.Search.SearchPanel;
 
 namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
 {

@@ -1,4 +1,3 @@
-using CefSharp.DevTools.Accessibility;
 using CSUtils.Extend;
 using System;
 using System.Collections.Concurrent;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Data;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
-using CefSharp.DevTools.Emulation;
 using WCATSWPF.Command;
 using WCATSWPF.Common;
 using WCATSWPF.Common.DPrice;

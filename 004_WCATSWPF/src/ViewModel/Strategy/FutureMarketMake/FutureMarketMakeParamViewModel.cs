@@ -4,9 +4,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Common.Log;
 using WCATSWPF.CATSAdapter;
 using CATSBizManager_CSharp;
-using ICSharpCode.AvalonEdit.CodeCompletion;
-using ICSharpCode.AvalonEdit.Document;
-using ICSharpCode.AvalonEdit.Highlighting;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureMarketMake

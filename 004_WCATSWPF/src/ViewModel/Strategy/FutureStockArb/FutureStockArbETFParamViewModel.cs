@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CefSharp.DevTools.Page;
 using CommonTools;
 using CommonTools.Helpers;
 using MessageBoxUtils;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using CefSharp.DevTools.Network;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

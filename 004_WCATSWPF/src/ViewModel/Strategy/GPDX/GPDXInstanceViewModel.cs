@@ -25,7 +25,6 @@ using WCATSWPF.Reposit;
 using WCATSWPF.View;
 using WCATSWPF.Common.UserControls;
 using System.Windows.Input;
-using ICSharpCode.AvalonEdit.Indentation;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Analysis;
 

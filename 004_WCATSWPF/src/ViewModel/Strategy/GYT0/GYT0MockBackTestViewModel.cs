@@ -17,7 +17,6 @@ using System.Collections.ObjectModel;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.IO;
-using Xceed.Wpf.AvalonDock.Controls;
 using Xceed.Wpf.AvalonDock;
 using CATSModule.RestSharpClient;
 using WCATSWPF.ViewModel.Base.MySqlLiteData;

@@ -1,6 +1,5 @@
 using CATSAlgorithm.DataStructures;
 using CATSBizManager_CSharp;
-using ICSharpCode.AvalonEdit.Document;
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;

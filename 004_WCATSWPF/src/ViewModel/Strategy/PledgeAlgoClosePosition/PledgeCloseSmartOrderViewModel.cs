@@ -17,7 +17,6 @@ using WCATSWPF.View;
 using WCATSWPF.ViewModel.Algo;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Trade;
-using Xceed.Wpf.AvalonDock.Controls;
 using Xceed.Wpf.AvalonDock.Layout;
 
 

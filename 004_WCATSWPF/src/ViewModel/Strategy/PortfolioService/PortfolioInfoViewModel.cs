@@ -9,8 +9,6 @@ using System.Windows.Threading;
 using CATSBizManager_CSharp;
 using LiveCharts;
 using LiveCharts.Configurations;
-using LiveCharts.Definitions.Series;
-using LiveCharts.Helpers;
 using WCATSWPF.ViewModel.Strategy.PythonBackTest;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;

@@ -14,7 +14,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Xaml;
 using System.Windows.Markup;
-using Xceed.Wpf.AvalonDock.Themes;
 using Xceed.Wpf.AvalonDock;
 using System.Dynamic;
 using System.Reactive;

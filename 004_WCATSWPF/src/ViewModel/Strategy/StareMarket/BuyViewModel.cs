@@ -1,4 +1,3 @@
-using ICSharpCode.AvalonEdit.Rendering;
 using MessageBoxUtils;
 using PaaSLib;
 using System;

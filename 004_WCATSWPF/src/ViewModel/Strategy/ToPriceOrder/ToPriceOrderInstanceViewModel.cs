@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using CATSUtils;
-using CefSharp.DevTools.DOMDebugger;
 using DataMonitorSystem;
 using MessageBoxUtils;
 using System;

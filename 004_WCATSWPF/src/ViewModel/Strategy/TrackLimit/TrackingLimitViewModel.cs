@@ -16,7 +16,6 @@ using IntView;
 using WCATSWPF.ViewModel.Trade.Refactoring2023.IndependentView;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
-using ICSharpCode.AvalonEdit.Utils;
 using WCATSWPF.Behaviors;
 using WCATSWPF.Models;
 using CATSMessageServer;

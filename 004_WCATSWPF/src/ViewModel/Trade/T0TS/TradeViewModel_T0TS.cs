@@ -18,7 +18,6 @@ using System.Windows.Controls;
 using CATSNativeFuncWrap;
 using System.ResRepos;
 using Microsoft.Data.Sqlite;
-using Xceed.Wpf.AvalonDock.Controls;
 using System.Text;
 using WCATSWPF.Common.Helpers;
 using WCATSWPF.Server;

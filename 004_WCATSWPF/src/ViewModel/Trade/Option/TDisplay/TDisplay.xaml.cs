@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using CATSMsg;
 using CATSUpdateManagerDll;
-using CefSharp.DevTools.Audits;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
