@@ -1,4 +1,3 @@
-using CATSBizManager_CSharp.BO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.FinancingMargin;
-using WCATSWPF.ViewModel.Setting;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 

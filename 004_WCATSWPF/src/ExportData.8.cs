@@ -5,7 +5,6 @@ using System.Text;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Converter;
-using WCATSWPF.Common.Misc;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
@@ -14,9 +13,6 @@ using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.MaketMaking;
-using WCATSWPF.ViewModel.Strategy.Momentum;
-using WCATSWPF.ViewModel.Strategy.Nasdaq215Strategy;
 using WCATSWPF.ViewModel.TCA;
 
 namespace WCATSWPF

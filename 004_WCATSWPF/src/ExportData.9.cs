@@ -2,8 +2,6 @@ using CATSBizManager_CSharp;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WCATSWPF.ViewModel.CreditLoans;
-using WCATSWPF.ViewModel.CreditReward;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using WCATSWPF.Common.Converter;
@@ -12,9 +10,7 @@ using System;
 namespace WCATSWPF
 {
     using WCATSWPF.Const;
-    using WCATSWPF.Help;
     using WCATSWPF.Helper;
-    using WCATSWPF.ViewModel.Management;
 
     public static partial class ExportData
     {

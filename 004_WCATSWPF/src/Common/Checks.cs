@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.Common.Lang;
 
 namespace WCATSWPF.Common
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using WCATSWPF.Service.Misc;
 
 namespace WCATSWPF.Common
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using WCATSCS.Utils;
-using WCATSWPF.Common.Lang;
 
 namespace WCATSWPF.Common
 {

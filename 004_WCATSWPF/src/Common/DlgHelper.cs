@@ -7,7 +7,6 @@ using WCATSWPF.View;
 using System.ComponentModel;
 using System.Windows.Forms;
 using WCATSWPF.Helper;
-using WCATSWPF.Resource;
 
 
 namespace WCATSWPF.Common

@@ -1,6 +1,4 @@
 using System.Windows;
-using CATSDataStructure;
-using WCATSCS.CATSControlFile;
 
 namespace WCATSWPF.Common
 {

@@ -1,4 +1,3 @@
-using CATS_CLA;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Runtime.InteropServices;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using DordeRo.Controls;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.PathFilter;
 using WCATSWPF.ViewModel;
 using System.ComponentModel;
 using System.Windows.Threading;

@@ -6,7 +6,7 @@ using System.Reactive;
 using System.Threading;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace WCATSWPF.Helper
 {

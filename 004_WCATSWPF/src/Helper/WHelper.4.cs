@@ -5,11 +5,9 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Security.Cryptography;
 using System.Windows;
-using WCATSThemes.Global.Control.MessageBoxUtils;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.Views.UserControls;
 
 namespace WCATSWPF.Helper
 {
