@@ -7,6 +7,7 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 using DordeRo;
 using XamlNamespace;
+using WCATSWPF.Common;
 
 namespace System
 {

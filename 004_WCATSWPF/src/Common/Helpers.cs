@@ -427,32 +427,6 @@ namespace WCATSWPF.Common
         public static TimeSpan Round(this TimeSpan timeSpan) => TimeSpan.FromSeconds(Math.Round(timeSpan.TotalSeconds));
 
         /// <summary>
-        /// 返回序列中某个元素第一次出现的索引
-        /// </summary>
-        /// <typeparam name="TSource"></typeparam>
-        /// <param name="source"></param>
-        /// <param name="predicate"></param>
-        /// <returns></returns>
-        public static int IndexOfEx<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
-        {
-            var index = 0;
-            foreach (var p in source)
-            {
-                if (predicate(p))
-                {
-                    return index;
-                }
-                index++;
-            }
-            return -1;
-        }
-
-        public static int IndexOfEx<TSource>(this IEnumerable<TSource> source, TSource obj)
-        {
-            return source.IndexOfEx(p => Equals(obj, p));
-        }
-
-        /// <summary>
         /// 开一个文件管理器并选择指定的文件
         /// </summary>
         /// <param name="fullName"></param>

@@ -22,7 +22,7 @@ public class Speecher
         var zhVoices = (from p in installedVoices
                         where p.Enabled
                         let cultureInfo = p.VoiceInfo.Culture
-                        let tt = new { p, index = Helpers.IndexOfEx(successCultures, cultureInfo) }
+                        let tt = new { p, index = successCultures.IndexOfEx(cultureInfo) }
                         where tt.index >= 0
                         orderby tt.index
                         group tt.p by tt.p.VoiceInfo.Gender into g

@@ -7,7 +7,7 @@ namespace WCATSWPF.Helper;
 /// <summary>
 ///     Enumerate the logical and the visual tree.
 /// </summary>
-internal static class TreeHelper
+public static class TreeHelper
 {
     #region Public Methods
 

@@ -43,6 +43,14 @@ namespace WCATSWPF.Common
             }
         }
 
+        /// <summary>
+        /// Raises PropertyChanged with an empty name: every property of the object is to be read again.
+        /// </summary>
+        public void RaiseAllPropertyChanged()
+        {
+            this.OnPropertyChanged(string.Empty);
+        }
+
         [field: NonSerialized]
         public event PropertyChangingEventHandler PropertyChanging;
 
