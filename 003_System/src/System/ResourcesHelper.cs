@@ -60,7 +60,7 @@ namespace System {
         }
     }
 
-    public static class ResourcesHelper {
+    public static partial class ResourcesHelper {
         static ResourcesHelper() {
             // Holds every nonzero WordsType value up to 128, i.e. flags that fit in the low byte
             // and name a suffix resource.

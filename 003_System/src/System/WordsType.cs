@@ -40,7 +40,7 @@ namespace System {
         Begin_ = LeftSpace,
         SentenceEnd = LeftSpace,
         AfterNumber = LeftSpace,
-        ConcatLeft = LeftSpace,
+        ConcatLeft = RightSpace,
         SpaceAfter = RightSpace,
         TrailingSpace = RightSpace,
         SuffixSpace = RightSpace,
