@@ -1,5 +1,5 @@
 using CATSAPI_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -297,6 +297,18 @@ namespace CATSBizManager_CSharp
         public const String SWAP_DIRECTION_SHORT = "2";
 
 		public const String EXCHANGE_CODE_STOCK_SHANGHAI = "SH";
+
+        // Indexes of the ten quote levels in CATSBizMarketData's bid/ask arrays.
+        public const int INDEXORDERPRICE1 = 0;
+        public const int INDEXORDERPRICE2 = 1;
+        public const int INDEXORDERPRICE3 = 2;
+        public const int INDEXORDERPRICE4 = 3;
+        public const int INDEXORDERPRICE5 = 4;
+        public const int INDEXORDERPRICE6 = 5;
+        public const int INDEXORDERPRICE7 = 6;
+        public const int INDEXORDERPRICE8 = 7;
+        public const int INDEXORDERPRICE9 = 8;
+        public const int INDEXORDERPRICE10 = 9;
         
         public const String CREDIT_BUY_CLOSE = "CBC";
         public const String CREDIT_SELL = "CS";
@@ -1124,6 +1136,15 @@ namespace CATSBizManager_CSharp
                 return symbol.Substring(pos + 1);
             }
             return String.Empty;
+        }
+
+        /// <summary>
+        /// The market of a symbol, as the shareholder accounts name it (m_strExchange): the part
+        /// after the last dot, "SH" for 600000.SH.
+        /// </summary>
+        public static String GetMarketNo(String symbol)
+        {
+            return ExtractExchange(symbol);
         }
 
         private static ISet<string> _GWFutureAcctTypes = new HashSet<string>(){

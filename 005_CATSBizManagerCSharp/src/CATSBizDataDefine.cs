@@ -849,6 +849,8 @@ namespace CATSBizManager_CSharp
         public System.String m_sConversionDate = null;//转股起始日
         public System.String m_sDueDate = null;//到期日
         public System.String m_sConversionFlag = null;//可否转股
+        public System.String m_sPrice = null;//价格
+        public System.String m_sParValue = null;//面值
 
         public override string ToString()
         {

@@ -381,28 +381,28 @@ namespace CATSBizManager_CSharp
             CATSAPI.loginfo("Trd connection recon success!Call the recon call back!");
             // The stored argument is passed to the handler, and the native arg parameter is not
             // used; a handler left null is skipped after logging.
-            if (m_pTrdReConAfterUserLogin != null) m_pTrdReConAfterUserLogin(m_pArg_TrdRecon);
+            if (m_pTrdReConAfterUserLogin != null) m_pTrdReConAfterUserLogin((IntPtr)m_pArg_TrdRecon);
         }
 
         //交易服务器连接断开回调函数
         private void OnTrdDisConnected(IntPtr arg)
         {
             CATSAPI.loginfo("Trd connection discon!Call the discon call back!");
-            if (m_pTrdDisConAfterUserLogin != null) m_pTrdDisConAfterUserLogin(m_pArg_TrdDiscon);
+            if (m_pTrdDisConAfterUserLogin != null) m_pTrdDisConAfterUserLogin((IntPtr)m_pArg_TrdDiscon);
         }
 
         //行情服务器连接重连回调函数
         private void OnHqReConnected(IntPtr arg)
         {
             CATSAPI.loginfo("Hq connection recon success!Call the recon call back!");
-            if (m_pHqReConAfterUserLogin != null) m_pHqReConAfterUserLogin(m_pArg_HqRecon);
+            if (m_pHqReConAfterUserLogin != null) m_pHqReConAfterUserLogin((IntPtr)m_pArg_HqRecon);
         }
 
         //行情服务器连接断开回调函数
         private void OnHqDisConnected(IntPtr arg)
         {
             CATSAPI.loginfo("Hq connection discon!Call the discon call back!");
-            if (m_pHqDisConAfterUserLogin != null) m_pHqDisConAfterUserLogin(m_pArg_HqDiscon);
+            if (m_pHqDisConAfterUserLogin != null) m_pHqDisConAfterUserLogin((IntPtr)m_pArg_HqDiscon);
         }
         #endregion
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using trade.pcats;
 
 namespace CATSBizManager_CSharp
 {
@@ -982,6 +981,7 @@ namespace CATSBizManager_CSharp
     public class IndexInfo
     {
         public string sIndexCode;       //指数代码
+        public string sIndexName;       //指数名称
         public List<IndexComponentInfo> v_Components = new List<IndexComponentInfo>();   //投资组合
     }
 

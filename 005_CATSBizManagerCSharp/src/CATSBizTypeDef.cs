@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CATSDataStructure;
 
 //CATS业务数据结构,定义有CATS业务管理器提供给外部的数据存储结构
 namespace CATSBizManager_CSharp

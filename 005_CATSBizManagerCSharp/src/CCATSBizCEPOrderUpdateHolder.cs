@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using CATSAPI_CSharp;
 using System.Xml.XPath;
 using protocol;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace CATSBizManager_CSharp
 {

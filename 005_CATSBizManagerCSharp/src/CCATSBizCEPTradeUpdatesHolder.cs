@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using CATSAPI_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Threading.Tasks;
 
 namespace CATSBizManager_CSharp

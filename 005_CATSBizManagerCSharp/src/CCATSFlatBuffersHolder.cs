@@ -54,12 +54,12 @@ namespace CATSBizManager_CSharp
                     // parsed views don't depend on the native pointer after this call.
                     byte[] buff = new byte[nBufLen];
                     System.Runtime.InteropServices.Marshal.Copy(pBuffer, buff, 0, nBufLen);
-                    FlatBuffers.ByteBuffer buffer1 = new FlatBuffers.ByteBuffer(buff);
+                    Google.FlatBuffers.ByteBuffer buffer1 = new Google.FlatBuffers.ByteBuffer(buff);
                     protocol.FB_CommonPubData data = protocol.FB_CommonPubData.GetRootAsFB_CommonPubData(buffer1);
                     // The inner data bytes are copied into their own buffer starting at zero, so
                     // the manager receives a buffer whose position 0 is the root of the inner
                     // message, not an offset inside the outer one.
-                    FlatBuffers.ByteBuffer ff = new FlatBuffers.ByteBuffer(ToArray(data.GetDataBytes().Value));
+                    Google.FlatBuffers.ByteBuffer ff = new Google.FlatBuffers.ByteBuffer(ToArray(data.GetDataBytes().Value));
                     bizManager.GetFlatBuffersManager().SubFlatBuffersCallback(data.Catalog, data.PrimaryKey, ff);
                 }
             }

@@ -47,11 +47,11 @@ namespace CATSBizManager_CSharp
                 {
                     byte[] buff = new byte[nBufLen];
                     System.Runtime.InteropServices.Marshal.Copy(pBuffer, buff, 0, nBufLen);
-                    FlatBuffers.ByteBuffer buffer1 = new FlatBuffers.ByteBuffer(buff);
+                    Google.FlatBuffers.ByteBuffer buffer1 = new Google.FlatBuffers.ByteBuffer(buff);
                     protocol.FB_CommonPubData data = protocol.FB_CommonPubData.GetRootAsFB_CommonPubData(buffer1);
                     // A separate copy of the inner data bytes gives the manager a buffer whose
                     // root is at position zero.
-                    FlatBuffers.ByteBuffer ff = new FlatBuffers.ByteBuffer(ToArray(data.GetDataBytes().Value));
+                    Google.FlatBuffers.ByteBuffer ff = new Google.FlatBuffers.ByteBuffer(ToArray(data.GetDataBytes().Value));
                     bizManager.GetFlatBuffersManager().SubFlatBuffersCallback(data.Catalog, data.PrimaryKey, ff);
                 }
             }

@@ -6,22 +6,13 @@ using CATSAPI_CSharp;
 
 namespace CATSBizManager_CSharp
 {
-    public class CCatsAcctManager : CATSBizBase
+    public partial class CCatsAcctManager : CATSBizBase
     {
-        private CATSBizCatsAcctInfo _catsAcctInfo;
-        public readonly object _catsAcctMutex = new object();
-
-        private object _AssetUpdateMutex = new object();
-        private Dictionary<String, CCATSBizAssetUpdateHolder> _AssetUpdateHolderMap = new Dictionary<string, CCATSBizAssetUpdateHolder>();    //用于暂存底图推送的资产
 
 
-        //用于PMS账户手工推送
-        private object _PMSAssetUpdateMutex = new object();
-        private Dictionary<String, CATSBizPMSTradeAcctInfo> _PMSTradeAcctInfoMap = new Dictionary<string, CATSBizPMSTradeAcctInfo>();
 
 
-        private object _OrderUpdateMutex = new object();
-        private Dictionary<String, CCATSBizOrderUpdateHolder> _OrderUpdateHolderMap = new Dictionary<string, CCATSBizOrderUpdateHolder>();    //用于暂存底图推送的资产
+
 
         #region CatsConnect
 
@@ -142,8 +133,8 @@ namespace CATSBizManager_CSharp
                         // rows the last one wins.
                         while (CATSAPI_CSharp.CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                         {
-                            CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "catsName", out catsAcctInfo.m_sCatsName);
-                            CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "catsAcctType", out catsAcctInfo.m_sCatsAcctType);
+                            CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "catsName", out catsAcctInfo.m_sClientName);
+                            CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "catsAcctType", out catsAcctInfo.m_sClientType);
                         }
                         CATSBizManager.CATSBiz_loginfo("Biz CatsLogin CB End");
 

@@ -356,7 +356,7 @@ namespace CATSBizManager_CSharp {
 				catch (Exception ex) {
 					CATSBizManager.CATSBiz_logerror(ex.ToString());
 				}
-			}) != 0) {
+			}, IntPtr.Zero) != 0) {
 				BizAfterExecCheck();
 			}
 		}
@@ -396,7 +396,7 @@ namespace CATSBizManager_CSharp {
 				catch (Exception ex) {
 					CATSBizManager.CATSBiz_logerror(ex.ToString());
 				}
-			}) != 0) {
+			}, IntPtr.Zero) != 0) {
 				BizAfterExecCheck();
 			}
 		}
@@ -431,7 +431,7 @@ namespace CATSBizManager_CSharp {
 				catch (Exception ex) {
 					CATSBizManager.CATSBiz_logerror(ex.ToString());
 				}
-			}) != 0) {
+			}, IntPtr.Zero) != 0) {
 				BizAfterExecCheck();
 			}
 		}
@@ -464,7 +464,7 @@ namespace CATSBizManager_CSharp {
 				catch (Exception ex) {
 					CATSBizManager.CATSBiz_logerror(ex.ToString());
 				}
-			}) != 0) {
+			}, IntPtr.Zero) != 0) {
 				BizAfterExecCheck();
 			}
 		}

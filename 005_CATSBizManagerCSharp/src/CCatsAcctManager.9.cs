@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CATSAPI_CSharp;
-using CATSBizConstants;
 
 namespace CATSBizManager_CSharp
 {

@@ -588,7 +588,7 @@ namespace CATSBizManager_CSharp
                     List<CATSStockAcct> stockAccts = CATSBizBase.GetStockAccts(sAcctType, sAcctId);
                     if (stockAccts != null)
                     {
-                        var validStockAccts = from account in stockAccts where account.m_strMarketNo == CATSBizBase.GetMarketNo(sSymbol) select account;
+                        var validStockAccts = from account in stockAccts where account.m_strExchange == CATSBizBase.GetMarketNo(sSymbol) select account;
                         if (validStockAccts != null && validStockAccts.Count() > 0)
                         {
                             foreach (CATSStockAcct item1 in validStockAccts.ToList())

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
 using CATSAPI_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace CATSBizManager_CSharp
 {

@@ -12,6 +12,11 @@ namespace CATSBizManager_CSharp
     {
         private sealed partial class QueryCreditCompact2Handler
         {
+            public CCatsTrdManager awg;
+            public CRetVal<QueryCreditCompactRsp> retVal;
+            public T_CatsBizNotify<QueryCreditCompactRsp> pAnsCB;
+            public int curdate;
+
             /// <summary>
             /// Handles the answer to a credit-contract query. It records the error code and text,
             /// parses the rows only when the error code is 0, then always calls pAnsCB, so the

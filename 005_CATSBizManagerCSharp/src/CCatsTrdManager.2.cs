@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CATSAPI_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using CATSAPI = CATSAPI_CSharp;
 
 namespace CATSBizManager_CSharp

@@ -79,7 +79,7 @@ namespace CATSBizManager_CSharp
         /// SetOvernightOrder, which sends them from numeric fields.
         /// </summary>
         public long QueryOvernightOrder(String sAcctType, String sAcctId, String sSymbol, String sIsEnd,
-                                        T_CatsBizNotify<List<OvernightOrder>> pAnsCB, long arg)
+                                        T_CatsBizNotify<List<OvernightOrder>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_QueryOvernightOrder(bizManager.GetHandle());
@@ -118,11 +118,11 @@ namespace CATSBizManager_CSharp
                         CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "acct", out item.m_sAcctId);
                         CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "symbol", out item.m_sSymbol);
                         CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "tradeSide", out item.m_sTradeSide);
-                        // The server field "qty" maps to m_sSubmitQty.
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "qty", out item.m_sSubmitQty);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "serialNo", out item.m_sSerialNo);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "price", out item.m_sPrice);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "validDays", out item.m_sValidDays);
+                        // The server field "qty" maps to m_nQty.
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "qty", ref item.m_nQty);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "serialNo", ref item.m_nSerialNo);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "price", ref item.m_dblPrice);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "validDays", ref item.m_nValidDays);
                         CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "isEnd", out item.m_sIsEnd);
                         
                         respField.Add(item);
@@ -181,11 +181,11 @@ namespace CATSBizManager_CSharp
                     while (CATSAPI_CSharp.CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {
                         ConvertibleBondInfo item = new ConvertibleBondInfo();
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "cbSymbol", out item.sCbSymbol);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "stockSymbol", out item.sStockSymbol);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "price", out item.sPrice);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "parValue", out item.sParValue);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "conversionPrice", out item.sConversionPrice);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "cbSymbol", out item.m_sCbSymbol);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "stockSymbol", out item.m_sUsSymbol);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "price", out item.m_sPrice);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "parValue", out item.m_sParValue);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "conversionPrice", ref item.m_dblConversionPrice);
 
                         respField.Add(item);
 
@@ -213,7 +213,7 @@ namespace CATSBizManager_CSharp
         /**
          * 查询两融标的证券
          */
-        public long QueryMarginTarget(QueryMarginTargetReq req, T_CatsBizNotify<QueryMarginTargetRsp> pAnsCB, long arg)
+        public long QueryMarginTarget(QueryMarginTargetReq req, T_CatsBizNotify<QueryMarginTargetRsp> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_QueryMarginTarget(bizManager.GetHandle());
@@ -234,57 +234,8 @@ namespace CATSBizManager_CSharp
             // The request is logged with its id, so the CB log line written below can be matched
             // to it.
             CATSBizManager.CATSBiz_loginfo(String.Format("Biz QueryMarginTarget({0}):{1}", retVal.nId, CATSBizBase.DumpObjectSimple(req)));
-            CATSAPI_CSharp.TS_Notify_t pTradeNotify = (IntPtr pHandle) =>
-            {
-                Int32 nRetCode = 0;
-                String sErrorMsg = "";
-                nRetCode = CATSAPI_CSharp.CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
-                // Unlike the other queries, the return code is stored before any rows are parsed,
-                // so it is already set when the callback fires.
-                retVal.nRetCode = nRetCode; retVal.sErrorMsg = sErrorMsg;
-                CATSBizManager.CATSBiz_loginfo(String.Format("Biz QueryMarginTarget({0}) CB {1},{2}", retVal.nId, nRetCode, sErrorMsg));
-                if (nRetCode == 0)
-                {
-                    CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Fetch_QueryMarginTargetResult(bizManager.GetHandle());
-                    String value;
-                    CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "count", out value);
-                    // Int32.Parse throws FormatException on non-numeric text and
-                    // ArgumentNullException on null.
-                    Int32 count = Int32.Parse(value);
-                    while (CATSAPI_CSharp.CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
-                    {
-                        QueryMarginTargetInfo item = new QueryMarginTargetInfo();
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "symbol", out item.sSymbol);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "productType", out value);
-                        item.iProductType = Int32.Parse(value);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "isCollateral", out value);
-                        // Flag fields hold integers, and any non-zero value reads as true. For
-                        // example, "2" gives true and "0" gives false.
-                        item.bIsCollateral = (Int32.Parse(value) != 0);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "isFinanceTarget", out value);
-                        item.bIsFinanceTarget = (Int32.Parse(value) != 0) ;
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "isRestrictedStk", out value);
-                        item.bIsRestrictedStk = (Int32.Parse(value) != 0);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "isLoanTarget", out value);
-                        item.bIsLoanTarget = (Int32.Parse(value) != 0);
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "isReturnOnTime", out value);
-                        item.bIsReturnOnTime = (Int32.Parse(value) != 0);
-                        // Rows go into targets on the response object created at the top of the
-                        // method, so that list must already exist in a new QueryMarginTargetRsp.
-                        retVal.retVal.targets.Add(item);
-
-                    }
-                }
-
-                try
-                {
-                    pAnsCB(retVal);
-                }
-                catch (Exception e)
-                {
-                    CATSBizManager.CATSBiz_logerror(e.ToString());
-                }
-            };
+            // The answer is read by QueryMarginTargetHandler: the cursor set, then the MarginTarget rows.
+            CATSAPI_CSharp.TS_Notify_t pTradeNotify = new QueryMarginTargetHandler { kind = this, rspRetVal = retVal, rspCB = pAnsCB }.OnAnswer;
             if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryMarginTarget(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -320,11 +271,11 @@ namespace CATSBizManager_CSharp
                     while (CATSAPI_CSharp.CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {
                         AssureTarget item = new AssureTarget();
-                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "symbol", out item.sSymbol);
+                        CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "symbol", out item.m_sSymbol);
                         CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "mortgageRatio", out value);
                         // Double.Parse uses the current culture, so text such as "0.7" parses
                         // differently under a culture whose decimal separator is a comma.
-                        item.dblMortgageRatio = Double.Parse(value);
+                        item.m_dblAssureRatio = Double.Parse(value);
                         respField.Add(item);
 
                     }
@@ -835,9 +786,7 @@ namespace CATSBizManager_CSharp
                 nRetCode = CATSAPI_CSharp.CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
                 if (nRetCode == 0)
                 {
-                    // This uses Fetch_IndexInfoQuery, without the Result suffix that the other
-                    // fetch calls have.
-                    CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Fetch_IndexInfoQuery(bizManager.GetHandle());
+                    CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Fetch_IndexInfoQueryResult(bizManager.GetHandle());
 
                     while (CATSAPI_CSharp.CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {

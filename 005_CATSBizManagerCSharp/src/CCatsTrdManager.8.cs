@@ -11,7 +11,7 @@ namespace CATSBizManager_CSharp
     /// bizManager, so each method runs Prepare, then SetParam, then Execute, and nothing else may
     /// touch the handle in between.
     /// </summary>
-    public class CCatsTrdManager
+    public partial class CCatsTrdManager
         : CATSBizBase
     {
         /// <summary>
@@ -342,7 +342,7 @@ namespace CATSBizManager_CSharp
 
                 if (nRet == 0)
                 {
-                    CATSAPI_Trade.CATSAPI_FetchResult_QueryCreditCurrentCompact(bizManager.GetHandle());
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCurrentCompactResult(bizManager.GetHandle());
                     // Single-row result: any further rows are ignored.
                     if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {
@@ -402,7 +402,7 @@ namespace CATSBizManager_CSharp
 
                 if (nRet == 0)
                 {
-                    CATSAPI_Trade.CATSAPI_FetchResult_QueryCreditEnsloSecuQty(bizManager.GetHandle());
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditEnsloSecuQtyResult(bizManager.GetHandle());
                     // Only the first holding row is copied into the response.
                     if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {
@@ -897,160 +897,8 @@ namespace CATSBizManager_CSharp
             CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditAsset({0}):acctType={1},acct={2},moneyType={3}",
             retVal.nId, acctType, acct, moneyType));
 
-            CATSAPI_Trade.CATSAPI_Execute_QueryCreditAsset(this.bizManager.GetHandle(), delegate (IntPtr i)
-            {
-                int nRet = 0;
-                string sErrorMsg = "";
-                nRet = CATSAPI.CATSAPI_GetLastError(this.bizManager.GetHandle(), out sErrorMsg);
-
-                retVal.nRetCode = nRet;
-                retVal.sErrorMsg = sErrorMsg;
-
-                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditAsset({0}) CB {1},{2}",
-                    retVal.nId,
-                    nRet,
-                    sErrorMsg));
-
-                // On a nonzero code the method returns before pAnsCB, so a failed query never
-                // notifies the caller.
-                if (nRet != 0)
-                {
-                    return;
-                }
-
-                // No FetchResult comes before iterating. The callback runs once per row and never
-                // for zero rows, so a caller expecting a single reply may get none or several.
-                while (CATSAPI.CATSAPI_GetNext(this.bizManager.GetHandle()) == 0)
-                {
-                    CATSBizCreditAcctFund creditAcctFund = new CATSBizCreditAcctFund();
-
-                    creditAcctFund.accountAttributeCode = GetRSString(bizManager, "accountAttributeCode");
-
-                    creditAcctFund.fundAccount = GetRSString(this.bizManager, "fundAccount");
-
-                    creditAcctFund.positionStr = GetRSString(bizManager, "positionStr");
-
-                    creditAcctFund.moneyMarket = GetRSString(bizManager, "moneyMarket");
-
-                    /// <summary>
-                    /// 总资产
-                    /// </summary>
-                    creditAcctFund.totalAssets = GetRSDouble(this.bizManager, "totalAssets", 0.0);
-
-                    /// <summary>
-                    /// 可用资金
-                    /// </summary>
-                    creditAcctFund.fundBalance = GetRSDouble(this.bizManager, "fundBalance", 0.0);
-
-                    /// <summary>
-                    /// 证券市值
-                    /// </summary>
-                    creditAcctFund.assetBalance = GetRSDouble(this.bizManager, "assetBalance", 0.0);
-
-                    /// <summary>
-                    /// 担保物总价值
-                    /// </summary>
-                    creditAcctFund.pawnBalance = GetRSDouble(this.bizManager, "pawnBalance", 0.0);
-
-                    /// <summary>
-                    /// 折抵总市值
-                    /// </summary>
-                    creditAcctFund.calculateSumValueBalance = GetRSDouble(this.bizManager, "calculateSumValueBalance", 0.0);
-
-                    /// <summary>
-                    /// 保证金占用
-                    /// </summary>
-                    creditAcctFund.marginBalance = GetRSDouble(this.bizManager, "marginBalance", 0.0);
-
-                    /// <summary>
-                    /// 冻结资金
-                    /// </summary>
-                    creditAcctFund.frozenFundBalance = GetRSDouble(this.bizManager, "frozenFundBalance", 0.0);
-
-                    /// <summary>
-                    /// 维持担保比例
-                    /// </summary>
-                    creditAcctFund.maintainRatio = GetRSDouble(this.bizManager, "maintainRatio", 0.0);
-
-                    /// <summary>
-                    /// PAI值
-                    /// </summary>
-                    creditAcctFund.approachBalance = GetRSDouble(this.bizManager, "approachBalance", 0.0);
-
-                    /// <summary>
-                    /// 可取保证金
-                    /// </summary>
-                    creditAcctFund.avlReturnBalance = GetRSDouble(this.bizManager, "avlReturnBalance", 0.0);
-
-                    /// <summary>
-                    /// 融资负债
-                    /// </summary>
-                    creditAcctFund.debitBalance = GetRSDouble(this.bizManager, "debitBalance", 0.0);
-
-                    /// <summary>
-                    /// 融资费用
-                    /// </summary>
-                    creditAcctFund.debitFareBalance = GetRSDouble(this.bizManager, "debitFareBalance", 0.0);
-
-                    /// <summary>
-                    /// 超额融资负债
-                    /// </summary>
-                    creditAcctFund.excessDebitBalance = GetRSDouble(this.bizManager, "excessDebitBalance", 0.0);
-
-                    /// <summary>
-                    /// 超额融资费用
-                    /// </summary>
-                    creditAcctFund.excessDebitFareBalance = GetRSDouble(this.bizManager, "excessDebitFareBalance", 0.0);
-
-                    /// <summary>
-                    /// 融券负债
-                    /// </summary>
-                    creditAcctFund.enslDebitBalance = GetRSDouble(this.bizManager, "enslDebitBalance", 0.0);
-
-                    /// <summary>
-                    /// 融券费用
-                    /// </summary>
-                    creditAcctFund.enslDebitFareBalance = GetRSDouble(this.bizManager, "enslDebitFareBalance", 0.0);
-
-                    /// <summary>
-                    /// 融券返利
-                    /// </summary>
-                    creditAcctFund.enslRebate = GetRSDouble(this.bizManager, "enslRebate", 0.0);
-
-                    /// <summary>
-                    /// 超额融券负债
-                    /// </summary>
-                    creditAcctFund.excessEnslDebitBalance = GetRSDouble(this.bizManager, "excessEnslDebitBalance", 0.0);
-
-                    /// <summary>
-                    /// 超额融券费用
-                    /// </summary>
-                    creditAcctFund.excessEnslDebitFareBalance = GetRSDouble(this.bizManager, "excessEnslDebitFareBalance", 0.0);
-
-                    /// <summary>
-                    /// 超额融券返利
-                    /// </summary>
-                    creditAcctFund.excessEnslRebate = GetRSDouble(this.bizManager, "excessEnslRebate", 0.0);
-
-                    /// <summary>
-                    /// 年化质押利率
-                    /// </summary>
-                    creditAcctFund.annualizedPledgeRate = GetRSDouble(this.bizManager, "annualizedPledgeRate", 0.0);
-
-                    // A fresh object per row replaces the one made at setup, so each callback sees
-                    // its own row.
-                    retVal.retVal = creditAcctFund;
-
-                    try
-                    {
-                        pAnsCB(retVal);
-                    }
-                    catch (Exception ex)
-                    {
-                        CATSBizManager.CATSBiz_logerror(ex.ToString());
-                    }
-                }
-            }, IntPtr.Zero);
+            // The answer is read by QueryCreditAssetHandler into the CATSBizCreditAcctFund fields.
+            CATSAPI_Trade.CATSAPI_Execute_QueryCreditAsset(this.bizManager.GetHandle(), new QueryCreditAssetHandler { kind = this, rspRetVal = retVal, rspCB = pAnsCB }.OnAnswer, IntPtr.Zero);
         }
     }
 }

@@ -11,7 +11,6 @@ namespace CATSBizManager_CSharp
 
         CCATSFutureStockBasisesHolder _FutureStockBasisesHolder = null;
 
-        CCATSRiskControlEventHolder _RiskControlEventHolder = null;
 
 
         Object _ClientNotifyMutex = new Object();
@@ -38,9 +37,6 @@ namespace CATSBizManager_CSharp
         Dictionary<string, CCATSPMSPositionPnlUpdateHolder> _PMSPositionPnlUpdateHolderMap = new Dictionary<string, CCATSPMSPositionPnlUpdateHolder>();
         Dictionary<string, PMSPortfolioPnl> _PMSPositionPnlMap = new Dictionary<string, PMSPortfolioPnl>();
 
-        Dictionary<string, ReviewInstruction> _ReviewInstructions = new Dictionary<string, ReviewInstruction>();
-        object _ReviewInstructionMutex = new object();
-        Dictionary<string, CCATSReviewInstructionHolder> _ReviewInstructionHolderMap = new Dictionary<string, CCATSReviewInstructionHolder>();
 
         /// <summary>
         /// The system notify holder and the basis holder are created here with the manager. The

@@ -1,10 +1,10 @@
 using CATSAPI_CSharp;
-using CATSBizManager_CSharp.protocol;
+using protocol;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace CATSBizManager_CSharp
 {

@@ -57,6 +57,18 @@ namespace CATSBizManager_CSharp
         public double dblSecurityAcctEquity;//证券账户净值
         public double dblFutureAcctEquity;//期货账户净值
         public int iProductShare;//产品簇份数
+        public string sProductGroup;
+        public string sStatus;
+        public string sCurrentPeriodSerial;
+        public string sEarningSettleDay;
+        public string sRedeemSettleDay;
+        public string sNextOpenTime;
+        public string sNextCloseTime;
+        public string sYieldCompoundStatus;
+        public string sInvestObject;
+        public string sInvestStrategy;
+        public string sScene;
+        public string sIsRestrictProvince;
         /// <summary>
         /// Every placeholder index 0 to 46 must match the position of its argument. A new field
         /// needs both a placeholder and an argument in the same place, or the labels drift or
@@ -148,6 +160,8 @@ namespace CATSBizManager_CSharp
         public double dblPNetWorthYes;
         public string sIndexCode;
         public string sNetWorthDate;
+        public string sMasterPSymbol;
+        public string sSlaveType;
         public override string ToString()
         {
             // sNetWorthDate is left out of this text.

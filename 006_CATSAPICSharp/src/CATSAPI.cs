@@ -54,6 +54,9 @@ namespace CATSAPI_CSharp
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_SetParam", CharSet = CharSet.Ansi)]
         private static extern int CATSAPI_SetParam_Internal(IntPtr hHandle, string name, byte[] szValue);
 
+        [DllImport("catsapi.dll", EntryPoint = "CATSAPI_SetStrField", CharSet = CharSet.Ansi)]
+        private static extern int CATSAPI_SetStrField_Internal(IntPtr hHandle, string name, byte[] szValue);
+
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_SetGroupParam", CharSet = CharSet.Ansi)]
         private static extern int CATSAPI_SetGroupParam_Internal(IntPtr hHandle, byte[] szValue);
 
@@ -82,16 +85,16 @@ namespace CATSAPI_CSharp
         private static extern IntPtr CATSAPI_GetCStrFieldPtr2(IntPtr hHandle, string name, out Int64 nLen);
 
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_GetIntField")]
-        public static extern int CATSAPI_GetIntField(IntPtr hHandle, string name, out int nValue);
+        public static extern int CATSAPI_GetIntField(IntPtr hHandle, string name, ref int nValue);
 
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_GetInt64Field")]
-        public static extern int CATSAPI_GetInt64Field(IntPtr hHandle, string name, out Int64 nValue);
+        public static extern int CATSAPI_GetInt64Field(IntPtr hHandle, string name, ref Int64 nValue);
 
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_GetLongField")]
         public static extern int CATSAPI_GetLongField(IntPtr hHandle, string name, out Int64 lValue);
 
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_GetFloatField")]
-        public static extern int CATSAPI_GetFloatField(IntPtr hHandle, string name, out double dValue);
+        public static extern int CATSAPI_GetFloatField(IntPtr hHandle, string name, ref double dValue);
 
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_GetBuffer")]
         public static extern IntPtr CATSAPI_GetBuffer(IntPtr hHandle, ref int pBufLen);
@@ -326,6 +329,30 @@ namespace CATSAPI_CSharp
         }
 
         /// <summary>
+        /// Sets a string field of the request on the handle. The encoding and null handling match
+        /// CATSAPI_SetParam.
+        /// </summary>
+        public static int CATSAPI_SetStrField(IntPtr hHandle, string name, string szValue)
+        {
+            byte[] valueBytes;
+            Encoding encoding = IsUTF8Encoding ? Encoding.UTF8 : GB2312Encoding;
+
+            if (szValue == null)
+            {
+                valueBytes = new byte[1];
+            }
+            else
+            {
+                int byteCount = encoding.GetByteCount(szValue);
+                valueBytes = new byte[byteCount + 1];
+                encoding.GetBytes(szValue, 0, szValue.Length, valueBytes, 0);
+                valueBytes[byteCount] = 0;
+            }
+
+            return CATSAPI_SetStrField_Internal(hHandle, name, valueBytes);
+        }
+
+        /// <summary>
         /// The encoding and null handling match CATSAPI_SetParam.
         /// </summary>
         public static int CATSAPI_SetGroupParam(IntPtr hHandle, string szValue)
@@ -409,7 +436,7 @@ namespace CATSAPI_CSharp
         /// <summary>
         /// This always decodes as GB2312, whatever IsUTF8Encoding says. It always returns 0.
         /// </summary>
-        public static int CATSAPI_GetCStrFieldGBK(IntPtr hHandle, string name, out string value)
+        public static int CATSAPI_GetCStrFieldGBK(IntPtr hHandle, string name, ref string value)
         {
             long iLen = 0;
             IntPtr pStr = CATSAPI_GetCStrFieldPtr2(hHandle, name, out iLen);
@@ -429,7 +456,7 @@ namespace CATSAPI_CSharp
         /// <summary>
         /// This always decodes as UTF-8, whatever IsUTF8Encoding says. It always returns 0.
         /// </summary>
-        public static int CATSAPI_GetCStrFieldUTF8(IntPtr hHandle, string name, out string value)
+        public static int CATSAPI_GetCStrFieldUTF8(IntPtr hHandle, string name, ref string value)
         {
             long iLen = 0;
             IntPtr pStr = CATSAPI_GetCStrFieldPtr2(hHandle, name, out iLen);

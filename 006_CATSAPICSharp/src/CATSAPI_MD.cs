@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace CATSAPI_CSharp
 {
     // 这里进行回调包装器操作
-    public class CATSAPI_MD : CATSAPIBase
+    public partial class CATSAPI_MD : CATSAPIBase
     {
         /*行情相关的有以下功能(相应请求见catsapi.h)：
         1. 实时行情推送      2. 五档快照推送      3. 批量行情推送     4. 1分钟K线推送 

@@ -1,5 +1,5 @@
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 namespace protocol
 {
 /// <summary>
@@ -17,7 +17,7 @@ public struct FB_Trade : IFlatbufferObject
   /// overload would read that length as the offset.
   /// </summary>
   public static FB_Trade GetRootAsFB_Trade(ByteBuffer _bb, FB_Trade obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public FB_Trade __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -66,9 +66,9 @@ public struct FB_Trade : IFlatbufferObject
       StringOffset orderNoOffset = default(StringOffset),
       StringOffset tradeNoOffset = default(StringOffset),
       StringOffset timeOffset = default(StringOffset)) {
-    // Eleven matches the field count; a different number would make EndObject write a wrong
+    // Eleven matches the field count; a different number would make EndTable write a wrong
     // vtable.
-    builder.StartObject(11);
+    builder.StartTable(11);
     // The 8-byte fields are added first so they pack without padding; the order here affects
     // layout only, not the field ids.
     FB_Trade.AddBalance(builder, balance);
@@ -85,7 +85,7 @@ public struct FB_Trade : IFlatbufferObject
     return FB_Trade.EndFB_Trade(builder);
   }
 
-  public static void StartFB_Trade(FlatBufferBuilder builder) { builder.StartObject(11); }
+  public static void StartFB_Trade(FlatBufferBuilder builder) { builder.StartTable(11); }
   /// <summary>
   /// A default StringOffset has value 0, which equals the default passed here, so the field is left
   /// out and reads back as null.
@@ -106,7 +106,7 @@ public struct FB_Trade : IFlatbufferObject
   public static void AddTradeNo(FlatBufferBuilder builder, StringOffset tradeNoOffset) { builder.AddOffset(9, tradeNoOffset.Value, 0); }
   public static void AddTime(FlatBufferBuilder builder, StringOffset timeOffset) { builder.AddOffset(10, timeOffset.Value, 0); }
   public static Offset<FB_Trade> EndFB_Trade(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<FB_Trade>(o);
   }
   public static void FinishFB_TradeBuffer(FlatBufferBuilder builder, Offset<FB_Trade> offset) { builder.Finish(offset.Value); }
@@ -127,7 +127,7 @@ public struct TdsFetchOrderRequest : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static TdsFetchOrderRequest GetRootAsTdsFetchOrderRequest(ByteBuffer _bb) { return GetRootAsTdsFetchOrderRequest(_bb, new TdsFetchOrderRequest()); }
   public static TdsFetchOrderRequest GetRootAsTdsFetchOrderRequest(ByteBuffer _bb, TdsFetchOrderRequest obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public TdsFetchOrderRequest __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string AcctType { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -151,7 +151,7 @@ public struct TdsFetchOrderRequest : IFlatbufferObject
       int pageSize = 0) {
     // The two ints go in before the string offsets; field ids stay as set in the Add* methods
     // whatever the call order.
-    builder.StartObject(5);
+    builder.StartTable(5);
     TdsFetchOrderRequest.AddPageSize(builder, pageSize);
     TdsFetchOrderRequest.AddPositionId(builder, positionId);
     TdsFetchOrderRequest.AddNode(builder, nodeOffset);
@@ -160,14 +160,14 @@ public struct TdsFetchOrderRequest : IFlatbufferObject
     return TdsFetchOrderRequest.EndTdsFetchOrderRequest(builder);
   }
 
-  public static void StartTdsFetchOrderRequest(FlatBufferBuilder builder) { builder.StartObject(5); }
+  public static void StartTdsFetchOrderRequest(FlatBufferBuilder builder) { builder.StartTable(5); }
   public static void AddAcctType(FlatBufferBuilder builder, StringOffset acctTypeOffset) { builder.AddOffset(0, acctTypeOffset.Value, 0); }
   public static void AddAcct(FlatBufferBuilder builder, StringOffset acctOffset) { builder.AddOffset(1, acctOffset.Value, 0); }
   public static void AddNode(FlatBufferBuilder builder, StringOffset nodeOffset) { builder.AddOffset(2, nodeOffset.Value, 0); }
   public static void AddPositionId(FlatBufferBuilder builder, int positionId) { builder.AddInt(3, positionId, 0); }
   public static void AddPageSize(FlatBufferBuilder builder, int pageSize) { builder.AddInt(4, pageSize, 0); }
   public static Offset<TdsFetchOrderRequest> EndTdsFetchOrderRequest(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<TdsFetchOrderRequest>(o);
   }
   public static void FinishTdsFetchOrderRequestBuffer(FlatBufferBuilder builder, Offset<TdsFetchOrderRequest> offset) { builder.Finish(offset.Value); }
@@ -180,7 +180,7 @@ public struct TdsFetchOrderResponse : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static TdsFetchOrderResponse GetRootAsTdsFetchOrderResponse(ByteBuffer _bb) { return GetRootAsTdsFetchOrderResponse(_bb, new TdsFetchOrderResponse()); }
   public static TdsFetchOrderResponse GetRootAsTdsFetchOrderResponse(ByteBuffer _bb, TdsFetchOrderResponse obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public TdsFetchOrderResponse __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -200,13 +200,13 @@ public struct TdsFetchOrderResponse : IFlatbufferObject
   public static Offset<TdsFetchOrderResponse> CreateTdsFetchOrderResponse(FlatBufferBuilder builder,
       int nextPositionId = 0,
       VectorOffset orderOffset = default(VectorOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     TdsFetchOrderResponse.AddOrder(builder, orderOffset);
     TdsFetchOrderResponse.AddNextPositionId(builder, nextPositionId);
     return TdsFetchOrderResponse.EndTdsFetchOrderResponse(builder);
   }
 
-  public static void StartTdsFetchOrderResponse(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartTdsFetchOrderResponse(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddNextPositionId(FlatBufferBuilder builder, int nextPositionId) { builder.AddInt(0, nextPositionId, 0); }
   public static void AddOrder(FlatBufferBuilder builder, VectorOffset orderOffset) { builder.AddOffset(1, orderOffset.Value, 0); }
   /// <summary>
@@ -220,7 +220,7 @@ public struct TdsFetchOrderResponse : IFlatbufferObject
   /// </summary>
   public static void StartOrderVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<TdsFetchOrderResponse> EndTdsFetchOrderResponse(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<TdsFetchOrderResponse>(o);
   }
   public static void FinishTdsFetchOrderResponseBuffer(FlatBufferBuilder builder, Offset<TdsFetchOrderResponse> offset) { builder.Finish(offset.Value); }
@@ -237,7 +237,7 @@ public struct TdsFetchTradeRequest : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static TdsFetchTradeRequest GetRootAsTdsFetchTradeRequest(ByteBuffer _bb) { return GetRootAsTdsFetchTradeRequest(_bb, new TdsFetchTradeRequest()); }
   public static TdsFetchTradeRequest GetRootAsTdsFetchTradeRequest(ByteBuffer _bb, TdsFetchTradeRequest obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public TdsFetchTradeRequest __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string AcctType { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -255,7 +255,7 @@ public struct TdsFetchTradeRequest : IFlatbufferObject
       StringOffset nodeOffset = default(StringOffset),
       int positionId = 0,
       int pageSize = 0) {
-    builder.StartObject(5);
+    builder.StartTable(5);
     TdsFetchTradeRequest.AddPageSize(builder, pageSize);
     TdsFetchTradeRequest.AddPositionId(builder, positionId);
     TdsFetchTradeRequest.AddNode(builder, nodeOffset);
@@ -264,14 +264,14 @@ public struct TdsFetchTradeRequest : IFlatbufferObject
     return TdsFetchTradeRequest.EndTdsFetchTradeRequest(builder);
   }
 
-  public static void StartTdsFetchTradeRequest(FlatBufferBuilder builder) { builder.StartObject(5); }
+  public static void StartTdsFetchTradeRequest(FlatBufferBuilder builder) { builder.StartTable(5); }
   public static void AddAcctType(FlatBufferBuilder builder, StringOffset acctTypeOffset) { builder.AddOffset(0, acctTypeOffset.Value, 0); }
   public static void AddAcct(FlatBufferBuilder builder, StringOffset acctOffset) { builder.AddOffset(1, acctOffset.Value, 0); }
   public static void AddNode(FlatBufferBuilder builder, StringOffset nodeOffset) { builder.AddOffset(2, nodeOffset.Value, 0); }
   public static void AddPositionId(FlatBufferBuilder builder, int positionId) { builder.AddInt(3, positionId, 0); }
   public static void AddPageSize(FlatBufferBuilder builder, int pageSize) { builder.AddInt(4, pageSize, 0); }
   public static Offset<TdsFetchTradeRequest> EndTdsFetchTradeRequest(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<TdsFetchTradeRequest>(o);
   }
   public static void FinishTdsFetchTradeRequestBuffer(FlatBufferBuilder builder, Offset<TdsFetchTradeRequest> offset) { builder.Finish(offset.Value); }
@@ -287,7 +287,7 @@ public struct TdsFetchTradeResponse : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static TdsFetchTradeResponse GetRootAsTdsFetchTradeResponse(ByteBuffer _bb) { return GetRootAsTdsFetchTradeResponse(_bb, new TdsFetchTradeResponse()); }
   public static TdsFetchTradeResponse GetRootAsTdsFetchTradeResponse(ByteBuffer _bb, TdsFetchTradeResponse obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public TdsFetchTradeResponse __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public int NextPositionId { get { int o = __p.__offset(4); return o != 0 ? __p.bb.GetInt(o + __p.bb_pos) : (int)0; } }
@@ -301,13 +301,13 @@ public struct TdsFetchTradeResponse : IFlatbufferObject
   public static Offset<TdsFetchTradeResponse> CreateTdsFetchTradeResponse(FlatBufferBuilder builder,
       int nextPositionId = 0,
       VectorOffset tradeOffset = default(VectorOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     TdsFetchTradeResponse.AddTrade(builder, tradeOffset);
     TdsFetchTradeResponse.AddNextPositionId(builder, nextPositionId);
     return TdsFetchTradeResponse.EndTdsFetchTradeResponse(builder);
   }
 
-  public static void StartTdsFetchTradeResponse(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartTdsFetchTradeResponse(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddNextPositionId(FlatBufferBuilder builder, int nextPositionId) { builder.AddInt(0, nextPositionId, 0); }
   public static void AddTrade(FlatBufferBuilder builder, VectorOffset tradeOffset) { builder.AddOffset(1, tradeOffset.Value, 0); }
   /// <summary>
@@ -316,7 +316,7 @@ public struct TdsFetchTradeResponse : IFlatbufferObject
   public static VectorOffset CreateTradeVector(FlatBufferBuilder builder, Offset<FB_Trade>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartTradeVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<TdsFetchTradeResponse> EndTdsFetchTradeResponse(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<TdsFetchTradeResponse>(o);
   }
   public static void FinishTdsFetchTradeResponseBuffer(FlatBufferBuilder builder, Offset<TdsFetchTradeResponse> offset) { builder.Finish(offset.Value); }

@@ -7,7 +7,7 @@ namespace protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct FB_GoldETFDIOPVResult : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct FB_GoldETFDIOPVResult : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static FB_GoldETFDIOPVResult GetRootAsFB_GoldETFDIOPVResult(ByteBuffer _bb) { return GetRootAsFB_GoldETFDIOPVResult(_bb, new FB_GoldETFDIOPVResult()); }
   public static FB_GoldETFDIOPVResult GetRootAsFB_GoldETFDIOPVResult(ByteBuffer _bb, FB_GoldETFDIOPVResult obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public FB_GoldETFDIOPVResult __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string EtfSymbol { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -62,7 +62,7 @@ public struct FB_GoldETFDIOPVResult : IFlatbufferObject
       double redeemDiscountPremiumOfAuTd = 0.0,
       double discountPremiumAdjust = 0.0,
       StringOffset timeOffset = default(StringOffset)) {
-    builder.StartObject(16);
+    builder.StartTable(16);
     FB_GoldETFDIOPVResult.AddDiscountPremiumAdjust(builder, discountPremiumAdjust);
     FB_GoldETFDIOPVResult.AddRedeemDiscountPremiumOfAuTd(builder, redeemDiscountPremiumOfAuTd);
     FB_GoldETFDIOPVResult.AddBid1DIOPVAuTd(builder, bid1DIOPVAuTd);
@@ -82,7 +82,7 @@ public struct FB_GoldETFDIOPVResult : IFlatbufferObject
     return FB_GoldETFDIOPVResult.EndFB_GoldETFDIOPVResult(builder);
   }
 
-  public static void StartFB_GoldETFDIOPVResult(FlatBufferBuilder builder) { builder.StartObject(16); }
+  public static void StartFB_GoldETFDIOPVResult(FlatBufferBuilder builder) { builder.StartTable(16); }
   public static void AddEtfSymbol(FlatBufferBuilder builder, StringOffset etfSymbolOffset) { builder.AddOffset(0, etfSymbolOffset.Value, 0); }
   public static void AddIOPVFromExchange(FlatBufferBuilder builder, double IOPVFromExchange) { builder.AddDouble(1, IOPVFromExchange, 0.0); }
   public static void AddDIOPV(FlatBufferBuilder builder, double dIOPV) { builder.AddDouble(2, dIOPV, 0.0); }
@@ -100,7 +100,7 @@ public struct FB_GoldETFDIOPVResult : IFlatbufferObject
   public static void AddDiscountPremiumAdjust(FlatBufferBuilder builder, double discountPremiumAdjust) { builder.AddDouble(14, discountPremiumAdjust, 0.0); }
   public static void AddTime(FlatBufferBuilder builder, StringOffset timeOffset) { builder.AddOffset(15, timeOffset.Value, 0); }
   public static Offset<protocol.FB_GoldETFDIOPVResult> EndFB_GoldETFDIOPVResult(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<protocol.FB_GoldETFDIOPVResult>(o);
   }
   public static void FinishFB_GoldETFDIOPVResultBuffer(FlatBufferBuilder builder, Offset<protocol.FB_GoldETFDIOPVResult> offset) { builder.Finish(offset.Value); }

@@ -1,0 +1,81 @@
+namespace CATSAPI_CSharp
+{
+    public partial class CATSAPI_MD : CATSAPIBase
+    {
+        // Field names of the requests and results: FIELD_<call>_<field> is the name the native
+        // library takes in CATSAPI_SetParam and gives back in CATSAPI_Get*Field.
+        public const string FIELD_AcctTypeToCommodityParam_acctType = "acctType";
+        public const string FIELD_AcctTypeToCommodityParam_commoditySubType = "commoditySubType";
+        public const string FIELD_AcctTypeToCommodityParam_commodityType = "commodityType";
+        public const string FIELD_AcctTypeToCommodityParam_exchange = "exchange";
+        public const string FIELD_Commodity_callOrPut = "callOrPut";
+        public const string FIELD_Commodity_circulationVol = "circulationVol";
+        public const string FIELD_Commodity_commodityCode = "commodityCode";
+        public const string FIELD_Commodity_commodityName = "commodityName";
+        public const string FIELD_Commodity_commoditySpell = "commoditySpell";
+        public const string FIELD_Commodity_commoditySubType = "commoditySubType";
+        public const string FIELD_Commodity_commodityType = "commodityType";
+        public const string FIELD_Commodity_contractID = "contractID";
+        public const string FIELD_Commodity_currency = "currency";
+        public const string FIELD_Commodity_downPrice = "downPrice";
+        public const string FIELD_Commodity_endDate = "endDate";
+        public const string FIELD_Commodity_exchange = "exchange";
+        public const string FIELD_Commodity_ext = "ext";
+        public const string FIELD_Commodity_flag = "flag";
+        public const string FIELD_Commodity_lotSize = "lotSize";
+        public const string FIELD_Commodity_multiplier = "multiplier";
+        public const string FIELD_Commodity_pre = "pre";
+        public const string FIELD_Commodity_startDate = "startDate";
+        public const string FIELD_Commodity_status = "status";
+        public const string FIELD_Commodity_strikePrice = "strikePrice";
+        public const string FIELD_Commodity_tickSize = "tickSize";
+        public const string FIELD_Commodity_totalVol = "totalVol";
+        public const string FIELD_Commodity_underlying = "underlying";
+        public const string FIELD_Commodity_upPrice = "upPrice";
+        public const string FIELD_CommodityType_commoditySubType = "commoditySubType";
+        public const string FIELD_CommodityType_commoditySubTypeName = "commoditySubTypeName";
+        public const string FIELD_CommodityType_commodityType = "commodityType";
+        public const string FIELD_CommodityType_commodityTypeName = "commodityTypeName";
+        public const string FIELD_CommodityType_exchange = "exchange";
+        public const string FIELD_CommodityType_timeArea = "timeArea";
+        public const string FIELD_GetAShareCalendar_dateBegin = "dateBegin";
+        public const string FIELD_GetAShareCalendar_dateEnd = "dateEnd";
+        public const string FIELD_GetAShareCalendar_day = "day";
+        public const string FIELD_GetBKComps_bkId = "bkId";
+        public const string FIELD_GetBKComps_date = "date";
+        public const string FIELD_GetBKList_rootBKId = "rootBKId";
+        public const string FIELD_GetCommodityInfo_getCommodityType = "getCommodityType";
+        public const string FIELD_GetCommodityInfo_isFromLocal = "isFromLocal";
+        public const string FIELD_GetCommodityListParam_getCommodityListParam = "getCommodityListParam";
+        public const string FIELD_GetDayDerivedIndex_dateBegin = "dateBegin";
+        public const string FIELD_GetDayDerivedIndex_dateEnd = "dateEnd";
+        public const string FIELD_GetDayDerivedIndex_symbol = "symbol";
+        public const string FIELD_GetIntradayCandles_symbol = "symbol";
+        public const string FIELD_GetMDAccerRankingList_count = "count";
+        public const string FIELD_GetMDRankingList_count = "count";
+        public const string FIELD_GetPasswordList_listStr = "listStr";
+        public const string FIELD_GetQueryFDData_cols = "cols";
+        public const string FIELD_GetQueryFDData_errCode = "errCode";
+        public const string FIELD_GetQueryFDData_errMsg = "errMsg";
+        public const string FIELD_GetQueryFDData_rows = "rows";
+        public const string FIELD_GetTradingSessions_exchange = "exchange";
+        public const string FIELD_GetTradingSessions_product = "product";
+        public const string FIELD_GetTradingSessions_time = "time";
+        public const string FIELD_MarketDataSnapshot_lastPrice = "lastPrice";
+        public const string FIELD_MarketDataSnapshot_symbol = "symbol";
+        public const string FIELD_MarketDataSnapshot_time = "time";
+        public const string FIELD_MarketDataSnapshot_turnover = "turnover";
+        public const string FIELD_MarketDataSnapshot_volume = "volume";
+        public const string FIELD_QueryCandles_dateBegin = "dateBegin";
+        public const string FIELD_QueryCandles_dateEnd = "dateEnd";
+        public const string FIELD_QueryCandles_periods = "periods";
+        public const string FIELD_QueryCandles_periodType = "periodType";
+        public const string FIELD_QueryCandles_symbol = "symbol";
+        public const string FIELD_QueryCandles_timeBegin = "timeBegin";
+        public const string FIELD_QueryCandles_timeEnd = "timeEnd";
+        public const string FIELD_QueryFDData_sqlBase = "sqlBase";
+        public const string FIELD_QueryRangeMinBar_beginDate = "beginDate";
+        public const string FIELD_QueryRangeMinBar_endDate = "endDate";
+        public const string FIELD_QueryRangeMinBar_symbol = "symbol";
+    }
+}
