@@ -1,8 +1,4 @@
 using CATSBizManager_CSharp;
-using Common_CSharp.CATSAdvanceInputParam;
-using Common_CSharp.CATSAdvanceInputParam.Enum;
-using Common_CSharp.CATSAdvanceInputParam.Strategy;
-using Common_CSharp.ContractReform;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,5 @@
 using CATSBizManager_CSharp;
 using CATSBizManager_CSharp.Messages;
-using CATSMessages;
-using CATSMessages.Acct;
-using CATSMessages.Comm;
-using CATSMessages.Security;
 using CATSUpdateDll;
 using LiveCharts;
 using Microsoft.Win32;
@@ -28,8 +24,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using WCATSClientCSharp.ViewModel.CATS.Risk;
-using WCATSClientCSharp.ViewModel.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;

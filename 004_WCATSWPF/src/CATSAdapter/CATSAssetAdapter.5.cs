@@ -8,7 +8,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.Service;
 using WCATSWPF.ViewModel.Mine;
 using CATSBizManager_CSharp;
-using BizLogicModel;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -1,8 +1,4 @@
-using CATS;
 using CATSBizManager_CSharp;
-using Common;
-using DataModel;
-using Google.FlatBuffers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

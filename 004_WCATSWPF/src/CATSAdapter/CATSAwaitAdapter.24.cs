@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using WCATSThemes.Converter;
 using CATSBizManager_CSharp;
-using CATSHelper;
 using FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

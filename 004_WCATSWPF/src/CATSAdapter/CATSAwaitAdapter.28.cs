@@ -17,10 +17,7 @@ using WCATSWPF.ViewModel.SecuritiesLending;
 using WCATSWPF.ViewModel.Stock;
 using WCATSWPF.ViewModel.SystemManager;
 using WCATSWPF.ViewModel.TradeMonitor;
-using ZQDataSet;
-using zqdbentry;
 using static WCATSWPF.ViewModel.OTC.OTCApplyDetailViewModel;
-using Piplines;
 using static WCATSWPF.ViewModel.OTCSwap.PositionDetailViewModel;
 namespace WCATSWPF.CATSAdapter
 {

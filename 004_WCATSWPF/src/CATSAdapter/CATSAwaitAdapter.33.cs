@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using flatbuffers.CommEnum;
 using zentevia;
 using FlatBuffers;
 using Newtonsoft.Json;

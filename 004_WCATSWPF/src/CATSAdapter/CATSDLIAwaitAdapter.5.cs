@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using wellavex;
 using FlatBuffers;
-using MarketManagement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.FinancingMargin;
 using static CATSBizManager_CSharp.CATSMng.CATSLogMng;
-using static DataServiceItem;
 using static wellavex;
 
 using WCATSWPF.ViewModel.Strategy.PortfolioService;

@@ -1,4 +1,3 @@
-using CxDataItemTemplateClass;
 using System.Runtime.ConstrainedExecution;
 
 namespace WCATSWPF.Common;

@@ -1,4 +1,3 @@
-using static CATSMainAPIDllNs.Order;
 using System;
 using System.Diagnostics;
 

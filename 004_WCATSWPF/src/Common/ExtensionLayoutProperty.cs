@@ -1,5 +1,4 @@
 using System.Windows;
-using CATSDataStructure;
 using WCATSCS.CATSControlFile;
 
 namespace WCATSWPF.Common

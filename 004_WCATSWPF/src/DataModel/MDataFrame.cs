@@ -1,5 +1,4 @@
 using System;
-using PaaSLib.StrategyJson.Market.Infos;
 
 namespace WCATSWPF.DataModel;
 

@@ -1,26 +1,11 @@
 #pragma warning disable CS1134
 
-using CATS.LogManager;
-using CATSAdapter;
 using CATSBizManager_CSharp;
 using CefSharp;
 using DynamicData;
 using FlatBuffers;
-using IntegratedAlgoBacktest.Infos;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PaaS;
-using PaaSLib.ApiService;
-using PaaSLib.BackTestJson2_25_4.Apis;
-using PaaSLib.ClientAlgo;
-using PaaSLib.ClientAlgo.Apis;
-using PaaSLib.ClientAlgo.Infos;
-using PaaSLib.StrategyJson;
-using PaaSLib.StrategyJson.BackTest;
-using PaaSLib.StrategyJson.Market.Infos;
-using PaaSLib.StrategyJson.Trade.Infos;
-using PaaSLib.Util;
-using PaaSLib.WebsocketAdapter.SocketClient;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -55,7 +40,6 @@ using WCATSWPF.ViewModel.iNews;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using WCATSWPF.Views;
-using WebSocketAdapter.Protocol;
 using ZeroMQ;
 using static WCATSWPF.ViewModelBase;
 #pragma warning disable CS0612

@@ -6,7 +6,6 @@ using System.Reactive.Disposables;
 using System.Timers;
 using System.Windows;
 using CATSBizManager_CSharp;
-using socket_demand_mq;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.StaticDATA;

@@ -18,7 +18,6 @@ using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.Strategy;
 using System.Collections.Concurrent;
-using ThemesWin;
 using System.Collections.Generic;
 
 namespace WCATSWPF.DataService

@@ -9,7 +9,6 @@ using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using CATSConst;
 using CATSBizManager_CSharp;
 
 namespace WCATSWPF.Utils

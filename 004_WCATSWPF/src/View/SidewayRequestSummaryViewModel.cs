@@ -1,4 +1,3 @@
-using PaaSLib.Plot.LineChart;
 using protocol;
 using System;
 using System.Collections.Generic;

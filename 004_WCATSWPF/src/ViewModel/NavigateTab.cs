@@ -1,6 +1,4 @@
 using DynamicData;
-using WCATS.Common.QueryStock;
-using WCATS.Model;
 using WCATSWPF.Common;
 using WCATSWPF.ConfigurationFunction.RouteConfig;
 using WCATSWPF.OrderManage;

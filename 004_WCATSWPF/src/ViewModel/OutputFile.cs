@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using WCATS.Const;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.Resource;

@@ -3,8 +3,6 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using WCATS.Common;
-using WCATS.Const;
 using WCATSWPF.ClientOffer;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;

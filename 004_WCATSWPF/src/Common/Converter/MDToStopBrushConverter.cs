@@ -1,4 +1,3 @@
-using CATS.UIObject;
 using System;
 using System.Globalization;
 using System.Windows.Data;

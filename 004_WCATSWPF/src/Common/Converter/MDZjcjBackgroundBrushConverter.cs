@@ -1,6 +1,3 @@
-using CATS.Common.Channel.MarketApi.ChannelModel;
-using CATS.MDBack.API.DTO;
-using CATS.UIObject;
 using System;
 using System.Globalization;
 using System.Linq;

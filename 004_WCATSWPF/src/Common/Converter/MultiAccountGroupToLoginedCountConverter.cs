@@ -1,5 +1,3 @@
-using CATS.Common;
-using CATS.Common.Class;
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;

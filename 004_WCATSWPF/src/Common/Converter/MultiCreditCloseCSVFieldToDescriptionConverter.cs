@@ -1,6 +1,3 @@
-using CATS.Common;
-using CATS.ConvertUtility;
-using CATS.UIObject;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,3 @@
-using CATS.Common;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Windows.Data;
 using Res = System.ResourcesHelper;
 using WCATSWPF.Helper;
-using AT_Package_WCF_CATSBizManage_CSharp.CATSGTStrategy;
-using WCF_CATSBizManage_CSharp;
 
 namespace WCATSWPF.Common.Converter
 {

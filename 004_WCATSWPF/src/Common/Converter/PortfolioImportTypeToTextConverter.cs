@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using Res = System.ResourcesHelper;
-using AT_Package_WCF_CATSBizManage_CSharp.CATSGTStrategy;
 using WCATSWPF.ViewModel.Strategy;
 
 namespace WCATSWPF.Common.Converter

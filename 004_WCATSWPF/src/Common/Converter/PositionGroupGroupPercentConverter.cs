@@ -1,12 +1,9 @@
-using AT_Package_WCF_CATSBizManage_CSharp.CATSGTStrategy;
-using SentinelRisk.DataBase;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
 using WCATSWPF.Language;
 using WCATSWPF.ViewModel.Mine;
-using WCF_CATSBizManage_CSharp;
 
 namespace WCATSWPF.Common.Converter
 {

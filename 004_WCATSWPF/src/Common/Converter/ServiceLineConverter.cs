@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Data;
-using AT_Package_WCF_CATSBizManage_CSharp.CATSGTStrategy;
 using Res = System.ResourcesHelper;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.OrderHistoryByFilter;

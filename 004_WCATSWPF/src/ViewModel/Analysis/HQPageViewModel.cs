@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using System.Linq;
 
-using W.Mvvm;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using System;
-using W.Mvvm;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

@@ -1,5 +1,4 @@
 using System;
-using W.Mvvm;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using Common;
 using WCATSWPF.Const;
 using System.IO;
 

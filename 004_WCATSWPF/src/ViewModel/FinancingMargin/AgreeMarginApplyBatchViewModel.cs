@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
-using PaaSLib.Model;
 using System;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Setting;

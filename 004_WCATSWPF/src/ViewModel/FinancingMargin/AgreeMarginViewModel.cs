@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using MessageBoxUtils;
-using CATSBusinessStruct;
 using System.ComponentModel.Design;
 using WCATSWPF.ViewModel.Trade;
 namespace WCATSWPF.ViewModel.FinancingMargin

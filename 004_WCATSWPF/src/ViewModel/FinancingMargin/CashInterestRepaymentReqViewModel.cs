@@ -5,14 +5,12 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using CATSCommon;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using MessageBoxUtils;
-using LocalDebug;
 using Unity;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 

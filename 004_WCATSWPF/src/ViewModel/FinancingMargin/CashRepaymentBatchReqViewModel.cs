@@ -1,4 +1,3 @@
-using CATSNativeWrapper;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;

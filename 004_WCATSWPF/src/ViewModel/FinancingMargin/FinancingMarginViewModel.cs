@@ -1,4 +1,3 @@
-using CATS.Res.WCATSWPFRes;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

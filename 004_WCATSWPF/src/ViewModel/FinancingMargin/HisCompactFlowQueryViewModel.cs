@@ -1,4 +1,3 @@
-using CATS.CATSDatabase;
 using MessageBoxUtils;
 using System;
 using System.Windows.Input;

@@ -1,5 +1,3 @@
-using CATS.Margin;
-using CATS.Margin.Enums;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

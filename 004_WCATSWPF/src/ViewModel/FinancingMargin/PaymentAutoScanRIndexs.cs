@@ -7,9 +7,7 @@ using WCATSWPF.Const;
 using WCATSWPF.ViewModel.AutoScan;
 using WCATSWPF.ViewModel.Trade;
 using MessageBoxUtils;
-using CommonDataSection;
 using WCATSWPF.ViewModel.StockMarket;
-using CATSDataCache.DataView;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using WCATSWPF.Common.Trans;
 using WCATSWPF.CATSAdapter;
-using CATS.Common.Trans;
 using System.Collections.Concurrent;
 using WCATSWPF.ViewModel.Trade;
 using DordeRo;
 
-using CATS.Common.Trans.Struct;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

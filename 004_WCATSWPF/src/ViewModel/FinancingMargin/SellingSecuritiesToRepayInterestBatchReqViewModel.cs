@@ -1,4 +1,3 @@
-using CashRepaymentBizManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

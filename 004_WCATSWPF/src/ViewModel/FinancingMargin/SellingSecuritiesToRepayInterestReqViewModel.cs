@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using CATSUpdateDll;
 using MessageBoxUtils;
-using StockPool;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using CATSAdapter;
 using MessageBoxUtils;
 using System.Collections;
 using System.ComponentModel;
@@ -22,7 +21,6 @@ using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.UI;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using CATSCommon;
 namespace WCATSWPF.ViewModel.FinancingMargin
 {
     public class SellingSecuritiesToRepayInterestViewModel : BaseViewModel

@@ -1,4 +1,3 @@
-using CATSAdapter;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;

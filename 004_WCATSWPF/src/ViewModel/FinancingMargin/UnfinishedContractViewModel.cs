@@ -1,8 +1,4 @@
-using CATSProtobuf;
 using MessageBoxUtils;
-using ModControlsLibrary;
-using ProtoMessage;
-using ProtoMessageHelp;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Data;
 using CATSBizManager_CSharp;
-using WCATSDataOutput;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;

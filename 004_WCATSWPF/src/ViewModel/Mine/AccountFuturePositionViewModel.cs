@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using WCATSWPF.Common;
-using WCATSDataOutput;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 

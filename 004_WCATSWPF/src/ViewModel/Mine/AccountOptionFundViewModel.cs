@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
-using WCATSDataOutput;
 
 namespace WCATSWPF.ViewModel.Mine
 {

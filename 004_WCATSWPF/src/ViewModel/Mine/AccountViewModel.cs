@@ -8,7 +8,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WindowsHelper;
 using ResourcesHelper = WCATSThemes.WCATSLocalizeManager.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Mine

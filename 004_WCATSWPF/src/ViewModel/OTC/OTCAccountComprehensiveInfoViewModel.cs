@@ -1,8 +1,6 @@
 using System.Reactive.Linq;
 using WCATSWPF.Helper;
-using PaaSLib.Threading.Tasks;
 using WCATSWPF.ViewModel.Trade;
-using PaaSLib.UI.Threading.Tasks;
 using WCATSWPF.DataModel;
 using System.Reactive;
 using PaaSLib;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using Extension;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Const;
 using System.ComponentModel;
@@ -13,9 +12,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Biz;
 using WCATSWPF.Helper;
 using PaaSLib;
-using PaaSLib.Threading.Tasks;
-using PaaSLib.UI.Threading.Tasks;
-using PaaSLib.Extension;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.ViewModel.Base;

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSPanelControls;
 using WCATSWPF.Const;
 using MessageBoxUtils;
 using System;

@@ -1,7 +1,5 @@
-using Const;
 using Newtonsoft.Json;
 using System.Web;
-using OTServer.Gateway;
 using WCATSWPF.ViewModel;
 using CATSBizManager_CSharp;
 

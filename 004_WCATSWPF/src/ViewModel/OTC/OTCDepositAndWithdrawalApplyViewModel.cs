@@ -1,5 +1,3 @@
-using CATSKernal.SocketNetwork;
-using CATSPB;
 using System;
 using System.Windows;
 using WCATSWPF.Communication;

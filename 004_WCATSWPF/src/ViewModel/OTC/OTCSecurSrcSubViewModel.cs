@@ -1,7 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCommonVMLib;
-using CATSUtils.Common;
-using CATSUtils.Extensions;
 using DynamicData;
 using FlatBuffers;
 using System;
@@ -13,7 +10,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using Utils_MessageBoxA;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.CATSForms;
 using WCATSWPF.Const;

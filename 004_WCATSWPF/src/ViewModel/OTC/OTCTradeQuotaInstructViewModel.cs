@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using WCATSCS.Utils.CSVFile;
-using WCATSDAL_CSharp;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
@@ -13,8 +12,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using MessageBoxUtils;
-using CATSDictionaryCacheWrapper.CATSDictionaryCache.Account;
-using openC3.Autogen;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Controls;

@@ -50,7 +50,6 @@ using WCATSWPF.WUserInterface.Pages.PgTradeCenter.WUCContrbinationOrder;
 using WCATSWPF.WUserInterface.Pages.PgTradeCenter.WUCTradeOrderCancel;
 using WCATSWPF.WUserInterface.Pages.PgTradeCenter.WUCTradeOrderInquiry;
 using WCATSWPF.WUserInterface.Pages.PgTradeSearch.UCAcctFundTransactionDetail;
-using WFunction.CATS.WQueryFunction;
 
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

@@ -1,4 +1,3 @@
-using CATSNetwork;
 using System;
 using WCATSWPF.ViewModel.Trade;
 

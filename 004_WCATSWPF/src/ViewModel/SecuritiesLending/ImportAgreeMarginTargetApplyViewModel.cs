@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
-using CATSModel_CSharp;
 using DynamicData;
 using MessageBoxUtils;
 using WCATSCS.Utils.CSVFile;

@@ -1,4 +1,3 @@
-using GARROLOR.CATS.ViewModel.Strategy;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -12,8 +12,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using System.Windows.Input;
 using DordeRo;
-using ViewModel.AgreeMargin;
-using ViewModel.AgreeMargin.CustomerAndActivity;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy.PythonBackTest;
 

@@ -6,7 +6,6 @@ using WCATSCS.WCATStruct;
 using WCATSWPF.ViewModel;
 using WCATSWPF.Common;
 using System;
-using PaasLib.Support.BaseNotification;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO.Compression;

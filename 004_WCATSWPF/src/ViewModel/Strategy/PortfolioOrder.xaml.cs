@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSPluginCS;
-using CATSUpdateDllCS;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -8,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using WCATSPrompt.ViewModel;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;

@@ -1,8 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSDataManager;
-using Common_CSharp;
-using CommonDataManager;
-using IPOSBizManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;

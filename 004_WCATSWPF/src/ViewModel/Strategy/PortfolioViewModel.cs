@@ -1,5 +1,3 @@
-using CATSAdapterDll;
-using CATSDataStructure;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,3 @@
-using CATSAdapterDll;
-using CATSDataStructure;
 
 using System.Windows.Controls;
 using WCATSWPF.CATSAdapter;

@@ -1,5 +1,3 @@
-using LorneraLib.Helper;
-using CATS.BusinessLayer;
 using CATSUpdateDll;
 using MessageBoxUtils;
 using System;
@@ -21,7 +19,6 @@ using Newtonsoft.Json;
 using WCATSWPF.CSharpExtension;
 using System.Threading;
 using System.Threading.Tasks;
-using LorneraLib.Wpf;
 
 namespace WCATSWPF.ViewModel.Strategy
 {

@@ -1,4 +1,3 @@
-using CATSNativeHelper.Native.Alerts;
 using Microsoft.Xaml.Behaviors;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using WCATSPaaSLib.WindowsUI.Converter;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 
 namespace WCATSWPF.ViewModel.Strategy

@@ -33,7 +33,6 @@ using WCATSWPF.DAO.Strategy;
 using static System.Collections.Specialized.BitVector32;
 using WCATSWPF.ViewModel.Trade.TT;
 using WCATSWPF.ViewModel.Strategy.ToVolumeOrder;
-using Trading;
 using System.Collections.ObjectModel;
 using Microsoft.Win32;
 using System.Security.Cryptography;

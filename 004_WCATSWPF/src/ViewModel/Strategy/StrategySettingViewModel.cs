@@ -1,4 +1,3 @@
-using CATSUpdate;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

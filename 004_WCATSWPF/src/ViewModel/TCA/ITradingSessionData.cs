@@ -1,4 +1,3 @@
-using CommonLib;
 
 namespace WCATSWPF.ViewModel.TCA
 {

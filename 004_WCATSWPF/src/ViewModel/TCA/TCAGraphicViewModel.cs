@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSDataStruct;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;

@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using CATSBizManager_CSharp.Utility;
-using WCATSBasic;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel;
 

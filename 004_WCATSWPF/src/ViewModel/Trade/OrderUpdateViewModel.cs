@@ -1,4 +1,3 @@
-using CATS.PaaS;
 using DynamicData;
 using DynamicData.Binding;
 using FlatBuffers;

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using dbMsgMgr;
 using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

@@ -1,5 +1,3 @@
-using CATSTrader;
-using CATSUIManager_CSharp;
 using System;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

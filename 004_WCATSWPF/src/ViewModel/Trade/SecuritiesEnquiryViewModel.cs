@@ -17,7 +17,6 @@ using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Biz;
 
 using CATSBizManager_CSharp;
-using WindowsClient;
 using System.Reactive.Linq;
 using DynamicData.Binding;
 using static WCATSWPF.MessageBoxUtils;

@@ -13,7 +13,6 @@ using System.Text;
 using System.Runtime.CompilerServices;
 
 
-using WindowsClient;
 using WCATSWPF.DataModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;

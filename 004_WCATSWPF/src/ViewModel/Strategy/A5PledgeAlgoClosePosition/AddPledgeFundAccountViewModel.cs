@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF;
 using WCATSWPF.Helper;
-using CATSTableDataCacheLib;
 using System.Windows.Controls;
 
 namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition

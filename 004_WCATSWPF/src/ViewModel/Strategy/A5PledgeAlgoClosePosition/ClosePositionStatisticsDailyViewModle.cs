@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSTableDataCacheLib;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSDataStructure;
 using CefSharp;
 using DynamicData;
 using Newtonsoft.Json;

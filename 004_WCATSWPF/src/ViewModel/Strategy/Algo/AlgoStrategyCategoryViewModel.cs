@@ -1,11 +1,6 @@
-using Common;
-using DataModel;
-using DataModel.Strategy;
 using MessageBoxUtils;
 using Microsoft.Win32;
 using PaaSLib;
-using StrategyModelShare;
-using StrategyModelShare.StrategyMsgProfile;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

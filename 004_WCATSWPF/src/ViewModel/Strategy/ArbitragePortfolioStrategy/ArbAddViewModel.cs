@@ -1,4 +1,3 @@
-using CATSAdapter;
 using MessageBoxUtils;
 using Microsoft.Win32;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common;
 using System.Linq;
 using System.Text;
 using System.Windows.Input;

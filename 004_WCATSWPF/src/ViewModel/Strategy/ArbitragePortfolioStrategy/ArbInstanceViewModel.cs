@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp.DomainModel;
 using CATSBizManager_CSharp.DomainModel.Option;
 using CATSBizManager_CSharp.ViewModel;
-using ENTMessageCS;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -17,7 +17,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Order;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
-using DataMarketData;
 
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
 {

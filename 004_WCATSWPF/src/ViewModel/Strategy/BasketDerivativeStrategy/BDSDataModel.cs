@@ -1,9 +1,4 @@
-using ChartModel;
 using CATSBizManager_CSharp;
-using CATSCommTool;
-using CATSCommTool.MVVM.Contracts;
-using MarketDataEntity.MarketData;
-using WCATSBackground.GlobalMarketData;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;

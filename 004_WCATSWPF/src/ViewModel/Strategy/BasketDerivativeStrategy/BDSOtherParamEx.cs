@@ -1,10 +1,5 @@
 using System.Windows;
 using CATSBizManager_CSharp;
-using CATSCommTool;
-using CATSCommTool.MVVM.Contracts;
-using CATSCommTool.MVVM.Messages;
-using WCATSBackground.GlobalMarketData;
-using WCATSBackground.GlobalTradeSubsystem;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
@@ -24,7 +19,6 @@ using WCATSWPF.ViewModel.Strategy.SpreadStrategy;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy;
 using System.Speech;
-using MarketDataEntity.MarketData;
 
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
 {

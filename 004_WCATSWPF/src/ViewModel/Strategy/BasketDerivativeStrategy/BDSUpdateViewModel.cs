@@ -1,8 +1,5 @@
 using System;
 using CATSBizManager_CSharp;
-using CATSCommTool;
-using MarketDataEntity.MarketData;
-using WCATSBackground.GlobalTradeSubsystem;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Mvvm;
 using WCATSWPF.DataModel;

@@ -17,9 +17,6 @@ using System.Threading;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.CATSAdapter.Model.QueryData;
 using System.Data;
-using Common.Entity;
-using Common.FWManager;
-using Common.FileHelper;
 using System.Windows.Threading;
 
 namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition

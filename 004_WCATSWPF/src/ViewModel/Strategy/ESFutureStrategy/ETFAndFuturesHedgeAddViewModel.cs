@@ -1,4 +1,3 @@
-using CATSNetWrapper;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;

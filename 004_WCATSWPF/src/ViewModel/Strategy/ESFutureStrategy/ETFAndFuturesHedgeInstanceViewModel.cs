@@ -1,4 +1,3 @@
-using CSUtils.Extend;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.CATSUI;
 using WCATSWPF.Helper;
-using static DataStruct.TradingSystemMDI;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

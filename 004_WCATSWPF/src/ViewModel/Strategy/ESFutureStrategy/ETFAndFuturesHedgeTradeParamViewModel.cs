@@ -11,7 +11,6 @@ using WCATSWPF.Service.Manager.Account;
 using static WCATSWPF.ViewModel.Trade.FutureOrderPanelViewModel;
 using WCATSWPF.ViewModel.Account;
 using WCATSWPF.Service.ReqRes.Account;
-using CatClientCefSharp.JavaScipt;
 using WCATSWPF.Service.Model;
 using WCATSWPF.ViewModel.Constant;
 using WCATSWPF.Service.ReqRes.Trade;

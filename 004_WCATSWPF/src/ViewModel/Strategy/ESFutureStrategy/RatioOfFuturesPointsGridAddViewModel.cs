@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.UserControls;
-using ContractObjectModel;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModelAdapter;
 using System.Windows;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CATSManager_CSharp;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Account;
 using System.Windows.Data;
 using WCATSWPF.ViewModel.Trade.Future;
-using CompositePresentationLibrary;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

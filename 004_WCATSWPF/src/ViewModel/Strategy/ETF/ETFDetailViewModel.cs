@@ -1,11 +1,8 @@
-using BatchRuleDll;
 using CATSBizManager_CSharp;
 using System;
 using System.Runtime.Serialization.Json;
 using System.Text.Json;
 using System.Windows;
-using WCATS_Event_CSharp;
-using WCATSCommonWPF;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.ETF.ETFArb;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using CATSSRespPB;
 using System.Windows;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using WCATSWPF.Common;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 using System.Linq;
-using CommoditySector_CSharp;
 using WCATSWPF.CATSDecorator;
 using System.Windows.Controls;
 using WCATSWPF.AppConfig;

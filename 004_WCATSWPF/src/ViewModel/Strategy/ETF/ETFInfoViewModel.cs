@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using static SceneSim_CSharp;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

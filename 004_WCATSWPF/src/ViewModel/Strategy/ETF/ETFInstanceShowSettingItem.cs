@@ -1,4 +1,3 @@
-using CommodityOps_CSharp;
 using System;
 using WCATSWPF.Common;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using CommodityOps_CSharp;
 using System.Collections;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;

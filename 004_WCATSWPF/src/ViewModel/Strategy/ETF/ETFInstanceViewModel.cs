@@ -24,7 +24,6 @@ using WCATSWPF.ViewModel.Import;
 using static WCATSWPF.CATSAdapter.CATSStatServerAdapter;
 using WCATSWPF.Views.Strategy;
 using WCATSWPF.ViewModel.Extend;
-using LocalResource;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
-using PaaSLib.RCMSClient.Views;
 using System;
 using System.Collections.Generic;
 using System.Security.AccessControl;

@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CommonTools;
-using CommonTools.Helpers;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;

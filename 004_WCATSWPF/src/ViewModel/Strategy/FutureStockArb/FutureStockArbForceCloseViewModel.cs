@@ -1,4 +1,3 @@
-using CommonTools.Helpers;
 using MessageBoxUtils;
 using WCATSWPF.Common;
 using System;

@@ -1,4 +1,3 @@
-using CommonTools;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

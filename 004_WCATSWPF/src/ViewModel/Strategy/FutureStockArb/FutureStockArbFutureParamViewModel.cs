@@ -1,4 +1,3 @@
-using CommonTools.Helpers;
 using System.Collections.Generic;
 using System.ComponentModel;
 using WCATSWPF.Helper;
@@ -6,7 +5,6 @@ using WCATSWPF.Common;
 using System;
 using System.Windows.Data;
 using Newtonsoft.Json;
-using CommonTools;
 using System.Linq;
 using WCATSWPF.Support.Configuration;
 using WCATSWPF.View.BaseView;

@@ -11,7 +11,6 @@ using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.View.Strategy;
-using CATSDataStructure;
 
 namespace WCATSWPF.ViewModel.Strategy.GPDX
 {

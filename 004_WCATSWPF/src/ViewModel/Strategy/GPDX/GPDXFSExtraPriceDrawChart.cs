@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reactive.Subjects;
 using System.Windows;
 using System.Windows.Media;
-using CATSDataStructure;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Analysis;

@@ -1,10 +1,5 @@
-using CATSCommon;
-using CATSDataStructure;
-using CATSDataStructure.Transfer;
-using CATSNetAdapter;
 using CATSUpdateDll;
 using Microsoft.Win32;
-using MVVMManager;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

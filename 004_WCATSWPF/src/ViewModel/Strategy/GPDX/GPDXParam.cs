@@ -1,5 +1,3 @@
-using CATSCommon;
-using MVVMManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using CATSAPIWrapper;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
@@ -17,8 +16,6 @@ using WCATSWPF.Utils;
 using WCATSWPF.View;
 using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Other;
-using CATSAPIWrapper.StructDef;
-using CATSAPIWrapper.TransmitMessage;
 using WCATSWPF.ViewModel.Strategy.ATT0;
 
 namespace WCATSWPF.ViewModel.Strategy.GYT0

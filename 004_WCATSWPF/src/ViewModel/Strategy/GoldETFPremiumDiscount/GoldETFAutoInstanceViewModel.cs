@@ -1,10 +1,3 @@
-using CATSNumericEncoder;
-using CATSTradeNoAuth;
-using FENREVIKConditionOrderType;
-using SHZQGWStockConditionOrder;
-using SHZQGWStockConditionWindows;
-using SHZQYLGESSConditionOrder;
-using SHZQYLGESSTrade;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using CATSAlgorithm.DataStructures;
 using CATSBizManager_CSharp;
 using System;
 using System.Collections.Concurrent;
@@ -11,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATS;
 using WCATSThemes.Dialog;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
@@ -23,7 +21,6 @@ using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.View.Strategy;
 using WCATSWPF.View.Strategy.GoldETF;
-using CATSAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using CATSAdapter;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSUpdateHelper;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
-using CATSUpdateHelper;
-using FlatBuffer;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;

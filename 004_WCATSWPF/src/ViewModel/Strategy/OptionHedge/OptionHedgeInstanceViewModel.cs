@@ -1,5 +1,3 @@
-using CATS_BizManager.OptionHedge;
-using CATS_BizManager;
 using DynamicData;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using CATSPaaSLib.DataModel.Param.Strategy;
-using CATSPaaSLib.DataModel.Enum;
 using WCATSWPF.ViewModel.Base;
 
 namespace WCATSWPF.ViewModel.Strategy.OptionHedge

@@ -10,7 +10,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.Common.Mapping;
 using WCATSWPF.Common;
 using static WCATSWPF.Common.EnumHelper;
-using WCATSC;
 using System.Windows;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3

@@ -1,6 +1,5 @@
 using WCATSCS.Utils.CSVFile;
 using CATSBizManager_CSharp;
-using LocalizationHelper;
 using System.Globalization;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;

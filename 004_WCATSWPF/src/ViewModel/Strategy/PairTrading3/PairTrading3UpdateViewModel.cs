@@ -1,4 +1,3 @@
-using QuantTaskData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

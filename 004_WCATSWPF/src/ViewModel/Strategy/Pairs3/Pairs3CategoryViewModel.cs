@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using CATSAdapterFramework;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.CustView.AlgoStrategyView;
@@ -11,7 +10,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.GXPair3;
 using System.Windows.Data;
 using static WCATSWPF.Const.SettingConst;
-using Common.Data;
 
 namespace WCATSWPF.ViewModel.Strategy.Pairs3
 {

@@ -1,18 +1,15 @@
 using System;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.CATSAdapter;
-using CATSAdapterFramework;
 using System.ComponentModel;
 using System.Windows.Threading;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.CustView.AlgoStrategyView;
 using WCATSWPF.Helper;
-using CATSModel.Functions;
 using System.IO;
 using WCATSWPF.ViewModel.Strategy.GXPair3;
 using WCATSWPF.Const;
-using CATSAdapter.Datagram.Command;
 
 namespace WCATSWPF.ViewModel.Strategy.Pairs3
 {

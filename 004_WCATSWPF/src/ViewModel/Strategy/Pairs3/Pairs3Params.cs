@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using CATSAdapter.Datagram.Command;
 
 namespace WCATSWPF.ViewModel.Strategy.Pairs3
 {

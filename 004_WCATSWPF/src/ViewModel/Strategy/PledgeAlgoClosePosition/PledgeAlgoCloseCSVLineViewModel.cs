@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCommBLL.Const;
-using CATSCommDef;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

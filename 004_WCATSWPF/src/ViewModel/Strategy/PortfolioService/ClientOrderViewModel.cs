@@ -1,4 +1,3 @@
-using CATSCommon.CommunicateManagement;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService

@@ -1,5 +1,3 @@
-using CommonWPF;
-using CommonWPF.ViewModel;
 using CATSBizManager_CSharp;
 using Newtonsoft.Json;
 using System;

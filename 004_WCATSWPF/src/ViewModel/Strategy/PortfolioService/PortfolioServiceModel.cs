@@ -1,5 +1,3 @@
-using CATS.CommParam;
-using CATS.Web;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService

@@ -1,5 +1,4 @@
 using MessageBoxUtils;
-using PortfolioService.DataAccess;
 using System;
 using System.Windows.Input;
 using WCATSWPF.Common;

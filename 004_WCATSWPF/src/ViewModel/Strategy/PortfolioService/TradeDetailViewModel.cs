@@ -1,4 +1,3 @@
-using ZalroNex.ATS.ClientDomain.BizEntity;
 using System;
 using WCATSWPF.Common;
 using WCATSWPF.Utilities;

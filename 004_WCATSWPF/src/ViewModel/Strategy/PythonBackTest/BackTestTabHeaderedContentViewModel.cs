@@ -1,4 +1,3 @@
-using CatsBizManager.Strategy.PythonBackTest;
 using System.Collections.Concurrent;
 using WCATSWPF.Const;
 using WCATSWPF.SDK;

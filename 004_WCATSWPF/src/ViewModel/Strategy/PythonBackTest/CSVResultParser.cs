@@ -8,8 +8,6 @@ using MessageBoxUtils;
 using System.Windows;
 using System.Windows.Controls;
 using CATSBizManager_CSharp;
-using CATSCS.DataStructures.QueryResult;
-using CATSCS.StrategyDefinition;
 using System.Text.RegularExpressions;
 
 using DataGridCell = System.Windows.Controls.DataGridCell;

@@ -1,4 +1,3 @@
-using CATS.ApplicationFramework;
 using CATSBizManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,7 +13,6 @@ using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Helper;
 using MessageBoxUtils;
 using System;
-using WcatsDataProvider;
 using System.Windows;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest

@@ -1,4 +1,3 @@
-using CATS.ApplicationFramework;
 using CATSBizManager;
 using System.Windows;
 using WCATSWPF.Common;

@@ -25,7 +25,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Helper;
 using WCATSWPF.ViewModel.Trade;
-using XDemoNewChart.Models;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket
 {

@@ -1,5 +1,4 @@
 using CATSBizManager;
-using DbSQLite;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Windows.Input;

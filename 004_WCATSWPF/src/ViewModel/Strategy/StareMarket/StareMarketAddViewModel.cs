@@ -3,7 +3,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows;
 using Newtonsoft.Json;
-using PaaSLib.Model;
 using MessageBoxUtils;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
@@ -12,10 +11,8 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Markup;
 using WCATSWPF.Common.Serialization;
 using Microsoft.Win32;
-using CATSPlugInAgentAdapter;
 using WCATSWPF.ViewModel.CATS;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSCommon;
 using WCATSWPF.Service;
 using System.Windows.Threading;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Threading;
-using CATSAnalysisWrapper.Framework;
 using Newtonsoft.Json;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

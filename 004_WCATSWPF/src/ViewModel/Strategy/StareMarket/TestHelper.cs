@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using FxWPF.ViewModel;
 using PaaSLib;
 using System;
 using System.Collections.Generic;
@@ -18,8 +17,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using Telsadex.WCFDataProvider.HKQuotation;
-using WCATSBroker2;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;

@@ -1,7 +1,4 @@
-using CATS.CacheData;
 using CATSBizManager_CSharp;
-using CATSNative.Enums;
-using Common;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using PaaSLib.TypesForLua.Trade;
 using System;
 using System.Collections.Generic;
 using WCATSCS.Utils.CSVFile;

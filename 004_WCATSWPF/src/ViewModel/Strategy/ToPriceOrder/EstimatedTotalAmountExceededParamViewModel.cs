@@ -7,7 +7,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Util;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WpfKit;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CATSCommon.Cache.Memory;
-using CATSCommon.Logger;
 using WCATSWPF.ViewModel.Strategy;
 using System.Windows.Data;
 using System.Windows.Threading;

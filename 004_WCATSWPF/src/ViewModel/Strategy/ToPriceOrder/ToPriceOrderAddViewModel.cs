@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
 using WCATSCS.Const;
-using WCATSFMDomain;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;

@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSUtils;
-using DataMonitorSystem;
 using MessageBoxUtils;
 using System;
 using System.ComponentModel;
@@ -13,8 +11,6 @@ using System.Text.Json.Serialization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Utils;
-using FileUtilities;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Mine;

@@ -1,4 +1,3 @@
-using CATSClient.Model.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,3 @@
-using CATSCommon.Utils;
-using CATSWrapClient.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,9 +14,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Diagnose;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Strategy.TimeSharingSplitOrder;
-using WCService;
-using WCService.Download;
-using WCService.Message;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

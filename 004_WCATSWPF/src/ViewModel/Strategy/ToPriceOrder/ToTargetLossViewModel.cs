@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCommon.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

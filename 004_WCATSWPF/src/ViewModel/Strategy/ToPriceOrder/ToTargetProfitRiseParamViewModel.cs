@@ -8,7 +8,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Trade;
-using WCommonTools.BasisTeachingPlatform.Operation;
 using CATSBizManager_CSharp;
 using System.Windows;
 

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
 using WCATSWPF.Const;
-using CSharpAPI;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Strategy;

@@ -1,4 +1,3 @@
-using CATSCS.Communication.Message.Strategy.ToTimeOrder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

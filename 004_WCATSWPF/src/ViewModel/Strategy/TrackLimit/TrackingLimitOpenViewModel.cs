@@ -1,12 +1,10 @@
 using CATSBizManager_CSharp;
-using CATSDataDefine;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using ISession;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.TrackLimit

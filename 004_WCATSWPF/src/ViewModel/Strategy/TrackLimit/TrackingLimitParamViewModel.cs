@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using IntView;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.TrackLimit

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using ObjDict;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.CSharpData;
@@ -12,16 +11,13 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Query;
 using CATSBizManager_CSharp;
 using WCATSWPF.ViewModel.Trade.Refactoring2022.BaseTradeView.BasicInfo;
-using IntView;
 using WCATSWPF.ViewModel.Trade.Refactoring2023.IndependentView;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
 using WCATSWPF.Behaviors;
 using WCATSWPF.Models;
-using CATSMessageServer;
 using WCATSWPF.Service;
 using MessageBox = MessageBoxUtils.WPFMessageBox;
-using CATSService;
 
 namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 {

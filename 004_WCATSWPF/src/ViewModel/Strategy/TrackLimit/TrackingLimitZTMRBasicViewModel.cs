@@ -1,4 +1,3 @@
-using CATS.ZMQ;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,4 +1,3 @@
-using Common.Data;
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc
 {

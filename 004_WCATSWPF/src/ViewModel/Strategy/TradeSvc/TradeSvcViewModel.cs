@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CommonUtils;
 using MessageBoxUtils;
 using Microsoft.Win32;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using CommonLib;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

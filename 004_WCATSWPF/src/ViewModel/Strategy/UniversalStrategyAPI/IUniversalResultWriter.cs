@@ -1,5 +1,3 @@
-using CommonLib;
-using dbbase;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
-using CATS_BaseDateStruct;
-using WCATSResDll;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.Service;

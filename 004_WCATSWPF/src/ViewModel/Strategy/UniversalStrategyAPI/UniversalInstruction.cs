@@ -1,6 +1,4 @@
 using WCATSWPF.Common;
-using CATS_BaseDateStruct;
-using WCATSResDll;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.Service;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using CATS_BaseDateStruct;
 using System.Collections;
 using WCATSWPF.CommonControls;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CommonLib;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

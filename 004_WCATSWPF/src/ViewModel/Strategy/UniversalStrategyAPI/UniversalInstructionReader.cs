@@ -6,7 +6,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.Const;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
-using CATS_BaseDateStruct;
 using System.Collections;
 using System.Runtime.CompilerServices;
 

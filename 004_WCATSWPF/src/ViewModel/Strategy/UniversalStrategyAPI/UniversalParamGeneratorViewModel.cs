@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSDataDefine;
 using System;
 using System.Collections.Generic;
 using System.Linq;

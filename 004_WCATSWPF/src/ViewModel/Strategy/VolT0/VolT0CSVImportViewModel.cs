@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCommonStruct;
-using Common.Logger;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -1,5 +1,4 @@
 using WCATSWPF.Model;
-using CommonLib;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT0
 {

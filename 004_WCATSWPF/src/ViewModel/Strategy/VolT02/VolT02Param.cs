@@ -1,4 +1,3 @@
-using CATSNativeProxy.Types;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.CATSBizService;

@@ -1,4 +1,3 @@
-using Common.Data;
 using WCATSWPF.View.Window.Trade.Algo;
 using WCATSWPF.Model;
 using System.Windows;

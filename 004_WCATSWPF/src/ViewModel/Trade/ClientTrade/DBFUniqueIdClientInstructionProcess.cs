@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows;
-using WCATSCommon.Helper;
 using WCATSWPF.Const;
 using WCATSWPF.ControlsEx.BasicDataGrid;
 using WCATSWPF.DataModel;

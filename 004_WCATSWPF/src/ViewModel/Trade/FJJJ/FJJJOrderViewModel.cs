@@ -5,7 +5,6 @@ using CATSBizManager_CSharp;
 
 using Newtonsoft.Json;
 
-using ResourcesWPF;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

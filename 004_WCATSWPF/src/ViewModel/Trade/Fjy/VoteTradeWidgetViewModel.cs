@@ -11,7 +11,6 @@ using static WCATSWPF.Framework.ViewModelBase;
 
 using CATSBizManager_CSharp;
 
-using ResourcesWPF;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

@@ -1,14 +1,8 @@
 using CATSBizManager_CSharp;
-using CATSDefines;
-using CommonUtils;
-using PaaSPublic;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using WCATSMain;
-using WCATSPublicModule;
-using WCATSSDK;
 using WCATSThemes.Themes;
 using WCATSWPF;
 using WCATSWPF.CATSAdapter;

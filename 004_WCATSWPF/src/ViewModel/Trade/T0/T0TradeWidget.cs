@@ -10,7 +10,6 @@ using WCATSWPF.ViewModel.Mine.Balance;
 using WCATSWPF.ViewModel.Trade.ClientTrade;
 using WCATSWPF.Helper;
 using WCATSWPF.Helper.Json;
-using WPFUtility.DataHelper;
 using Res = WCATSWPF.Const.ResourceConst;
 using WCATSWPF.Common;
 using Brush = System.Windows.Media.Brush;

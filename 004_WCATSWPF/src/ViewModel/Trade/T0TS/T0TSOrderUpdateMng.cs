@@ -1,7 +1,3 @@
-using CATSAdapter;
-using CATSCommon;
-using CATSCommon.Models.Business;
-using CATSNNDM.DataSource;
 using System;
 using System.Collections.Generic;
 using System.Linq;

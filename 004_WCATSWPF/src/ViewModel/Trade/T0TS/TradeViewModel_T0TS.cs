@@ -15,7 +15,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.View.Trade.T0TS;
 using System.Windows.Controls;
-using CATSNativeFuncWrap;
 using System.ResRepos;
 using Microsoft.Data.Sqlite;
 using System.Text;

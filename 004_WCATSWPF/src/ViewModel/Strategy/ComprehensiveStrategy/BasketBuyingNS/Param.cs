@@ -1,5 +1,4 @@
 using System;
-using CSDataFrame;
 using System.Resources;
 using System.Text;
 using WCATSWPF.Common;

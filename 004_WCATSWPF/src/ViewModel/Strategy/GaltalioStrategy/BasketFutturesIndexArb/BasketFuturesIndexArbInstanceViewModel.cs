@@ -5,7 +5,6 @@ using WCATSWPF.Common;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using CATSBizManager_CSharp.Common;
-using CATSDataStructure;
 using WCATSWPF.Biz.Strategy;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using ZhCN_Resources;
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.CalendarSpreadArbitrage
 {
     /// <summary>

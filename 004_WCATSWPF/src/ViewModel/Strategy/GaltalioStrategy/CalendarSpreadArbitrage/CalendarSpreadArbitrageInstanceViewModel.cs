@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using ZhCN_Resources;
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.CalendarSpreadArbitrage
 {
     /// <summary>

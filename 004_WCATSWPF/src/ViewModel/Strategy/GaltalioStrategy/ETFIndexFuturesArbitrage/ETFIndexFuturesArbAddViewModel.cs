@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.ComponentModel;
 using System.Timers;
 using CATSBizManager_CSharp;
-using EnumManager;
 using WCATSWPF.Const;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using EnumManager;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.Const;

@@ -1,7 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCommunication;
-using CATSCommunication.DataStructure;
-using CATSMessage.FlatBuffers;
 using System.Collections.Generic;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Setup;

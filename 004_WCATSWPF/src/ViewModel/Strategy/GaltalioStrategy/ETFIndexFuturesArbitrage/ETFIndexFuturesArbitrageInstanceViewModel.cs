@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using EnumManager;
 using System;
 using System.Windows;
 using System.Windows.Controls;

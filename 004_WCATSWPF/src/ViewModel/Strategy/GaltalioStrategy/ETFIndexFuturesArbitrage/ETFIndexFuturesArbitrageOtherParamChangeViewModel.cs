@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSMessage.FlatBuffers;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -2,7 +2,6 @@ using CATSUpdateDll;
 using System;
 using System.Windows;
 using System.Windows.Input;
-using WCATSPublic;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Model.OptionStrategy;

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using WCATSPublic;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 

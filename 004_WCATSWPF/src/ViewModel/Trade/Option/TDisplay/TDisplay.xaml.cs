@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSMsg;
-using CATSUpdateManagerDll;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
@@ -18,7 +16,6 @@ using System.Windows.Threading;
 using WCATSWPF.Classes.Trade.SO;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSSerializer;
 using WCATSWPF.WCATSProcessor;
 using WCATSWPF.CATSAdapter.CATSTradeMsg;
 using WCATSWPF.WCATSProcessor.H2O;

@@ -1,8 +1,6 @@
 using System;
 using CATSBizManager;
 using CATSUpdateDll;
-using Common.ViewModelComment;
-using CSDataFrame;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -15,8 +13,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WCATS.Const.Helpers;
-using WCATS.I18n.Contracts;
 using WCATSThemes.View.Controls;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
