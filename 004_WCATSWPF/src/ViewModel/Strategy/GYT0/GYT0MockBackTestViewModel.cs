@@ -18,7 +18,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.IO;
 using Xceed.Wpf.AvalonDock;
-using CATSModule.RestSharpClient;
 using WCATSWPF.ViewModel.Base.MySqlLiteData;
 using System.Threading.Tasks;
 namespace WCATSWPF.ViewModel.Strategy.GYT0
