@@ -119,7 +119,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                             return;
                         }
                         // IsInnerNet picks the network; IsOuterNet is not passed.
-                        PaaSLib.PaaSUserInfo userInfo = PaaSLib.AICloudManager.login(UserName, Password,IsInnerNet);
+                        PaaSLib.PaaSClient userInfo = AICloudManager.login(UserName, Password,IsInnerNet);
                         // A null user info leaves LoginResult unchanged and shows no message.
                         if (userInfo != null)
                         {
