@@ -460,6 +460,7 @@ namespace WCATSWPF.CATSAdapter
 
         #region 可直接对手交易方
 
+#if OTHER_VERSION // another version of QueryAgreeMarginDirectTradingParters: CATSAwaitAdapter.29.cs builds it
         /// <summary>
         /// 查询授信可直接对手交易方
         /// </summary>
@@ -473,6 +474,7 @@ namespace WCATSWPF.CATSAdapter
             // to one security.
             return QueryAgreeMarginMatchLineOrderPageList<AgreeMarginDirectTradingPartersViewModel>(QueryAgreeMarginDirectTradingParters, acctType, acct, symbol);
         }
+#endif
 
 
         #endregion

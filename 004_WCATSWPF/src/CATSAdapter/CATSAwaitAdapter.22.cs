@@ -17,6 +17,7 @@ namespace WCATSWPF.CATSAdapter
     /// </summary>
     internal static partial class CATSAwaitAdapter
     {
+#if OTHER_VERSION // another version of OTCGetSplitContractList: CATSAwaitAdapter.7.cs builds it
         /// <summary>
         /// Builds a request whose data row carries CONTRACT_ID and SPLIT_ID, sends it, and maps
         /// each returned row onto an item by column name. The result list is always non-null; on a
@@ -119,7 +120,9 @@ namespace WCATSWPF.CATSAdapter
             }
             return retVal;
         }
+#endif
 
+#if OTHER_VERSION // another version of OTCGetSplitDealList: CATSAwaitAdapter.7.cs builds it
         /// <summary>
         /// Same flow as OTCGetSplitContractList, but the data row carries only SPLIT_ID.
         /// </summary>
@@ -212,6 +215,7 @@ namespace WCATSWPF.CATSAdapter
             }
             return retVal;
         }
+#endif
 
         /// <summary>
         /// Same flow, with a data row of CONTRACT_ID, PD_SUB_CLASS and ORDER_DATE. CONTRACT_ID is

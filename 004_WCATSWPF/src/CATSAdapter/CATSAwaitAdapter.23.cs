@@ -26,6 +26,7 @@ namespace WCATSWPF.CATSAdapter;
 
 internal static partial class CATSAwaitAdapter
 {
+#if OTHER_VERSION // another version of OTCGetSplitInstrList: CATSAwaitAdapter.22.cs builds it
     public static async Task<CRetVal<List<OTCGetSplitInstrListItem>>> OTCGetSplitInstrList(string acctType, string acct)
     {
         CRetVal<List<OTCGetSplitInstrListItem>> response =
@@ -142,6 +143,7 @@ internal static partial class CATSAwaitAdapter
 
         return response;
     }
+#endif
 
     public static async Task<CRetVal<List<OTCGetSplitUnallocatedItem>>> OTCGetSplitUnallocated(string acctType,
         string acct, string pbSubClass, string orderDate)
@@ -361,6 +363,7 @@ internal static partial class CATSAwaitAdapter
         return response;
     }
 
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum (symbol before exchange, where its caller passes exchange first): CATSAwaitAdapter.7.cs builds it
     public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct,
         string symbol, string exchage, int pageSize, int pageNum)
     {
@@ -459,4 +462,5 @@ internal static partial class CATSAwaitAdapter
 
         return response;
     }
+#endif
 }

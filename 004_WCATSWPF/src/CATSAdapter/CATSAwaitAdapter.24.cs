@@ -14,6 +14,7 @@ namespace WCATSWPF.CATSAdapter
     internal static partial class CATSAwaitAdapter
     {
         //fupan swap list
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum (symbol before exchange, where its caller passes exchange first): CATSAwaitAdapter.7.cs builds it
         public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct, string symbol, string exchage, int pageSize, int pageNum)
         {
             string sMethodName = $"OTCGetSwapOrderSum";
@@ -107,8 +108,10 @@ namespace WCATSWPF.CATSAdapter
             }
             return cRetVal;
         }
+#endif
 
         //request list by pagenum
+#if OTHER_VERSION // another version of OTCGetSwapPosition: CATSAwaitAdapter.7.cs builds it
         public static async Task<CRetVal<List<OTCGetSwapPositionItem>>> OTCGetSwapPosition(string acctType, string acct)
         {
             string sMethodName = "OTCGetSwapPosition";
@@ -190,10 +193,11 @@ namespace WCATSWPF.CATSAdapter
             }
             return cRetVal;
         }
+#endif
 
         //request contract info
         public static async Task<CRetVal<List<OTCGetSwapallSubContractListItem>>> OTCGetSwapallSubContractList(string acctType, string acct
-            , string marketType, string assetType, string symbol, string tradeType, string contractType, string compoFlag)
+            , string marketType, string assetType, string symbol, string tradeType, string contractType = null, string compoFlag = null)
         {
             string sMethodName = $"OTCGetSwapallSubContractList";
             CRetVal<List<OTCGetSwapallSubContractListItem>> cRetVal = new CRetVal<List<OTCGetSwapallSubContractListItem>>();

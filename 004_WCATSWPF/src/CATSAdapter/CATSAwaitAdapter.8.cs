@@ -17,6 +17,7 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSAwaitAdapter
     {
+#if OTHER_VERSION // another version of OTCGetSwapallSubContractList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.24.cs builds it
         /// <summary>
         /// Pass-through; contractType and compoFlag default to null and are forwarded as given.
         /// </summary>
@@ -24,10 +25,11 @@ namespace WCATSWPF.CATSAdapter
         {
             return await CATSUtilityAdapter.OTCGetSwapallSubContractList(acctType, acct, marketType, assetType, symbol, tradeType, contractType, compoFlag);
         }
+#endif
 
         public static async Task<CRetVal<List<OTCGetEqdPbSignTradeItem>>> OTCGetEqdPbSignTrade(string acctType, string acct)
         {
-            return await CATSUtilityAdapter.OTCGetEqdPbSignTrade(acctType, acct);
+            return await GetEqdPbSignTrade(acctType, acct);
         }
         /// <summary>
         /// 每日亏损协议签署
@@ -96,10 +98,11 @@ namespace WCATSWPF.CATSAdapter
         }
         public static async Task<CRetVal<List<EqdBlackListFastItem>>> GetEqdBlackListFast(string acctType, string acct)
         {
-            return await CATSUtilityAdapter.GetEqdBlackListFast(acctType, acct);
+            return await EqdBlackListFast(acctType, acct);
         }
 
 
+#if OTHER_VERSION // another version of GetQuotaAdjustList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.18.cs builds it
         /// <summary>
         /// /场外期权交易查询额度调整接口
         /// </summary>
@@ -117,43 +120,54 @@ namespace WCATSWPF.CATSAdapter
 
             return result;
         }
+#endif
         public static async Task<CRetVal<List<EqdNodelayRecallOrderItem>>> GetNodelayRecallOrder(string acctType, string acct, string exchange, string securitycode, string tradetype, string assettype, string orderid, string orderstatus, string finishflag, string connectflag)
         {
-            var result = await CATSUtilityAdapter.GetNodelayRecallOrder(acctType, acct, exchange, securitycode, tradetype, assettype, orderid, orderstatus, finishflag, connectflag);
+            var result = await EqdNodelayRecallOrder(acctType, acct, exchange, assettype, securitycode, tradetype, orderid, orderstatus, finishflag, connectflag);
 
             return result;
         }
 
+#if OTHER_VERSION // another version of GetWebFixrates (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.18.cs builds it
         public static async Task<CRetVal<List<OtcWebFixratesItem>>> GetWebFixrates(string acctType, string acct,string fromCCY)
         {
             var result = await CATSUtilityAdapter.GetWebFixrates(acctType, acct, fromCCY);
 
             return result;
         }
+#endif
+#if OTHER_VERSION // another version of GetVavNationalNet (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.18.cs builds it
         public static async Task<CRetVal<EQDVavNationalNetItem>> GetVavNationalNet(string acctType, string acct, string currency)
         {
             var result = await CATSUtilityAdapter.GetVavNationalNet(acctType, acct, currency);
 
             return result;
         }      
+#endif
+#if OTHER_VERSION // another version of OTCGetUserSubContractList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.24.cs builds it
         public static async Task<CRetVal<List<OTCGetUserSubContractListItem>>> OTCGetUserSubContractList(string acctType, string acct)
         {
             return await CATSUtilityAdapter.OTCGetUserSubContractList(acctType, acct);
         }
+#endif
         // 场外期权交易接口(T+N行权入口查询交易分手订单)
+#if OTHER_VERSION // another version of OTCGetSplitUnallocated (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.23.cs builds it
         public static async Task<CRetVal<List<OTCGetSplitUnallocatedItem>>> OTCGetSplitUnallocated(string acctType, string acct,string pbSubClass, string orderDate)
         {
             return await CATSUtilityAdapter.OTCGetSplitUnallocated(acctType, acct, pbSubClass, orderDate);
         }
+#endif
         // 场外期权交易接口(T+N行权入口查询主子合约的成交内部号)
+#if OTHER_VERSION // another version of OTCGetSplitFinished (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.22.cs builds it
         public static async Task<CRetVal<List<OTCGetSplitFinishedItem>>> OTCGetSplitFinished(string acctType, string acct, string pbSubClass, string orderDate)
         {
             return await CATSUtilityAdapter.OTCGetSplitFinished(acctType, acct, pbSubClass, orderDate);
         }
+#endif
         // 场外期权交易接口(T+N行权订单委托拆分)
         public static async Task<CRetVal<List<OTCPutOrderSplitInstrItem>>> OTCPutOrderSplitInstr(string acctType, string acct, string orderId,string splitContractList,string splitCountList)
         {
-            return await CATSUtilityAdapter.OTCPutOrderSplitInstr(acctType, acct, orderId, splitContractList,splitCountList);
+            return await PutOrderSplitInstrAsync(acctType, acct, orderId, splitContractList,splitCountList);
         }
         /// <summary>
         /// Wraps the callback call in a task. The task completes when the callback fires, or at

@@ -33,6 +33,7 @@ namespace WCATSWPF.CATSAdapter
     {
         #region 两融产品列表
 
+#if OTHER_VERSION // another version of QueryMarginProductList: CATSDLIAwaitAdapter.cs builds it
         /// <summary>
         /// 融资融券产品列表查询 由 QueryMarginProductList 服务提供
         /// </summary>
@@ -165,6 +166,7 @@ namespace WCATSWPF.CATSAdapter
 
             return ret;
         }
+#endif
 
         #endregion
 

@@ -25,6 +25,7 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSDLIAwaitAdapter
     {
+#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongOpen: CATSDLIAwaitAdapter.cs builds it
         /// <summary>
         /// Builds a long-open trade plan. The account is translated, one request row of name/value
         /// columns is sent to the portfolio service, and each output row is mapped onto a
@@ -164,7 +165,9 @@ namespace WCATSWPF.CATSAdapter
 
             return soRetInfo;
         }
+#endif
 
+#if OTHER_VERSION // another version of QueryPlanGenLongCustomTrade: CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// Builds a custom long trade plan. The five list parameters are comma-separated and
         /// positional: the n-th entry of each list describes the same trade, so all five need the
@@ -281,6 +284,7 @@ namespace WCATSWPF.CATSAdapter
 
             return soRetInfo;
         }
+#endif
 
 
         /// <summary>
@@ -345,7 +349,7 @@ namespace WCATSWPF.CATSAdapter
         /// Same flow as the long-open query, but a single targetAmt is sent in place of initAmount
         /// and initLever.
         /// </summary>
-        public static async Task<CRetVal<List<TradePlanItem>>> QueryMarginTxnPlanGenLongUnfundedOpen(
+        public static async Task<CRetVal<List<TradePlanItem>>> QueryPlanGenLongUnfundedOpen(
             string acctType, string acct, string prodCode, string openMode,
             string openDir, string targetAmt,
             string vacName,
@@ -392,8 +396,6 @@ namespace WCATSWPF.CATSAdapter
                 string sReqFb = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
                 string szJsonString = PortfolioServiceUtils.DecodeFlatbufferRequest(sReqFb);
 
-                // The log tag reads QueryPlanGenLongUnfundedOpen, not the method name; search the
-                // log by that tag.
                 WCATSWPF.Helper.WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Info, $"Biz QueryPlanGenLongUnfundedOpen {szJsonString}");
 
                 var firstRet = await CATSUtilityAdapter.QueryFlatBuffer(CATSDLIAwaitAdapter.GetPortfolioServiceReqName(CATSDLIAwaitAdapter.SvcTxnPlanGenLongUnfundedOpen), sReqFb, CATSBizManager.GetInstance(), 0);

@@ -403,6 +403,7 @@ static partial class CATSDLIAwaitAdapter
             szReqName: "CSSvcMarginProductProdSetProdByCustomer", szDataBuff: szDataBuff);
     }
 
+#if OTHER_VERSION // another version of UpdProdByCustomer: CATSDLIAwaitAdapter.15.cs builds it
     public static async Task<CRetVal<string>> UpdProdByCustomer(string acctType, string acct, ViewModel.Strategy.PortfolioService.UpdProdByCustomerReq req)
     {
         #region 请求构建
@@ -429,6 +430,7 @@ static partial class CATSDLIAwaitAdapter
         return await CATSUtilityAdapter.GetUtilityServerResultByWellavexName(CATSBizManager.GetInstance(),
             szReqName: "CSSvcMarginProductProdUpdateProdByCustomer", szDataBuff: szDataBuff);
     }
+#endif
 
     public static async Task<CRetVal<string>> DelProdByCustomer(string acctType, string acct, string prodCode)
     {
@@ -983,7 +985,7 @@ static partial class CATSDLIAwaitAdapter
     /// The acctType and acct parameters are not used to build this request.
     /// </summary>
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ClientOperateLogItem>>> QueryClientOperateLog(string acctType, string acct, string prodCode, 
-        string vacID,
+        string vacId,
         string startDate, string endDate)
     {
         //将返回结果集放入列表中
@@ -1006,7 +1008,7 @@ static partial class CATSDLIAwaitAdapter
             astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("opId"), fbb.CreateString(_websocket_OperatorId??"")),
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
-                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacID??"")),//单客户预约跟踪才有
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),//单客户预约跟踪才有
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("startDate"), fbb.CreateString(startDate??"")),
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate??"")),
                                 });

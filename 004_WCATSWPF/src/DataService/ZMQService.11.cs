@@ -294,7 +294,7 @@ public partial class ZMQService
 			    async () =>
 			    {
 				    List<EqdQuotaAdjustItemViewModel> EqdQuotaAdjustList = new List<EqdQuotaAdjustItemViewModel>();;
-				    var ret = await CATSAwaitAdapter.GetQuotaAdjustList(acctType,acct,exchange,symbol,occrdate,assettype);
+				    var ret = await CATSAwaitAdapter.GetQuotaAdjustList(acctType,acct,occrdate,exchange,symbol,assettype);
 				    if (ret?.retVal != null)
 				    {
 					    foreach (var items in ret?.retVal!)
