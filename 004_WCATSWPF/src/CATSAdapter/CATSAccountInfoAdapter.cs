@@ -13,8 +13,6 @@ using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.View.OTC;
-using WCATSWPF.ViewModel.Funds;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.OTC;
 

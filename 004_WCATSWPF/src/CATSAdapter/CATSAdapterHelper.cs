@@ -23,7 +23,6 @@ using WCATSWPF.ViewModel.Strategy.VolT0;
 using WCATSWPF.ViewModel.Strategy.ZDGP;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy;
-using CATSBizManager_CSharp.DAL;
 using WCATSWPF.ViewModel.Strategy.SP;
 using WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy;
 using WCATSWPF.ViewModel.Strategy.GYT0;

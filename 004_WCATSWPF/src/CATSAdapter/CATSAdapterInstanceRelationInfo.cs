@@ -1,4 +1,4 @@
-using CATSBizManager_CSharp.DAL;
+using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;

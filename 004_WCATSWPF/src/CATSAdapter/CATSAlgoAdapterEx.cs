@@ -9,15 +9,11 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Threading;
 using CATSBizManager_CSharp;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.DataAccess;
-using WCATSWPF.DataModel.Trade;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Const;
 using Window = System.Windows.Window;
 using WCATSWPF.DataModel;
-using WCATSWPF.ViewModel.Grid;
 using WCATSWPF.ViewModel.Strategy.Algo;
 
 namespace WCATSWPF.CATSAdapter

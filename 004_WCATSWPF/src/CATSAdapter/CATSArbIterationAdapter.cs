@@ -9,10 +9,7 @@ using DordeRo;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Component;
-using WCATSWPF.ViewModel.Market.Commodity;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
-using WCATSWPF.ViewModel.Trade.Component;
 
 namespace WCATSWPF.CATSAdapter
 {

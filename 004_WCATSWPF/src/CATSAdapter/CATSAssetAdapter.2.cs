@@ -1,9 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Messages;
-using CATSMessages;
-using CATSMessages.Acct;
-using CATSMessages.Comm;
-using CATSMessages.Security;
 using CATSUpdateDll;
 using LiveCharts;
 using Microsoft.Win32;
@@ -28,18 +23,11 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using WCATSClientCSharp.ViewModel.CATS.Risk;
-using WCATSClientCSharp.ViewModel.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.CAAlert;
-using WCATSWPF.ViewModel.CAAlert.SubVM;
-using WCATSWPF.ViewModel.Common;
-using WCATSWPF.ViewModel.KLine;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.NewTrade;
 using static WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.CATSAdapter;

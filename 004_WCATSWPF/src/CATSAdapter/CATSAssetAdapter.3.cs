@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Chart;
 using CATSBizManager_CSharp;
 using WCATSWPF.Helper;
 

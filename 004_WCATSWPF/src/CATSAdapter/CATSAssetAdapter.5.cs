@@ -5,10 +5,8 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
 using WCATSWPF.ViewModel.Mine;
 using CATSBizManager_CSharp;
-using BizLogicModel;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -1,7 +1,5 @@
-using CATS;
 using CATSBizManager_CSharp;
 using Common;
-using DataModel;
 using Google.FlatBuffers;
 using Newtonsoft.Json;
 using System;
@@ -13,14 +11,11 @@ using System.Reactive.Subjects;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.CustomBase;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Services;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Report;
 namespace WCATSWPF.CATSAdapter
 {
     public partial class CATSAssetAdapter

@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;
 using System;
@@ -10,15 +10,11 @@ using System.Data.Common;
 using System.Linq;
 using System.Windows;
 using WCATSThemes.DialogService;
-using WCATSWPF.ApplicationSettings;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Modules.TAnalysis.CreditMonitor;
-using WCATSWPF.Settings;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Order;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -12,10 +12,8 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.CommonWindow;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Other;
-using WCATSWPF.ViewModel.TradeViewModels;
 using WHelper = WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.CATSAdapter

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using WCATSWPF.Helper;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using protocol;
 using zentevia;
 using MT = WCATSWPF.ViewModel.SecuritiesLending;

@@ -1,4 +1,5 @@
 using CATSBizManager_CSharp;
+using FlatBuffers = Google.FlatBuffers;
 using protocol;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
   using CATSBizManager_CSharp;
-  using FlatBuffers;
+  using Google.FlatBuffers;
   using WCATSThemes.Common;
   using WCATSWPF.Const;
   using WCATSWPF.Helper;

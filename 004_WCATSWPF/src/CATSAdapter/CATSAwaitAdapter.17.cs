@@ -1,4 +1,4 @@
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -6,12 +6,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Pages.SRO;
-using WCATSWPF.Settings;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using WCATSWPF.ViewModel.Sro;
 using CATSBizManager_CSharp;
 
 using WOTC_EQDColVal = WCATSWPF.ViewModel.OTC.EQDColVal;

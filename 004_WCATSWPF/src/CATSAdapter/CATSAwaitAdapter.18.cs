@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

@@ -8,13 +8,11 @@ using System.Windows;
 using System.Windows.Controls; 
 using System.Windows.Documents; 
 using CATSBizManager_CSharp; 
-using FlatBuffers; 
+using Google.FlatBuffers;
 using WCATSWPF.Const; 
 using WCATSWPF.Helper; 
-using WCATSWPF.Service; 
 using WCATSWPF.ViewModel.OTC; 
 using ZeroMQ; 
-using WCATSWPF.ViewModel.Cmn; 
 using CATSUpdateDll; 
 using static WCATSWPF.ViewModel.Cmn.RmsGetDefAcctInfo;
 

@@ -1,10 +1,8 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
+using FlatBuffers = Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Manager;
-using WCATSWPF.ViewModel.Constants;
-using WCATSWPF.ViewModel.CostConstructures;
 using WCATSWPF.ViewModel.OTC;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using CATSBizManager_CSharp;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.OTC;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace WCATSWPF.CATSAdapter;
 

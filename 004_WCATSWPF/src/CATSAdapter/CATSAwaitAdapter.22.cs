@@ -1,5 +1,5 @@
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using CATSBizManager_CSharp;

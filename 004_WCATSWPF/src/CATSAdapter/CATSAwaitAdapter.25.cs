@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using DordeRo;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
@@ -14,7 +14,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using WCATSWPF.Const;
 using System.Buffers;
-using WCATSWPF.Adapter;
 using Newtonsoft.Json.Linq;
 using CATSUpdateDll.Interface;
 

@@ -1,13 +1,11 @@
 using System.Globalization;
 using System.Text.Json.Nodes;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Models;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
-using WCATSWPF.ViewModels;
 
 namespace WCATSWPF.CATSAdapter;
 

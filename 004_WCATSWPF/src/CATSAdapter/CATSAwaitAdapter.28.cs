@@ -1,26 +1,17 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.IO.Packaging;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.XPath;
-using WCATSWPF.Co;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Basket;
-using WCATSWPF.ViewModel.Mortgage;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using WCATSWPF.ViewModel.Stock;
-using WCATSWPF.ViewModel.SystemManager;
-using WCATSWPF.ViewModel.TradeMonitor;
-using ZQDataSet;
-using zqdbentry;
 using static WCATSWPF.ViewModel.OTC.OTCApplyDetailViewModel;
-using Piplines;
 using static WCATSWPF.ViewModel.OTCSwap.PositionDetailViewModel;
 namespace WCATSWPF.CATSAdapter
 {

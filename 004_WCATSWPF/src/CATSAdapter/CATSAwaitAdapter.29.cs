@@ -1,4 +1,4 @@
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,6 @@ using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Log;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using zentevia;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

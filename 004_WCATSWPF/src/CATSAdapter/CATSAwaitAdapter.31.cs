@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using flatbuffers.CommEnum;
 using zentevia;
-using FlatBuffers;
+using Google.FlatBuffers;
 using Newtonsoft.Json;
 using CATSBizManager_CSharp;
 using WCATSWPF.Const;
-using WCATSWPF.Dialogs;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using System.Threading.Tasks;

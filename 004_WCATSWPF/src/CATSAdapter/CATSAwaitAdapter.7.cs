@@ -1,12 +1,11 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.OTC;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
 

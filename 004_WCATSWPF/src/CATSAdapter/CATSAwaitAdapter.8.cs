@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Threading.Tasks;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.ComprehensiveStock;
-using WCATSWPF.Logger;
 using WCATSWPF.ViewModel.OTC;
 using System.Text.Json;
-using CATSBizManager_CSharp.CATSUtility;
 using WCATSWPF.Common;
 namespace WCATSWPF.CATSAdapter
 {

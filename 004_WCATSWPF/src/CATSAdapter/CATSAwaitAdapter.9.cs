@@ -10,7 +10,7 @@ using ZeroMQ;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.Common;
 using zentevia;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Net.Http;
 
 namespace WCATSWPF.CATSAdapter

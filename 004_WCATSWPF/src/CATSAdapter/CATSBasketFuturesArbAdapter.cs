@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
-using WCATSWPF.CustomComponent.ExecSummaryView;
-using WCATSWPF.CustomComponent.ParamModify;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;

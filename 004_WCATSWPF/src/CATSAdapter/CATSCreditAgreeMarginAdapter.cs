@@ -10,7 +10,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Dialog;
 
 namespace WCATSWPF.CATSAdapter
 {

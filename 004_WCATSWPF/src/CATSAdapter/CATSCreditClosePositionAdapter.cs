@@ -6,7 +6,6 @@ using WCATSWPF.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WCATSWPF.Config;
 
 namespace WCATSWPF.CATSAdapter
 {

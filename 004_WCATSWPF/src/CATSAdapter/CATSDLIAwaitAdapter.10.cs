@@ -3,29 +3,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
-using WCATSWPF.ViewModel.Strategy.NSPortfolioService;
-using WCATSWPF.ViewModel.Investment;
 using Newtonsoft.Json.Linq;
-using WCATSWPF.CATSAdapter.TradDrugModel;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using TraceExecution.Biz.Natl.Efirm;
-using CATSBizManager_CSharp.FlatRspServer;
-using CATSDataAccess.SFindino;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Message;
 using Xceed.Wpf.AvalonDock;
 using ZeroMQ;
 using WCATSWPF.ViewModel.FinancingMargin;
 using static WCATSWPF.ViewModel.Invest.CATS.CustAcccountInfo.FnNonRiskCompareUserController;
-using CATSBizManager_CSharp.Struct;
-using WCATSWPF.ViewModel.Research;
 using static WCATSWPF.ViewModel.Invest.AccountInthWin.DSQMngViewModel;
-using CATSBizManager_CSharp.BizLogic.ZMQContext;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.ViewModel.Risk;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -10,7 +10,7 @@ using WCATSWPF.Const;
 using CATSBizManager_CSharp;
 using LogLevel = WCATSWPF.Const.LogLevel;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.OTC;
 using DordeRo;

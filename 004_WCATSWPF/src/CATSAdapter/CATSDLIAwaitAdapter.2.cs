@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.FinancingMargin;

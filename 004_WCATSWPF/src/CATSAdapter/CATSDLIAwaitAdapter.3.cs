@@ -4,7 +4,8 @@ using System.Reflection;
 using System.Threading.Tasks;
 
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
+using FlatBuffers = Google.FlatBuffers;
 using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace WCATSWPF.CATSAdapter;

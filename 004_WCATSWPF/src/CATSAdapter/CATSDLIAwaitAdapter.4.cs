@@ -1,14 +1,11 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
-using FlatBuffers.Data;
+using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.SystemManage;
 using WCATSWPF.ViewModel.FinancingMargin;
-using WCATSWPF.Model.SmartCommand;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 
 namespace WCATSWPF.CATSAdapter;

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
-using MarketManagement;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,18 +10,9 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using WCATSWPF.Const;
-using WCATSWPF.Dialog;
 using WCATSWPF.Helper;
-using WCATSWPF.Model.Common;
-using WCATSWPF.Model.MarketGridFTP;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.FinancingMargin;
-using WCATSWPF.ViewModel.MainMenu;
-using WCATSWPF.ViewModel.MarketMonitor;
-using WCATSWPF.ViewModel.Strategy.Condition.Buyticks;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
-using WCATSWPF.ViewModel.Strategy.RealApplication.OrderCheck;
-using WCATSWPF.ViewModel.Strategy.RealApplication.OrderingError;
 namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSDLIAwaitAdapter

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
-using IOTP.Utils;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using CATSBizManager_CSharp;
 using WCATSWPF.ViewModel.FinancingMargin;
 using System.Net.Http;
-using FlatBuffers;
+using Google.FlatBuffers;
 using wellavex;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.Helper;

@@ -1,6 +1,6 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
+using Google.FlatBuffers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

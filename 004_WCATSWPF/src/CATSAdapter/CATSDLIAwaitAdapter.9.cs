@@ -1,20 +1,19 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
+using Google.FlatBuffers;
+using FlatBuffers = Google.FlatBuffers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using WCATSPaas;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
-using WCATSWPF.ViewModel.Strategy.Web;
 using static CATSBizManager_CSharp.CATSBizManager;
 
 namespace WCATSWPF.CATSAdapter

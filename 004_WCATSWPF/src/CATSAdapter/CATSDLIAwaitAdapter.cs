@@ -1,7 +1,5 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.CATSMng;
-using CATSBizManager_CSharp.CATSMng.FinMarginCashMng;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

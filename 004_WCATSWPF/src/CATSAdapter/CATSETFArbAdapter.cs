@@ -7,7 +7,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Order;
 using WCATSWPF.ViewModel.Strategy.ETF;
 
 namespace WCATSWPF.CATSAdapter

@@ -12,8 +12,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Strategy.ETF;
-using WCATSWPF.ViewModel.SymbolManage;
-using WCATSWPF.ViewModel.SymbolManage.Model;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Service.LogicalService;
-using WCATSWPF.ViewModel.MonitorGroup;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;

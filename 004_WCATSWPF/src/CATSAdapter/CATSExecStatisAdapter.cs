@@ -6,11 +6,7 @@ using System.Threading.Tasks;
 using ZeroMQ;
 using WCATSWPF.Helper;
 using WCATSWPF.Const;
-using WCATSWPF.TradeAlgoGen.ExecStatisInfoUpdater;
-using WCATSWPF.TradeAlgoGen.DataModel.AlgoExecStatis;
-using WCATSWPF.ViewModel.MonitorMain.TabItems.FutureStockArb;
 using System.Collections.Generic;
-using WCATSWPF.TradeAlgoGen;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSMonitor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

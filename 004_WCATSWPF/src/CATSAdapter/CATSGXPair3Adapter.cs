@@ -8,26 +8,12 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows;
-using WCATSWPF.Cache;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Component;
 using WCATSWPF.Const;
-using WCATSWPF.ErrorCode;
-using WCATSWPF.SQLBHelper;
-using WCATSWPF.Theme;
-using WCATSWPF.UI;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Helper;
-using WCATSWPF.ViewModel.RODD;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.GXPair3;
-using WCATSWPF.ViewModel.Strategy.OP;
-using WCATSWPF.ViewModel.Strategy.RUSH;
-using WCATSWPF.ViewModel.Strategy.UnderlyingSelector;
-using WCATSWPF.ViewModel.Strategy.VWAP;
-using WCATSWPF.ViewModel.Strategy.VWAPA;
-using WCATSWPF.Window;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -6,11 +6,8 @@ using System.Linq;
 using WCATSWPF.ViewModel.Strategy.GYBB;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.Window;
-using WCATSWPF.ViewModel.Strategy.UnderlyingSelector;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.UI;
 
 namespace WCATSWPF.CATSAdapter
 {

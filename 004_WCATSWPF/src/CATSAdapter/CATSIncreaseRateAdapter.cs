@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FlatBuffers = Google.FlatBuffers;
 using CATSBizManager_CSharp;
 using System.Timers;
 using System;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Models;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Trade;
 

@@ -1,7 +1,7 @@
 using CATSBizManager_CSharp;
 using DynamicData;
 using DynamicData.Kernel;
-using FlatBuffers;
+using Google.FlatBuffers;
 using protocol;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using System.Windows.Threading;
-using WCATSWPF.Sockets;
 using System.Security.Policy;
 using WCATSWPF.Common;
 

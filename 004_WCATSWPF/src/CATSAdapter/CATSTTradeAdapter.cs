@@ -11,7 +11,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.TTrade;
-using WCATSWPF.ViewModel.Symbol;
 using static WCATSWPF.Common.Helpers;
 
 namespace WCATSWPF.CATSAdapter

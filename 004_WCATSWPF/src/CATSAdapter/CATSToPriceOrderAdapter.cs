@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Alerts;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.MarketAnalysis;
 using WCATSWPF.ViewModel.Other;
-using WCATSWPF.ViewModel.SpreadMonitor;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.ToPriceOrder;
 

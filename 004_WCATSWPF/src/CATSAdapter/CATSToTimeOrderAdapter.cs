@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Service.Algorithm;
 using WCATSWPF.ViewModel.Strategy.ToTimeOrder;
 
 namespace WCATSWPF.CATSAdapter

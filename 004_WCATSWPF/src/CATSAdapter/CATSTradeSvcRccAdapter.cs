@@ -8,8 +8,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.Interaction;
-using WCATSWPF.ViewModel.ListData;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Trade;

@@ -9,7 +9,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 
 namespace WCATSWPF.CATSAdapter

@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Threading.Tasks;
 using WCATSWPF.Const;

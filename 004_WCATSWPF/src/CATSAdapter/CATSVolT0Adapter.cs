@@ -7,7 +7,6 @@ using System.Linq;
 using CATSBizManager_CSharp;
 using Microsoft.Win32;
 using WCATSWPF.Const;
-using WCATSWPF.Enums;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Strategy;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Vote;
 
 namespace WCATSWPF.CATSAdapter
 {

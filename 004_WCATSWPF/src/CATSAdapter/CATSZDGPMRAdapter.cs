@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using CATSBizManager_CSharp;
-using WCATSWPF.Enums;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using System.Collections.Generic;

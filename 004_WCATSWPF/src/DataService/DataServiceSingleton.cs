@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using WCATSWPF.Const;
-using WCATSWPF.Enums;
 using WCATSWPF.Helper;
 using static WCATSWPF.DataService.ZMQService;
 

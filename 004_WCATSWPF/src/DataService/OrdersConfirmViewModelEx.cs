@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
-using ZMQService;
 
 namespace WCATSWPF.DataService;
 

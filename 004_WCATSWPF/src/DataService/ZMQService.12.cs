@@ -1,15 +1,11 @@
 #pragma warning disable CS1134
 
-using CATS.LogManager;
-using CATSAdapter;
 using CATSBizManager_CSharp;
 using CefSharp;
 using DynamicData;
-using FlatBuffers;
-using IntegratedAlgoBacktest.Infos;
+using Google.FlatBuffers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PaaS;
 using PaaSLib.ApiService;
 using PaaSLib.BackTestJson2_25_4.Apis;
 using PaaSLib.ClientAlgo;
@@ -31,31 +27,10 @@ using System.Net.Sockets;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.ControlModel;
-using WCATSWPF.ControlModel.Secu;
-using WCATSWPF.Helpers;
-using WCATSWPF.Models;
-using WCATSWPF.Models.Authoris;
-using WCATSWPF.Models.ClientAlgo;
-using WCATSWPF.Models.ClientAlgo.ClientArgument;
-using WCATSWPF.Models.Jsons.BackTestV2.Apis;
-using WCATSWPF.Models.OTC;
-using WCATSWPF.Models.SecuritiesLending;
-using WCATSWPF.Models.SpotMinBar;
-using WCATSWPF.Models.Trade;
-using WCATSWPF.PaaSUpdate;
 using WCATSWPF.Properties;
-using WCATSWPF.Strategy;
-using WCATSWPF.Toolkit;
-using WCATSWPF.Toolkit.Const;
-using WCATSWPF.UserControls.Common.Message;
-using WCATSWPF.UserControls.SecuritiesLending;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.iNews;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using WCATSWPF.Views;
-using WebSocketAdapter.Protocol;
 using ZeroMQ;
 using static WCATSWPF.ViewModelBase;
 #pragma warning disable CS0612

@@ -13,7 +13,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.DataService;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.Web;
 using ZeroMQ;
 
 namespace WCATSWPF.DataService

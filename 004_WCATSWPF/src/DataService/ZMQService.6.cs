@@ -1,12 +1,7 @@
 using CATSBizManager_CSharp;
 using Newtonsoft.Json;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSDefine;
-using WCATSWPF.DataService.DataCollecting;
 using WCATSWPF.Helper;
-using WCATSWPF.PushEngine;
-using WCATSWPF.Strategy.StrategyOrder;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel.Trade;
 using System.Windows.Threading;
 using ZeroMQ;

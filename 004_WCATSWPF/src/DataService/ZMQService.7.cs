@@ -15,21 +15,14 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using DordeRo;
-using WCATSWPF.Adapter;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSAdapter.EXTERNALMESSAGE;
 using WCATSWPF.Const;
-using WCATSWPF.Extensions;
 using WCATSWPF.Helper;
-using WCATSWPF.Log;
-using WCATSWPF.Resource;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.Userer;
-using WCATSWPF.Views;
 using ZeroMQ;
 
 namespace WCATSWPF.DataService

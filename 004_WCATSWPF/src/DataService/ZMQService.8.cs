@@ -5,7 +5,6 @@ using ZeroMQ;
 using Newtonsoft.Json;
 using WCATSWPF.DataService;
 using WCATSWPF.Helper;
-using WCATSWPF.Network;
 using static WCATSWPF.Network.SymbolMapper;
 using CATSBizManager_CSharp;
 using System.Diagnostics;
@@ -16,9 +15,7 @@ using System.Linq;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Other;
-using WCATSWPF.Strategy;
 using System.Collections.Concurrent;
-using ThemesWin;
 using System.Collections.Generic;
 
 namespace WCATSWPF.DataService

@@ -9,21 +9,14 @@ using System.Text;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CefSharpUtils;
 using WCATSWPF.Const;
 using DordeRo;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Common;
-using WCATSWPF.ViewModel.FastOption;
-using WCATSWPF.ViewModel.FastOption.FastOptionSet;
-using WCATSWPF.ViewModel.GScreen;
 using WCATSWPF.ViewModel.Strategy.PythonBackTest;
 using WCATSWPF.ViewModel.ClientStrategy;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.Strategy.RiskRule;
 using ZeroMQ;
-using WCATSWPF.ViewModel.Trade.Order.OrderEntry;
 using WCATSWPF.ViewModel.Trade.LendEntrust;
 
 namespace WCATSWPF.DataService

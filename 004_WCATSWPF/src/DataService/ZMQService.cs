@@ -1,12 +1,7 @@
-using CATSBizManager;
-using CATSBizManager.IF;
-using CATSBizManager.Entity;
-using CATSBizManager.Enums;
-using CATSBizManager.CustomerEvents;
+using CATSBizManager_CSharp;
 
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Services;
 using WCATSWPF.ViewModel.Trade;
 
 using System.Data;
@@ -27,10 +22,6 @@ using System.Threading.Tasks;
 
 using ZeroMQ;
 using Newtonsoft.Json;
-using WCATSWPF.ViewModel.AlgoTrading;
-using CATSBizManager.DBCollect.Trade;
-using CATSBizManager.DataStorage;
-using CATSBizManager.Helper;
 
 namespace WCATSWPF.DataService
 {
