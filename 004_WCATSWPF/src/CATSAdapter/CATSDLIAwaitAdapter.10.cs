@@ -21,7 +21,6 @@ namespace WCATSWPF.CATSAdapter
     {
         #region 两融产品列表
 
-#if OTHER_VERSION // another version of QueryMarginProductList: CATSDLIAwaitAdapter.cs builds it
         /// <summary>
         /// 融资融券产品列表查询 由 QueryMarginProductList 服务提供
         /// </summary>
@@ -154,7 +153,6 @@ namespace WCATSWPF.CATSAdapter
 
             return ret;
         }
-#endif
 
         #endregion
 

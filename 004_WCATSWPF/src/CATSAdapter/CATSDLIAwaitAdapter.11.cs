@@ -239,7 +239,6 @@ internal static partial class CATSDLIAwaitAdapter
 		return retVal;
 	}
 
-#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongLeverUp: CATSDLIAwaitAdapter.cs builds it
 	/// <summary>
 	/// (融易算)查询融券交易计划生成融资多头提升杠杆 |
 	/// (Margin) Query Strategy Portfolio Service Call Rpc Request |
@@ -334,7 +333,6 @@ internal static partial class CATSDLIAwaitAdapter
 
 		return retVal;
 	}
-#endif
 
 	/// <summary>
 	/// (融易算)查询融券交易计划生成开多做多 |

@@ -20,7 +20,6 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSDLIAwaitAdapter
     {
-#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongOpen: CATSDLIAwaitAdapter.cs builds it
         /// <summary>
         /// Builds a long-open trade plan. The account is translated, one request row of name/value
         /// columns is sent to the portfolio service, and each output row is mapped onto a
@@ -160,7 +159,6 @@ namespace WCATSWPF.CATSAdapter
 
             return soRetInfo;
         }
-#endif
 
 #if OTHER_VERSION // another version of QueryPlanGenLongCustomTrade: CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>

@@ -342,6 +342,7 @@ namespace WCATSWPF.CATSAdapter
             return ret;
         }
 
+#if OTHER_VERSION // another version of QueryClientOperateLog (its parameters are not named as its caller names them): CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// 客户操作日志查询 QueryClientOperateLog
         /// </summary>
@@ -436,6 +437,7 @@ namespace WCATSWPF.CATSAdapter
             }
             return ret;
         }
+#endif
 
     }
 }

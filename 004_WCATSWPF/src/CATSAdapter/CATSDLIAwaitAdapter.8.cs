@@ -13,6 +13,7 @@ namespace WCATSWPF.CATSAdapter
     internal static partial class CATSDLIAwaitAdapter
     {
         
+#if OTHER_VERSION // another version of QueryMarginClientHolding: CATSDLIAwaitAdapter.7.cs builds it
         /// <summary>
         /// Query client holding list. 
         /// </summary>
@@ -149,6 +150,7 @@ namespace WCATSWPF.CATSAdapter
             }
             return retVal;
         }
+#endif
 
 
         /// <summary>
@@ -156,7 +158,7 @@ namespace WCATSWPF.CATSAdapter
         /// </summary>
         /// <param name="acctType">Agrees margin account type.</param>
         /// <param name="acct">Agrees margin account no.</param>
-        /// <param name="beginDate"></param>
+        /// <param name="startDate"></param>
         /// <param name="endDate"></param>
         /// <param name="prodCode"></param>
         /// <param name="vacId"></param>
@@ -165,7 +167,7 @@ namespace WCATSWPF.CATSAdapter
         public static async Task<CRetVal<List<WCATSWPF.ViewModel.Strategy.PortfolioService.ClientJobItrem>>> QueryMarginClientJob(
             string acct, 
             string acctType, 
-            string beginDate, 
+            string startDate, 
             string endDate, 
             string prodCode, 
             string vacId, 
@@ -213,7 +215,7 @@ namespace WCATSWPF.CATSAdapter
                         bufferBuilder.CreateString(GetFundAcct(acctType, acct) ?? "")),
                     /* No　２　　ColName：beginDate　　ColLabel：开始日期　　Desc：开始日期 */
                     ColVal.CreateColVal(bufferBuilder, bufferBuilder.CreateString("beginDate"), 
-                        bufferBuilder.CreateString(beginDate ?? "")),
+                        bufferBuilder.CreateString(startDate ?? "")),
                     /* No　３　　ColName：endDate　　ColLabel：结束日期　　Desc：结束日期 */
                     ColVal.CreateColVal(bufferBuilder, bufferBuilder.CreateString("endDate"), 
                         bufferBuilder.CreateString(endDate ?? "")),

@@ -367,7 +367,7 @@ namespace WCATSWPF.CATSAdapter
         /// queries in this class. The method returns every history job in the date range, fetched
         /// page by page until a short page arrives.
         /// </summary>
-        public static async Task<CRetVal<List<ClientJobItrem>>> QueryHisClientJob(string acct, string acctType, string beginDate, string endDate,
+        public static async Task<CRetVal<List<ClientJobItrem>>> QueryMarginHisClientJob(string acct, string acctType, string startDate, string endDate,
             string prodCode, string vacId, string jobStatus)
         {
             CRetVal<List<ClientJobItrem>> retVal = new CRetVal<List<ClientJobItrem>>();
@@ -400,7 +400,7 @@ namespace WCATSWPF.CATSAdapter
 
                     astColVal.AddRange(new Offset<ColVal>[] {
                         ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType,acct)??"")),
-                        ColVal.CreateColVal(builder, builder.CreateString("beginDate"), builder.CreateString(beginDate??"")),
+                        ColVal.CreateColVal(builder, builder.CreateString("beginDate"), builder.CreateString(startDate??"")),
                         ColVal.CreateColVal(builder, builder.CreateString("endDate"), builder.CreateString(endDate??"")),
                         ColVal.CreateColVal(builder, builder.CreateString("prodCode"), builder.CreateString(prodCode??"")),
                         ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId??"")),
