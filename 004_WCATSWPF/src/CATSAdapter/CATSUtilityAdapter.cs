@@ -303,5 +303,47 @@ namespace WCATSWPF.CATSAdapter
 
             return tcs.Task;
         }
+        /// <summary>
+        /// Sends a request already built as a wellavex RootData (Base64 in szDataBuff) under the
+        /// request name szReqName and returns the reply's value: the last column of the last output
+        /// row, or null when the reply has no output. A failed call or a nonzero IRetCode comes back
+        /// as the code and message.
+        /// </summary>
+        public static async Task<CRetVal<string>> GetUtilityServerResultByWellavexName(CATSBizManager bizMng, string szReqName, string szDataBuff)
+        {
+            var ret = new CRetVal<string>();
+            try
+            {
+                var res = await QueryFlatBuffer(szReqName, szDataBuff, bizMng);
+                if (res.nRetCode != 0)
+                {
+                    ret.nRetCode = res.nRetCode;
+                    ret.sErrorMsg = res.sErrorMsg;
+                    return ret;
+                }
+                var response = wellavex.RootData.GetRootAsRootData(res.retVal).StData<wellavex.Response>().Value;
+                if (response.IRetCode != 0)
+                {
+                    ret.nRetCode = response.IRetCode;
+                    ret.sErrorMsg = response.SzErrInfo;
+                    return ret;
+                }
+                for (int i = 0; i < response.AstOutputLength; i++)
+                {
+                    var outRow = response.AstOutput(i).Value;
+                    for (int j = 0; j < outRow.AstColValLength; j++)
+                    {
+                        ret.retVal = outRow.AstColVal(j).Value.SzColValue;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                WHelper.AppendEventLog(LogLevel.Error, "Utility GetUtilityServerResultByWellavexName " + szReqName + " Exception: " + ex.ToString());
+                ret.nRetCode = -1;
+                ret.sErrorMsg = "Exception: " + ex.Message;
+            }
+            return ret;
+        }
     }
 }
