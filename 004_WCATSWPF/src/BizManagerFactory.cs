@@ -1,4 +1,3 @@
-using CATSPB;
 using CATSBizManager_CSharp;
 using System.Net.Http;
 using System.Net.Http.Headers;

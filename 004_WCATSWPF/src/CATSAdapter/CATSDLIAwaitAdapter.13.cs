@@ -13,6 +13,7 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSDLIAwaitAdapter
     {
+#if OTHER_VERSION // another version of SetProdByCustomer, named as the service constant it sends: CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// Creates or updates a product for the customer's credit account. It returns a single
         /// value taken from the service reply in retVal.
@@ -141,12 +142,13 @@ namespace WCATSWPF.CATSAdapter
 
             return ret;
         }
+#endif
         
         /// <summary>
         /// Sets the component weights of a product. Each output row becomes one
         /// ProductProdCalculationWeightItem.
         /// </summary>
-        public static async Task<CRetVal<List<ProductProdCalculationWeightItem>>> SvcMarginProductProdSetProdWeight(string acctType, string acct, string prodCode, string weightType, string componentWeight)
+        public static async Task<CRetVal<List<ProductProdCalculationWeightItem>>> SetProdWeight(string acctType, string acct, string prodCode, string weightType, string componentWeight)
         {
             var ret = new CRetVal<List<ProductProdCalculationWeightItem>>();
             // retVal starts as an empty list, so every return path gives callers a list, never
@@ -249,6 +251,7 @@ namespace WCATSWPF.CATSAdapter
             return ret;
         }
         
+#if OTHER_VERSION // another version of TxnPlanGenLongRebalance, named as the service constant it sends: CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// Asks the service for a long-side rebalancing trade plan for one product and vacId. Each
         /// output row becomes one TradePlanItem.
@@ -348,5 +351,6 @@ namespace WCATSWPF.CATSAdapter
 
             return ret;
         }
+#endif
     }
 }

@@ -206,6 +206,7 @@ static partial class CATSDLIAwaitAdapter
         return result;
     }
 
+#if OTHER_VERSION // another version of GetCalculationWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.4.cs builds it
     /// <summary>
     /// The three weight calls share GetProdCalculationWeight and differ only in the service name
     /// and in which optional arguments they pass.
@@ -214,18 +215,23 @@ static partial class CATSDLIAwaitAdapter
     {
         return await GetProdCalculationWeight(SvcMarginProductGetCalculationWeight, acctType, acct, prodCode, weightType, components);
     }
+#endif
 
+#if OTHER_VERSION // another version of GetProdComponentWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.5.cs builds it
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ProductProdCalculationWeightItem>>> GetProdComponentWeight(string acctType, string acct, string prodCode)
     {
         return await GetProdCalculationWeight(SvcMarginProductGetProdComponentWeight, acctType, acct, prodCode);
     }
+#endif
 
+#if OTHER_VERSION // another version of SetProdWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.13.cs builds it
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ProductProdCalculationWeightItem>>> SetProdWeight(string acctType, string acct, string prodCode, string weightType, string componentWeight)
     {
         // components is passed as null and componentWeight supplies the weights for the set
         // operation.
         return await GetProdCalculationWeight(SvcMarginProductSetProdWeight, acctType, acct, prodCode, weightType, null, componentWeight);
     }
+#endif
 
     /// <summary>
     /// Sends a custom leverage floor and cap for one product under the translated login account.

@@ -16,6 +16,7 @@ namespace WCATSWPF.CATSAdapter;
 /// </summary>
 internal static partial class CATSDLIAwaitAdapter
 {
+#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.3.cs builds it
     /// <summary>
     /// 获取客户委托标的股票卖出买入数 (限SLO账户)
     /// </summary>
@@ -149,7 +150,9 @@ internal static partial class CATSDLIAwaitAdapter
         }
         return retVal;
     }
+#endif
 
+#if OTHER_VERSION // another version of GetClientCreditContract: CATSDLIAwaitAdapter.3.cs builds it
     /// <summary>
     /// 获取信用合约信息
     /// </summary>
@@ -276,7 +279,9 @@ internal static partial class CATSDLIAwaitAdapter
         }
         return retVal;
     }
+#endif
 
+#if OTHER_VERSION // another version of GetClientGuaranteeSecurityInfo: CATSDLIAwaitAdapter.3.cs builds it
     /// <summary>
     /// 查询证券担保证券资产
     /// </summary>
@@ -389,6 +394,7 @@ internal static partial class CATSDLIAwaitAdapter
         }
         return retVal;
     }
+#endif
 
     /// <summary>
     /// 获取计算指定产品的产品标的权重

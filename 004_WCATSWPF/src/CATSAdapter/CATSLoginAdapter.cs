@@ -1,5 +1,4 @@
 using CATSAPI_CSharp;
-using CATSAPI_CSharp.Protocol.Fixed;
 using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;

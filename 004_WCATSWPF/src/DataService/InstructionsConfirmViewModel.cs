@@ -6,6 +6,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
+using static WCATSWPF.DataService.ZMQService;
 
 namespace WCATSWPF.DataService
 {

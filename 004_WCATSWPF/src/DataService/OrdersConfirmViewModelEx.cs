@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
+using static WCATSWPF.DataService.ZMQService;
 
 namespace WCATSWPF.DataService;
 
