@@ -8,7 +8,6 @@ using System.Windows;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
-using WCATSWPF.StaticDATA;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.Mine;
