@@ -15,10 +15,8 @@ using WCATSWPF.Helper;
 using WCATSWPF.Common;
 
 using WCATSWPF.Common.Mvvm;
-using WCATSWPF.Common.ViewModel;
 using WCATSWPF.DataService;
 using MessageBoxUtils;
-using WCATSWPF.ViewModel.Dashboard;
 using WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade;
 using WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade;
 using WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade;
@@ -28,7 +26,6 @@ using CATSBizManager_CSharp;
 using System.Globalization;
 using WCATSWPF.Controls;
 using WCATSWPF.Const;
-using WCATSWPF.ViewModel.Trading;
 using WCATSWPF.ViewModel.Strategy;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

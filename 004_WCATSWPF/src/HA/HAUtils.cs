@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Algo;
 
 namespace WCATSWPF.HA
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using WCATSWPF.Const;
-using WCATSWPF.Event;
 using WCATSWPF.ViewModel;
 
 namespace WCATSWPF.View

@@ -7,9 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using WCATSWPF.Common;
-using WCATSWPF.Utility;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Setting;
 
 namespace WCATSWPF.View
 {

@@ -2,8 +2,6 @@ using System;
 
 
 using WCATSWPF.Common;
-using WCATSWPF.Model.Pubsub;
-using CATS_PubSubFBS;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using CATSBizManager.Common;
-using CATSBizManager.BizApis;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

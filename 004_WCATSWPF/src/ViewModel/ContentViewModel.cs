@@ -1,4 +1,3 @@
-using CATSBizManager.Common;
 using System;
 using System.Windows.Input;
 using WCATSWPF.Common;

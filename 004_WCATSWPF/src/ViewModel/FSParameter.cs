@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
-using WCATSWPF.Windows;
 
 namespace WCATSWPF.ViewModel
 {

@@ -1,10 +1,5 @@
 using DynamicData;
-using WCATS.Common.QueryStock;
-using WCATS.Model;
 using WCATSWPF.Common;
-using WCATSWPF.ConfigurationFunction.RouteConfig;
-using WCATSWPF.OrderManage;
-using WCATSWPF.Resource;
 using WCATSWPF.ViewModel.Analysis;
 
 namespace WCATSWPF.ViewModel

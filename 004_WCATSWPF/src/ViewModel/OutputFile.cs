@@ -4,10 +4,8 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using WCATS.Const;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Resource;
 using static MessageBoxUtils.WPFMessageBox;
 using CONST = WCATSWPF.Const;
 

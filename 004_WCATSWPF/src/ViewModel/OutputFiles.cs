@@ -3,14 +3,8 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using WCATS.Common;
-using WCATS.Const;
-using WCATSWPF.ClientOffer;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Resource;
-using WCATSWPF.TestQueue;
-using WCATSWPF.WorkSpace;
 using static MessageBoxUtils.WPFMessageBox;
 using CONST = WCATSWPF.Const;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Resource;
 
 namespace WCATSWPF.ViewModel
 {

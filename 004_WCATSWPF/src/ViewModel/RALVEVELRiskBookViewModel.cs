@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DordeRo;
-using WCATSThemes.ViewModel;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel

@@ -8,8 +8,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WCATSWPF.View.Controls;
-using WCATSWPF.View.Main;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;

@@ -6,11 +6,7 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using CATS.Adapters;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.SP;
-using WCATSWPF.ViewModel.ZQ;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.HY.Compose;
-using WCATSWPF.ViewModel.DF;
 using CATSDataStructure;
 
 namespace WCATSWPF.ViewModel

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.CustomControl;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;

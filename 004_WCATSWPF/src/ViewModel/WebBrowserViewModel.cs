@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Timers;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Helper;
 using WCATSWPF.Common;
 

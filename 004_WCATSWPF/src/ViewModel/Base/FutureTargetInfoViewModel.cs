@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Helper;
-using WCATSWPF.Resource;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Trade.Future;
 

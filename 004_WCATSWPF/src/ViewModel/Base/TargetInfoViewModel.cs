@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Resource;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Base

@@ -6,8 +6,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using WCATSBase;
-using WCATSBase.Helpers;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
 

@@ -8,7 +8,6 @@ using WCATSWPF.DataModel;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using System.Windows.Threading;
-using WCATSWPF.View.Other;
 using System.Windows.Controls;
 using WCATSWPF.Helper;
 using CATSBizManager_CSharp;
