@@ -17,7 +17,6 @@ using WCATSWPF.Common.Converter;
 using WCATSWPF.Controls;
 
 using CATSBizManager_CSharp;
-using CATSDataMacro_CSharp;
 
 namespace WCATSWPF.ViewModel.Trade
 {

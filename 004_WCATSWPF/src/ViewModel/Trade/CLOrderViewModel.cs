@@ -1,4 +1,3 @@
-using CATSBizManager_CSharp.Utility;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -6,7 +5,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using System;
-using WCATSWPF.Adapter;
 namespace WCATSWPF.ViewModel.Trade
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Utility;
-using WCATSBasic;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel;
 

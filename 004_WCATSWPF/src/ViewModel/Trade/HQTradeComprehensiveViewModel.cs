@@ -6,7 +6,6 @@ using System.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Analysis;
 using System.Windows;
-using WCATSWPF.Res;
 using WCATSWPF.ViewModel.Mine;
 using System.Windows.Data;
 using System.Windows.Input;

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using WCATSWPF.Account.ViewModel;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Network;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel.Trade.Option;
-using WCATSWPF.ViewModel.Trade.Stock;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using WCATSWPF.DataModel;
-using WCATSWPF.ViewModel.Trade.Stock;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -1,4 +1,3 @@
-using CATSBizManager_CSharp.Model.Trade;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 

@@ -10,7 +10,6 @@ using System.Reactive.Subjects;
 using DynamicData;
 using DynamicData.Binding;
 using WCATSWPF.Common;
-using WCATSWPF.Command.Main;
 using WCATSWPF.CATSAdapter;
 
 namespace WCATSWPF.ViewModel.Trade

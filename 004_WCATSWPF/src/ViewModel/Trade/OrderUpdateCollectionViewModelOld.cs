@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
 using WCATSWPF.Common;
-using WCATSWPF.Command.Main;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -8,7 +8,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Service.Trade;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -1,7 +1,6 @@
-using CATS.PaaS;
 using DynamicData;
 using DynamicData.Binding;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Buffers.Text;
 using System.Collections.Concurrent;
@@ -21,10 +20,7 @@ using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Model;
-using WCATSWPF.PaaSLibAdapter;
 using static WCATSWPF.ViewModel.Trade.OrderUpdateViewModel;
-using static WCATSWPF.Views.Trade.OrderInputView;
-using static WCATSWPF.Views.Trade.WaitingOrderUpdateListView;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Data;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Service.Trade;
 
 namespace WCATSWPF.ViewModel.Trade
 {

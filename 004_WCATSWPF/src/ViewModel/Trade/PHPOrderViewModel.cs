@@ -1,9 +1,7 @@
 using CATSBizManager_CSharp;
-using dbMsgMgr;
 using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Config;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 

@@ -1,9 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCoreLib.Data;
-using CATSPacketDef;
-using CATSTrader;
-using CATSUIManager_CSharp;
-using CATSUIManager_CSharp.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

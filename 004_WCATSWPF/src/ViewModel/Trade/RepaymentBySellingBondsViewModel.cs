@@ -1,8 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSCoreLib.Data;
-using CATSPacketDef;
-using CATSTrader;
-using CATSUIManager_CSharp;
 using CATSUpdateDll;
 using MessageBoxUtils;
 using System;

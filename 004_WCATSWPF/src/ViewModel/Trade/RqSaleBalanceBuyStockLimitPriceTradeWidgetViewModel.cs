@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSPacketDef;
-using CATSUIManager_CSharp;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -1,6 +1,3 @@
-using CATSCoreLib.Data;
-using CATSUIManager_CSharp;
-using CATSUIManager_CSharp.Data;
 using System.Collections.Generic;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

@@ -1,9 +1,6 @@
-using CATSTrader;
-using CATSUIManager_CSharp;
 using System;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Quote;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -10,17 +10,13 @@ using System.Runtime.CompilerServices;
 using WCATSWPF.Utils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
-using WCATSWPF.Views;
 using WCATSWPF.Model;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Biz;
 
 using CATSBizManager_CSharp;
-using WindowsClient;
 using System.Reactive.Linq;
 using DynamicData.Binding;
-using static WCATSWPF.MessageBoxUtils;
 using static System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Trade

@@ -13,11 +13,9 @@ using System.Text;
 using System.Runtime.CompilerServices;
 
 
-using WindowsClient;
 using WCATSWPF.DataModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
-using static WCATSWPF.MessageBoxUtils;
 using static System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Trade

@@ -6,7 +6,6 @@ using System.Net.Mail;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 
-using WindowsClient;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Model;
 using CATSBizManager_CSharp;

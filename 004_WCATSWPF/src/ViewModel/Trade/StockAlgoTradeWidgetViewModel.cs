@@ -10,7 +10,6 @@ using System.Net.Mail;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
 
-using WindowsClient;
 using WCATSWPF.DataModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;

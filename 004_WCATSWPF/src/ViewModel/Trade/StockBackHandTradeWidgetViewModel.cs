@@ -9,7 +9,6 @@ namespace WCATSWPF.ViewModel.Trade
     using WCATSWPF.CATSAdapter;
     using WCATSWPF.Common;
     using WCATSWPF.Helper;
-    using WCATSWPF.Journal;
 
     /// <summary>
     /// 自动反手撤单vm

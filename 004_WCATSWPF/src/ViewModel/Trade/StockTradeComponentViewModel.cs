@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Input;
-using WCombinQuantLib.CATSMarketData;
-using WCATSCommon;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.Trade;

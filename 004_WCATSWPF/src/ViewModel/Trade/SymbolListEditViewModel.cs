@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
-using WCATSCS.DataModel;
 using WCATSCS.Utils.CSVFile;
 using MessageBoxUtils;
 using WCATSWPF.Common;

@@ -1,5 +1,4 @@
 using WCATSCS;
-using WCATSCS.DataModel;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Trade.T0TS;
 

@@ -7,18 +7,13 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DordeRo.Controls;
-using WCATSThemes.Themes;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.GlobalData.Enum;
 using WCATSWPF.Helper;
-using WCATSWPF.View.ViewFace;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Trade.BCD;
 using WCATSWPF.ViewModel.Trade.Future;
 using WCATSWPF.ViewModel.Trade.Option;
-using WCATSWPF.ViewModel.Trade.Options;
 
 namespace WCATSWPF.ViewModel.Trade
 {

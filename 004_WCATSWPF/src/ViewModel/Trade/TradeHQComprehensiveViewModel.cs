@@ -6,7 +6,6 @@ using WCATSWPF.Common;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSWPF.Performance;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Analysis;
 

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using WCATSWPF.Performance;
 using WCATSWPF.ViewModel.Strategy;
 
 namespace WCATSWPF.ViewModel.Trade

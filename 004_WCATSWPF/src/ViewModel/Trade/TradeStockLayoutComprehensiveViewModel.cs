@@ -1,11 +1,8 @@
 using System.Windows;
 using CATSBizManager_CSharp;
-using DordeRo.Controls.Panel;
 using WCATSWPF.DataModel;
-using WCATSWPF.Bll;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.TradeView.Common;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -12,9 +12,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Reflection;
-using WCATSWPF.ViewModel.MarketData;
-using WCATSWPF.ViewModel.TradeClient.Model;
 using static CATSBizManager_CSharp.CATSBizBase;
 
 namespace WCATSWPF.ViewModel.Trade

@@ -4,7 +4,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using Res = WCATSWPF.Const.ResourceConst;
 
 namespace WCATSWPF.ViewModel.Trade
 {

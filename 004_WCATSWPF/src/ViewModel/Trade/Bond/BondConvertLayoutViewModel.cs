@@ -6,7 +6,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.Collections.ObjectModel;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSAdapter.ViewModel;
 using System.Net.Mail;
 using System.Runtime.CompilerServices;
 using CATSBizManager_CSharp;

@@ -1,14 +1,11 @@
 using System;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSAdapter.ViewModel;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using System.Windows.Data;
 using WCATSWPF.View;
-using WCATSWPF.ViewModel.Impawn;
-using WCATSWPF.ViewModel.Trade.Impawn;
 using System.Windows.Threading;
 using System.Windows.Input;
 using WCATSWPF.Helper;

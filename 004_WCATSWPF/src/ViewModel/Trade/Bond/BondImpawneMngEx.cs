@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Trade.Impawn;
 
 namespace WCATSWPF.ViewModel.Trade.Bond
 {

@@ -5,7 +5,6 @@ using WCATSWPF.Common;
 using CATSBizManager_CSharp;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.Manager.Configuration;
 
 namespace WCATSWPF.ViewModel.Trade.Bond
 {

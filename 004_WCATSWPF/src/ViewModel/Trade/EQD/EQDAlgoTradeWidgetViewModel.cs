@@ -3,11 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;
-using WCATSWPF.DataModel.Preference;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.TradeHelper;
 
 namespace WCATSWPF.ViewModel.Trade.EQD
 {

@@ -1,6 +1,5 @@
 using WCATSWPF.Common;
 using CATSBizManager_CSharp;
-using WCATSCS.Model.Response;
 using WCATSWPF.ViewModel.Trade.ClientTrade;
 using static WCATSWPF.ViewModel.Trade.EQD.EQDAlgoTradeHelper;
 

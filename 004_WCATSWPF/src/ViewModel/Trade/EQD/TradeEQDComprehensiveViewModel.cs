@@ -11,7 +11,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Controls;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.LayoutHelper;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Mine;
 using System.Collections.ObjectModel; // added for ObservableCollection

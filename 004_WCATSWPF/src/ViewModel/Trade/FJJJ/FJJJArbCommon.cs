@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using CATSBizManager_CSharp;
 
-using ResourcesWPF;
 
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

@@ -5,13 +5,11 @@ using CATSBizManager_CSharp;
 
 using Newtonsoft.Json;
 
-using ResourcesWPF;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Model.CatsTrd;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.Trade.FJJJ

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.ComponentModel;
 using System;
 using System.ComponentModel;
 

@@ -3,13 +3,9 @@ using System.Collections.ObjectModel;
 using System.Windows;
 
 using WCATSWPF.Const;
-using WCATSWPF.Original;
 using WCATSWPF.Helper;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.TradeOrder;
-using WCATSWPF.ViewModel.Trade.option;
-using CofiEqdUserConst = CATSBizManager_CSharp.CofiEqdUserConst;
 
 namespace WCATSWPF.ViewModel.Trade.FJJJ
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows;
 using CATSBizManager_CSharp;
-using CATSWrapper;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Mine;

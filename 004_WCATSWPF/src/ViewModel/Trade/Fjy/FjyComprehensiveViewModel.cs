@@ -1,9 +1,6 @@
-using CATSBizManager;
-using PaaSLib;
 using System.Collections.ObjectModel;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Model;
 using System;
 using WCATSWPF.Helper;

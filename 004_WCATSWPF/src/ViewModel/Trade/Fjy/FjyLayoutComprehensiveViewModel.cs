@@ -1,8 +1,6 @@
 using System.Windows;
-using PaaSLib;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel.Trade.Fjy;

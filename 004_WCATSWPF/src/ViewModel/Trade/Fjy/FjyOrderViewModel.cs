@@ -1,7 +1,5 @@
 using System.Windows;
 using WCATSWPF.Helper;
-using CATSBizManager;
-using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
-using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {

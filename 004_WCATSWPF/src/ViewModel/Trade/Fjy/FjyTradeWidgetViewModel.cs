@@ -5,10 +5,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Helper;
-using WCATSWPF.Views.Trade.Classical;
-using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {

@@ -1,16 +1,13 @@
-using CATSBizManager;
 using System;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.ViewModel.Trade.Fjy;
 using WCATSWPF.Common;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Model;
 using System.ComponentModel;
 using WCATSWPF.Helper;
 using Newtonsoft.Json;
 using WCATSWPF.CATSAdapter;
-using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {

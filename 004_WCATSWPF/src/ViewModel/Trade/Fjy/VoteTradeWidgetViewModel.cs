@@ -11,11 +11,9 @@ using static WCATSWPF.Framework.ViewModelBase;
 
 using CATSBizManager_CSharp;
 
-using ResourcesWPF;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Framework;
 using WCATSWPF.ViewModel.Mine;
 
 

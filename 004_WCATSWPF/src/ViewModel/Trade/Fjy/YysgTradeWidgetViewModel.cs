@@ -5,7 +5,6 @@ using System.Windows.Threading;
 
 using CATSBizManager_CSharp;
 
-using ResourcesWPF;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

@@ -8,7 +8,6 @@ using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.Views.Trade;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

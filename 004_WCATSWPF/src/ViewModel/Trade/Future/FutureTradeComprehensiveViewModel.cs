@@ -8,10 +8,8 @@ using WCATSWPF.Common;
 using WCATSWPF.Common.Converter;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
-using WCATSWPF.DataModelView.View;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Trade.Stock;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using CATSBizManager_CSharp;
-using WCATSWPF.DataModelView.View;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Trade.Stock;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

@@ -13,8 +13,6 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Mine.Future;
-using WCATSWPF.Views.Window;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

@@ -2,20 +2,16 @@ using System;
 using System.Linq;
 using System.Windows;
 
-using WCATSWPF.UIController.Future;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using System.Windows.Data;
 using WCATSWPF.Common.Converter;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel.Mine;
 using System.Threading.Tasks;
 using WCATSWPF.Controls;
 using System.Windows.Threading;
-using WCATSWPF.CharUtil;
-using WCATSWPF.ViewModel.Mine.Future;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

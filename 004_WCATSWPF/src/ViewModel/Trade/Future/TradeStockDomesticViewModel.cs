@@ -1,23 +1,13 @@
 using CATSBizManager_CSharp;
-using CATSDefines;
-using CommonUtils;
-using PaaSPublic;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using WCATSMain;
-using WCATSPublicModule;
-using WCATSSDK;
-using WCATSThemes.Themes;
 using WCATSWPF;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Communication.TradeMessage;
-using WCATSWPF.Controls.Extension;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.JSUtil;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

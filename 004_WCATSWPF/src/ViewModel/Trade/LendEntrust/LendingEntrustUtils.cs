@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using System.Collections.Generic;
-using WCATSWPF.Language;
 
 namespace WCATSWPF.ViewModel.Trade.LendEntrust
 {

@@ -1,4 +1,3 @@
-using CATSDefines;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.Trade.LendEntrust

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.CommonDlg;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Trade.Option

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
-using WCATSWPF.ViewModel.Trade.Stock;
 
 namespace WCATSWPF.ViewModel.Trade.Option
 {

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
-using WCATSLang;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Mine;
 

@@ -1,4 +1,3 @@
-using CATSCSAdapter;
 using System;
 using System.Collections.Generic;
 using System.Linq;

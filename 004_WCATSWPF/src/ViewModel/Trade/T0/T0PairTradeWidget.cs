@@ -4,15 +4,9 @@ using System.ComponentModel;
 
 using System.Windows;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Dialog;
 
 using WCATSWPF.Common;
-using WCATSWPF.DataModel.OrderParameter;
-using WCATSWPF.CommonControl.ErrorHandle;
-using WCATSWPF.ViewModel.Mine.Balance;
-using WCATSWPF.Helper.Json;
 
-using Res = WCATSWPF.Const.ResourceConst;
 using WCATSWPF.DataModel;
 
 namespace WCATSWPF.ViewModel.Trade.T0

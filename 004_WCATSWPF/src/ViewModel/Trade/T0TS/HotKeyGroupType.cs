@@ -1,4 +1,3 @@
-using CommonLib;
 using System.ComponentModel;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS

@@ -1,4 +1,3 @@
-using CATS.ClientServer;
 using System.Windows;
 using System.Windows.Controls;
 using WCATSWPF.Common;

@@ -1,4 +1,3 @@
-using CATS.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;

@@ -1,4 +1,3 @@
-using CATS.ConfigDbEntity;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS

@@ -1,7 +1,3 @@
-using CATSAdapter;
-using CATSCommon;
-using CATSCommon.Models.Business;
-using CATSNNDM.DataSource;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +7,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
-using WCATSWPF.Utilities;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS
 {

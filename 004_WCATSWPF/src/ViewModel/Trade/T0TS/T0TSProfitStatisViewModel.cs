@@ -13,7 +13,6 @@ using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using static WCATSWPF.Common.Helpers.Functions;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS
 {
@@ -261,7 +260,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             CRetVal<List<UsageLog>> ret = await CATSAwaitAdapter.QueryT0TSPnl(TraderID, StartDate, EndDate);
             // Continues only when running on the trading dispatcher thread; otherwise the result
             // is discarded.
-            if (!this.IsT0TSThreadObject())
+            if (!T0TSUtils.IsT0TSThreadObject(this))
             {
                 return;
             }

@@ -1,5 +1,4 @@
 using System.Windows;
-using WCATSWPF.Borders;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS

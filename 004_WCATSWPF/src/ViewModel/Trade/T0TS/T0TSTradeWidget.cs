@@ -9,7 +9,6 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Control;
 using WCATSWPF.ViewModel.Analysis;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS

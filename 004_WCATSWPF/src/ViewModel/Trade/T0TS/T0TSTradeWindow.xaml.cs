@@ -9,8 +9,7 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using DordeRo;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Helpers;
-using WCATSWPF.Common.ViewModel;
+using static WCATSWPF.Common.Helpers;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS

@@ -412,8 +412,8 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         #region HotKey
 
         static HotKeyHost T0TSHKHost { get; set; } = null;
-        static WCATSWPF.Helper.T0TSHotKeyFunctionMng T0TSGlobalHotKeyFuncMng = null;
-        static WCATSWPF.Helper.T0TSHotKeyFunctionHandler T0TSHotKeyHandler = null;
+        static T0TSHotKeyFunctionMng T0TSGlobalHotKeyFuncMng = null;
+        static T0TSHotKeyFunctionHandler T0TSHotKeyHandler = null;
         /// <summary>
         /// When enabling the first time, copies the global hotkey set and registers each key on the
         /// window. A key that fails to register is logged and skipped. Later enables only re-enable

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using System.Collections;
 using System.Windows;
-using System.Ext;
 
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel;
@@ -13,21 +12,12 @@ using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.View.Trade.T0TS;
 using System.Windows.Controls;
-using CATSNativeFuncWrap;
-using System.ResRepos;
 using Microsoft.Data.Sqlite;
 using System.Text;
-using WCATSWPF.Common.Helpers;
-using WCATSWPF.Server;
+using static WCATSWPF.Common.Helpers;
 using System.Text.Json;
-using WCATSWPF.Helper.Extension;
-using CATSBizManager_CSharp.WS.CatsWSDef;
 using CATSBizManager_CSharp;
-using WCATSWPF.PNLCalc.Repository;
-using WCATSWPF.ViewModel.Header;
-using WCATSWPF.View.Header;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS
 {

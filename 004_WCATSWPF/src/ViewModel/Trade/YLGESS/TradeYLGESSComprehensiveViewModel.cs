@@ -11,11 +11,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
-using WCATSWPF.Dialog.Setting;
-using WCATSWPF.CommonControl.Position;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Trade.CashYLGESS;
-using WCATSWPF.ViewModel.Trade.CashYrGESS;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.Trade.YLGESS

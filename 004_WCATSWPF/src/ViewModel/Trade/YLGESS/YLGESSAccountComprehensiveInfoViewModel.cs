@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CommonControl.ErrorHandle;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 

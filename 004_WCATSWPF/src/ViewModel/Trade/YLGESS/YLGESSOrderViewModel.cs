@@ -2,8 +2,6 @@ using CATSBizManager_CSharp;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade.T0;
-using WCATSWPF.ViewModel.Trade.WithdrawBond;
-using Res = WCATSWPF.Const.ResourceConst;
 
 namespace WCATSWPF.ViewModel.Trade.YLGESS
 {

@@ -4,15 +4,11 @@ using System.Windows;
 using MessageBoxUtils;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CommonControl.ErrorHandle;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
-using WCATSWPF.ViewModel.Mine.Balance;
 using WCATSWPF.ViewModel.Trade.ClientTrade;
 using WCATSWPF.ViewModel.Trade.Future;
 using WCATSWPF.Helper;
-using WCATSWPF.Helper.Json;
-using Res = WCATSWPF.Const.ResourceConst;
 
 namespace WCATSWPF.ViewModel.Trade.YLGESS
 {

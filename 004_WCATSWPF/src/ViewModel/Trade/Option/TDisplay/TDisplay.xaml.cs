@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSMsg;
-using CATSUpdateManagerDll;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
@@ -15,14 +13,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
-using WCATSWPF.Classes.Trade.SO;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSSerializer;
-using WCATSWPF.WCATSProcessor;
-using WCATSWPF.CATSAdapter.CATSTradeMsg;
-using WCATSWPF.WCATSProcessor.H2O;
-using WCATSWPF.WCATSProcessor.H2O.H2OTradeOrder;
 using static WCATSWPF.ViewModel.Trade.Option.TDisplay.TDisplayViewModel;
 
 namespace WCATSWPF.ViewModel.Trade.Option.TDisplay

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CommonLib;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
