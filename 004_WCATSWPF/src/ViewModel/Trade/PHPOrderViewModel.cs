@@ -2,7 +2,6 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Config;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 
