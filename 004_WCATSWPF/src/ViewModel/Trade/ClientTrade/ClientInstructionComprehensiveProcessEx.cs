@@ -11,7 +11,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Other;
-using static WCATSWPF.ViewModel.Trade.ClientTrade.ClientInstructionComprehensiveProcess;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

@@ -1,6 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.MsgBodyDefAll;
-using CATSBizManager_CSharp.MsgBodyDefAll.OrderCXLRtn;
 using WCATSWPF.CATSAdapter;
 using Const = WCATSWPF.Const;
 using WCATSWPF.DataModel;

@@ -7,22 +7,12 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows;
-using WCATSCommon.Helper;
 using WCATSWPF.Const;
-using WCATSWPF.ControlsEx.BasicDataGrid;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Model.MyOrder;
-using WCATSWPF.Models;
-using WCATSWPF.Models.MyOrderModels;
-using WCATSWPF.Models.OrderSetting;
 using WCATSWPF.ViewModel;
-using WCATSWPF.Services;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSHelper;
 using System.Threading;
-using WCATSWPF.Model.Trade;
-using WCATSWPF.Services.FileImporter.Model;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

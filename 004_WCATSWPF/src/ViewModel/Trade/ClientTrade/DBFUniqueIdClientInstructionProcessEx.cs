@@ -11,7 +11,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Other;
-using WCATSWPF.ViewModel.Symbol;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

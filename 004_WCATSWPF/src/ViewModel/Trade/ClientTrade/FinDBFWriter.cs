@@ -1,8 +1,4 @@
-using CATSAdapter;
 using CATSBizManager_CSharp;
-using ResourcesCommon;
-using SASecCodeDetailLib;
-using SASecCodeInfoLib;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,13 +8,11 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.DataAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.NDbfReader;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade.ScanOrder;
-using WPFBase;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using CommonLib;
-using dbbase;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

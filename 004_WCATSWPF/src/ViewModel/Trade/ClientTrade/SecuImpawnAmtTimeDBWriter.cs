@@ -4,7 +4,6 @@ using System.Linq;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter; 
 using System.Windows.Threading;
-using WCATSWPF.ViewModel.Helper;
 using WCATSWPF.DataModel; 
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade

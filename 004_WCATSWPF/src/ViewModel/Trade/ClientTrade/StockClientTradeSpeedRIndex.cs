@@ -2,10 +2,7 @@ using CATSBizManager_CSharp;
 using System.Windows;
 using System.Windows.Controls;
 using MessageBoxUtils;
-using Const;
 using WCATSWPF.Helper;
-using WCATSResource;
-using Communication;
 using System.Security.Cryptography;
 
 

@@ -1,7 +1,6 @@
 using System;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
-using WCATSResource; 
 using WCATSWPF.NDbfReader;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade.ScanOrder;

@@ -16,7 +16,7 @@ namespace WCATSWPF.ViewModel.Trade.ScanOrder
      DBF_OPEN_MODE_AUTO_LOCK          = [48];
      DBF_OPEN_MODE_XBASE_LOCK         = [64];
      DBF_OPEN_MODE_CLIPPER_LOCK       = [128];*/
-    public class DBFLib
+    public partial class DBFLib
     {
         public const int OPEN_MODE_SHARE_OPEN = 2;
 

@@ -21,7 +21,6 @@ using WCATSWPF.Commands;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Walkaround;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade
 {

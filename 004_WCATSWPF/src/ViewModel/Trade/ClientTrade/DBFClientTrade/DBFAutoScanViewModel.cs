@@ -26,10 +26,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Common;
-using WCATSWPF.View.Setting.SysParamViews;
-using WCATSWPF.ViewModel.Trade.ClientTrade.FlatBufClientTrade;
-using WCATSWPF.Helper.ConfigurationHelpers;
 using WCATSWPF.ViewModel.Trade.AutoScan;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade

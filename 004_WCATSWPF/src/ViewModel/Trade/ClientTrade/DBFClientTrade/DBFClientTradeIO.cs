@@ -5,7 +5,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.NDbfReader;
 using WCATSWPF.ViewModel.Trade.ScanOrder;
-using static WCATSWPF.Const.LogDefinition;
 using static WCATSWPF.ViewModel.Trade.ClientTrade.ClientOrderInstructionManagerPropertyDefine;
 
 

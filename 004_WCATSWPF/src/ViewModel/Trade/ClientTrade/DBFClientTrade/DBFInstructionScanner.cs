@@ -6,7 +6,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade.ScanOrder;
 
-using static WCATSWPF.Const.LogDefinition;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade
 {

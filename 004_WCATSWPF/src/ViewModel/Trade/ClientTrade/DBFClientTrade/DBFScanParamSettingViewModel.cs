@@ -7,9 +7,7 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade.AutoScan;
-using WCATSWPF.ViewModel.Trade.Manual;
 
-using static WCATSWPF.Const.LogDefinition;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade
 {

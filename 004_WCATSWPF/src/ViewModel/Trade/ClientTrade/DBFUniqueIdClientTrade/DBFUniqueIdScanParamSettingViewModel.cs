@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade

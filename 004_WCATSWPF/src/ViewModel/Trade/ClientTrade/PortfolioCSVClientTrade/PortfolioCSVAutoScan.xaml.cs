@@ -17,10 +17,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSBizData;
 using WCATSCS.Utils;
 using WCATSCS.Utils.CSVFile;
-using WCATSDBManager.DbDataBlock;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
 {
