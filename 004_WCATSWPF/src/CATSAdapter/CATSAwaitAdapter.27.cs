@@ -1,13 +1,11 @@
 using System.Globalization;
 using System.Text.Json.Nodes;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Models;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
-using WCATSWPF.ViewModels;
 
 namespace WCATSWPF.CATSAdapter;
 
@@ -141,6 +139,7 @@ internal static partial class CATSAwaitAdapter
 
     #region 指示平倉
 
+#if OTHER_VERSION // another version of OTCPutTradeQuotaInstruct: CATSAwaitAdapter.7.cs builds it
     /// <summary>
     /// Sends a close-position instruction and returns a single result item.
     /// </summary>
@@ -241,6 +240,7 @@ internal static partial class CATSAwaitAdapter
 
         return _retVal;
     }
+#endif
 
     #endregion
 

@@ -1,14 +1,11 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
-using FlatBuffers.Data;
+using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.SystemManage;
 using WCATSWPF.ViewModel.FinancingMargin;
-using WCATSWPF.Model.SmartCommand;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 
 namespace WCATSWPF.CATSAdapter;
@@ -19,6 +16,7 @@ namespace WCATSWPF.CATSAdapter;
 /// </summary>
 internal static partial class CATSDLIAwaitAdapter
 {
+#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.3.cs builds it
     /// <summary>
     /// 获取客户委托标的股票卖出买入数 (限SLO账户)
     /// </summary>
@@ -152,7 +150,9 @@ internal static partial class CATSDLIAwaitAdapter
         }
         return retVal;
     }
+#endif
 
+#if OTHER_VERSION // another version of GetClientCreditContract: CATSDLIAwaitAdapter.3.cs builds it
     /// <summary>
     /// 获取信用合约信息
     /// </summary>
@@ -279,7 +279,9 @@ internal static partial class CATSDLIAwaitAdapter
         }
         return retVal;
     }
+#endif
 
+#if OTHER_VERSION // another version of GetClientGuaranteeSecurityInfo: CATSDLIAwaitAdapter.3.cs builds it
     /// <summary>
     /// 查询证券担保证券资产
     /// </summary>
@@ -392,6 +394,7 @@ internal static partial class CATSDLIAwaitAdapter
         }
         return retVal;
     }
+#endif
 
     /// <summary>
     /// 获取计算指定产品的产品标的权重

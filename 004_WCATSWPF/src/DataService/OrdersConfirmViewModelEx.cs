@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
-using ZMQService;
+using static WCATSWPF.DataService.ZMQService;
 
 namespace WCATSWPF.DataService;
 

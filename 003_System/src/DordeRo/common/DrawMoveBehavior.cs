@@ -2,6 +2,7 @@ using Microsoft.Xaml.Behaviors;
 using System;
 using System.Windows;
 using System.Windows.Input;
+using WCATSWPF.Helper;
 
 namespace DordeRo.common;
 
