@@ -1,9 +1,7 @@
 using System.Linq.Expressions;
 using System.Windows;
-using WCATSWPF.Command;
 using WCATSWPF.Contracts;
 using WCATSWPF.DataService;
-using WCATSWPF.Library;
 using WCATSWPF.ViewModel.Mine;
 using CATSBizManager_CSharp;
 
