@@ -86,7 +86,10 @@ namespace WCATSWPF.Const
         CancelFilled = 203,
         PendingReplace = 204,
         ReplaceReject = 205,
-        ReplaceDone=206
+        ReplaceDone=206,
+        /// <summary>Rejected is another name of Reject; Completed marks an order with nothing left to do.</summary>
+        Rejected = Reject,
+        Completed = 9
     }
 
     /// <summary>

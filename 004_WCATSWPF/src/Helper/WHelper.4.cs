@@ -1,5 +1,6 @@
 using CATSBizManager_CSharp;
 using CefSharp;
+using MessageBoxUtils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -241,6 +241,12 @@ public static partial class WHelper
         [MarshalAs(UnmanagedType.U4)] public uint dwTime;
     }
 
+    [DllImport("user32.dll")]
+    private static extern bool GetLastInputInfo(ref LASTINPUTINFO plii);
+
+    [DllImport("winmm.dll", CharSet = CharSet.Unicode)]
+    private static extern bool PlaySound(string pszSound, int hmod, int fdwSound);
+
     internal struct Win32Point
     {
         public int X;
@@ -357,4 +363,64 @@ public static partial class WHelper
     private static readonly System.Lazy<System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>> _cepDics = new System.Lazy<List<Dictionary<string, string>>>(InitializeCepDics);
 
     public static List<RccRiskCheck13Params> RccRiskCheck13Params = new List<RccRiskCheck13Params>();
+
+    /// <summary>
+    /// Raised for each message meant for a window (event window, alert window, message box), so
+    /// the window that shows them can take it.
+    /// </summary>
+    public static event EventHandler<WCATSWPF.DataModel.LogAppendEventArgs> LogAppended;
+
+    /// <summary>Writes the message to the program's log (GlobalHelper's back-end log).</summary>
+    public static void AppendEventLog(WCATSWPF.Const.LogLevel level, string format, params object[] args)
+    {
+        AppendEventLog(level, WCATSWPF.Const.LogShowType.DebugWindow, string.Empty, string.Empty, format, args);
+    }
+
+    /// <summary>
+    /// Writes the message to the program's log and hands it to the windows its show type names:
+    /// LogAppended for the event and alert windows, a message box for MsgBox.
+    /// </summary>
+    public static void AppendEventLog(WCATSWPF.Const.LogLevel level, WCATSWPF.Const.LogShowType showType, string source, string title, string format, params object[] args)
+    {
+        if (level == WCATSWPF.Const.LogLevel.None)
+        {
+            return;
+        }
+        string text = FormatLog(format, args);
+        GlobalHelper.GetInstance().AppendEventLog(source, title, text, level, showType);
+        const WCATSWPF.Const.LogShowType windows = WCATSWPF.Const.LogShowType.EventWindow | WCATSWPF.Const.LogShowType.AlertWindow | WCATSWPF.Const.LogShowType.MsgBox;
+        if ((showType & windows) != 0)
+        {
+            var log = new WCATSWPF.DataModel.LogModel { Time = DateTime.Now, Source = source, Title = title, Description = text, LevelValue = (int)level, IsEventLog = (showType & WCATSWPF.Const.LogShowType.EventWindow) != 0 };
+            LogAppended?.Invoke(null, new WCATSWPF.DataModel.LogAppendEventArgs(log, (showType & WCATSWPF.Const.LogShowType.AlertWindow) != 0));
+        }
+        if ((showType & WCATSWPF.Const.LogShowType.MsgBox) != 0 && System.Windows.Application.Current != null)
+        {
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => MessageBoxUtils.WPFMessageBox.Show(text, title)));
+        }
+    }
+
+    /// <summary>Another name of AppendEventLog.</summary>
+    public static void Log(WCATSWPF.Const.LogLevel level, string format, params object[] args)
+    {
+        AppendEventLog(level, format, args);
+    }
+
+    /// <summary>The format filled with the arguments; without arguments, or when they do not fit it, the text as it is with the arguments after it.</summary>
+    private static string FormatLog(string format, object[] args)
+    {
+        format = format ?? string.Empty;
+        if (args == null || args.Length == 0)
+        {
+            return format;
+        }
+        try
+        {
+            return string.Format(format, args);
+        }
+        catch (FormatException)
+        {
+            return format + " " + string.Join(", ", args);
+        }
+    }
 }
