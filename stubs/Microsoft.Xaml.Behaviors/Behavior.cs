@@ -26,8 +26,6 @@ namespace Microsoft.Xaml.Behaviors
             }
         }
 
-        protected Type AssociatedType => _associatedType;
-
         public void Attach(DependencyObject dependencyObject)
         {
             if (dependencyObject == _associatedObject)

@@ -34,7 +34,7 @@ namespace Microsoft.Xaml.Behaviors
             ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
-        public DependencyObject AssociatedObject { get; private set; }
+        private DependencyObject AssociatedObject { get; set; }
 
         internal void Attach(DependencyObject obj)
         {

@@ -1,6 +1,6 @@
-// Stands in for Visifire.Charts.Chart, DataSeries, IDataPoint and DataPoint of Visifire (a
-// commercial chart library, not served): a chart control, the series it holds and their points,
-// each point with its axis label, value and exploded (pulled-out slice) state.
+// Stands in for Visifire.Charts.Chart, DataSeries and IDataPoint of Visifire (a commercial chart
+// library, not served): a chart control, a data series and its points, each point with its axis
+// label and exploded (pulled-out slice) state.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,8 +9,6 @@ namespace Visifire.Charts
 {
     public class Chart : Control
     {
-        public Collection<DataSeries> Series { get; } = new ObservableCollection<DataSeries>();
-
         /// <summary>Draws the chart again, e.g. after its texts changed language.</summary>
         public void InvokeRender()
         {
@@ -28,14 +26,5 @@ namespace Visifire.Charts
         string AxisXLabel { get; set; }
 
         bool? Exploded { get; set; }
-    }
-
-    public class DataPoint : FrameworkElement, IDataPoint
-    {
-        public string AxisXLabel { get; set; }
-
-        public double YValue { get; set; }
-
-        public bool? Exploded { get; set; }
     }
 }

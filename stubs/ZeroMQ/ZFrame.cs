@@ -34,10 +34,5 @@ namespace ZeroMQ
             _position = _data.Length;
             return s;
         }
-
-        public override string ToString()
-        {
-            return Encoding.UTF8.GetString(_data);
-        }
     }
 }
