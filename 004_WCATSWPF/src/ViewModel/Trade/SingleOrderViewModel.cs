@@ -16,7 +16,6 @@ using System.Runtime.CompilerServices;
 using WCATSWPF.DataModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
-using static WCATSWPF.MessageBoxUtils;
 using static System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Trade

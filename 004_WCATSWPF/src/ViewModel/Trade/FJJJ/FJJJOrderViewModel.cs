@@ -10,7 +10,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Model.CatsTrd;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.Trade.FJJJ

@@ -14,7 +14,6 @@ using CATSBizManager_CSharp;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Framework;
 using WCATSWPF.ViewModel.Mine;
 
 

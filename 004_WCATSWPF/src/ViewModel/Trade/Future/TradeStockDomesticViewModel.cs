@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using WCATSThemes.Themes;
 using WCATSWPF;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Communication.TradeMessage;
-using WCATSWPF.Controls.Extension;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.JSUtil;
 
 namespace WCATSWPF.ViewModel.Trade.Future
 {

@@ -7,8 +7,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
-using WCATSWPF.Utilities;
 
 namespace WCATSWPF.ViewModel.Trade.T0TS
 {
