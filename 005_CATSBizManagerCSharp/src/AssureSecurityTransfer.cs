@@ -16,6 +16,11 @@ namespace CATSBizManager_CSharp
         public string acct { get; set; }
 
         /// <summary>
+        /// 席位号
+        /// </summary>
+        public string seatNo { get; set; }
+
+        /// <summary>
         /// 
         /// 账户类型
         /// </summary>

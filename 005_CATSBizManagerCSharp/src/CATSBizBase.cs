@@ -54,6 +54,8 @@ namespace CATSBizManager_CSharp
 
         public static readonly String ACCT_TYPE_CRB0 = "CRB0";
 
+        public static readonly String ACCT_TYPE_CSICR = "CSICR";
+
         public static readonly String TRADESIDE_BUY = "1";
         public static readonly String TRADESIDE_SELL = "2";
 
@@ -298,6 +300,13 @@ namespace CATSBizManager_CSharp
 
 		public const String EXCHANGE_CODE_STOCK_SHANGHAI = "SH";
 
+        // Monitor price types of the price-triggered orders (monitorPriceType).
+        public const int ZD_PriceType_Specified = 1;
+        public const int ZD_PriceType_OpenToday = 2;
+        public const int ZD_PriceType_ClosePriceYes = 3;
+        public const int ZD_PriceType_MonitorNumber = 10;
+        public const int ZD_PriceType_MonitorAmt = 11;
+
         // Indexes of the ten quote levels in CATSBizMarketData's bid/ask arrays.
         public const int INDEXORDERPRICE1 = 0;
         public const int INDEXORDERPRICE2 = 1;
@@ -428,6 +437,11 @@ namespace CATSBizManager_CSharp
             return CATSBizBase.IsCreditAcct(acctType) && acctType.EndsWith("SELREVEX" + CATSBizBase.ACCT_TYPE_CREDIT);
         }
 
+        public static bool IsSELREVEXStockAcct(String acctType)
+        {
+            return CATSBizBase.IsStockAcct(acctType) && acctType.EndsWith("SELREVEX" + CATSBizBase.ACCT_TYPE_STOCK);
+        }
+
         public static Boolean IsFutureAcct(String sAcctType)
         {
             if ((sAcctType.Length > 0 && ACCT_TYPE_FUTURE.Length > 0) &&
@@ -547,6 +561,18 @@ namespace CATSBizManager_CSharp
         {
             return !String.IsNullOrEmpty(sAcctType) &&
                 sAcctType.EndsWith(ACCT_TYPE_CRB0, false, System.Globalization.CultureInfo.CurrentCulture);
+        }
+
+        public static Boolean IsCSICRAcct(String sAcctType)
+        {
+            return !String.IsNullOrEmpty(sAcctType) &&
+                sAcctType.EndsWith(ACCT_TYPE_CSICR, false, System.Globalization.CultureInfo.CurrentCulture);
+        }
+
+        public static Boolean IsZYA8FutureAcct(String sAcctType)
+        {
+            return !String.IsNullOrEmpty(sAcctType) &&
+                sAcctType.EndsWith("ZYA8" + ACCT_TYPE_FUTURE, false, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         // GA, G2A, G3A, GFGA

@@ -89,6 +89,9 @@ namespace CATSBizManager_CSharp
     public class CATSBizMarketData
     {
         public System.String m_strSymbol = null;
+        public System.String m_strAssetType = null;//资产类别
+        public System.Double m_dblChg = 0;//涨跌
+        public System.Double m_dblChgPct = 0;//涨跌幅
         public System.String m_strDate = null;
         public System.String m_strTime = null;
         public System.Int32 m_nStopMark = 0;
@@ -227,6 +230,7 @@ namespace CATSBizManager_CSharp
         public System.String m_strCommoditySubType = null;//品种子类型代码
         public System.String m_strExchange = null;//交易市场代码
         public System.Int64 m_nCirculationVol = 0;//流通股
+        public System.String m_sCirculationVol = null;//流通股，"--"为无
         public System.Double m_dblPrevClose = 0;//昨收
         public System.Double m_dblUpPrice = 0;//涨停价
         public System.Double m_dblDownPrice = 0;//跌停价
@@ -235,6 +239,16 @@ namespace CATSBizManager_CSharp
         public System.Double m_dblTickSize = 0;//最小变动价位
         public System.Double m_dblLotSize = 0;//每批次交易数量
         public System.String m_strExt = null;//扩展字段
+
+        public double GetCommodityLotSize(string acctType = "")
+        {
+            return CATSBizBase.GetCommodityLotSize(this, acctType);
+        }
+
+        public double GetCommodityMultiplier(string acctType = "")
+        {
+            return CATSBizBase.GetCommodityMultiplier(this, acctType);
+        }
 
         public override string ToString()
         {
@@ -763,6 +777,7 @@ namespace CATSBizManager_CSharp
     {
         public string sType = null;
         public string sMsg = null;
+        public string sExtraParam = null;
     }
 
     /// <summary>

@@ -125,6 +125,42 @@ namespace CATSBizManager_CSharp
         /// <returns>实例对象</returns>
         public static CATSBizManager GetInstance() { return m_Instance; }
 
+        public static Boolean IsOptionAcct(String sAcctType)
+        {
+            return CATSBizBase.IsOptionAcct(sAcctType);
+        }
+
+        public static Boolean IsA5CreditCloseAcct(String sAcctType)
+        {
+            return CATSBizBase.IsA5CreditCloseAcct(sAcctType);
+        }
+
+        /// <summary>
+        /// Named parameters of a business query, set one by one and handed to the query as a
+        /// whole. A later SetParam with the same name replaces the value.
+        /// </summary>
+        public class BizParam : IDisposable
+        {
+            private readonly Dictionary<string, string> _Params = new Dictionary<string, string>();
+
+            public static BizParam CreateInstance()
+            {
+                return new BizParam();
+            }
+
+            public void SetParam(string name, string value)
+            {
+                _Params[name] = value;
+            }
+
+            public IReadOnlyDictionary<string, string> Params { get { return _Params; } }
+
+            public void Dispose()
+            {
+                _Params.Clear();
+            }
+        }
+
         /// <summary>
         /// 获取句柄
         /// </summary>

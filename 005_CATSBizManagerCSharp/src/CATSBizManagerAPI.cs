@@ -87,6 +87,7 @@ namespace CATSBizManager_CSharp
     {
         public string acctType;		//账户类型
         public string acct;		//账户
+        public string extAcct;		//外围账户
         public string symbol;		//代码
         /// <summary>
         /// Exactly one of orderQty and orderAmt should drive the order: a value of zero or below in

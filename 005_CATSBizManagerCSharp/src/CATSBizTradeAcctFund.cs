@@ -11,6 +11,9 @@ namespace CATSBizManager_CSharp
         /// 当前余额=昨结存+存取款业务-佣金+交易平仓盈亏+权利金收支+质押冻结-质押解冻 + 入金－出金
         /// </summary>
         public double m_dblCurrentBalance;
+        public string m_strExtAcct; //外围账户
+        public string m_strFundLastTime; //资金最后更新时间
+        public string m_strPositionLastTime; //持仓最后更新时间
 
         /// <summary>
         /// 可用资金

@@ -139,6 +139,7 @@ namespace CATSBizManager_CSharp
     {
         public int m_nOpen_date = 0;
         public string m_strCompact_id;
+        public string m_strExtAcct; //外围账户
         public string m_strClient_id;
         public string m_strFund_account;
         public string m_strMoney_type;
@@ -325,6 +326,7 @@ namespace CATSBizManager_CSharp
     {
         public string m_strSymbol; //合约代码/证券代码
         public string m_strStockAcct; //证券账户
+        public string m_strExtAcct; //外围账户
         public long m_nCurrentQty = 0; //当前数量
         public long m_nEnabledQty = 0; //可卖数量
         public double m_dblCostPrice = 0.0; //当前持仓成本
@@ -585,6 +587,7 @@ namespace CATSBizManager_CSharp
         public string m_strPayLoad; //透传数据，保留
         public string m_strCounterOrderNo; //柜台委托编号
         public string m_strClOrderNo; // 客户委托编号，预留
+        public string m_extAcct; //外围账户
 
 
 

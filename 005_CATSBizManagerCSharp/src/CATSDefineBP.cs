@@ -13,6 +13,7 @@ namespace CATSBizManager_CSharp
         /// </summary>
         public string acctType;       // 账户类型
         public string acct;           // 资金账号
+        public string m_strBranchNameEx; // 营业部名称
         public bool m_bBindWithCatsAcct = true; // 是否绑定
         public bool m_bLoginFlag;              //是否默认资金登录
         /// <summary>

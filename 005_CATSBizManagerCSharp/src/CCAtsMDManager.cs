@@ -38,6 +38,17 @@ namespace CATSBizManager_CSharp
         {
             Min1 = 1,
             Day = 2,
+            // The same two periods under the names the terminal uses.
+            PERIOD_1MIN = Min1,
+            PERIOD_M1 = Min1,
+            PeriodType_Min1 = Min1,
+            ePeriodMin1 = Min1,
+            ePeriod_1Minute = Min1,
+            A_DAY = Day,
+            PERIOD_D1 = Day,
+            PeriodType_Day = Day,
+            day = Day,
+            ePeriodDay = Day,
         }
 
         #region Market
@@ -956,7 +967,7 @@ namespace CATSBizManager_CSharp
         /// the server reports the list came from its local store, otherwise 0. The returned id is
         /// produced before the request runs, so it is returned even when execution fails.
         /// </summary>
-        public long InitCommodity(string sMode, string sExchange, bool bForceRefresh, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public long InitCommodity(string sMode, string sExchange, bool bForceRefresh, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             // Prepare, then set the account, then set parameters, then execute: the parameters
             // belong to the prepared request on the shared handle, so this order must be kept.
@@ -1192,7 +1203,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB"></param>
         /// <param name="pAnsArg"></param>
         /// <returns></returns>
-        public long InitCommodityType(T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public long InitCommodityType(T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             CATSAPI_MD.CATSAPI_Prepare_QueryCommodityTypeInfo(bizManager.GetHandle());
             bizManager.SetCatsAcct();

@@ -15,7 +15,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB"></param>
         /// <param name="arg"></param>
         public void QueryALTALIATradeableSymbolList(T_CatsBizNotify<List<string>> pAnsCB,
-            long arg)
+            long arg = 0)
         {
             // Every public call here follows the same order: check, prepare the request on the
             // shared handle, attach the account, set parameters, then execute. Parameters are only
@@ -192,7 +192,7 @@ namespace CATSBizManager_CSharp
             string oldPwd,
             string newPwd,
             T_CatsBizNotify<int> pAnsCB,
-            long arg)
+            long arg = 0)
         {
             // Same prepare, account, parameters, execute order as the other calls on this handle.
             BizBeforeExecCheck();
@@ -279,7 +279,7 @@ namespace CATSBizManager_CSharp
             string positionStr,
             string requestNum,
             T_CatsBizNotify<QueryCreditPendfareRsp> pAnsCB,
-            long arg)
+            long arg = 0)
         {
             // Same prepare, account, parameters, execute order as the other calls on this handle.
             BizBeforeExecCheck();

@@ -23,7 +23,7 @@ namespace CATSBizManager_CSharp
         /// <param name="branchNo">机构代码</param>
         /// <param name="pAnsCB">结果回调</param>
         /// <param name="arg">用户参数</param>
-		public void SvrUserInfoCheck(string operatorNo, string opPassword, string branchNo, T_CatsBizNotify<int> pAnsCB, long arg)
+		public void SvrUserInfoCheck(string operatorNo, string opPassword, string branchNo, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
 
             // Every request follows the same order: check the state, prepare the call on the
@@ -547,7 +547,7 @@ namespace CATSBizManager_CSharp
         /// <param name="exchange">交易所</param>
         /// <param name="pAnsCB">结果回调</param>
         /// <param name="arg">用户参数</param>
-		public void IPOQtyQuery(string acctType, string acct, string exchange, T_CatsBizNotify<List<IPOQtyItem>> pAnsCB, long arg)
+		public void IPOQtyQuery(string acctType, string acct, string exchange, T_CatsBizNotify<List<IPOQtyItem>> pAnsCB, long arg = 0)
         {
 
             BizBeforeExecCheck();
@@ -611,7 +611,7 @@ namespace CATSBizManager_CSharp
         /// <param name="acct">股东代码</param>
         /// <param name="pAnsCB">结果回调</param>
         /// <param name="arg">用户参数</param>
-		public void QueryNewSharesEquityQty(string acctType, string acct, T_CatsBizNotify<List<NewSharesEquityQtyItem>> pAnsCB, long arg)
+		public void QueryNewSharesEquityQty(string acctType, string acct, T_CatsBizNotify<List<NewSharesEquityQtyItem>> pAnsCB, long arg = 0)
         {
 
             BizBeforeExecCheck();

@@ -334,7 +334,7 @@ namespace CATSBizManager_CSharp
     /// <param name="acct">账号</param>
     /// <param name="pAnsCB">回调函数</param>
     /// <param name="arg">透传数据</param>
-    public void QueryTransferAmount(string acctType, string acct, T_CatsBizNotify<List<SYTAVOAvailableFunds>> pAnsCB, long arg)
+    public void QueryTransferAmount(string acctType, string acct, T_CatsBizNotify<List<SYTAVOAvailableFunds>> pAnsCB, long arg = 0)
     {
         BizBeforeExecCheck();
 

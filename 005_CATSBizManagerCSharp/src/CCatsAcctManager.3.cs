@@ -20,7 +20,7 @@ namespace CATSBizManager_CSharp
         /// Sends the connect request with the server addresses and credentials. Returns the
         /// sequence id at once; the result arrives later through rspCallBack with the same nId.
         /// </summary>
-        public long CatsConnect(CatsConnectReqField catsConnReqField, T_CatsBizNotify<CATSBizCatsClientUpdateInfo> rspCallBack, long arg)
+        public long CatsConnect(CatsConnectReqField catsConnReqField, T_CatsBizNotify<CATSBizCatsClientUpdateInfo> rspCallBack, long arg = 0)
         {
             // Prepare must come before the SetParam calls, because the parameters attach to the
             // request being prepared on the shared handle.

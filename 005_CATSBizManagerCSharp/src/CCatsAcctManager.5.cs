@@ -312,7 +312,7 @@ namespace CATSBizManager_CSharp
         /// Runs asynchronously and returns the request id at once. The item list and the cache
         /// update are filled later inside the callback.
         /// </summary>
-        public Int64 QueryDictionary(QueryDictionaryReqField queryDictionaryReqField, T_CatsBizNotify<List<DictionaryItem>> pAnsCB, Int64 pAnsArg)
+        public Int64 QueryDictionary(QueryDictionaryReqField queryDictionaryReqField, T_CatsBizNotify<List<DictionaryItem>> pAnsCB, Int64 pAnsArg = 0)
         {
             CATSAPI_Acc.CATSAPI_Prepare_QueryDictionary(bizManager.GetHandle());
             bizManager.SetCatsAcct();
@@ -451,7 +451,7 @@ namespace CATSBizManager_CSharp
         /// Same asynchronous pattern as QueryDictionary, but the results are only passed to the
         /// callback and nothing is cached.
         /// </summary>
-        public Int64 QueryCatsFunctionProp(string sFunctionId, T_CatsBizNotify<List<CatsFunctionProp>> pAnsCB, Int64 pAnsArg)
+        public Int64 QueryCatsFunctionProp(string sFunctionId, T_CatsBizNotify<List<CatsFunctionProp>> pAnsCB, Int64 pAnsArg = 0)
         {
             CATSAPI_Acc.CATSAPI_Prepare_QueryCatsFunction(bizManager.GetHandle());
             bizManager.SetCatsAcct();

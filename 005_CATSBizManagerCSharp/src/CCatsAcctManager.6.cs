@@ -12,7 +12,7 @@ namespace CATSBizManager_CSharp
         /// account, set parameters, take a sequence number, then execute. Parameters must be set
         /// after Prepare and before Execute on the same handle.
         /// </summary>
-        public long UpdateCatsSecurityLoginType(string sLoginType, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long UpdateCatsSecurityLoginType(string sLoginType, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_UpdateCatsSecLoginType(bizManager.GetHandle());
@@ -59,7 +59,7 @@ namespace CATSBizManager_CSharp
 
         }
 
-        public long CheckCatsSecurityQuestion(string sAnswer, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long CheckCatsSecurityQuestion(string sAnswer, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_CheckSecurityQuestion(bizManager.GetHandle());
@@ -93,7 +93,7 @@ namespace CATSBizManager_CSharp
             return nSequence;
         }
         
-        public long GetCatsRandomCode(T_CatsBizNotify<int> pAnsCB, long arg)
+        public long GetCatsRandomCode(T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_GetCatsRandomCode(bizManager.GetHandle());
@@ -130,7 +130,7 @@ namespace CATSBizManager_CSharp
             return nSequence;
 
         }
-        public long CheckCatsRandomCode(string sRandomcode, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long CheckCatsRandomCode(string sRandomcode, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_CheckCatsRandomCode(bizManager.GetHandle());

@@ -17,7 +17,7 @@ namespace CATSBizManager_CSharp
 		////查询用量记录明细
 		public long QueryUsageLog( String itemType,String itemCode,String terminateState,
 									DateTime startDate, DateTime endDate, String acctType,String acct, 
-									T_CatsBizNotify<List<UsageLog>> pAnsCB, long arg)
+									T_CatsBizNotify<List<UsageLog>> pAnsCB, long arg = 0)
 		{
 			// BizBeforeExecCheck comes before Prepare so that a failed precondition stops the call
 			// before any request state is set on the shared handle.
@@ -202,7 +202,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 查询账号扩展参数
 		/// </summary>
-		public long QueryAcctParam(string acctType,string acct,string category,string paramKey, T_CatsBizNotify<List<AcctParamItem>> pAnsCB, long arg)
+		public long QueryAcctParam(string acctType,string acct,string category,string paramKey, T_CatsBizNotify<List<AcctParamItem>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -279,7 +279,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 添加账号扩展参数
 		/// </summary>
-		public long AddAcctParam(List<AcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+		public long AddAcctParam(List<AcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -363,7 +363,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 更新账号扩展参数
 		/// </summary>
-		public long UpdateAcctParam(List<AcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+		public long UpdateAcctParam(List<AcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -441,7 +441,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 删除账号扩展参数
 		/// </summary>
-		public long DeleteAcctParam(List<AcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+		public long DeleteAcctParam(List<AcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -521,7 +521,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 查询账号参数字典
 		/// </summary>
-		public long QueryDictAcctParam(string category, string paramKey, T_CatsBizNotify<List<DictAcctParamItem>> pAnsCB, long arg)
+		public long QueryDictAcctParam(string category, string paramKey, T_CatsBizNotify<List<DictAcctParamItem>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -593,7 +593,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 添加账号参数字典
 		/// </summary>
-		public long AddDictAcctParam(List<DictAcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+		public long AddDictAcctParam(List<DictAcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -671,7 +671,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 更新账号参数字典
 		/// </summary>
-		public long UpdateDictAcctParam(List<DictAcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+		public long UpdateDictAcctParam(List<DictAcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 
@@ -748,7 +748,7 @@ namespace CATSBizManager_CSharp
 		/// <summary>
 		/// 删除账号参数字典
 		/// </summary>
-		public long DeleteDictAcctParam(List<DictAcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+		public long DeleteDictAcctParam(List<DictAcctParamItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
 		{
 			BizBeforeExecCheck();
 

@@ -6,7 +6,7 @@ namespace CATSBizManager_CSharp
 {
     public partial class CCatsAcctManager : CATSBizBase
     {
-        public long QueryDictAcctParamCategory(String category, T_CatsBizNotify<List<DictAcctParamCategoryItem>> pAnsCB, long arg)
+        public long QueryDictAcctParamCategory(String category, T_CatsBizNotify<List<DictAcctParamCategoryItem>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             // The native request is prepared on the shared handle first. The account selection and
@@ -60,7 +60,7 @@ namespace CATSBizManager_CSharp
             // retVal.nId together. arg is echoed back unchanged in retVal.arg.
             return nReqId;
         }
-        public long AddDictAcctParamCategory(List<DictAcctParamCategoryItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg)
+        public long AddDictAcctParamCategory(List<DictAcctParamCategoryItem> items, T_CatsBizNotify<List<AcctParamResult>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_AddDictAcctParamCategory(bizManager.GetHandle());
@@ -244,7 +244,7 @@ namespace CATSBizManager_CSharp
         /// The caller's arg is carried back in retVal.arg, but the native context passed to Execute
         /// is always 0.
         /// </summary>
-        public void EQDFetchContractList(String eqdAcctType, String eqdContractID, T_CatsBizNotify<List<EQDContract>> pAnsCB, long arg)
+        public void EQDFetchContractList(String eqdAcctType, String eqdContractID, T_CatsBizNotify<List<EQDContract>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_EQDFetchContractList(bizManager.GetHandle());
@@ -439,7 +439,7 @@ namespace CATSBizManager_CSharp
             }
         }
 
-        public void ReloadGYT0WhiteList(T_CatsBizNotify<int> pAnsCB, long arg)
+        public void ReloadGYT0WhiteList(T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_ReloadGYT0WhiteList(bizManager.GetHandle());
@@ -468,7 +468,7 @@ namespace CATSBizManager_CSharp
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
         }
-        public void ReloadGYT0PlusWhiteList(String listFor, T_CatsBizNotify<int> pAnsCB, long arg)
+        public void ReloadGYT0PlusWhiteList(String listFor, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_ReloadGYT0PlusWhiteList(bizManager.GetHandle());

@@ -952,7 +952,357 @@ namespace CATSBizManager_CSharp
             return true;
         }
 
+        /// <summary>
+        /// Lists the agreement versions the client has signed; onlyLatest "1" asks for the latest only.
+        /// </summary>
+        public void QueryAgreementVersion(string onlyLatest, T_CatsBizNotify<List<AgreementVersionInfo>> pAnsCB)
+        {
+            BizBeforeExecCheck();
 
+            CATSAPI_Acc.CATSAPI_Prepare_QueryAgreementVersion(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "onlyLatest", onlyLatest);
+
+            CRetVal<List<AgreementVersionInfo>> retVal = new CRetVal<List<AgreementVersionInfo>>();
+            retVal.retVal = new List<AgreementVersionInfo>();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryAgreementVersion({0}):{1}",
+                retVal.nId,
+                onlyLatest));
+
+            if (CATSAPI_Acc.CATSAPI_Execute_QueryAgreementVersion(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryAgreementVersion({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Acc.CATSAPI_Fetch_QueryAgreementVersionResult(bizManager.GetHandle());
+                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        AgreementVersionInfo item = new AgreementVersionInfo();
+                        FillResponse(item);
+                        retVal.retVal.Add(item);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
+
+        /// <summary>
+        /// Records that the client accepted an agreement version; the answer gives the confirm time.
+        /// </summary>
+        public void SaveAgreementVersion(string agreementVersion, string clientVersion, string serverVersion, string innerIp, string publicIp, string macsStr, T_CatsBizNotify<string> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Acc.CATSAPI_Prepare_SaveAgreementVersion(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "agreementVersion", agreementVersion);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "clientVersion", clientVersion);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "serverVersion", serverVersion);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "innerIp", innerIp);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "publicIp", publicIp);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "macsStr", macsStr);
+
+            CRetVal<string> retVal = new CRetVal<string>();
+            retVal.retVal = string.Empty;
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz SaveAgreementVersion({0}):{1}",
+                retVal.nId,
+                agreementVersion + "," + clientVersion + "," + serverVersion));
+
+            if (CATSAPI_Acc.CATSAPI_Execute_SaveAgreementVersion(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz SaveAgreementVersion({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Acc.CATSAPI_Fetch_SaveAgreementVersionResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        retVal.retVal = GetRSString(bizManager, "confirmTime");
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
+
+        /// <summary>
+        /// Share transfer of custody; the answer gives the order number.
+        /// </summary>
+        public void ShareTransfer(ShareTransferFieldReq req, T_CatsBizNotify<string> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Acc.CATSAPI_Prepare_ShareTransfer(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            SetParam(req);
+
+            CRetVal<string> retVal = new CRetVal<string>();
+            retVal.retVal = string.Empty;
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz ShareTransfer({0}):{1}",
+                retVal.nId,
+                CATSBizBase.DumpObjectSimple(req)));
+
+            if (CATSAPI_Acc.CATSAPI_Execute_ShareTransfer(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz ShareTransfer({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Acc.CATSAPI_Fetch_ShareTransferResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        retVal.retVal = GetRSString(bizManager, "orderNo");
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
+
+        /// <summary>
+        /// Seat of the shareholder account that trades the symbol.
+        /// </summary>
+        public void GetStockSeatInfo(string acctType, string acct, string symbol, T_CatsBizNotify<StockSeatInfo> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Acc.CATSAPI_Prepare_GetStockSeatInfo(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acctType", acctType);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acct", acct);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "symbol", symbol);
+
+            CRetVal<StockSeatInfo> retVal = new CRetVal<StockSeatInfo>();
+            retVal.retVal = new StockSeatInfo();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz GetStockSeatInfo({0}):{1}",
+                retVal.nId,
+                acctType + "," + acct + "," + symbol));
+
+            if (CATSAPI_Acc.CATSAPI_Execute_GetStockSeatInfo(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz GetStockSeatInfo({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Acc.CATSAPI_Fetch_GetStockSeatInfoResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        FillResponse(retVal.retVal);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
+
+        /// <summary>
+        /// Risk evaluation of the client.
+        /// </summary>
+        public void GetCustomerAppropriatenessEval(string acctType, string acct, T_CatsBizNotify<CustomerRiskInfo> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Acc.CATSAPI_Prepare_GetCustomerAppropriatenessEval(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acctType", acctType);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acct", acct);
+
+            CRetVal<CustomerRiskInfo> retVal = new CRetVal<CustomerRiskInfo>();
+            retVal.retVal = new CustomerRiskInfo();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz GetCustomerAppropriatenessEval({0}):{1}",
+                retVal.nId,
+                acctType + "," + acct));
+
+            if (CATSAPI_Acc.CATSAPI_Execute_GetCustomerAppropriatenessEval(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz GetCustomerAppropriatenessEval({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Acc.CATSAPI_Fetch_GetCustomerAppropriatenessEvalResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        FillResponse(retVal.retVal);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
+
+        /// <summary>
+        /// Interest rates of a credit compact.
+        /// </summary>
+        public void ExecuteInterestRateQuery(InterestRateQueryRequestReqField req, T_CatsBizNotify<InterestRateQueryResponseRsp> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Acc.CATSAPI_Prepare_InterestRateQuery(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            SetParam(req);
+
+            CRetVal<InterestRateQueryResponseRsp> retVal = new CRetVal<InterestRateQueryResponseRsp>();
+            retVal.retVal = new InterestRateQueryResponseRsp();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz ExecuteInterestRateQuery({0}):{1}",
+                retVal.nId,
+                CATSBizBase.DumpObjectSimple(req)));
+
+            if (CATSAPI_Acc.CATSAPI_Execute_InterestRateQuery(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz ExecuteInterestRateQuery({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Acc.CATSAPI_Fetch_InterestRateQueryResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        FillResponse(retVal.retVal);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
     }
 
 }

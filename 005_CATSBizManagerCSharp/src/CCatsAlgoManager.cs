@@ -136,7 +136,7 @@ namespace CATSBizManager_CSharp
         /// "name=qty;value=100". The agent variants use "key=" instead, so the two formats must not
         /// be swapped.
         /// </summary>
-        public Int64 AlgoStart(AlgoStartField field, T_CatsBizNotify<string> pAnsCB, long arg)
+        public Int64 AlgoStart(AlgoStartField field, T_CatsBizNotify<string> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -200,7 +200,7 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// Stop only reports the error code. retVal stays 0 whatever the outcome.
         /// </summary>
-        public Int64 AlgoStop(AlgoStopField field, T_CatsBizNotify<int> pAnsCB, long arg)
+        public Int64 AlgoStop(AlgoStopField field, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -246,7 +246,7 @@ namespace CATSBizManager_CSharp
         #endregion
 
         #region 动态调整
-        public Int64 AlgoUpdate(AlgoUpdateField field, T_CatsBizNotify<int> pAnsCB, long arg)
+        public Int64 AlgoUpdate(AlgoUpdateField field, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -1274,7 +1274,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB">响应回调方法</param>
         /// <param name="arg">响应参数</param>
         /// <returns></returns>
-        public Int64 QueryAlgoInfo(string sAlgoType, string sAlgoId,T_CatsBizNotify<List<AlgoInfo>> pAnsCB, long arg)
+        public Int64 QueryAlgoInfo(string sAlgoType, string sAlgoId,T_CatsBizNotify<List<AlgoInfo>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -1379,7 +1379,7 @@ namespace CATSBizManager_CSharp
         /// On success algoTypeList is replaced by the same list object the callback receives, so
         /// changes a callback makes to it show up in the cache.
         /// </summary>
-        public Int64 QueryAlgoTypeInfo( T_CatsBizNotify<List<AlgoTypeInfo>> pAnsCB, long arg)
+        public Int64 QueryAlgoTypeInfo( T_CatsBizNotify<List<AlgoTypeInfo>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -1632,7 +1632,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB"></param>
         /// <param name="arg"></param>
         /// <returns></returns>
-        public Int64 AgentAlgoStart(AlgoStartField field, T_CatsBizNotify<string> pAnsCB, long arg)
+        public Int64 AgentAlgoStart(AlgoStartField field, T_CatsBizNotify<string> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -1704,7 +1704,7 @@ namespace CATSBizManager_CSharp
         /// This is the agent counterpart of AlgoStop, using the CEP account setup; retVal is always
         /// 0.
         /// </summary>
-        public Int64 AgentAlgoStop(AlgoStopField field, T_CatsBizNotify<int> pAnsCB, long arg)
+        public Int64 AgentAlgoStop(AlgoStopField field, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -1751,7 +1751,7 @@ namespace CATSBizManager_CSharp
         /// This is the agent counterpart of AlgoUpdate. Parameters are sent in the "key=K;value=V"
         /// group form under the CEP account.
         /// </summary>
-        public Int64 AgentAlgoUpdate(AlgoUpdateField field, T_CatsBizNotify<int> pAnsCB, long arg)
+        public Int64 AgentAlgoUpdate(AlgoUpdateField field, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 

@@ -1370,7 +1370,7 @@ namespace CATSBizManager_CSharp
         /// the query methods above, this returns nothing, and IntPtr.Zero is passed as the native
         /// argument, so arg reaches the caller only through retVal.arg.
         /// </summary>
-        public void ConfirmOptionCombinationInfo(ConfirmOptionCombinationInfoReq req, T_CatsBizNotify<ConfirmOptionCombinationInfoRsp> pAnsCB, long arg)
+        public void ConfirmOptionCombinationInfo(ConfirmOptionCombinationInfoReq req, T_CatsBizNotify<ConfirmOptionCombinationInfoRsp> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Option.CATSAPI_Prepare_ConfirmOptionCombinationInfo(bizManager.GetHandle());
@@ -1438,7 +1438,7 @@ namespace CATSBizManager_CSharp
         /// single order instead. The second leg and the combination code and id travel in
         /// orderParam.
         /// </summary>
-        public void PackOrUnPackOptionCombination(PackOrUnPackOptionCombinationReq req, T_CatsBizNotify<string> pAnsCB, long arg)
+        public void PackOrUnPackOptionCombination(PackOrUnPackOptionCombinationReq req, T_CatsBizNotify<string> pAnsCB, long arg = 0)
         {
             if (CATSBizBase.IsA5OPTIONAcct(req.acctType))
             {
@@ -1554,7 +1554,7 @@ namespace CATSBizManager_CSharp
         /// Reads a header row (positionStr) and then an item set. Items are fetched even when the
         /// header row is missing.
         /// </summary>
-        public void QueryOptionCombinationPositions(OptionCombinationPositionsReq req, T_CatsBizNotify<OptionCombinationPositionsRsp> pAnsCB, long arg)
+        public void QueryOptionCombinationPositions(OptionCombinationPositionsReq req, T_CatsBizNotify<OptionCombinationPositionsRsp> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Option.CATSAPI_Prepare_QueryOptionCombinationPositions(bizManager.GetHandle());
@@ -1624,7 +1624,7 @@ namespace CATSBizManager_CSharp
         /// Same shape as the positions query: positionStr from the header, then one order update
         /// per item row.
         /// </summary>
-        public void QueryOptionCombinationOrderUpdates(OptionCombinationOrderUpdatesReq req, T_CatsBizNotify<OptionCombinationOrderUpdatesRsp> pAnsCB, long arg)
+        public void QueryOptionCombinationOrderUpdates(OptionCombinationOrderUpdatesReq req, T_CatsBizNotify<OptionCombinationOrderUpdatesRsp> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Option.CATSAPI_Prepare_QueryOptionCombinationOrderUpdates(bizManager.GetHandle());
@@ -1799,7 +1799,7 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// Confirms exercise details; FillResponse reads only the first result row.
         /// </summary>
-        public void ConfirmExerciseOptionCombinationInfo(ExerciseOptionCombinationConfirmReq req, T_CatsBizNotify<ExerciseOptionCombinationConfirmRsp> pAnsCB, long arg)
+        public void ConfirmExerciseOptionCombinationInfo(ExerciseOptionCombinationConfirmReq req, T_CatsBizNotify<ExerciseOptionCombinationConfirmRsp> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Option.CATSAPI_Prepare_ExerciseOptionCombinationConfirm(bizManager.GetHandle());
@@ -1860,7 +1860,7 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// A header row (positionStr) followed by one exercise order update per item row.
         /// </summary>
-        public void QueryExerciseOptionCombinationOrderUpdates(ExerciseOptionCombinationOrderUpdatesReq req, T_CatsBizNotify<ExerciseOptionCombinationOrderUpdatesRsp> pAnsCB, long arg)
+        public void QueryExerciseOptionCombinationOrderUpdates(ExerciseOptionCombinationOrderUpdatesReq req, T_CatsBizNotify<ExerciseOptionCombinationOrderUpdatesRsp> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Option.CATSAPI_Prepare_QueryExerciseOptionCombinationOrderUpdates(bizManager.GetHandle());
@@ -1930,7 +1930,7 @@ namespace CATSBizManager_CSharp
         /// acctType and acct are set directly rather than through SetParam, and they are logged in
         /// plain text.
         /// </summary>
-        public void QueryOptionCombinationTypes(string acctType, string acct, T_CatsBizNotify<List<OptionCombinationType>> pAnsCB, long arg)
+        public void QueryOptionCombinationTypes(string acctType, string acct, T_CatsBizNotify<List<OptionCombinationType>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Option.CATSAPI_Prepare_QueryOptionCombinationType(bizManager.GetHandle());

@@ -663,7 +663,7 @@ namespace CATSBizManager_CSharp
         /// 取消订阅ETF的期望收益
         /// </summary>
         /// <param name="symbol">ETF代码</param>
-        public int UnSubETFExpectEarnings(string symbol, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int UnSubETFExpectEarnings(string symbol, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             CCATSETFExpectEarningsHolder holder = null;
             // An unknown symbol is ignored and 0 is returned. The holder itself stays in the map.
@@ -780,7 +780,7 @@ namespace CATSBizManager_CSharp
         * bsTrdBankTransferAPI
         * 银证转账
         * */
-        public Int64 BankTransfer(BankTransferReqField field, T_CatsBizNotify<string> pAnsCB, Int64 arg)
+        public Int64 BankTransfer(BankTransferReqField field, T_CatsBizNotify<string> pAnsCB, Int64 arg = 0)
         {
             BizBeforeExecCheck();
             //---reqfieldsheader

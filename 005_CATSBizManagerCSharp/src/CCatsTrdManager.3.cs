@@ -765,7 +765,7 @@ namespace CATSBizManager_CSharp
         /*
          * 查询指数基本信息
          */
-        public long IndexInfoQuery(String indexCode, T_CatsBizNotify<List<IndexInfo>> pAnsCB, long arg)
+        public long IndexInfoQuery(String indexCode, T_CatsBizNotify<List<IndexInfo>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_IndexInfoQuery(bizManager.GetHandle());

@@ -82,7 +82,7 @@ namespace CATSBizManager_CSharp
         /// Sends one group parameter per entry in auths, then returns the per-row results, each of
         /// which may carry its own errorCode and errorMsg.
         /// </summary>
-        public Int64 SetProductAuthorizedAccountStatus(List <ProductAuthorizedAccount> auths, T_CatsBizNotify<List<ProductAuthorizedAccount>> pAnsCB, Int64 arg)
+        public Int64 SetProductAuthorizedAccountStatus(List <ProductAuthorizedAccount> auths, T_CatsBizNotify<List<ProductAuthorizedAccount>> pAnsCB, Int64 arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Trade.CATSAPI_Prepare_SetProductAuthorizedAccountStatus(bizManager.GetHandle());

@@ -691,7 +691,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB"></param>
         /// <param name="arg"></param>
         /// <returns></returns>
-        public long RefreshPosition(string acctType, string acct, T_CatsBizNotify<bool> pAnsCB, long arg)
+        public long RefreshPosition(string acctType, string acct, T_CatsBizNotify<bool> pAnsCB, long arg = 0)
         {
             // Returns the request id right away. The refresh result comes later through pAnsCB.
             BizBeforeExecCheck();
@@ -811,7 +811,7 @@ namespace CATSBizManager_CSharp
         /// Nothing from the fetched result is copied back: the caller gets only the code and
         /// message, with retVal fixed at 0. The password is deliberately left out of the log line.
         /// </summary>
-        public void TradeLoginVertificateQueryForCYMEREL(string acctType, string acct, string pwd, string loginParam, T_CatsBizNotify<int> pAnsCB, long arg)
+        public void TradeLoginVertificateQueryForCYMEREL(string acctType, string acct, string pwd, string loginParam, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -899,6 +899,135 @@ namespace CATSBizManager_CSharp
 
             // The answer is read by QueryCreditAssetHandler into the CATSBizCreditAcctFund fields.
             CATSAPI_Trade.CATSAPI_Execute_QueryCreditAsset(this.bizManager.GetHandle(), new QueryCreditAssetHandler { kind = this, rspRetVal = retVal, rspCB = pAnsCB }.OnAnswer, IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// Flows of the current credit compacts, one page from positionStr.
+        /// </summary>
+        public void QueryCreditCompactFlow(QueryCreditCompactFlowReq req, T_CatsBizNotify<QueryCreditCompactFlowRsp> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Trade.CATSAPI_Prepare_QueryCreditCompactFlow(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            SetParam(req);
+
+            CRetVal<QueryCreditCompactFlowRsp> retVal = new CRetVal<QueryCreditCompactFlowRsp>();
+            retVal.retVal = new QueryCreditCompactFlowRsp();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditCompactFlow({0}):{1}",
+                retVal.nId,
+                CATSBizBase.DumpObjectSimple(req)));
+
+            if (CATSAPI_Trade.CATSAPI_Execute_QueryCreditCompactFlow(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditCompactFlow({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    // The paging cursor comes first, then the flow rows.
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCompactFlowResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        retVal.retVal.positionStr = GetRSString(bizManager, "positionStr");
+                    }
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCompactFlowResult_CompactFlows(bizManager.GetHandle());
+                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        CreditCompactFlow flow = new CreditCompactFlow();
+                        FillResponse(flow);
+                        retVal.retVal.m_CompactFlows.Add(flow);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
+        }
+
+        /// <summary>
+        /// Historical flows of the credit compacts between beginDate and endDate, one page from positionStr.
+        /// </summary>
+        public void QueryCreditCompactHisFlow(QueryCreditCompactHisFlowReq req, T_CatsBizNotify<QueryCreditCompactHisFlowRsp> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Trade.CATSAPI_Prepare_QueryCreditCompactHisFlow(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+            SetParam(req);
+
+            CRetVal<QueryCreditCompactHisFlowRsp> retVal = new CRetVal<QueryCreditCompactHisFlowRsp>();
+            retVal.retVal = new QueryCreditCompactHisFlowRsp();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditCompactHisFlow({0}):{1}",
+                retVal.nId,
+                CATSBizBase.DumpObjectSimple(req)));
+
+            if (CATSAPI_Trade.CATSAPI_Execute_QueryCreditCompactHisFlow(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditCompactHisFlow({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCompactHisFlowResult(bizManager.GetHandle());
+                    if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        retVal.retVal.positionStr = GetRSString(bizManager, "positionStr");
+                    }
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCompactHisFlowResult_CompactHisFlows(bizManager.GetHandle());
+                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        CreditCompactHisFlow flow = new CreditCompactHisFlow();
+                        FillResponse(flow);
+                        retVal.retVal.m_CompactHisFlows.Add(flow);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
+            }
         }
     }
 }

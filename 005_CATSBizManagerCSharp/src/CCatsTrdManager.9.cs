@@ -241,7 +241,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB"></param>
         /// <param name="arg"></param>
         public void QueryVoteInfo(string acctType, string acct, string rowCount, string browIndex,
-            T_CatsBizNotify<List<VoteInfoRsp>> pAnsCB, long arg)
+            T_CatsBizNotify<List<VoteInfoRsp>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -306,7 +306,7 @@ namespace CATSBizManager_CSharp
         /// <param name="arg"></param>
         /// <returns></returns>
         public long CastVote(string acctType, string acct, string symbol, string meetingCode,
-            string motionCode, string qty, T_CatsBizNotify<int> pAnsCB, long arg)
+            string motionCode, string qty, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             // The parameter note gives the motionCode values as 1 for, 0 against, 3 abstain, and
             // qty is the number of votes.
@@ -531,7 +531,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pAnsCB"></param>
         /// <param name="arg"></param>
         public void QueryCreditJysJzdGfxgp(string acctType, string acct, string positionStr, string requestNum,
-            T_CatsBizNotify<QueryCreditJysJzdGfxgpRsp> pAnsCB, long arg)
+            T_CatsBizNotify<QueryCreditJysJzdGfxgpRsp> pAnsCB, long arg = 0)
         {
             // requestNum is passed as given, as a string, with no conversion.
             BizBeforeExecCheck();

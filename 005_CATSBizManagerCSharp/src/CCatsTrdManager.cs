@@ -254,6 +254,7 @@ namespace CATSBizManager_CSharp
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "corrId", field.corrId);
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "portfolioId", field.portfolioId);
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "clOrderNo", field.clOrderNo);
+            CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "extAcct", field.extAcct);
             
 
             // The id is taken before Execute so the log lines and retVal.nId agree. The same value
@@ -538,7 +539,7 @@ namespace CATSBizManager_CSharp
 
 
         ///=快速银证转账
-        public long QuickTrdFundTransfer(QuickTrdFundTransferReqField field, T_CatsBizNotify<QuickTrdFundTransferRespField> pAnsCB, long arg)
+        public long QuickTrdFundTransfer(QuickTrdFundTransferReqField field, T_CatsBizNotify<QuickTrdFundTransferRespField> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -601,7 +602,7 @@ namespace CATSBizManager_CSharp
 
 
         ///=快速银证转账一体化异步接口
-        public long QuickTrdFundTransferAllInOne(QuickTrdFundTransferReqField field, T_CatsBizNotify<QuickTrdFundTransferRespField> pAnsCB, long arg)
+        public long QuickTrdFundTransferAllInOne(QuickTrdFundTransferReqField field, T_CatsBizNotify<QuickTrdFundTransferRespField> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 

@@ -14,5 +14,20 @@ namespace CATSBizManager_CSharp
         public Int64 arg;
 
         public T retVal;
+
+        public String sCatsRetMsg;
+        public String orgAcctType;
+        public String orgAcct;
+    }
+
+    public static class CRetValExtensions
+    {
+        /// <summary>
+        /// Same as CATSBizBase.TranslateRetValOBase, called on the answer itself.
+        /// </summary>
+        public static CRetVal<TTarget> TranslateRetVal<TOrigin, TTarget>(this CRetVal<TOrigin> retValOrigin, Func<TOrigin, TTarget> func)
+        {
+            return CATSBizBase.TranslateRetValOBase(retValOrigin, func);
+        }
     }
 };

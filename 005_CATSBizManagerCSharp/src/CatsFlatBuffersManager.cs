@@ -72,6 +72,9 @@ namespace CATSBizManager_CSharp
         public static readonly new string _SubCashDeltaCatalog = "CALC.CashDelta";
         private event T_CatsPubNotify<FB_CashDeltaResult> _SubCashDeltaUpdateEvent = null;
 
+        public static readonly string _SubGoldETFDIOPVCatalog = "CALC.GoldETFDIOPV";
+        private event T_CatsPubNotify<FB_GoldETFDIOPVResult> _SubGoldETFDIOPVUpdateEvent = null;
+
         public CatsFlatBuffersManager(CATSBizManager bizManager) : base(bizManager)
         {}
 
@@ -79,7 +82,7 @@ namespace CATSBizManager_CSharp
         /// Sends a named request with reqParam as its body and returns the sequence id at once. The
         /// answer arrives later through pAnsCB, carrying the same id and pAnsArg.
         /// </summary>
-        public Int64 QueryFlatBuffersData(string reqName, string reqParam, T_CatsBizNotify<ByteBuffer> pAnsCB, Int64 pAnsArg)
+        public Int64 QueryFlatBuffersData(string reqName, string reqParam, T_CatsBizNotify<ByteBuffer> pAnsCB, Int64 pAnsArg = 0)
         {
             BizBeforeExecCheck();
 
@@ -161,7 +164,7 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// Same flow as QueryFlatBuffersData, but through the trade FlatBuffers entry points.
         /// </summary>
-        public Int64 QueryTradeFlatBuffersData(string reqName, string reqParam, T_CatsBizNotify<ByteBuffer> pAnsCB, Int64 pAnsArg)
+        public Int64 QueryTradeFlatBuffersData(string reqName, string reqParam, T_CatsBizNotify<ByteBuffer> pAnsCB, Int64 pAnsArg = 0)
         {
             BizBeforeExecCheck();
 
@@ -408,9 +411,16 @@ namespace CATSBizManager_CSharp
                     _SubCashDeltaUpdateEvent.Invoke(FB_CashDeltaResult.GetRootAsFB_CashDeltaResult(dataBuffer));
                 }
             }
+            else if (catalog == _SubGoldETFDIOPVCatalog)
+            {
+                if (_SubGoldETFDIOPVUpdateEvent != null)
+                {
+                    _SubGoldETFDIOPVUpdateEvent.Invoke(FB_GoldETFDIOPVResult.GetRootAsFB_GoldETFDIOPVResult(dataBuffer));
+                }
+            }
         }
 
-        public int SubRequestSummary(string primaryKey, T_CatsPubNotify<FB_SidewayRequestStatSummary> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int SubRequestSummary(string primaryKey, T_CatsPubNotify<FB_SidewayRequestStatSummary> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             int nRetCode = SubFlatBuffers(_StatRequestSummaryCatalog, primaryKey,
                 pAnsCB, pAnsArg);
@@ -525,7 +535,7 @@ namespace CATSBizManager_CSharp
             return UnsubFlatBuffers(_AcctTypeSummaryCatalog, _AcctTypeLatencyPrimaryKey, pAnsCB, pAnsArg);
         }
 
-        public int SubOptionGreeks(string symbol, T_CatsPubNotify<FB_OptionDerivative2> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int SubOptionGreeks(string symbol, T_CatsPubNotify<FB_OptionDerivative2> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             // Holds _FlatBuffersMutex so greeks subscribe, unsubscribe and resubscribe do not
             // interleave.
@@ -559,7 +569,7 @@ namespace CATSBizManager_CSharp
             }
         }
 
-        public int UnsubOptionGreeks(string symbol, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int UnsubOptionGreeks(string symbol, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             lock (_FlatBuffersMutex)
             {
@@ -627,7 +637,7 @@ namespace CATSBizManager_CSharp
             return UnsubFlatBuffers(_SubLogCatalog, "", pAnsCB, pAnsArg);
         }
 
-        public int SubDIOPV(string symbol, T_CatsPubNotify<FB_DIOPVResult> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int SubDIOPV(string symbol, T_CatsPubNotify<FB_DIOPVResult> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             // DIOPV and cash delta go through the trade holder map, unlike the other catalogs.
             int nRetCode = SubTradeFlatBuffers(_SubDIOPVCatalog, symbol, pAnsCB, pAnsArg);
@@ -643,12 +653,12 @@ namespace CATSBizManager_CSharp
             return nRetCode;
         }
 
-        public int UnsubDIOPV(string symbol, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int UnsubDIOPV(string symbol, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             return UnsubTradeFlatBuffers(_SubDIOPVCatalog, symbol, pAnsCB, pAnsArg);
         }
 
-        public int SubCashDelta(string symbol, T_CatsPubNotify<FB_CashDeltaResult> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int SubCashDelta(string symbol, T_CatsPubNotify<FB_CashDeltaResult> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             int nRetCode = SubTradeFlatBuffers(_SubCashDeltaCatalog, symbol, pAnsCB, pAnsArg);
 
@@ -663,9 +673,27 @@ namespace CATSBizManager_CSharp
             return nRetCode;
         }
 
-        public int UnsubCashDelta(string symbol, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int UnsubCashDelta(string symbol, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             return UnsubTradeFlatBuffers(_SubCashDeltaCatalog, symbol, pAnsCB, pAnsArg);
+        }
+
+        /// <summary>
+        /// DIOPV of every gold ETF, through the trade holder map like SubDIOPV.
+        /// </summary>
+        public int SubGoldETFDIOPV(T_CatsPubNotify<FB_GoldETFDIOPVResult> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
+        {
+            int nRetCode = SubTradeFlatBuffers(_SubGoldETFDIOPVCatalog, "", pAnsCB, pAnsArg);
+
+            if (nRetCode == 0)
+            {
+                if (_SubGoldETFDIOPVUpdateEvent == null || (_SubGoldETFDIOPVUpdateEvent != null && _SubGoldETFDIOPVUpdateEvent.GetInvocationList().Any(x => x.Equals(pubNotify)) == false))
+                {
+                    _SubGoldETFDIOPVUpdateEvent += pubNotify;
+                }
+            }
+
+            return nRetCode;
         }
     }
 }

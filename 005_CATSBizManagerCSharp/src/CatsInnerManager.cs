@@ -2828,7 +2828,7 @@ namespace CATSBizManager_CSharp
 
 
         // 沪深债券录音风控请求
-        public void BondRiskConfirm(BondRiskConfirmReqField field, T_CatsBizNotify<BondRiskConfirmRsp> pAnsCB,long arg)
+        public void BondRiskConfirm(BondRiskConfirmReqField field, T_CatsBizNotify<BondRiskConfirmRsp> pAnsCB,long arg = 0)
         {
             // Bond recording risk confirmation. type and confirmResult are sent with ToString, and
             // parameter names use snake_case. serialNo is filled only on success with a result
@@ -2885,7 +2885,7 @@ namespace CATSBizManager_CSharp
         }
 
         // 沪深债券风控询价请求
-        public void BondRiskCheck(BondRiskCheckReqField field, T_CatsBizNotify<BondRiskCheckRsp> pAnsCB, long arg)
+        public void BondRiskCheck(BondRiskCheckReqField field, T_CatsBizNotify<BondRiskCheckRsp> pAnsCB, long arg = 0)
         {
             // Bond price risk check. entrustPrice is sent with ToString, which uses the current
             // culture's number format. The response fields are filled only when the return code is
@@ -2945,6 +2945,77 @@ namespace CATSBizManager_CSharp
             }, (IntPtr)0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
+            }
+        }
+
+        /// <summary>
+        /// Cash price differences of the client, by market and board.
+        /// </summary>
+        public void QueryPriceDiff(T_CatsBizNotify<Dictionary<string, Dictionary<string, List<PriceDiff>>>> pAnsCB)
+        {
+            BizBeforeExecCheck();
+
+            CATSAPI_Inner.CATSAPI_Prepare_QueryPriceDiff(bizManager.GetHandle());
+
+            bizManager.SetCatsAcct();
+
+            CRetVal<Dictionary<string, Dictionary<string, List<PriceDiff>>>> retVal = new CRetVal<Dictionary<string, Dictionary<string, List<PriceDiff>>>>();
+            retVal.retVal = new Dictionary<string, Dictionary<string, List<PriceDiff>>>();
+            retVal.nId = bizManager.GetNextSequence();
+
+            CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryPriceDiff({0}):{1}",
+                retVal.nId,
+                string.Empty));
+
+            if (CATSAPI_Inner.CATSAPI_Execute_QueryPriceDiff(bizManager.GetHandle(), delegate (IntPtr i)
+            {
+                int nRet = 0;
+                string sErrorMsg = "";
+                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
+
+                retVal.nRetCode = nRet;
+                retVal.sErrorMsg = sErrorMsg;
+
+                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryPriceDiff({0}) CB {1},{2}",
+                    retVal.nId,
+                    nRet,
+                    sErrorMsg));
+
+                if (nRet == 0)
+                {
+                    CATSAPI_Inner.CATSAPI_Fetch_QueryPriceDiffResult(bizManager.GetHandle());
+                    // Rows are grouped by market, then by board, in the order they come.
+                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        PriceDiff item = new PriceDiff();
+                        FillResponse(item);
+                        Dictionary<string, List<PriceDiff>> boards;
+                        if (!retVal.retVal.TryGetValue(item.market ?? string.Empty, out boards))
+                        {
+                            boards = new Dictionary<string, List<PriceDiff>>();
+                            retVal.retVal[item.market ?? string.Empty] = boards;
+                        }
+                        List<PriceDiff> items;
+                        if (!boards.TryGetValue(item.board ?? string.Empty, out items))
+                        {
+                            items = new List<PriceDiff>();
+                            boards[item.board ?? string.Empty] = items;
+                        }
+                        items.Add(item);
+                    }
+                }
+
+                try
+                {
+                    pAnsCB(retVal);
+                }
+                catch (Exception ex)
+                {
+                    CATSBizManager.CATSBiz_logerror(ex.ToString());
+                }
+            }, IntPtr.Zero) != 0)
+            {
+                BizAfterExecCheck();
             }
         }
     }

@@ -13,5 +13,13 @@ public enum CommoditySyncMode
     /// <summary>
     /// 增量同步
     /// </summary>
-    Partial
+    Partial,
+    /// <summary>
+    /// 全量同步
+    /// </summary>
+    MODE_ALL = Full,
+    /// <summary>
+    /// 增量同步
+    /// </summary>
+    MODE_FAST_SYNC = Partial,
 }

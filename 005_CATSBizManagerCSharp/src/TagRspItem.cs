@@ -29,5 +29,10 @@ namespace CATSBizManager_CSharp
         /// 是否已成功将标签关联到目标
         /// </summary>
         public bool m_bIsAddedTagToTarget;
+
+        public TagRspItem Copy()
+        {
+            return (TagRspItem)this.MemberwiseClone();
+        }
     }
 }

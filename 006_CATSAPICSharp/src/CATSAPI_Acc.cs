@@ -9,7 +9,7 @@ namespace CATSAPI_CSharp
     /// on one handle: Prepare, then Execute, then the Fetch_*Result calls. Every native Execute is
     /// hidden behind a public wrapper that routes the answer through CATSCallbackWrapper.
     /// </summary>
-    public class CATSAPI_Acc : CATSAPIBase
+    public partial class CATSAPI_Acc : CATSAPIBase
     {
 		#region Prepare/Execute/ReadAnswer Functions
 		//Connect

@@ -9,7 +9,7 @@ namespace CATSAPI_CSharp
     /// Prepare / Execute / Fetch and PreSub / Subscribe / UnSubscribe pattern as CATSAPI_Algo: every
     /// delegate handed to native code is kept registered with AddCallbackRef.
     /// </summary>
-    public class CATSAPI_Inner : CATSAPIBase
+    public partial class CATSAPI_Inner : CATSAPIBase
     {
         [DllImport("catsapi.dll", EntryPoint = "CATSAPI_Prepare_AddTag")]
         public static extern int CATSAPI_Prepare_AddTag(IntPtr hHandle);
