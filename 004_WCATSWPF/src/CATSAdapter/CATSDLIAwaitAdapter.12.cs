@@ -2,7 +2,7 @@ using wellavex;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.ViewModel.FinancingMargin;
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -11,12 +11,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using WCATSWPF.Model;
-using WCATSWPF.Model.DataSync;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.FundAccount;
-using WCATSWPF.ViewModel.HedgeBook;
-using WCATSWPF.ViewModel.PositionMng.MarginPosition;
 using static WCATSWPF.Const;
 using static WCATSWPF.Helper.StrategyHelper;
 using static WCATSWPF.Helper.WHelper;
@@ -165,6 +160,7 @@ namespace WCATSWPF.CATSAdapter
             return soRetInfo;
         }
 
+#if OTHER_VERSION // another version of QueryPlanGenLongCustomTrade: CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// Builds a custom long trade plan. The five list parameters are comma-separated and
         /// positional: the n-th entry of each list describes the same trade, so all five need the
@@ -281,6 +277,7 @@ namespace WCATSWPF.CATSAdapter
 
             return soRetInfo;
         }
+#endif
 
 
         /// <summary>
@@ -345,7 +342,7 @@ namespace WCATSWPF.CATSAdapter
         /// Same flow as the long-open query, but a single targetAmt is sent in place of initAmount
         /// and initLever.
         /// </summary>
-        public static async Task<CRetVal<List<TradePlanItem>>> QueryMarginTxnPlanGenLongUnfundedOpen(
+        public static async Task<CRetVal<List<TradePlanItem>>> QueryPlanGenLongUnfundedOpen(
             string acctType, string acct, string prodCode, string openMode,
             string openDir, string targetAmt,
             string vacName,
@@ -392,8 +389,6 @@ namespace WCATSWPF.CATSAdapter
                 string sReqFb = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
                 string szJsonString = PortfolioServiceUtils.DecodeFlatbufferRequest(sReqFb);
 
-                // The log tag reads QueryPlanGenLongUnfundedOpen, not the method name; search the
-                // log by that tag.
                 WCATSWPF.Helper.WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Info, $"Biz QueryPlanGenLongUnfundedOpen {szJsonString}");
 
                 var firstRet = await CATSUtilityAdapter.QueryFlatBuffer(CATSDLIAwaitAdapter.GetPortfolioServiceReqName(CATSDLIAwaitAdapter.SvcTxnPlanGenLongUnfundedOpen), sReqFb, CATSBizManager.GetInstance(), 0);

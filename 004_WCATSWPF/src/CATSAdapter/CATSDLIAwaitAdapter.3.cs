@@ -4,7 +4,8 @@ using System.Reflection;
 using System.Threading.Tasks;
 
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
+using FlatBuffers = Google.FlatBuffers;
 using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace WCATSWPF.CATSAdapter;
@@ -205,6 +206,7 @@ static partial class CATSDLIAwaitAdapter
         return result;
     }
 
+#if OTHER_VERSION // another version of GetCalculationWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.4.cs builds it
     /// <summary>
     /// The three weight calls share GetProdCalculationWeight and differ only in the service name
     /// and in which optional arguments they pass.
@@ -213,18 +215,23 @@ static partial class CATSDLIAwaitAdapter
     {
         return await GetProdCalculationWeight(SvcMarginProductGetCalculationWeight, acctType, acct, prodCode, weightType, components);
     }
+#endif
 
+#if OTHER_VERSION // another version of GetProdComponentWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.5.cs builds it
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ProductProdCalculationWeightItem>>> GetProdComponentWeight(string acctType, string acct, string prodCode)
     {
         return await GetProdCalculationWeight(SvcMarginProductGetProdComponentWeight, acctType, acct, prodCode);
     }
+#endif
 
+#if OTHER_VERSION // another version of SetProdWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.13.cs builds it
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ProductProdCalculationWeightItem>>> SetProdWeight(string acctType, string acct, string prodCode, string weightType, string componentWeight)
     {
         // components is passed as null and componentWeight supplies the weights for the set
         // operation.
         return await GetProdCalculationWeight(SvcMarginProductSetProdWeight, acctType, acct, prodCode, weightType, null, componentWeight);
     }
+#endif
 
     /// <summary>
     /// Sends a custom leverage floor and cap for one product under the translated login account.
@@ -403,6 +410,7 @@ static partial class CATSDLIAwaitAdapter
             szReqName: "CSSvcMarginProductProdSetProdByCustomer", szDataBuff: szDataBuff);
     }
 
+#if OTHER_VERSION // another version of UpdProdByCustomer: CATSDLIAwaitAdapter.15.cs builds it
     public static async Task<CRetVal<string>> UpdProdByCustomer(string acctType, string acct, ViewModel.Strategy.PortfolioService.UpdProdByCustomerReq req)
     {
         #region 请求构建
@@ -429,6 +437,7 @@ static partial class CATSDLIAwaitAdapter
         return await CATSUtilityAdapter.GetUtilityServerResultByWellavexName(CATSBizManager.GetInstance(),
             szReqName: "CSSvcMarginProductProdUpdateProdByCustomer", szDataBuff: szDataBuff);
     }
+#endif
 
     public static async Task<CRetVal<string>> DelProdByCustomer(string acctType, string acct, string prodCode)
     {
@@ -983,7 +992,7 @@ static partial class CATSDLIAwaitAdapter
     /// The acctType and acct parameters are not used to build this request.
     /// </summary>
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ClientOperateLogItem>>> QueryClientOperateLog(string acctType, string acct, string prodCode, 
-        string vacID,
+        string vacId,
         string startDate, string endDate)
     {
         //将返回结果集放入列表中
@@ -1006,7 +1015,7 @@ static partial class CATSDLIAwaitAdapter
             astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("opId"), fbb.CreateString(_websocket_OperatorId??"")),
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
-                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacID??"")),//单客户预约跟踪才有
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),//单客户预约跟踪才有
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("startDate"), fbb.CreateString(startDate??"")),
                                     wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate??"")),
                                 });

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
-using IOTP.Utils;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -343,6 +342,7 @@ namespace WCATSWPF.CATSAdapter
             return ret;
         }
 
+#if OTHER_VERSION // another version of QueryClientOperateLog (its parameters are not named as its caller names them): CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// 客户操作日志查询 QueryClientOperateLog
         /// </summary>
@@ -437,6 +437,7 @@ namespace WCATSWPF.CATSAdapter
             }
             return ret;
         }
+#endif
 
     }
 }

@@ -1,4 +1,3 @@
-using PaaSLib.Plot.LineChart;
 using protocol;
 using System;
 using System.Collections.Generic;
@@ -7,9 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using WCATSWPF.Common;
-using WCATSWPF.Utility;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Setting;
 
 namespace WCATSWPF.View
 {
