@@ -1,0 +1,59 @@
+namespace WCATSWPF.CATSAdapter
+{
+    static partial class CATSDLIAwaitAdapter
+    {
+        /// <summary>
+        /// The portfolio service's request names that the other pieces send. Like the names that
+        /// CATSDLIAwaitAdapter.3.cs declares, each is "CS" and the constant's name; the update of a
+        /// customer product is sent under the name that CATSDLIAwaitAdapter.3.cs writes out for it.
+        /// </summary>
+        public static readonly string SvcClientAllTaskTrade = "CSSvcClientAllTaskTrade";
+        public static readonly string SvcClientAsset = "CSSvcClientAsset";
+        public static readonly string SvcClientContractExtendMod = "CSSvcClientContractExtendMod";
+        public static readonly string SvcClientHisHolding = "CSSvcClientHisHolding";
+        public static readonly string SvcClientHisJob = "CSSvcClientHisJob";
+        public static readonly string SvcClientHisTaskTrade = "CSSvcClientHisTaskTrade";
+        public static readonly string SvcClientHolding = "CSSvcClientHolding";
+        public static readonly string SvcClientJob = "CSSvcClientJob";
+        public static readonly string SvcClientMarginCredit = "CSSvcClientMarginCredit";
+        public static readonly string SvcClientOrder = "CSSvcClientOrder";
+        public static readonly string SvcClientPnl = "CSSvcClientPnl";
+        public static readonly string SvcClientTaskTrade = "CSSvcClientTaskTrade";
+        public static readonly string SvcCreditTradeDelegateCashRepayment = "CSSvcCreditTradeDelegateCashRepayment";
+        public static readonly string SvcCreditTradeDelegateFundTransfer = "CSSvcCreditTradeDelegateFundTransfer";
+        public static readonly string SvcFundAcctInfo = "CSSvcFundAcctInfo";
+        public static readonly string SvcMarginProductClientCreditContract = "CSSvcMarginProductClientCreditContract";
+        public static readonly string SvcMarginProductDist = "CSSvcMarginProductDist";
+        public static readonly string SvcMarginProductList = "CSSvcMarginProductList";
+        public static readonly string SvcMarginProductPerfHistory = "CSSvcMarginProductPerfHistory";
+        public static readonly string SvcMarginProductPerfPeriod = "CSSvcMarginProductPerfPeriod";
+        public static readonly string SvcMarginProductProdCalculationWeight = "CSSvcMarginProductProdCalculationWeight";
+        public static readonly string SvcMarginProductProdClientInfo = "CSSvcMarginProductProdClientInfo";
+        public static readonly string SvcMarginProductProdClientOperateLog = "CSSvcMarginProductProdClientOperateLog";
+        public static readonly string SvcMarginProductProdGenCustomizedWeightLong = "CSSvcMarginProductProdGenCustomizedWeightLong";
+        public static readonly string SvcMarginProductProdGetProdComponentWeight = "CSSvcMarginProductProdGetProdComponentWeight";
+        public static readonly string SvcMarginProductProdPositionSellbuy = "CSSvcMarginProductProdPositionSellbuy";
+        public static readonly string SvcMarginProductProdQueryProdList = "CSSvcMarginProductProdQueryProdList";
+        public static readonly string SvcMarginProductProdSetProdWeight = "CSSvcMarginProductProdSetProdWeight";
+        public static readonly string SvcMarginProductProdUpdProdByCustomer = "CSSvcMarginProductProdUpdateProdByCustomer";
+        public static readonly string SvcMarginProductProdWeightRadio = "CSSvcMarginProductProdWeightRadio";
+        public static readonly string SvcMarginProductTxnPlanGenLongCustomTrade = "CSSvcMarginProductTxnPlanGenLongCustomTrade";
+        public static readonly string SvcMarginProductTxnPlanGenLongRebalance = "CSSvcMarginProductTxnPlanGenLongRebalance";
+        public static readonly string SvcMarginProductTxnPlanGenShortClose = "CSSvcMarginProductTxnPlanGenShortClose";
+        public static readonly string SvcMarginProductTxnPlanGenShortOpen = "CSSvcMarginProductTxnPlanGenShortOpen";
+        public static readonly string SvcProduct = "CSSvcProduct";
+        public static readonly string SvcSetProdByCustomerReq = "CSSvcSetProdByCustomerReq";
+        public static readonly string SvcTaskTrade = "CSSvcTaskTrade";
+        public static readonly string SvcTxnPlanConfirm = "CSSvcTxnPlanConfirm";
+        public static readonly string SvcTxnPlanGenLongClose = "CSSvcTxnPlanGenLongClose";
+        public static readonly string SvcTxnPlanGenLongIncrCollateral = "CSSvcTxnPlanGenLongIncrCollateral";
+        public static readonly string SvcTxnPlanGenLongIncrCredit = "CSSvcTxnPlanGenLongIncrCredit";
+        public static readonly string SvcTxnPlanGenLongIncrNewCollateral = "CSSvcTxnPlanGenLongIncrNewCollateral";
+        public static readonly string SvcTxnPlanGenLongLeverDown = "CSSvcTxnPlanGenLongLeverDown";
+        public static readonly string SvcTxnPlanGenLongLeverUp = "CSSvcTxnPlanGenLongLeverUp";
+        public static readonly string SvcTxnPlanGenLongOpen = "CSSvcTxnPlanGenLongOpen";
+        public static readonly string SvcTxnPlanGenLongUnfundedOpen = "CSSvcTxnPlanGenLongUnfundedOpen";
+        public static readonly string SvcTxnPlanGenOpenLtoLLong = "CSSvcTxnPlanGenOpenLtoLLong";
+        public static readonly string SvcTxnPlanManualStop = "CSSvcTxnPlanManualStop";
+    }
+}
