@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Common;
 using System.Formats.Tar;
 using System.IO;
 using System.IO.Compression;
