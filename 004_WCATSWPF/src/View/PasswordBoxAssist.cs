@@ -1,0 +1,45 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WCATSWPF.View
+{
+    /// <summary>
+    /// Lets a view bind a PasswordBox to a view model's string Password both ways (PasswordBox.Password
+    /// is no dependency property): the login view's box and the soft keyboard edit the same text.
+    /// </summary>
+    public static class PasswordBoxAssist
+    {
+        public static readonly DependencyProperty PasswordProperty =
+            DependencyProperty.RegisterAttached("Password", typeof(string), typeof(PasswordBoxAssist),
+                new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnPasswordChanged));
+
+        private static readonly DependencyProperty IsUpdatingProperty =
+            DependencyProperty.RegisterAttached("IsUpdating", typeof(bool), typeof(PasswordBoxAssist));
+
+        public static string GetPassword(DependencyObject d) => (string)d.GetValue(PasswordProperty);
+
+        public static void SetPassword(DependencyObject d, string value) => d.SetValue(PasswordProperty, value);
+
+        private static void OnPasswordChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is not PasswordBox box)
+            {
+                return;
+            }
+            box.PasswordChanged -= Box_PasswordChanged;
+            if (!(bool)box.GetValue(IsUpdatingProperty))
+            {
+                box.Password = (string)e.NewValue ?? string.Empty;
+            }
+            box.PasswordChanged += Box_PasswordChanged;
+        }
+
+        private static void Box_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var box = (PasswordBox)sender;
+            box.SetValue(IsUpdatingProperty, true);
+            SetPassword(box, box.Password);
+            box.SetValue(IsUpdatingProperty, false);
+        }
+    }
+}
