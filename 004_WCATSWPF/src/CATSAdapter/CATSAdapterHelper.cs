@@ -1,8 +1,4 @@
 using CATSBizManager_CSharp;
-using Common_CSharp.CATSAdvanceInputParam;
-using Common_CSharp.CATSAdvanceInputParam.Enum;
-using Common_CSharp.CATSAdvanceInputParam.Strategy;
-using Common_CSharp.ContractReform;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +19,6 @@ using WCATSWPF.ViewModel.Strategy.VolT0;
 using WCATSWPF.ViewModel.Strategy.ZDGP;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy;
-using CATSBizManager_CSharp.DAL;
 using WCATSWPF.ViewModel.Strategy.SP;
 using WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy;
 using WCATSWPF.ViewModel.Strategy.GYT0;

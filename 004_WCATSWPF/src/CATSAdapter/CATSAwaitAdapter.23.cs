@@ -2,23 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using FlatBuffers;
+using Google.FlatBuffers;
 using WCATSWPF.Helper;
 using CATSBizManager_CSharp;
 using WCATSWPF.Const;
-using WCATSWPF.Service;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.ViewModel.ENUM;
-using WCATSWPF.ViewModel.GridModel;
-using WCATSWPF.ViewModel.Market;
-using WCATSWPF.ViewModel.OrderOutStanding;
-using WCATSWPF.ViewModel.Pricing;
-using WCATSWPF.ViewModel.Reports;
-using WCATSWPF.ViewModel.PricingView;
-using WCATSWPF.Const.JSType;
-using WCATSWPF.Model.Contracts;
-using WCATSWPF.ViewModel.Historical;
-using OTC;
 using WCATSWPF.ViewModel.OTC;
 using StringOffset = FlatBuffers.StringOffset;
 
@@ -26,6 +13,7 @@ namespace WCATSWPF.CATSAdapter;
 
 internal static partial class CATSAwaitAdapter
 {
+#if OTHER_VERSION // another version of OTCGetSplitInstrList: CATSAwaitAdapter.22.cs builds it
     public static async Task<CRetVal<List<OTCGetSplitInstrListItem>>> OTCGetSplitInstrList(string acctType, string acct)
     {
         CRetVal<List<OTCGetSplitInstrListItem>> response =
@@ -142,6 +130,7 @@ internal static partial class CATSAwaitAdapter
 
         return response;
     }
+#endif
 
     public static async Task<CRetVal<List<OTCGetSplitUnallocatedItem>>> OTCGetSplitUnallocated(string acctType,
         string acct, string pbSubClass, string orderDate)
@@ -361,6 +350,7 @@ internal static partial class CATSAwaitAdapter
         return response;
     }
 
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum (symbol before exchange, where its caller passes exchange first): CATSAwaitAdapter.7.cs builds it
     public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct,
         string symbol, string exchage, int pageSize, int pageNum)
     {
@@ -459,4 +449,5 @@ internal static partial class CATSAwaitAdapter
 
         return response;
     }
+#endif
 }

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Collections.ObjectModel;
-using CATS.Adapters;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Strategy;
-using CATSDataStructure;
 
 namespace WCATSWPF.ViewModel
 {
