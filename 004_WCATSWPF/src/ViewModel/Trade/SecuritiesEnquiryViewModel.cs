@@ -17,6 +17,7 @@ using WCATSWPF.ViewModel.Mine;
 using CATSBizManager_CSharp;
 using System.Reactive.Linq;
 using DynamicData.Binding;
+using MessageBoxUtils;
 using static System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Trade

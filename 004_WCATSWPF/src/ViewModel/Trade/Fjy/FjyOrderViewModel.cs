@@ -1,5 +1,6 @@
 using System.Windows;
 using WCATSWPF.Helper;
+using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {
