@@ -39,6 +39,7 @@ namespace CATSBizManager_CSharp
         {
             CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(hCats, "symbol", out position.m_strSymbol);
             CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(hCats, "stockAcct", out position.m_strStockAcct);
+            CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(hCats, "extAcct", out position.m_strExtAcct);
             CATSAPI_CSharp.CATSAPI.CATSAPI_GetInt64Field(hCats, "currentQty", ref position.m_nCurrentQty);
             CATSAPI_CSharp.CATSAPI.CATSAPI_GetInt64Field(hCats, "enabledQty", ref position.m_nEnabledQty);
             CATSAPI_CSharp.CATSAPI.CATSAPI_GetInt64Field(hCats, "frozenQty", ref position.m_nFrozenQty);
@@ -123,6 +124,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "currentBalance", ref bizTradeAcctFund.m_dblCurrentBalance);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "enabledBalance", ref bizTradeAcctFund.m_dblEnabledBalance);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "fundAcct", out bizTradeAcctFund.m_strFundAcct);
+                    CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "extAcct", out bizTradeAcctFund.m_strExtAcct);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "deposit", ref bizTradeAcctFund.m_dblDeposit);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "withdraw", ref bizTradeAcctFund.m_dblWithdraw);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "frozenMargin", ref bizTradeAcctFund.m_dblFrozenMargin);

@@ -119,6 +119,7 @@ namespace CATSBizManager_CSharp
             CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "payload", out pOrderUpdate.m_strPayLoad);
             CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "counterOrderNo", out pOrderUpdate.m_strCounterOrderNo);
             CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "clOrderNo", out pOrderUpdate.m_strClOrderNo);
+            CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "extAcct", out pOrderUpdate.m_extAcct);
 
             // The trade side arrives in account-specific form and is converted back. An unknown
             // symbol passes an empty commodity type instead of failing.

@@ -109,6 +109,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI.CATSAPI_GetCStrField(this.bizManager.GetHandle(), "payload", out rMData.m_strPayLoad);
                     CATSAPI.CATSAPI_GetCStrField(this.bizManager.GetHandle(), "counterOrderNo", out rMData.m_strCounterOrderNo);
                     CATSAPI.CATSAPI_GetCStrField(this.bizManager.GetHandle(), "clOrderNo", out rMData.m_strClOrderNo);
+                    CATSAPI.CATSAPI_GetCStrField(this.bizManager.GetHandle(), "extAcct", out rMData.m_extAcct);
                     if (CATSBizBase.IsEQDAcct(sAcctType))
                     {
                         // If the symbol is not known to the market-data manager, an empty
