@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using Common;
 using Google.FlatBuffers;
 using Newtonsoft.Json;
 using System;

@@ -8,7 +8,6 @@ using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using Newtonsoft.Json.Linq;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using CATSBizManager_CSharp.FlatRspServer;
 using WCATSWPF.ViewModel;
 using Xceed.Wpf.AvalonDock;
 using ZeroMQ;

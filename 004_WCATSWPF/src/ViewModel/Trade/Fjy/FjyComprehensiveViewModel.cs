@@ -1,3 +1,4 @@
+using PaaSLib;
 using System.Collections.ObjectModel;
 using System.Windows;
 using WCATSWPF.Common;

@@ -6,6 +6,7 @@ using System.Windows.Data;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
+using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {
