@@ -11,9 +11,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using WCATSWPF.ViewModel.Stock;
-using WCATSWPF.ViewModel.SystemManager;
-using WCATSWPF.ViewModel.TradeMonitor;
 using static WCATSWPF.ViewModel.OTC.OTCApplyDetailViewModel;
 using static WCATSWPF.ViewModel.OTCSwap.PositionDetailViewModel;
 namespace WCATSWPF.CATSAdapter

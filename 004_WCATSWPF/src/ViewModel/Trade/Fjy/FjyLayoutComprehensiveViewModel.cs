@@ -1,4 +1,5 @@
 using System.Windows;
+using PaaSLib;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

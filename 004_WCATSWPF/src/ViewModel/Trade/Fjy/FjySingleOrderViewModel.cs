@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
+using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {
