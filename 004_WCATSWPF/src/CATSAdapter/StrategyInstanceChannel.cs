@@ -11,7 +11,6 @@ namespace WCATSWPF.CATSAdapter
 {
     using GlobalHelper = Helper.GlobalHelper;
     using WHelper = Helper.WHelper;
-    using XDir = Base.XDir;
     using LM = Const.LogLevel;
 
     /// <summary>
