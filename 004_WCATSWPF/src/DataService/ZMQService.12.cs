@@ -3,9 +3,9 @@
 using CATSBizManager_CSharp;
 using CefSharp;
 using DynamicData;
-using Google.FlatBuffers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Google.FlatBuffers;
 using PaaSLib.ApiService;
 using PaaSLib.BackTestJson2_25_4.Apis;
 using PaaSLib.ClientAlgo;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Resource;
 using static MessageBoxUtils.WPFMessageBox;
 using CONST = WCATSWPF.Const;
 

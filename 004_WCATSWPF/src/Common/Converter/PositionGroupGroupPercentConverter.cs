@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
-using WCATSWPF.Language;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.Common.Converter

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Data;
 using Res = System.ResourcesHelper;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.OrderHistoryByFilter;
 
 namespace WCATSWPF.Common.Converter
 {

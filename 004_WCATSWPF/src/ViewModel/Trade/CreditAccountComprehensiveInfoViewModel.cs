@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Utility;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel;
 

@@ -16,7 +16,7 @@ using System.Runtime.CompilerServices;
 using WCATSWPF.DataModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
-using static WCATSWPF.MessageBoxUtils;
+using MessageBoxUtils;
 using static System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Trade
