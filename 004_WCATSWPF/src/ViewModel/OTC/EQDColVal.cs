@@ -4,7 +4,7 @@
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 namespace WCATSWPF.ViewModel.OTC
 {
@@ -15,7 +15,7 @@ public struct EQDColVal : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static EQDColVal GetRootAsEQDColVal(ByteBuffer _bb) { return GetRootAsEQDColVal(_bb, new EQDColVal()); }
   public static EQDColVal GetRootAsEQDColVal(ByteBuffer _bb, EQDColVal obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public EQDColVal __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string ColName { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -34,17 +34,17 @@ public struct EQDColVal : IFlatbufferObject
   public static Offset<WCATSWPF.ViewModel.OTC.EQDColVal> CreateEQDColVal(FlatBufferBuilder builder,
       StringOffset colNameOffset = default,
       StringOffset colValueOffset = default) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     EQDColVal.AddColValue(builder, colValueOffset);
     EQDColVal.AddColName(builder, colNameOffset);
     return EQDColVal.EndEQDColVal(builder);
   }
 
-  public static void StartEQDColVal(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartEQDColVal(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddColName(FlatBufferBuilder builder, StringOffset colNameOffset) { builder.AddOffset(0, colNameOffset.Value, 0); }
   public static void AddColValue(FlatBufferBuilder builder, StringOffset colValueOffset) { builder.AddOffset(1, colValueOffset.Value, 0); }
   public static Offset<WCATSWPF.ViewModel.OTC.EQDColVal> EndEQDColVal(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WCATSWPF.ViewModel.OTC.EQDColVal>(o);
   }
 };

@@ -4,7 +4,7 @@
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 namespace WCATSWPF.ViewModel.OTC
 {
@@ -15,7 +15,7 @@ public struct EQDRequest : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static EQDRequest GetRootAsEQDRequest(ByteBuffer _bb) { return GetRootAsEQDRequest(_bb, new EQDRequest()); }
   public static EQDRequest GetRootAsEQDRequest(ByteBuffer _bb, EQDRequest obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public EQDRequest __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string SvcName { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -31,19 +31,19 @@ public struct EQDRequest : IFlatbufferObject
       StringOffset svcNameOffset = default,
       Offset<WCATSWPF.ViewModel.OTC.EQDRow> reqHeadOffset = default,
       Offset<WCATSWPF.ViewModel.OTC.EQDRow> reqBodyOffset = default) {
-    builder.StartObject(3);
+    builder.StartTable(3);
     EQDRequest.AddReqBody(builder, reqBodyOffset);
     EQDRequest.AddReqHead(builder, reqHeadOffset);
     EQDRequest.AddSvcName(builder, svcNameOffset);
     return EQDRequest.EndEQDRequest(builder);
   }
 
-  public static void StartEQDRequest(FlatBufferBuilder builder) { builder.StartObject(3); }
+  public static void StartEQDRequest(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddSvcName(FlatBufferBuilder builder, StringOffset svcNameOffset) { builder.AddOffset(0, svcNameOffset.Value, 0); }
   public static void AddReqHead(FlatBufferBuilder builder, Offset<WCATSWPF.ViewModel.OTC.EQDRow> reqHeadOffset) { builder.AddOffset(1, reqHeadOffset.Value, 0); }
   public static void AddReqBody(FlatBufferBuilder builder, Offset<WCATSWPF.ViewModel.OTC.EQDRow> reqBodyOffset) { builder.AddOffset(2, reqBodyOffset.Value, 0); }
   public static Offset<WCATSWPF.ViewModel.OTC.EQDRequest> EndEQDRequest(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WCATSWPF.ViewModel.OTC.EQDRequest>(o);
   }
 };

@@ -4,7 +4,7 @@
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 namespace WCATSWPF.ViewModel.OTC
 {
@@ -15,7 +15,7 @@ public struct EQDResponse : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static EQDResponse GetRootAsEQDResponse(ByteBuffer _bb) { return GetRootAsEQDResponse(_bb, new EQDResponse()); }
   public static EQDResponse GetRootAsEQDResponse(ByteBuffer _bb, EQDResponse obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public EQDResponse __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string SvcName { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -41,7 +41,7 @@ public struct EQDResponse : IFlatbufferObject
       StringOffset retMessageOffset = default,
       Offset<WCATSWPF.ViewModel.OTC.EQDRow> respParamsOffset = default,
       VectorOffset resultSetOffset = default) {
-    builder.StartObject(5);
+    builder.StartTable(5);
     EQDResponse.AddResultSet(builder, resultSetOffset);
     EQDResponse.AddRespParams(builder, respParamsOffset);
     EQDResponse.AddRetMessage(builder, retMessageOffset);
@@ -50,7 +50,7 @@ public struct EQDResponse : IFlatbufferObject
     return EQDResponse.EndEQDResponse(builder);
   }
 
-  public static void StartEQDResponse(FlatBufferBuilder builder) { builder.StartObject(5); }
+  public static void StartEQDResponse(FlatBufferBuilder builder) { builder.StartTable(5); }
   public static void AddSvcName(FlatBufferBuilder builder, StringOffset svcNameOffset) { builder.AddOffset(0, svcNameOffset.Value, 0); }
   public static void AddRetCode(FlatBufferBuilder builder, int retCode) { builder.AddInt(1, retCode, 0); }
   public static void AddRetMessage(FlatBufferBuilder builder, StringOffset retMessageOffset) { builder.AddOffset(2, retMessageOffset.Value, 0); }
@@ -59,7 +59,7 @@ public struct EQDResponse : IFlatbufferObject
   public static VectorOffset CreateResultSetVector(FlatBufferBuilder builder, Offset<WCATSWPF.ViewModel.OTC.EQDRow>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartResultSetVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<WCATSWPF.ViewModel.OTC.EQDResponse> EndEQDResponse(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WCATSWPF.ViewModel.OTC.EQDResponse>(o);
   }
 };

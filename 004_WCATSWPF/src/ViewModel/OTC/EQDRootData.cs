@@ -4,7 +4,7 @@
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 namespace WCATSWPF.ViewModel.OTC
 {
@@ -15,7 +15,7 @@ public struct EQDRootData : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static EQDRootData GetRootAsEQDRootData(ByteBuffer _bb) { return GetRootAsEQDRootData(_bb, new EQDRootData()); }
   public static EQDRootData GetRootAsEQDRootData(ByteBuffer _bb, EQDRootData obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public EQDRootData __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public EQDTransData StDataType { get { int o = __p.__offset(4); return o != 0 ? (EQDTransData)__p.bb.Get(o + __p.bb_pos) : EQDTransData.NONE; } }
@@ -24,17 +24,17 @@ public struct EQDRootData : IFlatbufferObject
   public static Offset<WCATSWPF.ViewModel.OTC.EQDRootData> CreateEQDRootData(FlatBufferBuilder builder,
       EQDTransData stData_type = EQDTransData.NONE,
       int stDataOffset = 0) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     EQDRootData.AddStData(builder, stDataOffset);
     EQDRootData.AddStDataType(builder, stData_type);
     return EQDRootData.EndEQDRootData(builder);
   }
 
-  public static void StartEQDRootData(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartEQDRootData(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddStDataType(FlatBufferBuilder builder, EQDTransData stDataType) { builder.AddByte(0, (byte)stDataType, 0); }
   public static void AddStData(FlatBufferBuilder builder, int stDataOffset) { builder.AddOffset(1, stDataOffset, 0); }
   public static Offset<WCATSWPF.ViewModel.OTC.EQDRootData> EndEQDRootData(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WCATSWPF.ViewModel.OTC.EQDRootData>(o);
   }
   public static void FinishEQDRootDataBuffer(FlatBufferBuilder builder, Offset<WCATSWPF.ViewModel.OTC.EQDRootData> offset) { builder.Finish(offset.Value); }

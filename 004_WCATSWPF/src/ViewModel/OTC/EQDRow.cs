@@ -4,7 +4,7 @@
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 namespace WCATSWPF.ViewModel.OTC
 {
@@ -15,7 +15,7 @@ public struct EQDRow : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static EQDRow GetRootAsEQDRow(ByteBuffer _bb) { return GetRootAsEQDRow(_bb, new EQDRow()); }
   public static EQDRow GetRootAsEQDRow(ByteBuffer _bb, EQDRow obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public EQDRow __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public int RowId { get { int o = __p.__offset(4); return o != 0 ? __p.bb.GetInt(o + __p.bb_pos) : (int)0; } }
@@ -25,19 +25,19 @@ public struct EQDRow : IFlatbufferObject
   public static Offset<WCATSWPF.ViewModel.OTC.EQDRow> CreateEQDRow(FlatBufferBuilder builder,
       int rowId = 0,
       VectorOffset astColValOffset = default) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     EQDRow.AddAstColVal(builder, astColValOffset);
     EQDRow.AddRowId(builder, rowId);
     return EQDRow.EndEQDRow(builder);
   }
 
-  public static void StartEQDRow(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartEQDRow(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddRowId(FlatBufferBuilder builder, int rowId) { builder.AddInt(0, rowId, 0); }
   public static void AddAstColVal(FlatBufferBuilder builder, VectorOffset astColValOffset) { builder.AddOffset(1, astColValOffset.Value, 0); }
   public static VectorOffset CreateAstColValVector(FlatBufferBuilder builder, Offset<WCATSWPF.ViewModel.OTC.EQDColVal>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartAstColValVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<WCATSWPF.ViewModel.OTC.EQDRow> EndEQDRow(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WCATSWPF.ViewModel.OTC.EQDRow>(o);
   }
 };
