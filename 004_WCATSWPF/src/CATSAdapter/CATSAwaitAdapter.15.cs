@@ -1,6 +1,5 @@
   using CATSBizManager_CSharp;
   using Google.FlatBuffers;
-  using WCATSThemes.Common;
   using WCATSWPF.Const;
   using WCATSWPF.Helper;
   using WCATSWPF.ViewModel.SecuritiesLending;

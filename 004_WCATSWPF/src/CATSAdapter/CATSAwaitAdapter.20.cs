@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using DordeRo.Controls.Interfaces;
 
 namespace WCATSWPF.CATSAdapter
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WCATSThemes.Converter;
 using CATSBizManager_CSharp;
 using Google.FlatBuffers;
 using WCATSWPF.Const;

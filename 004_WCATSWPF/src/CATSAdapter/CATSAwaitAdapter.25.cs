@@ -15,7 +15,6 @@ using Newtonsoft.Json;
 using WCATSWPF.Const;
 using System.Buffers;
 using Newtonsoft.Json.Linq;
-using CATSUpdateDll.Interface;
 
 namespace WCATSWPF.CATSAdapter
 {

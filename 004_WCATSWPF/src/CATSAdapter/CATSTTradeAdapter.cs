@@ -5,7 +5,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using WCATSThemes.Style;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
