@@ -1,4 +1,4 @@
-using wellavex;
+using zentevia;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.ViewModel.FinancingMargin;
 using CATSBizManager_CSharp;
@@ -98,7 +98,7 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 // 1. 解析交易计划生成响应结果
-                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
+                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
 
                 // Transport success (firstRet) and service success (IRetCode) are checked
                 // separately. A non-zero value from either one ends the call before any rows are
@@ -227,7 +227,7 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 // 1. 解析交易计划生成响应结果
-                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
+                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
 
                 if (firstRsp.IRetCode != 0)
                 {
@@ -323,7 +323,7 @@ namespace WCATSWPF.CATSAdapter
                     return soRetInfo;
                 }
                 // 1. 解析响应结果
-                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
+                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
                 // The service's own code and message are copied through unchanged. 0 is success,
                 // matching the checks in the other calls.
                 soRetInfo.nRetCode = firstRsp.IRetCode;
@@ -401,7 +401,7 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 // 1. 解析交易计划生成响应结果
-                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
+                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
 
                 if (firstRsp.IRetCode != 0)
                 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
-using wellavex;
+using zentevia;
 using Google.FlatBuffers;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

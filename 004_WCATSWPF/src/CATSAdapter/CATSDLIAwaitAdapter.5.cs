@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using wellavex;
+using zentevia;
 using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using wellavex;
+using zentevia;
 using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
@@ -14,8 +14,8 @@ using System.Windows.Threading;
 using WCATSWPF.Helper;
 using static System.Collections.Specialized.BitVector32;
 using static WCATSWPF.ViewModel.CproductPriceTracking.DiyUsParam;
-using ColVal = wellavex.ColVal;
-using Row = wellavex.Row;
+using ColVal = zentevia.ColVal;
+using Row = zentevia.Row;
 
 namespace WCATSWPF.CATSAdapter
 {

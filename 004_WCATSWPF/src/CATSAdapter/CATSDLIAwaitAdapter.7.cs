@@ -9,7 +9,7 @@ using CATSBizManager_CSharp;
 using WCATSWPF.ViewModel.FinancingMargin;
 using System.Net.Http;
 using Google.FlatBuffers;
-using wellavex;
+using zentevia;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.Helper;
 
@@ -87,9 +87,9 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                // The reply is read as a FlatBuffer RootData whose payload is a wellavex.Response. Its
+                // The reply is read as a FlatBuffer RootData whose payload is a zentevia.Response. Its
                 // AstOutput rows each become one item.
-                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
+                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
                 if (response.IRetCode != 0)
                 {
                     ret.nRetCode = response.IRetCode;
@@ -99,14 +99,14 @@ namespace WCATSWPF.CATSAdapter
 
                 for (int i = 0; i < response.AstOutputLength; i++)
                 {
-                    wellavex.Row oRow = response.AstOutput(i).Value;
+                    zentevia.Row oRow = response.AstOutput(i).Value;
 
                     var oRetItem = new ClientHoldingItem();
                     for (int j = 0; j < oRow.AstColValLength; ++j)
                     {
                         try
                         {
-                            wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
+                            zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
                             var key = oColVal.SzColName;
                             var val = oColVal.SzColValue;
 
@@ -206,7 +206,7 @@ namespace WCATSWPF.CATSAdapter
                         return ret;
                     }
 
-                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
+                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
                     if (response.IRetCode != 0)
                     {
                         ret.nRetCode = response.IRetCode;
@@ -219,14 +219,14 @@ namespace WCATSWPF.CATSAdapter
                     int records = response.AstOutputLength;
                     for (int i = 0; i < response.AstOutputLength; i++)
                     {
-                        wellavex.Row oRow = response.AstOutput(i).Value;
+                        zentevia.Row oRow = response.AstOutput(i).Value;
 
                         var oRetItem = new ClientHisHoldingItem();
                         for (int j = 0; j < oRow.AstColValLength; ++j)
                         {
                             try
                             {
-                                wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
+                                zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
                                 var key = oColVal.SzColName;
                                 var val = oColVal.SzColValue;
 
@@ -321,7 +321,7 @@ namespace WCATSWPF.CATSAdapter
                         return ret;
                     }
 
-                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
+                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
                     if (response.IRetCode != 0)
                     {
                         ret.nRetCode = response.IRetCode;
@@ -332,14 +332,14 @@ namespace WCATSWPF.CATSAdapter
                     int records = response.AstOutputLength;
                     for (int i = 0; i < response.AstOutputLength; i++)
                     {
-                        wellavex.Row oRow = response.AstOutput(i).Value;
+                        zentevia.Row oRow = response.AstOutput(i).Value;
 
                         var oRetItem = new ClientAllTaskTradeItem();
                         for (int j = 0; j < oRow.AstColValLength; ++j)
                         {
                             try
                             {
-                                wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
+                                zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
                                 var key = oColVal.SzColName;
                                 var val = oColVal.SzColValue;
 
@@ -422,7 +422,7 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
+                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
                 if (response.IRetCode != 0)
                 {
                     ret.nRetCode = response.IRetCode;
@@ -433,14 +433,14 @@ namespace WCATSWPF.CATSAdapter
                 // Every returned row becomes one TaskTradeItem, with no limit on the count.
                 for (int i = 0; i < response.AstOutputLength; i++)
                 {
-                    wellavex.Row oRow = response.AstOutput(i).Value;
+                    zentevia.Row oRow = response.AstOutput(i).Value;
 
                     var oRetItem = new TaskTradeItem();
                     for (int j = 0; j < oRow.AstColValLength; ++j)
                     {
                         try
                         {
-                            wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
+                            zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
                             var key = oColVal.SzColName;
                             var val = oColVal.SzColValue;
 

@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using wellavex;
+using zentevia;
 using Google.FlatBuffers;
 using Newtonsoft.Json;
 using System;
@@ -96,7 +96,7 @@ namespace WCATSWPF.CATSAdapter
                 // The reply is read as a RootData whose payload is taken as a Response; the call
                 // does not check the union type first. A transport failure (line 80) and a service
                 // failure (line 87) both return at once, and both leave the list empty.
-                wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
+                zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
                 if (rsp.IRetCode != 0)
                 {
                     retVal.nRetCode = rsp.IRetCode;
@@ -106,7 +106,7 @@ namespace WCATSWPF.CATSAdapter
 
                 for (int i = 0; i < rsp.AstOutputLength; i++)
                 {
-                    wellavex.Row rowOutput = rsp.AstOutput(i).Value;
+                    zentevia.Row rowOutput = rsp.AstOutput(i).Value;
                     WCATSWPF.ViewModel.Strategy.PortfolioService.ClientHoldingItem itm = new ViewModel.Strategy.PortfolioService.ClientHoldingItem();
                     for (int j = 0; j < rowOutput.AstColValLength; j++)
                     {
@@ -261,7 +261,7 @@ namespace WCATSWPF.CATSAdapter
                         return retVal;
                     }
 
-                    wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
+                    zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
                     if (rsp.IRetCode != 0)
                     {
                         retVal.nRetCode = rsp.IRetCode;
@@ -271,7 +271,7 @@ namespace WCATSWPF.CATSAdapter
                     int nRowCount = rsp.AstOutputLength;
                     for (int i = 0; i < rsp.AstOutputLength; i++)
                     {
-                        wellavex.Row rowOutput = rsp.AstOutput(i).Value;
+                        zentevia.Row rowOutput = rsp.AstOutput(i).Value;
                         WCATSWPF.ViewModel.Strategy.PortfolioService.ClientJobItrem itm = new ViewModel.Strategy.PortfolioService.ClientJobItrem();
                         for (int j = 0; j < rowOutput.AstColValLength; j++)
                         {
@@ -388,7 +388,7 @@ namespace WCATSWPF.CATSAdapter
                         return retVal;
                     }
 
-                    wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
+                    zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
                     if (rsp.IRetCode != 0)
                     {
                         retVal.nRetCode = rsp.IRetCode;
@@ -398,7 +398,7 @@ namespace WCATSWPF.CATSAdapter
                     int nRowCount = rsp.AstOutputLength;
                     for (int i = 0; i < rsp.AstOutputLength; i++)
                     {
-                        wellavex.Row rowOutput = rsp.AstOutput(i).Value;
+                        zentevia.Row rowOutput = rsp.AstOutput(i).Value;
                         WCATSWPF.ViewModel.Strategy.PortfolioService.ClientOrderItem itm = new ViewModel.Strategy.PortfolioService.ClientOrderItem();
                         for (int j = 0; j < rowOutput.AstColValLength; j++)
                         {
@@ -514,7 +514,7 @@ namespace WCATSWPF.CATSAdapter
                         return retVal;
                     }
 
-                    wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
+                    zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
                     if (rsp.IRetCode != 0)
                     {
                         retVal.nRetCode = rsp.IRetCode;
@@ -524,7 +524,7 @@ namespace WCATSWPF.CATSAdapter
                     int nRowCount = rsp.AstOutputLength;
                     for (int i = 0; i < rsp.AstOutputLength; i++)
                     {
-                        wellavex.Row rowOutput = rsp.AstOutput(i).Value;
+                        zentevia.Row rowOutput = rsp.AstOutput(i).Value;
                         WCATSWPF.ViewModel.Strategy.PortfolioService.TaskTradeItem itm = new ViewModel.Strategy.PortfolioService.TaskTradeItem();
                         for (int j = 0; j < rowOutput.AstColValLength; j++)
                         {

@@ -8,8 +8,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.FinancingMargin;
-using static CATSBizManager_CSharp.CATSMng.CATSLogMng;
-using static wellavex;
+using zentevia;
 
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 
@@ -130,7 +129,7 @@ namespace WCATSWPF.CATSAdapter
         /// </summary>
         public static async Task<CRetVal<FundAcctInfoItem>> QueryMarginFundAcctInfo(string acctType, string acct)
         {
-            return await CATSUtilityAdapter.RequestData<FundAcctInfoItem>(CATSBizManager.GetInstance(), acctType, acct, PortfolioServiceSvcName, "QueryMarginFundAcctInfo", wellavex.AestMsgType.AtQuery);
+            return await CATSUtilityAdapter.RequestData<FundAcctInfoItem>(CATSBizManager.GetInstance(), acctType, acct, PortfolioServiceSvcName, "QueryMarginFundAcctInfo", zentevia.AestMsgType.AtQuery);
         }
 #endif
 

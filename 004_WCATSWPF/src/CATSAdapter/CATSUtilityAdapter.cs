@@ -321,7 +321,7 @@ namespace WCATSWPF.CATSAdapter
                     ret.sErrorMsg = res.sErrorMsg;
                     return ret;
                 }
-                var response = wellavex.RootData.GetRootAsRootData(res.retVal).StData<wellavex.Response>().Value;
+                var response = zentevia.RootData.GetRootAsRootData(res.retVal).StData<zentevia.Response>().Value;
                 if (response.IRetCode != 0)
                 {
                     ret.nRetCode = response.IRetCode;
