@@ -3,6 +3,13 @@ namespace WCATSWPF.CATSAdapter
     static partial class CATSDLIAwaitAdapter
     {
         /// <summary>
+        /// Fund accounts of A5 credit accounts, by account type and account; GetFundAcct,
+        /// GetClientId and AddA5FundAcct read and write it under A5CreditFundLock.
+        /// </summary>
+        private static readonly Dictionary<string, string> A5CreditFundAcctDic = new Dictionary<string, string>();
+        private static readonly object A5CreditFundLock = new object();
+
+        /// <summary>
         /// The portfolio service's request names that the other pieces send. Like the names that
         /// CATSDLIAwaitAdapter.3.cs declares, each is "CS" and the constant's name; the update of a
         /// customer product is sent under the name that CATSDLIAwaitAdapter.3.cs writes out for it.
