@@ -11,7 +11,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
-using static WCATSWPF.DataModel.Group.GroupStaticDataQueryIF;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.AccountPortfolioBuy;
 using WCATSWPF.ViewModel.Mine;

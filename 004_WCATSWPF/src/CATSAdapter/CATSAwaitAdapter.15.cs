@@ -4,7 +4,6 @@
   using WCATSWPF.Helper;
   using WCATSWPF.ViewModel.SecuritiesLending;
   using zentevia;
-  using static WCATSWPF.StockTradeCMDCodeSLProcess.CommonDefine;
 
   namespace WCATSWPF.CATSAdapter;
 

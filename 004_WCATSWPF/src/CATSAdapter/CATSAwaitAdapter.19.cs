@@ -14,7 +14,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.OTC; 
 using ZeroMQ; 
 using CATSUpdateDll; 
-using static WCATSWPF.ViewModel.Cmn.RmsGetDefAcctInfo;
 
 namespace WCATSWPF.CATSAdapter;
 

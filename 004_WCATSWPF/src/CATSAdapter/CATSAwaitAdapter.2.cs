@@ -6,7 +6,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Strategy.ETF;
-using static WCATSWPF.CATSAdapter.CATSTranslateAdapter;
 
 namespace WCATSWPF.CATSAdapter
 {

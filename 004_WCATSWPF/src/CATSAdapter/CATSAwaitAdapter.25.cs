@@ -7,7 +7,6 @@ using DordeRo;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.OTC;
-using static WCATSWPF.Const.RVRDefine;
 using static System.Net.WebRequestMethods;
 using WCATSWPF.View;
 using System.Linq;

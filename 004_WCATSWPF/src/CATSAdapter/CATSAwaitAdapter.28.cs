@@ -11,8 +11,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using static WCATSWPF.ViewModel.OTC.OTCApplyDetailViewModel;
-using static WCATSWPF.ViewModel.OTCSwap.PositionDetailViewModel;
 namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSAwaitAdapter

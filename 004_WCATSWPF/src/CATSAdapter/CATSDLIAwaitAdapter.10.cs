@@ -12,8 +12,6 @@ using WCATSWPF.ViewModel;
 using Xceed.Wpf.AvalonDock;
 using ZeroMQ;
 using WCATSWPF.ViewModel.FinancingMargin;
-using static WCATSWPF.ViewModel.Invest.CATS.CustAcccountInfo.FnNonRiskCompareUserController;
-using static WCATSWPF.ViewModel.Invest.AccountInthWin.DSQMngViewModel;
 
 namespace WCATSWPF.CATSAdapter
 {

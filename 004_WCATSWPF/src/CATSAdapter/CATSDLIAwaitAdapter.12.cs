@@ -12,8 +12,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel;
-using static WCATSWPF.Const;
-using static WCATSWPF.Helper.StrategyHelper;
 using static WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.CATSAdapter

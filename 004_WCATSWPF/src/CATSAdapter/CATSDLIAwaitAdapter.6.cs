@@ -13,7 +13,6 @@ using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using WCATSWPF.Helper;
 using static System.Collections.Specialized.BitVector32;
-using static WCATSWPF.ViewModel.CproductPriceTracking.DiyUsParam;
 using ColVal = zentevia.ColVal;
 using Row = zentevia.Row;
 

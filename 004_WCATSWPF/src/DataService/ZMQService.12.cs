@@ -32,7 +32,7 @@ using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
 using ZeroMQ;
-using static WCATSWPF.ViewModelBase;
+using static WCATSWPF.Common.ViewModelBase;
 #pragma warning disable CS0612
 #pragma warning restore CS0162
 #pragma warning restore IDE0060

@@ -5,7 +5,6 @@ using ZeroMQ;
 using Newtonsoft.Json;
 using WCATSWPF.DataService;
 using WCATSWPF.Helper;
-using static WCATSWPF.Network.SymbolMapper;
 using CATSBizManager_CSharp;
 using System.Diagnostics;
 using System.Windows;
