@@ -7,7 +7,7 @@ using WCATSWPF.Helper;
 using CATSBizManager_CSharp;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.OTC;
-using StringOffset = FlatBuffers.StringOffset;
+using StringOffset = Google.FlatBuffers.StringOffset;
 
 namespace WCATSWPF.CATSAdapter;
 
