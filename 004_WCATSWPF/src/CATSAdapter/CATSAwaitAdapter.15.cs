@@ -1,11 +1,9 @@
   using CATSBizManager_CSharp;
   using Google.FlatBuffers;
-  using WCATSThemes.Common;
   using WCATSWPF.Const;
   using WCATSWPF.Helper;
   using WCATSWPF.ViewModel.SecuritiesLending;
   using zentevia;
-  using static WCATSWPF.StockTradeCMDCodeSLProcess.CommonDefine;
 
   namespace WCATSWPF.CATSAdapter;
 
