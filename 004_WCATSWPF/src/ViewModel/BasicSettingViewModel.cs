@@ -18,7 +18,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.Utils;
 using WCATSWPF.View;
 using DordeRo;
-using static CATSBizManager_CSharp.CATSBizManagerCSharp;
 
 namespace WCATSWPF.ViewModel
 {
@@ -1787,7 +1786,7 @@ namespace WCATSWPF.ViewModel
                                 CheckBox checkBox = param as CheckBox;
 
                                 var result = MessageBoxUtils.WPFMessageBox.Show(
-                                    msg: ResourcesHelper.GetResource("Res_AreYouSureToSwitchToTheNewVersionOfTheAssetOutputFormat"),
+                                    messageBoxText: ResourcesHelper.GetResource("Res_AreYouSureToSwitchToTheNewVersionOfTheAssetOutputFormat"),
                                     caption: ResourcesHelper.GetResource("Res_Remind"),
                                     button: MessageBoxButton.YesNo);
 
@@ -1842,7 +1841,7 @@ namespace WCATSWPF.ViewModel
                                 }
 
                                 var result = MessageBoxUtils.WPFMessageBox.Show(
-                                    msg: ResourcesHelper.GetResource("Res_AreYouSureNotToSwitchToTheNewVersionOfTheAssetOutputFormat"),
+                                    messageBoxText: ResourcesHelper.GetResource("Res_AreYouSureNotToSwitchToTheNewVersionOfTheAssetOutputFormat"),
                                     caption: ResourcesHelper.GetResource("Res_Remind"),
                                     button: MessageBoxButton.YesNo);
 
@@ -1889,7 +1888,7 @@ namespace WCATSWPF.ViewModel
                                 CheckBox checkBox = param as CheckBox;
 
                                 var result = MessageBoxUtils.WPFMessageBox.Show(
-                                    msg: "确定切换到输出EQD资产信息所有字段格式吗？切换前请务必做好兼容性测试和验证。",
+                                    messageBoxText: "确定切换到输出EQD资产信息所有字段格式吗？切换前请务必做好兼容性测试和验证。",
                                     caption: ResourcesHelper.GetResource("Res_Remind"),
                                     button: MessageBoxButton.YesNo);
 
@@ -1940,7 +1939,7 @@ namespace WCATSWPF.ViewModel
                                 }
 
                                 var result = MessageBoxUtils.WPFMessageBox.Show(
-                                    msg: "确定切换到旧版本EQD资产信息输出格式吗？切换前请务必做好兼容性测试和验证。",
+                                    messageBoxText: "确定切换到旧版本EQD资产信息输出格式吗？切换前请务必做好兼容性测试和验证。",
                                     caption: ResourcesHelper.GetResource("Res_Remind"),
                                     button: MessageBoxButton.YesNo);
 
@@ -2772,7 +2771,7 @@ namespace WCATSWPF.ViewModel
             if (IsTradeQuantityLimite && !ExtensionMethods.IsInt(TradeLimiteQuantity))
             {
                 if (MessageBoxUtils.WPFMessageBox.Show(
-                    msg: ResourcesHelper.GetResource("Res_TheMaximumNumberOfSingleDelegationIsNotValidIntegerThisSetting"),
+                    messageBoxText: ResourcesHelper.GetResource("Res_TheMaximumNumberOfSingleDelegationIsNotValidIntegerThisSetting"),
                     caption: ResourcesHelper.GetResource("Res_Remind"),
                     button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {
@@ -2782,7 +2781,7 @@ namespace WCATSWPF.ViewModel
             if (IsTradeAmountLimite && !ExtensionMethods.IsDouble(TradeLimiteAmount))
             {
                 if (MessageBoxUtils.WPFMessageBox.Show(
-                    msg: ResourcesHelper.GetResource("Res_TheMaximumAmountOfSingleDelegationIsNotValidValueThisSettingWill"),
+                    messageBoxText: ResourcesHelper.GetResource("Res_TheMaximumAmountOfSingleDelegationIsNotValidValueThisSettingWill"),
                     caption: ResourcesHelper.GetResource("Res_Remind"),
                     button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {
@@ -2792,7 +2791,7 @@ namespace WCATSWPF.ViewModel
             if (IsConfirmMaxQuantityBeforeTrade && !ExtensionMethods.IsInt(ConfirmBeforeTradeMaxQuantity))
             {
                 if (MessageBoxUtils.WPFMessageBox.Show(
-                    msg: ResourcesHelper.GetResource("Res_TheMaximumQuantityToBeConfirmedWhenPlacingAnOrderManuallyIsNotAValidIntegerThisSettingWillNotTakeEffectDoYouWantToContinue"),
+                    messageBoxText: ResourcesHelper.GetResource("Res_TheMaximumQuantityToBeConfirmedWhenPlacingAnOrderManuallyIsNotAValidIntegerThisSettingWillNotTakeEffectDoYouWantToContinue"),
                     caption: ResourcesHelper.GetResource("Res_Remind"),
                     button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {
@@ -2802,7 +2801,7 @@ namespace WCATSWPF.ViewModel
             if (IsConfirmMaxAmountBeforeTrade && !ExtensionMethods.IsDouble(ConfirmBeforeTradeMaxAmount))
             {
                 if (MessageBoxUtils.WPFMessageBox.Show(
-                    msg: ResourcesHelper.GetResource("Res_TheMaximumAmountToBeConfirmedWhenPlacingAnOrderManuallyIsNotAValidValueThisSettingWillNotTakeEffectDoYouWantToContinue"),
+                    messageBoxText: ResourcesHelper.GetResource("Res_TheMaximumAmountToBeConfirmedWhenPlacingAnOrderManuallyIsNotAValidValueThisSettingWillNotTakeEffectDoYouWantToContinue"),
                     caption: ResourcesHelper.GetResource("Res_Remind"),
                     button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {
@@ -2812,7 +2811,7 @@ namespace WCATSWPF.ViewModel
             if (IsRejectMaxQuantityBeforeTrade && !ExtensionMethods.IsInt(RejectBeforeTradeMaxQuantity))
             {
                 if (MessageBoxUtils.WPFMessageBox.Show(
-                    msg: ResourcesHelper.GetResource("Res_RejectQuantityNotValidTip"),
+                    messageBoxText: ResourcesHelper.GetResource("Res_RejectQuantityNotValidTip"),
                     caption: ResourcesHelper.GetResource("Res_Remind"),
                     button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {
@@ -2822,7 +2821,7 @@ namespace WCATSWPF.ViewModel
             if (IsRejectMaxAmountBeforeTrade && !ExtensionMethods.IsDouble(RejectBeforeTradeMaxAmount))
             {
                 if (MessageBoxUtils.WPFMessageBox.Show(
-                    msg: ResourcesHelper.GetResource("Res_RejectAmountNotValidTip"),
+                    messageBoxText: ResourcesHelper.GetResource("Res_RejectAmountNotValidTip"),
                     caption: ResourcesHelper.GetResource("Res_Remind"),
                     button: MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {

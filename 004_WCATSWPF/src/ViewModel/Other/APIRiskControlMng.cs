@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Threading;
 using System.Windows.Controls;
 using CATSBizManager_CSharp;
+using WCATSWPF.ViewModel.RiskControl;
 
 namespace WCATSWPF.ViewModel.Other
 {
