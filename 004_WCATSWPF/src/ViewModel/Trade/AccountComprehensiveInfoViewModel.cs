@@ -445,9 +445,9 @@ namespace WCATSWPF.ViewModel.Trade
                             WHelper.IsRISKFILL0Acct(CurrentAccount.AcctType) ||
                             WHelper.IsZYA8StockAcct(CurrentAccount.AcctType) ||
                             CATSBizBase.IsCSICRAcct(CurrentAccount.AcctType) ||
-                            CATSBizBase.IsSELREVEXStockAcct(CurrentAccount.AcctType)))
+                            WHelper.IsSELREVEXStockAcct(CurrentAccount.AcctType)))
                         {
-                            var findAcct = LoginedAccountsView.Cast<ModelAccount>().FirstOrDefault(x => WHelper.IsGGTAcct(x.AcctType) || WHelper.IsGWStockAcct(x.AcctType) || WHelper.IsA5StockAcct(x.AcctType) || WHelper.IsRISKFILL0Acct(x.AcctType) || WHelper.IsZYA8StockAcct(x.AcctType) || CATSBizBase.IsCSICRAcct(x.AcctType) || CATSBizBase.IsSELREVEXStockAcct(x.AcctType));
+                            var findAcct = LoginedAccountsView.Cast<ModelAccount>().FirstOrDefault(x => WHelper.IsGGTAcct(x.AcctType) || WHelper.IsGWStockAcct(x.AcctType) || WHelper.IsA5StockAcct(x.AcctType) || WHelper.IsRISKFILL0Acct(x.AcctType) || WHelper.IsZYA8StockAcct(x.AcctType) || CATSBizBase.IsCSICRAcct(x.AcctType) || WHelper.IsSELREVEXStockAcct(x.AcctType));
                             if (findAcct != null)
                             {
                                 SetAccount(findAcct.Account, findAcct.AcctType);
@@ -843,6 +843,14 @@ namespace WCATSWPF.ViewModel.Trade
         private void LoginedAccountsView_CurrentChanged(object sender, EventArgs e)
         {
             this.OnAccountSelectionChanged();
+        }
+
+        /// <summary>
+        /// The selected row of LoginedAccountsView becomes the current account; no selection clears it.
+        /// </summary>
+        private void OnAccountSelectionChanged()
+        {
+            this.CurrentAccount = this.LoginedAccountsView?.CurrentItem as ModelAccount;
         }
 
         /// <summary>

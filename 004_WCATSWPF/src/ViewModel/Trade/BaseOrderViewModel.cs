@@ -81,7 +81,7 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         // Uses the price-dependent tick from the global table and falls back to
                         // the commodity's fixed tick when that is NaN or infinite.
-                        double tickSizeFromGlobal = commodity.GetPriceDiffFromGlobal(PriceValue);
+                        double tickSizeFromGlobal = WHelper.GetPriceDiffFromGlobal(commodity, PriceValue);
                         CurrentSymbolTickSize = tickSizeFromGlobal.IsNaNOrInfinityDouble()
                                                     ? commodity.m_dblTickSize
                                                     : tickSizeFromGlobal;
@@ -413,7 +413,7 @@ namespace WCATSWPF.ViewModel.Trade
             Commodity commodity = string.IsNullOrEmpty(this.Symbol) ? null : CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(this.Symbol);
             if (commodity != null)
             {
-                double tickSizeFromGlobal = commodity.GetPriceDiffFromGlobal(this.PriceValue);
+                double tickSizeFromGlobal = WHelper.GetPriceDiffFromGlobal(commodity, this.PriceValue);
                 CurrentSymbolTickSize = tickSizeFromGlobal.IsNaNOrInfinityDouble()
                                             ? commodity.m_dblTickSize
                                             : tickSizeFromGlobal;

@@ -859,7 +859,9 @@ namespace WCATSWPF.ViewModel.Trade
         private async void CreditQuotaApplyQuery(string acctType, string acct)
         {
             IsQuerying = true;
-            var rsp = await CATSAwaitAdapter.CreditQuotaApplyQuery(acctType, acct);
+            // The currency is chosen as for a cancel: empty for A5 accounts, else the current fund's.
+            var currency = WHelper.IsA5CreditAcct(acctType) ? String.Empty : AccountComprehensiveInfo.CurrentAccountFund?.Currency;
+            var rsp = await CATSAwaitAdapter.CreditQuotaApplyQuery(acctType, acct, currency);
             // The list is cleared only after the query returns. Overlapping queries can each add
             // their rows to the list.
             RspDataSource.Clear();

@@ -90,9 +90,9 @@ namespace WCATSWPF.ViewModel.Trade
             this.RefreshView();
 
             if(this.SelectionManager.IsEditingIteration)
-                this.SelectionManager.UpdateEditableAndSelectInfo();
+                this.SelectionManager.UpdateEditableAndSelectInfo(true);
             if (this.TagSelectionManager.IsEditingIteration)
-                this.TagSelectionManager.UpdateEditableAndSelectInfo();
+                this.TagSelectionManager.UpdateEditableAndSelectInfo(true);
         }
         /// <summary>
         /// Switching by code refreshes at once, without the 100 ms delay that the property setter
@@ -214,9 +214,9 @@ namespace WCATSWPF.ViewModel.Trade
             this.RefreshView();
 
             if (this.SelectionManager.IsEditingIteration)
-                this.SelectionManager.UpdateEditableAndSelectInfo();
+                this.SelectionManager.UpdateEditableAndSelectInfo(true);
             if (this.TagSelectionManager.IsEditingIteration)
-                this.TagSelectionManager.UpdateEditableAndSelectInfo();
+                this.TagSelectionManager.UpdateEditableAndSelectInfo(true);
         }
         public void SwitchToAllOrders()
         {

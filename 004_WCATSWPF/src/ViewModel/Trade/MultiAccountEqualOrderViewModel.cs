@@ -363,7 +363,7 @@ namespace WCATSWPF.ViewModel.Trade
                 // naming the type.
                 if (IsKCBSymbol(Symbol) && this.PriceType == "SP")
                 {
-                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_ScienceAndTechnologyInnovationBoardStockIsNotSupportedDueToThe", levels: WordsType.TimeLevel)
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_ScienceAndTechnologyInnovationBoardStockIsNotSupportedDueToThe", WordsType.TimeLevel)
                         + ResourcesHelper.GetResource(WHelper.OrderTypeToUIKey(PriceType)),
                         ResourcesHelper.GetResource("Res_Remind"), true
                         );
@@ -516,9 +516,9 @@ namespace WCATSWPF.ViewModel.Trade
                 orders.Add(order);
             }
 
-            // Quantity is split only for buy batches; a sell batch without sell-all keeps the full
+            // Quantity is split only for distribution (均摊) batches; a sell batch without sell-all keeps the full
             // entered quantity on every sub-order as copied.
-            if (multiAccountTradeType == MultiAccountTradeType.MultiAccountBuy)
+            if (multiAccountTradeType == MultiAccountTradeType.MultiAccountDistribution)
             {
                 AllocateQty(orders);
             }

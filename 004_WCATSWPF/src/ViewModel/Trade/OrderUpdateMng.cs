@@ -475,13 +475,13 @@ namespace WCATSWPF.ViewModel.Trade
             datas.m_nCancelQty = ous.Sum(x => x.CancelQty);
             // A rejected order adds no pending quantity, and the remainder is clamped at zero. For
             // example, ordered 100, filled 30 and cancelled 20 gives 50 pending.
-            datas.m_nPendingQty = ous.Sum(x => x.Status == (int)WB_OrderUpdStatus.WB_OUS_Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty));
-            datas.m_nRejectQty = ous.Sum(x => x.Status == (int)WB_OrderUpdStatus.WB_OUS_Reject ? x.OrderQty : 0);
+            datas.m_nPendingQty = ous.Sum(x => x.Status == (int)OrderStatus.Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty));
+            datas.m_nRejectQty = ous.Sum(x => x.Status == (int)OrderStatus.Reject ? x.OrderQty : 0);
             datas.m_nOrderCnt = ous.Count;
-            datas.m_nCancelCnt = ous.Sum(x => x.Status == (int)WB_OrderUpdStatus.WB_OUS_PendingCancel || x.Status == (int)WB_OrderUpdStatus.WB_OUS_Cancel ? 1 : 0);
-            datas.m_nFilledCnt = ous.Sum(x => x.Status == (int)WB_OrderUpdStatus.WB_OUS_PartDeal ? 1 : 0);
-            datas.m_nPendingCnt = ous.Sum(x => x.Status == (int)WB_OrderUpdStatus.WB_OUS_Submitting || x.Status == (int)WB_OrderUpdStatus.WB_OUS_Pend ? 1 : 0);
-            datas.m_nRejectCnt = ous.Sum(x => x.Status == (int)WB_OrderUpdStatus.WB_OUS_Reject ? 1 : 0);
+            datas.m_nCancelCnt = ous.Sum(x => x.Status == (int)OrderStatus.PendingCancel || x.Status == (int)OrderStatus.Canceled ? 1 : 0);
+            datas.m_nFilledCnt = ous.Sum(x => x.Status == (int)OrderStatus.PartialFilled ? 1 : 0);
+            datas.m_nPendingCnt = ous.Sum(x => x.Status == (int)OrderStatus.PendingNew || x.Status == (int)OrderStatus.New ? 1 : 0);
+            datas.m_nRejectCnt = ous.Sum(x => x.Status == (int)OrderStatus.Reject ? 1 : 0);
             // This is a quantity-weighted average. For example, 100 at 10.0 and 300 at 11.0 gives
             // 4300 / 400 = 10.75. It stays 0 when nothing was ordered, so there is no division by
             // zero.
@@ -494,13 +494,13 @@ namespace WCATSWPF.ViewModel.Trade
             {
                 datas.m_dblOrderAmt = ous.Sum(x => x.OrderQty * 100);
                 datas.m_dblFilledAmt = ous.Sum(x => x.FilledQty * 100);
-                datas.m_dblPendingAmt = ous.Sum(x => { return (x.Status == (int)WB_OrderUpdStatus.WB_OUS_Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * 100; });
+                datas.m_dblPendingAmt = ous.Sum(x => { return (x.Status == (int)OrderStatus.Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * 100; });
             }
             else
             {
                 datas.m_dblOrderAmt = ous.Sum(x => x.OrderQty * x.OrderPrice * dblMultiplier);
                 datas.m_dblFilledAmt = ous.Sum(x => x.FilledQty * x.AvgPrice * dblMultiplier);
-                datas.m_dblPendingAmt = ous.Sum(x => { return (x.Status == (int)WB_OrderUpdStatus.WB_OUS_Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * x.OrderPrice * dblMultiplier; });
+                datas.m_dblPendingAmt = ous.Sum(x => { return (x.Status == (int)OrderStatus.Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * x.OrderPrice * dblMultiplier; });
             }
             datas.m_strRemark = string.Empty;
             // The "last order" fields come from the final update in the group, which is the last

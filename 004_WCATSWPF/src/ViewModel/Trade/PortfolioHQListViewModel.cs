@@ -139,7 +139,7 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         MyPortfolio.RemoveComponent(item);
                     }
-                    MyPortfolio.SavePortfolio();
+                    MyPortfolio.SavePortfolio(null);
                 }), null);
             }
 

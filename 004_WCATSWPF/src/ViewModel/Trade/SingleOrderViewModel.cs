@@ -210,7 +210,7 @@ namespace WCATSWPF.ViewModel.Trade
                 if (_AggresivePriceTicks != value)
                 {
                     _AggresivePriceTicks = value;
-                    OnPropertyChanged();
+                    OnPropertyChangedEx();
                 }
             }
         }
@@ -226,7 +226,7 @@ namespace WCATSWPF.ViewModel.Trade
                 if (_PassivePriceTicks != value)
                 {
                     _PassivePriceTicks = value;
-                    OnPropertyChanged();
+                    OnPropertyChangedEx();
                 }
             }
         }

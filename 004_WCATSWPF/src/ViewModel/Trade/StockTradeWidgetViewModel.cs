@@ -209,7 +209,7 @@ namespace WCATSWPF.ViewModel.Trade
             // handle null.
             try
             {
-                var instructions = CSVClientTrade.CSVInstructionReader.ReadCSVInstructionFile(fileName);
+                var instructions = ClientTrade.CSVClientTrade.CSVInstructionReader.ReadCSVInstructionFile(fileName);
                 return instructions?.ToList();
             }
             catch (System.Exception e)
@@ -285,7 +285,7 @@ namespace WCATSWPF.ViewModel.Trade
                         var processedInstructions = new List<IClientOrder>();
                         // A new process replaces the property on each execution, and the stop
                         // command and finishAction act on whatever instance is current.
-                        InstructionProcess = new ClientInstructionComprehensiveProcessEx("CORRTYPE_MANUALBATCH_ORDER", "MANUAL");
+                        InstructionProcess = new ClientInstructionComprehensiveProcessEx("CORRTYPE_MANUALBATCH_ORDER", "MANUAL", null);
 
                         Action finishAction = new Action(() =>
                         {
@@ -447,7 +447,7 @@ namespace WCATSWPF.ViewModel.Trade
                         var processedInstructions = new List<IClientOrder>();
                         // The OTC flow mirrors the client flow. The difference is that the whole
                         // list is queued with no selection filter.
-                        OTCInstructionProcess = new OTCClientInstructionComprehensiveProcessEx("CORRTYPE_MANUALBATCH_ORDER", "MANUAL");
+                        OTCInstructionProcess = new OTCClientInstructionComprehensiveProcessEx("CORRTYPE_MANUALBATCH_ORDER", "MANUAL", null);
 
                         Action finishAction = new Action(() =>
                         {

@@ -115,14 +115,14 @@ namespace WCATSWPF.ViewModel.Trade
                         // first.
                         if(lines[i].Length != 1)
                         {
-                            errMsgList.Add($"{RM.GetString("Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe")}{1}{RM.GetString("Res_ColumnData")}");
+                            errMsgList.Add($"{ResourcesHelper.GetResource("Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe")}{1}{ResourcesHelper.GetResource("Res_ColumnData")}");
                             break;
                         }
                     }
 
                     if (errMsgList.Count > 0)
                     {
-                        throw new Exception(string.Format(RM.GetString("Res_WrongDataFormatTheDetailsAreAsFollows") + "\r\n{0}", string.Join("\r\n", errMsgList)));
+                        throw new Exception(string.Format(ResourcesHelper.GetResource("Res_WrongDataFormatTheDetailsAreAsFollows") + "\r\n{0}", string.Join("\r\n", errMsgList)));
                     }
 
                     StringBuilder tipMsg = new StringBuilder();
@@ -144,13 +144,13 @@ namespace WCATSWPF.ViewModel.Trade
 
                     if (tipMsg.ToString().Length > 0)
                     {
-                        WPFMessageBox.Show(tipMsg.ToString(), RM.GetString("Res_Remind"), true);
+                        WPFMessageBox.Show(tipMsg.ToString(), ResourcesHelper.GetResource("Res_Remind"), true);
                     }
                 }
             }
             catch (Exception ex)
             {
-                WPFMessageBox.Show(ex.Message, RM.GetString("Res_Remind"), true);
+                WPFMessageBox.Show(ex.Message, ResourcesHelper.GetResource("Res_Remind"), true);
             }
         }
 
@@ -228,7 +228,7 @@ namespace WCATSWPF.ViewModel.Trade
                         // dialog stays open and nothing is raised.
                         if (Symbols.Count > 300)
                         {
-                            WPFMessageBox.Show("自选股数量不能超过300个", RM.GetString("Res_Remind"), true);
+                            WPFMessageBox.Show("自选股数量不能超过300个", ResourcesHelper.GetResource("Res_Remind"), true);
                             return;
                         }
 

@@ -92,19 +92,21 @@ namespace WCATSWPF.ViewModel.Trade
         {
             if (this.Widgets == null)
             {
-                this.Widgets = new ObservableCollection<TradeWidgetBaseViewModel>();
+                var widgets = new ObservableCollection<TradeWidgetBaseViewModel>();
 
-                this.Widgets.Add(new StockLimitPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockMarketPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockFollowPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockCLTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockCJTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockGradientCJTradeWidgetViewModel() { IsAllowCodeInput = true });//跟踪成交界面
-                this.Widgets.Add(new StockMoneyBuyTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockZjAlgoTradeWidgetViewModel("ZJTWAP6") { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockZjAlgoTradeWidgetViewModel("ZJVOL6") { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockBackHandTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockPHPTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockLimitPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockMarketPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockFollowPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockCLTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockCJTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockGradientCJTradeWidgetViewModel() { IsAllowCodeInput = true });//跟踪成交界面
+                widgets.Add(new StockMoneyBuyTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockZjAlgoTradeWidgetViewModel("ZJTWAP6") { IsAllowCodeInput = true });
+                widgets.Add(new StockZjAlgoTradeWidgetViewModel("ZJVOL6") { IsAllowCodeInput = true });
+                widgets.Add(new StockBackHandTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockPHPTradeWidgetViewModel() { IsAllowCodeInput = true });
+                // Assigned once filled: the setter wires up only the widgets it finds.
+                this.Widgets = widgets;
             }
         }
 

@@ -19,26 +19,28 @@ namespace WCATSWPF.ViewModel.Trade
         {
             if (this.Widgets == null)
             {
-                this.Widgets = new ObservableCollection<TradeWidgetBaseViewModel>();
+                var widgets = new ObservableCollection<TradeWidgetBaseViewModel>();
 
-                this.Widgets.Add(new StockLimitPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockMarketPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockFollowPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockCLTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockCJTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockGradientCJTradeWidgetViewModel() { IsAllowCodeInput = true });//跟踪成交界面
-                this.Widgets.Add(new StockMoneyBuyTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockLimitPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockMarketPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockFollowPriceTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockCLTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockCJTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockGradientCJTradeWidgetViewModel() { IsAllowCodeInput = true });//跟踪成交界面
+                widgets.Add(new StockMoneyBuyTradeWidgetViewModel() { IsAllowCodeInput = true });
 
                 // The algo order panel is added only when the algo strategy privilege is both
                 // enabled and visible, so panel positions after it shift when it is absent.
                 StrategyPrivileges AlgPrivileges = new StrategyPrivileges(StrategyType.Alog);
                 if (AlgPrivileges.IsEnable && AlgPrivileges.IsVisible)
                 {
-                    this.Widgets.Add(new StockAlgoTradeWidgetViewModel() { IsAllowCodeInput = true });//算法单
+                    widgets.Add(new StockAlgoTradeWidgetViewModel() { IsAllowCodeInput = true });//算法单
                 }
 
-                this.Widgets.Add(new StockBackHandTradeWidgetViewModel() { IsAllowCodeInput = true });
-                this.Widgets.Add(new StockPHPTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockBackHandTradeWidgetViewModel() { IsAllowCodeInput = true });
+                widgets.Add(new StockPHPTradeWidgetViewModel() { IsAllowCodeInput = true });
+                // Assigned once filled: the setter wires up only the widgets it finds.
+                this.Widgets = widgets;
             }
         }
 
@@ -48,10 +50,12 @@ namespace WCATSWPF.ViewModel.Trade
             {
                 // Equal-amount, equal-quantity and batch-sell panels for trading across several
                 // accounts.
-                this.MultiAccountWidgets = new ObservableCollection<TradeWidgetBaseViewModel>();
-                this.MultiAccountWidgets.Add(new MultiAccountEqualTradeWidgetViewModel() { IsAllowCodeInput = true }); //等额
-                this.MultiAccountWidgets.Add(new MultiAccountEqualQtyWidgetViewModel() { IsAllowCodeInput = true });//等量
-                this.MultiAccountWidgets.Add(new MultiAccountBatchSellwidgetViewModel() { IsAllowCodeInput = true });//批量卖出
+                var multiAccountWidgets = new ObservableCollection<TradeWidgetBaseViewModel>();
+                multiAccountWidgets.Add(new MultiAccountEqualTradeWidgetViewModel() { IsAllowCodeInput = true }); //等额
+                multiAccountWidgets.Add(new MultiAccountEqualQtyWidgetViewModel() { IsAllowCodeInput = true });//等量
+                multiAccountWidgets.Add(new MultiAccountBatchSellwidgetViewModel() { IsAllowCodeInput = true });//批量卖出
+                // Assigned once filled: the setter wires up only the widgets it finds.
+                this.MultiAccountWidgets = multiAccountWidgets;
             }
         }
 

@@ -12,6 +12,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
+using WCATSWPF.ViewModel.MarketData;
 using static CATSBizManager_CSharp.CATSBizBase;
 
 namespace WCATSWPF.ViewModel.Trade

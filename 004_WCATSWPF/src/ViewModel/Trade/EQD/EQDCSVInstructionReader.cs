@@ -55,7 +55,7 @@ namespace WCATSWPF.ViewModel.Trade.EQD
 			var dateTime = WHelper.ToDateTime(time);
 			if(dateTime == DateTime.MinValue)
 			{
-				dateTime = time.ToDateTime("HH:mm:ss");
+				dateTime = time.ToDateTime("HH:mm:ss", DateTime.MinValue);
 			}
 			return dateTime;
 		}

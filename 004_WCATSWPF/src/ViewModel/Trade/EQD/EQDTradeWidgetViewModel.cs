@@ -361,7 +361,7 @@ namespace WCATSWPF.ViewModel.Trade.EQD
             //GFix EQD Order
             if(CATSBizBase.IsFixEQDAcct(order.AcctType) || CATSBizBase.IsGFixEQDAcct(order.AcctType))
             {
-                string orderParamStr = ConvertDicToString(GetOrderParamInfo(AlgoID_DMA));
+                string orderParamStr = ConvertDicToString(GetOrderParamInfo(AlgoID_DMA, null));
                 if (IsDisplayPreOpen)
                 {
                     // Pre-open is sent only while the option is displayed, so a stale IsPreOpen

@@ -167,7 +167,7 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
                             CATSBizManager.GetInstance().GetCatsAcct(),
                             AccountComprehensiveInfo.CurrentAccount.AcctType,
                             AccountComprehensiveInfo.CurrentAccount.Account,
-                            ref fundPwd);
+                            out fundPwd);
 
                         string msg = String.Empty;
                         // The request is built before the checks but is sent only after they pass.

@@ -115,8 +115,8 @@ namespace WCATSWPF.ViewModel.Trade.Future
                             DynamicEquity += fund.DynamicEquity;
                             // Missing profit values count as 0, so one account without data does
                             // not blank the total.
-                            PositionProfit += fund.PositionProfit ?? 0;
-                            CloseProfit += fund.CloseProfit ?? 0;
+                            PositionProfit += fund.PositionProfit?.Value ?? 0;
+                            CloseProfit += fund.CloseProfit?.Value ?? 0;
                             CurrMargin += fund.CurrMargin;
                             FrozenMargin += fund.FrozenMargin;
                         }

@@ -106,7 +106,7 @@ namespace WCATSWPF.ViewModel.Trade.Future
         /// </summary>
         protected override bool Submit()
         {
-            var commodity = Symbol.IsNullOrEmpty() ? null : CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
+            var commodity = string.IsNullOrEmpty(Symbol) ? null : CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
             // An empty or unknown symbol skips these checks and goes straight to the base submit.
             if (commodity != null)
             {

@@ -240,7 +240,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
             if (commodity != null)
             {
                 OptionType = commodity.m_sCallOrPut;
-                ExercisePrice = commodity.m_dblStrikePrice.GetPriceString(commodity);
+                ExercisePrice = WHelper.GetPriceString(commodity.m_dblStrikePrice, commodity);
                 ExerciseProfit = string.Empty;
                 Underlying = commodity.m_sUnderlying;
                 Multiplier = commodity.m_dblMultiplier;

@@ -36,7 +36,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
         /// </summary>
         protected override bool AccountFilter(ModelAccount account)
         {
-            return account.IsAccountValide && CATSBizManager_CSharp.CATSBizManager.IsOptionAcct(account.AcctType);
+            return account.IsAccountValide && CATSBizManager_CSharp.CATSBizBase.IsOptionAcct(account.AcctType);
         }
 
         protected override SyncNeedListCollecitonView CreateMultiAccountPositionView()
@@ -168,7 +168,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
         protected override bool OrderViewFilter(OrderUpdateViewModel order)
         {
             // Keeps the base filtering and additionally drops orders from non-option accounts.
-            return base.OrderViewFilter(order) && CATSBizManager.IsOptionAcct(order.AcctType);
+            return base.OrderViewFilter(order) && CATSBizBase.IsOptionAcct(order.AcctType);
         }
     }
 
@@ -179,7 +179,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
     {
         protected override bool AccountFilter(ModelAccount account)
         {
-            return account.IsAccountValide && CATSBizManager.IsOptionAcct(account.AcctType);
+            return account.IsAccountValide && CATSBizBase.IsOptionAcct(account.AcctType);
         }
     }
 

@@ -252,16 +252,16 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             // Pending quantity is what is left after fills and cancels, floored at zero. An order
             // in RejectedCancelRequest counts as zero pending. Example: 1000 ordered, 300 filled,
             // 200 cancelled gives 500 pending.
-            execDatas.m_nPendingQty = ous.Sum(x => x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.RejectedCancelRequest ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty));
+            execDatas.m_nPendingQty = ous.Sum(x => x.Status == (int)OrderStatus.CancelReject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty));
             // This uses the same pending rule as the quantity above, priced at the order price
             // rather than the fill price. Example: 500 pending at 10.5 gives 5250.
-            execDatas.PendingAmount = ous.Sum(x => (x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.RejectedCancelRequest ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * x.OrderPrice);
-            execDatas.m_nRejectQty = ous.Sum(x => x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.RejectedCancelRequest ? 1 : 0);
+            execDatas.PendingAmount = ous.Sum(x => (x.Status == (int)OrderStatus.CancelReject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * x.OrderPrice);
+            execDatas.m_nRejectQty = ous.Sum(x => x.Status == (int)OrderStatus.CancelReject ? 1 : 0);
             execDatas.m_nOrderCnt = ous.Count;
-            execDatas.m_nCancelCnt = ous.Sum(x => x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.CancelRequested || x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.Canceled ? 1 : 0);
-            execDatas.m_nFilledCnt = ous.Sum(x => x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.Filled ? 1 : 0);
-            execDatas.m_nPendingCnt = ous.Sum(x => x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.NotSent || x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.Sent ? 1 : 0);
-            execDatas.m_nRejectCnt = ous.Sum(x => x.Status == (int)CATSCommon.Const.BizEnums.OrderStatusEnum.RejectedCancelRequest ? 1 : 0);
+            execDatas.m_nCancelCnt = ous.Sum(x => x.Status == (int)OrderStatus.PendingCancel || x.Status == (int)OrderStatus.Canceled ? 1 : 0);
+            execDatas.m_nFilledCnt = ous.Sum(x => x.Status == (int)OrderStatus.Filled ? 1 : 0);
+            execDatas.m_nPendingCnt = ous.Sum(x => x.Status == (int)OrderStatus.PendingNew || x.Status == (int)OrderStatus.New ? 1 : 0);
+            execDatas.m_nRejectCnt = ous.Sum(x => x.Status == (int)OrderStatus.CancelReject ? 1 : 0);
 
             double orderAmount = ous.Sum(x => x.OrderQty * x.OrderPrice);
             // Order price is the quantity-weighted mean of the order prices, and 0 when there is

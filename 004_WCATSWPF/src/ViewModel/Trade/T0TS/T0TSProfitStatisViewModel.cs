@@ -127,7 +127,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             EndDate = DateTime.Now;
             // Defaults to the first day of the current month, e.g. on 2 Mar the range is 1 Mar to
             // now.
-            StartDate = $"{DateTime.Now.ToString("yyyyMM")}01".ToDateTime("yyyyMMdd");
+            StartDate = $"{DateTime.Now.ToString("yyyyMM")}01".ToDateTime("yyyyMMdd", DateTime.MinValue);
             // Subscribed after the defaults are set, so setting them above does not fire a query
             // during construction.
             PropertyChanged += T0TSProfitStatisViewModel_PropertyChanged;
@@ -273,7 +273,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
                     // so no account is counted twice.
                     var profits = ret.retVal.Where(x => x.useddate != today).Select(x =>
                     {
-                        T0TSProfitInfoEx profitInfo = new T0TSProfitInfoEx { AcctType = x.acctType, Acct = x.acct, Date = x.useddate.ToDateTime("yyyyMMdd") };
+                        T0TSProfitInfoEx profitInfo = new T0TSProfitInfoEx { AcctType = x.acctType, Acct = x.acct, Date = x.useddate.ToDateTime("yyyyMMdd", DateTime.MinValue) };
                         var paramList = ClientUsageLog.ParseParamEx(x.paramExt);
                         // Positional fields in paramExt: index 3 is fee, 4 is close profit, 5 is
                         // position profit. Fewer than six fields throws inside this projection.

@@ -48,14 +48,14 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
                 {
                     if (!string.IsNullOrEmpty(oldSymbol))
                     {
-                        CATSBizManager.GetInstance().GetFlatBuffersManager().UnsubOptionGreeks(oldSymbol, (res) => { });
+                        CATSBizManager.GetInstance().GetFlatBuffersManager().UnsubOptionGreeks(oldSymbol, (res) => { }, 0);
                     }
                     if (!string.IsNullOrEmpty(_Symbol))
                     {
                         CATSBizManager.GetInstance().GetFlatBuffersManager().SubOptionGreeks(_Symbol, (res) =>
                         {
                             OnGreeksUpdate(res);
-                        }, (res) => { });
+                        }, (res) => { }, 0);
                     }
                 }
             }
@@ -783,7 +783,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
             TDisplayCell cell = DisplayCells.FirstOrDefault(x => x.ValueType == TDisplayValueEnum.InTheMoneyRate);
             if (cell != null)
             {
-                UIPrice uiPrice = new UIPrice(InTheMoneyRate, formatStr: "p2");
+                UIPrice uiPrice = new UIPrice(InTheMoneyRate, InTheMoneyRate, "p2");
                 cell.Text = uiPrice.ToString();
                 cell.Foreground = uiPrice.Brush;
             }
@@ -794,7 +794,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
             TDisplayCell cell = DisplayCells.FirstOrDefault(x => x.ValueType == TDisplayValueEnum.TimeValue);
             if (cell != null)
             {
-                UIPrice uiPrice = new UIPrice(TimeValue, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(TimeValue, TimeValue, "f4");
                 cell.Text = uiPrice.ToString();
                 cell.Foreground = uiPrice.Brush;
             }
@@ -805,7 +805,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
             TDisplayCell cell = DisplayCells.FirstOrDefault(x => x.ValueType == TDisplayValueEnum.Leverage);
             if (cell != null)
             {
-                UIPrice uiPrice = new UIPrice(Leverage, formatStr: "f2");
+                UIPrice uiPrice = new UIPrice(Leverage, Leverage, "f2");
                 cell.Text = uiPrice.ToString();
                 cell.Foreground = Application.Current.Resources["_equalbrush"] as Brush;
             }
@@ -816,7 +816,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
             TDisplayCell cell = DisplayCells.FirstOrDefault(x => x.ValueType == TDisplayValueEnum.ActualLeverage);
             if (cell != null)
             {
-                UIPrice uiPrice = new UIPrice(ActualLeverage, formatStr: "f2");
+                UIPrice uiPrice = new UIPrice(ActualLeverage, ActualLeverage, "f2");
                 cell.Text = uiPrice.ToString();
                 cell.Foreground = Application.Current.Resources["_equalbrush"] as Brush;
             }
@@ -827,7 +827,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
             TDisplayCell cell = DisplayCells.FirstOrDefault(x => x.ValueType == TDisplayValueEnum.PremiumRate);
             if (cell != null)
             {
-                UIPrice uiPrice = new UIPrice(PremiumRate, formatStr: "p2");
+                UIPrice uiPrice = new UIPrice(PremiumRate, PremiumRate, "p2");
                 cell.Text = uiPrice.ToString();
                 cell.Foreground = uiPrice.Brush;
             }
@@ -845,43 +845,43 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
 
             if (deltaCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.Delta, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(GreekLetters.Delta, GreekLetters.Delta, "f4");
                 deltaCell.Text = uiPrice.ToString();
                 deltaCell.Foreground = uiPrice.Brush;
             }
             if (thetaCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.Theta, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(GreekLetters.Theta, GreekLetters.Theta, "f4");
                 thetaCell.Text = uiPrice.ToString();
                 thetaCell.Foreground = uiPrice.Brush;
             }
             if (vegaCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.Vega, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(GreekLetters.Vega, GreekLetters.Vega, "f4");
                 vegaCell.Text = uiPrice.ToString();
                 vegaCell.Foreground = uiPrice.Brush;
             }
             if (gammaCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.Gamma, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(GreekLetters.Gamma, GreekLetters.Gamma, "f4");
                 gammaCell.Text = uiPrice.ToString();
                 gammaCell.Foreground = uiPrice.Brush;
             }
             if (rhoCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.Rho, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(GreekLetters.Rho, GreekLetters.Rho, "f4");
                 rhoCell.Text = uiPrice.ToString();
                 rhoCell.Foreground = uiPrice.Brush;
             }
             if (ivCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.ImpliedVolatility, formatStr: "p2");
+                UIPrice uiPrice = new UIPrice(GreekLetters.ImpliedVolatility, GreekLetters.ImpliedVolatility, "p2");
                 ivCell.Text = uiPrice.ToString();
                 ivCell.Foreground = Application.Current.Resources["_equalbrush"] as Brush;
             }
             if (theoryPriceCell != null)
             {
-                UIPrice uiPrice = new UIPrice(GreekLetters.TheoryPrice, formatStr: "f4");
+                UIPrice uiPrice = new UIPrice(GreekLetters.TheoryPrice, GreekLetters.TheoryPrice, "f4");
                 theoryPriceCell.Text = uiPrice.ToString();
                 theoryPriceCell.Foreground = Application.Current.Resources["_equalbrush"] as Brush;
             }
@@ -942,7 +942,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
                 }
                 if (!string.IsNullOrEmpty(Symbol))
                 {
-                    CATSBizManager.GetInstance().GetFlatBuffersManager().UnsubOptionGreeks(Symbol, (res) => { });
+                    CATSBizManager.GetInstance().GetFlatBuffersManager().UnsubOptionGreeks(Symbol, (res) => { }, 0);
                 }
             }
 

@@ -245,11 +245,11 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
                 // Anything other than "C" is treated as a put.
                 if (info.m_sCallOrPut == "C")
                 {
-                    pairInfo.CallInfo = new OptionTDisplayInfo(info, this.Underlying);
+                    pairInfo.CallInfo = new OptionTDisplayInfo(info, this.Underlying, false);
                 }
                 else
                 {
-                    pairInfo.PutInfo = new OptionTDisplayInfo(info, this.Underlying);
+                    pairInfo.PutInfo = new OptionTDisplayInfo(info, this.Underlying, false);
                 }
             }
             // The old pairs are torn down only after the new set is fully built, just before the
@@ -262,9 +262,9 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
             foreach (var item in PairInfos)
             {
                 if (item.CallInfo == null)
-                    item.CallInfo = new OptionTDisplayInfo(null, string.Empty);
+                    item.CallInfo = new OptionTDisplayInfo(null, string.Empty, false);
                 if (item.PutInfo == null)
-                    item.PutInfo = new OptionTDisplayInfo(null, string.Empty);
+                    item.PutInfo = new OptionTDisplayInfo(null, string.Empty, false);
             }
 
             List<OptionTDisplayInfo> displayInfos = new List<OptionTDisplayInfo>();
@@ -609,7 +609,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
                 }
                 else
                 {
-                    DateTime time = Date.ToDateTime("yyyyMMdd");
+                    DateTime time = Date.ToDateTime("yyyyMMdd", DateTime.MinValue);
                     // Days to expiry count today as a day and never go below 0. For example, an
                     // expiry 2.5 days ahead shows 3, and one already past shows 0.
                     int days = Math.Max(0, (time - DateTime.Now).Days + 1);
