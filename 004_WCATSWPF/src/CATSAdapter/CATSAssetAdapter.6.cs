@@ -1,4 +1,5 @@
 using CATSBizManager_CSharp;
+using Google.FlatBuffers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -9,14 +10,11 @@ using System.Reactive.Subjects;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.CustomBase;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Services;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Report;
 namespace WCATSWPF.CATSAdapter
 {
     public partial class CATSAssetAdapter

@@ -1,6 +1,6 @@
 using CATSBizManager_CSharp;
 using wellavex;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,23 +10,15 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using WCATSWPF.Const;
-using WCATSWPF.Dialog;
 using WCATSWPF.Helper;
-using WCATSWPF.Model.Common;
-using WCATSWPF.Model.MarketGridFTP;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.FinancingMargin;
-using WCATSWPF.ViewModel.MainMenu;
-using WCATSWPF.ViewModel.MarketMonitor;
-using WCATSWPF.ViewModel.Strategy.Condition.Buyticks;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
-using WCATSWPF.ViewModel.Strategy.RealApplication.OrderCheck;
-using WCATSWPF.ViewModel.Strategy.RealApplication.OrderingError;
 namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSDLIAwaitAdapter
     {
         // SVC_Client_SLO_SELLBUY
+#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.3.cs builds it
         public static async Task<CRetVal<List<ClientSloSellbuyItem>>> GetClientSloSellbuy(
            string acctType,
            string acct
@@ -164,7 +156,9 @@ namespace WCATSWPF.CATSAdapter
             }
             return retVal;
         }
+#endif
         //상품코드로 상품구성요소 상품 받아오기
+#if OTHER_VERSION // another version of GetProdByDist: CATSDLIAwaitAdapter.3.cs builds it
         public static async Task<CRetVal<List<ProductItem>>> GetProdByDist(
             string acctType,
             string acct,
@@ -287,6 +281,7 @@ namespace WCATSWPF.CATSAdapter
             }
             return retVal;
         }
+#endif
 
         //상품코드로 상품구성요소 상품 비중 받아오기
         public static async Task<CRetVal<List<ProductProdCalculationWeightItem>>> GetProdComponentWeight(

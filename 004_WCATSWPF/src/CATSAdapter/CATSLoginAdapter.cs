@@ -1,5 +1,4 @@
 using CATSAPI_CSharp;
-using CATSAPI_CSharp.Protocol.Fixed;
 using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
@@ -19,11 +18,9 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Setting;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.SystemCenter;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
-using WCATSWPF.CATSWindows;
+using PaaSLib.MessageQueue;
 using System.Reflection;
 using System.Threading;
 

@@ -2,7 +2,6 @@ using System;
 
 
 using WCATSWPF.Common;
-using WCATSWPF.Model.Pubsub;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 

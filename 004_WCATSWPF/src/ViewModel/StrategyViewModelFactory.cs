@@ -5,11 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Collections.ObjectModel;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.SP;
-using WCATSWPF.ViewModel.ZQ;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.HY.Compose;
-using WCATSWPF.ViewModel.DF;
 
 namespace WCATSWPF.ViewModel
 {

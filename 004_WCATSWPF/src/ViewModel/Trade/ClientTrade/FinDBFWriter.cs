@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.DataAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.NDbfReader;
 using WCATSWPF.ViewModel.Base;
