@@ -17,7 +17,6 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using DordeRo;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Commands;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

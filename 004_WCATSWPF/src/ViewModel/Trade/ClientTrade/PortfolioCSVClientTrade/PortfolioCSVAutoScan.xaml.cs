@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;

@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using WCATSWPF.ViewModel.Trade.ScanOrder;
+
+namespace WCATS.Tests.ClientTrade
+{
+    /// <summary>
+    /// The DBF files of the scanners (instructions, orders, assets) through DBFLib, on dBase III files
+    /// in code page 936 that the test writes and reads back byte by byte.
+    /// </summary>
+    public class DbfFileTests : IDisposable
+    {
+        private static readonly Encoding Gbk;
+
+        static DbfFileTests()
+        {
+            // the program registers the code pages in App() before any DBF is touched
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            Gbk = Encoding.GetEncoding(936);
+        }
+
+        private readonly string _dir = Directory.CreateTempSubdirectory("wcats-clienttrade").FullName;
+
+        public void Dispose() => Directory.Delete(_dir, true);
+
+        private string WriteDbf(string name, (string name, char type, int size)[] cols, params string[][] rows)
+        {
+            string file = Path.Combine(_dir, name);
+            using var w = new BinaryWriter(File.Create(file));
+            w.Write((byte)0x03);
+            w.Write(new byte[] { 126, 12, 13 });
+            w.Write(rows.Length);
+            w.Write((short)(32 + 32 * cols.Length + 1));
+            w.Write((short)(1 + cols.Sum(c => c.size)));
+            w.Write(new byte[20]);
+            foreach (var c in cols)
+            {
+                var d = new byte[32];
+                Encoding.ASCII.GetBytes(c.name).CopyTo(d, 0);
+                d[11] = (byte)c.type;
+                d[16] = (byte)c.size;
+                w.Write(d);
+            }
+            w.Write((byte)0x0D);
+            foreach (var row in rows)
+            {
+                w.Write((byte)' ');
+                for (int i = 0; i < cols.Length; i++)
+                {
+                    var field = Enumerable.Repeat((byte)' ', cols[i].size).ToArray();
+                    Gbk.GetBytes(row[i]).CopyTo(field, 0);
+                    w.Write(field);
+                }
+            }
+            w.Write((byte)0x1A);
+            return file;
+        }
+
+        /// <summary>The fields of every record as the file holds them, decoded from code page 936.</summary>
+        private static string[][] ReadRows(string file, params int[] sizes)
+        {
+            byte[] b = File.ReadAllBytes(file);
+            int count = BitConverter.ToInt32(b, 4), headerLen = BitConverter.ToInt16(b, 8), recLen = BitConverter.ToInt16(b, 10);
+            return Enumerable.Range(0, count).Select(r =>
+            {
+                int at = headerLen + r * recLen + 1;
+                return sizes.Select(s => { var f = Gbk.GetString(b, at, s); at += s; return f; }).ToArray();
+            }).ToArray();
+        }
+
+        private static readonly (string, char, int)[] InstructionCols =
+        {
+            ("INST_TYPE", 'C', 1), ("CLIENT_ID", 'C', 10), ("ACCT_TYPE", 'C', 4), ("ACCT", 'C', 12), ("ORDER_NO", 'C', 10),
+            ("SYMBOL", 'C', 12), ("TRADESIDE", 'C', 2), ("QTY", 'N', 10), ("PRICE", 'N', 12), ("ORD_TYPE", 'C', 4), ("ORD_PARAM", 'C', 16)
+        };
+
+        [Fact]
+        public void AssetRWAppendsFundAndPositionRowsAndOverwritesARowInPlace()
+        {
+            string file = WriteDbf("asset.dbf", new[] { ("TYPE", 'C', 1), ("ACCTTYPE", 'C', 4), ("ACCT", 'C', 12), ("C3", 'C', 12), ("C4", 'C', 12),
+                ("C5", 'C', 12), ("C6", 'C', 12), ("C7", 'C', 12), ("C8", 'C', 12), ("C9", 'C', 12), ("C10", 'C', 16), ("C11", 'C', 4) });
+            var rw = new AssetRW(file);
+            try
+            {
+                rw.WriteRecord(-1, new FundInfo { AcctType = "0", Acct = "A001", FundAcct = "F001", Currency = "CNY", CurrentBalance = 1000, ClearAmt = 100.5, AdjustAmt = -0.25, FundLastTime = "093000" });
+                rw.WriteRecord(-1, new PositionInfo { AcctType = "0", Acct = "A001", Symbol = "600000.SH", CurrentQty = 300, MarketValue = 3150.456, Direction = "L", Currency = "CNY" });
+                rw.WriteRecord(0, new FundInfo { AcctType = "0", Acct = "A002", FundAcct = "F002", Currency = "CNY" });
+                Assert.Equal(2, rw.GetRecordNumber());
+            }
+            finally
+            {
+                rw.Close();
+            }
+
+            var rows = ReadRows(file, 1, 4, 12, 12, 12, 12, 12, 12, 12, 12, 16, 4);
+            Assert.Equal(2, rows.Length);
+            Assert.Equal(new[] { "F", "0", "A002", "F002", "CNY", "0", "0", "0", "0", "0.00", "" }, rows[0].Take(11).Select(f => f.Trim()));
+            Assert.Equal(new[] { "P", "0", "A001", "600000.SH", "300", "0", "0", "L", "", "0", "3150.46", "CNY" }, rows[1].Select(f => f.Trim()));
+        }
+
+        [Fact]
+        public void ReaderSeesRowsAppendedByAnotherHandleAndStatusIsWrittenIntoItsRowOnly()
+        {
+            string file = WriteDbf("inst.dbf", InstructionCols,
+                new[] { "O", "C01", "0", "A001", "", "600000.SH", "1", "100", "10.5", "0", "" },
+                new[] { "O", "C01", "0", "A001", "", "000001.SZ", "2", "200", "8.2", "0", "备注" });
+            IntPtr reader = IntPtr.Zero, writer = IntPtr.Zero;
+            Assert.Equal(DBFLib.DBFAccessErrorCode.None, DBFLib.DBF_Open(ref reader, file, 6));
+            Assert.Equal(0, DBFLib.DBF_Open(ref writer, file, (int)DBFAccess.Read | (int)DBFAccess.Update));
+            var columns = DBFLib.GetDbfColumns(file);
+            try
+            {
+                Assert.Equal(2, DBFLib.DBF_GetRecordNumber(reader));
+                Assert.Equal(0, DBFLib.DBF_ReadRecord(reader, 1));
+                DBFLib.DBF_GetField(reader, 5, out string symbol);
+                DBFLib.DBF_GetField(reader, 10, out string param);
+                DBFLib.DBF_GetField(reader, 7, out string qty);
+                Assert.Equal(("000001.SZ", "备注", "200"), (symbol.Trim(), param.Trim(), qty.Trim()));
+                Assert.NotEqual(0, DBFLib.DBF_ReadRecord(reader, 2));
+
+                // another system appends an instruction while the scanner holds the file open
+                DBFLib.DBF_ClearRecordBuffer(writer);
+                DBFLib.DBF_SetField_TrimLength(writer, 0, "C", columns);
+                DBFLib.DBF_SetField_TrimLength(writer, 4, "N0001", columns);
+                Assert.Equal(0, DBFLib.DBF_AppendRecord(writer));
+                Assert.Equal(3, DBFLib.DBF_GetRecordNumber(reader));
+                Assert.Equal(0, DBFLib.DBF_ReadRecord(reader, 2));
+                DBFLib.DBF_GetField(reader, 4, out string orderNo);
+                Assert.Equal("N0001", orderNo.Trim());
+
+                // the order number goes back into the first row
+                Assert.Equal(0, DBFLib.DBF_ReadRecord(writer, 0));
+                DBFLib.DBF_SetField_TrimLength(writer, 4, "N0000", columns);
+                Assert.Equal(0, DBFLib.DBF_WriteRecord(writer, 0));
+            }
+            finally
+            {
+                DBFLib.DBF_Close(reader);
+                DBFLib.DBF_Close(writer);
+            }
+
+            var rows = ReadRows(file, 1, 10, 4, 12, 10, 12, 2, 10, 12, 4, 16);
+            Assert.Equal(new[] { "N0000", "", "N0001" }, rows.Select(r => r[4].Trim()));
+            Assert.Equal(new[] { "600000.SH", "000001.SZ", "" }, rows.Select(r => r[5].Trim()));
+            Assert.Equal("100", rows[0][7].Trim());
+        }
+
+        [Fact]
+        public void SetFieldTrimLengthCutsGbkTextAtTheColumnWidthWithoutSplittingACharacter()
+        {
+            string file = WriteDbf("trim.dbf", new[] { ("C4", 'C', 4), ("C5", 'C', 5), ("N6", 'N', 6) }, new[] { "", "", "" });
+            IntPtr h = IntPtr.Zero;
+            Assert.Equal(0, DBFLib.DBF_Open(ref h, file, DBFLib.OPEN_MODE_READ_WRITE | DBFLib.OPEN_MODE_SHARE_OPEN));
+            var columns = DBFLib.GetDbfColumns(file);
+            try
+            {
+                DBFLib.DBF_ClearRecordBuffer(h);
+                DBFLib.DBF_SetField_TrimLength(h, 0, "中文A", columns);
+                DBFLib.DBF_SetField_TrimLength(h, 1, "中文字", columns);
+                DBFLib.DBF_SetField_TrimLength(h, 2, "12345678", columns);
+                DBFLib.DBF_AppendRecord(h);
+                DBFLib.DBF_ClearRecordBuffer(h);
+                DBFLib.DBF_SetField_TrimLength(h, 0, "ABCDEF", columns);
+                DBFLib.DBF_SetField_TrimLength(h, 1, null, columns);
+                DBFLib.DBF_SetField_TrimLength(h, 2, "12", columns);
+                DBFLib.DBF_AppendRecord(h);
+            }
+            finally
+            {
+                DBFLib.DBF_Close(h);
+            }
+
+            var rows = ReadRows(file, 4, 5, 6);
+            Assert.Equal(new[] { "中文", "中文 ", "123456" }, rows[1]);
+            Assert.Equal(new[] { "ABCD", "     ", "    12" }, rows[2]);
+            Assert.Null(DBFLib.GetDbfColumns(Path.Combine(_dir, "none.dbf")));
+        }
+    }
+}
