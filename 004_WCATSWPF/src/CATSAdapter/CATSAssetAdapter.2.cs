@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Messages;
 using CATSUpdateDll;
 using LiveCharts;
 using Microsoft.Win32;
@@ -28,12 +27,7 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.CAAlert;
-using WCATSWPF.ViewModel.CAAlert.SubVM;
-using WCATSWPF.ViewModel.Common;
-using WCATSWPF.ViewModel.KLine;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.NewTrade;
 using static WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.CATSAdapter;

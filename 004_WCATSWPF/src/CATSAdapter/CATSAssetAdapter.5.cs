@@ -5,7 +5,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
 using WCATSWPF.ViewModel.Mine;
 using CATSBizManager_CSharp;
 

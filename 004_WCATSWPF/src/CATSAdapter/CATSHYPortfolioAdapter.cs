@@ -4,7 +4,6 @@ using System.Linq;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.CATSAdapter

@@ -1,8 +1,5 @@
 using DynamicData;
 using WCATSWPF.Common;
-using WCATSWPF.ConfigurationFunction.RouteConfig;
-using WCATSWPF.OrderManage;
-using WCATSWPF.Resource;
 using WCATSWPF.ViewModel.Analysis;
 
 namespace WCATSWPF.ViewModel

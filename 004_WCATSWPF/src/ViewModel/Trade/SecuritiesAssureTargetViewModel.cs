@@ -1,7 +1,6 @@
 using System;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Quote;
 
 namespace WCATSWPF.ViewModel.Trade
 {

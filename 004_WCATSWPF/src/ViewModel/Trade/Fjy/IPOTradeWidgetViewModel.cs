@@ -1,10 +1,8 @@
-using CATSBizManager;
 using System;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.ViewModel.Trade.Fjy;
 using WCATSWPF.Common;
-using WCATSWPF.CustomControl;
 using WCATSWPF.Model;
 using System.ComponentModel;
 using WCATSWPF.Helper;
