@@ -343,11 +343,11 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 
             if (!this.FailCancelRC.RC())
             {
-                rcMsg = "Res_TheNumberOfFailedCancellationsHasReachedTheUpperLimit".GetResourceString() + this.FailCancelRC.RIndex_FailCancelCount + "Res_Second_Ci".GetResourceString();
+                rcMsg = "Res_TheNumberOfFailedCancellationsHasReachedTheUpperLimit".GetResource() + this.FailCancelRC.RIndex_FailCancelCount + "Res_Second_Ci".GetResource();
             }
             else if (!this.SameCancelRC.RC(orderNoToCancel))
             {
-                rcMsg = "Res_RepeatedCancellationTimesReachedTheUpperLimit".GetResourceString() + this.SameCancelRC.RIndex_SameCancelCount + "Res_Second_Ci".GetResourceString();
+                rcMsg = "Res_RepeatedCancellationTimesReachedTheUpperLimit".GetResource() + this.SameCancelRC.RIndex_SameCancelCount + "Res_Second_Ci".GetResource();
             }
             return string.IsNullOrEmpty(rcMsg);
         }
@@ -367,16 +367,16 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 
             if (!this.FailOrderRC.RC())
             {
-                rcMsg = "Res_TheNumberOfFailedDelegatesHasReachedTheMaximum".GetResourceString() + this.FailOrderRC.RIndex_FailOrderCount + "Res_Second_Ci".GetResourceString();
+                rcMsg = "Res_TheNumberOfFailedDelegatesHasReachedTheMaximum".GetResource() + this.FailOrderRC.RIndex_FailOrderCount + "Res_Second_Ci".GetResource();
             }
             else if (!this.FailOrderContinueRC.RC())
             {
-                rcMsg = "Res_TheNumberOfConsecutiveDelegateFailuresHasReachedTheUpperLimit".GetResourceString() + this.FailOrderContinueRC.RIndex_FailOrderCount + "Res_Second_Ci".GetResourceString();
+                rcMsg = "Res_TheNumberOfConsecutiveDelegateFailuresHasReachedTheUpperLimit".GetResource() + this.FailOrderContinueRC.RIndex_FailOrderCount + "Res_Second_Ci".GetResource();
             }
             else if (!this.FailOrderPercentRC.RC())
             {
                 // "p2" shows the ratio as a percentage with two decimals, e.g. 0.05 as "5.00 %".
-                rcMsg = "Res_FailedDelegationRatioReachesTheUpperLimit".GetResourceString() + this.FailOrderPercentRC.RIndex_FailOrderCountPercent.ToString("p2");
+                rcMsg = "Res_FailedDelegationRatioReachesTheUpperLimit".GetResource() + this.FailOrderPercentRC.RIndex_FailOrderCountPercent.ToString("p2");
             }
             else if (!this.RejectOrderRC.RC())
             {
@@ -384,15 +384,15 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 // message; if neither reports, a general rejection message is used.
                 if (this.RejectOrderRC.HasRejectOrderTrigger())
                 {
-                    rcMsg = "Res_RejectionTimesReachedTheUpperLimit".GetResourceString() + this.RejectOrderRC.RIndex_RejectOrderCount + "Res_Second_Ci".GetResourceString();
+                    rcMsg = "Res_RejectionTimesReachedTheUpperLimit".GetResource() + this.RejectOrderRC.RIndex_RejectOrderCount + "Res_Second_Ci".GetResource();
                 }
                 else if (this.RejectOrderRC.HasRejectOrderPercentTrigger())
                 {
-                    rcMsg = "Res_RejectionRatioReachesTheUpperLimit".GetResourceString() + this.RejectOrderRC.RIndex_RejectOrderCountPercent.ToString("p2");
+                    rcMsg = "Res_RejectionRatioReachesTheUpperLimit".GetResource() + this.RejectOrderRC.RIndex_RejectOrderCountPercent.ToString("p2");
                 }
                 else
                 {
-                    rcMsg = "Res_TriggerTheRiskControlOfRejection".GetResourceString();
+                    rcMsg = "Res_TriggerTheRiskControlOfRejection".GetResource();
                 }
             }
             return string.IsNullOrEmpty(rcMsg);
@@ -409,7 +409,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 
             if (!this.ExchangeForbiddenRC.RC(exchange))
             {
-                rcMsg = "Res_TradingIsNotAllowed".GetResourceString() + WHelper.ConvertExchageToShortNameUIKey(exchange).GetResourceString() + "Res_SubjectOf".GetResourceString();
+                rcMsg = "Res_TradingIsNotAllowed".GetResource() + WHelper.ConvertExchageToShortNameUIKey(exchange).GetResource() + "Res_SubjectOf".GetResource();
             }
 
             return string.IsNullOrEmpty(rcMsg);
