@@ -2,7 +2,6 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Setting;
 using System.Windows;
 using System.Reactive.Linq;
 using System.Runtime.CompilerServices;

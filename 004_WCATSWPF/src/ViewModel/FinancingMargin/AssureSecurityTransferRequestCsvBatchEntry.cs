@@ -2,7 +2,6 @@ using System;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Properties;
 
 namespace WCATSWPF.ViewModel.FinancingMargin;
 

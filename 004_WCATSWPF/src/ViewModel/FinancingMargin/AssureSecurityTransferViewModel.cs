@@ -12,9 +12,7 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
-using WCATSWPF.FinancingMargin;
 using WCATSWPF.Helper;
-using WCATSWPF.Res;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 

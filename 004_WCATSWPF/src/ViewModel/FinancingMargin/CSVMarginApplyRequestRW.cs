@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Helper;
-using WCATSWPF.Properties;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

@@ -11,7 +11,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using MessageBoxUtils;
-using Unity;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace WCATSWPF.ViewModel.FinancingMargin

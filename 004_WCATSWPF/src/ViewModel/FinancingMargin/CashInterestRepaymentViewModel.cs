@@ -11,14 +11,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.Business;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Controls;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.View.FinancingMargin;
 using WCATSWPF.ViewModel.Mine;
 using static WCATSWPF.Helper.WHelper;
 

@@ -6,26 +6,11 @@ using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSCS;
-using WCATSCS.CATSCLInterface;
-using WCATSCS.CustomUI;
-using WCATSCS.Data.Models;
-using WCATSCS.DataAttributes;
-using WCATSCS.Helper;
-using WCATSCS.Models;
 using WCATSCS.Utils;
 using WCATSCS.Utils.CSVFile;
-using WCATSCS.Utils.CSVFile.Attributes;
-using WCATSCS.Utils.DataValidAttribute;
-using WCATSCS.Utils.DataValidAttribute.Core;
-using WCATSCS.Utils.DataValidAttribute.Models;
-using WCATSCS.ViewModel;
-using WCATSCS.ViewModel.FinancingMargin;
-using WCATSCS.ViewModel.Stocks;
-using WCATSWPF.Business;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
 using WCATSWPF.Helper;
-using WCATSWPF.Models.StockInfoManage;
 using WCATSWPF.Utils;
 
 

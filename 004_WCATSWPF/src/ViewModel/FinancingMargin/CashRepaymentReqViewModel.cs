@@ -5,12 +5,8 @@ using System.Threading.Tasks;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using WCATSCS.Utils.Arithmetic;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.Common;
-using WCATSWPF.Interface;
-using WCATSWPF.Business.Trade;
-using WCATSWPF.ViewModel.FundingMargins;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 

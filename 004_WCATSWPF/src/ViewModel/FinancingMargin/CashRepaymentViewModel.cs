@@ -10,10 +10,7 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.DataModel;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.Interface;
-using WCATSWPF.Business.Trade;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.FundingMargins;
 using WCATSWPF.Helper;
 
 

@@ -1,5 +1,3 @@
-using WCATSWPF.Utilities;
-using WCATSWPF.ViewModel.ContractOption;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.FinancingMargin

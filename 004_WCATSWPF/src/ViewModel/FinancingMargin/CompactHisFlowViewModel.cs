@@ -1,6 +1,4 @@
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.Utilities;
-using WCATSWPF.ViewModel.ContractOption;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.FinancingMargin

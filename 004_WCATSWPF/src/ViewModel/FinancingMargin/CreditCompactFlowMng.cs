@@ -4,7 +4,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.Properties;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

@@ -1,3 +1,7 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Input;
+using WCATSWPF.Common;
 using MessageBoxUtils;
 using WCATSWPF.ViewModel.Trade;
 

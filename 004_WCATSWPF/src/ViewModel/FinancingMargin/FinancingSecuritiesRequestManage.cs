@@ -5,7 +5,6 @@ using System.Windows;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.ViewModel.EventLogs;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

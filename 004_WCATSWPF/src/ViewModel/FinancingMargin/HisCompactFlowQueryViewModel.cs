@@ -2,7 +2,6 @@ using MessageBoxUtils;
 using System;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.Ui;
 using WCATSWPF.ViewModel.Trade;
 using ResourcesHelper = System.ResourcesHelper;
 

@@ -2,9 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
-using Ui = System.Ui;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.SecuritiesFinancing;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.FinancingMargin

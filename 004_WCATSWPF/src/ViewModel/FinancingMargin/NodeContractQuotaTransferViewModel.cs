@@ -2,7 +2,7 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using System.Windows;
-using Ui = System.Ui;
+using Ui = System.Ui_zh_Hans;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Common;

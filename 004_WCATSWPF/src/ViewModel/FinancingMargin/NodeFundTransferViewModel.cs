@@ -3,7 +3,7 @@ using MessageBoxUtils;
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using Ui = System.Ui;
+using Ui = System.Ui_zh_Hans;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;

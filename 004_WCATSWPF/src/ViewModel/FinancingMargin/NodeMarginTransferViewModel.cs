@@ -2,7 +2,7 @@ using CATSBizManager_CSharp;
 using System;
 using System.Windows;
 using MessageBoxUtils;
-using Ui = System.Ui;
+using Ui = global::UiStrings;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;

@@ -2,7 +2,7 @@ using CATSBizManager_CSharp;
 using System;
 using System.Windows;
 using MessageBoxUtils;
-using Ui = System.Ui;
+using Ui = System.Ui_zh_Hans;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 

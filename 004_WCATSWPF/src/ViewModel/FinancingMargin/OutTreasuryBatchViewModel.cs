@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using DordeRo;
-using WCATSWPF.ViewModel.Models;
 using WCATSWPF.ViewModel.Trade;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,13 +1,10 @@
 using WCATSWPF.Helper;
 using System.Windows;
-using WCATSWPF.ViewModel.Models;
 using WCATSWPF.Common;
 using WCATSWPF.View.Trade;
 using WCATSWPF.Const;
-using WCATSWPF.ViewModel.AutoScan;
 using WCATSWPF.ViewModel.Trade;
 using MessageBoxUtils;
-using WCATSWPF.ViewModel.StockMarket;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

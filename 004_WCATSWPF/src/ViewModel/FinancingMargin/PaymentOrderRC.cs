@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WCATSWPF.Common.Trans;
 using WCATSWPF.CATSAdapter;
 using System.Collections.Concurrent;
 using WCATSWPF.ViewModel.Trade;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using WCATSWPF.Common;
 using System.Windows.Input;
-using WCATSWPF.Common.Trans;
 using CATSBizManager_CSharp;
 using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel.Trade;

@@ -14,10 +14,7 @@ using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Interface;
-using WCATSWPF.ViewModel.A5Stock;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.UserControls;
 using WCATSWPF.ViewModel.Mine;
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

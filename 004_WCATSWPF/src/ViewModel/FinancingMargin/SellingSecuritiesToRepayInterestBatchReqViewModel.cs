@@ -8,7 +8,6 @@ using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
 using WCATSWPF.Helper;
-using WCATSWPF.Repositories;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel.FinancingMargin;
 

@@ -4,11 +4,8 @@ using WCATSCS.Utils;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.PagePanel.NanhaiOptionTrade.Model;
-using WCATSWPF.View.Mine;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.Mine;
-using static WCATSWPF.ViewModel.FinancingMargin.FinancingMarginViewModel_pair_trading;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

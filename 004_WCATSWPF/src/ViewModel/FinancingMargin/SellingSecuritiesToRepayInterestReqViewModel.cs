@@ -14,9 +14,6 @@ using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using System.Threading.Tasks;
 using WCATSWPF.Helper;
-using WCATSWPF.CustomControls;
-using WCATSWPF.Views;
-using WCATSWPF.Views.FinancingMargin;
 using System.Windows.Threading;
 
 

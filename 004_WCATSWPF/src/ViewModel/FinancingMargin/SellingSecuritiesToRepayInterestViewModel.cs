@@ -13,13 +13,8 @@ using System.Windows.Input.Manipulations;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
-using WCATSWPF.ViewModel.Authority;
-using WCATSWPF.ViewModel.LongRunning;
-using WCATSWPF.ViewModel.LongRunning.Interest;
-using WCATSWPF.ViewModel.Meta;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.UI;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

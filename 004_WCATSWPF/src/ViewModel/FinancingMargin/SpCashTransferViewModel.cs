@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using WCATSCS.Utils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.View.Mine;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 
