@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Messages;
 using CATSUpdateDll;
 using LiveCharts;
 using Microsoft.Win32;

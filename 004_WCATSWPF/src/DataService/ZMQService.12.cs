@@ -31,7 +31,6 @@ using WCATSWPF.Properties;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.OTC;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using WCATSWPF.Views;
 using ZeroMQ;
 using static WCATSWPF.ViewModelBase;
 #pragma warning disable CS0612

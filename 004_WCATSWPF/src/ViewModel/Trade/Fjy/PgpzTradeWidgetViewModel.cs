@@ -8,6 +8,7 @@ using System.ComponentModel;
 using WCATSWPF.Helper;
 using Newtonsoft.Json;
 using WCATSWPF.CATSAdapter;
+using PaaSLib;
 
 namespace WCATSWPF.ViewModel.Trade.Fjy
 {
