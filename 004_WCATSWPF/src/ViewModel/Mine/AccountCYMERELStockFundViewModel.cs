@@ -1,5 +1,4 @@
 using WCATSWPF.Common;
-using CATSBizManager_CSharp.MarketDataService;
 
 namespace WCATSWPF.ViewModel.Mine
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using FlatBuffers;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.ComponentModel;
@@ -10,13 +9,11 @@ using System.ComponentModel;
 using WCATSWPF.ViewModel.FinancingMargin;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Dialogs;
 using WCATSWPF.CATSAdapter;
 using System.Windows;
 using WCATSCS.Utils.CSVFile;
 using System.Windows.Controls;
 using WCATSWPF.DataModel;
-using WCATSCS.FlatBufferResponse;
 using CATSBizManager_CSharp;
 
 namespace WCATSWPF.ViewModel.Mine

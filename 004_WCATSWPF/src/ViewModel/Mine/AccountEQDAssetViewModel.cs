@@ -1,7 +1,6 @@
 using WCATSWPF.CATSAdapter;
 using System.Collections.Concurrent;
 using WCATSWPF.Common;
-using CATSBizManager_CSharp.MarketDataService;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.Mine

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using FlatBuffers;
 using System.Collections;
 using System.Collections.Concurrent;
 

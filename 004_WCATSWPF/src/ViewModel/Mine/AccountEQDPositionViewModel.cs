@@ -1,5 +1,4 @@
 using WCATSWPF.Common;
-using CATSBizManager_CSharp.MarketDataService;
 using CATSBizManager_CSharp;
 
 namespace WCATSWPF.ViewModel.Mine

@@ -5,7 +5,6 @@ using WCATSWPF;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.Trader;
 
 namespace WCATSWPF.ViewModel.Mine
 

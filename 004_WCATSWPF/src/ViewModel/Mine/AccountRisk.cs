@@ -64,7 +64,7 @@ namespace WCATSWPF.ViewModel.Mine
         /// Returns an empty dictionary for null or empty input and also when parsing fails, e.g. a
         /// pair without a colon or a repeated key, so one bad entry discards the whole string.
         /// </summary>
-        protected Dictionary<string, string> RiskStringDoDictionary(string riskString)
+        protected static Dictionary<string, string> RiskStringDoDictionary(string riskString)
         {
             if (string.IsNullOrEmpty(riskString))
             {

@@ -8,7 +8,6 @@ using WCATSWPF;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Trader;
 using WCATSWPF.CATSAdapter;
 namespace WCATSWPF.ViewModel.Mine
 {

@@ -2,13 +2,13 @@ using CATSBizManager_CSharp;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSThemes.WCATSLocalizeManager;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using ResourcesHelper = WCATSThemes.WCATSLocalizeManager.ResourcesHelper;
+using ResourcesHelper = System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.Mine
 {

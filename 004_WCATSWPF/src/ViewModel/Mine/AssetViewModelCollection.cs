@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows;
 using WCATSWPF.Common;
 using System.Windows.Threading;
-using WCATSWPF.Image;
 
 namespace WCATSWPF.ViewModel.Mine
 {

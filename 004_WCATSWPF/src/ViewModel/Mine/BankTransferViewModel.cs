@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
-using WCATSWPF.ViewControl;
 using WCATSWPF.Helper;
 using static System.ResourcesHelper;
 using WCATSWPF.ViewModel.Trade;

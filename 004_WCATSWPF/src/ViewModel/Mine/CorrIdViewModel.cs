@@ -4,7 +4,6 @@ using WCATSWPF.Helper;
 using System.Windows;
 using WCATSWPF.DataModel;
 using System.Collections.Concurrent;
-using WCATSWPF.Control.Misc;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Mine

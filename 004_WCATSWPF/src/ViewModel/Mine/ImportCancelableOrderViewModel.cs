@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Helper;
-using WCATSWPF.TaskFactory.JobHandler;
-using static WCATSWPF.ViewExtend.AutoFilterTextBox;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Mine

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSWPF.Api;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using MessageBoxUtils;
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.CATSBizImps.Const;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 

@@ -4,7 +4,6 @@ using System.Windows.Data;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Report;
 
 namespace WCATSWPF.ViewModel.Mine
 {

@@ -222,7 +222,7 @@ namespace WCATSWPF.ViewModel.Mine
                                     {
                                         if (result.nRetCode == 0)
                                         {
-                                            CATSAccountInfo info = CATSAccountInfoAdapter.GetCATSAccountInfo();
+                                            CATSAccountInfoViewModel info = CATSAccountInfoAdapter.GetCATSAccountInfo();
                                             info.LoginType = "2";
                                             CloseCommand.Execute(null);
                                         }
@@ -290,7 +290,7 @@ namespace WCATSWPF.ViewModel.Mine
                             {
                                 if (ret.nRetCode == 0)
                                 {
-                                    CATSAccountInfo info = CATSAccountInfoAdapter.GetCATSAccountInfo();
+                                    CATSAccountInfoViewModel info = CATSAccountInfoAdapter.GetCATSAccountInfo();
                                     info.LoginType = "0";
                                     CloseCommand.Execute(null);
                                 }

@@ -1,13 +1,10 @@
 using System.Windows.Data;
 using System.Windows;
 using System.Collections.Generic;
-using WCATSWPF.ViewModel.VPS;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
-using WCATSWPF.View.TCA;
 using System.Windows.Threading;
-using WCATSWPF.ViewModel.Data;
 namespace WCATSWPF.ViewModel.TCA
 {
     /// <summary>

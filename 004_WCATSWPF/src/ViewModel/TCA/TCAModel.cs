@@ -7,7 +7,6 @@ using System.Windows.Controls.Ribbon;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Home;
 
 namespace WCATSWPF.ViewModel.TCA
 {

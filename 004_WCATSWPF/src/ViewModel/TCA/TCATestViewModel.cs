@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Home;
 
 namespace WCATSWPF.ViewModel.TCA
 {
