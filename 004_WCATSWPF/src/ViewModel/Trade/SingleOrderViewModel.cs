@@ -96,7 +96,7 @@ namespace WCATSWPF.ViewModel.Trade
         {
             if (IsMoneyAmount)
             {
-                WPFMessageBox.Show(GetResource("Res_TheSpecifiedAmountDelegationMethodIsNotSupported"), GetResource("Res_Remind"));
+                WPFMessageBox.Show(ResourcesHelper.GetResource("Res_TheSpecifiedAmountDelegationMethodIsNotSupported"), ResourcesHelper.GetResource("Res_Remind"));
                 return false;
             }
 
@@ -119,7 +119,7 @@ namespace WCATSWPF.ViewModel.Trade
                         OrderErrorEvent?.Invoke(this, msg);
                     }
 
-                    SubComplete(ret, ret ? string.Format(GetResource("Res_SuccessfulOrderOrderNo", WordsType.Type514) + "{0}", msg) : string.Format(GetResource("Res_OrderFailed", WordsType.Type514) + "{0}", msg));
+                    SubComplete(ret, ret ? string.Format(ResourcesHelper.GetResource("Res_SuccessfulOrderOrderNo", WordsType.Type514) + "{0}", msg) : string.Format(ResourcesHelper.GetResource("Res_OrderFailed", WordsType.Type514) + "{0}", msg));
                 }));
 
             }, CorrType, CorrId, "");
@@ -283,7 +283,7 @@ namespace WCATSWPF.ViewModel.Trade
         {
             if (IsMoneyAmount && !IsNeedPriceValue())
             {
-                WPFMessageBox.Show(GetResource("Res_SpecifiedAmountCanOnlyApplyToLimitOrder"), GetResource("Res_Remind"));
+                WPFMessageBox.Show(ResourcesHelper.GetResource("Res_SpecifiedAmountCanOnlyApplyToLimitOrder"), ResourcesHelper.GetResource("Res_Remind"));
                 return false;
             }
 
@@ -346,18 +346,18 @@ namespace WCATSWPF.ViewModel.Trade
                         StringBuilder sb = new StringBuilder();
                         if (ret)
                         {
-                            sb.Append(GetResource("Res_SuccessfulCommission"));
+                            sb.Append(ResourcesHelper.GetResource("Res_SuccessfulCommission"));
                         }
                         else
                         {
-                            sb.Append(GetResource("Res_DelegationFailed_WeiTuoShiBai"));
+                            sb.Append(ResourcesHelper.GetResource("Res_DelegationFailed_WeiTuoShiBai"));
                         }
                         if (subRets != null && subRets.Count > 0)
                         {
                             sb.AppendLine();
                             foreach (var item in subRets)
                             {
-                                sb.AppendLine($"{subRets.IndexOf(item) + 1}. {(!string.IsNullOrEmpty(item.Item1) ? GetResource("Res_SubDelegationSucceededOrderNo") : GetResource("Res_SubDelegateFailed"))}：{(!string.IsNullOrEmpty(item.Item1) ? item.Item1 : item.Item2)}");
+                                sb.AppendLine($"{subRets.IndexOf(item) + 1}. {(!string.IsNullOrEmpty(item.Item1) ? ResourcesHelper.GetResource("Res_SubDelegationSucceededOrderNo") : ResourcesHelper.GetResource("Res_SubDelegateFailed"))}：{(!string.IsNullOrEmpty(item.Item1) ? item.Item1 : item.Item2)}");
                             }
 
                         }
@@ -386,18 +386,18 @@ namespace WCATSWPF.ViewModel.Trade
                         StringBuilder sb = new StringBuilder();
                         if (ret)
                         {
-                            sb.Append(GetResource("Res_SuccessfulCommission"));
+                            sb.Append(ResourcesHelper.GetResource("Res_SuccessfulCommission"));
                         }
                         else
                         {
-                            sb.Append(GetResource("Res_DelegationFailed_WeiTuoShiBai"));
+                            sb.Append(ResourcesHelper.GetResource("Res_DelegationFailed_WeiTuoShiBai"));
                         }
                         if (results != null && results.Count > 0)
                         {
                             sb.AppendLine();
                             foreach (var item in results)
                             {
-                                sb.AppendLine($"{results.IndexOf(item) + 1}. {(!string.IsNullOrEmpty(item.Item1) ? GetResource("Res_SubDelegationSucceededOrderNo") : GetResource("Res_SubDelegateFailed"))}：{(!string.IsNullOrEmpty(item.Item1) ? item.Item1 : item.Item2)}");
+                                sb.AppendLine($"{results.IndexOf(item) + 1}. {(!string.IsNullOrEmpty(item.Item1) ? ResourcesHelper.GetResource("Res_SubDelegationSucceededOrderNo") : ResourcesHelper.GetResource("Res_SubDelegateFailed"))}：{(!string.IsNullOrEmpty(item.Item1) ? item.Item1 : item.Item2)}");
                             }
 
                         }

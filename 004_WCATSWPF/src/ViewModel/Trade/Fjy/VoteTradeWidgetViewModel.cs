@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using static WCATSWPF.Framework.ViewModelBase;
 
 using CATSBizManager_CSharp;
 

@@ -242,7 +242,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             {
                 var result = MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureYouWantToCloseTheTransactionQuickly"),
                 ResourcesHelper.GetResource("Res_Remind"),
-                MessageBoxButton.YesNo, MessageBoxOptions_ZH_CN: true, FlatMode: false);
+                MessageBoxButton.YesNo);
                 e.Cancel = result != MessageBoxResult.Yes;
             }
 

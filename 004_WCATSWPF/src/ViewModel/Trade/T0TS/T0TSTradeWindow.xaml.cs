@@ -149,7 +149,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             if (!string.IsNullOrEmpty(name))
                 Title = name;
 
-            CommonAttachProperty.SetHeightByMarketQuotations(this, SystemConfig.T0TSHotKeyParam.IsShowMarketQuotations);
+            CommonAttachProperty.SetHeightByMarketQuotations(this, Helpers.SystemConfig.T0TSHotKeyParam.IsShowMarketQuotations);
         }
 
         private void Handler_SellingEvent(T0TSHotKeyFunction obj)
@@ -200,7 +200,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
                 {
                     // The absolute value sizes the order from short as well as long net positions;
                     // PositionRatio of 0.3 on a net of -1000 gives 300 before lot rounding.
-                    VM.AmountValue = RoundLotSize(Math.Abs((double)volume) * SystemConfig.T0TSHotKeyParam.PositionRatio);
+                    VM.AmountValue = RoundLotSize(Math.Abs((double)volume) * Helpers.SystemConfig.T0TSHotKeyParam.PositionRatio);
                 }
             }
             catch (Exception ex)
@@ -435,7 +435,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         {
             if (func == null) return;
 
-            var lotSize = SystemConfig.T0TSHotKeyParam.LotSize;
+            var lotSize = Helpers.SystemConfig.T0TSHotKeyParam.LotSize;
 
             if (double.IsNaN(VM.AmountValue))
             {
@@ -451,7 +451,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         {
             if (func == null) return;
 
-            var lotSize = SystemConfig.T0TSHotKeyParam.LotSize;
+            var lotSize = Helpers.SystemConfig.T0TSHotKeyParam.LotSize;
 
             if (double.IsNaN(VM.AmountValue))
             {

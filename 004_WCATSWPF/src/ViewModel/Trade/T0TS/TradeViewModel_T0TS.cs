@@ -252,7 +252,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             // just the symbol being ordered.
             double pnl = T0TSUtils.GetMainViewModel().AccountInfo.TotalCloseProfit +
                          T0TSUtils.GetMainViewModel().AccountInfo.TotalPositionProfit;
-            var maxLoss = SystemConfig.MaxTolerateLoss;
+            var maxLoss = Helpers.SystemConfig.MaxTolerateLoss;
             // Trading stops once the loss reaches the tolerated amount, not only once it goes past
             // it. A profit never trips this, however large. For example, with a limit of 10000, a
             // loss of -10000 is refused and -9999 is allowed.
