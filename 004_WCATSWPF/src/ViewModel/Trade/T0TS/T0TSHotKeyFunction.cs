@@ -14,6 +14,12 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
 
         public Common.HotKey HotKey { get; set; }
 
+        /// <summary>
+        /// The modifier chosen for this row in the settings grid; a key pressed there is taken with
+        /// it (None: the key alone).
+        /// </summary>
+        public System.Windows.Input.ModifierKeys EditHotKeyModifier { get; set; }
+
         [field: NonSerialized]
         public event Action FunctionEvent;
 

@@ -411,6 +411,16 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
 
         #region HotKey
 
+        /// <summary>
+        /// The row of the hot key settings grid whose key is being set (the grid's selected row).
+        /// </summary>
+        public static T0TSHotKeyFunction CurrentHotKeyItem { get; set; }
+
+        /// <summary>
+        /// While set, the settings grid takes the keys pressed as the current row's hot key.
+        /// </summary>
+        public static bool IsEdit { get; set; }
+
         static HotKeyHost T0TSHKHost { get; set; } = null;
         static T0TSHotKeyFunctionMng T0TSGlobalHotKeyFuncMng = null;
         static T0TSHotKeyFunctionHandler T0TSHotKeyHandler = null;
