@@ -18,7 +18,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
     /// </summary>
     public class AssetTimeDBFWriter
     {
-        private readonly Lock _lock = new();
+        private readonly object _lock = new();
 
         private NonReentrantTimer timerAsset;
 
@@ -39,7 +39,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         {
             try
             {
-                using (_lock.EnterScope())
+                lock (_lock)
                 {
                     if (assetRW == null)
                         return;
@@ -63,7 +63,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                         int recordNo = assetKeyToIndex.SafeGet(key, -1);
                         if (recordNo == -1)
                         {
-                            using (_lock.EnterScope())
+                            lock (_lock)
                             {
                                 if (assetRW == null)
                                     return;
@@ -73,7 +73,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                                 assetKeyToIndex[key] = assetRW.GetRecordNumber();
                             }
                         }
-                        using (_lock.EnterScope())
+                        lock (_lock)
                         {
                             if (assetRW != null)
                             {
@@ -112,7 +112,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                         int recordNo = assetKeyToIndex.SafeGet(key, -1);
                         if (recordNo == -1)
                         {
-                            using (_lock.EnterScope())
+                            lock (_lock)
                             {
                                 if (assetRW == null)
                                     return;
@@ -130,7 +130,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                         var costPrice = ((CATSBizBase.IsFutureAcct(acctType) || CATSBizBase.IsFixEQDAcct(acctType) || CATSBizBase.IsGFixEQDAcct(acctType)) ?
                             (position.m_nCurrentQty == 0 ? 0 : position.m_dblPositionCost / (double)position.m_nCurrentQty / CATSBizBase.GetCommodityMultiplier(position.m_strSymbol, acctType))
                             : position.m_dblCostPrice);
-                        using (_lock.EnterScope())
+                        lock (_lock)
                         {
                             if (assetRW != null)
                             {
@@ -192,7 +192,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             }
             Task.Run(() =>
             {
-                using (_lock.EnterScope())
+                lock (_lock)
                 {
                     if (assetRW != null)
                     {
