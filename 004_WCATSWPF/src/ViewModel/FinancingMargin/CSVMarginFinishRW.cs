@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;

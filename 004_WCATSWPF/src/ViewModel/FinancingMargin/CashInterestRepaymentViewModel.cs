@@ -18,6 +18,7 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
 using static WCATSWPF.Helper.WHelper;
+using SELDETIA.ViewModel.FinancingMargin;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace SELDETIA.ViewModel.FinancingMargin;
 

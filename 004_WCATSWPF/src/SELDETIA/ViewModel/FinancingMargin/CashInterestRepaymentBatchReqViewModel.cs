@@ -4,9 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using SELDETIA.Common;
-using SELDETIA.Common.Commands;
-using SELDETIA.Utils;
+using WCATSWPF.Common;
+using WCATSWPF.Common.Commands;
+using WCATSWPF.Utils;
+using WCATSWPF.ViewModel;
+using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace SELDETIA.ViewModel.FinancingMargin;
 
