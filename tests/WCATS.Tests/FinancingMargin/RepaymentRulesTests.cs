@@ -46,4 +46,24 @@ public class RepaymentRulesTests
         line.AcctType = "A5";
         line.Check();
     }
+
+    // File-scan repayment settings: the instruction folder must be named and the result file must
+    // be a DBF file (the WPF binding asks through IDataErrorInfo, which hands on to this check).
+    private sealed class ScanSettings : AutoScanRepaymentParam
+    {
+        public string ErrorOf(string column) => GetValidationError(column);
+    }
+
+    [Fact]
+    public void ScanSettingsNeedAFolderAndADbfResultFile()
+    {
+        var p = new ScanSettings { InstructionFileDir = "", ProcessingResultFile = "out.csv" };
+        Assert.Equal("Res_PleaseSpecifyTheDirectoryWhereTheCSVFileIsLocated".GetResource(), p.ErrorOf(nameof(p.InstructionFileDir)));
+        Assert.Equal("Res_PleaseSpecifyTheDBFFile".GetResource(), p.ErrorOf(nameof(p.ProcessingResultFile)));
+
+        p.InstructionFileDir = "CSVPaymentAutoScan";
+        p.ProcessingResultFile = "payment_result_file.DBF";
+        Assert.Null(p.ErrorOf(nameof(p.InstructionFileDir)));
+        Assert.Null(p.ErrorOf(nameof(p.ProcessingResultFile)));
+    }
 }
