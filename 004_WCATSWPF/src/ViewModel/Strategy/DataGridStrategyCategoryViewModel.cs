@@ -5,12 +5,10 @@ using System.Windows.Threading;
 using System.Windows.Input;
 using System.Collections.Generic;
 
-using FlatBuffers;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
-using WCATSWPF.Resources;
 using WCATSWPF.Common.Converter;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using System.Threading.Tasks;

@@ -1,8 +1,6 @@
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.Core;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSCS.WCATStruct;
 using WCATSWPF.ViewModel;
 using WCATSWPF.Common;
 using System;
@@ -13,7 +11,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
 using System.Windows.Input;
-using WCATSWPF.Dialog;
 using System.Dynamic;
 using WCATSWPF.CATSAdapter;
 using System.Windows;

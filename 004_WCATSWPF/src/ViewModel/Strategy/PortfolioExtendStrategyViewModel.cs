@@ -20,7 +20,6 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.GUI.Strategy.Strategy.HYPortfolioOrder;
 using WCATSWPF.Helper;
 using WCATSWPF.NDbfReader;
 using WCATSWPF.ViewModel.Trade.ScanOrder;

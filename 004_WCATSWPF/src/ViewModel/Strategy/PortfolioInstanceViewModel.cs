@@ -6,9 +6,7 @@ using System.Windows.Forms.Design;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.ValidationRules;
 using WCATSWPF.Const;
-using WCATSWPF.Controller;
 
 namespace WCATSWPF.ViewModel.Strategy
 {

@@ -9,8 +9,6 @@ using System.Windows.Data;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Localization;
-using WCATSWPF.PlaceOrder;
 using WCATSWPF.ViewModel;
 
 namespace WCATSWPF.ViewModel.Strategy

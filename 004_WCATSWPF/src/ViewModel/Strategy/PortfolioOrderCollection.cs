@@ -13,8 +13,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
-using WCATSWPF.Const.AppEvents;
-using WCATSWPF.Events;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.MultiStrategy;
 using WCATSWPF.ViewModel.Trade;

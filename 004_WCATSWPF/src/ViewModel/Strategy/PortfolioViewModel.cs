@@ -10,7 +10,6 @@ using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.WebSocket;
 using static WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.ViewModel.Strategy

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using WCATSWPF.ViewModel.Component.Order;
 
 namespace WCATSWPF.ViewModel.Strategy
 {

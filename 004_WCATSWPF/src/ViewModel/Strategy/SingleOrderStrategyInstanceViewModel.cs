@@ -1,5 +1,3 @@
-using CATSBizManager;
-using CATSBizManager.DataEntity.Strategy;
 using System;
 using System.Collections.Generic;
 using WCATSWPF.Common;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using WCATSWPF.API;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Strategy.StrategyImplAPI.SingleOrderStrategy;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 
 namespace WCATSWPF.ViewModel.Strategy {

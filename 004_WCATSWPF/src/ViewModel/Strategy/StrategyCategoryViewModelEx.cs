@@ -21,8 +21,6 @@ using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Resources.Control;
-using WCATSWPF.Resources.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using static CATSBizManager_CSharp.Entity;
 

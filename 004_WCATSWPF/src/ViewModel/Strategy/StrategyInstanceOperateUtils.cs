@@ -16,7 +16,6 @@ using Microsoft.Win32;
 using System.Linq.Expressions;
 using System.Timers;
 using Newtonsoft.Json;
-using WCATSWPF.CSharpExtension;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -11,25 +11,15 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DordeRo.Controls;
-using WCATSThemes.WindowEx;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Commond;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
-using WCATSWPF.GridViewEvents;
 using WCATSWPF.Helper;
-using WCATSWPF.Manager.Strategy;
-using WCATSWPF.Message;
-using WCATSWPF.Models.Commission;
-using WCATSWPF.Service;
-using WCATSWPF.ViewModel.Subscriber;
 using WCATSWPF.ViewModel.Trade.ClientTrade;
 using WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade;
 using WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade;
 using WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade;
-using WCATSWPF.ViewModels.Trade;
-using WCATSWPF.ViewModel.Trade.TradeCommon;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy

@@ -8,7 +8,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
-using WCATSWPF.Properties;
 
 namespace WCATSWPF.ViewModel.Strategy.Algo
 {

@@ -10,11 +10,9 @@ using System.Windows.Data;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Windows;
 using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Message;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.Algo

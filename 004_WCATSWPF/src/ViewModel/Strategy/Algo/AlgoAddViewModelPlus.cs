@@ -3,19 +3,14 @@ using System.Collections.Concurrent;
 using System.Diagnostics.Contracts;
 using System.Windows;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Account;
 using WCATSWPF.ViewModel.WMarketData;
 using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
-using WCATSWPF.DataModel.Strategy.MarketDataTrigger;
 using System.Windows.Threading;
 using static WCATSWPF.DataModel.Strategy.DecimalAlgoParam;
 using System.Windows.Controls;
 using WCATSWPF.Const;
-using WCATSWPF.Controls.Tools;
-using WCATSWPF.DataModel.Strategy.CustomerAlgo;
 using MessageBoxUtils;
-using WCATSWPF.ViewModel.Scorpio;
 
 namespace WCATSWPF.ViewModel.Strategy.Algo
 {

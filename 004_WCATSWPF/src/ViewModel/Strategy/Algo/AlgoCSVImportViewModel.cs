@@ -10,7 +10,6 @@ using WCATSCS.Utils.CSVFile;
 using DordeRo;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
-using WCATSWPF.Common.Validation;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.Algo

@@ -15,18 +15,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using WCATSCS.Const;
-using WCATSCS.Enum;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSHotfix;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.QueryAndStats;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Settings;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 
 namespace WCATSWPF.ViewModel.Strategy.Algo

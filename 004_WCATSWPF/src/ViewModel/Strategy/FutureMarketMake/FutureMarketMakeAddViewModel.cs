@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Log;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;

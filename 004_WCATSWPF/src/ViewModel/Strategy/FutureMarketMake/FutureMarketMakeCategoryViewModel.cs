@@ -3,10 +3,8 @@ using MessageBoxUtils;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Log;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.Views.Algorithm;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureMarketMake
 {

@@ -6,7 +6,6 @@ using System.Security.AccessControl;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Views.Query;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureMarketMake
 {

@@ -1,7 +1,6 @@
 using MessageBoxUtils;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Log;
 using WCATSWPF.CATSAdapter;
 using CATSBizManager_CSharp;
 using WCATSWPF.Helper;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.StockTrading;
 
 namespace WCATSWPF.ViewModel.Strategy.GridTrade
 {

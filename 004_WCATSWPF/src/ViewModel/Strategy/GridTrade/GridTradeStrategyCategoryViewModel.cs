@@ -14,9 +14,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using WCATSCS.Common;
 using WCATSCS.Utils.CSVFile;
-using WCATSThemes.Common;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
@@ -24,7 +22,6 @@ using WCATSWPF.Model;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.Custom;
 
 namespace WCATSWPF.ViewModel.Strategy.GridTrade
 {

@@ -9,7 +9,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 using WCATSWPF.Common;
 using System.Windows.Input;
-using WCATSWPF.ViewModel.WorkBench.OrderBook;
 using System.Windows;
 
 namespace WCATSWPF.ViewModel.Strategy.PositionReduce

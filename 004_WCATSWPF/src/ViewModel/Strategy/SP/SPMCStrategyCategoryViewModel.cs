@@ -1,15 +1,10 @@
 using CATSBizManager_CSharp;
-using WCATSWPF.Base;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Converter;
-using WCATSWPF.Communication;
 using WCATSWPF.Helper;
-using WCATSWPF.Log;
-using WCATSWPF.Manager;
 using WCATSWPF.View;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Stock;
 using WCATSWPF.ViewModel.Strategy.ZDGP;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -2,7 +2,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Strategy.SP;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;

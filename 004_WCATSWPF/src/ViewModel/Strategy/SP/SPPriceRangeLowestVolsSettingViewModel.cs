@@ -1,5 +1,4 @@
 using WCATSWPF.Common;
-using WCATSWPF.View.Strategy.SP;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows;

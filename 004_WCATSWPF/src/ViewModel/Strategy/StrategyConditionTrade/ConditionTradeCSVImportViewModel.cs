@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
-using WCATSWPF.DataCacheImpl;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 

@@ -10,7 +10,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
 using WCATSWPF.ViewModel.Analysis;
 
 namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose;

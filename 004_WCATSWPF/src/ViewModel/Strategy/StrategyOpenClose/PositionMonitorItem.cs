@@ -4,10 +4,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
-using WCATSWPF.ViewModel.ScanOrder;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Setting;
 namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
 {
     /// <summary>

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WCATSWPF.CS;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
-using WCATSWPF.ViewModel.ScanOrder;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Setting;
 using static System.Globalization.CultureInfo;
 namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
 {

@@ -5,7 +5,6 @@ using System;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.DataCacheImpl;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.StrategyConditionTrade;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;

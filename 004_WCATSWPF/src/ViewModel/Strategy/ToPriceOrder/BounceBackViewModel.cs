@@ -6,19 +6,13 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSCS.Log.New;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSConvertAndCheck;
-using WCATSWPF.CATSInterface;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Model.Convert;
-using WCATSWPF.QueryAndCancel;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.O2O;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -6,16 +6,11 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSCS.CodeBase;
-using WCATSCS.FrontLogWrapper;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.Resources.Language;
 using WCATSWPF.Helper;
-using WCATSCS.FrontLogWrapper.LogPrinter;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -4,7 +4,6 @@ using WCATSCS.Utils.CSVFile;
 using System.ComponentModel;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Util;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 

@@ -7,29 +7,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using WCATSCS.Extension;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
-using WCATSWPF.Entity;
 using WCATSWPF.Helper;
-using WCATSWPF.Manager;
 using WCATSWPF.Model;
-using WCATSWPF.View.Strategy.Algo.ParamWindow;
-using WCATSWPF.View.Strategy.HLYD;
-using WCATSWPF.View.Strategy.TWAP;
-using WCATSWPF.View.Strategy.VWAP;
-using WCATSWPF.View.Strategy.ZhuiDa;
-using WCATSWPF.ViewModel.HQ;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.OptionTrader;
-using WCATSWPF.ViewModel.Strategy.STDEV;
-using WCATSWPF.ViewModel.Strategy.TWAP;
-using WCATSWPF.ViewModel.Strategy.VWAP;
-using WCATSWPF.ViewModel.Strategy.ZhuiDa;
-using WCATSWPF.ViewModel.TradeOrder;
-using WCATSWPF.ViewModel.Watch;
-using WCATSWPF.WinMain;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.Resources;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Const;
-using WCATSWPF.Entity;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Strategy.Norm.ParamaerModel;
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {
     /// <summary>

@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Threading;
 using WCATSWPF.Helper;
 using WCATSWPF.Const;
-using WCATSWPF.View.Strategy.ToPriceOrder;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;

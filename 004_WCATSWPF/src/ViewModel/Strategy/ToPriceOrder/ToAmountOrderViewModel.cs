@@ -12,7 +12,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Common.Mvvm;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.UserControls.StrategyView.OnlineSuperBounce;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder

@@ -1,13 +1,8 @@
 using System.Windows;
 
 
-using WCATSWPF.Commands;
-using WCATSWPF.ViewModel.Command;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.Message;
-using WCATSWPF.ViewModel.AppFunction;
 
-using WCATSWPF.Interface;
 using WCATSWPF.DataModel;
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 
-using WCATSWPF.ViewModel.Command;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.DataModel;
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder

@@ -5,17 +5,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
-using WCATSCS.Const;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Optimize;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.Strategy.ChildStop;
-using WCATSCS.Trace.TraceManager;
 using System.Windows;
 using MessageBoxUtils;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 
-using WCATSWPF.ViewModel.Message;
-using WCATSWPF.ViewModel.Command;
 
 using CATSBizManager_CSharp;
 

@@ -11,12 +11,8 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
-using WCATSWPF.Common.Converters;
-using WCATSWPF.Common.Helpers;
-using WCATSWPF.Common.TupleObjects;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Resources;
 using CATSBizManager_CSharp;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder

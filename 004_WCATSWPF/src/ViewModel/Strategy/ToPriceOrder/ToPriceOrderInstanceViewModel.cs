@@ -14,10 +14,8 @@ using System.Windows.Media;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.Core;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.ViewModel.Algo;
 using WCATSWPF.Helper;
 
 using Color = System.Windows.Media.Color;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.UserControls;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

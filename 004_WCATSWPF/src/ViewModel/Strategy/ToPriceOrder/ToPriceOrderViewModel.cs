@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Mvvm;
-using WCATSWPF.Common.utils;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;

@@ -11,9 +11,7 @@ using WCATSWPF.Common;
 using WCATSWPF.Common.Mvvm;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Diagnose;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.TimeSharingSplitOrder;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.XPath;
 using WCATSCS.Utils;
-using WCATSThemes.Internationalization;
 using WCATSWPF;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Mvvm;

@@ -6,16 +6,11 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Threading;
-using WCATSCS.Framework.ThreadHelper;
-using WCATSCS.SDataDefine;
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.Base;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Message;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Public;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Trade;
 

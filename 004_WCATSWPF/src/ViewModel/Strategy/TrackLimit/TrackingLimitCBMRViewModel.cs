@@ -9,7 +9,6 @@ using System.Xaml;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Instance;
 using WCATSWPF.Helper;
 using System.Threading.Tasks;
 using WCATSWPF.CATSAdapter;

@@ -7,7 +7,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Converter;
 using WCATSWPF.Const;
-using WCATSWPF.ViewModel.Strategy.AtThePrice;
 
 namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 {

@@ -1,4 +1,3 @@
-using CATSBizManager_CSharp.Model;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.Algo;

@@ -6,17 +6,10 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.CSharpData;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Query;
 using CATSBizManager_CSharp;
-using WCATSWPF.ViewModel.Trade.Refactoring2022.BaseTradeView.BasicInfo;
-using WCATSWPF.ViewModel.Trade.Refactoring2023.IndependentView;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
-using WCATSWPF.Behaviors;
-using WCATSWPF.Models;
-using WCATSWPF.Service;
 using MessageBox = MessageBoxUtils.WPFMessageBox;
 
 namespace WCATSWPF.ViewModel.Strategy.TrackLimit

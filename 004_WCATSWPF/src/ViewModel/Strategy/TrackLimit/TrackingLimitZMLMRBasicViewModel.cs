@@ -6,9 +6,7 @@ using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.Validations;
 using System.Collections.Concurrent;
-using WCATSWPF.Behaviors;
 
 namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 {

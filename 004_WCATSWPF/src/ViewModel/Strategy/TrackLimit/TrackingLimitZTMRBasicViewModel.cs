@@ -8,9 +8,7 @@ using WCATSWPF;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.Algo.BidAskBook;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ZMQ;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
  
 
