@@ -41,7 +41,7 @@ namespace WCATSWPF.ViewModel.Trade.FJJJ
                         "Failed to load classified fund information",
                         "Error message:{0}", cb.sErrorMsg);
                 }
-            });
+            }, 0);
         }
     }
 }
