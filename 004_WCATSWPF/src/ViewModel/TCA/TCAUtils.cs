@@ -62,7 +62,7 @@ namespace WCATSWPF.ViewModel.TCA
                                 case "time"://e.g. 093031
                                     // PadTime(6) makes short times such as 93031 parse as HHmmss;
                                     // the result is a formatted string, not a DateTime.
-                                    expandoDict[tcaResp.tableColumns[i].name] = DateTime.ParseExact(row[i].PadTime(6).ToString(), "HHmmss", System.Globalization.CultureInfo.CurrentCulture).ToString(ColunmDefinitionDic[tcaResp.tableColumns[i].name].display_format);
+                                    expandoDict[tcaResp.tableColumns[i].name] = DateTime.ParseExact(WHelper.PadTime(row[i], 6), "HHmmss", System.Globalization.CultureInfo.CurrentCulture).ToString(ColunmDefinitionDic[tcaResp.tableColumns[i].name].display_format);
                                     break;
                                 case "percent":
                                     // Ratios arrive as fractions and are shown as percentages,
