@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Globalization;
 using WCATSWPF.ViewModel.Strategy;
+using WCATSWPF.ViewModel.Strategy.AccountPortfolioBuy;
 
 namespace WCATS.Tests.Strategy
 {
@@ -14,14 +16,35 @@ namespace WCATS.Tests.Strategy
             AutoCancelSec = 10, NumReplace = 5, PriceTypeIndex = 0, ReplacePriceTypeIndex = 0,
         };
 
-        [Fact]
-        public void PortfolioParameterChecksRejectEachBadFieldAndFormulasOnlyWhenCombining()
+        private static void InEnglish(System.Action test)
         {
             var cultures = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture);
             LocalizationHelper.Singleton.Lang = LocalizationHelper.En;
-            try { PortfolioParameterChecks(); }
+            try { test(); }
             finally { (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, CultureInfo.DefaultThreadCurrentCulture, CultureInfo.DefaultThreadCurrentUICulture) = cultures; }
         }
+
+        [Fact]
+        public void PortfolioParameterChecksRejectEachBadFieldAndFormulasOnlyWhenCombining() => InEnglish(PortfolioParameterChecks);
+
+        // Account portfolio buy: the adapter fills each type-2 parameter group from the instance's
+        // parameters ("seconds after 09:30:interval:count") and sends ToDic back on start.
+        [Fact]
+        public void AccountPortfolioBuyType2GroupParsesItsSettingsAndSendsOnlyTheSetOnes() => InEnglish(() =>
+        {
+            var p = new APBType2ParamEx();
+            p.FillParam(new Dictionary<string, string> { ["min_ratio"] = "0.1", ["max_ratio"] = "0.5", ["param1"] = "600:30:0", ["param2"] = "60:10:3", ["param3"] = "600:x:0" });
+            Assert.Equal(new System.DateTime(1, 1, 1, 9, 40, 0).TimeOfDay, p.Param1Ex.Time.TimeOfDay);
+            Assert.Equal(30, p.Param1Ex.Inverval);
+            Assert.NotEqual("0", p.Param1Ex.CountText);
+            Assert.Equal("3", p.Param2Ex.CountText);
+            Assert.Null(p.Param3Ex);
+
+            p.Param2 = "";
+            Assert.Null(p.Param2Ex);
+            var sent = p.ToDic();
+            Assert.Equal(new[] { "max_ratio", "min_ratio", "param1", "param3" }, sent.Keys.OrderBy(k => k));
+        });
 
         private static void PortfolioParameterChecks()
         {
