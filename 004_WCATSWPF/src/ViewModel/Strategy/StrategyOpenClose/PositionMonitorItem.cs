@@ -40,7 +40,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                 {
                     return false;
                 }
-                if (singleCondition.CheckCondition(rate, isProfit: true))
+                if (singleCondition.CheckCondition(rate, high: true))
                 {
                     return true;
                 }
@@ -51,7 +51,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                 {
                     return false;
                 }
-                if (singleCondition.CheckCondition(rate, isProfit: false))
+                if (singleCondition.CheckCondition(rate, high: false))
                 {
                     return true;
                 }

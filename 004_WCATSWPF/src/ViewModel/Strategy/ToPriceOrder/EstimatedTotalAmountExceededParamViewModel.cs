@@ -139,7 +139,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 // The getter overwrites the backing field from MonitorDiffPriceTypeText on every
                 // read, so a value assigned through the setter is lost on the next get. This
                 // throws a NullReferenceException while the text is still null.
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.Absolute : TradePriceDiffTypeEnum.OffsetScale;
+                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -194,7 +194,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     OnPropertyChanged("MonitorDiffPriceTypeText");
                     // Setting the text pushes the matching enum value, so text, enum and code stay
                     // aligned in that direction. The code string is not updated from the text.
-                    MonitorDiffPriceType = monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.Absolute : TradePriceDiffTypeEnum.OffsetScale;
+                    MonitorDiffPriceType = monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 }
             }
         }

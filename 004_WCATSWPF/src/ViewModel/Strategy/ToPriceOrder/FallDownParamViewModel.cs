@@ -125,7 +125,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         {
             get
             {
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.Absolute : TradePriceDiffTypeEnum.OffsetScale;
+                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -179,7 +179,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 {
                     monitorDiffPriceTypeText = value;
                     OnPropertyChanged("MonitorDiffPriceTypeText");
-                    MonitorDiffPriceType = monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.Absolute : TradePriceDiffTypeEnum.OffsetScale;
+                    MonitorDiffPriceType = monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 }
             }
         }

@@ -108,7 +108,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 // The getter recomputes the enum from the text each time, so a value given to the
                 // setter is overwritten on the next read. The text is the source of truth.
                 monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue")
-                    ? TradePriceDiffTypeEnum.FixVal : TradePriceDiffTypeEnum.PctTick;
+                    ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -166,7 +166,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     // Throws if set to null, because Equals is called on the new value.
                     MonitorDiffPriceType =
                         monitorDiffPriceTypeText.Equals("Res_AbsoluteValue")
-                        ? TradePriceDiffTypeEnum.FixVal : TradePriceDiffTypeEnum.PctTick;
+                        ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 }
             }
         }

@@ -146,7 +146,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             {
                 // The getter recomputes from MonitorDiffPriceTypeText on every read, so the text
                 // is what actually decides the type; a null text throws here.
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.AbsoluteValue : TradePriceDiffTypeEnum.OffsetScale;
+                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -194,7 +194,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 {
                     monitorDiffPriceTypeText = value;
                     OnPropertyChanged("MonitorDiffPriceTypeText");
-                    MonitorDiffPriceType = monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.AbsoluteValue : TradePriceDiffTypeEnum.OffsetScale;
+                    MonitorDiffPriceType = monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 }
             }
         }

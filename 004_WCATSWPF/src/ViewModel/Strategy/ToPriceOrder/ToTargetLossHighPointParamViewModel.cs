@@ -269,11 +269,11 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 // the last stored value is returned.
                 if (IsMonitorDiffTypeAbsolute)
                 {
-                    monitorDiffPriceType = ((int)DiffPriceValueType.Absolute).ToString();
+                    monitorDiffPriceType = ((int)TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS).ToString();
                 }
                 if (IsMonitorDiffTypePercent)
                 {
-                    monitorDiffPriceType = ((int)DiffPriceValueType.Percent).ToString();
+                    monitorDiffPriceType = ((int)TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO).ToString();
                 }
                 return monitorDiffPriceType;
             }
