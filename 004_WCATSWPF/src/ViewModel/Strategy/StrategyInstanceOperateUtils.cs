@@ -11,7 +11,6 @@ using WCATSWPF.Const;
 using System.Windows.Input;
 using System.Collections;
 using System.Windows.Threading;
-using static WCATSWPF.Helper.PopupManager;
 using Microsoft.Win32;
 using System.Linq.Expressions;
 using System.Timers;

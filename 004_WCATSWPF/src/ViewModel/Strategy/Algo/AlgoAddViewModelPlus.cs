@@ -7,7 +7,6 @@ using WCATSWPF.ViewModel.WMarketData;
 using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using System.Windows.Threading;
-using static WCATSWPF.DataModel.Strategy.DecimalAlgoParam;
 using System.Windows.Controls;
 using WCATSWPF.Const;
 using MessageBoxUtils;

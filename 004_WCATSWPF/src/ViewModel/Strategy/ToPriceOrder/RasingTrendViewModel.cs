@@ -9,7 +9,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using static WCATSWPF.Const.GridViewColumnConst;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Data;
 using WCATSWPF.Helper;
 using WCATSWPF.Const;
-using static WCATSWPF.ViewModel.Strategy.TrackLimit.TrackingLimitView;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Interop;

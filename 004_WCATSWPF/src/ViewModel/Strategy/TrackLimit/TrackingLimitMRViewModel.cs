@@ -103,7 +103,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 return _WrapStatusFilterItems;
             }
         }
-        List<WCATSWPF.ViewModel.Strategy.List.StrategyStatus> WrapStatusFilter { get; set; }
+        List<StrategyStatus> WrapStatusFilter { get; set; }
         List<string> SymbolFilter { get; set; }//过滤当前交易产品的时候用
 
         bool _HasSetFutureSymbolFilter = false;
