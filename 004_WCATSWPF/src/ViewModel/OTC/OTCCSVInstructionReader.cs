@@ -172,8 +172,8 @@ namespace WCATSWPF.ViewModel.OTC
                                     instruction.StartTime = nstartTime.ToString("HH:mm:ss");
                                     instruction.EndTime = nendTime.ToString("HH:mm:ss");
 
-                                    param[OTCAlgoTradeHelper.OrderParamKey_BeginTime] = nstartTime.LocalTime2UtcTime().ToString(OTCAlgoTradeHelper.UTCTimeFormat);
-                                    param[OTCAlgoTradeHelper.OrderParamKey_EndTime] = nendTime.LocalTime2UtcTime().ToString(OTCAlgoTradeHelper.UTCTimeFormat);
+                                    param[OTCAlgoTradeHelper.OrderParamKey_BeginTime] = WHelper.LocalTime2UtcTime(nstartTime).ToString(OTCAlgoTradeHelper.UTCTimeFormat);
+                                    param[OTCAlgoTradeHelper.OrderParamKey_EndTime] = WHelper.LocalTime2UtcTime(nendTime).ToString(OTCAlgoTradeHelper.UTCTimeFormat);
 
                                     if (param[OTCAlgoTradeHelper.OrderParamKey_AlgoID] == OTCAlgoTradeHelper.AlgoID_POV
                                         || param[OTCAlgoTradeHelper.OrderParamKey_AlgoID] == OTCAlgoTradeHelper.AlgoID_SmartPOV
@@ -250,7 +250,7 @@ namespace WCATSWPF.ViewModel.OTC
                                         continue;
                                     }
 
-                                    param[OTCAlgoTradeHelper.OrderParamKey_BeginTime] = qmocTime.LocalTime2UtcTime().ToString(OTCAlgoTradeHelper.UTCTimeFormat);
+                                    param[OTCAlgoTradeHelper.OrderParamKey_BeginTime] = WHelper.LocalTime2UtcTime(qmocTime).ToString(OTCAlgoTradeHelper.UTCTimeFormat);
                                     instruction.StartTime = qmocTime.ToString("HH:mm:ss");
                                 }
                             }

@@ -1,11 +1,7 @@
-using WCATSWPF.ViewModel.Option;
-using WCATSWPF.ViewModel.ViewModelMenu;
-using WCATSWPF.ViewModel.ViewModelMenu.Trade;
 using WCATSWPF.Common;
 using WCATSWPF.View;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.ViewModelMenu.AssetMgmt;
 
 namespace WCATSWPF.ViewModel.OTC
 {

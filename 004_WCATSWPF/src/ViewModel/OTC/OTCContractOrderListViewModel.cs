@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Command;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Contract.Model;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.OTC

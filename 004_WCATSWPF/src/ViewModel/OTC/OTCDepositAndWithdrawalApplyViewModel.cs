@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
-using WCATSWPF.Communication;
 using WCATSWPF.ViewModel.Trade.EQD;
-using WCATSWPF.Windows.OTC;
 using static WCATSWPF.ViewModel.Trade.EQD.EQDAccountComprehensiveInfoViewModel;
 
 namespace WCATSWPF.ViewModel.OTC

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.PubSub;
 using WCATSWPF.ViewModel.OTC;
 using System;
 using System.Collections.Generic;
@@ -15,7 +14,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.Windows.Controls;
 using System.Drawing;
-using WCATSWPF.ViewModel.Trade.QDII;
 
 namespace WCATSWPF.ViewModel.OTC
 {

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using WCATSWPF.Bean;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
@@ -9,7 +8,6 @@ using System.Windows;
 using WCATSWPF.Const;
 using System.Security.Principal;
 using System.Reactive.Linq;
-using static CATSBizManager_CSharp.CEnumConst;
 using WCATSWPF.ViewModel.OTC;
 
 namespace WCATSWPF.ViewModel.OTC

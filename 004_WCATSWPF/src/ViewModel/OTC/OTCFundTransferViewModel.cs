@@ -1,5 +1,4 @@
 using WCATSWPF.ViewModel.Trade.EQD;
-using WCATSWPF.ViewModel.Trade.QDII;
 using System;
 using System.Windows.Controls;
 using System.Windows;

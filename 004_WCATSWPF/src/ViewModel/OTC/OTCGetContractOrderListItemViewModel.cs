@@ -1,6 +1,5 @@
 using WCATSWPF.Common.Interfaces;
 using WCATSWPF.Common;
-using WCATSWPF.Model.OTC;
 
 namespace WCATSWPF.ViewModel.OTC
 {

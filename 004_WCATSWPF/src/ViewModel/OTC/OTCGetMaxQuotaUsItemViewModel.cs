@@ -1,5 +1,4 @@
 using WCATSWPF.Common;
-using WCATSWPF.Model.OTC;
 
 namespace WCATSWPF.ViewModel.OTC
 {

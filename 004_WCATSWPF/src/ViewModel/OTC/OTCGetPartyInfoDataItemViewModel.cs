@@ -1,4 +1,3 @@
-using WCATSWPF.Model.OTC;
 using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.OTC;

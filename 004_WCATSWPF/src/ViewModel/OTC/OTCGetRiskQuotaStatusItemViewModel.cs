@@ -1,6 +1,5 @@
 using System;
 using WCATSWPF.Common;
-using WCATSWPF.Model.OTC;
 
 namespace WCATSWPF.ViewModel.OTC
 {

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Trade.EQD;
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,6 @@ using System.Windows.Threading;
 using WCATSWPF.Const;
 using System.Windows;
 using System.Windows.Input;
-using static CATSBizManager_CSharp.CEnumConst;
 
 namespace WCATSWPF.ViewModel.OTC
 {

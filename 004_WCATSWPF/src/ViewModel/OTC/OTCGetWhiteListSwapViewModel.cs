@@ -11,7 +11,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Login;
 
 namespace WCATSWPF.ViewModel.OTC
 {

@@ -5,7 +5,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.QuoteSystem;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.OTC

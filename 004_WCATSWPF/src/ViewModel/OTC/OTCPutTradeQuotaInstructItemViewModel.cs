@@ -1,4 +1,3 @@
-using WCATSWPF.Model.OTC;
 
 namespace WCATSWPF.ViewModel.OTC;
 

@@ -1,5 +1,4 @@
 using WCATSWPF.Common.Interfaces;
-using WCATSWPF.Model.OTC;
 
 namespace WCATSWPF.ViewModel.OTC;
 

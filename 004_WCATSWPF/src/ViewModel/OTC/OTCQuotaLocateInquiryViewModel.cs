@@ -1,4 +1,6 @@
+using System.Windows.Input;
 using System.Windows.Threading;
+using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.OTC;
 

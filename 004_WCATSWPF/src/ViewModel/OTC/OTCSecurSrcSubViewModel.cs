@@ -1,6 +1,6 @@
 using CATSBizManager_CSharp;
 using DynamicData;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,15 +11,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSForms;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Interface;
-using WCATSWPF.Manager;
-using WCATSWPF.ShareObj;
-using WCATSWPF.View.Controls;
-using WCATSWPF.ViewModel.Detail;
 using WCATSWPF.ViewModel.Trade.EQD;
 
 namespace WCATSWPF.ViewModel.OTC
@@ -1168,6 +1162,16 @@ namespace WCATSWPF.ViewModel.OTC
     /// </summary>
     public class OTCGetSwapPositionItem
     {
+        public OTCGetSwapPositionItem() { }
+
+        /// <summary>
+        /// An item holding the one column of the detail item (the property of that column name).
+        /// </summary>
+        public OTCGetSwapPositionItem(OTCGetSwapDetailItem detailItem)
+        {
+            GetType().GetProperty(detailItem.ColName)?.SetValue(this, detailItem.ColValue);
+        }
+
         public string ASSET_TYPE { get; set; } = string.Empty;
 
         /// <summary>

@@ -1,3 +1,7 @@
+using System.Windows.Input;
+using CATSBizManager_CSharp;
+using WCATSWPF.Common;
+
 namespace WCATSWPF.ViewModel.OTC;
 
 /// <summary>

@@ -15,13 +15,12 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSCS.Utils.CSVFile;
 using DordeRo.Controls;
+using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.CustomControl.MessageBoxUtils;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Properties;
 using WCATSWPF.ViewModel.OTC;
 using static System.ResourcesHelper;
 

@@ -5,8 +5,6 @@ using WCATSWPF;
 using System.Threading.Tasks;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Models;
-using WCATSWPF.ViewModel.CommonWnd;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
 using System.Windows;

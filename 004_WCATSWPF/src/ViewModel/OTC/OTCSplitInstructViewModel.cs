@@ -7,8 +7,6 @@ using System.Windows.Input;
 using System.Threading.Tasks;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Models;
-using WCATSWPF.ViewModel.CommonWnd;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
 using System.Windows;

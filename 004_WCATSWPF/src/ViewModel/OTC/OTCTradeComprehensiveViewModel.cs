@@ -10,13 +10,10 @@ using System.Windows.Data;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
 using DordeRo.Controls;
-using WCATSWPF.BizMessage;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.DataCache;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.View.OTC;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 

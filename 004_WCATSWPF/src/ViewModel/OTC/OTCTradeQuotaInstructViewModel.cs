@@ -4,7 +4,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +17,8 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Resources;
 using System.Windows.Media.Animation;
-using WCATSThemes.View;
 using System.Data;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Xml.Linq;
 
 namespace WCATSWPF.ViewModel.OTC

@@ -14,8 +14,6 @@ using WCATSWPF.Common.Commands;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.View.Common;
-using WCATSWPF.ViewModel.Utilities;
 
 
 namespace WCATSWPF.ViewModel.OTC

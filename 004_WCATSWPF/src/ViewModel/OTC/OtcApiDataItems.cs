@@ -1,6 +1,5 @@
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
-using WCATSWPF.Util.Helper;
 using System.Text.Json.Serialization;
 
 namespace WCATSWPF.ViewModel.OTC
