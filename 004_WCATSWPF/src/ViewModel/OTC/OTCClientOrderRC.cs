@@ -6,6 +6,7 @@ using WCATSWPF.Const;
 using CATSBizManager_CSharp;
 using System.Collections.Generic;
 using System.Linq;
+using ResWordKeys = UiStrings;
 
 namespace WCATSWPF.ViewModel.OTC
 {
