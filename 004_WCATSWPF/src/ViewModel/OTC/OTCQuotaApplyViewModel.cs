@@ -1,6 +1,7 @@
 using System.Windows.Input;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
+using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.OTC;
 

@@ -1,3 +1,4 @@
+using CATSBizManager_CSharp;
 using WCATSWPF.ViewModel.Trade.EQD;
 
 namespace WCATSWPF.ViewModel.OTC;

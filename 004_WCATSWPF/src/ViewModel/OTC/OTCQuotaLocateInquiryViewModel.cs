@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Input;
+using CATSBizManager_CSharp;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 

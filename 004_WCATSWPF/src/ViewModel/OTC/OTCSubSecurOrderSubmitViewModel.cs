@@ -423,10 +423,10 @@ namespace WCATSWPF.ViewModel.OTC
                                         // and every returned contract is cached. Later rows for
                                         // the same account are then answered from the cache
                                         // without another call.
-                                        CRetVal<List<OTCGetPartyInfoItem>> ret = await CATSAwaitAdapter.OTCGetPartyInfo(acctType, contractId);
-                                        if (ret?.nRetCode == 0 && ret?.retVal != null)
+                                        CRetVal<List<OTCGetPartyInfoItem>> partyRet = await CATSAwaitAdapter.OTCGetPartyInfo(acctType, contractId);
+                                        if (partyRet?.nRetCode == 0 && partyRet?.retVal != null)
                                         {
-                                            foreach (var rr in ret!.retVal)
+                                            foreach (var rr in partyRet!.retVal)
                                             {
                                                 if (rr != null)
                                                 {
@@ -441,7 +441,7 @@ namespace WCATSWPF.ViewModel.OTC
                                         }
                                         else
                                         {
-                                            WCATSWPF.Helper.WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Debug, $"Biz OTCSubSecurOrderSubmitViewModel OTCGetPartyInfo failed:{ret.nRetCode}_{ret.sErrorMsg}");
+                                            WCATSWPF.Helper.WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Debug, $"Biz OTCSubSecurOrderSubmitViewModel OTCGetPartyInfo failed:{partyRet.nRetCode}_{partyRet.sErrorMsg}");
                                         }
 
                                         // This check is repeated after the fetch because the fetch
