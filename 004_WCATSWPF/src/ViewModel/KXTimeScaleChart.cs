@@ -103,7 +103,7 @@ namespace WCATSWPF.ViewModel
             if (Parameter.ShowingPoints != null && Parameter.ShowingPoints.Count > 0)
             {
                 KXPeriod preiod = Parameter.Period;
-                if (preiod >= KXPeriod.Day1)
+                if (preiod >= KXPeriod.Day)
                 {
                     UpdateTimeScaleDrawing(0);
                 }
