@@ -11,7 +11,6 @@ using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.Parameters.SharedViews;
 using System.IO;
 using System.Text;
 using WCATSWPF.Helper;

@@ -1,5 +1,4 @@
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.CATSAdapter.Models;
 using WCATSWPF.Utils;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

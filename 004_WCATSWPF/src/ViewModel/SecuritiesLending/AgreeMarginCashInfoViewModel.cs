@@ -7,7 +7,6 @@ using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Buy;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

@@ -12,8 +12,6 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.View.Trade;
-using WCATSWPF.ViewModel.Trade.Statement;
-using WCATSWPF.ViewModel.Trade.Trade;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending
 {

@@ -1,6 +1,5 @@
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Commands;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 

@@ -17,7 +17,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.DataTable;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 

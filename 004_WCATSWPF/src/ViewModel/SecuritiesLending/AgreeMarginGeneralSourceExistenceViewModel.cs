@@ -11,13 +11,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using SELDETIA.ViewModel.SecuritiesLending;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Resources.XtraMessageBoxForm;
-using WCATSWPF.View.SecuritiesLending;
 using WCATSWPF.ViewModel.Trade;
 namespace WCATSWPF.ViewModel.SecuritiesLending{
 public class AgreeMarginGeneralSourceExistenceViewModel:BaseViewModel{

@@ -1,20 +1,15 @@
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Protocols;
 using CATSUpdateDll;
 using MessageBoxUtils;
 using Microsoft.Data.Sqlite;
 using Microsoft.VisualBasic;
 using System.Collections.ObjectModel;
 using WCATSWPF.DataModel;
-using WCATSWPF.DataModel.SecuritiesLending;
-using WCATSWPF.Models;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Helper;
 using static WCATSWPF.Helper.WHelper;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
-using CATSBizManager_CSharp.QuerySvc.V001.Reply;
-using CATSBizManager_CSharp.QuerySvc.V001.Request;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending;
 

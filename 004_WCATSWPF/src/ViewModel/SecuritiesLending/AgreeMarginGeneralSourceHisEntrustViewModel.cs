@@ -4,14 +4,12 @@ using MessageBoxUtils;
 using System.Collections.ObjectModel;
 using System.Speech.Synthesis;
 using WCATSWPF.DataModel;
-using WCATSWPF.DataModel.SecuritiesLending;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Helper;
 using static WCATSWPF.Helper.WHelper;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using System.Windows.Media.Media3D;
-using CATSBizManager_CSharp.QuerySvc.V001.Request;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending;
 

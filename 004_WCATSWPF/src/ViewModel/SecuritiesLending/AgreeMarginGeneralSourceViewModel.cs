@@ -1,7 +1,5 @@
 using System.Windows.Threading;
 using WCATSWPF.DataModel;
-using WCATSWPF.DataModel.SecuritiesLending;
-using WCATSWPF.Models;
 using static WCATSWPF.Helper.WHelper;
 
 

@@ -1,5 +1,4 @@
 using WCATSWPF.DataModel;
-using WCATSWPF.DataModel.SecuritiesLending;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending;

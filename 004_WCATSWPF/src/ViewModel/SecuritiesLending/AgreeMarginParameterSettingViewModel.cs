@@ -1,4 +1,3 @@
-using WCATSWPF.DataModel.SecuritiesLending;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending;
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
-using WCATSWPF.Commands;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 

@@ -21,9 +21,7 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Query;
 using WCATSWPF.ViewModel.Query.FlatBuffers;
-using WCATSWPF.ViewModel.System;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

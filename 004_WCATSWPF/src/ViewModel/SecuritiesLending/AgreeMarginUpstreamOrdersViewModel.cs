@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Utils;
-using WCATSWPF.CATSAdapter.Models;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending
 {

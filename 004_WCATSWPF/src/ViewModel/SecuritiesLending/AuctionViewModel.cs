@@ -20,36 +20,13 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DordeRo;
-using WCATSWPF.CATS.WFunction;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.SlapFree;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.WCATSFunction;
-using WCATSWPF.WFunction;
-using WCATSWPF.WUserInterface.CATS.CATSFunction;
-using WCATSWPF.WUserInterface.Controls;
-using WCATSWPF.WUserInterface.Pages.PgSecuritiesLending;
-using WCATSWPF.WUserInterface.Pages.CreditFund;
-using WCATSWPF.WUserInterface.Pages.CreditFund.UCFundSheet;
-using WCATSWPF.WUserInterface.Pages.CreditFund.WUCFundSheet;
-using WCATSWPF.WUserInterface.Pages.PgSecuritiesLending.WUCFixShortDetail;
-using WCATSWPF.WUserInterface.Pages.PgSecuritiesLending.WUCPledged;
-using WCATSWPF.WUserInterface.Pages.PgSecuritiesLending.WUCShortSell;
-using WCATSWPF.WUserInterface.Pages.PgSecuritiesLending.WUCSL;
-using WCATSWPF.WUserInterface.Pages.PgAgentTrustOrder;
-using WCATSWPF.WUserInterface.Pages.PgAgentTrustOrder.UCAgentTrustOrderQuery;
-using WCATSWPF.WUserInterface.Pages.PgAgentTrustOrder.WUCAgentTrustOrderQuery;
-using WCATSWPF.WUserInterface.Pages.PgInitMFA.WFmAdviceLineReg;
-using WCATSWPF.WUserInterface.Pages.PgTradeCenter;
-using WCATSWPF.WUserInterface.Pages.PgTradeCenter.WUCContrbinationOrder;
-using WCATSWPF.WUserInterface.Pages.PgTradeCenter.WUCTradeOrderCancel;
-using WCATSWPF.WUserInterface.Pages.PgTradeCenter.WUCTradeOrderInquiry;
-using WCATSWPF.WUserInterface.Pages.PgTradeSearch.UCAcctFundTransactionDetail;
 
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

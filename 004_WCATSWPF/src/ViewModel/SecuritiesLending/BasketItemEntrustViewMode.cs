@@ -9,8 +9,6 @@ using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.SYS.MsgExtAdapter;
-using WCATSWPF.Windows.SecuritiesLending;
 
 #endregion
 

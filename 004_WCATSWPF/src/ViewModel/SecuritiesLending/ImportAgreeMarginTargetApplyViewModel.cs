@@ -20,7 +20,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
-using WCATSWPF.ExtGui;
 using WCATSWPF.Helper;
 using WCATSWPF.View.Trade;
 using WCATSWPF.ViewModel.Trade;

@@ -17,7 +17,6 @@ using System.Windows;
 using System.Threading.Tasks;
 using WCATSWPF.CATSAdapter;
 using System.Threading;
-using WCATSWPF.ViewModel.UserMgmt;
 using System.Text;
 using WCATSWPF.Const;
 using System.IO;

@@ -1,7 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSUpdateDll.UserBehaviorCollect.Collectors;
-using CATSUpdateDll.UserBehaviorCollect.Collectors.HYPortfolios;
-using CATSUpdateDll.UserBehaviorCollect.ValueCollectFuncs;
 using MessageBoxUtils;
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-using FlatBuffers;
+using Google.FlatBuffers;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -19,8 +19,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.SecuritiesLending;
-using WCATSWPF.ViewModel.Trading;
-using WCATSWPF.ViewModel.WKStock;
 using ComboBox = System.Windows.Controls.ComboBox;
 using MessageBox = System.Windows.MessageBox;
 
