@@ -7,7 +7,6 @@ using DordeRo;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.OTC;
-using static WCATSWPF.Const.RVRDefine;
 using static System.Net.WebRequestMethods;
 using WCATSWPF.View;
 using System.Linq;
@@ -15,7 +14,6 @@ using Newtonsoft.Json;
 using WCATSWPF.Const;
 using System.Buffers;
 using Newtonsoft.Json.Linq;
-using CATSUpdateDll.Interface;
 
 namespace WCATSWPF.CATSAdapter
 {

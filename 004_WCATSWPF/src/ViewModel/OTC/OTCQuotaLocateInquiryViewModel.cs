@@ -1,4 +1,8 @@
+using System.Windows;
+using System.Windows.Input;
+using CATSBizManager_CSharp;
 using System.Windows.Threading;
+using WCATSWPF.Common;
 
 namespace WCATSWPF.ViewModel.OTC;
 

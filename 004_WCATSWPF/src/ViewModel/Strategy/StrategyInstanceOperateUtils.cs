@@ -11,12 +11,10 @@ using WCATSWPF.Const;
 using System.Windows.Input;
 using System.Collections;
 using System.Windows.Threading;
-using static WCATSWPF.Helper.PopupManager;
 using Microsoft.Win32;
 using System.Linq.Expressions;
 using System.Timers;
 using Newtonsoft.Json;
-using WCATSWPF.CSharpExtension;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -4,10 +4,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
-using WCATSWPF.ViewModel.ScanOrder;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel;
-using WCATSWPF.ViewModel.Setting;
 namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
 {
     /// <summary>
@@ -42,7 +40,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                 {
                     return false;
                 }
-                if (singleCondition.CheckCondition(rate, isProfit: true))
+                if (singleCondition.CheckCondition(rate, high: true))
                 {
                     return true;
                 }
@@ -53,7 +51,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                 {
                     return false;
                 }
-                if (singleCondition.CheckCondition(rate, isProfit: false))
+                if (singleCondition.CheckCondition(rate, high: false))
                 {
                     return true;
                 }

@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using WCATSCS.Utils.CfgFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Wrapper.DynamicData;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using static WCATSWPF.Const.GridViewColumnConst;
 
 namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 {
