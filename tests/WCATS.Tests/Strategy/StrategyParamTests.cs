@@ -2,6 +2,7 @@ using System.Linq;
 using System.Globalization;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.AccountPortfolioBuy;
+using WCATSWPF.ViewModel.Strategy.ToPriceOrder;
 
 namespace WCATS.Tests.Strategy
 {
@@ -75,6 +76,21 @@ namespace WCATS.Tests.Strategy
             Assert.Null(p.CombiningOrdersError);
             p = Valid(); p.ReplacePriceTypeIndex = 15;
             Assert.NotNull(p.CombiningOrdersError);
+        }
+
+        // To-price orders: the price-difference kind the screen shows (text), the code a parameter
+        // file holds and the code sent ("1" absolute, "2" ratio) follow each other.
+        [Fact]
+        public void ToPriceDifferenceKindFollowsTheFileCodeAndTheScreenText()
+        {
+            var p = new EstimatedTotalAmountExceededParamViewModel { MonitorPrice2DiffType = "1" };
+            Assert.Equal(TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS, p.MonitorDiffPriceType);
+            p = new EstimatedTotalAmountExceededParamViewModel { MonitorPrice2DiffType = "9" };
+            Assert.Equal(TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO, p.MonitorDiffPriceType);
+            p = new EstimatedTotalAmountExceededParamViewModel { MonitorDiffPriceTypeText = "Res_OffsetScale" };
+            Assert.Equal("2", p.MonitorPrice2DiffType);
+            p = new EstimatedTotalAmountExceededParamViewModel { MonitorDiffPriceTypeText = "Res_AbsoluteValue" };
+            Assert.Equal("1", p.MonitorPrice2DiffType);
         }
     }
 }
