@@ -1,3 +1,8 @@
+using System.Windows.Input;
+using CATSBizManager_CSharp;
+using WCATSWPF.Common;
+using WCATSWPF.Helper;
+
 namespace WCATSWPF.ViewModel.OTC;
 
 /// <summary>
