@@ -110,7 +110,7 @@ namespace WCATSWPF.Common
         /// <typeparam name="T"></typeparam>
         /// <param name="obj"></param>
         /// <param name="fileName"></param>
-        public static void SaveAs<T>(T obj, string fileName)
+        public static void SaveAs<T>(this T obj, string fileName)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             // FileMode.Create overwrites any existing file.
@@ -196,7 +196,7 @@ namespace WCATSWPF.Common
         /// <typeparam name="T"></typeparam>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        public static T Deserialize<T>(string fileName)
+        public static T Deserialize<T>(this string fileName)
         {
             var serializer = new XmlSerializer(typeof(T));
             using (FileStream stream = new FileStream(fileName, FileMode.Open))

@@ -347,7 +347,7 @@ namespace WCATSWPF.Helper
             return CATSBizBase.IsStockAcct(acctType) && acctType.Length >= 3 && acctType.Substring(acctType.Length - 3, 2) == "HK";
         }
 
-        public static bool IsGWStockAcct(string acctType)
+        public static bool IsGWStockAcct(this string acctType)
         {
             return CATSBizBase.IsStockAcct(acctType) && CATSAccountInfoAdapter.GetAcctTypeRemark(acctType) == "GW";
         }
@@ -527,6 +527,21 @@ namespace WCATSWPF.Helper
             // Returns true only when market data has this symbol loaded, so it is false before the
             // instrument list arrives.
             return !string.IsNullOrEmpty(symbolFull) && CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbolFull) != null;
+        }
+
+        /// <summary>Throws when market data does not know the symbol.</summary>
+        public static void CheckCommoditySymbol(this string symbolFull)
+        {
+            if (!symbolFull.IsCommodity())
+            {
+                throw new Exception(ResourcesHelper.GetResource("Res_IncorrectValueEnteredInCode") + ":" + symbolFull);
+            }
+        }
+
+        /// <summary>The Chromium browser's files (CefSharp) stand beside the program.</summary>
+        public static bool IsExistCefSharePath()
+        {
+            return File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CefSharp.dll"));
         }
 
         public static bool IsFutureCommodity(Commodity commodity)

@@ -33,11 +33,11 @@ namespace WCATSWPF.Helper
                 {
                     if (isBaseOrder)
                     {
-                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheNumberOfOrdersExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheNumberOfOrdersExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                         return false;
                     }
 
-                    WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheTargetQuantityExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                    WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheTargetQuantityExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
             }
@@ -62,11 +62,11 @@ namespace WCATSWPF.Helper
                         {
                             // Amounts are displayed in ten-thousands with two decimals; for
                             // example, 125000 shows as 12.50.
-                            WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheCommissionAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                            WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheCommissionAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                             return false;
                         }
 
-                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheTargetAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheTargetAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                         return false;
                     }
                 }
@@ -81,7 +81,7 @@ namespace WCATSWPF.Helper
                     if (isBaseOrder)
                     {
                         if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheNumberOfOrdersExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                    MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                    MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                         {
                             confirmed = false;
                             return false;
@@ -94,7 +94,7 @@ namespace WCATSWPF.Helper
                     else
                     {
                         if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheTargetQuantityExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                    MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                    MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                         {
                             confirmed = false;
                             return false;
@@ -123,7 +123,7 @@ namespace WCATSWPF.Helper
                             // This prompt prints the limit divided by 10000 without the "f2"
                             // format, unlike the other messages.
                             if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheCommissionAmountExceeds")}{doubleStr.ToDouble() / 10000.0}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                        MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                        MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                             {
                                 confirmed = false;
                                 return false;
@@ -134,7 +134,7 @@ namespace WCATSWPF.Helper
                         else
                         {
                             if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheTargetAmountExceeds")}{doubleStr.ToDouble() / 10000.0}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                        MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                        MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                             {
                                 confirmed = false;
                                 return false;
@@ -164,11 +164,11 @@ namespace WCATSWPF.Helper
                 {
                     if (isBaseOrder)
                     {
-                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheCommissionAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheCommissionAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                         return false;
                     }
 
-                    WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheTargetAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                    WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheTargetAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
             }
@@ -196,11 +196,11 @@ namespace WCATSWPF.Helper
                     {
                         if (isBaseOrder)
                         {
-                            WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheNumberOfOrdersExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                            WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheNumberOfOrdersExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                             return false;
                         }
 
-                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheTargetQuantityExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                        WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheTargetQuantityExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                         return false;
                     }
                 }
@@ -214,7 +214,7 @@ namespace WCATSWPF.Helper
                     if (isBaseOrder)
                     {
                         if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheCommissionAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                         {
                             confirmed = false;
                             return false;
@@ -225,7 +225,7 @@ namespace WCATSWPF.Helper
                     else
                     {
                         if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetAmountIs")}{(targetAmt / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_TheTargetAmountExceeds")}{(doubleStr.ToDouble() / 10000.0).ToString("f2")}{ResourcesHelper.GetResource("Res_TenThousand")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                    MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                    MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                         {
                             confirmed = false;
                             return false;
@@ -256,7 +256,7 @@ namespace WCATSWPF.Helper
                         if (isBaseOrder)
                         {
                             if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentOrderQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheNumberOfOrdersExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                        MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                        MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                             {
                                 confirmed = false;
                                 return false;
@@ -267,7 +267,7 @@ namespace WCATSWPF.Helper
                         else
                         {
                             if (WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_TheCurrentTargetQuantityIs")}{RoundQty(targetQty, symbol, false)}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_TheTargetQuantityExceeds")}{intStr}{ResourcesHelper.GetResource("Res_Shares")}，{ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")}", ResourcesHelper.GetResource("Res_Remind"),
-                                        MessageBoxButton.YesNo, showYesNoButton: true) != MessageBoxResult.Yes)
+                                        MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                             {
                                 confirmed = false;
                                 return false;
@@ -528,13 +528,13 @@ namespace WCATSWPF.Helper
                 case RiskSettingAcctParamHelper.NoticeTypeEnum.TIP:
                 case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP_WITH_LIMIT:
                     WPFMessageBox.Show(
-                        tip + qty + ResourcesHelper.GetResource("Res_Shares"), ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                        tip + qty + ResourcesHelper.GetResource("Res_Shares"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
 
                 case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP:
                     if (WPFMessageBox.Show(
                             tip + qty + ResourcesHelper.GetResource("Res_Shares") +
-                            "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, showYesNoButton: true) !=
+                            "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo) !=
                         MessageBoxResult.Yes)
                     {
                         return false;
@@ -561,13 +561,13 @@ namespace WCATSWPF.Helper
                 case RiskSettingAcctParamHelper.NoticeTypeEnum.TIP:
                 case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP_WITH_LIMIT:
                     WPFMessageBox.Show(
-                        tip + amt + ResourcesHelper.GetResource("Res_Element"), ResourcesHelper.GetResource("Res_Remind"), isWarningMsg: true);
+                        tip + amt + ResourcesHelper.GetResource("Res_Element"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
 
                 case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP:
                     if (WPFMessageBox.Show(
                             tip + amt + ResourcesHelper.GetResource("Res_Element") +
-                            "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, showYesNoButton: true) !=
+                            "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo) !=
                         MessageBoxResult.Yes)
                     {
                         return false;

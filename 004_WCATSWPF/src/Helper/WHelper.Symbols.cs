@@ -119,7 +119,7 @@ public static partial class WHelper
     }
 
     /// <summary>STAR market (科创板) shares: 688/689 on SH.</summary>
-    public static bool IsKCBSymbol(string symbolFull)
+    public static bool IsKCBSymbol(this string symbolFull)
     {
         return CodeStartsWith(symbolFull, "SH", "688", "689");
     }

@@ -100,13 +100,13 @@ namespace WCATSWPF.Helper
             return OrderIsCompleted((WCATSWPF.Const.OrderStatus)nStatus);
         }
 
-        static public bool OrderIsVote(string tradeSide)
+        static public bool OrderIsVote(this string tradeSide)
         {
             if(tradeSide=="VTE")
                 return true;
             return false;
         }
-        static public String OrderTypeToUIKey(String strOrderType)
+        static public String OrderTypeToUIKey(this String strOrderType)
         {
             // Checks run in order and the first match wins. A later branch that repeats an earlier
             // code can never be reached, so change the earliest matching branch.
