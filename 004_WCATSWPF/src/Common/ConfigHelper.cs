@@ -22,11 +22,11 @@ namespace WCATSWPF.Common
             {
                 // The settings type must carry exactly one ConfigAttribute; none or several
                 // throws.
-                throw new Exception($"{LangSwitch.GetString("Res_ItDidnTComeTrue")}{att}");
+                throw new Exception($"{ResourcesHelper.GetResource("Res_ItDidnTComeTrue")}{att}");
             }
             if (arr.Count > 1)
             {
-                throw new Exception($"{LangSwitch.GetString("Res_MultipleDefinitions")}{att}");
+                throw new Exception($"{ResourcesHelper.GetResource("Res_MultipleDefinitions")}{att}");
             }
             return arr.First();
         }

@@ -1,4 +1,5 @@
 using System;
+using Res = UiStrings;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows;

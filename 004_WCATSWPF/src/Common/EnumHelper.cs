@@ -77,7 +77,7 @@ namespace WCATSWPF.Common
 
                     if (objs.Length == 0)
                     {
-                        throw new ArgumentException(string.Format("Enum.{0}" + System.ResourcesHelper.GetResource(nameof(Resource.Res.Res_ThereIsNoDescriptionattributeAttribute)), name));
+                        throw new ArgumentException(string.Format("Enum.{0}" + System.ResourcesHelper.GetResource(nameof(UiStrings.Res_ThereIsNoDescriptionattributeAttribute)), name));
                     }
 
                     var attr = (System.ComponentModel.DescriptionAttribute)objs.First();

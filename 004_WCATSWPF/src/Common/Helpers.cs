@@ -105,6 +105,12 @@ namespace WCATSWPF.Common
             return acc1.EqualsAcct(acc);
         }
 
+        /// <summary>Both lists hold the same elements, deep-equal one by one in the same order.</summary>
+        public static bool EqualsEx(this List<XElement> list, List<XElement> other)
+        {
+            return list.Count == other.Count && list.Zip(other, (a, b) => XNode.DeepEquals(a, b)).All(x => x);
+        }
+
         public static bool EqualsAcct(this ModelAccount acc, ModelAccount acc1)
         {
             if (acc == null || acc1 == null)
@@ -205,9 +211,9 @@ namespace WCATSWPF.Common
         {
             lock (order.SyncObject)
             {
-                var onloadAmt = order.GetOnloadAmount(isBuy, p => p.EqualsAcct(acc));
+                var onloadAmt = order.GetOnloadAmount(isBuy, p => acc.EqualsAcct(p));
                 // Keeps only executions on the requested side, buy or not buy.
-                var tmp = order.GetExecStatisData(p => p.EqualsAcct(acc) && (isBuy ? p.m_strTradeSide.IsBuyTradeSide() : !p.m_strTradeSide.IsBuyTradeSide()), true);
+                var tmp = order.GetExecStatisData(p => acc.EqualsAcct(p) && (isBuy ? p.m_strTradeSide.IsBuyTradeSide() : !p.m_strTradeSide.IsBuyTradeSide()), true);
                 var instantAmt = tmp == null ? 0 : (tmp.m_dblFilledAmt + tmp.m_dblPendingAmt);
                 return (onloadAmt + instantAmt);
             }

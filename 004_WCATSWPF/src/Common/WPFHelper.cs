@@ -218,5 +218,22 @@ namespace WCATSWPF.Common
                 e.Handled = true;
             }
         }
+        /// <summary>The window's bounds on screen; a maximized window gives the bounds it is restored to.</summary>
+        public static Rect GetRealRect(this Window window)
+        {
+            return window.WindowState == WindowState.Maximized ? window.RestoreBounds : new Rect(window.Left, window.Top, window.ActualWidth, window.ActualHeight);
+        }
+
+        /// <summary>The text an element shows: a text block's, a text box's, or a content control's string content.</summary>
+        public static string GetVisualText(this DependencyObject element)
+        {
+            switch (element)
+            {
+                case TextBlock textBlock: return textBlock.Text;
+                case TextBox textBox: return textBox.Text;
+                case ContentControl contentControl: return contentControl.Content as string;
+                default: return null;
+            }
+        }
     }
 }

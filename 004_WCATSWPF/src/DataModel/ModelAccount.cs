@@ -982,7 +982,7 @@ namespace WCATSWPF.DataModel
         private void LoginDone()
         {
             IsLogined = true;
-            CATSBizManager.GetInstance().GetCatsAcctManager().UpdateTradeAcctLoginStatus(AcctType, Account, true, string.Empty, null, "");
+            CATSBizManager.GetInstance().GetCatsAcctManager().UpdateTradeAcctLoginStatus(AcctType, Account, true, string.Empty, null);
 
             CATSAccountInfoAdapter.Refresh();
             GlobalHelper.GetInstance().RaiseAccountVerifiedEvent(this);
@@ -1542,7 +1542,7 @@ namespace WCATSWPF.DataModel
             {
                 CATSBizManager.GetInstance().GetCatsAcctManager().ClearSubAccPwd(CATSAccountInfoAdapter.GetCATSAccountInfo().CatsAccount, AcctType, Account);
                 //登出账户
-                int ret1 = CATSBizManager.GetInstance().GetCatsAcctManager().UpdateTradeAcctLoginStatus(AcctType, Account, false, SPCashStatus, null, "");
+                int ret1 = CATSBizManager.GetInstance().GetCatsAcctManager().UpdateTradeAcctLoginStatus(AcctType, Account, false, SPCashStatus, null);
                 if (ret1 == 0)
                 {
                     CATSAccountInfoAdapter.Refresh();

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using WCATSWPF.CATSAdapter;
+using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Base;
 
 namespace WCATSWPF.Helper

@@ -525,13 +525,13 @@ namespace WCATSWPF.Helper
 
             switch ((RiskSettingAcctParamHelper.NoticeTypeEnum)Enum.Parse(typeof(RiskSettingAcctParamHelper.NoticeTypeEnum), noticeType))
             {
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.TIP:
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP_WITH_LIMIT:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.Refuse:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.All:
                     WPFMessageBox.Show(
                         tip + qty + ResourcesHelper.GetResource("Res_Shares"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
 
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.Remind:
                     if (WPFMessageBox.Show(
                             tip + qty + ResourcesHelper.GetResource("Res_Shares") +
                             "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo) !=
@@ -558,13 +558,13 @@ namespace WCATSWPF.Helper
 
             switch ((RiskSettingAcctParamHelper.NoticeTypeEnum)Enum.Parse(typeof(RiskSettingAcctParamHelper.NoticeTypeEnum), noticeType))
             {
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.TIP:
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP_WITH_LIMIT:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.Refuse:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.All:
                     WPFMessageBox.Show(
                         tip + amt + ResourcesHelper.GetResource("Res_Element"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
 
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.CONFIRM_AND_TIP:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.Remind:
                     if (WPFMessageBox.Show(
                             tip + amt + ResourcesHelper.GetResource("Res_Element") +
                             "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo) !=

@@ -116,14 +116,13 @@ namespace WCATSWPF.Helper
             var noticeEmun = (RiskSettingAcctParamHelper.NoticeTypeEnum)Enum.Parse(typeof(RiskSettingAcctParamHelper.NoticeTypeEnum), noticeType);
             switch (noticeEmun)
             {
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.EveryClick: //每次提示
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.Remind: //每次提示
                     var result = MessageBox.Show(msg + priceDeviation + "，" + ResourcesHelper.GetResource("Res_ConfirmSubmission"), ResourcesHelper.GetResource("Res_Remind"), System.Windows.MessageBoxButton.YesNo, true, false);
                     return result == MessageBoxResult.Yes;
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.Not:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.Refuse:
+                case RiskSettingAcctParamHelper.NoticeTypeEnum.All:
                     MessageBox.Show(msg + priceDeviation, ResourcesHelper.GetResource("Res_Remind"), true);
                     return false;
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.OnceAccount: //当前交易账号只提示一次
-                case RiskSettingAcctParamHelper.NoticeTypeEnum.Day: //每个自然日只提示一次
                 default:
                     break;
             }

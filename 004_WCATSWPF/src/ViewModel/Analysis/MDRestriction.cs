@@ -7,6 +7,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
+using CATSBizManager_CSharp;
 
 namespace WCATSWPF.ViewModel.Analysis
 {
