@@ -259,6 +259,22 @@ namespace WCATSWPF
         }
 
         /// <summary>
+        /// 转换到DateTime: a time of day or a date/time as WHelper.ToDateTime reads it
+        /// </summary>
+        public static DateTime ToDateTime(this string str)
+        {
+            return WCATSWPF.Helper.WHelper.ToDateTime(str);
+        }
+
+        /// <summary>
+        /// 转换到DateTime: the exact format; a value not in it throws
+        /// </summary>
+        public static DateTime ToDateTime(this string str, string fmt)
+        {
+            return DateTime.ParseExact(str, fmt, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// 转换到DateTime
         /// </summary>
         public static DateTime ToDateTime(this string str, string fmt, DateTime def)

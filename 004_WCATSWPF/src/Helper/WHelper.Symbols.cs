@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using System.Linq;
 using System.Text;
 using CATSBizManager_CSharp;
 
@@ -182,6 +183,36 @@ public static partial class WHelper
             return DateTime.MinValue;
         }
         return DateTime.Today.Add(new TimeSpan(0, hour, minute, second, ms));
+    }
+
+    /// <summary>
+    /// A server time of day ("930" HHmm, "93000" HHmmss, "93000500" HHmmssfff, or a text date/time)
+    /// on a "yyyyMMdd" date, today when date is empty. DateTime.MinValue when either does not parse.
+    /// </summary>
+    public static DateTime ToDateTime(string time, string date = null)
+    {
+        var inv = System.Globalization.CultureInfo.InvariantCulture;
+        var none = System.Globalization.DateTimeStyles.None;
+        if (string.IsNullOrWhiteSpace(time))
+        {
+            return DateTime.MinValue;
+        }
+        time = time.Trim();
+        DateTime day = DateTime.Today;
+        if (!string.IsNullOrWhiteSpace(date) && !DateTime.TryParseExact(date.Trim(), "yyyyMMdd", inv, none, out day))
+        {
+            return DateTime.MinValue;
+        }
+        if (time.All(char.IsDigit))
+        {
+            string fmt = time.Length <= 4 ? "HHmm" : time.Length <= 6 ? "HHmmss" : "HHmmssfff";
+            return DateTime.TryParseExact(time.PadLeft(fmt.Length, '0'), fmt, inv, none, out var t) ? day.Date + t.TimeOfDay : DateTime.MinValue;
+        }
+        if (DateTime.TryParse(time, inv, none, out var dt))
+        {
+            return string.IsNullOrWhiteSpace(date) ? dt : day.Date + dt.TimeOfDay;
+        }
+        return DateTime.MinValue;
     }
 
     public static DateTime LocalTime2UtcTime(DateTime localTime)
