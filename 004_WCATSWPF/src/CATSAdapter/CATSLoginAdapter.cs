@@ -1322,7 +1322,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 await Task.Factory.StartNew(() =>
                 {
-                    CommodityMemoryDBIndexer.GetInstance().CreateIndex(CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList());
+                    CommodityIndexer.GetInstance().CreateIndex(CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList());
                 }
                 );
             }

@@ -234,7 +234,7 @@ namespace WCATSWPF.Controls
 
         public IEnumerable<Commodity> SearchCommodities(string text, int topNumber)
         {
-            var commodities = CommodityMemoryDBIndexer.GetInstance().Search(text, null, "ALL");
+            var commodities = CommodityIndexer.GetInstance().Search(text, null, "ALL");
             return commodities.Where(x =>
             {
                 bool accept = true;

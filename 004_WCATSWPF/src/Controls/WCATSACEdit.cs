@@ -343,7 +343,7 @@ namespace WCATSWPF.Controls
             // exchange must not be in ExcludeExchanges, and the exchange must be in
             // IncludeExchanges. A rule with an empty list is skipped. For example, with
             // IncludeExchanges "A,B" only commodities on exchange A or B pass.
-            IEnumerable<Commodity> finds = (CandidateComodityIndexer ?? CommodityMemoryDBIndexer.GetInstance()).Search(text,
+            IEnumerable<Commodity> finds = (CandidateComodityIndexer ?? CommodityIndexer.GetInstance()).Search(text,
                 x =>
                 {
                     if (AcceptTypesList.Any())
@@ -481,7 +481,7 @@ namespace WCATSWPF.Controls
 
         }
 
-        protected CommodityMemoryDBIndexer CandidateComodityIndexer
+        protected CommodityIndexer CandidateComodityIndexer
         {
             get;
             set;
@@ -573,14 +573,14 @@ namespace WCATSWPF.Controls
             {
                 Task.Factory.StartNew(new System.Action(() =>
                    {
-                       CommodityMemoryDBIndexer indexer = new CommodityMemoryDBIndexer(
+                       CommodityIndexer indexer = new CommodityIndexer(
                             newValue.Select(x => CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(x)).Where(x => x != null).ToList());
                        edit.CandidateComodityIndexer = indexer;
                    }));
             }
             else
             {
-                edit.CandidateComodityIndexer = new CommodityMemoryDBIndexer(new List<Commodity>(0));
+                edit.CandidateComodityIndexer = new CommodityIndexer(new List<Commodity>(0));
             }
         }
         private static void OnAcctTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

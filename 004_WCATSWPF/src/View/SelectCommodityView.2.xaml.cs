@@ -110,7 +110,7 @@ namespace WCATSWPF.View
                             // Keeps only type "01", subtype "10" from the search results; the list
                             // is cleared only after the query builds, but the filter runs lazily
                             // during AddRange.
-                            var items = CommodityMemoryDBIndexer.GetInstance().Search(Search, null, "")
+                            var items = CommodityIndexer.GetInstance().Search(Search, null, "")
                             .Where(p => 
                             p.m_strCommodityType == "01" && p.m_strCommoditySubType == "10")
                             .Select(p => new CommodityEntry(p));

@@ -68,7 +68,7 @@ namespace WCATSWPF.ViewModel
 
         public IEnumerable<Commodity> SearchTopCommodities(string text, int topCount)
         {
-            var search = CommodityMemoryDBIndexer.GetInstance();
+            var search = CommodityIndexer.GetInstance();
             // Take is applied after the type filter, so up to topCount allowed results are
             // returned.
             return search.Search(text, null, "").Where(x => !AcceptTypesList.Any() || AcceptTypesList.Contains(x.m_strCommodityType)).Take(topCount);

@@ -245,7 +245,7 @@ namespace WCATSWPF.ViewModel
             // are notified only after it exists.
             await Task.Factory.StartNew(() =>
             {
-                Helper.CommodityMemoryDBIndexer.GetInstance().CreateIndex(
+                Helper.CommodityIndexer.GetInstance().CreateIndex(
                         CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList());
                 Helper.GlobalHelper.GetInstance().RaiseCommodityUpdated();
             });
@@ -302,7 +302,7 @@ namespace WCATSWPF.ViewModel
             {
                 await Task.Factory.StartNew(() =>
                 {
-                    Helper.CommodityMemoryDBIndexer.GetInstance().CreateIndex(
+                    Helper.CommodityIndexer.GetInstance().CreateIndex(
                         CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList());
                 });
             }
@@ -588,7 +588,7 @@ namespace WCATSWPF.ViewModel
                 Helper.WHelper.AppendEventLog(Const.LogLevel.Debug, $"ReloadAllCommodity commdoity success");
                 await Task.Factory.StartNew(() =>
                 {
-                    Helper.CommodityMemoryDBIndexer.GetInstance().CreateIndex(
+                    Helper.CommodityIndexer.GetInstance().CreateIndex(
                                 CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList());
                     Helper.GlobalHelper.GetInstance().RaiseCommodityUpdated();
                 });

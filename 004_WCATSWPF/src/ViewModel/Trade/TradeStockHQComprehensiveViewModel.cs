@@ -72,18 +72,18 @@ namespace WCATSWPF.ViewModel.Trade
                     // Keeps at most two contracts per prefix, matching on type "05" and a code
                     // containing the prefix, so the list holds up to six items in IF, IH, IC
                     // order. A prefix with no matches adds nothing.
-                    IEnumerable<ModelCATSEditCommodity> IF_list = WCATSWPF.Helper.CommodityMemoryDBIndexer.GetInstance().Search("IF", null)
+                    IEnumerable<ModelCATSEditCommodity> IF_list = WCATSWPF.Helper.CommodityIndexer.GetInstance().Search("IF", null)
                         .Where(x => x.m_strCommodityType == "05" && x.m_strCommodityCode.Contains("IF"))
                         .Select(x => new ModelCATSEditCommodity(x))
                         .Take(2);
 
                     ////merge subSet IH & IC
-                    IEnumerable<ModelCATSEditCommodity> IH_list = WCATSWPF.Helper.CommodityMemoryDBIndexer.GetInstance().Search("IH", null)
+                    IEnumerable<ModelCATSEditCommodity> IH_list = WCATSWPF.Helper.CommodityIndexer.GetInstance().Search("IH", null)
                         .Where(x => x.m_strCommodityType == "05" && x.m_strCommodityCode.Contains("IH"))
                         .Select(x => new ModelCATSEditCommodity(x))
                         .Take(2);
 
-                    IEnumerable<ModelCATSEditCommodity> IC_list = WCATSWPF.Helper.CommodityMemoryDBIndexer.GetInstance().Search("IC", null)
+                    IEnumerable<ModelCATSEditCommodity> IC_list = WCATSWPF.Helper.CommodityIndexer.GetInstance().Search("IC", null)
                         .Where(x => x.m_strCommodityType == "05" && x.m_strCommodityCode.Contains("IC"))
                         .Select(x => new ModelCATSEditCommodity(x))
                         .Take(2);

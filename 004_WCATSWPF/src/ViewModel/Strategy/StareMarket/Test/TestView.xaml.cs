@@ -118,7 +118,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.Test
                         {
                             // Keeps only commodities with type "01" and subtype "10"; the query is
                             // deferred and runs inside AddRange, after Clear.
-                            var li = Helper.CommodityMemoryDBIndexer.GetInstance()
+                            var li = Helper.CommodityIndexer.GetInstance()
                                 .Search(Search)
                                 .Where(p => p.m_strCommodityType == "01" && p.m_strCommoditySubType == "10")
                                 .Select(p => new View.CommodityEntry(p));
