@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Windows.Input;
 using CATSBizManager_CSharp;
 using WCATSWPF.Const;
 
@@ -212,5 +213,37 @@ public static partial class WHelper
         {
         }
         return "NA";
+    }
+
+    /// <summary>The first character of a code (an account type's market letter), "" for an empty one.</summary>
+    public static string GetFirstChar(string str)
+    {
+        return string.IsNullOrEmpty(str) ? string.Empty : str.Substring(0, 1);
+    }
+
+    /// <summary>The text of a resource key in the current language.</summary>
+    public static string GetLocalStrings(string key)
+    {
+        return ResourcesHelper.GetResource(key);
+    }
+
+    /// <summary>0-9 on the main keys or the number pad.</summary>
+    public static bool IsDigitalKey(this Key key)
+    {
+        return (key >= Key.D0 && key <= Key.D9) || (key >= Key.NumPad0 && key <= Key.NumPad9);
+    }
+
+    public static bool IsLetterKey(this Key key)
+    {
+        return key >= Key.A && key <= Key.Z;
+    }
+
+    /// <summary>The digit or (upper case) letter a key types, '\0' for other keys.</summary>
+    public static char KeyToChar(this Key key)
+    {
+        if (key >= Key.D0 && key <= Key.D9) return (char)('0' + (key - Key.D0));
+        if (key >= Key.NumPad0 && key <= Key.NumPad9) return (char)('0' + (key - Key.NumPad0));
+        if (key >= Key.A && key <= Key.Z) return (char)('A' + (key - Key.A));
+        return '\0';
     }
 }

@@ -725,7 +725,7 @@ namespace WCATSWPF.Helper
             // "12.35".
             return String.Format("{0:F" + precision + "}", price);
         }
-        static public int GetPricePrecision(String symbol)
+        static public int GetPricePrecision(this String symbol)
         {
             return GetPricePrecision(CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol));
         }
@@ -959,7 +959,7 @@ namespace WCATSWPF.Helper
 
             return false;
         }
-        static public int GetPricePrecision( Commodity c)
+        static public int GetPricePrecision(this Commodity c)
         {
             if (c != null)
             {
