@@ -100,13 +100,13 @@ namespace WCATSWPF.Helper
             return OrderIsCompleted((WCATSWPF.Const.OrderStatus)nStatus);
         }
 
-        static public bool OrderIsVote(string tradeSide)
+        static public bool OrderIsVote(this string tradeSide)
         {
             if(tradeSide=="VTE")
                 return true;
             return false;
         }
-        static public String OrderTypeToUIKey(String strOrderType)
+        static public String OrderTypeToUIKey(this String strOrderType)
         {
             // Checks run in order and the first match wins. A later branch that repeats an earlier
             // code can never be reached, so change the earliest matching branch.
@@ -725,7 +725,7 @@ namespace WCATSWPF.Helper
             // "12.35".
             return String.Format("{0:F" + precision + "}", price);
         }
-        static public int GetPricePrecision(String symbol)
+        static public int GetPricePrecision(this String symbol)
         {
             return GetPricePrecision(CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol));
         }
@@ -959,7 +959,7 @@ namespace WCATSWPF.Helper
 
             return false;
         }
-        static public int GetPricePrecision( Commodity c)
+        static public int GetPricePrecision(this Commodity c)
         {
             if (c != null)
             {
