@@ -13,9 +13,7 @@ using WCATSWPF.Contracts;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.Utils;
-using WCATSWPF.ViewModel.Lot.SpecialFunds;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.Trade.QuickCancel;
 using static WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS.Session;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy

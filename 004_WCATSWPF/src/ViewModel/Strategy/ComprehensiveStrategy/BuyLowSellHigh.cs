@@ -5,6 +5,7 @@ using System.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
+using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS;
 using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.BuyNS;
 using WCATSWPF.ViewModel.Strategy.StareMarket;

@@ -17,22 +17,11 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Trade.Stock;
 using WCATSWPF.Contracts;
 using WCATSWPF.Helper;
-using WCATSWPF.Resources.Template;
 using WCATSWPF.View.SplashScreen;
-using WCATSWPF.View.Dlg;
-using WCATSWPF.View.Dlg.Comprehensive.Widget;
-using WCATSWPF.View.Window;
-using WCATSWPF.View.Window.WindowTrade;
-using WCATSWPF.View.Window.WindowTrade.WStock;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.Mine.Stock;
-using WCATSWPF.ViewModel.Trade.Stock.Comm;
-using WCATSWPF.ViewModel.Analysis.TechnicalIndicator;
-using WCATSWPF.Proto;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy;
 

@@ -3,13 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
-using WCATSWPF.BusinessLogic;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
+using WCATSWPF.Contracts;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.UIText;
 using WCATSWPF.ViewModel.Trade;
 using static WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.BuyNS.InstanceSession;
 

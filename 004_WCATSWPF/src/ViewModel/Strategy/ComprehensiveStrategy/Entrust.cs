@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using WCATSWPF.ApiModel.Account;
-using WCATSWPF.BusinessLogic;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
@@ -9,7 +7,6 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.EntrustNS;
 
-using static WCATSWPF.Helper.CsvLog;
 using WCATSWPF.Const;
 using System.Collections.Concurrent;
 

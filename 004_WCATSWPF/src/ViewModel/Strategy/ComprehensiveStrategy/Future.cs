@@ -3,7 +3,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Trade.Future;
-using WCATSWPF.ViewModel.Trade.Stock;
 using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
 using System.Linq;

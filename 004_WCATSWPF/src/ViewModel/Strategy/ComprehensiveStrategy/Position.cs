@@ -1,4 +1,4 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
@@ -8,7 +8,6 @@ using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.PositionNs;

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
-using WCATSWPF.BusinessLogic;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.UIText;
 using static WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.BuyNS.InstanceSession;
 using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.BuyNS;
 

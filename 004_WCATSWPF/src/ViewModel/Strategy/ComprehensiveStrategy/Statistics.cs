@@ -1,5 +1,4 @@
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Trade.Stock;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
 {

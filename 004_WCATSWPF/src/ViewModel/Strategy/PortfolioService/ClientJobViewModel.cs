@@ -1,4 +1,3 @@
-using WCATSWPF.ViewModel.Setting.SysConfigSetting;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

@@ -1,6 +1,4 @@
 using WCATSWPF.Common;
-using WCATSWPF.Config;
-using WCATSWPF.Model.Strategy.PortfolioService;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

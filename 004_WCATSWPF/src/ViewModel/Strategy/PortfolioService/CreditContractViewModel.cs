@@ -1,7 +1,6 @@
 using System;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Model.Strategy.PortfolioService;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

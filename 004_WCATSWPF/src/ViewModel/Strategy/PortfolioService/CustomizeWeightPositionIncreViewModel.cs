@@ -1,4 +1,4 @@
-using CATSBizManager_CSharp.Component;
+using CATSBizManager_CSharp;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -20,8 +20,6 @@ using static System.ResourcesHelper;
 using System.Windows.Threading;
 using WCATSWPF.Helper;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.ViewModel.Strategy.Order;
 using WCATSWPF.Const;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService

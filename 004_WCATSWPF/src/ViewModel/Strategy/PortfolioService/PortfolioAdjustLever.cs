@@ -15,7 +15,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Strategy.CommonView;
 
 using MessageBoxUtils;
 

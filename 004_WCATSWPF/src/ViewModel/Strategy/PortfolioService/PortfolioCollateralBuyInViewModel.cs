@@ -19,11 +19,9 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Component;
-using WCATSWPF.Component.Component.StrategyViewObject;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using static CATSBizManager_CSharp.WELLAVEX;
+using zentevia;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

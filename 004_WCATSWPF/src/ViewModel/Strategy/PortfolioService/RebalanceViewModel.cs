@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using DynamicData;
 using MessageBoxUtils;
-using MoreLinq;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -14,8 +13,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using ProtoBuf;
-using WCATSWPF.Win.Login;
 using WCATSWPF.DataModel;
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

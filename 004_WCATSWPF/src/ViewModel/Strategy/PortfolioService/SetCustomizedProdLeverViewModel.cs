@@ -2,7 +2,6 @@ using MessageBoxUtils;
 using System;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.Win.Login;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

@@ -1,6 +1,5 @@
 using System;
 using WCATSWPF.Common;
-using WCATSWPF.Utilities;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {

@@ -1,6 +1,6 @@
 namespace WCATSWPF.ViewModel.Strategy.StareMarket;
 
-using FlatBuffers;
+using Google.FlatBuffers;
 using MessageBoxUtils;
 using System;
 #region System
@@ -24,8 +24,6 @@ using WCATSWPF;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Threads;
-using WCATSWPF.Controls.AppDialogDlg;
-using WCATSWPF.Trade.LocalDb;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Trade;
@@ -255,7 +253,7 @@ public class StepProportionPercentageConverter : IMultiValueConverter
     }
 }
 
-[Config(nameof(AutoSellT1Param), ConfigIsolationLevel = ConfigIsolationLevel.None)]
+[Config(nameof(AutoSellT1Param), IsolationLevel = ConfigIsolationLevel.None)]
 [Serializable]
 public class AutoSellT1Param : ViewModelBase, IDisposable
 {

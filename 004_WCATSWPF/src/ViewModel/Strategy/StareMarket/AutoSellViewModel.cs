@@ -1,7 +1,6 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Helpers;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;

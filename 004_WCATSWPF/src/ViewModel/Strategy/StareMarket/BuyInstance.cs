@@ -9,8 +9,6 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.CArb;
-using WCATSWPF.ViewModel.DEDC;
 using static WCATSWPF.ViewModel.Strategy.StareMarket.BuyInstance;
 using static WCATSWPF.ViewModel.Strategy.StareMarket.StareMarketBuyParam;
 namespace WCATSWPF.ViewModel.Strategy.StareMarket

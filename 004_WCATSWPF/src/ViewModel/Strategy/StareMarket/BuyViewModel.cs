@@ -20,10 +20,8 @@ using WCATSWPF.Common;
 using WCATSWPF.Common.Threads;
 using WCATSWPF.Const;
 using WCATSWPF.Contracts;
-using WCATSWPF.Entity.Sqlite;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.Helper;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.Service.DataService.MongoDB;
 using WCATSWPF.ViewModel.Strategy;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket

@@ -1,7 +1,7 @@
 namespace WCATSWPF.ViewModel.Strategy.StareMarket;
 
 #region System
-using FlatBuffers;
+using Google.FlatBuffers;
 using MessageBoxUtils;
 using System;
 using System.Collections.Concurrent;
@@ -19,13 +19,9 @@ using System.Windows.Controls;
 using WCATSWPF;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Controls.AppDialogDlg;
-using WCATSWPF.Trade.LocalDb;
 using WCATSWPF.Utils;
-using WCATSWPF.ViewModel.Global;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.Wind;
 #endregion
 
 /// <summary>

@@ -11,8 +11,6 @@ using System.Windows;
 #endregion
 #region PaaSLib
 using WCATSWPF.Common;
-using WCATSWPF.Controls.AppDialogDlg;
-using WCATSWPF.ViewModel.Global;
 #endregion
 
 public class OneClickSellingSessionData : ViewModelBase

@@ -1,15 +1,13 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
-using WCATSWPF.Common.Helpers;
 using WCATSWPF.Common.Threads;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.Windows.Strategy.StareMarket;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket;
 

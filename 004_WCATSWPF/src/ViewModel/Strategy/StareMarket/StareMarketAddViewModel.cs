@@ -6,14 +6,10 @@ using Newtonsoft.Json;
 using MessageBoxUtils;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSThemes.Dialog.MessageBoxIcons;
 using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Markup;
-using WCATSWPF.Common.Serialization;
 using Microsoft.Win32;
-using WCATSWPF.ViewModel.CATS;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.Service;
 using System.Windows.Threading;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket

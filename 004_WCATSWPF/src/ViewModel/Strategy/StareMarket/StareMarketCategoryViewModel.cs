@@ -3,14 +3,8 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Serialization;
 using WCATSWPF.Contracts;
-using WCATSWPF.Service;
-using WCATSWPF.Service.Call;
-using WCATSWPF.Service.Gateway;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.CATS;
-using WCATSWPF.ViewModel.Root;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.PythonBackTest;
 

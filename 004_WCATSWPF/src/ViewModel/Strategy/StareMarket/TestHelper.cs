@@ -24,9 +24,11 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy;
-using WCATSWPF.ViewModel.Strategy.ParentOrder.SmartDMA;
 using WCATSWPF.ViewModel.Strategy.StareMarket.ScreenWordPickingNS;
 using WCATSWPF.ViewModel.Strategy.StareMarket.Test;
+using AttackBuyingNS = WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS;
+using AttackSellingNS = WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackSellingNS;
+using BasketBuyingNS = WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BasketBuyingNS;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket
 {

@@ -1,4 +1,3 @@
-using CATSBizManager.Bizer;
 using CATSBizManager_CSharp;
 using Newtonsoft.Json;
 using System.Windows;
@@ -7,7 +6,6 @@ using DynamicData;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Logon;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using System.Linq;
 

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel.Strategy;
-using WCATSWPF.DataModel.Strategy.Algo;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Trade.ScanOrder;
-using static WCATSWPF.Exceptions.WCATSWPFExceptions;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

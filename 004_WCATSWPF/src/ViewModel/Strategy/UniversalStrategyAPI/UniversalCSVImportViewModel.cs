@@ -16,8 +16,6 @@ using System.Windows.Media.Animation;
 using DordeRo;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Strategy;
-using WCATSWPF.View.Strategy.UniversalStrategy;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using Application = System.Windows.Application;

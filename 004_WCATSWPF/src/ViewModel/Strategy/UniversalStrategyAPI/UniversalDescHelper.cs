@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Strategy;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.Algo;
 

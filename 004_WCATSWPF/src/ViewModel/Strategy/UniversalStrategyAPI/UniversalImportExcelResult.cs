@@ -7,7 +7,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
     /// </summary>
     public interface IUniversalInstance
     {
-        Common.ArcProgressViewModel MergeArcProgressViewModel { get; }
+        ArcProgressViewModel MergeArcProgressViewModel { get; }
 
         long TargetQty { set; get; }
         long MergeFilledQty { set; get; }

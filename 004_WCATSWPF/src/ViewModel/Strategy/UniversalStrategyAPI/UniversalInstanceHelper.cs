@@ -4,9 +4,7 @@ using System.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Service;
 using System.Windows;
-using WCATSWPF.CommonControls.WindowExts;
 using WCATSWPF.Const;
 using System.ComponentModel;
 

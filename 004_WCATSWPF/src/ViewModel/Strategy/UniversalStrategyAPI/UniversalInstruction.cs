@@ -1,7 +1,6 @@
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Service;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

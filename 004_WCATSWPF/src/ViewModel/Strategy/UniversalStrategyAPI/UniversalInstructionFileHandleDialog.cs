@@ -5,7 +5,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.Collections;
-using WCATSWPF.CommonControls;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

@@ -11,7 +11,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Order;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

@@ -6,10 +6,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.DataModel.Strategy.Algo;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using static WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI.StrategyUtils;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade.ScanOrder;
-using static WCATSWPF.Exceptions.WCATSWPFExceptions;
 
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {

@@ -17,11 +17,8 @@ using DordeRo;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Converter;
-using WCATSWPF.Common.Services;
-using WCATSWPF.Common.Windows;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Stock.DataImportWindow;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Strategy.Algo;
 

@@ -6,7 +6,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.Strategy.Instance;
 
 namespace WCATSWPF.ViewModel.Strategy.ZTBGM
 {

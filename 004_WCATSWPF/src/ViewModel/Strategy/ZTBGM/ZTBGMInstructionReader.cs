@@ -8,9 +8,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.Strategy.Instance;
 using WCATSWPF.ViewModel.Trade;
-using static WCATSCS.Utils.StrUtilExs;
 
 namespace WCATSWPF.ViewModel.Strategy.ZTBGM
 {

@@ -5,7 +5,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
-using static WCATSCS.Utils.StrUtilExs;
 
 namespace WCATSWPF.ViewModel.Strategy.ZTBGM
 {

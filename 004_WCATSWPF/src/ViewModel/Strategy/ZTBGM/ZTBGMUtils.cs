@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static WCATSCS.Utils.StrUtilExs;
 using WCATSWPF.CATSAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.ZTBGM

@@ -13,7 +13,6 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.Utils;
-using WCATSWPF.ViewModel.Strategy.MarketMaking;
 using WCATSWPF.ViewModel.Strategy.StareMarket;
 using WCATSWPF.ViewModel.Trade;
 

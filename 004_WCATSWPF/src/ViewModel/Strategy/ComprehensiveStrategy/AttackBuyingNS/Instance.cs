@@ -3,8 +3,6 @@ using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel.Analysis;
-using WCATSWPF.ViewModel.Execution;
-using WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.Core;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS

@@ -15,7 +15,6 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Model.SubscribersManager;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel.Trade;
 

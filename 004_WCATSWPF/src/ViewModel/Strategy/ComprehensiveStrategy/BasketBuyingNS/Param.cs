@@ -2,8 +2,6 @@ using System;
 using System.Resources;
 using System.Text;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Chart.SameMaturityPeriodYield;
-using WCATSWPF.ViewModel.Chart.Treemap;
 using WCATSWPF.ViewModel.Strategy.StareMarket;
 using WHelper = WCATSWPF.Helper.WHelper;
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BasketBuyingNS;

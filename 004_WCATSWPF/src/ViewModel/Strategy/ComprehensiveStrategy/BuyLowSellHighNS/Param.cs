@@ -1,4 +1,4 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Model;

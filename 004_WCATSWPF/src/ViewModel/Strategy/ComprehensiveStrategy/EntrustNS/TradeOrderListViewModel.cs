@@ -1,7 +1,6 @@
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.Model;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 

@@ -1,4 +1,4 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
@@ -7,7 +7,6 @@ using WCATSWPF.Common.Commands;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Trade;
 

@@ -1,5 +1,5 @@
 using System;
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using CATSUpdateDll;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -13,13 +13,11 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WCATSThemes.View.Controls;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Utils;
-using WCATSWPF.ViewModel.CATS.Changeble;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.BuyNS;

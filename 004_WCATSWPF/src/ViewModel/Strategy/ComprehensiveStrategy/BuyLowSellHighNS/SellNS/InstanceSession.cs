@@ -4,8 +4,6 @@ using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.View;
-using WCATSWPF.View.Strategy.ComprehensiveStrategy.BuyLowSellHigh;
-using WCATSWPF.ViewModel.CATSAccount;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.SellNS

@@ -10,14 +10,10 @@ using System.Windows;
 using System.Windows.Controls;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.ConvertorNS;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.Utils;
 using WCATSWPF.View;
-using WCATSWPF.View.Strategy.ComprehensiveStrategy.BuyLowSellHigh;
-using WCATSWPF.ViewModel.CATSAccount;
-using WCATSWPF.ViewModel.Commodity;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.SellNS
