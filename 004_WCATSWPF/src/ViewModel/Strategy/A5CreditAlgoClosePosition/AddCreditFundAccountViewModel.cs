@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.View.Alert;
 
 namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
 {

@@ -12,7 +12,6 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
-using WCATSWPF.Resources;
 using CATSBizManager_CSharp;
 using WCATSWPF.Const;
 

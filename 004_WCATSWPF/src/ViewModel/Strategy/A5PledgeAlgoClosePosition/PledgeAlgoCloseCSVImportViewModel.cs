@@ -18,7 +18,6 @@ using WCATSWPF.ViewModel.Base;
 using MessageBoxUtils;
 
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.CommonUtils.Function;
 
 namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 {

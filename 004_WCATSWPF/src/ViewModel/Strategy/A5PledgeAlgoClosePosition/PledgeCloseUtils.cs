@@ -8,9 +8,6 @@ using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.Algo.A1;
-using WCATSWPF.ViewModel.Strategy.Algo.A4;
-using WCATSWPF.ViewModel.Strategy.Algo.A5;
 using WCATSWPF.ViewModel.Base;
 
 namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using WCATSCS.CSharpData.Quote.PledgeCloseBaseData;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;

@@ -7,11 +7,8 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using CATSBizManager_CSharp;
-using WCATSThemes.CATSCore;
-using WCATSThemes.CATSCore.ViewModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Strategy.A1Trade;
 using WCATSWPF.ViewModel.Trade;
 using static CATSBizManager_CSharp.CATSBizBase;
 

@@ -3,15 +3,8 @@ using System;
 using System.Net.Sockets;
 using System.Windows;
 using CATSBizManager_CSharp;
-using WCATSThemes.CATSCore;
-using WCATSThemes.CATSCore.ViewModel;
-using WCATSThemes.CATSCore.ViewModel.SMSReceiveViewModel;
-using WCATSWPF.Business;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Options;
-using WCATSWPF.ViewModel.Strategy.A1Trade;
-using WCATSWPF.ViewModel.Trader;
 using System.Linq;
 using WCATSWPF.ViewModel.Trade;
 using CATSUpdateDll;
@@ -20,7 +13,6 @@ using System.Text;
 using MessageBoxUtils;
 using static CATSBizManager_CSharp.CATSBizBase;
 using Application = System.Windows.Application;
-using WCATSThemes.CATSCore.Common;
 
 namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 {

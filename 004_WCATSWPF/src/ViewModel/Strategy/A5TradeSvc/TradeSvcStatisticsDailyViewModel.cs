@@ -14,7 +14,6 @@ using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
 using System.Data;
 using CATSBizManager_CSharp;
-using static WCATSWPF.ViewModel.Mine.TransactionSummaryViewModelBase;
 
 namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 {

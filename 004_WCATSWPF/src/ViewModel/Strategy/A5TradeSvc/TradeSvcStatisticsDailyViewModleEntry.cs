@@ -1,7 +1,6 @@
 using System;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using static WCATSWPF.ViewModel.Mine.TransactionSummaryViewModelBase;
 
 namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Data;
-using WCATSWPF.Controls.Extensions;
 
 namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 {

@@ -12,10 +12,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using WCATSWPF.Controls.Authority;
 using System.Threading;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.CATSAdapter.Model.QueryData;
 using System.Data;
 using System.Windows.Threading;
 

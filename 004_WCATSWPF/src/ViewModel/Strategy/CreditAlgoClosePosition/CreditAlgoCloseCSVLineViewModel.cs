@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using WCATSWPF.CATSAccountService;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Data;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Directive;
 
 namespace WCATSWPF.ViewModel.Strategy.GPDX
 {

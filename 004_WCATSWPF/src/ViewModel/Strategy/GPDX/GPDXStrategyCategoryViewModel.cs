@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.SystemConfig;
 using WCATSWPF.ViewModel.MarketData;
 
 namespace WCATSWPF.ViewModel.Strategy.GPDX

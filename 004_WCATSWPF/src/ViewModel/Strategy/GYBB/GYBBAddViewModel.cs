@@ -10,7 +10,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.ViewModel.Trade.HeaderTrade;
 namespace WCATSWPF.ViewModel.Strategy.GYBB;
 /// <summary>
 /// Add screen for the buyback strategy; inputs are checked both by GetInputCode and by

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Trade.HeaderTrade;
 
 namespace WCATSWPF.ViewModel.Strategy.GYBB;
 /// <summary>

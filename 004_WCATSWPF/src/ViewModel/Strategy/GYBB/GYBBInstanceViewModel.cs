@@ -1,4 +1,4 @@
-using CATSBizManager_CSharp.Common;
+using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;

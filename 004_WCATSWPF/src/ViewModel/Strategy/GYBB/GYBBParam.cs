@@ -1,4 +1,4 @@
-using CATSBizManager_CSharp.Common;
+using CATSBizManager_CSharp;
 using System;
 using System.Text.Json.Serialization;
 using WCATSWPF.Common;

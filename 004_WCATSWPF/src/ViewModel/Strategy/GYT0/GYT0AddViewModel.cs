@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
 using WCATSWPF.Common;
-using WCATSCS.Basic;
 using WCATSCS.Utils;
 using System.Windows.Input;
 using WCATSWPF.DataModel;
@@ -15,6 +14,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 using CATSBizManager_CSharp;
 using System.Data.SqlTypes;
+using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF.ViewModel.Strategy.GYT0
 {

@@ -14,9 +14,8 @@ using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.Utils;
 using WCATSWPF.View;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Other;
-using WCATSWPF.ViewModel.Strategy.ATT0;
+using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF.ViewModel.Strategy.GYT0
 {

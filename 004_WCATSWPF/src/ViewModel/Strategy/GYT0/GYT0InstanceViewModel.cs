@@ -12,11 +12,11 @@ using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Controls.DragListBox.Controls;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Trade.T0TS;
+using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF.ViewModel.Strategy.GYT0
 {

@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using com.zalveto.cats.GYT0MockBackTest;
 using MessageBoxUtils;
 using System;
@@ -18,7 +18,6 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.IO;
 using Xceed.Wpf.AvalonDock;
-using WCATSWPF.ViewModel.Base.MySqlLiteData;
 using System.Threading.Tasks;
 namespace WCATSWPF.ViewModel.Strategy.GYT0
 {

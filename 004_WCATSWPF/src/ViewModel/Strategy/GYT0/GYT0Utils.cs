@@ -1,4 +1,4 @@
-using CATSBizManager_CSharp.Bizmanager;
+using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

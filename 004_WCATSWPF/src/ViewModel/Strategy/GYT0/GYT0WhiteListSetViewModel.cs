@@ -14,7 +14,6 @@ using WCATSWPF.ViewModel.Base;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Utils;
 using static CATSBizManager_CSharp.CATSBizManager;
-using CATSBizManager_CSharp.Interface;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.GYT0

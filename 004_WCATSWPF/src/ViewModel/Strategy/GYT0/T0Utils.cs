@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using WCATSWPF.ViewModel.Base;
-using static WCATSWPF.Const;
+using WCATSWPF.Const;
 using static WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.ViewModel.Strategy.GYT0

@@ -3,8 +3,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.View;
-using WCATSWPF.ViewModel.Algo;
-using WCATSWPF.ViewModel.SmartOrder;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Threading;
 using WCATSWPF.Common;
+using WCATSWPF.ViewModel.Strategy.GYT0;
 
 namespace WCATSWPF.ViewModel.Strategy.QUADAVIK;
 

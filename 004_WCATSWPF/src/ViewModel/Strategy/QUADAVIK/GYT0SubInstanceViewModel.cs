@@ -7,6 +7,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
+using WCATSWPF.ViewModel.Strategy.GYT0;
 
 namespace WCATSWPF.ViewModel.Strategy.QUADAVIK;
 

@@ -1,4 +1,4 @@
-using WCATSWPF.ViewModel.Strategy.GYT0;
+using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF.ViewModel.Strategy.TTrade
 {

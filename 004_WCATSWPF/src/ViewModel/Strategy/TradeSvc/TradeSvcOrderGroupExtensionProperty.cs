@@ -8,7 +8,6 @@ using System;
 using WCATSWPF.ViewModel.Trade;
 using CATSBizManager_CSharp;
 
-using static DordeRo.Models.Tags.CATSTags;
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc;
 

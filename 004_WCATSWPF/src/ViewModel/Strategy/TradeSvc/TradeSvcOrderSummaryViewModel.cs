@@ -12,8 +12,6 @@ using WCATSWPF.ViewModel.Trade;
 
 using CATSBizManager_CSharp;
 
-using static DordeRo.Models.Tags.CATSTags;
-using WCATSThemes.Models;
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc;
 

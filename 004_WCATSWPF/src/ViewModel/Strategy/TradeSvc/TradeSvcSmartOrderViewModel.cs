@@ -8,10 +8,8 @@ using MessageBoxUtils;
 
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
 using WCATSWPF.View;
 using WCATSWPF.ViewModel.Trade;
-using WCATSThemes.Models;
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc;
 

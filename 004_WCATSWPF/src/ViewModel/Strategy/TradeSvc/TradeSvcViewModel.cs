@@ -22,20 +22,11 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Chart;
-using WCATSWPF.ViewModel.FloatingMessage;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.MM.NodeHelper;
-using WCATSWPF.ViewModel.Notification;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.ChenJia;
 using WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition;
-using WCATSWPF.ViewModel.Strategy.MerAuth;
-using WCATSWPF.ViewModel.Strategy.Wealth;
 using WCATSWPF.ViewModel.Trade;
 using System.Windows.Controls;
-using WCATSWPF.ViewModel.Prompt;
-using WCATSWPF.View.AddController.NormalParamView;
 using WCATSWPF.Common.Behaviors;
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc

@@ -3,7 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
-using DordeRo.Controls.MessageBox.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
@@ -11,7 +10,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using WCATSWPF.Helper;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.RightSystem;
 namespace WCATSWPF.ViewModel.Strategy.VolT0
 {
     /// <summary>

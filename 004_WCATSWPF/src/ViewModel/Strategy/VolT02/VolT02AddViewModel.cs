@@ -8,12 +8,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.Base;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Common;
 using WCATSWPF.ViewModel.Strategy.VolT0;
-using DefaultWindow = WCATSWPF.View.Common.DefaultWindow;
+using DefaultWindow = WCATSWPF.DefaultWindow;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT02;
 

@@ -4,12 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
 using WCATSWPF.Common;
-using WCATSWPF.CATSProxy;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using static WCATSWPF.ViewModel.MarketDataCategoryViewModel;
 using System.Windows;
-using WCATSWPF.ViewModel.Setting.FTOperation;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT02
 {

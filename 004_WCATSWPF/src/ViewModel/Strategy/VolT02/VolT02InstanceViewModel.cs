@@ -3,7 +3,6 @@ using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Configuration;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT02
 {

@@ -1,4 +1,3 @@
-using CATSBizManager.Bizer;
 using CATSBizManager_CSharp;
 using Newtonsoft.Json;
 using DynamicData;
@@ -8,9 +7,7 @@ using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Logon;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using WCATSWPF.ViewModel.Strategy.TriggerOrder;
 using WCATSWPF.ViewModel.Trade;
 using System.Linq;
 

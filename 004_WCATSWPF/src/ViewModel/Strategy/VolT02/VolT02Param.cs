@@ -1,6 +1,5 @@
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.CATSBizService;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT02
 {

@@ -1,10 +1,6 @@
-using WCATSWPF.View.Window.Trade.Algo;
 using WCATSWPF.Model;
 using System.Windows;
-using WCATSWPF.View.Control;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.View.Window.Result;
-using WCATSWPF.TradeUIService;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT02
 {
