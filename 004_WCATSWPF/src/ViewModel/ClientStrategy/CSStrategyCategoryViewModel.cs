@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using DordeRo;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Market;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 
 namespace WCATSWPF.ViewModel.ClientStrategy

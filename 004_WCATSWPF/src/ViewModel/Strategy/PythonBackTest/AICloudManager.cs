@@ -10,7 +10,6 @@ using System.Net;
 using System.Windows;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Util;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -14,7 +14,6 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
     using Microsoft.Win32;
 
-    using WCATSWPF.MessageBoxUtils;
 
     /// <summary>
     /// Lists runs still marked as running and lets the user resume or delete the selected ones.

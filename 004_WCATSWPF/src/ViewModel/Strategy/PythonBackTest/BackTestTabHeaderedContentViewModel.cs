@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using WCATSWPF.Const;
-using WCATSWPF.SDK;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using WCATSCS.Utils.CSVFile;
-using WCATSCS.DataStructure.Query;
 using MessageBoxUtils;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Helper;
-using static WCATSWPF.Const;
+using WCATSWPF.Const;
 using static WCATSWPF.Helper.ClientUsageLogKey;
 using static WCATSWPF.Helper.WHelper;
 

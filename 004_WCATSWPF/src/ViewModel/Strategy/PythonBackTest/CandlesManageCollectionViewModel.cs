@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using WCATSWPF.Common;
-using static WCATSWPF.Const;
+using WCATSWPF.Const;
 using static WCATSWPF.Helper.WHelper;
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -13,12 +13,9 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
-using WCATSCS.WSocketConn;
-using WCATSThemes.ViewModel;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Widget.WindowProfileMgr;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

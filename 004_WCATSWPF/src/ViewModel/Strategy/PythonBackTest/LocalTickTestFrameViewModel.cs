@@ -8,21 +8,14 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.DataService;
-using WCATSWPF.DataService.Db;
-using WCATSWPF.Framework;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
 using MessageBoxUtils;
 using DordeRo;
 using System.Windows.Threading;
-using WCATSWPF.Framework.IoC;
 using CATSBizManager_CSharp;
-using WCATSWPF.PyDataDump;
-using WCATSWPF.FrameViewModels;
 using System.Net.Sockets;
 using CATSUpdateDll;
-using WCATSWPF.Common.TimeMachine;
-using WCATSWPF.Common.TimeMachine.Enum;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -1,4 +1,4 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WebSocketSharp;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Helper;
 using MessageBoxUtils;
 using System;
 using System.Windows;

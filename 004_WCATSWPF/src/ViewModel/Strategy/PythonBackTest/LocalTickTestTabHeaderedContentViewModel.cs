@@ -1,7 +1,6 @@
-using CATSBizManager;
+using CATSBizManager_CSharp;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -28,7 +28,6 @@ using WCATSWPF.DataService;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Strategy.CandlesController;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest

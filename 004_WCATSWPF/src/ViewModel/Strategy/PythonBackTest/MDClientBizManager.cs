@@ -9,8 +9,6 @@ using System.Windows;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using static WCATSWPF.Helper.WHelper;
-using static WCATSWPF.Helper.WPrintHelper;
-using static WCATSWPF.UcAcctMain.UC_ViewModel_login;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -15,9 +15,7 @@ using DordeRo;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataService;
-using WCATSWPF.Extensions;
 using WCATSWPF.Helper;
-using ExtensionMethods = CATSBizManager_CSharp.ExtensionMethods;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

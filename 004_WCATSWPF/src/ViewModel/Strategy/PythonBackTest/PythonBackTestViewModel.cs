@@ -18,14 +18,9 @@ using System.Threading.Tasks;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.DataService;
-using WCATSWPF.DataService.MarketData;
-using WCATSWPF.DataService.MarketData.Core;
-using WCATSWPF.DataService.MarketData.Data;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Strategy.PythonBackTest;
 using WCATSWPF.ViewModel.ClientStrategy;
 using WCATSWPF.ViewModel.MarketData;
-using WCATSWPF.ViewModel.MarketData.Data;
 using System.Windows.Controls;
 using System.Text;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
-using WCATSWPF.ViewModel.StockZhiShuQuan;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {
