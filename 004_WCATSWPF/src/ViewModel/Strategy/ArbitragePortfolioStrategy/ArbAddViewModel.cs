@@ -12,9 +12,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.Strategy.DefaultStrategy.CommonModel;
-using WCATSWPF.ViewModel.Strategy.ImpliedAlgoStrategy;
-using WCATSWPF.WDatagrid;
 
 namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
 {

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using CATSUpdateDll.Update;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -18,14 +17,11 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSWPF.Backtesting;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Chart;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Utils;
-using WCATSWPF.ViewModel.Setting;
 
 namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
 {

@@ -1,6 +1,4 @@
-using CATSBizManager_CSharp.DomainModel;
-using CATSBizManager_CSharp.DomainModel.Option;
-using CATSBizManager_CSharp.ViewModel;
+using CATSBizManager_CSharp;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,14 +10,7 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using static WCATSWPF.Common.ReconnectHelper;
 using WCATSWPF.Properties;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.ViewModel.Strategy.TWAPStrategy;
-using WCATSWPF.Views.Common;
-using WCATSWPF.Views.Strategy.ArbitragePortfolioStrategy;
-using WCATSWPF.Views.Strategy.TWAPStrategy;
-using static WCATSWPF.CATSAdapter.CATSTWAPStrategyAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
 {

@@ -1,4 +1,4 @@
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

@@ -15,7 +15,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.Order;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy

@@ -4,12 +4,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.Base.BaseBSViewModel;
-using WCATSWPF.ViewModel.Base.BaseSpreadDataModel;
-using WCATSWPF.ViewModel.Base.BaseSpreadViewModel;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.ViewModel.Strategy.SpreadStrategy;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy

@@ -5,17 +5,10 @@ using WCATSWPF.Helper;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.View;
-using WCATSWPF.ViewModel.Base.BaseBSViewModel;
-using WCATSWPF.ViewModel.Base.BaseSpreadDataModel;
-using WCATSWPF.ViewModel.Common;
-using WCATSWPF.ViewModel.Base.BaseSpreadViewModel;
-using WCATSWPF.ViewModel.Strategy.SpreadStrategy;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy;
-using WCATSWPF.View.MarketData;
 using WCATSWPF.View.Trade;
 using System.Speech;
-using WCATSWPF.Service;
 using System.Windows;
 using WCATSWPF.View.Strategy;
 

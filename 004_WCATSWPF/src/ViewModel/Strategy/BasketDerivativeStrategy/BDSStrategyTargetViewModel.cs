@@ -6,10 +6,6 @@ using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.Base.BaseBSViewModel;
-using WCATSWPF.ViewModel.Base.BaseSpreadDataModel;
-using WCATSWPF.ViewModel.Base.BaseSpreadViewModel;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Trade;
 

@@ -4,12 +4,8 @@ using WCATSWPF.Common;
 using WCATSWPF.Common.Mvvm;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
-using WCATSWPF.Service;
 using WCATSWPF.View.Trade;
 using WCATSWPF.ViewModel.Base;
-using WCATSWPF.ViewModel.Base.BaseBSViewModel;
-using WCATSWPF.ViewModel.Base.BaseSpreadDataModel;
-using WCATSWPF.ViewModel.Common;
 
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
 {

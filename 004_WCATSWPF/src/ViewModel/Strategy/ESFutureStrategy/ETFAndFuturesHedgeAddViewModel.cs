@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.Order;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Trade.Future;
 

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.CATSUI;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy

@@ -1,13 +1,8 @@
 using WCATSWPF.Common;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Service.Manager;
 using WCATSWPF;
-using static WCATSWPF.ViewModel.Trade.FutureOrderPanelViewModel;
-using WCATSWPF.ViewModel.Account;
 using WCATSWPF.ViewModel.Trade;
-using WCATSWPF.Service.Model;
-using WCATSWPF.Service.ReqRes.Account;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

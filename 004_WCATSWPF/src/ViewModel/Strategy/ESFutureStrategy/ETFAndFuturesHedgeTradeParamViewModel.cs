@@ -5,18 +5,6 @@ using System.Linq;
 using System.Windows.Data;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Common;
-using WCATSWPF.Service.Manager.GlobalApplications.ConfigManager;
-using WCATSWPF.Service.Manager.Market;
-using WCATSWPF.Service.Manager.Account;
-using static WCATSWPF.ViewModel.Trade.FutureOrderPanelViewModel;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.Service.ReqRes.Account;
-using WCATSWPF.Service.Model;
-using WCATSWPF.ViewModel.Constant;
-using WCATSWPF.Service.ReqRes.Trade;
-using WCATSWPF.Service.Manager.Trade;
-using WCATSWPF.Service.Manager.Message;
-using WCATSWPF.Service.Message.Notification;
 using System.Data.SqlTypes;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy

@@ -3,12 +3,6 @@ using WCATSWPF.Common;
 using System.Windows.Input;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Service.Manager.GlobalApplications.ConfigManager;
-using WCATSWPF.Service.Manager.Market;
-using WCATSWPF.Service.Model;
-using WCATSWPF.Service.ReqRes.Trade;
-using WCATSWPF.Service.Manager.Trade;
-using static WCATSWPF.Service.Message.Notification.EventUpdateStrategyLimitNotification;
 using System.Windows.Xps;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy

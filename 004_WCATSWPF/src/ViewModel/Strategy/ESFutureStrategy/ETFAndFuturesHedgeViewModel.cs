@@ -1,8 +1,4 @@
 using WCATSWPF.Common;
-using WCATSWPF.Model.Strategy;
-using WCATSWPF.Service.Manager;
-using WCATSWPF.Service.Message.Strategy;
-using WCATSWPF.Service.Model;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

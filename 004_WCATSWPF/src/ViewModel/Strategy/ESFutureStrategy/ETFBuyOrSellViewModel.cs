@@ -7,7 +7,6 @@ using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using System.Windows;
 using System.Windows.Data;
-using WCATSWPF.Service.Manager.Market;
 using WCATSWPF.ViewModel.Trade;
 using System.Windows.Input;
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.UserControls;
 using WCATSWPF.DataModel;
 using MessageBoxUtils;
-using WCATSWPF.ViewModelAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

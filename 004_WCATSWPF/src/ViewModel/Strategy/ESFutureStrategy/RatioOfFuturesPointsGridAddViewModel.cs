@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.UserControls;
 using WCATSWPF.DataModel;
-using WCATSWPF.ViewModelAdapter;
 using System.Windows;
-using static WCATSWPF.ViewModel.Overview.ConfigOverview;
 using System.Transactions;
-using static WCATSWPF.ViewModel.BindableBase;
+using static WCATSWPF.Common.BindableBase;
 using System.Windows.Controls;
 using MessageBoxUtils;
 

@@ -1,6 +1,5 @@
 using System;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.UserControls;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

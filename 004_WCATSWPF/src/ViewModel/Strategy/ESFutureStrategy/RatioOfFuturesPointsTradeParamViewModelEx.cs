@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Account;
 using System.Windows.Data;
 using WCATSWPF.ViewModel.Trade.Future;
 

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Converter;
 using WCATSWPF.Const;
-using WCATSWPF.Events;
 using WCATSWPF.Helper;
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

@@ -12,10 +12,7 @@ using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.NotifyService;
 using WCATSWPF.View.Strategy;
-using WCATSWPF.View.Strategy.TimeShared;
-using WCATSWPF.ViewModel.Market;
 using WCATSWPF.ViewModel.Trade;
 using System.IO;
 

@@ -1,5 +1,5 @@
 using CATSBizManager_CSharp;
-using FlatBuffers;
+using Google.FlatBuffers;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Text.Json;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Strategy.ETF.ETFArb;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

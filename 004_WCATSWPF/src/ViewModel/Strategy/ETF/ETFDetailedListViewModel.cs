@@ -12,7 +12,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSCS.Utils.CSVFile;
-using ExtensionMethods = WCATSWPF.Common.ExtensionMethods;
+using ExtensionMethods = WCATSWPF.ExtensionMethods;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

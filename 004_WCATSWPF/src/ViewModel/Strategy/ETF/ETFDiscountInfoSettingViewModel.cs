@@ -10,8 +10,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.View.Controls;
-using WCATSWPF.View.Strategy.ETF.ETFArb;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

@@ -1,5 +1,5 @@
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;

@@ -8,9 +8,7 @@ using WCATSWPF.Common;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 using System.Linq;
-using WCATSWPF.CATSDecorator;
 using System.Windows.Controls;
-using WCATSWPF.AppConfig;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

@@ -20,10 +20,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Import;
-using static WCATSWPF.CATSAdapter.CATSStatServerAdapter;
-using WCATSWPF.Views.Strategy;
-using WCATSWPF.ViewModel.Extend;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

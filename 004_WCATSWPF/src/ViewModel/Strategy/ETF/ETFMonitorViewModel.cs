@@ -18,7 +18,6 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
     using WCATSWPF;
     using WCATSWPF.CATSAdapter;
     using WCATSWPF.Common;
-    using WCATSWPF.Entertainment;
     using WCATSWPF.Helper;
     using WCATSWPF.Utils;
     using WCATSWPF.ViewModel.Trade;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Util;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

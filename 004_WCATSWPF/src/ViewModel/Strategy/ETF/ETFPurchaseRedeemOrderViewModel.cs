@@ -1,13 +1,11 @@
-using CATSBizManager_CSharp.DataModelFB;
+using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using WCATSWPF.Const;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Exchange.StockInfoService;
 using WCATSWPF.Helper;
-using WCATSWPF.Lang;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using WCATSWPF.Commands;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Util;
 using WCATSWPF.ViewModel.Trade;
-using static WCATSWPF.Const.ImplicitConditionConst;
-using static WCATSWPF.Const.MarketDataConst;
+using static WCATSWPF.ViewModel.MarketData.MarketDataConst;
 using static WCATSWPF.Const.SettingConst;
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.DataModelFB;
 using System.Collections.ObjectModel;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF

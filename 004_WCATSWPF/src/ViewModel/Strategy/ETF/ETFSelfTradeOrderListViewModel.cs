@@ -9,10 +9,7 @@ using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Files;
 using WCATSWPF.Helper;
-using WCATSWPF.MsgSender;
-using WCATSWPF.Templates;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF

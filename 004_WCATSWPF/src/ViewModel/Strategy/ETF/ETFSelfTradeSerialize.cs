@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Templates;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

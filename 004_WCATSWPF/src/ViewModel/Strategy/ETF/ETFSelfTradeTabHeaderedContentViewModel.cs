@@ -3,10 +3,7 @@ using MessageBoxUtils;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Files;
 using WCATSWPF.Helper;
-using WCATSWPF.PaaSDataInterface;
-using WCATSWPF.Templates;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

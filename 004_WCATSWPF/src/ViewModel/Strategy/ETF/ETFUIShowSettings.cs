@@ -6,11 +6,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Helpers;
 using WCATSWPF.Const;
-using WCATSWPF.DAL.Entity;
 using WCATSWPF.Helper;
-using WCATSWPF.Src;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

@@ -19,7 +19,6 @@ using System.Linq;
 
 using System.Collections.Specialized;
 using WCATSWPF.Const;
-using WCATSWPF.ViewModel.Windows.Config;
 using System.Collections.Immutable;
 using System.Windows.Automation;
 using System.Windows.Controls;

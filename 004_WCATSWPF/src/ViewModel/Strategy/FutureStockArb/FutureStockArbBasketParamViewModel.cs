@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Data;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.Components;
 using WCATSWPF.Helper;
 using WCATSWPF.Properties;
 using WCATSWPF.ViewModel.Trade;

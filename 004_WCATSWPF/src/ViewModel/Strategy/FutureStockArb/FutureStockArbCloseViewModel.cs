@@ -3,11 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using WCATSWPF.CATSExceptions;
 using WCATSWPF.Common;
-using WCATSWPF.Components;
 using WCATSWPF.Helper;
-using static WCATSWPF.ViewModel.Strategy.FutureStockArb.FutureStockArbInstanceCreator;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

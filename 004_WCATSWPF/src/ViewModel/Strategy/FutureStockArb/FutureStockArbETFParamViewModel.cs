@@ -8,9 +8,6 @@ using System.Windows;
 using System.Windows.Data;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Support.Configuration;
-using WCATSWPF.View.BaseView;
-using WCATSWPF.View.BaseView.Controls;
 using WCATSWPF.ViewModel.Trade;
 using static System.Net.WebRequestMethods;
 

@@ -6,8 +6,6 @@ using System;
 using System.Windows.Data;
 using Newtonsoft.Json;
 using System.Linq;
-using WCATSWPF.Support.Configuration;
-using WCATSWPF.View.BaseView;
 using System.Text.Json;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WCATSWPF.Main;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

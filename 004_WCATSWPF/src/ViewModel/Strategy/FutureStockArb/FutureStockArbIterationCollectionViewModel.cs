@@ -8,13 +8,9 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using WCATSWPF.AdjustmentAlgorithm;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Common;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
-using WCATSWPF.ViewModel.Strategy.TradeAndOrder;
-using WCATSWPF.ViewModel.Wantdener;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

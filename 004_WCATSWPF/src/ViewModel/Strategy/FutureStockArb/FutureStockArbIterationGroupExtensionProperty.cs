@@ -4,7 +4,6 @@ using WCATSWPF.Common;
 using System.Collections.Generic;
 using System;
 using CATSBizManager_CSharp;
-using WCATSWPF.ViewModel.Strategy.General;
 using System.Windows.Threading;
 using System.Linq;
 using System.Windows.Controls;

@@ -9,7 +9,6 @@ using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using System.Collections.Concurrent;
-using WCATSWPF.ViewModel.Strategy.General;
 using System.Windows.Threading;
 using System.Windows.Controls;
 

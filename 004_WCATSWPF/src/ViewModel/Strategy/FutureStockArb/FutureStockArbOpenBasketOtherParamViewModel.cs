@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.OutRightSpreadArbEngine;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

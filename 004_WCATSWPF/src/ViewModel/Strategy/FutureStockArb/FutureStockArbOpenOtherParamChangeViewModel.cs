@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.OutRightSpreadArbEngine;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

@@ -1,5 +1,4 @@
 using CATSBizManager_CSharp;
-using WCATSWPF.ViewModel.Widget;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

@@ -12,7 +12,6 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Trade;
-using View = WCATSWPF.View.Strategy.FutureStockArb;
 using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.CF;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb

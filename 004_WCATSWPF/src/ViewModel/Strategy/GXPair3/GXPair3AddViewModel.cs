@@ -1,4 +1,4 @@
-using CATSBizManager_CSharp.Common;
+using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
@@ -10,10 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.ViewModel.Account.Active;
-using WCATSWPF.ViewModel.Account.Base;
-using WCATSWPF.ViewModel.Account.Offshore;
 using WCATSWPF.ViewModel.Strategy.GYT0;
 
 namespace WCATSWPF.ViewModel.Strategy.GXPair3

@@ -5,15 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using WCATSWPF.Command;
 using WCATSWPF.Contracts;
 using WCATSWPF.Controls;
 using WCATSWPF.DataService;
-using WCATSWPF.Library;
-using WCATSWPF.Utility;
-using WCATSWPF.ViewModel.Component.Order;
-using WCATSWPF.ViewModel.Currency;
-using WCATSWPF.ViewModel.Strategy.Pair3;
 using WCATSWPF.ViewModel.Strategy.PairTrading3;
 
 namespace WCATSWPF.ViewModel.Strategy.GXPair3;

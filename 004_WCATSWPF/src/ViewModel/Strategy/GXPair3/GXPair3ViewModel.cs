@@ -15,12 +15,10 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
-using WCATSWPF.Data;
 using WCATSWPF.Helper;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel.Other;
 using WCATSCS;
-using WCATSWPF.UI.Controls;
 
 namespace WCATSWPF.ViewModel.Strategy.GXPair3
 {

@@ -9,17 +9,9 @@ using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover;
 using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage;
 using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.CalendarSpreadArbitrage;
 using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb;
-using WCATSWPF.ViewModel.Trade.Spread;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSCS.Utils.CSVFile;
-using WCATSWPF.ViewModel.Trade.Stock;
-using WCATSWPF.ViewModel.Strategy.HardSpreadQueueOrder;
-using WCATSWPF.ViewModel.Trade.HardSpread;
-using WCATSWPF.ViewModel.Trade.EfpFuture;
 using WCATSWPF.ViewModel.Trade.Option;
-using WCATSWPF.Resources;
-using WCATSWPF.ViewModel.Strategy.SmartOrder;
-using WCATSWPF.ViewModel.Strategy.SmartOrder.Strategies;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy

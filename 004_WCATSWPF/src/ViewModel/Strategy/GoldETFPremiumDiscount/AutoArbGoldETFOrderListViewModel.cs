@@ -1,6 +1,5 @@
 using System;
 using WCATSWPF.DataModel;
-using WCATSWPF.Socket.MessagePackage;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount

@@ -1,12 +1,9 @@
 using System.Windows;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
-using WCATSThemes.Converters;
-using WCATSThemes.DataTypeHelper;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.Resources;
 using WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using WCATSCS.Model;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 

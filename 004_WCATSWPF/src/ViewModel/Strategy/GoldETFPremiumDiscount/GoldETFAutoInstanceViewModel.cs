@@ -5,10 +5,6 @@ using System.Collections.Immutable;
 using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.Common;
-using WCATSWPF.Model.BLL.Option;
-using WCATSWPF.Service.TradeService.GW;
-using WCATSWPF.ViewModel.Strategy.GoldETFArbitrage;
-using WCATSWPF.ViewModel.Trade.GW.StockAccount;
 using WCATSWPF.ViewModel.Trade.YLGESS;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount

@@ -10,17 +10,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WCATSThemes.Dialog;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Converter;
 using WCATSWPF.Helper;
-using WCATSWPF.UI;
-using WCATSWPF.ViewModel.Strategy.Common;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.View.Strategy;
-using WCATSWPF.View.Strategy.GoldETF;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 {

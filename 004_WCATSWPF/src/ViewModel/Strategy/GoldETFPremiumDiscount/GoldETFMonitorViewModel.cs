@@ -7,7 +7,6 @@ using System.Windows.Input;
 using CATSBizManager_CSharp;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Strategy.Common;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Trade;
 

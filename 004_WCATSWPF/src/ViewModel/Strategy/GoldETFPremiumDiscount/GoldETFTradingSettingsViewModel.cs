@@ -6,7 +6,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.Tools.Strategy.GoldExchangeTraded;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 {

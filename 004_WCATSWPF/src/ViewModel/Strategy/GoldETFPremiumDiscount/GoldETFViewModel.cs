@@ -9,12 +9,9 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using CATSBizManager_CSharp;
-using WCATSThemes.Converters;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using WCATSWPF.IMYWALBIZManager;
-using WCATSWPF.ViewModel.AppLayout.CommonSetting.LeftMenu;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using MessageBoxUtils;
 

@@ -4,11 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.UserFunction;
-using WCATSWPF.ViewModel.Price;
-using WCATSWPF.ViewModel.Strategy.AutoTraderBase;
-using WCATSWPF.ViewModel.Strategy.OptionMarketMakerNew;
-using WCATSWPF.ViewModel.Strategy.WCATSWCFMsgData;
 using WCATSWPF.ViewModel.Trade;
 
 

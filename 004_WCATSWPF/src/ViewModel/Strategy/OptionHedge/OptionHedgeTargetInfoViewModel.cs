@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Data;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.ViewModel.Resources;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Trade.Option;
 using WCATSWPF.ViewModel.Trade.Option.TDisplay;

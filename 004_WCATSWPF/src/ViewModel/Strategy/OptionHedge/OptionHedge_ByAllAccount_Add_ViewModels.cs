@@ -3,7 +3,6 @@ using WCATSWPF.Common;
 using CATSBizManager_CSharp;
 using System.Windows.Threading;
 using System.Windows;
-using CATSBizManager_CSharp.CATSStructs;
 
 namespace WCATSWPF.ViewModel.Strategy.OptionHedge
 {

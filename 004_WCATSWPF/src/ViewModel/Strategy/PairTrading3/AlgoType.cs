@@ -1,7 +1,5 @@
 using CATSBizManager_CSharp;
 using System.Windows.Controls.Primitives;
-using WCATSWPF.ViewModel.Component.Order;
-using WCATSWPF.ViewModel.Strategy.Pair3;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3;
 

@@ -7,7 +7,6 @@ using WCATSWPF.ViewModel.Base;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
 using WCATSWPF.Helper;
-using CATSBizManager;
 using WCATSWPF.Const;
 using MessageBoxUtils;
 using System.Resources;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using WCATSCS.Net;
 using WCATSCS.Utils.CSVFile;
-using WCATSCS.Utils.Log;
 
 using WCATSWPF.Helper;
-using WCATSWPF.Common.Mapping;
 using WCATSWPF.Common;
 using static WCATSWPF.Common.EnumHelper;
 using System.Windows;

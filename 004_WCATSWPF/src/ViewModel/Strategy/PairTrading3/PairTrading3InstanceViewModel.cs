@@ -5,12 +5,7 @@ using System.ComponentModel;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Common.Cmd.Trace;
-using WCATSWPF.Common.Record.Trace;
 using WCATSWPF.Helper;
-using WCATSWPF.JsonModel;
-using WCATSWPF.ViewModel.Basket;
-using WCATSWPF.ViewModel.Trace.PaaSTrace;
 using static WCATSWPF.Common.EnumHelper;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3

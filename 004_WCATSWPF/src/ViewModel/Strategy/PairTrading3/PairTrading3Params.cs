@@ -1,5 +1,4 @@
 using System;
-using WCATSCS.Net.JsonModel;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
 using static WCATSWPF.Common.EnumHelper;

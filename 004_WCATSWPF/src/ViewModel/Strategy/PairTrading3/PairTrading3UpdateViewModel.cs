@@ -5,10 +5,7 @@ using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Account;
-using WCATSWPF.ViewModel.Instance;
 using static CATSBizManager_CSharp.CATSBizManager;
-using static CATSBizManager_CSharp.Customization.Constant;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3
 {

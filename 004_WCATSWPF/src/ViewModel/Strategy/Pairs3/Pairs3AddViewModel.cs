@@ -11,7 +11,6 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Account;
 using static CATSBizManager_CSharp.CATSBizManager;
 
 namespace WCATSWPF.ViewModel.Strategy.Pairs3

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.CustView.AlgoStrategyView;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.GXPair3;
 using System.Windows.Data;

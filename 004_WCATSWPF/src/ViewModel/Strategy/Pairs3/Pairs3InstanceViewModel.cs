@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Threading;
 using System.Windows;
 using WCATSWPF.Common;
-using WCATSWPF.CustView.AlgoStrategyView;
 using WCATSWPF.Helper;
 using System.IO;
 using WCATSWPF.ViewModel.Strategy.GXPair3;

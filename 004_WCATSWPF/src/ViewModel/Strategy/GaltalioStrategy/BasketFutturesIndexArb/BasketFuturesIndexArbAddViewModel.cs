@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.CATSAdapter;

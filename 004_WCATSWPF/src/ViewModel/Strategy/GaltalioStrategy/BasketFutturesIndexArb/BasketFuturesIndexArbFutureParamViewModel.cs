@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Common;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
 {

@@ -4,8 +4,7 @@ using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.Common;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
-using CATSBizManager_CSharp.Common;
-using WCATSWPF.Biz.Strategy;
+using CATSBizManager_CSharp;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using CATSBizManager_CSharp;
-using CATSBizManager_CSharp.Common;
-using CATSBizManager_CSharp.Import.Data;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using WCATSWPF.ViewModel.Setup;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;

@@ -1,7 +1,6 @@
 using CATSBizManager_CSharp;
 using System.Collections.Generic;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.Setup;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage

@@ -6,7 +6,6 @@ using WCATSWPF.Common;
 using System.Collections;
 using WCATSWPF.Helper;
 using CATSBizManager_CSharp;
-using WCATSWPF.ViewModel.Setup;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 

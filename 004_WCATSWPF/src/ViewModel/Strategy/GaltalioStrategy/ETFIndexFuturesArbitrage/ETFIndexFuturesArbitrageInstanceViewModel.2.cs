@@ -1,5 +1,4 @@
 using WCATSWPF.Common;
-using WCATSWPF.Hotkey;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage

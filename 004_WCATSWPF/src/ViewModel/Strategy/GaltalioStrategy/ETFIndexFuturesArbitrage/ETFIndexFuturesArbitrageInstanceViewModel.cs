@@ -6,7 +6,6 @@ using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
-using WCATSWPF.View.Strategy.GaltalioStrategy;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage
 {

@@ -2,7 +2,6 @@ using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
 using WCATSWPF.CATSAdapter;
-using WCATSWPF.ViewModel.Setup;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage

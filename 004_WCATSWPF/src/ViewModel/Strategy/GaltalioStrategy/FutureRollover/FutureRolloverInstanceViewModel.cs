@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Model.OptionStrategy;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover

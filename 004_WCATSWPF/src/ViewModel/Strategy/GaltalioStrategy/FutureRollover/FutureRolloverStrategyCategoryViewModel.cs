@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
-using WCATSWPF.Manager;
 using WCATSWPF.ViewModel.Strategy.GaltalioStrategy;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 
