@@ -11,6 +11,8 @@ using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Properties;
+using static WCATSWPF.Common.ReconnectHelper;
+using static WCATSWPF.CATSAdapter.CATSTWAPStrategyAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
 {
