@@ -15,6 +15,7 @@ using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace WCATSWPF.CATSAdapter
 {
+    using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
         #region 两融产品列表
@@ -61,10 +62,10 @@ namespace WCATSWPF.CATSAdapter
                 FlatBufferBuilder fbb = new FlatBufferBuilder(1024);
                 // The service reads columns by name, so the order of the name/value pairs does not
                 // carry meaning. A null product code is sent as an empty string.
-                List<Offset<zentevia.ColVal>> listColVals = new List<Offset<zentevia.ColVal>>()
+                List<Offset<wellavex.ColVal>> listColVals = new List<Offset<wellavex.ColVal>>()
                 {
-                    zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("prodCode"),fbb.CreateString(prodCode??""))
+                    wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("prodCode"),fbb.CreateString(prodCode??""))
                     
                 };
                 // The common portfolio-service parameters come after the request-specific columns
@@ -72,10 +73,10 @@ namespace WCATSWPF.CATSAdapter
                 listColVals.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
                 // The request carries a single input row with id 0 that holds every column.
-                var row = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
+                var row = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
 
-                var request = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductList), row);
-                var root = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, request.Value);
+                var request = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductList), row);
+                var root = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, request.Value);
                 // Finish must run before ToSizedArray. Otherwise the buffer has no root offset and
                 // cannot be read back.
                 fbb.Finish(root.Value);
@@ -93,8 +94,8 @@ namespace WCATSWPF.CATSAdapter
                     // The response is read in place from the returned bytes. Both the RootData and
                     // the Response are expected to be present; a missing one throws and is turned
                     // into -1 by the outer catch.
-                    var rootRsp = zentevia.RootData.GetRootAsRootData(qRetVal.retVal);
-                    var response = rootRsp.StData<zentevia.Response>().Value;
+                    var rootRsp = wellavex.RootData.GetRootAsRootData(qRetVal.retVal);
+                    var response = rootRsp.StData<wellavex.Response>().Value;
 
                     if (response.IRetCode == 0)
                     {
@@ -182,17 +183,17 @@ namespace WCATSWPF.CATSAdapter
                 acct = transAcct.retVal.Item2;
 
                 FlatBufferBuilder fbb = new FlatBufferBuilder(1024);
-                List<Offset<zentevia.ColVal>> listColVals = new List<Offset<zentevia.ColVal>>()
+                List<Offset<wellavex.ColVal>> listColVals = new List<Offset<wellavex.ColVal>>()
                 {
-                    zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("vacId"),fbb.CreateString(vacId??""))
+                    wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("vacId"),fbb.CreateString(vacId??""))
                 };
                 listColVals.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
-                var row = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
+                var row = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
 
-                var request = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcTxnPlanGenLongClose), row);
-                var root = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, request.Value);
+                var request = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcTxnPlanGenLongClose), row);
+                var root = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, request.Value);
                 fbb.Finish(root.Value);
                 string reqMsg = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
                 string decodeReq = PortfolioServiceUtils.DecodeFlatbufferRequest(reqMsg);
@@ -207,8 +208,8 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var rootRsp = zentevia.RootData.GetRootAsRootData(qRetVal.retVal);
-                var response = rootRsp.StData<zentevia.Response>().Value;
+                var rootRsp = wellavex.RootData.GetRootAsRootData(qRetVal.retVal);
+                var response = rootRsp.StData<wellavex.Response>().Value;
 
                 if (response.IRetCode != 0)
                 {
@@ -294,18 +295,18 @@ namespace WCATSWPF.CATSAdapter
 
 
                 FlatBufferBuilder fbb = new FlatBufferBuilder(1024);
-                List<Offset<zentevia.ColVal>> listColVals = new List<Offset<zentevia.ColVal>>()
+                List<Offset<wellavex.ColVal>> listColVals = new List<Offset<wellavex.ColVal>>()
                 {
-                    zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("vacId"),fbb.CreateString(vacId??""))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("amount"),fbb.CreateString(amount??"0"))
+                    wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("vacId"),fbb.CreateString(vacId??""))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("amount"),fbb.CreateString(amount??"0"))
                 };
                 listColVals.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
-                var row = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
+                var row = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
 
-                var request = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcTxnPlanGenLongIncrCollateral), row);
-                var root = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, request.Value);
+                var request = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcTxnPlanGenLongIncrCollateral), row);
+                var root = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, request.Value);
                 fbb.Finish(root.Value);
                 string reqMsg = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
                 string decodeReq = PortfolioServiceUtils.DecodeFlatbufferRequest(reqMsg);
@@ -320,8 +321,8 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var rootRsp = zentevia.RootData.GetRootAsRootData(qRetVal.retVal);
-                var response = rootRsp.StData<zentevia.Response>().Value;
+                var rootRsp = wellavex.RootData.GetRootAsRootData(qRetVal.retVal);
+                var response = rootRsp.StData<wellavex.Response>().Value;
 
                 if (response.IRetCode != 0)
                 {
@@ -400,22 +401,22 @@ namespace WCATSWPF.CATSAdapter
 
 
                 FlatBufferBuilder fbb = new FlatBufferBuilder(1024);
-                List<Offset<zentevia.ColVal>> listColVals = new List<Offset<zentevia.ColVal>>()
+                List<Offset<wellavex.ColVal>> listColVals = new List<Offset<wellavex.ColVal>>()
                 {
-                    zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("vacId"),fbb.CreateString(vacId??""))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("amount"),fbb.CreateString(amount??"0"))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("lever"),fbb.CreateString(lever??"0"))
-                    , zentevia.ColVal.CreateColVal(fbb,fbb.CreateString("openMode"),fbb.CreateString(openMode??"0"))
+                    wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("finAcNo"),fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct)!??""))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("vacId"),fbb.CreateString(vacId??""))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("amount"),fbb.CreateString(amount??"0"))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("lever"),fbb.CreateString(lever??"0"))
+                    , wellavex.ColVal.CreateColVal(fbb,fbb.CreateString("openMode"),fbb.CreateString(openMode??"0"))
                 };
                 listColVals.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
-                var row = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
+                var row = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, listColVals.ToArray()));
 
                 // The service name here is the new-collateral one. Its request name and decoded
                 // log must pair with SvcTxnPlanGenLongIncrNewCollateral.
-                var request = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcTxnPlanGenLongIncrNewCollateral), row);
-                var root = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, request.Value);
+                var request = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcTxnPlanGenLongIncrNewCollateral), row);
+                var root = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, request.Value);
                 fbb.Finish(root.Value);
                 string reqMsg = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
                 string decodeReq = PortfolioServiceUtils.DecodeFlatbufferRequest(reqMsg);
@@ -430,8 +431,8 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var rootRsp = zentevia.RootData.GetRootAsRootData(qRetVal.retVal);
-                var response = rootRsp.StData<zentevia.Response>().Value;
+                var rootRsp = wellavex.RootData.GetRootAsRootData(qRetVal.retVal);
+                var response = rootRsp.StData<wellavex.Response>().Value;
 
                 if (response.IRetCode != 0)
                 {

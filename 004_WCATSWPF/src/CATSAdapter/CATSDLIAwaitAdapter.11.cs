@@ -12,6 +12,8 @@ using WCATSWPF.Const;
 
 namespace WCATSWPF.CATSAdapter;
 
+using wellavex = zentevia;
+
 /// <summary>
 /// 融易算Rpc交易计划生成请求业务Adapter |
 /// Margin Trade Plan Generation RPC Request Service Adapter class
@@ -52,12 +54,12 @@ internal static partial class CATSDLIAwaitAdapter
 			FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 			// Order of columns is the order sent to the service; each value is coalesced so a null
 			// argument becomes "" or "0" rather than failing string creation in the builder.
-			var commonOffsetList = new List<Offset<zentevia.ColVal>> {
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("amount"), builder.CreateString(amount ?? "0")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("lever"), builder.CreateString(lever ?? "0")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("openMode"), builder.CreateString(openMode ?? "")),
+			var commonOffsetList = new List<Offset<wellavex.ColVal>> {
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("amount"), builder.CreateString(amount ?? "0")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("lever"), builder.CreateString(lever ?? "0")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("openMode"), builder.CreateString(openMode ?? "")),
 			};
 			// The shared portfolio-service columns are appended after the request-specific ones,
 			// so they follow them in the row.
@@ -65,11 +67,11 @@ internal static partial class CATSDLIAwaitAdapter
 
 			var idxOffset = 0;
 			// A single request row is sent, always with index 0.
-			var rowOffset = zentevia.Row.CreateRow(builder, idxOffset, zentevia.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
-			var requestOffset = zentevia.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenLongIncrCredit), rowOffset);
+			var rowOffset = wellavex.Row.CreateRow(builder, idxOffset, wellavex.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
+			var requestOffset = wellavex.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenLongIncrCredit), rowOffset);
 			// The root must be tagged as a Request union member so the service reads requestOffset
 			// as a Request table.
-			var rootDataOffset = zentevia.RootData.CreateRootData(builder, zentevia.TransData.Request, requestOffset.Value);
+			var rootDataOffset = wellavex.RootData.CreateRootData(builder, wellavex.TransData.Request, requestOffset.Value);
 			builder.Finish(rootDataOffset.Value); // 最后序列化
 			// Base64 of the sized array carries only the finished buffer bytes, not the builder's
 			// unused leading space; the same string is both logged and sent.
@@ -89,8 +91,8 @@ internal static partial class CATSDLIAwaitAdapter
 				retVal.sErrorMsg = rpcRet.sErrorMsg;
 				return retVal;
 			}
-			var rootData = zentevia.RootData.GetRootAsRootData(rpcRet.retVal);
-			var rootResponse = rootData.StData<zentevia.Response>();
+			var rootData = wellavex.RootData.GetRootAsRootData(rpcRet.retVal);
+			var rootResponse = rootData.StData<wellavex.Response>();
 			// A nonzero service code is passed through unchanged with the service's own error
 			// text, and no rows are read.
 			if (rootResponse.Value.IRetCode != 0)
@@ -105,12 +107,12 @@ internal static partial class CATSDLIAwaitAdapter
 			}
 			// Each output row becomes one TradePlanItem, in reply order.
 			for (int astIdx = 0; astIdx < rootResponse.Value.AstOutputLength; astIdx++) {
-				zentevia.Row row = rootResponse.Value.AstOutput(astIdx).Value;
+				wellavex.Row row = rootResponse.Value.AstOutput(astIdx).Value;
 				TradePlanItem oneItem = new TradePlanItem();
 
 				for (int i = 0; i < row.AstColValLength; i++) {
 					try {
-						zentevia.ColVal col = row.AstColVal(i).Value;
+						wellavex.ColVal col = row.AstColVal(i).Value;
 						string colNm = col.SzColName;
 						string colVal = col.SzColValue;
 						// Columns map to TradePlanItem properties by exact, case-sensitive name; a
@@ -170,17 +172,17 @@ internal static partial class CATSDLIAwaitAdapter
 			FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 			// leverRatio falls back to "" when null, unlike amount and lever in the credit
 			// request, which fall back to "0".
-			var commonOffsetList = new List<Offset<zentevia.ColVal>> {
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("leverRatio"), builder.CreateString(leverRatio ?? "")),
+			var commonOffsetList = new List<Offset<wellavex.ColVal>> {
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("leverRatio"), builder.CreateString(leverRatio ?? "")),
 			};
 			commonOffsetList.AddRange(SetPortfolioSvcCommonParam(acctType, acct, builder));
 
 			var idxOffset = 0;
-			var rowOffset = zentevia.Row.CreateRow(builder, idxOffset, zentevia.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
-			var requestOffset = zentevia.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenLongLeverDown), rowOffset);
-			var rootDataOffset = zentevia.RootData.CreateRootData(builder, zentevia.TransData.Request, requestOffset.Value);
+			var rowOffset = wellavex.Row.CreateRow(builder, idxOffset, wellavex.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
+			var requestOffset = wellavex.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenLongLeverDown), rowOffset);
+			var rootDataOffset = wellavex.RootData.CreateRootData(builder, wellavex.TransData.Request, requestOffset.Value);
 			builder.Finish(rootDataOffset.Value); // 最后序列化
 			var encodeValue = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
 			var reqStr = PortfolioServiceUtils.DecodeFlatbufferRequest(encodeValue);
@@ -195,8 +197,8 @@ internal static partial class CATSDLIAwaitAdapter
 			}
 			// Reply handling matches the other plan requests: transport code, then service code,
 			// then row-to-property mapping by column name.
-			var rootData = zentevia.RootData.GetRootAsRootData(rpcRet.retVal);
-			var rootResponse = rootData.StData<zentevia.Response>();
+			var rootData = wellavex.RootData.GetRootAsRootData(rpcRet.retVal);
+			var rootResponse = rootData.StData<wellavex.Response>();
 			if (rootResponse.Value.IRetCode != 0)
 			{
 				retVal.nRetCode = rootResponse.Value.IRetCode;
@@ -207,12 +209,12 @@ internal static partial class CATSDLIAwaitAdapter
 				return retVal;
 			}
 			for (int astIdx = 0; astIdx < rootResponse.Value.AstOutputLength; astIdx++) {
-				zentevia.Row row = rootResponse.Value.AstOutput(astIdx).Value;
+				wellavex.Row row = rootResponse.Value.AstOutput(astIdx).Value;
 				TradePlanItem oneItem = new TradePlanItem();
 
 				for (int i = 0; i < row.AstColValLength; i++) {
 					try {
-						zentevia.ColVal col = row.AstColVal(i).Value;
+						wellavex.ColVal col = row.AstColVal(i).Value;
 						string colNm = col.SzColName;
 						string colVal = col.SzColValue;
 						var prop = oneItem.GetType().GetProperty(colNm);
@@ -267,17 +269,17 @@ internal static partial class CATSDLIAwaitAdapter
 			//----------------FlatBuffers编码协议----------------
 			FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 			// Same column set as the lever-down request; only the service name differs.
-			var commonOffsetList = new List<Offset<zentevia.ColVal>> {
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("leverRatio"), builder.CreateString(leverRatio ?? "")),
+			var commonOffsetList = new List<Offset<wellavex.ColVal>> {
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(vacId ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("leverRatio"), builder.CreateString(leverRatio ?? "")),
 			};
 			commonOffsetList.AddRange(SetPortfolioSvcCommonParam(acctType, acct, builder));
 
 			var idxOffset = 0;
-			var rowOffset = zentevia.Row.CreateRow(builder, idxOffset, zentevia.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
-			var requestOffset = zentevia.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenLongLeverUp), rowOffset);
-			var rootDataOffset = zentevia.RootData.CreateRootData(builder, zentevia.TransData.Request, requestOffset.Value);
+			var rowOffset = wellavex.Row.CreateRow(builder, idxOffset, wellavex.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
+			var requestOffset = wellavex.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenLongLeverUp), rowOffset);
+			var rootDataOffset = wellavex.RootData.CreateRootData(builder, wellavex.TransData.Request, requestOffset.Value);
 			builder.Finish(rootDataOffset.Value); // 最后序列化
 			var encodeValue = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
 			var reqStr = PortfolioServiceUtils.DecodeFlatbufferRequest(encodeValue);
@@ -290,8 +292,8 @@ internal static partial class CATSDLIAwaitAdapter
 				retVal.sErrorMsg = rpcRet.sErrorMsg;
 				return retVal;
 			}
-			var rootData = zentevia.RootData.GetRootAsRootData(rpcRet.retVal);
-			var rootResponse = rootData.StData<zentevia.Response>();
+			var rootData = wellavex.RootData.GetRootAsRootData(rpcRet.retVal);
+			var rootResponse = rootData.StData<wellavex.Response>();
 			if (rootResponse.Value.IRetCode != 0)
 			{
 				retVal.nRetCode = rootResponse.Value.IRetCode;
@@ -302,12 +304,12 @@ internal static partial class CATSDLIAwaitAdapter
 				return retVal;
 			}
 			for (int astIdx = 0; astIdx < rootResponse.Value.AstOutputLength; astIdx++) {
-				zentevia.Row row = rootResponse.Value.AstOutput(astIdx).Value;
+				wellavex.Row row = rootResponse.Value.AstOutput(astIdx).Value;
 				TradePlanItem oneItem = new TradePlanItem();
 
 				for (int i = 0; i < row.AstColValLength; i++) {
 					try {
-						zentevia.ColVal col = row.AstColVal(i).Value;
+						wellavex.ColVal col = row.AstColVal(i).Value;
 						string colNm = col.SzColName;
 						string colVal = col.SzColValue;
 						var prop = oneItem.GetType().GetProperty(colNm);
@@ -364,24 +366,24 @@ internal static partial class CATSDLIAwaitAdapter
 			FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 			// This request carries no vacId; numeric inputs initAmount and initLever fall back to
 			// "0", text inputs to "".
-			var commonOffsetList = new List<Offset<zentevia.ColVal>> {
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodCode"), builder.CreateString(prodCode ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("openMode"), builder.CreateString(openMode ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("openDir"), builder.CreateString(openDir ?? "")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("initAmount"), builder.CreateString(initAmount ?? "0")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("initLever"), builder.CreateString(initLever ?? "0")),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("vacName"), builder.CreateString(vacName ?? string.Empty)),
-				zentevia.ColVal.CreateColVal(builder, builder.CreateString("extendFlag"), builder.CreateString(extendFlag ?? string.Empty)),
+			var commonOffsetList = new List<Offset<wellavex.ColVal>> {
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodCode"), builder.CreateString(prodCode ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("openMode"), builder.CreateString(openMode ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("openDir"), builder.CreateString(openDir ?? "")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("initAmount"), builder.CreateString(initAmount ?? "0")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("initLever"), builder.CreateString(initLever ?? "0")),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("vacName"), builder.CreateString(vacName ?? string.Empty)),
+				wellavex.ColVal.CreateColVal(builder, builder.CreateString("extendFlag"), builder.CreateString(extendFlag ?? string.Empty)),
 			};
 			commonOffsetList.AddRange(SetPortfolioSvcCommonParam(acctType, acct, builder));
 
 			var idxOffset = 0;
-			var rowOffset = zentevia.Row.CreateRow(builder, idxOffset, zentevia.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
+			var rowOffset = wellavex.Row.CreateRow(builder, idxOffset, wellavex.Row.CreateAstColValVector(builder, commonOffsetList.ToArray()));
 			// The service name is written into the request and also picks the transport route
 			// below.
-			var requestOffset = zentevia.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenOpenLtoLLong), rowOffset);
-			var rootDataOffset = zentevia.RootData.CreateRootData(builder, zentevia.TransData.Request, requestOffset.Value);
+			var requestOffset = wellavex.Request.CreateRequest(builder, builder.CreateString(SvcTxnPlanGenOpenLtoLLong), rowOffset);
+			var rootDataOffset = wellavex.RootData.CreateRootData(builder, wellavex.TransData.Request, requestOffset.Value);
 			builder.Finish(rootDataOffset.Value); // 最后序列化
 			var encodeValue = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
 			var reqStr = PortfolioServiceUtils.DecodeFlatbufferRequest(encodeValue);
@@ -394,8 +396,8 @@ internal static partial class CATSDLIAwaitAdapter
 				retVal.sErrorMsg = rpcRet.sErrorMsg;
 				return retVal;
 			}
-			var rootData = zentevia.RootData.GetRootAsRootData(rpcRet.retVal);
-			var rootResponse = rootData.StData<zentevia.Response>();
+			var rootData = wellavex.RootData.GetRootAsRootData(rpcRet.retVal);
+			var rootResponse = rootData.StData<wellavex.Response>();
 			if (rootResponse.Value.IRetCode != 0)
 			{
 				retVal.nRetCode = rootResponse.Value.IRetCode;
@@ -406,12 +408,12 @@ internal static partial class CATSDLIAwaitAdapter
 				return retVal;
 			}
 			for (int astIdx = 0; astIdx < rootResponse.Value.AstOutputLength; astIdx++) {
-				zentevia.Row row = rootResponse.Value.AstOutput(astIdx).Value;
+				wellavex.Row row = rootResponse.Value.AstOutput(astIdx).Value;
 				TradePlanItem oneItem = new TradePlanItem();
 
 				for (int i = 0; i < row.AstColValLength; i++) {
 					try {
-						zentevia.ColVal col = row.AstColVal(i).Value;
+						wellavex.ColVal col = row.AstColVal(i).Value;
 						string colNm = col.SzColName;
 						string colVal = col.SzColValue;
 						var prop = oneItem.GetType().GetProperty(colNm);

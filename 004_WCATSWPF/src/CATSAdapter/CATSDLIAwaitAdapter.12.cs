@@ -16,6 +16,7 @@ using static WCATSWPF.Helper.WHelper;
 
 namespace WCATSWPF.CATSAdapter
 {
+    using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
         /// <summary>
@@ -96,7 +97,7 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 // 1. 解析交易计划生成响应结果
-                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
+                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
 
                 // Transport success (firstRet) and service success (IRetCode) are checked
                 // separately. A non-zero value from either one ends the call before any rows are
@@ -225,7 +226,7 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 // 1. 解析交易计划生成响应结果
-                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
+                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
 
                 if (firstRsp.IRetCode != 0)
                 {
@@ -321,7 +322,7 @@ namespace WCATSWPF.CATSAdapter
                     return soRetInfo;
                 }
                 // 1. 解析响应结果
-                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
+                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
                 // The service's own code and message are copied through unchanged. 0 is success,
                 // matching the checks in the other calls.
                 soRetInfo.nRetCode = firstRsp.IRetCode;
@@ -399,7 +400,7 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 // 1. 解析交易计划生成响应结果
-                var firstRsp = zentevia.RootData.GetRootAsRootData(firstRet.retVal).StData<zentevia.Response>().Value;
+                var firstRsp = wellavex.RootData.GetRootAsRootData(firstRet.retVal).StData<wellavex.Response>().Value;
 
                 if (firstRsp.IRetCode != 0)
                 {

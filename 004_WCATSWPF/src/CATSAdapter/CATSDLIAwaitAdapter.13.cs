@@ -11,6 +11,7 @@ using WCATSWPF.ViewModel.Strategy.PortfolioService;
 
 namespace WCATSWPF.CATSAdapter
 {
+    using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
 #if OTHER_VERSION // another version of SetProdByCustomer, named as the service constant it sends: CATSDLIAwaitAdapter.3.cs builds it
@@ -44,45 +45,45 @@ namespace WCATSWPF.CATSAdapter
 
                 var fbb = new FlatBufferBuilder(1024);
 
-                var cvLst = new List<Offset<zentevia.ColVal>>
+                var cvLst = new List<Offset<wellavex.ColVal>>
                 {
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct) ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode2"), fbb.CreateString(req.prodCode2 ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodName"), fbb.CreateString(req.prodName ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodEnglishName"), fbb.CreateString(req.prodEnglishName ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodDepartment"), fbb.CreateString(req.prodDepartment ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodType"), fbb.CreateString(req.prodType ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodStatus"), fbb.CreateString(req.prodStatus ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodDesc"), fbb.CreateString(req.prodDesc ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("assetFoor"), fbb.CreateString($"{req.assetFoor}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("assetCap"), fbb.CreateString($"{req.assetCap}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("leverFloor"), fbb.CreateString($"{req.leverFloor}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("leverCap"), fbb.CreateString($"{req.leverCap}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("leverInit"), fbb.CreateString($"{req.leverInit}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("weightType"), fbb.CreateString(req.weightType ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("invObj"), fbb.CreateString(req.invObj ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("invType"), fbb.CreateString(req.invType ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("invSubType"), fbb.CreateString(req.invSubType ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("interestRate"), fbb.CreateString($"{req.interestRate}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasis"), fbb.CreateString(req.prodBasis ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasisCode"), fbb.CreateString(req.prodBasisCode ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasis2"), fbb.CreateString(req.prodBasis2 ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasis2Code"), fbb.CreateString(req.prodBasis2Code ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("basisDate"), fbb.CreateString(req.basisDate ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("compactrateKindStr"), fbb.CreateString(req.compactrateKindStr ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("openDir"), fbb.CreateString(req.openDir ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCategory"), fbb.CreateString(req.prodCategory ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("updWeight"), fbb.CreateString($"{req.updWeight}")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodDistInit"), fbb.CreateString(req.prodDistInit ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct) ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode2"), fbb.CreateString(req.prodCode2 ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodName"), fbb.CreateString(req.prodName ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodEnglishName"), fbb.CreateString(req.prodEnglishName ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodDepartment"), fbb.CreateString(req.prodDepartment ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodType"), fbb.CreateString(req.prodType ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodStatus"), fbb.CreateString(req.prodStatus ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodDesc"), fbb.CreateString(req.prodDesc ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("assetFoor"), fbb.CreateString($"{req.assetFoor}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("assetCap"), fbb.CreateString($"{req.assetCap}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("leverFloor"), fbb.CreateString($"{req.leverFloor}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("leverCap"), fbb.CreateString($"{req.leverCap}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("leverInit"), fbb.CreateString($"{req.leverInit}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("weightType"), fbb.CreateString(req.weightType ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("invObj"), fbb.CreateString(req.invObj ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("invType"), fbb.CreateString(req.invType ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("invSubType"), fbb.CreateString(req.invSubType ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("interestRate"), fbb.CreateString($"{req.interestRate}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasis"), fbb.CreateString(req.prodBasis ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasisCode"), fbb.CreateString(req.prodBasisCode ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasis2"), fbb.CreateString(req.prodBasis2 ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodBasis2Code"), fbb.CreateString(req.prodBasis2Code ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("basisDate"), fbb.CreateString(req.basisDate ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("compactrateKindStr"), fbb.CreateString(req.compactrateKindStr ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("openDir"), fbb.CreateString(req.openDir ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCategory"), fbb.CreateString(req.prodCategory ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("updWeight"), fbb.CreateString($"{req.updWeight}")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodDistInit"), fbb.CreateString(req.prodDistInit ?? "")),
                 };
 
                 // The shared portfolio-service columns are added after the business columns.
                 // Everything goes into one row with index 0.
                 cvLst.AddRange(CATSDLIAwaitAdapter.SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
-                var req1Rows = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, cvLst.ToArray()));
-                var req2 = zentevia.Request.CreateRequest(fbb, fbb.CreateString(CATSDLIAwaitAdapter.SvcMarginProductProdSetProdByCustomer), req1Rows);
-                var reqRoot = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, req2.Value);
+                var req1Rows = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, cvLst.ToArray()));
+                var req2 = wellavex.Request.CreateRequest(fbb, fbb.CreateString(CATSDLIAwaitAdapter.SvcMarginProductProdSetProdByCustomer), req1Rows);
+                var reqRoot = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, req2.Value);
                 // Finish may only be called after every offset above has been built, because the
                 // builder cannot accept new objects once the root is finished. ToSizedArray
                 // returns only the bytes in use, not the whole 1024-byte starting buffer.
@@ -101,9 +102,9 @@ namespace WCATSWPF.CATSAdapter
                 {
                     // Transport success only means a reply arrived. The service's own result is in
                     // rsp.IRetCode and must be checked separately.
-                    var root = zentevia.RootData.GetRootAsRootData(retQuery.retVal);
+                    var root = wellavex.RootData.GetRootAsRootData(retQuery.retVal);
 
-                    var rsp = root.StData<zentevia.Response>().Value;
+                    var rsp = root.StData<wellavex.Response>().Value;
                     if (rsp.IRetCode == 0)
                     {
                         for (int i = 0; i < rsp.AstOutputLength; i++)
@@ -168,20 +169,20 @@ namespace WCATSWPF.CATSAdapter
 
                 var fbb = new FlatBufferBuilder(1024);
 
-                var cvLst = new List<Offset<zentevia.ColVal>>();
+                var cvLst = new List<Offset<wellavex.ColVal>>();
 
-                cvLst.AddRange(new Offset<zentevia.ColVal>[]{
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct) ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("weightType"), fbb.CreateString(weightType ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("componentWeight"), fbb.CreateString(componentWeight ?? "")),
+                cvLst.AddRange(new Offset<wellavex.ColVal>[]{
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct) ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("weightType"), fbb.CreateString(weightType ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("componentWeight"), fbb.CreateString(componentWeight ?? "")),
                 });
 
                 cvLst.AddRange(CATSDLIAwaitAdapter.SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
-                var req1Rows = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, cvLst.ToArray()));
-                var req2 = zentevia.Request.CreateRequest(fbb, fbb.CreateString(CATSDLIAwaitAdapter.SvcMarginProductProdSetProdWeight), req1Rows);
-                var reqRoot = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, req2.Value);
+                var req1Rows = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, cvLst.ToArray()));
+                var req2 = wellavex.Request.CreateRequest(fbb, fbb.CreateString(CATSDLIAwaitAdapter.SvcMarginProductProdSetProdWeight), req1Rows);
+                var reqRoot = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, req2.Value);
                 fbb.Finish(reqRoot.Value);
                 var queryString = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
 
@@ -198,8 +199,8 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var root = zentevia.RootData.GetRootAsRootData(retQuery.retVal);
-                var rsp = root.StData<zentevia.Response>().Value;
+                var root = wellavex.RootData.GetRootAsRootData(retQuery.retVal);
+                var rsp = root.StData<wellavex.Response>().Value;
                 // If the service rejects the request, the method returns its code and message with
                 // the empty list.
                 if (rsp.IRetCode != 0)
@@ -275,19 +276,19 @@ namespace WCATSWPF.CATSAdapter
 
                 var fbb = new FlatBufferBuilder(1024);
 
-                var cvLst = new List<Offset<zentevia.ColVal>>();
+                var cvLst = new List<Offset<wellavex.ColVal>>();
 
-                cvLst.AddRange(new Offset<zentevia.ColVal>[]{
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct) ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode ?? "")),
-                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId ?? "")),
+                cvLst.AddRange(new Offset<wellavex.ColVal>[]{
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(CATSDLIAwaitAdapter.GetFundAcct(acctType, acct) ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode ?? "")),
+                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId ?? "")),
                 });
 
                 cvLst.AddRange(CATSDLIAwaitAdapter.SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
-                var req1Rows = zentevia.Row.CreateRow(fbb, 0, zentevia.Row.CreateAstColValVector(fbb, cvLst.ToArray()));
-                var req2 = zentevia.Request.CreateRequest(fbb, fbb.CreateString(CATSDLIAwaitAdapter.SvcTxnPlanGenLongRebalance), req1Rows);
-                var reqRoot = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, req2.Value);
+                var req1Rows = wellavex.Row.CreateRow(fbb, 0, wellavex.Row.CreateAstColValVector(fbb, cvLst.ToArray()));
+                var req2 = wellavex.Request.CreateRequest(fbb, fbb.CreateString(CATSDLIAwaitAdapter.SvcTxnPlanGenLongRebalance), req1Rows);
+                var reqRoot = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, req2.Value);
                 fbb.Finish(reqRoot.Value);
                 var queryString = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
 
@@ -303,8 +304,8 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var root = zentevia.RootData.GetRootAsRootData(retQuery.retVal);
-                var rsp = root.StData<zentevia.Response>().Value;
+                var root = wellavex.RootData.GetRootAsRootData(retQuery.retVal);
+                var rsp = root.StData<wellavex.Response>().Value;
                 // If the service returns an error, its code and text are passed through unchanged.
                 if (rsp.IRetCode != 0)
                 {

@@ -17,6 +17,7 @@ using DordeRo;
 
 namespace WCATSWPF.CATSAdapter
 {
+    using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
         /// <summary>
@@ -55,45 +56,45 @@ namespace WCATSWPF.CATSAdapter
                 // does not allow nesting object construction, which is why CreateString calls
                 // appear inline as arguments. Null text fields are sent as empty strings, and
                 // numeric fields are sent as their ToString text.
-                Offset<zentevia.ColVal>[] colVals = new Offset<zentevia.ColVal>[]
+                Offset<wellavex.ColVal>[] colVals = new Offset<wellavex.ColVal>[]
                 {
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodCode"), builder.CreateString(req.prodCode ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodCode2"), builder.CreateString(req.prodCode2 ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodName"), builder.CreateString(req.prodName ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodEnglishName"), builder.CreateString(req.prodEnglishName ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodDepartment"), builder.CreateString(req.prodDepartment ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodType"), builder.CreateString(req.prodType ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodStatus"), builder.CreateString(req.prodStatus ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodDesc"), builder.CreateString(req.prodDesc ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("assetFoor"), builder.CreateString(req.assetFoor.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("assetCap"), builder.CreateString(req.assetCap.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("leverFloor"), builder.CreateString(req.leverFloor.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("leverCap"), builder.CreateString(req.leverCap.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("leverInit"), builder.CreateString(req.leverInit.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("weightType"), builder.CreateString(req.weightType ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("invObj"), builder.CreateString(req.invObj ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("invType"), builder.CreateString(req.invType ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("invSubType"), builder.CreateString(req.invSubType ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("interestRate"), builder.CreateString(req.interestRate.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodBasis"), builder.CreateString(req.prodBasis ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodBasisCode"), builder.CreateString(req.prodBasisCode ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodBasis2"), builder.CreateString(req.prodBasis2 ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodBasis2Code"), builder.CreateString(req.prodBasis2Code ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("basisDate"), builder.CreateString(req.basisDate ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("compactrateKindStr"), builder.CreateString(req.compactrateKindStr ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("openDir"), builder.CreateString(req.openDir ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodCategory"), builder.CreateString(req.prodCategory ?? "")),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("updWeight"), builder.CreateString(req.updWeight.ToString())),
-                    zentevia.ColVal.CreateColVal(builder, builder.CreateString("prodDistInit"), builder.CreateString(req.prodDistInit ?? ""))
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(GetFundAcct(acctType, acct) ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodCode"), builder.CreateString(req.prodCode ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodCode2"), builder.CreateString(req.prodCode2 ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodName"), builder.CreateString(req.prodName ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodEnglishName"), builder.CreateString(req.prodEnglishName ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodDepartment"), builder.CreateString(req.prodDepartment ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodType"), builder.CreateString(req.prodType ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodStatus"), builder.CreateString(req.prodStatus ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodDesc"), builder.CreateString(req.prodDesc ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("assetFoor"), builder.CreateString(req.assetFoor.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("assetCap"), builder.CreateString(req.assetCap.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("leverFloor"), builder.CreateString(req.leverFloor.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("leverCap"), builder.CreateString(req.leverCap.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("leverInit"), builder.CreateString(req.leverInit.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("weightType"), builder.CreateString(req.weightType ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("invObj"), builder.CreateString(req.invObj ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("invType"), builder.CreateString(req.invType ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("invSubType"), builder.CreateString(req.invSubType ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("interestRate"), builder.CreateString(req.interestRate.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodBasis"), builder.CreateString(req.prodBasis ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodBasisCode"), builder.CreateString(req.prodBasisCode ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodBasis2"), builder.CreateString(req.prodBasis2 ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodBasis2Code"), builder.CreateString(req.prodBasis2Code ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("basisDate"), builder.CreateString(req.basisDate ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("compactrateKindStr"), builder.CreateString(req.compactrateKindStr ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("openDir"), builder.CreateString(req.openDir ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodCategory"), builder.CreateString(req.prodCategory ?? "")),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("updWeight"), builder.CreateString(req.updWeight.ToString())),
+                    wellavex.ColVal.CreateColVal(builder, builder.CreateString("prodDistInit"), builder.CreateString(req.prodDistInit ?? ""))
                 };
                 // The common service parameters are appended after the product fields in the same
                 // row.
                 colVals.AddRange(SetPortfolioSvcCommonParam(acctType, acct, builder));
 
-                var row = zentevia.Row.CreateRow(builder, 0, zentevia.Row.CreateAstColValVector(builder, colVals));
-                var request = zentevia.Request.CreateRequest(builder, builder.CreateString(SvcMarginProductProdUpdProdByCustomer), row);
-                var rootData = zentevia.RootData.CreateRootData(builder, zentevia.TransData.Request, request.Value);
+                var row = wellavex.Row.CreateRow(builder, 0, wellavex.Row.CreateAstColValVector(builder, colVals));
+                var request = wellavex.Request.CreateRequest(builder, builder.CreateString(SvcMarginProductProdUpdProdByCustomer), row);
+                var rootData = wellavex.RootData.CreateRootData(builder, wellavex.TransData.Request, request.Value);
                 builder.Finish(rootData.Value);
 
                 // Base64 of the finished buffer is the payload. The decoded text is used only for
@@ -105,8 +106,8 @@ namespace WCATSWPF.CATSAdapter
                 var res = await CATSUtilityAdapter.QueryFlatBuffer(GetPortfolioServiceReqName(SvcMarginProductProdUpdProdByCustomer), reqData, CATSBizManager.GetInstance(), 0);
                 if (res.nRetCode == 0)
                 {
-                    var resRoot = zentevia.RootData.GetRootAsRootData(res.retVal);
-                    var response = resRoot.StData<zentevia.Response>().Value;
+                    var resRoot = wellavex.RootData.GetRootAsRootData(res.retVal);
+                    var response = resRoot.StData<wellavex.Response>().Value;
                     if (response.IRetCode == 0)
                     {
                         // Every column overwrites retVal, so only the final column value is kept.

@@ -9,6 +9,8 @@ using FlatBuffers = Google.FlatBuffers;
 using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace WCATSWPF.CATSAdapter;
+
+using wellavex = zentevia;
 static partial class CATSDLIAwaitAdapter
 {
     public static readonly string SvcMarginProductProdLeverratio = "CSSvcMarginProductProdLeverratio";
@@ -21,30 +23,30 @@ static partial class CATSDLIAwaitAdapter
     /// </summary>
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.TradePlanItem>>> QueryPlanGenLongCustomTrade(string acctType, string acct, string vacId, string scrCodeList, string scrNameList, string marketCodeList, string amountList, string txnDrcList)
     {
-        List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+        List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
         FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
         // The list fields are passed through as given. This method does not split them or check
         // that they have the same number of entries.
-        astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("scrCodeList"), fbb.CreateString(scrCodeList??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("scrNameList"), fbb.CreateString(scrNameList??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("marketCodeList"), fbb.CreateString(marketCodeList??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("amountList"), fbb.CreateString(amountList??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("txnDrcList"), fbb.CreateString(txnDrcList??"")),
+        astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("scrCodeList"), fbb.CreateString(scrCodeList??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("scrNameList"), fbb.CreateString(scrNameList??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("marketCodeList"), fbb.CreateString(marketCodeList??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("amountList"), fbb.CreateString(amountList??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("txnDrcList"), fbb.CreateString(txnDrcList??"")),
                                 });
 
         int rowNo = 0;
         // Every request in this file carries exactly one row, numbered 0.
-        FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+        FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-        FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenLongCustomTrade), stRow);
+        FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenLongCustomTrade), stRow);
 
         // The root is tagged as a Request so the back office reads stReq as the union payload. The
         // tag and the offset have to match.
-        FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+        FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
         // Finish must run before the buffer is read; ToSizedArray then copies only the bytes that
         // were written, not the whole 1024-byte starting capacity.
         fbb.Finish(offset.Value);
@@ -74,8 +76,8 @@ static partial class CATSDLIAwaitAdapter
 
         // The reply is expected to be a RootData holding a Response; .Value throws if the union
         // carries something else.
-        zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-        zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+        wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+        wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
         // A nonzero IRetCode is the back office's business error, and its SzErrInfo text is passed
         // back unchanged.
         if (stResp.IRetCode != 0)
@@ -122,23 +124,23 @@ static partial class CATSDLIAwaitAdapter
             acctType = translateCtx.retVal.Item1;
             acct = translateCtx.retVal.Item2;
 
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(GetFundAcct(acctType, acct)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("subAcct"), fbb.CreateString("")),//子账户 个性化保证金业务暂不适用
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(GetFundAcct(acctType, acct)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("subAcct"), fbb.CreateString("")),//子账户 个性化保证金业务暂不适用
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
                                 });
 
             // The common portfolio-service parameters are appended after the method's own fields.
             astColValList.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdLeverratio), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdLeverratio), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -154,8 +156,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -168,11 +170,11 @@ static partial class CATSDLIAwaitAdapter
             // the final one.
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.ProductProdLeverratioItem unit = new ViewModel.Strategy.PortfolioService.ProductProdLeverratioItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     // Each reply column is matched to a property by exact, case-sensitive name.
@@ -254,24 +256,24 @@ static partial class CATSDLIAwaitAdapter
             acctType = translateCtx.retVal.Item1;
             acct = translateCtx.retVal.Item2;
 
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(GetFundAcct(acctType, acct)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodName"), fbb.CreateString(prodName??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("leverFloor"), fbb.CreateString(leverFloor.ToString())),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("leverCap"), fbb.CreateString(leverCap.ToString())),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(GetFundAcct(acctType, acct)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodName"), fbb.CreateString(prodName??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("leverFloor"), fbb.CreateString(leverFloor.ToString())),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("leverCap"), fbb.CreateString(leverCap.ToString())),
                                 });
 
             astColValList.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdSetCustomizedProdLever), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdSetCustomizedProdLever), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -287,8 +289,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -300,11 +302,11 @@ static partial class CATSDLIAwaitAdapter
             // blank item created at the start.
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.SetCustomizedProdLeverItem unit = new ViewModel.Strategy.PortfolioService.SetCustomizedProdLeverItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     PropertyInfo? propertyInfo = unit.GetType().GetProperty(colName);
@@ -330,21 +332,21 @@ static partial class CATSDLIAwaitAdapter
     /// </summary>
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.TradePlanItem>>> TxnPlanGenLongRebalance(string acctType, string acct, string prodCode, string vacId)
     {
-        List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+        List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
         FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-        astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??""))
+        astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??""))
                                 });
 
         int rowNo = 0;
-        FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+        FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-        FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenLongRebalance), stRow);
+        FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenLongRebalance), stRow);
 
-        FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+        FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
         fbb.Finish(offset.Value);
 
         string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -367,8 +369,8 @@ static partial class CATSDLIAwaitAdapter
             return result;
         }
 
-        zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-        zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+        wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+        wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
         if (stResp.IRetCode != 0)
         {
             result.nRetCode = stResp.IRetCode;
@@ -386,20 +388,20 @@ static partial class CATSDLIAwaitAdapter
         #region 请求构建
         // These methods build into the shared _FBB builder instead of a local one, and the fields
         // are written in this order into a single row numbered 0.
-        Offset<zentevia.ColVal> offset1 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("acctType"), _FBB.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType) ?? ""));
-        Offset<zentevia.ColVal> offset2 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("acct"), _FBB.CreateString(acct ?? ""));
-        Offset<zentevia.ColVal> offset3 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodUnit"), _FBB.CreateString(req.prodUnit ?? ""));
-        Offset<zentevia.ColVal> offset4 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodDist"), _FBB.CreateString(req.prodDist ?? ""));
-        Offset<zentevia.ColVal> offset5 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodCode"), _FBB.CreateString(req.prodCode ?? ""));
-        Offset<zentevia.ColVal> offset6 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodName"), _FBB.CreateString(req.prodName ?? ""));
-        Offset<zentevia.ColVal> offset7 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodType"), _FBB.CreateString(req.prodType ?? ""));
-        Offset<zentevia.ColVal> offset8 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponentType"), _FBB.CreateString(req.invComponentType ?? ""));
-        Offset<zentevia.ColVal> offset9 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponents"), _FBB.CreateString(req.invComponents ?? ""));
+        Offset<wellavex.ColVal> offset1 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("acctType"), _FBB.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType) ?? ""));
+        Offset<wellavex.ColVal> offset2 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("acct"), _FBB.CreateString(acct ?? ""));
+        Offset<wellavex.ColVal> offset3 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodUnit"), _FBB.CreateString(req.prodUnit ?? ""));
+        Offset<wellavex.ColVal> offset4 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodDist"), _FBB.CreateString(req.prodDist ?? ""));
+        Offset<wellavex.ColVal> offset5 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodCode"), _FBB.CreateString(req.prodCode ?? ""));
+        Offset<wellavex.ColVal> offset6 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodName"), _FBB.CreateString(req.prodName ?? ""));
+        Offset<wellavex.ColVal> offset7 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodType"), _FBB.CreateString(req.prodType ?? ""));
+        Offset<wellavex.ColVal> offset8 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponentType"), _FBB.CreateString(req.invComponentType ?? ""));
+        Offset<wellavex.ColVal> offset9 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponents"), _FBB.CreateString(req.invComponents ?? ""));
         // The column vector takes the offsets in the order listed, so the back office receives the
         // fields in the same order they are created above.
-        Offset<zentevia.Row> row = zentevia.Row.CreateRow(_FBB, 0, zentevia.Row.CreateAstColValVector(_FBB, new Offset<zentevia.ColVal>[] { offset1, offset2, offset3, offset4, offset5, offset6, offset7, offset8, offset9 }));
-        Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(_FBB, _FBB.CreateString("CSSvcMarginProductProdSetProdByCustomer"), row);
-        Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(_FBB, zentevia.TransData.Request, stReq.Value);
+        Offset<wellavex.Row> row = wellavex.Row.CreateRow(_FBB, 0, wellavex.Row.CreateAstColValVector(_FBB, new Offset<wellavex.ColVal>[] { offset1, offset2, offset3, offset4, offset5, offset6, offset7, offset8, offset9 }));
+        Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(_FBB, _FBB.CreateString("CSSvcMarginProductProdSetProdByCustomer"), row);
+        Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(_FBB, wellavex.TransData.Request, stReq.Value);
         _FBB.Finish(offset.Value);
         string szDataBuff = Convert.ToBase64String(_FBB.DataBuffer.ToSizedArray());
         #endregion
@@ -414,19 +416,19 @@ static partial class CATSDLIAwaitAdapter
     public static async Task<CRetVal<string>> UpdProdByCustomer(string acctType, string acct, ViewModel.Strategy.PortfolioService.UpdProdByCustomerReq req)
     {
         #region 请求构建
-        Offset<zentevia.ColVal> offset1 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("acctType"), _FBB.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType) ?? ""));
-        Offset<zentevia.ColVal> offset2 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("acct"), _FBB.CreateString(acct ?? ""));
-        Offset<zentevia.ColVal> offset3 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodUnit"), _FBB.CreateString(req.prodUnit ?? ""));
-        Offset<zentevia.ColVal> offset4 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodDist"), _FBB.CreateString(req.prodDist ?? ""));
-        Offset<zentevia.ColVal> offset5 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodCode"), _FBB.CreateString(req.prodCode ?? ""));
-        Offset<zentevia.ColVal> offset6 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodName"), _FBB.CreateString(req.prodName ?? ""));
-        Offset<zentevia.ColVal> offset7 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("invObjective"), _FBB.CreateString(req.invObjective ?? ""));
-        Offset<zentevia.ColVal> offset8 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("mgtFee"), _FBB.CreateString(req.mgtFee ?? ""));
-        Offset<zentevia.ColVal> offset9 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponentType"), _FBB.CreateString(req.invComponentType ?? ""));
-        Offset<zentevia.ColVal> offset10 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponents"), _FBB.CreateString(req.invComponents ?? ""));
-        Offset<zentevia.Row> row = zentevia.Row.CreateRow(_FBB, 0, zentevia.Row.CreateAstColValVector(_FBB, new Offset<zentevia.ColVal>[] { offset1, offset2, offset3, offset4, offset5, offset6, offset7, offset8, offset9, offset10 }));
-        Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(_FBB, _FBB.CreateString("CSSvcMarginProductProdUpdateProdByCustomer"), row);
-        Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(_FBB, zentevia.TransData.Request, stReq.Value);
+        Offset<wellavex.ColVal> offset1 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("acctType"), _FBB.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType) ?? ""));
+        Offset<wellavex.ColVal> offset2 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("acct"), _FBB.CreateString(acct ?? ""));
+        Offset<wellavex.ColVal> offset3 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodUnit"), _FBB.CreateString(req.prodUnit ?? ""));
+        Offset<wellavex.ColVal> offset4 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodDist"), _FBB.CreateString(req.prodDist ?? ""));
+        Offset<wellavex.ColVal> offset5 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodCode"), _FBB.CreateString(req.prodCode ?? ""));
+        Offset<wellavex.ColVal> offset6 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodName"), _FBB.CreateString(req.prodName ?? ""));
+        Offset<wellavex.ColVal> offset7 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("invObjective"), _FBB.CreateString(req.invObjective ?? ""));
+        Offset<wellavex.ColVal> offset8 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("mgtFee"), _FBB.CreateString(req.mgtFee ?? ""));
+        Offset<wellavex.ColVal> offset9 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponentType"), _FBB.CreateString(req.invComponentType ?? ""));
+        Offset<wellavex.ColVal> offset10 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("invComponents"), _FBB.CreateString(req.invComponents ?? ""));
+        Offset<wellavex.Row> row = wellavex.Row.CreateRow(_FBB, 0, wellavex.Row.CreateAstColValVector(_FBB, new Offset<wellavex.ColVal>[] { offset1, offset2, offset3, offset4, offset5, offset6, offset7, offset8, offset9, offset10 }));
+        Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(_FBB, _FBB.CreateString("CSSvcMarginProductProdUpdateProdByCustomer"), row);
+        Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(_FBB, wellavex.TransData.Request, stReq.Value);
         _FBB.Finish(offset.Value);
 
         string szDataBuff = Convert.ToBase64String(_FBB.DataBuffer.ToSizedArray());
@@ -442,13 +444,13 @@ static partial class CATSDLIAwaitAdapter
     public static async Task<CRetVal<string>> DelProdByCustomer(string acctType, string acct, string prodCode)
     {
         #region 请求构建
-        Offset<zentevia.ColVal> offset1 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("acctType"), _FBB.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType) ?? ""));
-        Offset<zentevia.ColVal> offset2 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("acct"), _FBB.CreateString(acct ?? ""));
-        Offset<zentevia.ColVal> offset3 = zentevia.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodCode"), _FBB.CreateString(prodCode ?? ""));
+        Offset<wellavex.ColVal> offset1 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("acctType"), _FBB.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType) ?? ""));
+        Offset<wellavex.ColVal> offset2 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("acct"), _FBB.CreateString(acct ?? ""));
+        Offset<wellavex.ColVal> offset3 = wellavex.ColVal.CreateColVal(_FBB, _FBB.CreateString("prodCode"), _FBB.CreateString(prodCode ?? ""));
 
-        Offset<zentevia.Row> row = zentevia.Row.CreateRow(_FBB, 0, zentevia.Row.CreateAstColValVector(_FBB, new Offset<zentevia.ColVal>[] { offset1, offset2, offset3 }));
-        Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(_FBB, _FBB.CreateString("CSSvcMarginProductProdDeleteProdByCustomer"), row);
-        Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(_FBB, zentevia.TransData.Request, stReq.Value);
+        Offset<wellavex.Row> row = wellavex.Row.CreateRow(_FBB, 0, wellavex.Row.CreateAstColValVector(_FBB, new Offset<wellavex.ColVal>[] { offset1, offset2, offset3 }));
+        Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(_FBB, _FBB.CreateString("CSSvcMarginProductProdDeleteProdByCustomer"), row);
+        Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(_FBB, wellavex.TransData.Request, stReq.Value);
         _FBB.Finish(offset.Value);
 
         string szDataBuff = Convert.ToBase64String(_FBB.DataBuffer.ToSizedArray());
@@ -471,20 +473,20 @@ static partial class CATSDLIAwaitAdapter
 
         try
         {
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
                                 });
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdClientInfo), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdClientInfo), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -500,8 +502,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -511,11 +513,11 @@ static partial class CATSDLIAwaitAdapter
 
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.ClientGuaranteeSecurityInfoItem unit = new ViewModel.Strategy.PortfolioService.ClientGuaranteeSecurityInfoItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     PropertyInfo? propertyInfo = unit.GetType().GetProperty(colName);
@@ -548,25 +550,25 @@ static partial class CATSDLIAwaitAdapter
 
         try
         {
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("beginDate"), fbb.CreateString(beginDate??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("queryType"), fbb.CreateString(queryType??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("queryBeginDate"), fbb.CreateString(queryBeginDate??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("queryEndDate"), fbb.CreateString(queryEndDate??"")),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("beginDate"), fbb.CreateString(beginDate??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("queryType"), fbb.CreateString(queryType??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("queryBeginDate"), fbb.CreateString(queryBeginDate??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("queryEndDate"), fbb.CreateString(queryEndDate??"")),
                                 });
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductClientCreditContract), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductClientCreditContract), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -582,8 +584,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -593,11 +595,11 @@ static partial class CATSDLIAwaitAdapter
 
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.CreditContractItem unit = new ViewModel.Strategy.PortfolioService.CreditContractItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     PropertyInfo? propertyInfo = unit.GetType().GetProperty(colName);
@@ -627,28 +629,28 @@ static partial class CATSDLIAwaitAdapter
         string vacName, string vacExprDt,
         string buyingMoneyFundCode, string isBuyingMoneyFundCode)
     {
-        List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+        List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
         FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-        astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("openMode"), fbb.CreateString(openMode??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("openDir"), fbb.CreateString(openDir??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("targetAmt"), fbb.CreateString(targetAmt.ToString())),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("ownAmt"), fbb.CreateString(ownAmt??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacName"), fbb.CreateString(vacName??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacExprDt"), fbb.CreateString(vacExprDt??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("buyingMoneyFundCode"), fbb.CreateString(buyingMoneyFundCode??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("isBuyingMoneyFundCode"), fbb.CreateString(isBuyingMoneyFundCode??"")),
+        astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("openMode"), fbb.CreateString(openMode??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("openDir"), fbb.CreateString(openDir??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("targetAmt"), fbb.CreateString(targetAmt.ToString())),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("ownAmt"), fbb.CreateString(ownAmt??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacName"), fbb.CreateString(vacName??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacExprDt"), fbb.CreateString(vacExprDt??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("buyingMoneyFundCode"), fbb.CreateString(buyingMoneyFundCode??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("isBuyingMoneyFundCode"), fbb.CreateString(isBuyingMoneyFundCode??"")),
                                 });
 
         int rowNo = 0;
-        FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+        FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-        FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenShortOpen), stRow);
+        FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenShortOpen), stRow);
 
-        FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+        FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
         fbb.Finish(offset.Value);
 
         string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -670,8 +672,8 @@ static partial class CATSDLIAwaitAdapter
             return result;
         }
 
-        zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-        zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+        wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+        wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
         if (stResp.IRetCode != 0)
         {
             result.nRetCode = stResp.IRetCode;
@@ -695,19 +697,19 @@ static partial class CATSDLIAwaitAdapter
 
         try
         {
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
                                 });
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdPositionSellbuy), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdPositionSellbuy), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -723,8 +725,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -734,11 +736,11 @@ static partial class CATSDLIAwaitAdapter
 
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.ClientSloSellbuyItem unit = new ViewModel.Strategy.PortfolioService.ClientSloSellbuyItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     PropertyInfo? propertyInfo = unit.GetType().GetProperty(colName);
@@ -780,21 +782,21 @@ static partial class CATSDLIAwaitAdapter
             acctType = translateCtx.retVal.Item1;
             acct = translateCtx.retVal.Item2;
 
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(GetFundAcct(acctType, acct)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("finAcNo"), fbb.CreateString(GetFundAcct(acctType, acct)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
                                 });
 
             astColValList.AddRange(SetPortfolioSvcCommonParam(acctType, acct, fbb));
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdCalculateProdDate), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdCalculateProdDate), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -810,8 +812,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -821,7 +823,7 @@ static partial class CATSDLIAwaitAdapter
 
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 // Every column in the row is read and each one overwrites strDate, so each row
                 // yields the value of its last column. A row with no columns adds an empty string.
                 string strDate=string.Empty;
@@ -832,7 +834,7 @@ static partial class CATSDLIAwaitAdapter
                     // code.
                     try
                     {
-                        zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                        wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                         strDate = colVal.SzColValue;
                     }
                     catch (Exception ex)
@@ -863,20 +865,20 @@ static partial class CATSDLIAwaitAdapter
     /// </summary>
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.TradePlanItem>>> TxnPlanGenShortClose(string acctType, string acct, string vacId)
     {
-        List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+        List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
         FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-        astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId))
+        astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId))
                                 });
 
         int rowNo = 0;
-        FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+        FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-        FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenShortClose), stRow);
+        FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductTxnPlanGenShortClose), stRow);
 
-        FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+        FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
         fbb.Finish(offset.Value);
 
         string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -898,8 +900,8 @@ static partial class CATSDLIAwaitAdapter
             return result;
         }
 
-        zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-        zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+        wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+        wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
         if (stResp.IRetCode != 0)
         {
             result.nRetCode = stResp.IRetCode;
@@ -923,20 +925,20 @@ static partial class CATSDLIAwaitAdapter
 
         try
         {
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodDist"), fbb.CreateString(prodDist??""))
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodDist"), fbb.CreateString(prodDist??""))
                                 });
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdQueryProdList), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdQueryProdList), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -952,8 +954,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -963,11 +965,11 @@ static partial class CATSDLIAwaitAdapter
 
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.ProductItem unit = new ViewModel.Strategy.PortfolioService.ProductItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     PropertyInfo? propertyInfo = unit.GetType().GetProperty(colName);
@@ -1010,22 +1012,22 @@ static partial class CATSDLIAwaitAdapter
                 result.sErrorMsg = "登录信息accttype，acctid缺失，不能进行下一步";
                 return result;
             }
-            List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+            List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
             FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-            astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("opId"), fbb.CreateString(_websocket_OperatorId??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
+            astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("opId"), fbb.CreateString(_websocket_OperatorId??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode??"")),
                                     zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),//单客户预约跟踪才有
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("startDate"), fbb.CreateString(startDate??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("startDate"), fbb.CreateString(startDate??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate??"")),
                                 });
 
             int rowNo = 0;
-            FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+            FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-            FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdClientOperateLog), stRow);
+            FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdClientOperateLog), stRow);
 
-            FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+            FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
             fbb.Finish(offset.Value);
 
             string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -1042,8 +1044,8 @@ static partial class CATSDLIAwaitAdapter
                 return result;
             }
 
-            zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-            zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+            wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+            wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
             if (stResp.IRetCode != 0)
             {
                 result.nRetCode = stResp.IRetCode;
@@ -1053,11 +1055,11 @@ static partial class CATSDLIAwaitAdapter
 
             for (int i = 0; i < stResp.AstOutputLength; i++)
             {
-                zentevia.Row stRsp = stResp.AstOutput(i).Value;
+                wellavex.Row stRsp = stResp.AstOutput(i).Value;
                 ViewModel.Strategy.PortfolioService.ClientOperateLogItem unit = new ViewModel.Strategy.PortfolioService.ClientOperateLogItem();
                 for (int j = 0; j < stRsp.AstColValLength; j++)
                 {
-                    zentevia.ColVal colVal = stRsp.AstColVal(j).Value;
+                    wellavex.ColVal colVal = stRsp.AstColVal(j).Value;
                     string colName = colVal.SzColName;
                     string colValue = colVal.SzColValue;
                     PropertyInfo? propertyInfo = unit.GetType().GetProperty(colName);
@@ -1087,24 +1089,24 @@ static partial class CATSDLIAwaitAdapter
         string openMode,
         string componentWeight)
     {
-        List<FlatBuffers.Offset<zentevia.ColVal>> astColValList = new List<FlatBuffers.Offset<zentevia.ColVal>>();
+        List<FlatBuffers.Offset<wellavex.ColVal>> astColValList = new List<FlatBuffers.Offset<wellavex.ColVal>>();
         FlatBuffers.FlatBufferBuilder fbb = new FlatBuffers.FlatBufferBuilder(1024);
-        astColValList.AddRange(new FlatBuffers.Offset<zentevia.ColVal>[] {
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("amount"), fbb.CreateString(amount??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("marginAmount"), fbb.CreateString(marginAmount??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("openMode"), fbb.CreateString(openMode??"")),
-                                    zentevia.ColVal.CreateColVal(fbb, fbb.CreateString("obj"), fbb.CreateString(componentWeight??"")),
+        astColValList.AddRange(new FlatBuffers.Offset<wellavex.ColVal>[] {
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acctType"), fbb.CreateString(WCATSWPF.Helper.WHelper.GetFirstChar(acctType)??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("acct"), fbb.CreateString(acct??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("amount"), fbb.CreateString(amount??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("marginAmount"), fbb.CreateString(marginAmount??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("openMode"), fbb.CreateString(openMode??"")),
+                                    wellavex.ColVal.CreateColVal(fbb, fbb.CreateString("obj"), fbb.CreateString(componentWeight??"")),
                                 });
 
         int rowNo = 0;
-        FlatBuffers.Offset<zentevia.Row> stRow = zentevia.Row.CreateRow(fbb, rowNo, zentevia.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
+        FlatBuffers.Offset<wellavex.Row> stRow = wellavex.Row.CreateRow(fbb, rowNo, wellavex.Row.CreateAstColValVector(fbb, astColValList.ToArray()));
 
-        FlatBuffers.Offset<zentevia.Request> stReq = zentevia.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdGenCustomizedWeightLong), stRow);
+        FlatBuffers.Offset<wellavex.Request> stReq = wellavex.Request.CreateRequest(fbb, fbb.CreateString(SvcMarginProductProdGenCustomizedWeightLong), stRow);
 
-        FlatBuffers.Offset<zentevia.RootData> offset = zentevia.RootData.CreateRootData(fbb, zentevia.TransData.Request, stReq.Value);
+        FlatBuffers.Offset<wellavex.RootData> offset = wellavex.RootData.CreateRootData(fbb, wellavex.TransData.Request, stReq.Value);
         fbb.Finish(offset.Value);
 
         string req = Convert.ToBase64String(fbb.DataBuffer.ToSizedArray());
@@ -1124,8 +1126,8 @@ static partial class CATSDLIAwaitAdapter
             return result;
         }
 
-        zentevia.RootData szObjResp = zentevia.RootData.GetRootAsRootData(rspResult.retVal);
-        zentevia.Response stResp = szObjResp.StData<zentevia.Response>().Value;
+        wellavex.RootData szObjResp = wellavex.RootData.GetRootAsRootData(rspResult.retVal);
+        wellavex.Response stResp = szObjResp.StData<wellavex.Response>().Value;
         if (stResp.IRetCode != 0)
         {
             result.nRetCode = stResp.IRetCode;

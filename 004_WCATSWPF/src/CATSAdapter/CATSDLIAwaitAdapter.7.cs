@@ -16,6 +16,7 @@ using WCATSWPF.Helper;
 
 namespace WCATSWPF.CATSAdapter
 {
+    using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
 
@@ -87,9 +88,9 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                // The reply is read as a FlatBuffer RootData whose payload is a zentevia.Response. Its
+                // The reply is read as a FlatBuffer RootData whose payload is a wellavex.Response. Its
                 // AstOutput rows each become one item.
-                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
+                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
                 if (response.IRetCode != 0)
                 {
                     ret.nRetCode = response.IRetCode;
@@ -99,14 +100,14 @@ namespace WCATSWPF.CATSAdapter
 
                 for (int i = 0; i < response.AstOutputLength; i++)
                 {
-                    zentevia.Row oRow = response.AstOutput(i).Value;
+                    wellavex.Row oRow = response.AstOutput(i).Value;
 
                     var oRetItem = new ClientHoldingItem();
                     for (int j = 0; j < oRow.AstColValLength; ++j)
                     {
                         try
                         {
-                            zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
+                            wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
                             var key = oColVal.SzColName;
                             var val = oColVal.SzColValue;
 
@@ -206,7 +207,7 @@ namespace WCATSWPF.CATSAdapter
                         return ret;
                     }
 
-                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
+                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
                     if (response.IRetCode != 0)
                     {
                         ret.nRetCode = response.IRetCode;
@@ -219,14 +220,14 @@ namespace WCATSWPF.CATSAdapter
                     int records = response.AstOutputLength;
                     for (int i = 0; i < response.AstOutputLength; i++)
                     {
-                        zentevia.Row oRow = response.AstOutput(i).Value;
+                        wellavex.Row oRow = response.AstOutput(i).Value;
 
                         var oRetItem = new ClientHisHoldingItem();
                         for (int j = 0; j < oRow.AstColValLength; ++j)
                         {
                             try
                             {
-                                zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
+                                wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
                                 var key = oColVal.SzColName;
                                 var val = oColVal.SzColValue;
 
@@ -321,7 +322,7 @@ namespace WCATSWPF.CATSAdapter
                         return ret;
                     }
 
-                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
+                    var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
                     if (response.IRetCode != 0)
                     {
                         ret.nRetCode = response.IRetCode;
@@ -332,14 +333,14 @@ namespace WCATSWPF.CATSAdapter
                     int records = response.AstOutputLength;
                     for (int i = 0; i < response.AstOutputLength; i++)
                     {
-                        zentevia.Row oRow = response.AstOutput(i).Value;
+                        wellavex.Row oRow = response.AstOutput(i).Value;
 
                         var oRetItem = new ClientAllTaskTradeItem();
                         for (int j = 0; j < oRow.AstColValLength; ++j)
                         {
                             try
                             {
-                                zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
+                                wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
                                 var key = oColVal.SzColName;
                                 var val = oColVal.SzColValue;
 
@@ -422,7 +423,7 @@ namespace WCATSWPF.CATSAdapter
                     return ret;
                 }
 
-                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<zentevia.Response>().Value;
+                var response = RootData.GetRootAsRootData(dllRetObj.retVal).StData<wellavex.Response>().Value;
                 if (response.IRetCode != 0)
                 {
                     ret.nRetCode = response.IRetCode;
@@ -433,14 +434,14 @@ namespace WCATSWPF.CATSAdapter
                 // Every returned row becomes one TaskTradeItem, with no limit on the count.
                 for (int i = 0; i < response.AstOutputLength; i++)
                 {
-                    zentevia.Row oRow = response.AstOutput(i).Value;
+                    wellavex.Row oRow = response.AstOutput(i).Value;
 
                     var oRetItem = new TaskTradeItem();
                     for (int j = 0; j < oRow.AstColValLength; ++j)
                     {
                         try
                         {
-                            zentevia.ColVal oColVal = oRow.AstColVal(j).Value;
+                            wellavex.ColVal oColVal = oRow.AstColVal(j).Value;
                             var key = oColVal.SzColName;
                             var val = oColVal.SzColValue;
 

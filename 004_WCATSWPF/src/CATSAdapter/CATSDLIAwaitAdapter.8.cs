@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace WCATSWPF.CATSAdapter
 {
+    using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
         
@@ -96,7 +97,7 @@ namespace WCATSWPF.CATSAdapter
                 // The reply is read as a RootData whose payload is taken as a Response; the call
                 // does not check the union type first. A transport failure (line 80) and a service
                 // failure (line 87) both return at once, and both leave the list empty.
-                zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
+                wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
                 if (rsp.IRetCode != 0)
                 {
                     retVal.nRetCode = rsp.IRetCode;
@@ -106,7 +107,7 @@ namespace WCATSWPF.CATSAdapter
 
                 for (int i = 0; i < rsp.AstOutputLength; i++)
                 {
-                    zentevia.Row rowOutput = rsp.AstOutput(i).Value;
+                    wellavex.Row rowOutput = rsp.AstOutput(i).Value;
                     WCATSWPF.ViewModel.Strategy.PortfolioService.ClientHoldingItem itm = new ViewModel.Strategy.PortfolioService.ClientHoldingItem();
                     for (int j = 0; j < rowOutput.AstColValLength; j++)
                     {
@@ -261,7 +262,7 @@ namespace WCATSWPF.CATSAdapter
                         return retVal;
                     }
 
-                    zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
+                    wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
                     if (rsp.IRetCode != 0)
                     {
                         retVal.nRetCode = rsp.IRetCode;
@@ -271,7 +272,7 @@ namespace WCATSWPF.CATSAdapter
                     int nRowCount = rsp.AstOutputLength;
                     for (int i = 0; i < rsp.AstOutputLength; i++)
                     {
-                        zentevia.Row rowOutput = rsp.AstOutput(i).Value;
+                        wellavex.Row rowOutput = rsp.AstOutput(i).Value;
                         WCATSWPF.ViewModel.Strategy.PortfolioService.ClientJobItrem itm = new ViewModel.Strategy.PortfolioService.ClientJobItrem();
                         for (int j = 0; j < rowOutput.AstColValLength; j++)
                         {
@@ -388,7 +389,7 @@ namespace WCATSWPF.CATSAdapter
                         return retVal;
                     }
 
-                    zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
+                    wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
                     if (rsp.IRetCode != 0)
                     {
                         retVal.nRetCode = rsp.IRetCode;
@@ -398,7 +399,7 @@ namespace WCATSWPF.CATSAdapter
                     int nRowCount = rsp.AstOutputLength;
                     for (int i = 0; i < rsp.AstOutputLength; i++)
                     {
-                        zentevia.Row rowOutput = rsp.AstOutput(i).Value;
+                        wellavex.Row rowOutput = rsp.AstOutput(i).Value;
                         WCATSWPF.ViewModel.Strategy.PortfolioService.ClientOrderItem itm = new ViewModel.Strategy.PortfolioService.ClientOrderItem();
                         for (int j = 0; j < rowOutput.AstColValLength; j++)
                         {
@@ -514,7 +515,7 @@ namespace WCATSWPF.CATSAdapter
                         return retVal;
                     }
 
-                    zentevia.Response rsp = zentevia.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<zentevia.Response>().Value;
+                    wellavex.Response rsp = wellavex.RootData.GetRootAsRootData(resOfWELLAVEX.retVal).StData<wellavex.Response>().Value;
                     if (rsp.IRetCode != 0)
                     {
                         retVal.nRetCode = rsp.IRetCode;
@@ -524,7 +525,7 @@ namespace WCATSWPF.CATSAdapter
                     int nRowCount = rsp.AstOutputLength;
                     for (int i = 0; i < rsp.AstOutputLength; i++)
                     {
-                        zentevia.Row rowOutput = rsp.AstOutput(i).Value;
+                        wellavex.Row rowOutput = rsp.AstOutput(i).Value;
                         WCATSWPF.ViewModel.Strategy.PortfolioService.TaskTradeItem itm = new ViewModel.Strategy.PortfolioService.TaskTradeItem();
                         for (int j = 0; j < rowOutput.AstColValLength; j++)
                         {
