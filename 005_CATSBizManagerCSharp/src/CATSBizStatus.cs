@@ -31,4 +31,30 @@ namespace CATSBizManager_CSharp
         NO_ERROR = 0,
         ECODE_SUCCESS = 0,
     }
+
+    /// <summary>
+    /// Return codes of the common requests the adapters put into nRetCode: success as the answers
+    /// give it, and one code for a request that timed out or threw.
+    /// </summary>
+    public enum ECATSCommonErrorCode
+    {
+        E_CATSCOMMON_SUCCESS = 0,
+        E_CATSCOMMON_ERROR = -1,
+    }
+
+    /// <summary>
+    /// Error ids of the answers' return codes (nRetCode, RetCode); CATSERR_NONE is no error.
+    /// </summary>
+    public enum ErrorID
+    {
+        CATSERR_NONE = 0,
+    }
+
+    /// <summary>
+    /// Return code of an answer that succeeded, as the credit adapters compare nRetCode with it.
+    /// </summary>
+    public enum CATSErrorCode
+    {
+        nRetCode_OK = 0,
+    }
 }

@@ -2304,7 +2304,7 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// Queries minute bars for whole days. Only the date part of beginDate and endDate is sent.
         /// </summary>
-        public long QueryRangeMinuteBar(string sSymbol, DateTime beginDate, DateTime endDate, T_CatsBizNotify<List<CATSBizMemBar>> pAnsCB, long pAnsArg)
+        public long QueryRangeMinuteBar(string sSymbol, DateTime beginDate, DateTime endDate, T_CatsBizNotify<List<CATSBizMemBar>> pAnsCB, long pAnsArg = 0)
         {
             CATSAPI_MD.CATSAPI_Prepare_QueryRangeMinBar(bizManager.GetHandle());
             bizManager.SetCatsAcct();
@@ -3693,7 +3693,7 @@ namespace CATSBizManager_CSharp
         /// Fetches the latest minute bar for each symbol, with prices scaled by each record's own
         /// multiplier.
         /// </summary>
-        public long GetLastMinBars(IList<string> symbols, T_CatsBizNotify<List<CATSBizMemBarEx>> pAnsCB, long pAnsArg)
+        public long GetLastMinBars(IList<string> symbols, T_CatsBizNotify<List<CATSBizMemBarEx>> pAnsCB, long pAnsArg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_MD.CATSAPI_Prepare_GetLastMinCandles(bizManager.GetHandle());
@@ -3842,7 +3842,7 @@ namespace CATSBizManager_CSharp
         /// Ranked quotes come as packed STRealMarketData records. They are parsed without a cache,
         /// so no field falls back to an earlier value.
         /// </summary>
-        public long GetMDRankingList(MDRankListReqField reqField, T_CatsBizNotify<List<CATSBizMarketData>> pAnsCB, long pAnsArg)
+        public long GetMDRankingList(MDRankListReqField reqField, T_CatsBizNotify<List<CATSBizMarketData>> pAnsCB, long pAnsArg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_MD.CATSAPI_Prepare_GetMDRankingList(bizManager.GetHandle());
@@ -4006,7 +4006,7 @@ namespace CATSBizManager_CSharp
         /// Takes a one-off snapshot of the listed symbols, using the same buffer layout and count
         /// field as the ranking list.
         /// </summary>
-        public long QueryMDList(List<string> symbols, T_CatsBizNotify<List<CATSBizMarketData>> pAnsCB, long pAnsArg)
+        public long QueryMDList(List<string> symbols, T_CatsBizNotify<List<CATSBizMarketData>> pAnsCB, long pAnsArg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_MD.CATSAPI_Prepare_QueryMDList(bizManager.GetHandle());
@@ -4199,7 +4199,7 @@ namespace CATSBizManager_CSharp
 
         public int SubOrderQueue(string sSymbol,
             T_CatsPubNotify<CATSBizOrderQueue> pubNotify,
-            T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             lock (orderQueueMutex_)
             {
@@ -4238,7 +4238,7 @@ namespace CATSBizManager_CSharp
             }
         }
 
-        public int UnSubOrderQueue(string sSymbol, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int UnSubOrderQueue(string sSymbol, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             lock (orderQueueMutex_)
             {
@@ -4334,7 +4334,7 @@ namespace CATSBizManager_CSharp
 
         public int SubMatchDetail(string sSymbol,
             T_CatsPubNotify<CATSBizMatchDetail> pubNotify,
-            T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             lock (matchDetailMutex_)
             {
@@ -4377,7 +4377,7 @@ namespace CATSBizManager_CSharp
         /// The cached details are dropped only when the holder reports that nothing is subscribed
         /// any more.
         /// </summary>
-        public int UnSubMatchDetail(string sSymbol, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int UnSubMatchDetail(string sSymbol, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             lock (matchDetailMutex_)
             {
@@ -4407,7 +4407,7 @@ namespace CATSBizManager_CSharp
         /// A null fund code is sent as an empty string. The header fields are read before the
         /// component rows are fetched.
         /// </summary>
-        public long QueryETFInfo(string sFundCode, T_CatsBizNotify<ETFInfo> pAnsCB, long pAnsArg)
+        public long QueryETFInfo(string sFundCode, T_CatsBizNotify<ETFInfo> pAnsCB, long pAnsArg = 0)
         {
             CATSAPI_Trade.CATSAPI_Prepare_QueryETFInfo(bizManager.GetHandle());
             bizManager.SetCatsAcct();

@@ -397,7 +397,7 @@ namespace CATSBizManager_CSharp
             string moneyType,
             string realAcctType,
             T_CatsBizNotify<ExactFundAllQryRsp> pAnsCB,
-            long arg)
+            long arg = 0)
         {
             // Same prepare, account, parameters, execute order as the other calls on this handle.
             BizBeforeExecCheck();

@@ -102,7 +102,7 @@ namespace CATSBizManager_CSharp
         /// current handle. The return code and out value come from the API unchanged, and no
         /// account cache is read or written.
         /// </summary>
-        public int GetSubAccPwd(string sCatsId, string sSubAccType, string sSubAccId, out string sValue)
+        public int GetSubAccPwd(string sCatsId, string sSubAccType, string sSubAccId, ref string sValue)
         {
             return CATSAPI_Acc.CATSAPI_GetSubAccPwd(bizManager.GetHandle(), sCatsId, sSubAccType, sSubAccId, out sValue);
         }

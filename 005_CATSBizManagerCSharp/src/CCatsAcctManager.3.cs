@@ -100,7 +100,7 @@ namespace CATSBizManager_CSharp
         /// Logs in the CATS account asynchronously and returns the sequence id. The callback
         /// receives the account name and type.
         /// </summary>
-        public long CatsLogin(CatsLoginReqField catsLoginReqField, T_CatsBizNotify<CATSBizCatsAcctInfo> rspCallBack, long arg)
+        public long CatsLogin(CatsLoginReqField catsLoginReqField, T_CatsBizNotify<CATSBizCatsAcctInfo> rspCallBack, long arg = 0)
         {
 
             CATSAPI_CSharp.CATSAPI_Acc.CATSAPI_Prepare_CatsLogin(bizManager.GetHandle());
@@ -576,7 +576,7 @@ namespace CATSBizManager_CSharp
         /// Adds a sub-account on the server. Only after success and a result row is it added to the
         /// local lists, including a credit fund record for credit types.
         /// </summary>
-        public long CatsAddSubAcct(CatsAddSubAccReqField field, T_CatsBizNotify<AddSubAcctRespField> pAnsCB, long arg)
+        public long CatsAddSubAcct(CatsAddSubAccReqField field, T_CatsBizNotify<AddSubAcctRespField> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Acc.CATSAPI_Prepare_AddSubAcc(bizManager.GetHandle());
@@ -663,7 +663,7 @@ namespace CATSBizManager_CSharp
         /// Removes the sub-account on the server. The local removal uses the type and id echoed
         /// back by the server, not the request fields.
         /// </summary>
-        public long CatsDelSubAcct(CatsDelSubAccReqField field, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long CatsDelSubAcct(CatsDelSubAccReqField field, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Acc.CATSAPI_Prepare_DelSubAcc(bizManager.GetHandle());
@@ -719,7 +719,7 @@ namespace CATSBizManager_CSharp
         /// Changes the CATS password. No local state changes; the callback only gets the error code
         /// and message.
         /// </summary>
-        public long UpdateCatsPwd(CATSUpdatePwdReqField field, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long UpdateCatsPwd(CATSUpdatePwdReqField field, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Acc.CATSAPI_Prepare_UpdateCatsPwd(bizManager.GetHandle());

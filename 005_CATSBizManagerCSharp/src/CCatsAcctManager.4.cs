@@ -14,7 +14,7 @@ namespace CATSBizManager_CSharp
         //交易获得子账户信息
         public Int64 TradeAcctLogin(
             TradeAcctLoginReqField tradeAcctLoginReqField,
-            T_CatsBizNotify<CATSSubAcct> pAnsCB, Int64 pAnsArg
+            T_CatsBizNotify<CATSSubAcct> pAnsCB, Int64 pAnsArg = 0
         )
         {
             // Prepare, SetCatsAcct and the SetParam calls all work on the one shared handle before
@@ -117,7 +117,7 @@ namespace CATSBizManager_CSharp
         /// </summary>
         public Int64 TradeAcctLoginCEP(
             TradeAcctLoginReqField tradeAcctLoginReqField,
-            T_CatsBizNotify<CATSSubAcct> pAnsCB, Int64 pAnsArg
+            T_CatsBizNotify<CATSSubAcct> pAnsCB, Int64 pAnsArg = 0
         )
         {
             CATSAPI_Acc.CATSAPI_Prepare_AgentTradeAccLogin(bizManager.GetHandle());
@@ -200,7 +200,7 @@ namespace CATSBizManager_CSharp
         /// </summary>
         public Int64 TradeAcctLogin(
             TradeAcctLoginReqField tradeAcctLoginReqField,
-            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg
+            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0
         )
         {
             CATSAPI_Acc.CATSAPI_Prepare_TradeAccLogin(bizManager.GetHandle());
@@ -292,7 +292,7 @@ namespace CATSBizManager_CSharp
         /// </summary>
         public Int64 TradeAcctLogin(
             TradeAcctLoginReqField tradeAcctLoginReqField,
-            T_CatsBizNotify<List<CATSStockAcct>> pAnsCB, Int64 pAnsArg)
+            T_CatsBizNotify<List<CATSStockAcct>> pAnsCB, Int64 pAnsArg = 0)
         {
             CATSAPI_Acc.CATSAPI_Prepare_TradeAccLogin(bizManager.GetHandle());
             bizManager.SetCatsAcct();
@@ -382,7 +382,7 @@ namespace CATSBizManager_CSharp
         /// </summary>
         public Int64 TradeAcctLoginCEP(
             TradeAcctLoginReqField tradeAcctLoginReqField,
-            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg
+            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0
         )
         {
             CATSAPI_Acc.CATSAPI_Prepare_AgentTradeAccLogin(bizManager.GetHandle());
@@ -472,7 +472,7 @@ namespace CATSBizManager_CSharp
 
         public int SubAssetUpdate(CATSSubAcct subAcct,
             T_CatsPubNotify<CATSBizTradeAcctInfo> pubNotify,
-            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg
+            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0
             )
         {
             // Only one holder is created per GetKey() of the sub-account. A later call for the
@@ -704,7 +704,7 @@ namespace CATSBizManager_CSharp
         public int SubOrderUpdate(CATSSubAcct subAcct, bool skipHistory,
             T_CatsPubNotify<List<CATSBizOrderUpdate>> pubNotify,
             T_CatsPubNotify<List<CATSBizOrderUpdate>> cancelRejectNotify,
-            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             lock (_OrderUpdateMutex)
             {
@@ -744,7 +744,7 @@ namespace CATSBizManager_CSharp
         public int SubOrderUpdateEx(CATSSubAcct subAcct, bool skipHistory,
             T_CatsPubNotify<List<CATSBizOrderUpdate>> pubNotify,
             T_CatsPubNotify<List<CATSBizOrderUpdate>> cancelRejectNotify,
-            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             lock (_OrderUpdateMutex)
             {
@@ -777,7 +777,7 @@ namespace CATSBizManager_CSharp
         public int SubCEPOrderUpdate(CATSSubAcct subAcct,
             T_CatsPubNotify<List<CATSBizOrderUpdate>> pubNotify,
             T_CatsPubNotify<List<CATSBizOrderUpdate>> cancelRejectNotify,
-            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             lock (_OrderUpdateMutex)
             {

@@ -117,7 +117,7 @@ namespace CATSBizManager_CSharp
         }
         #endregion
         #region CreditMargin持仓
-        public int SubFuturePositionDetail(CATSSubAcct subAcct, T_CatsPubNotify<FuturePositonDetails> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int SubFuturePositionDetail(CATSSubAcct subAcct, T_CatsPubNotify<FuturePositonDetails> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             CCATSBizFuturePositionDetailHolder updateHolder;
             lock (_FuturePositionDetailMutex)
@@ -181,7 +181,7 @@ namespace CATSBizManager_CSharp
             }
         }
 
-        public int SubCreditAssetUpdate(CATSSubAcct subAcct, T_CatsPubNotify<CATSBizCreditAcctFund> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg)
+        public int SubCreditAssetUpdate(CATSSubAcct subAcct, T_CatsPubNotify<CATSBizCreditAcctFund> pubNotify, T_CatsBizNotify<int> pAnsCB, Int64 pAnsArg = 0)
         {
             CCATSBizCreditAssetUpdateHolder updateHolder;
             lock (_FuturePositionDetailMutex)
@@ -594,7 +594,7 @@ namespace CATSBizManager_CSharp
         /// BizBeforeExecCheck runs before the handle is touched. Results are returned only through
         /// the callback, and the id is returned at once.
         /// </summary>
-        public long QuerySytemParam(SystemParamKeyField field, T_CatsBizNotify<List<CATSBizSystemParam>> pAnsCB, Int64 arg)
+        public long QuerySytemParam(SystemParamKeyField field, T_CatsBizNotify<List<CATSBizSystemParam>> pAnsCB, Int64 arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_QuerySystemParam(bizManager.GetHandle());

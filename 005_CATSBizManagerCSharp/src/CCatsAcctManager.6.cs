@@ -390,7 +390,7 @@ namespace CATSBizManager_CSharp
         /// Reads the mobile and the nested question rows into one info object. Across several outer
         /// rows, the last mobile wins and questions accumulate.
         /// </summary>
-        public long QuerySecondLoginCheckInfo(T_CatsBizNotify<SecondLoginCheckInfo> pAnsCB, long arg)
+        public long QuerySecondLoginCheckInfo(T_CatsBizNotify<SecondLoginCheckInfo> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_QuerySecondLoginCheck(bizManager.GetHandle());
@@ -452,7 +452,7 @@ namespace CATSBizManager_CSharp
         /// Mobile is set as a plain parameter and each question as a group parameter in the same
         /// "question=...;answer=..." format that AddCatsSecurityQuestion uses.
         /// </summary>
-        public long SetSecondLoginCheckInfo(SecondLoginCheckInfo checkInfo, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long SetSecondLoginCheckInfo(SecondLoginCheckInfo checkInfo, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_SetSecondLoginCheck(bizManager.GetHandle());
@@ -499,7 +499,7 @@ namespace CATSBizManager_CSharp
         /// local cache matches the server without a refresh. On failure the cache is left
         /// unchanged.
         /// </summary>
-        public long UpdateSubAcctInfo(string subAcctType, string subAcct, string remark, T_CatsBizNotify<int> pAnsCB, long arg)
+        public long UpdateSubAcctInfo(string subAcctType, string subAcct, string remark, T_CatsBizNotify<int> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_UpdateSubAcctInfo(bizManager.GetHandle());

@@ -223,7 +223,7 @@ namespace CATSBizManager_CSharp
         /// found. A logout (bLoginFlag false) only clears the flag and leaves m_spcashStatus and
         /// the shareholder list as they were.
         /// </summary>
-        public int UpdateTradeAcctLoginStatus(string sAcctType, string sAcctId, bool bLoginFlag, string spcashStatus ="",List<CATSStockAcct> listStockAcct =null)
+        public int UpdateTradeAcctLoginStatus(string sAcctType, string sAcctId, bool bLoginFlag, string spcashStatus ="",List<CATSStockAcct> listStockAcct =null, string branchNameEx = null)
         {   
                 lock (this._catsAcctMutex)
                 {
@@ -243,6 +243,11 @@ namespace CATSBizManager_CSharp
                                 {
                                     item.m_listStockAcct.Clear();
                                     item.m_listStockAcct.AddRange(listStockAcct);
+                                }
+                                // The branch name the login answer gives (m_strBranchNameEx) replaces the stored one.
+                                if (!string.IsNullOrEmpty(branchNameEx))
+                                {
+                                    item.m_strBranchName = branchNameEx;
                                 }
                             }
                             bTradeAcctBlank = true;
@@ -899,7 +904,7 @@ namespace CATSBizManager_CSharp
         /// Reads the trade dictionary. The paged overload reads the ordered list, so the two may
         /// differ in order.
         /// </summary>
-        public bool GetTradeAcctTradeUpdate(string sAcctType, string sAcctId, out List<TradeUpdate> trades)
+        public bool GetTradeAcctTradeUpdate(string sAcctType, string sAcctId, ref List<TradeUpdate> trades)
         {
             this.BizBeforeExecCheck();
 
@@ -920,7 +925,7 @@ namespace CATSBizManager_CSharp
             }
             return true;
         }
-        public bool GetTradeAcctTradeUpdate(string sAcctType, string sAcctId, out List<TradeUpdate> trades, int startIndex, int count)
+        public bool GetTradeAcctTradeUpdate(string sAcctType, string sAcctId, ref List<TradeUpdate> trades, int startIndex, int count)
         {
             this.BizBeforeExecCheck();
 

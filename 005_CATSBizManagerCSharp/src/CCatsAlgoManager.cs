@@ -355,7 +355,7 @@ namespace CATSBizManager_CSharp
         #region 算法实例开放信息订阅
         event T_CatsPubNotify<AlgoInstanceInfoEx> _AlgoIntanceExEvent;
         //若sAlgoId为空串，则为订阅全量行情
-        public int SubAlgoInstanceEx(string sAlgoId, T_CatsPubNotify<AlgoInstanceInfoEx> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubAlgoInstanceEx(string sAlgoId, T_CatsPubNotify<AlgoInstanceInfoEx> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             // The holder is created on first use and stays in the map even if the subscribe call
             // fails. That keeps it in the set ReSubAllTopic walks.
@@ -533,7 +533,7 @@ namespace CATSBizManager_CSharp
         /// pubNotify is registered only when the holder's subscribe returns 0. Duplicate
         /// registrations are dropped by RegisterAlgoExecStaticUpdateEvent.
         /// </summary>
-        public int SubAlgoExecStaticUpdate(string sAlgoId, T_CatsPubNotify<CATSBizAlgoExecStaticUpdate> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubAlgoExecStaticUpdate(string sAlgoId, T_CatsPubNotify<CATSBizAlgoExecStaticUpdate> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             loginfo("SubExecUpdate:{0}", sAlgoId);
             lock (_AlgoInstStaticDataMutex)
@@ -598,7 +598,7 @@ namespace CATSBizManager_CSharp
         /// The plain holder map is searched before the agent map; the out value is set to null only
         /// when both miss. The two locks are taken in sequence, never nested.
         /// </summary>
-        public bool GetAlgoExecStaticUpdateCache(string sAlgoId, string sAlgoInstId, out CATSBizAlgoExecStaticUpdate execStaticUpdate)
+        public bool GetAlgoExecStaticUpdateCache(string sAlgoId, string sAlgoInstId, ref CATSBizAlgoExecStaticUpdate execStaticUpdate)
         {
             lock (_AlgoInstStaticDataMutex)
             {
@@ -632,7 +632,7 @@ namespace CATSBizManager_CSharp
         #region 算法实例开放信息订阅
         event T_CatsPubNotify<AlgoInstanceInfoEx> _AgentAlgoIntanceExEvent;
         //若sAlgoId为空串，则为订阅全量行情
-        public int SubAgentAlgoInstanceEx(string sAlgoId, T_CatsPubNotify<AlgoInstanceInfoEx> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubAgentAlgoInstanceEx(string sAlgoId, T_CatsPubNotify<AlgoInstanceInfoEx> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             lock (_AgentAlgoInstanceExMutex)
             {
@@ -764,7 +764,7 @@ namespace CATSBizManager_CSharp
 
         }
 
-        public int SubAgentAlgoExecStaticUpdate(string sAlgoId, T_CatsPubNotify<CATSBizAlgoExecStaticUpdate> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubAgentAlgoExecStaticUpdate(string sAlgoId, T_CatsPubNotify<CATSBizAlgoExecStaticUpdate> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             loginfo("SubAgentExecUpdate:{0}", sAlgoId);
             lock (_AgentAlgoInstStaticDataMutex)
@@ -848,7 +848,7 @@ namespace CATSBizManager_CSharp
 
         #region 算法实例实时运行状态订阅
         event T_CatsPubNotify<AlgoInstanceRunLog> _AlgoIntRunLogEvent;
-        public int SubAlgoInstanceRunLog(string sAlgoId, string sAlgoInstId, T_CatsPubNotify<AlgoInstanceRunLog> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubAlgoInstanceRunLog(string sAlgoId, string sAlgoInstId, T_CatsPubNotify<AlgoInstanceRunLog> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             loginfo("SubAlgoRunLog:{0} {1}", sAlgoId, sAlgoInstId);
             lock (_AlgoInstRunLogMutex)
@@ -979,7 +979,7 @@ namespace CATSBizManager_CSharp
 
         #region Agent算法实例实时运行状态订阅
         event T_CatsPubNotify<AlgoInstanceRunLog> _AgentAlgoIntRunLogEvent;
-        public int SubAgentAlgoInstanceRunLog(string sAlgoId, string sAlgoInstId, T_CatsPubNotify<AlgoInstanceRunLog> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubAgentAlgoInstanceRunLog(string sAlgoId, string sAlgoInstId, T_CatsPubNotify<AlgoInstanceRunLog> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             loginfo("SubAgentAlgoRunLog:{0} {1}", sAlgoId, sAlgoInstId);
             lock (_AgentAlgoInstRunLogMutex)

@@ -294,7 +294,7 @@ namespace CATSBizManager_CSharp
         * BsTrdOrderBatchByOrderSingleAPI
         * 按照先数量、再金额、走量的方式订单级下单
         * */
-        public Int64 OrderBatchByOrderSingle(OrderBatchReqField orderBatch, T_CatsBizNotify<OrderBatchRespField> pAnsCB, Int64 arg)
+        public Int64 OrderBatchByOrderSingle(OrderBatchReqField orderBatch, T_CatsBizNotify<OrderBatchRespField> pAnsCB, Int64 arg = 0)
         {
             BizBeforeExecCheck();
             //---reqfieldsheader
@@ -531,7 +531,7 @@ namespace CATSBizManager_CSharp
         /// 订阅股指期货基差数据，重连后会自动订阅
         /// </summary>
         /// <returns>0:成功 非0:失败</returns>
-        public int SubFutureStockBasises(T_CatsPubNotify<List<FutureStockBasises>> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubFutureStockBasises(T_CatsPubNotify<List<FutureStockBasises>> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             // The same rule as SubSystemNotifyEvent applies: no duplicate check, and the return
             // value is always 0.

@@ -5,7 +5,7 @@ namespace CATSBizManager_CSharp
 {
     public partial class CCatsTrdManager : CATSBizBase
     {
-        public long SetOvernightOrder(OvernightOrder overnightOrder, String sOperateType, T_CatsBizNotify<Int32> pAnsCB, long arg)
+        public long SetOvernightOrder(OvernightOrder overnightOrder, String sOperateType, T_CatsBizNotify<Int32> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             // Every request follows the same order: Prepare resets the handle for this call,
@@ -575,7 +575,7 @@ namespace CATSBizManager_CSharp
 
 
         /*查询ETF篮子参数*/
-        public long QueryETFPremiumBasketInfo(String etfSymbol, T_CatsBizNotify<List<ETFPremiumBasketInfo>> pAnsCB, long arg)
+        public long QueryETFPremiumBasketInfo(String etfSymbol, T_CatsBizNotify<List<ETFPremiumBasketInfo>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_QueryETFPremiumBasketInfo(bizManager.GetHandle());
@@ -637,7 +637,7 @@ namespace CATSBizManager_CSharp
 
 
         /*设置ETF篮子参数*/
-        public long SetETFPremiumBasketInfo(String etfSymbol, List<ETFPremiumBasketInfo> components, T_CatsBizNotify<String> pAnsCB, long arg)
+        public long SetETFPremiumBasketInfo(String etfSymbol, List<ETFPremiumBasketInfo> components, T_CatsBizNotify<String> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_SetETFPremiumBasketInfo(bizManager.GetHandle());

@@ -385,7 +385,7 @@ namespace CATSBizManager_CSharp
 
         public int SubPMSPositionUpdate(string sPortfolioId,
             T_CatsPubNotify<List<PMSPosition>> pubNotify,
-            T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             CCATSPMSPositionUpdateHolder _holder;
             int _retCode;

@@ -635,7 +635,7 @@ namespace CATSBizManager_CSharp
         /// <param name="pubNotify">查询 -- 复核指令 -- 回调（订阅 -- 更新）</param>
         /// <param name="pAnsCB"></param>
         /// <returns>0 成功；其余失败</returns>
-        public int SubReviewInstrucion(string acctType, string acct, T_CatsPubNotify<IEnumerable<ReviewInstruction>> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+        public int SubReviewInstrucion(string acctType, string acct, T_CatsPubNotify<IEnumerable<ReviewInstruction>> pubNotify, T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             // Creates the holder on first use for an account pair and asks it to subscribe. The
             // notify delegate is registered only when the holder returns 0.

@@ -231,7 +231,7 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// v1.0 单笔下单
         /// </summary>
-        public long SingleOrder(SingleOrderField field, T_CatsBizNotify<SingleOrderRespField> pAnsCB, long arg)
+        public long SingleOrder(SingleOrderField field, T_CatsBizNotify<SingleOrderRespField> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -381,7 +381,7 @@ namespace CATSBizManager_CSharp
         }
 
         ///=一键委托
-        public long SmartOrder(SingleOrderField field, T_CatsBizNotify<List<SmartOrderRespField>> pAnsCB, long arg)
+        public long SmartOrder(SingleOrderField field, T_CatsBizNotify<List<SmartOrderRespField>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 
@@ -463,7 +463,7 @@ namespace CATSBizManager_CSharp
 
         
         ///=基于委托号批量撤单
-        public long BatchCancelByOrderNos(List<BatchCancelByOrderNosField> v_Orders, T_CatsBizNotify<List<BatchCancelByOrderNosRespField>> pAnsCB, long arg)
+        public long BatchCancelByOrderNos(List<BatchCancelByOrderNosField> v_Orders, T_CatsBizNotify<List<BatchCancelByOrderNosRespField>> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
 

@@ -47,6 +47,8 @@ namespace WCATSWPF.CATSAdapter
         public static readonly string SvcPutEqdPbSignTrade = "PutEqdPbSignTrade";
         public static readonly string SvcGetEqdBlackListFast = "GetEqdBlacklistFast";
         public static readonly string SvcGetQuotaAdjustList = "GetQuotaAdjustList";
+        public static readonly string SvcGetEqdQuotaAdjust = "GetEqdQuotaAdjust";
+        public static readonly string SvcPutMarginTransfer = "PutMarginTransfer";
         /// <summary>
         /// 无延迟召回指令
         /// </summary>
@@ -86,6 +88,11 @@ namespace WCATSWPF.CATSAdapter
         public static readonly string SvcAppBOrderCancel = "AppBOrderCancel";
         public static readonly string SvcAppBOrderStatus = "AppBOrderStatus";//逆回购竞价查询
         public static readonly string SvcAppBCompact = "AppBCompact";//融出申报
+        public static readonly string SvcAppBCompactVoucherInput = "AppBCompactVoucherInput";
+        public static readonly string SvcAppPreConfirm = "AppPreConfirm";
+        public static readonly string SvcBLQueryCustIdLogin = "BLQueryCustIdLogin";
+        public static readonly string SvcTListForReviewQuery = "TListForReviewQuery";
+        public static readonly string SvcProgrammeMakeQueryZZ = "ProgrammeMakeQueryZZ";
         public static readonly string SvcProgrammeMakeConfirm = "ProgrammeMakeConfirm";
         //一步报价
         public static readonly string SvcTDirectTradingParters = "TDirectTradingParters";

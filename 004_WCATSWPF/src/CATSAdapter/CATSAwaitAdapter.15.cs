@@ -10,6 +10,30 @@
   internal static partial class CATSAwaitAdapter
   {
       /// <summary>
+      /// Column names of the pre-confirmation request (GetAppPreConfirmInfo): the fund account
+      /// goes under "FundAccount" as in every other request of this service, the others under
+      /// their own names.
+      /// </summary>
+      private const string FunAccount = "FundAccount";
+      private const string SecuCode = "SecuCode";
+      private const string StockMkt = "StockMkt";
+      private const string BusinessType = "BusinessType";
+      private const string AppDate = "AppDate";
+      private const string AppDateType = "AppDateType";
+      private const string AppQty = "AppQty";
+      private const string SlTerm = "SlTerm";
+      private const string SlRate = "SlRate";
+      private const string SubSlFees = "SubSlFees";
+      private const string FineRate = "FineRate";
+      private const string AgentSeatNo = "AgentSeatNo";
+      private const string TrustParty = "TrustParty";
+      private const string BidFlag = "BidFlag";
+      private const string FundLendRate = "FundLendRate";
+      private const string AutoPostponeAgreeFlag = "AutoPostponeAgreeFlag";
+      private const string PostponeDeadline = "PostponeDeadline";
+      private const string PostponeNum = "PostponeNum";
+
+      /// <summary>
       /// 查询建议信息
       /// </summary>
       /// <param name="acctType"></param>

@@ -32,15 +32,15 @@ internal static partial class CATSAwaitAdapter
             EQDColVal.CreateEQDColVal(builder, builder.CreateString("CONTRACT_ID"), builder.CreateString(acct??"")),
         };
 
-        // This is sent as NCnt on both the header row and the parameter row.
+        // This is sent as the row id of both the header row and the parameter row.
         int q_req_cnt = 0;
 
         // FlatBuffers needs every string and vector to exist before the table that points at them.
         // That is why both column lists are built before this row.
-        var offsetQueryRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
-        Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
+        var offsetQueryRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
+        Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
         Offset<EQDRequest> offsetQueryRequest = EQDRequest.CreateEQDRequest(builder, builder.CreateString(CATSAwaitAdapter.SvcGetQuotaOrderList), offsetQueryRow, offsetQueryParameterRow);
-        Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, TransData: EQDTransData.EQDRequest, SwHolderOffset: offsetQueryRequest.Value);
+        Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, EQDTransData.EQDRequest, offsetQueryRequest.Value);
         builder.Finish(offsetQueryRootData.Value);
 
         // ToSizedArray takes only the bytes written after Finish, not the whole 1024-byte starting
@@ -134,10 +134,10 @@ internal static partial class CATSAwaitAdapter
 
         int q_req_cnt = 0;
 
-        var offsetQueryRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
-        Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
+        var offsetQueryRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
+        Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
         Offset<EQDRequest> offsetQueryRequest = EQDRequest.CreateEQDRequest(builder, builder.CreateString(CATSAwaitAdapter.SvcGetQuotaSummaryList), offsetQueryRow, offsetQueryParameterRow);
-        Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, TransData: EQDTransData.EQDRequest, SwHolderOffset: offsetQueryRequest.Value);
+        Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, EQDTransData.EQDRequest, offsetQueryRequest.Value);
         builder.Finish(offsetQueryRootData.Value);
 
         var base64Str = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
@@ -239,10 +239,10 @@ internal static partial class CATSAwaitAdapter
 
             int q_req_cnt = 0;
 
-            var offsetQueryRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
-            Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
+            var offsetQueryRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
+            Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
             Offset<EQDRequest> offsetQueryRequest = EQDRequest.CreateEQDRequest(builder, builder.CreateString(CATSAwaitAdapter.SvcGetRiskQuotaStatus), offsetQueryRow, offsetQueryParameterRow);
-            Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, TransData: EQDTransData.EQDRequest, SwHolderOffset: offsetQueryRequest.Value);
+            Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, EQDTransData.EQDRequest, offsetQueryRequest.Value);
             builder.Finish(offsetQueryRootData.Value);
 
             var base64Str = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
@@ -339,10 +339,10 @@ internal static partial class CATSAwaitAdapter
 
         int q_req_cnt = 0;
 
-        var offsetQueryRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
-        Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, NCnt: q_req_cnt, AstColValOffset: EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
+        var offsetQueryRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, Cols.ToArray()));
+        Offset<EQDRow> offsetQueryParameterRow = EQDRow.CreateEQDRow(builder, q_req_cnt, EQDRow.CreateAstColValVector(builder, sample_cols.ToArray()));
         Offset<EQDRequest> offsetQueryRequest = EQDRequest.CreateEQDRequest(builder, builder.CreateString(CATSAwaitAdapter.SvcGetSplitContractList), offsetQueryRow, offsetQueryParameterRow);
-        Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, TransData: EQDTransData.EQDRequest, SwHolderOffset: offsetQueryRequest.Value);
+        Offset<EQDRootData> offsetQueryRootData = EQDRootData.CreateEQDRootData(builder, EQDTransData.EQDRequest, offsetQueryRequest.Value);
         builder.Finish(offsetQueryRootData.Value);
 
         var base64Str = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());

@@ -63,7 +63,7 @@ namespace WCATSWPF.CATSAdapter
 
             // A transport failure returns before any parsing, because qRetBuf.retVal has no
             // response to read in that case.
-            if (qRetBuf.nRetCode != Const.Const.ERROR_SUCCESS)
+            if (qRetBuf.nRetCode != CATSBizManager_CSharp.Const.Const.ERROR_SUCCESS)
             {
                 retVal.nRetCode = qRetBuf.nRetCode;
                 retVal.sErrorMsg = qRetBuf.sErrorMsg;
@@ -163,7 +163,7 @@ namespace WCATSWPF.CATSAdapter
             //* 上りは文字列まで変換するので ByteBufferにして渡します.                
             var qRetBuf = await CATSUtilityAdapter.QueryFlatBuffer(CATSAwaitAdapter.GetEqdServiceReqName(SvcGetSplitDealList), encodedRootBase64, CATSBizManager.GetInstance());
 
-            if (qRetBuf.nRetCode != Const.Const.ERROR_SUCCESS)
+            if (qRetBuf.nRetCode != CATSBizManager_CSharp.Const.Const.ERROR_SUCCESS)
             {
                 retVal.nRetCode = qRetBuf.nRetCode;
                 retVal.sErrorMsg = qRetBuf.sErrorMsg;
@@ -257,7 +257,7 @@ namespace WCATSWPF.CATSAdapter
             //* 上りは文字列まで変換するので ByteBufferにして渡します.                
             var qRetBuf = await CATSUtilityAdapter.QueryFlatBuffer(CATSAwaitAdapter.GetEqdServiceReqName(SvcGetSplitFinished), encodedRootBase64, CATSBizManager.GetInstance());
 
-            if (qRetBuf.nRetCode != Const.Const.ERROR_SUCCESS)
+            if (qRetBuf.nRetCode != CATSBizManager_CSharp.Const.Const.ERROR_SUCCESS)
             {
                 retVal.nRetCode = qRetBuf.nRetCode;
                 retVal.sErrorMsg = qRetBuf.sErrorMsg;
@@ -342,7 +342,7 @@ namespace WCATSWPF.CATSAdapter
             //* 上りは文字列まで変換するので ByteBufferにして渡します.                
             var qRetBuf = await CATSUtilityAdapter.QueryFlatBuffer(CATSAwaitAdapter.GetEqdServiceReqName(SvcGetSplitInstrList), encodedRootBase64, CATSBizManager.GetInstance());
 
-            if (qRetBuf.nRetCode != Const.Const.ERROR_SUCCESS)
+            if (qRetBuf.nRetCode != CATSBizManager_CSharp.Const.Const.ERROR_SUCCESS)
             {
                 retVal.nRetCode = qRetBuf.nRetCode;
                 retVal.sErrorMsg = qRetBuf.sErrorMsg;

@@ -51,7 +51,7 @@ namespace WCATSWPF.CATSAdapter
                 });
 
             // Both rows are created with the same count of 0.
-            uint rowCount = 0;
+            int rowCount = 0;
             // The first row holds the common header columns and the second holds the
             // service-specific columns. Both are passed to CreateEQDRequest in that order.
             Offset<EQDRow> firstOffset = EQDRow.CreateEQDRow(
@@ -177,7 +177,7 @@ namespace WCATSWPF.CATSAdapter
                     EQDColVal.CreateEQDColVal(builder, builder.CreateString("LOCATE_LIST"), builder.CreateString(locateList ?? ""))
                 });
 
-            uint rowCount = 0;
+            int rowCount = 0;
             Offset<EQDRow> firstOffset = EQDRow.CreateEQDRow(builder, rowCount,
                                                              EQDRow.CreateAstColValVector(builder, colVals.ToArray()));
 
@@ -265,7 +265,7 @@ namespace WCATSWPF.CATSAdapter
                     EQDColVal.CreateEQDColVal(builder, builder.CreateString("SPLIT_COUNT_LIST"), builder.CreateString(splitCountList ?? ""))
                 });
 
-            uint rowCount = 0;
+            int rowCount = 0;
             Offset<EQDRow> firstOffset = EQDRow.CreateEQDRow(builder, rowCount,
                                                              EQDRow.CreateAstColValVector(builder, colVals.ToArray()));
 
@@ -356,7 +356,7 @@ namespace WCATSWPF.CATSAdapter
                     EQDColVal.CreateEQDColVal(builder, builder.CreateString("CONTRACT_ID"), builder.CreateString(acct ?? ""))
                 });
 
-            uint rowCount = 0;
+            int rowCount = 0;
             Offset<EQDRow> firstOffset = EQDRow.CreateEQDRow(builder, rowCount,
                                                              EQDRow.CreateAstColValVector(builder, colVals.ToArray()));
 

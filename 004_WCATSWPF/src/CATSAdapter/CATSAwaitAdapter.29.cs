@@ -100,7 +100,7 @@ namespace WCATSWPF.CATSAdapter
 
             // level 0 and the CATSBizManager singleton are passed the same way by every query in
             // this class.
-            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, dbManager: CATSBizManager.GetInstance(), level: 0);
+            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, CATSBizManager.GetInstance(), 0);
             #endregion
 
             #region
@@ -214,7 +214,7 @@ namespace WCATSWPF.CATSAdapter
             var decodeStr = SecuritiesLendingHelper.DecodeFlatbufferRequest(input);
             WHelper.AppendEventLog(LogLevel.Info, "Info of send " + svcReqName + ": " + decodeStr);
 
-            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, dbManager: CATSBizManager.GetInstance(), level: 0);
+            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, CATSBizManager.GetInstance(), 0);
             #endregion
 
             #region
@@ -326,7 +326,7 @@ namespace WCATSWPF.CATSAdapter
             var decodeStr = SecuritiesLendingHelper.DecodeFlatbufferRequest(input);
             WHelper.AppendEventLog(LogLevel.Info, $" Info of send " + svcReqName + ": " + decodeStr);
 
-            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, dbManager: CATSBizManager.GetInstance(), level: 0);
+            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, CATSBizManager.GetInstance(), 0);
             #endregion
 
             if (res.nRetCode == 0)
@@ -437,7 +437,7 @@ namespace WCATSWPF.CATSAdapter
             string input = Convert.ToBase64String(fbb2.DataBuffer.ToSizedArray());
             var decodeStr = SecuritiesLendingHelper.DecodeFlatbufferRequest(input);
             WHelper.AppendEventLog(LogLevel.Info, $" Info of send " + svcReqName + ": " + decodeStr);
-            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, dbManager: CATSBizManager.GetInstance(), level: 0);
+            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, CATSBizManager.GetInstance(), 0);
             #endregion
 
             if (res.nRetCode == 0)
@@ -541,7 +541,7 @@ namespace WCATSWPF.CATSAdapter
             var decodeStr = SecuritiesLendingHelper.DecodeFlatbufferRequest(input);
             WHelper.AppendEventLog(LogLevel.Info, $"Info of send " + svcReqName + ": " + decodeStr);
 
-            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, dbManager: CATSBizManager.GetInstance(), level: 0);
+            var res = await CATSAdapter.CATSUtilityAdapter.QueryFlatBuffer(svcReqName, input, CATSBizManager.GetInstance(), 0);
             #endregion
 
             if (res.nRetCode == 0)

@@ -41,7 +41,7 @@ internal static partial class CATSAwaitAdapter
         var tcs = new TaskCompletionSource<CRetVal<int>>();
         try
         {
-            CATSBizManager.GetInstance().GetCatsMDManager().InitCommodityNew(s_commodityParams, syncMode, bForceRefresh,
+            CATSBizManager.GetInstance().GetCatsMDManager().InitCommodityNew(s_commodityParams, bForceRefresh,
                 new T_CatsBizNotify<int>(y => { tcs.TrySetResult(y); }), 0);
         }
         catch (CATSBizException e)

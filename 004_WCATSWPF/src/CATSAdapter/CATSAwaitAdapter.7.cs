@@ -86,7 +86,7 @@ namespace WCATSWPF.CATSAdapter
 
             // The cast from the nullable row throws InvalidOperationException if the reply has no
             // rows. Only row 0 is read; any further rows are ignored.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetSwapPositionItem> items = new();
             // One item is made per column, not per row. An empty column vector gives an empty list
@@ -163,7 +163,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if the reply has no row. Only row 0 is used.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetWhiteListOptionItem> items = new();
             // A reply with no columns gives an empty list with success.
@@ -236,7 +236,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if no row came back. Only the first row is read.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetWhiteListSwapItem> items = new();
             // One item per column. Zero columns gives an empty list.
@@ -306,7 +306,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if there is no first row.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetPartyInfoItem> items = new();
             // One party item per returned column.
@@ -385,7 +385,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if the reply has no row. Later rows are ignored.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetQuotaLocateListItem> items = new();
             // One item per column. An empty reply gives success with no items.
@@ -461,7 +461,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if no row. Only row 0 is read.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetMaxQuotaUsItem> items = new();
             // One item per returned column.
@@ -534,7 +534,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if no row. Each column becomes one balance item.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetCashBalFastItem> items = new();
             for (int i = 0;i < colCount; ++i)
@@ -673,7 +673,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if there is no first row.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetWhiteListSwapOrdItem> items = new();
             // One item per returned column.
@@ -772,7 +772,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if no row. Unlike the list methods, all columns of row 0 go into one item.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             OTCPutTradeQuotaInstructItem item = new OTCPutTradeQuotaInstructItem();
             for (int i = 0; i < colCount; ++i)
@@ -780,7 +780,7 @@ namespace WCATSWPF.CATSAdapter
                 EQDColVal colVal = entry.AstColVal(i).Value;
                 // Each column is stored under its column name. Whether a repeated name throws
                 // depends on the type of ColVal, which is not shown.
-                item.ColVal.Add(colVal.ColNm, colVal.ColVal);
+                item.ColVal.Add(colVal.ColName, colVal.ColValue);
             }
 
             result.retVal = item;
@@ -837,7 +837,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if there is no row. One item per column follows.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetRiskQuotaStatusItem> items = new();
             for (int i = 0;i < colCount; ++i)
@@ -914,7 +914,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if no row. Each column of row 0 is one order-sum item.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetSwapOrderSumItem> items = new();
             for (int i = 0;i < colCount; ++i)
@@ -989,7 +989,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if there is no first row.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetContractOrderListItem> items
                 = new List<OTCGetContractOrderListItem>();
@@ -1064,7 +1064,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if no row. One item per column.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetSplitContractListItem> items = new();
             for (int i = 0;i < colCount; ++i)
@@ -1310,7 +1310,7 @@ namespace WCATSWPF.CATSAdapter
             }
 
             // Throws if there is no row. One item per column.
-            EQDRow entry = (EQDRow)response.AstResponseRow(0);
+            EQDRow entry = (EQDRow)response.ResultSet(0);
             int colCount = entry.AstColValLength;
             List<OTCGetSplitDealListItem> items = new();
             for (int i = 0; i < colCount; ++i)

@@ -55,8 +55,8 @@ namespace WCATSWPF.CATSAdapter
             int loginLodCol = 0;
             Offset<EQDRow> head = EQDRow.CreateEQDRow(builder, loginLodCol, EQDRow.CreateAstColValVector(builder, originCol.ToArray()));
             Offset<EQDRow> otherHead = EQDRow.CreateEQDRow(builder, loginLodCol, EQDRow.CreateAstColValVector(builder, newCol.ToArray()));
-            Offset<EQDRequest> request = EQDRequest.CreateEQDRequest(builder, builder.CreateString(SvcPutEqdPbSignTrade), headVal: head, detailVal: otherHead);
-            Offset<EQDRootData> body = EQDRootData.CreateEQDRootData(builder, requestType: EQDTransData.EQDRequest, stData: request.Value);
+            Offset<EQDRequest> request = EQDRequest.CreateEQDRequest(builder, builder.CreateString(SvcPutEqdPbSignTrade), head, otherHead);
+            Offset<EQDRootData> body = EQDRootData.CreateEQDRootData(builder, EQDTransData.EQDRequest, request.Value);
 
             // Finish must come after every offset is created; the sized array is then Base64
             // encoded because the query call takes the request as a string.

@@ -443,9 +443,9 @@ namespace WCATSWPF.CATSAdapter
             var requestRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astRowColVal.ToArray()));
             var conditionRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astConditionColVector.ToArray()));
 
-            Request request = Request.CreateRequest(builder, builder.CreateString(SvcDedicatedPoolFrozenQuery), requestRow, conditionRow);
+            var request = Request.CreateRequest(builder, builder.CreateString(SvcDedicatedPoolFrozenQuery), requestRow, conditionRow);
 
-            RootData rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
+            var rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
             // ToSizedArray copies only the finished bytes, not the unused front of the 1024-byte
             // buffer.
             builder.Finish(rootData.Value);
@@ -582,8 +582,8 @@ namespace WCATSWPF.CATSAdapter
             var requestRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astRowColVal.ToArray()));
             var conditionRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astConditionColVector.ToArray()));
 
-            Request request = Request.CreateRequest(builder, builder.CreateString(szSvcName), requestRow, conditionRow);
-            RootData rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
+            var request = Request.CreateRequest(builder, builder.CreateString(szSvcName), requestRow, conditionRow);
+            var rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
             builder.Finish(rootData.Value);
             //转Base64，方便在C#使用
             string requestStr = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
@@ -762,8 +762,8 @@ namespace WCATSWPF.CATSAdapter
             var requestRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astRowColVal.ToArray()));
             var conditionRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astConditionColVector.ToArray()));
 
-            Request request = Request.CreateRequest(builder, builder.CreateString(dm_interface_zqxygInvestorBidDurationAdvanceRateQuery), requestRow, conditionRow);
-            RootData rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
+            var request = Request.CreateRequest(builder, builder.CreateString(dm_interface_zqxygInvestorBidDurationAdvanceRateQuery), requestRow, conditionRow);
+            var rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
             builder.Finish(rootData.Value);
             //转Base64，方便在C#使用
             string requestStr = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());

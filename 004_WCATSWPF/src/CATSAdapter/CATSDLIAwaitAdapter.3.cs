@@ -17,6 +17,11 @@ static partial class CATSDLIAwaitAdapter
     public static readonly string SvcMarginProductProdSetCustomizedProdLever = "CSSvcMarginProductProdSetCustomizedProdLever";
     public static readonly string SvcMarginProductProdCalculateProdDate = "CSSvcMarginProductProdCalculateProdDate";
     /// <summary>
+    /// The builder that SetProdByCustomer and DelProdByCustomer share; each request is finished
+    /// on it and read back before it is sent.
+    /// </summary>
+    private static readonly FlatBuffers.FlatBufferBuilder _FBB = new FlatBuffers.FlatBufferBuilder(1024);
+    /// <summary>
     /// Builds one request row from the caller's lists, sends it, and turns the reply into
     /// trade-plan items. There is no try/catch here, so exceptions from building, sending or
     /// parsing reach the caller.
@@ -990,6 +995,7 @@ static partial class CATSDLIAwaitAdapter
         return result;
     }
 
+#if OTHER_VERSION // another version of QueryClientOperateLog (keyed by a websocket session's operator, which exists nowhere): CATSDLIAwaitAdapter.6.cs builds it
     /// <summary>
     /// The acctType and acct parameters are not used to build this request.
     /// </summary>
@@ -1079,6 +1085,8 @@ static partial class CATSDLIAwaitAdapter
 
         return result;
     }
+
+#endif
 
     /// <summary>
     /// Generates a long plan from custom component weights; componentWeight is sent under the

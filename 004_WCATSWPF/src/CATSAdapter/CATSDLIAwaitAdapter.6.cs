@@ -341,12 +341,11 @@ namespace WCATSWPF.CATSAdapter
             return ret;
         }
 
-#if OTHER_VERSION // another version of QueryClientOperateLog (its parameters are not named as its caller names them): CATSDLIAwaitAdapter.3.cs builds it
         /// <summary>
         /// 客户操作日志查询 QueryClientOperateLog
         /// </summary>
         public static async Task<CRetVal<List<WCATSWPF.ViewModel.Strategy.PortfolioService.ClientOperateLogItem>>> QueryClientOperateLog(
-            string acctType, string acct, string startDate, string endDate, string prodCode, string vacID)
+            string acctType, string acct, string startDate, string endDate, string prodCode, string vacId)
         {
             var ret = new CRetVal<List<WCATSWPF.ViewModel.Strategy.PortfolioService.ClientOperateLogItem>>();
             ret.retVal = new List<WCATSWPF.ViewModel.Strategy.PortfolioService.ClientOperateLogItem>();
@@ -371,7 +370,7 @@ namespace WCATSWPF.CATSAdapter
                     ColVal.CreateColVal(fbb, fbb.CreateString("startDate"), fbb.CreateString(startDate ?? "")),
                     ColVal.CreateColVal(fbb, fbb.CreateString("endDate"), fbb.CreateString(endDate ?? "")),
                     ColVal.CreateColVal(fbb, fbb.CreateString("prodCode"), fbb.CreateString(prodCode ?? "")),
-                    ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacID ?? ""))
+                    ColVal.CreateColVal(fbb, fbb.CreateString("vacId"), fbb.CreateString(vacId ?? ""))
                 };
                 var commonCol = SetPortfolioSvcCommonParam(acctType, acct, fbb);
                 cellList.AddRange(commonCol);
@@ -436,7 +435,6 @@ namespace WCATSWPF.CATSAdapter
             }
             return ret;
         }
-#endif
 
     }
 }

@@ -1,3 +1,4 @@
+using WCATSWPF.Helper;
 namespace WCATSWPF.CATSAdapter
 {
     static partial class CATSDLIAwaitAdapter
@@ -8,6 +9,18 @@ namespace WCATSWPF.CATSAdapter
         /// </summary>
         private static readonly Dictionary<string, string> A5CreditFundAcctDic = new Dictionary<string, string>();
         private static readonly object A5CreditFundLock = new object();
+
+        /// <summary>
+        /// The portfolio service's name (the prefix of its request names), the AES keys its
+        /// passwords are encrypted with (one for debug builds) and its fixed entrust and password
+        /// types are the service's own settings: they are read from the program's settings
+        /// (Config\app.Settings.xml), where the deployment puts the values its service expects.
+        /// </summary>
+        private static string PortfolioServiceSvcName => WHelper.GetConfigByKey("PortfolioServiceSvcName");
+        private static string PortfolioServiceAESKey => WHelper.GetConfigByKey("PortfolioServiceAESKey");
+        private static string PortfolioServiceAESKey_Debug => WHelper.GetConfigByKey("PortfolioServiceAESKey_Debug");
+        private static string PortfolioServiceDefaultEntrustWay => WHelper.GetConfigByKey("PortfolioServiceDefaultEntrustWay");
+        private static string PortfolioServiceDefaultPwdType => WHelper.GetConfigByKey("PortfolioServiceDefaultPwdType");
 
         /// <summary>
         /// The portfolio service's request names that the other pieces send. Like the names that
@@ -22,6 +35,7 @@ namespace WCATSWPF.CATSAdapter
         public static readonly string SvcClientHisTaskTrade = "CSSvcClientHisTaskTrade";
         public static readonly string SvcClientHolding = "CSSvcClientHolding";
         public static readonly string SvcClientJob = "CSSvcClientJob";
+        public static readonly string SvcClientLogOperate = "CSSvcClientLogOperate";
         public static readonly string SvcClientMarginCredit = "CSSvcClientMarginCredit";
         public static readonly string SvcClientOrder = "CSSvcClientOrder";
         public static readonly string SvcClientPnl = "CSSvcClientPnl";

@@ -51,13 +51,11 @@ namespace WCATSWPF.CATSAdapter
         private CATSETFAndFuturesHedgeAdapter()
         {
             // Only update, start-parameter and execution-statistics callbacks are supplied.
-            // Instance get and instance-param get are passed as null, so whatever CATSAdapterBase
-            // does in those cases applies.
-            _Adapter = new CATSAdapterBase<ETFAndFuturesHedgeInstanceViewModel>(instanceGet: null,
-                                                                                  instanceUpdate: InstanceUpdate,
-                                                                                  startParamsGet: StartParams,
-                                                                                  execStaticUpdate: ExecStaticUpdate,
-                                                                                  instanceParamGet: null);
+            // No instance creator is passed, so whatever CATSAdapterBase does in that case applies.
+            _Adapter = new CATSAdapterBase<ETFAndFuturesHedgeInstanceViewModel>(null,
+                                                                                  InstanceUpdate,
+                                                                                  StartParams,
+                                                                                  ExecStaticUpdate);
         }
        
         /// <summary>

@@ -10,6 +10,7 @@ using WCATSWPF.Common;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.GYT0;
+using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 using WCATSWPF.Helper;
 using WCATSWPF.Const;
 
@@ -669,7 +670,7 @@ namespace WCATSWPF.CATSAdapter
             {
 
                 IList<StrategyExecStatisDataViewModel> items = null;
-                lock (view.SyncObject())
+                lock (view.SyncObject)
                 {
                     // Snapshot the rows while holding the view's own lock, then group the copy, so
                     // later steps never enumerate the live collection.

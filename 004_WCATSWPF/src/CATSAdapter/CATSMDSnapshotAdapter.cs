@@ -1,6 +1,7 @@
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
+using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Analysis;
 using System.Collections.Generic;
 using System.Linq;

@@ -117,7 +117,7 @@ namespace WCATSWPF.CATSAdapter
                 IList<StrategyExecStatisDataViewModel> models = null;
                 // The collection is copied under its own sync object so the first row can be read
                 // without racing the thread that fills it.
-                lock (execViewSource.SyncObject())
+                lock (execViewSource.SyncObject)
                 {
                     models = execViewSource.SourceCollection.Cast<StrategyExecStatisDataViewModel>().ToList();
                 }

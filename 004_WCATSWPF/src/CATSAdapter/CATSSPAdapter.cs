@@ -106,7 +106,7 @@ namespace WCATSWPF.CATSAdapter
             paramDic["type"] = "updateLimitPrice";
             // A NaN limit price selects type "6" with an empty value; any other number sends type
             // "1" with that price.
-            if (limitPrice.IsNaN())
+            if (double.IsNaN(limitPrice))
             {
                 paramDic["priceLimitType"] = PRICE_LIMIT_TYPE_LAST_OR_PRECLOSE;
                 paramDic["priceLimitValue"] = "";

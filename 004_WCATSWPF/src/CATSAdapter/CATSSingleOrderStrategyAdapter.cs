@@ -41,7 +41,7 @@ namespace WCATSWPF.CATSAdapter
             // No instance creator is passed, unlike the SP adapter, so this adapter supplies only
             // the update and start-parameter callbacks.
             _Adapter = new CATSAdapterBase<SingleOrderStrategyInstanceViewModel>
-                (null, InstanceUpdate, StartParams);
+                (null, InstanceUpdate, StartParams, null);
         }
 
         public static void SubInstance()
@@ -88,11 +88,11 @@ namespace WCATSWPF.CATSAdapter
                     paramDic.Add("confidence", (vm.Param.DegreeOfConfidence.ToString()));
                 }
                 paramDic.Add("scanDepth", vm.Param.SPPK ?? string.Empty);
-                if (!vm.Param.NotUseCallAuctionLimitRatio && !vm.Param.CallAuctionLimitRatio.IsNaN())
+                if (!vm.Param.NotUseCallAuctionLimitRatio && !double.IsNaN(vm.Param.CallAuctionLimitRatio))
                 {
                     paramDic.Add("callAuctionLimitRatio", vm.Param.CallAuctionLimitRatio.ToString());
                 }
-                if (!vm.Param.NotUseContinuousAuctionLimitRatio && !vm.Param.ContinuousAuctionLimitRatio.IsNaN())
+                if (!vm.Param.NotUseContinuousAuctionLimitRatio && !double.IsNaN(vm.Param.ContinuousAuctionLimitRatio))
                 {
                     paramDic.Add("continuousAuctionLimitRatio", vm.Param.ContinuousAuctionLimitRatio.ToString());
                 }

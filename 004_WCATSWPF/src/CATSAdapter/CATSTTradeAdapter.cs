@@ -43,9 +43,9 @@ namespace WCATSWPF.CATSAdapter
         }
         private CATSTTradeAdapter()
         {
-            // No back-test filter is passed; the three callbacks are handed to the base, which
+            // No instance creator is passed; the three callbacks are handed to the base, which
             // decides when each is invoked.
-            _Adapter = new CATSAdapterBase<TTradeInstanceViewModel>(BackTestFilter: null,
+            _Adapter = new CATSAdapterBase<TTradeInstanceViewModel>(null,
               InstanceUpdate, StartParams, ExecStaticUpdate);
         }
 

@@ -180,7 +180,7 @@ public class CATSTagAdapter
     {
         try
         {
-            CATSBizManager catsInnerManager = CATSBizManager.GetInstance().GetCatsInnerManager();
+            CatsInnerManager catsInnerManager = CATSBizManager.GetInstance().GetCatsInnerManager();
             T_CatsBizNotify<int> val = delegate(CRetVal<int> ret)
             {
                 if (ret.nRetCode == 0)
@@ -213,7 +213,7 @@ public class CATSTagAdapter
         TaskCompletionSource<CRetVal<List<TagRspItem>>> tcs = new TaskCompletionSource<CRetVal<List<TagRspItem>>>();
         try
         {
-            CATSBizManager catsInnerManager = CATSBizManager.GetInstance().GetCatsInnerManager();
+            CatsInnerManager catsInnerManager = CATSBizManager.GetInstance().GetCatsInnerManager();
             T_CatsBizNotify<List<TagRspItem>> val = delegate(CRetVal<List<TagRspItem>> ret)
             {
                 TaskCompletionSource<CRetVal<List<TagRspItem>>> taskCompletionSource = tcs;
@@ -241,7 +241,7 @@ public class CATSTagAdapter
         try
         {
             WHelper.AppendEventLog(LogLevel.Info, "Biz SubscribeTag: " + category, Array.Empty<object>());
-            CATSAcctManager catsAcctManager = CATSBizManager.GetInstance().GetCatsAcctManager();
+            CCatsAcctManager catsAcctManager = CATSBizManager.GetInstance().GetCatsAcctManager();
             T_CatsBizNotify<int> val = delegate(CRetVal<int> cb)
             {
                 WHelper.AppendEventLog(LogLevel.Debug, "Biz SubTagCB:{0}_{1}_{2}", new object[3] { category, cb.nRetCode, cb.sErrorMsg });

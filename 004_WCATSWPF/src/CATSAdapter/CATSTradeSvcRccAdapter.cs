@@ -1056,4 +1056,41 @@ namespace WCATSWPF.CATSAdapter
             }
         }
     }
+
+    /// <summary>
+    /// Results of CheckTradeSvcRcc and CheckItemValid; GetErrMsg gives the text of each code.
+    /// </summary>
+    public enum WhiteListCheckResult
+    {
+        Success = 0,
+        InnerError = 1,
+        TradeSideIsForbidden = 2,
+        ForbidTradeInThisDate = 3,
+        ForbidTradeAfterEndDate = 4,
+        ForbidTradeInThisTime = 5,
+        ForbidTradeAfterEndTime = 6,
+        BuyLimitPriceInvalid = 7,
+        SellLimitPriceInvalid = 8,
+        LimitPriceExceedPriceLimit = 9,
+        ExceedPriceLimit = 10,
+        DownOrUpOptionInvalid = 11,
+        ExceedOneOrderLimitQty = 12,
+        ExceedOrderTotalQtyLimit = 13,
+        DownOrUpOption2Invalid = 14,
+        ExceedBuyDownPriceLimit = 15,
+        ExceedSellUpPriceLimit = 16,
+        ExceedSellDownPriceLimit = 17,
+        ExceedBuyUpPriceLimit = 18,
+        ExceedMaxOrderAmtLimit = 19,
+    }
+
+    /// <summary>
+    /// Status of an order update (OrderUpdateViewModel.Status) that the white-list counts read:
+    /// an order accepted and still waiting in the market.
+    /// </summary>
+    public static class OrderUpdateStatus
+    {
+        public const int Pending = CATSBizBase.ORDER_STATUS_NEW;
+    }
 }
+

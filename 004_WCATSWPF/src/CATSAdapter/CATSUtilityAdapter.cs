@@ -96,8 +96,10 @@ namespace WCATSWPF.CATSAdapter
         /// 使用CATS FlatBuffers 相關 API 查詢資料
         /// </summary>
         /// <returns>ByteBuffer 型態的回傳結果</returns>
-        public static Task<CRetVal<ByteBuffer>> QueryFlatBuffer(string reqName, string reqParam, CATSBizManager bizMng, int TimeoutSecond = 0)
+        public static Task<CRetVal<ByteBuffer>> QueryFlatBuffer(string reqName, string reqParam, CATSBizManager bizMng = null, int TimeoutSecond = 0)
         {
+            // Callers that name no manager query through the program's own one.
+            bizMng ??= CATSBizManager.GetInstance();
             // Same Task wrapping as RefreshPosition; the catch result has no retVal set, so it
             // stays null.
             TaskCompletionSource<CRetVal<ByteBuffer>> tcs = new TaskCompletionSource<CRetVal<ByteBuffer>>();

@@ -103,7 +103,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 				return 0;
 			}
 			CATSBizManager_CSharp.CATSBizAlgoExecStaticUpdate? execStatis = null;
-			if (CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoExecStaticUpdateCache(info.algoId, info.algoInstId, out execStatis))
+			if (CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoExecStaticUpdateCache(info.algoId, info.algoInstId, ref execStatis))
 			{
 				var datas = execStatis.m_ExecStaticDatas.Values.ToList().Select(x =>
 				{
