@@ -1733,7 +1733,7 @@ namespace CATSBizManager_CSharp
         /// </summary>
         public int SubMarketSnapshotData(List<string> v_Symbols,
             T_CatsPubNotify<List<CATSBizMarketDataSnapshot>> pubNotify,
-            T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             lock (_MarketSnapshotMutex)
             {
@@ -1850,7 +1850,7 @@ namespace CATSBizManager_CSharp
         /// _MarketSnapshotSymbol or drop the event handler.
         /// </summary>
         public int UnSubMarketSnapshotData(List<string> v_Symbols,
-            T_CatsBizNotify<int> pAnsCB, long pAnsArg)
+            T_CatsBizNotify<int> pAnsCB, long pAnsArg = 0)
         {
             CRetVal<int> retVal = new CRetVal<int>();
             retVal.nId = 0;

@@ -92,6 +92,7 @@ namespace WCATSWPF.CATSAdapter
         public static readonly string SvcAppPreConfirm = "AppPreConfirm";
         public static readonly string SvcBLQueryCustIdLogin = "BLQueryCustIdLogin";
         public static readonly string SvcTListForReviewQuery = "TListForReviewQuery";
+        public static readonly string dm_interface_zqxygInvestorBidDurationAdvanceRateQuery = "dm_interface_zqxygInvestorBidDurationAdvanceRateQuery";
         public static readonly string SvcProgrammeMakeQueryZZ = "ProgrammeMakeQueryZZ";
         public static readonly string SvcProgrammeMakeConfirm = "ProgrammeMakeConfirm";
         //一步报价

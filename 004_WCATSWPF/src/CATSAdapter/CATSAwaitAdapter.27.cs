@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Text.Json.Nodes;
 using Google.FlatBuffers;
+using CATSBizManager_CSharp;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;

@@ -504,7 +504,7 @@ namespace WCATSWPF.CATSAdapter
 
                 // Only this query checks the union type. A reply that is not a Response is read as
                 // a RetMsg, and its code and message become the result.
-                if (flatResult.REndData.Value == TransData.Response)
+                if (flatResult.StDataType == TransData.Response)
                 {
                     var response = flatResult.StData<Response>().Value;
 

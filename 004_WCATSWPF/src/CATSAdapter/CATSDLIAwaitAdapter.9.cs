@@ -294,7 +294,7 @@ namespace WCATSWPF.CATSAdapter
                     Row.CreateRow(builder,index, Row.CreateAstColValVector(builder, astColVal2) )
                 };
 
-                var req = Request.CreateRequest(builder, builder.CreateString(SvcProduct), ast);
+                var req = Request.CreateRequest(builder, builder.CreateString(SvcProduct), ast[0], ast[1]);
                 var root = RootData.CreateRootData(builder, TransData.Request, req.Value);
 
                 builder.Finish(root.Value);

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
+using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Other;
 using WCATSWPF.ViewModel.Strategy;
@@ -397,7 +398,7 @@ namespace WCATSWPF.CATSAdapter
 
             try
             {
-                UInt64 tickSize = WHelper.GetCommodityTickSize(vm.SymbolFull);
+                UInt64 tickSize = (UInt64)WHelper.GetCommodityTickSize(vm.SymbolFull);
 
                 // When the server sends no parameters, the view model keeps all its current
                 // values. Each key below likewise overwrites only when present.

@@ -1163,7 +1163,7 @@ namespace WCATSWPF.DataService
             }
             else if (arg.ValueType == ViewModel.ClientStrategy.CSArgument._ValueType_String)
             {
-                return arg.Value.ToHexString(Encoding.UTF8);
+                return WHelper.ToHexString(arg.Value, Encoding.UTF8);
             }
             else if (arg.ValueType == ViewModel.ClientStrategy.CSArgument._ValueType_List)
             {
@@ -1172,7 +1172,7 @@ namespace WCATSWPF.DataService
                 var items = arg.Value.Split(',');
                 if (items.Length > 0)
                 {
-                    return String.Join(",", items.Select(x => x.ToHexString(Encoding.UTF8)));
+                    return String.Join(",", items.Select(x => WHelper.ToHexString(x, Encoding.UTF8)));
                 }
                 else
                 {

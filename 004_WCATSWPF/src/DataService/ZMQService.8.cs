@@ -414,9 +414,9 @@ namespace WCATSWPF.DataService
         #region FD数据相关的服务
         private void DoGetFDData(Dictionary<string, string> param, Action<string, string, string, ZFrame> callback, ZFrame frame)
         {
-            string strSql = param.ContainsKey("sql") ? param["sql"].FromHexString(Encoding.UTF8) : string.Empty;
-            string[] arrstrColumnNames = param.ContainsKey("names") ? param["names"].FromHexString(Encoding.UTF8).Split(_ParamSepChar) : new string[0];
-            string[] arrstrColumnValues = param.ContainsKey("values") ? param["values"].FromHexString(Encoding.UTF8).Split(_ParamSepChar) : new string[0];
+            string strSql = param.ContainsKey("sql") ? WHelper.FromHexString(param["sql"], Encoding.UTF8) : string.Empty;
+            string[] arrstrColumnNames = param.ContainsKey("names") ? WHelper.FromHexString(param["names"], Encoding.UTF8).Split(_ParamSepChar) : new string[0];
+            string[] arrstrColumnValues = param.ContainsKey("values") ? WHelper.FromHexString(param["values"], Encoding.UTF8).Split(_ParamSepChar) : new string[0];
 
             if (!string.IsNullOrEmpty(strSql) && arrstrColumnNames.Length == arrstrColumnValues.Length)
             {
