@@ -525,7 +525,7 @@ namespace WCATSWPF.ViewModel.Analysis
                         }
                         GeometryDrawing geometryDrawing = null;
                         int radius = _PointRadius;
-                        if (orderItem.Status == (int)Const.OrderStatus._New || orderItem.Status == (int)Const.OrderStatus.PartialFilled)
+                        if (orderItem.Status == (int)Const.OrderStatus.New || orderItem.Status == (int)Const.OrderStatus.PartialFilled)
                         {
                             var geometry = new EllipseGeometry(orderPoint, radius - 1, radius - 1);
                             if (orderItem.Status == (int)Const.OrderStatus.PartialFilled && !MouseHoveringOrderList.Contains(orderItem))
@@ -596,7 +596,7 @@ namespace WCATSWPF.ViewModel.Analysis
 
             if (ShowPendingOrder == false)
             {
-                if (statusEnum == Const.OrderStatus._New || statusEnum == Const.OrderStatus.PartialFilled)
+                if (statusEnum == Const.OrderStatus.New || statusEnum == Const.OrderStatus.PartialFilled)
                     return false;
             }
 
@@ -612,7 +612,7 @@ namespace WCATSWPF.ViewModel.Analysis
                     return false;
             }
 
-            return ((Const.OrderStatus._New) == statusEnum || (Const.OrderStatus.PartialFilled) == statusEnum
+            return ((Const.OrderStatus.New) == statusEnum || (Const.OrderStatus.PartialFilled) == statusEnum
                 || (Const.OrderStatus.Filled) == statusEnum || (Const.OrderStatus.PartialCanceled) == statusEnum
                 || (Const.OrderStatus.Canceled) == statusEnum);
         }

@@ -479,7 +479,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 {
                     try
                     {
-                        PaymentCSVFileInstructionInput.MarkFileDone(file);
+                        PaymentCSVFileInstructionInput.MarkFileDone(file, false);
                     }
                     catch (Exception exc)
                     {

@@ -356,7 +356,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     double TotalNeedPayBalance = 0;
                     _QueryCreditPendfareRsp.ToList().ForEach(a =>
                            {
-                               if (Common.ExtensionMethods.IsDoubleNotNaN(a.Pend_fare))
+                               if (ExtensionMethods.IsDoubleNotNaN(a.Pend_fare))
                                {
                                    TotalNeedPayBalance += Convert.ToDouble(a.Pend_fare);
                                }
@@ -444,7 +444,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                         _QueryCreditPendfareRsp.ToList().ForEach(a =>
                                  {
                                      a.IsSelected = false;
-                                     if (Common.ExtensionMethods.IsDoubleNotNaN(a.Pend_fare))
+                                     if (ExtensionMethods.IsDoubleNotNaN(a.Pend_fare))
                                      {
                                          Totalbalance += Convert.ToDouble(a.Pend_fare);
                                      }
@@ -1033,7 +1033,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                         result.ForEach(a =>
                         {
                             a.IsSelected = false;
-                            if (Common.ExtensionMethods.IsDoubleNotNaN(a.Pend_fare))
+                            if (ExtensionMethods.IsDoubleNotNaN(a.Pend_fare))
                             {
                                 TotalNeedPayBalance += Convert.ToDouble(a.Pend_fare);
                             }

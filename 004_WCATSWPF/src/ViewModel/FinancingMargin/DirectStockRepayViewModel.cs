@@ -1,3 +1,5 @@
+using System.Collections;
+using System.ComponentModel;
 using WCATSWPF.ViewModel.Mine;
 
 namespace WCATSWPF.ViewModel.FinancingMargin;

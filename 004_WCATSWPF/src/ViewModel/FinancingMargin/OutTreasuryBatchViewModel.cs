@@ -375,7 +375,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                     // Clears every selection so a retry acts only on items the
                                     // user chooses again.
                                     SelectionManagerWillFinish.ItemsViewToSelectableItems().ToList().ForEach(x => { x.IsSelected = false; });
-                                    SelectionManagerWillFinish.UpdateEditableAndSelectInfo();
+                                    SelectionManagerWillFinish.UpdateEditableAndSelectInfo(false);
                                     IsApplying = false;
                                     //关闭等待窗口
                                     waitWindow.Close();

@@ -746,7 +746,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
         private void Req_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(Req.RepaymentMethod))//按合约输入合约代码,按余额输入指定金额
+            if (e.PropertyName == "RepaymentMethod")//按合约输入合约代码,按余额输入指定金额
             {
                 IsCompactIdReadonly = true;
                 if (SelectedPayType == _PayType_Balance)

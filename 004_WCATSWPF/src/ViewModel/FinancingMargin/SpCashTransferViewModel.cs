@@ -127,6 +127,19 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 OnAccountChanged();
             }
         }
+
+        /// <summary>
+        /// Loads the new account's transferable list (queried the first time only, the manager keeps
+        /// the rows) and takes the current symbol's quantities from it.
+        /// </summary>
+        private void OnAccountChanged()
+        {
+            if (EnsloSecuQtyMngSpcash != null && !EnsloSecuQtyMngSpcash.HasData)
+            {
+                EnsloSecuQtyMngSpcash.Refresh();
+            }
+            Order_SymbolChanged(this, EventArgs.Empty);
+        }
         /// <summary>
         /// Handler for the list's current-item change; picking a row copies its symbol into Order,
         /// which then raises SymbolChanged.

@@ -79,7 +79,7 @@ public class AccountCreditMarginTargetMng : Common.BindableBase
             if (_IsQuerying != value)
             {
                 _IsQuerying = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsQuerying));
             }
         }
     }

@@ -42,19 +42,19 @@ namespace WCATSWPF.ViewModel.Mine
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Bonds)
             {                
-                PositionGroup group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                PositionGroupGroup group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("CommditySubType", new CommditySubTypeConverter());
                 return group;
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Fund)
             {                
-                PositionGroup group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                PositionGroupGroup group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("CommditySubType", new CommditySubTypeConverter());
                 return group;
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Future)
             {                
-                PositionGroup group = new FuturePositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                PositionGroupGroup group = new FuturePositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("CommodityType", new FutureCommodityTypeConverter());
                 return group;
             }

@@ -1,3 +1,5 @@
+using WCATSWPF.Helper;
+using WCATSWPF.CATSAdapter;
 using CATSBizManager_CSharp;
 using WCATSWPF.ViewModel.Trade.EQD;
 

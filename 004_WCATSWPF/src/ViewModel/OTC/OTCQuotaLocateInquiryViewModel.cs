@@ -1,3 +1,5 @@
+using WCATSWPF.Helper;
+using WCATSWPF.CATSAdapter;
 using System.Windows;
 using System.Windows.Input;
 using CATSBizManager_CSharp;

@@ -1,3 +1,4 @@
+using WCATSWPF.CATSAdapter;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;

@@ -1306,7 +1306,7 @@ namespace WCATSWPF.ViewModel.OTC
 
          if (CATSBizBase.IsFixEQDAcct(order.AcctType) || CATSBizBase.IsGFixEQDAcct(order.AcctType))
          {
-            Dictionary<string, string> orderParamInfo = OTCAlgoTradeHelper.GetOrderParamInfo(OTCAlgoTradeHelper.AlgoID_DMA);
+            Dictionary<string, string> orderParamInfo = OTCAlgoTradeHelper.GetOrderParamInfo(OTCAlgoTradeHelper.AlgoID_DMA, null);
             if (!IsHighTouchOrder)
             {
                return OTCAlgoTradeHelper.ConvertDicToString(orderParamInfo);

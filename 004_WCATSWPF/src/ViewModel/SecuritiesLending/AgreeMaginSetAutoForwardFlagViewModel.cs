@@ -149,7 +149,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         {
             // The view wraps SetAutoFlagViewModels, so rows added later, including by import,
             // appear without rebuilding it.
-            CollectionSetaAutoFlagView = SyncNeedListCollecitonView.SafeCreateView<AgreeMarginAutoForWardParamViewModelEx>(this.SetAutoFlagViewModels, new object());
+            CollectionSetaAutoFlagView = SyncNeedListCollecitonView.SafeCreateView(this.SetAutoFlagViewModels, new object());
             CurrentAccount = Account;
             if (Listmods != null)
             {

@@ -185,12 +185,12 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         {
             if (string.Compare(Path.GetExtension(Param.AgreeMarginCompactFile), dbfExtension, StringComparison.OrdinalIgnoreCase) != 0)
                 throw new Exception($"{"Res_FileOfMarginTradeAndShortSellTradeMustBeDBFFile".GetResource()}");
-            if (!File.Exists(PathService.AgreeMarginCompactDBFFileName))
+            if (!File.Exists(Helpers.PathService.AgreeMarginCompactDBFFileName))
                 throw new Exception(
-                    $"{"Res_PathDoesNotExist".GetResource(WordsType.VoiceKey)}{PathService.AgreeMarginCompactDBFFileName}");
+                    $"{"Res_PathDoesNotExist".GetResource(WordsType.VoiceKey)}{Helpers.PathService.AgreeMarginCompactDBFFileName}");
             WHelper.EnsureDirectoryThrowException(Param.AgreeMarginCompactFile);
             // The copy overwrites an existing target file, so each start begins from the template.
-            File.Copy(PathService.AgreeMarginCompactDBFFileName, Param.AgreeMarginCompactFile, true);
+            File.Copy(Helpers.PathService.AgreeMarginCompactDBFFileName, Param.AgreeMarginCompactFile, true);
         }
 
         private AgreeMarginScanParam _Param = new AgreeMarginScanParam();

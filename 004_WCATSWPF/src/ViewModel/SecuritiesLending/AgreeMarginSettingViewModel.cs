@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using static WCATSWPF.Helper.DataGridFilterHelper;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending
 {

@@ -21,7 +21,6 @@ using WCATSWPF.Const;
 using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
-using WCATSWPF.ViewModel.Query.FlatBuffers;
 using WCATSWPF.ViewModel.Trade;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

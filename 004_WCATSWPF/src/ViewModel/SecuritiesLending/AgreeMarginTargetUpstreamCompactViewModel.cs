@@ -33,8 +33,8 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         {
             // This is async void, so an exception from the adapter call cannot be caught by OnLoad
             // and goes to the dispatcher instead.
-            var response = await CATSAwaitAdapter.QueryDirectTradingUpStreamCompactQry(AcctType: AcctType,
-                                                                                   Acct: Acct, CompactNo: CompactNo);
+            var response = await CATSAwaitAdapter.QueryDirectTradingUpStreamCompactQry(acctType: AcctType,
+                                                                                   acct: Acct, compactNo: CompactNo);
 
             // A null response or any nonzero nRetCode counts as a failure, and the rows already
             // shown are left in place.

@@ -86,8 +86,8 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         {
 
             // This is async void, so an exception thrown here cannot reach the caller.
-            var response = await CATSAwaitAdapter.QueryDirectTradingUpstreamOrdersQry(AcctType: AcctType,
-                                                                                       Acct: Acct, AppNo: AppNo);
+            var response = await CATSAwaitAdapter.QueryDirectTradingUpstreamOrdersQry(acctType: AcctType,
+                                                                                       acct: Acct, appNo: AppNo);
 
             if (response != null && response.nRetCode == 0)
             {

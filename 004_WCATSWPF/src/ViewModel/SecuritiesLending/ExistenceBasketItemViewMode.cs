@@ -1,3 +1,4 @@
+using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

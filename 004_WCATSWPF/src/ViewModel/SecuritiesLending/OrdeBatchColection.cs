@@ -121,10 +121,10 @@ namespace WCATSWPF.ViewModel.SecuritiesLending {
                     // import, and a specific-amount file import is saved as a plain file import.
                     if (order.Portfolio.PortfolioType == PortfolioCommon.HYPortfolio_TYPE) {
                         if (order.IsAmountPortfolio) {
-                            order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportFromCashAmtFile)).ToString();
+                            order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportPerAmt)).ToString();
                         } else {
                             if (order.Portfolio.ImporType == PortfolioImportType.ImportFromSpecificAmtFile) {
-                                order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportFromFile)).ToString();
+                                order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportFromFileNormal)).ToString();
                             }
                         }
 
@@ -1048,7 +1048,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending {
             var accSelVM = new AccountSelectViewModel();
             accSelVM.SelectEvent += account => {
                 if (account != null) {
-                    var portfolio = new PortfolioViewModel() { PortfolioType = PortfolioCommon.HYPortfolio_TYPE, PortfolioId = account.Account + portfoioStr, PortfolioName = account.Account + portfoioStr, ExtraParam = string.Empty, Remark = "ImportType_" + (string.IsNullOrEmpty(portfoioStr) ? ((int)PortfolioImportType.ImportFromAcctionFile).ToString() : ((int)PortfolioImportType.ImportFromAcctionZeroFile).ToString()) };
+                    var portfolio = new PortfolioViewModel() { PortfolioType = PortfolioCommon.HYPortfolio_TYPE, PortfolioId = account.Account + portfoioStr, PortfolioName = account.Account + portfoioStr, ExtraParam = string.Empty, Remark = "ImportType_" + (string.IsNullOrEmpty(portfoioStr) ? ((int)PortfolioImportType.ImportFromAccountPosition).ToString() : ((int)PortfolioImportType.ImportFromAccountZeroPosition).ToString()) };
                     CATSBizManager.GetInstance().GetCatsAcctManager().GetAcctPositonCopy(account.AcctType, account.Account).Where(positionInfo => positionInfo.m_nEnabledQty > 0 && positionInfo.m_nEnabledQty < enabledQty).ToList().ForEach(positionInfo => portfolio.AddComponet(new PortfolioComponetViewModel() { Symbol = positionInfo.m_strSymbol, Qty = positionInfo.m_nCurrentQty.ToString(), BuyPrice = "0", SellPrice = "0", Remark = string.Empty }));
                     portfolio.IsLocalPortfolio = true;
                     PortfolioViewCommand.Execute(new PortfolioOrderViewModel(portfolio, ""){IsAmountPortfolio = false});

@@ -24,7 +24,7 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace WCATSWPF.ViewModel.SecuritiesLending
 {
-    public class SecuritiesLendingHelper
+    public static class SecuritiesLendingHelper
     {
         private static string _strOpsite = string.Empty;
         /// <summary>
@@ -92,7 +92,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public static bool IsIntergerNonZero(string str)
+        public static bool IsIntergerNonZero(this string str)
         {
             // No sign, no leading zero and no decimal point are allowed: "10" is accepted, while
             // "007", "0" and "-5" are rejected.
@@ -155,7 +155,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         /// Only the exact form "yyyyMMdd" is accepted, such as "20101216". Null and "2010-12-16"
         /// give false.
         /// </summary>
-        public static bool IsDate(string strDate)
+        public static bool IsDate(this string strDate)
         {
             try
             {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
+using WCATSWPF;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
 using WCATSWPF.Utils;

@@ -146,7 +146,7 @@ namespace SELDETIA.ViewModel.SecuritiesLending
             // The root grid arrives as the load parameter. The data grid is looked up by its
             // element name so rows can be scrolled into view.
             _root = param as System.Windows.Controls.Grid;
-            _datagrid = SELDETIA.Common.WPFHelper.FindElement<FrameworkElement>(this._root, "_datagrid") as DataGrid;
+            _datagrid = WPFHelper.FindElement<FrameworkElement>(this._root, "_datagrid") as DataGrid;
             base.OnLoad(param);
             // The error view is created only once the view has loaded, using the shared export
             // lock.
