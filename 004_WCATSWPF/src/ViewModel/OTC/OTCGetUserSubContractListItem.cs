@@ -12,5 +12,8 @@ namespace WCATSWPF.ViewModel.OTC
         public string PARENT_CONTRACT_ID { get; set; } = string.Empty;
         public string CONTRACT_ID { get; set; } = string.Empty;
         public string SEQ_NO { get; set; } = string.Empty;
+        /// <summary>The account type and account the list was queried for (set by the query, not by the reply).</summary>
+        public string ACCTTYPE { get; set; } = string.Empty;
+        public string ACCT { get; set; } = string.Empty;
     }
 }
