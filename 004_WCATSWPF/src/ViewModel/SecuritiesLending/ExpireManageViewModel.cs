@@ -124,6 +124,22 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             }
         }
 
+        /// <summary>
+        /// Exports the rows shown (ExportDataType.ExpireInfo: GetExpireInfoCSVData's columns).
+        /// </summary>
+        private ICommand _ExportCommand;
+        public ICommand ExportCommand
+        {
+            get
+            {
+                if (_ExportCommand == null)
+                {
+                    _ExportCommand = new RelayCommand((param) => ExportData.ExportDataCommand.Execute(new object[] { ExpireView, ExportDataType.ExpireInfo }));
+                }
+                return _ExportCommand;
+            }
+        }
+
         private void AccountComprehensiveInfo_AccountChanged(object sender, System.EventArgs e)
         {
             LoadExpireInfo();
