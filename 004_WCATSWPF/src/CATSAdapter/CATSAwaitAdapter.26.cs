@@ -161,7 +161,7 @@ namespace WCATSWPF.CATSAdapter
         /// null locateList, are sent as empty strings. Unlike the query, the returned items are not
         /// stamped with the caller's account.
         /// </summary>
-        public static async Task<CRetVal<List<OTCPutIntentQuotaApplyItem>>> PutIntentQuotaApplyAsync(string acctType, string acct, OTCPutIntentQuotaApplyReqItemViewModel vm, string locateList)
+        public static async Task<CRetVal<List<OTCPutIntentQuotaApplyItem>>> OTCPutIntentQuotaApply(string acctType, string acct, OTCPutIntentQuotaApplyReqItemViewModel vm, string locateList)
         {
             CRetVal<List<OTCPutIntentQuotaApplyItem>> retVal = new();
             retVal.retVal = new List<OTCPutIntentQuotaApplyItem>();

@@ -19,7 +19,7 @@ public struct RootData : IFlatbufferObject
   public RootData __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public zentevia.TransData StDataType { get { int o = __p.__offset(4); return o != 0 ? (zentevia.TransData)__p.bb.Get(o + __p.bb_pos) : zentevia.TransData.NONE; } }
-  public TTable? StData<TTable>() where TTable : struct, IFlatbufferObject { int o = __p.__offset(6); return o != 0 ? (TTable?)__p.__union<TTable>(o) : null; }
+  public TTable? StData<TTable>() where TTable : struct, IFlatbufferObject { int o = __p.__offset(6); return o != 0 ? (TTable?)__p.__union<TTable>(o + __p.bb_pos) : null; }
 
   public static Offset<zentevia.RootData> CreateRootData(FlatBufferBuilder builder,
       zentevia.TransData stData_type = zentevia.TransData.NONE,

@@ -19,7 +19,7 @@ public struct EQDRootData : IFlatbufferObject
   public EQDRootData __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public EQDTransData StDataType { get { int o = __p.__offset(4); return o != 0 ? (EQDTransData)__p.bb.Get(o + __p.bb_pos) : EQDTransData.NONE; } }
-  public TTable? StData<TTable>() where TTable : struct, IFlatbufferObject { int o = __p.__offset(6); return o != 0 ? (TTable?)__p.__union<TTable>(o) : null; }
+  public TTable? StData<TTable>() where TTable : struct, IFlatbufferObject { int o = __p.__offset(6); return o != 0 ? (TTable?)__p.__union<TTable>(o + __p.bb_pos) : null; }
 
   public static Offset<WCATSWPF.ViewModel.OTC.EQDRootData> CreateEQDRootData(FlatBufferBuilder builder,
       EQDTransData stData_type = EQDTransData.NONE,
