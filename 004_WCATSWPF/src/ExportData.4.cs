@@ -81,7 +81,7 @@ namespace WCATSWPF
             }
             // Rows are not flushed inside the loop here, so the whole table comes back as a single
             // chunk. That chunk always includes the header, even when obj holds no elements.
-            if (sb.TryFlushBuff(out var s, isFocus: true))
+            if (sb.TryFlushBuff(out var s, isFlushAll: true))
             {
                 yield return s;
             }
@@ -92,12 +92,12 @@ namespace WCATSWPF
         /// buffer, or when the buffer has grown past MaxBuffSize. The buffer is cleared after
         /// copying, so each chunk is yielded once and never repeated in a later chunk.
         /// </summary>
-        public static bool TryFlushBuff(this StringBuilder buf, out string s, bool isFocus = false)
+        public static bool TryFlushBuff(this StringBuilder buf, out string s, bool isFlushAll = false)
         {
-            // && binds tighter than ||, so this reads as (isFocus && Length > 0) || Length >
-            // MaxBuffSize. A size overflow flushes even when isFocus is false, but a forced flush
+            // && binds tighter than ||, so this reads as (isFlushAll && Length > 0) || Length >
+            // MaxBuffSize. A size overflow flushes even when isFlushAll is false, but a forced flush
             // of an empty buffer yields nothing.
-            if (isFocus && buf.Length > 0 || buf.Length > MaxBuffSize)
+            if (isFlushAll && buf.Length > 0 || buf.Length > MaxBuffSize)
             {
                 s = buf.ToString();
                 buf.Clear();
@@ -184,14 +184,14 @@ namespace WCATSWPF
                 // A non-forced flush inside the loop lets large lists stream out in chunks of
                 // roughly MaxBuffSize. Any remainder is emitted by the forced flush after the
                 // loop.
-                if (sb.TryFlushBuff(out var s, isFocus: false))
+                if (sb.TryFlushBuff(out var s, isFlushAll: false))
                 {
                     yield return s;
                 }
             }
             // The final forced flush emits whatever is still buffered. That includes the header
             // alone when items is empty.
-            if (sb.TryFlushBuff(out var s1, isFocus: true))
+            if (sb.TryFlushBuff(out var s1, isFlushAll: true))
             {
                 yield return s1;
             }
@@ -230,12 +230,12 @@ namespace WCATSWPF
                 sb.Append(EscapeCsvStr($"{item.PositionProfit}")).Append(",");
                 sb.Append(EscapeCsvStr($"{item.Fee}")).Append("\n");
 
-                if (sb.TryFlushBuff(out var s, isFocus: false))
+                if (sb.TryFlushBuff(out var s, isFlushAll: false))
                 {
                     yield return s;
                 }
             }
-            if (sb.TryFlushBuff(out var s1, isFocus: true))
+            if (sb.TryFlushBuff(out var s1, isFlushAll: true))
             {
                 yield return s1;
             }
@@ -368,13 +368,13 @@ namespace WCATSWPF
                         sb.Append("\n");
                     }
 
-                    if (sb.TryFlushBuff(out var s, isFocus: false))
+                    if (sb.TryFlushBuff(out var s, isFlushAll: false))
                     {
                         yield return s;
                     }
                 }
             }
-            if (sb.TryFlushBuff(out var s1, isFocus: true))
+            if (sb.TryFlushBuff(out var s1, isFlushAll: true))
             {
                 yield return s1;
             }
@@ -455,14 +455,14 @@ namespace WCATSWPF
                     sb.Append(vm.SymbolFull);
                     sb.Append("\n");
 
-                    if (sb.TryFlushBuff(out var s, isFocus: false))
+                    if (sb.TryFlushBuff(out var s, isFlushAll: false))
                     {
                         yield return s;
                     }
                 }
             }
 
-            if (sb.TryFlushBuff(out var s1, isFocus: true))
+            if (sb.TryFlushBuff(out var s1, isFlushAll: true))
             {
                 yield return s1;
             }
@@ -538,14 +538,14 @@ namespace WCATSWPF
                     sb.Append(vm.SymbolFull);
                     sb.Append("\n");
 
-                    if (sb.TryFlushBuff(out var s, isFocus: false))
+                    if (sb.TryFlushBuff(out var s, isFlushAll: false))
                     {
                         yield return s;
                     }
                 }
             }
 
-            if (sb.TryFlushBuff(out var s1, isFocus: true))
+            if (sb.TryFlushBuff(out var s1, isFlushAll: true))
             {
                 yield return s1;
             }
@@ -595,14 +595,14 @@ namespace WCATSWPF
                     sb.Append(ReviewInstructionViewModel.StatusToUIKey(vm.Status).GetResource());
                     sb.Append("\n");
 
-                    if (sb.TryFlushBuff(out var s, isFocus: false))
+                    if (sb.TryFlushBuff(out var s, isFlushAll: false))
                     {
                         yield return s;
                     }
                 }
             }
 
-            if (sb.TryFlushBuff(out var s1, isFocus: true))
+            if (sb.TryFlushBuff(out var s1, isFlushAll: true))
             {
                 yield return s1;
             }

@@ -30,6 +30,7 @@ namespace CATSBizManager_CSharp
     {
         NO_ERROR = 0,
         ECODE_SUCCESS = 0,
+        ec_success = 0,
     }
 
     /// <summary>

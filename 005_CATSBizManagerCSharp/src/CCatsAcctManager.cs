@@ -567,7 +567,9 @@ namespace CATSBizManager_CSharp
             return fundInfos;
         }
 
-        public bool GetAcctPositonCopy(string sAcctType, string sAcctId, string sSymbol, out CATSBizTradeAcctPosition position, string direction = "", string hedgeFlag = "", string stockAcct="")
+        // The callers pass a fourth key part after the shareholder account, always empty; the
+        // position key (GetPositionKey) has no such part, so it is not read.
+        public bool GetAcctPositonCopy(string sAcctType, string sAcctId, string sSymbol, out CATSBizTradeAcctPosition position, string direction = "", string hedgeFlag = "", string stockAcct="", string reserved = "")
         {
             position = null;
             this.BizBeforeExecCheck();

@@ -136,7 +136,7 @@ namespace WCATSWPF.CATSAdapter
         /// A non-empty symbol takes the fast per-symbol path; null or empty fetches the whole list
         /// under the 30-second limit.
         /// </summary>
-        public static async Task<List<ViewModel.Trade.AssureTargetViewModel>> Query(string acctType, string acct, string symbol)
+        public static async Task<List<ViewModel.Trade.AssureTargetViewModel>> Query(string acctType, string acct, string symbol = null)
         {
             if (!string.IsNullOrEmpty(symbol))
             {

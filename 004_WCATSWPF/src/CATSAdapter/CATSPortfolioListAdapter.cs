@@ -281,7 +281,7 @@ namespace WCATSWPF.CATSAdapter
                                     foreach (var c in portfolio.Componets.Cast<PortfolioComponetViewModel>())
                                     {
                                         CATSBizTradeAcctPosition pos = null;
-                                        CATSBizManager.GetInstance().GetCatsAcctManager().GetAcctPositonCopy(portfolio.SelectedAccount.AcctType, portfolio.SelectedAccount.Account, c.Symbol, out pos, string.Empty, string.Empty, string.Empty);
+                                        CATSBizManager.GetInstance().GetCatsAcctManager().GetAcctPositonCopy(portfolio.SelectedAccount.AcctType, portfolio.SelectedAccount.Account, c.Symbol, out pos, string.Empty, string.Empty, string.Empty, string.Empty);
                                         // Available quantity is the position's enabled quantity,
                                         // truncated to int. Where no position is found, it is 0.
                                         c.AvailableNumbers = pos != null ? ((int)pos.m_nEnabledQty) : 0; ;

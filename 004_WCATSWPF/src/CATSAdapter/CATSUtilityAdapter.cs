@@ -144,7 +144,7 @@ namespace WCATSWPF.CATSAdapter
                     tcs.TrySetResult(rett);
 
                 };
-                return WithTimeout(tcs.Task, TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
+                return tcs.Task.WithTimeout(TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
             }
             else
             {
@@ -196,7 +196,7 @@ namespace WCATSWPF.CATSAdapter
                     tcs.TrySetResult(rett);
 
                 };
-                return WithTimeout(tcs.Task, TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
+                return tcs.Task.WithTimeout(TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
             }
             else
             {
