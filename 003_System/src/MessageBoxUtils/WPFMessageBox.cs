@@ -15,16 +15,27 @@ using System.Windows.Threading;
 
 namespace MessageBoxUtils
 {
+    // The options callers pass by name: isModel/isDialog (modal, like bDialog), silence (no sound),
+    // isTopMostWindow/showTopmost, isRequestFocus, informational/showError (the icon), original/
+    // isUseSystemMeesageBox (the system box), enumMessageButtons (the buttons). The others ask for
+    // what the box already does or has no part for (its window always has a close button and takes
+    // the theme's window style, it needs no owner handle, it has no clear button or check box, and
+    // no time to close after is configured): they change nothing.
     public static partial class WPFMessageBox
     {
-        public static MessageBoxResult Show(string messageBoxText, bool bDialog = true)
+        public static MessageBoxResult Show(string messageBoxText, bool bDialog = true, bool isTopMostWindow = true, bool isRequestFocus = false,
+            bool informational = false, bool original = false, bool isShowClose = true, bool ShowColse = true)
         {
-            return ShowCore(null, messageBoxText, "", bDialog);
+            return ShowCore(null, messageBoxText, "", bDialog, icon: informational ? MessageBoxImage.Information : MessageBoxImage.None,
+                topmost: isTopMostWindow, requestFocus: isRequestFocus, systemBox: original);
         }
 
-        public static MessageBoxResult Show(string messageBoxText, string caption, bool bDialog = true)
+        public static MessageBoxResult Show(string messageBoxText, string caption, bool bDialog = true, bool isDialog = true, bool silence = false,
+            bool showTopmost = true, bool showError = false, bool original = false, bool isUseSystemMeesageBox = false,
+            MessageBoxButton enumMessageButtons = MessageBoxButton.OK, bool isShowClose = true, bool AutoTheme = true, bool isClearButtonVisible = false)
         {
-            return ShowCore(null, messageBoxText, caption, bDialog);
+            return ShowCore(null, messageBoxText, caption, bDialog && isDialog, button: enumMessageButtons, icon: showError ? MessageBoxImage.Error : MessageBoxImage.None,
+                silence: silence, topmost: showTopmost, systemBox: original || isUseSystemMeesageBox);
         }
 
         public static MessageBoxResult Show(Window owner, string messageBoxText, bool bDialog = true)
@@ -32,9 +43,11 @@ namespace MessageBoxUtils
             return ShowCore(owner, messageBoxText, "", bDialog);
         }
 
-        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, bool bDialog = true , bool isCanCopy = false)
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, bool bDialog = true , bool isCanCopy = false,
+            bool isModel = true, bool silence = false, bool isUseSystemMeesageBox = false, bool isShowClose = true, bool ShowColse = true,
+            bool isConfirm = true, bool showCheckCancel = true, bool isAutoCloseAfterConfigTime = false)
         {
-            return ShowCore(null, messageBoxText, caption, bDialog, isCanCopy, button);
+            return ShowCore(null, messageBoxText, caption, bDialog && isModel, isCanCopy, button, silence: silence, systemBox: isUseSystemMeesageBox);
         }
 
         public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, bool bDialog = true)
@@ -42,9 +55,10 @@ namespace MessageBoxUtils
             return ShowCore(owner, messageBoxText, caption, bDialog);
         }
 
-        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, bool bDialog = true, bool isCanCopy = false)
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, bool bDialog = true, bool isCanCopy = false,
+            bool isModel = true, bool showTopmost = true, bool AutoTheme = true, bool needswindowhwnd = true)
         {
-            return ShowCore(null, messageBoxText, caption, bDialog, isCanCopy, button, icon);
+            return ShowCore(null, messageBoxText, caption, bDialog && isModel, isCanCopy, button, icon, topmost: showTopmost);
         }
 
         public static MessageBoxResult Error(string messageBoxText, Window window = null, bool bDialog = true, bool isCanCopy = false)
@@ -52,15 +66,22 @@ namespace MessageBoxUtils
             return ShowCore(window, messageBoxText, ResourcesHelper.GetResource("Res_Remind", null), bDialog, isCanCopy, MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
-        public static void ShowError(this Exception ex, Window window = null, bool bDialog = true, bool ignoreOperationCanceledException = true)
+        /// <summary>The same, for callers that import the class with using static.</summary>
+        public static void ShowError(Exception ex)
+        {
+            ShowError(ex, null);
+        }
+
+        public static void ShowError(this Exception ex, Window window = null, bool bDialog = true, bool ignoreOperationCanceledException = true, bool showstacktrace = false)
         {
             // Cancellation is treated as a normal outcome and is not reported unless asked for.
             // This also covers TaskCanceledException, which derives from it.
             if (ignoreOperationCanceledException && ex is OperationCanceledException)
                 return;
 
-            // Only the message is shown. The stack trace and inner exceptions are not.
-            Error(ex.Message, window, bDialog);
+            // Only the message is shown, unless the stack trace is asked for (ToString gives the
+            // type, message, inner exceptions and stack trace).
+            Error(showstacktrace ? ex.ToString() : ex.Message, window, bDialog);
         }
 
         public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, MessageBoxButton button, bool bDialog = true, bool isCanCopy = false)
@@ -68,9 +89,10 @@ namespace MessageBoxUtils
             return ShowCore(owner, messageBoxText, caption, bDialog, isCanCopy, button);
         }
 
-        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult, bool bDialog = true , bool isCanCopy = false)
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult, bool bDialog = true , bool isCanCopy = false,
+            bool showTopmost = true)
         {
-            return ShowCore(null, messageBoxText, caption, bDialog, isCanCopy, button, icon, defaultResult);
+            return ShowCore(null, messageBoxText, caption, bDialog, isCanCopy, button, icon, defaultResult, topmost: showTopmost);
         }
 
 		public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, bool bDialog = true, bool isCanCopy = false)
@@ -96,7 +118,8 @@ namespace MessageBoxUtils
             return ShowCore(owner, messageBoxText, caption, bDialog, isCanCopy, button, icon, defaultResult, options);
         }
 
-        public static void ShowTimeout(Window owner, string messageBoxText, string caption,int milliseconds,bool bDialog = true, bool isCanCopy = false)
+        // Without a time, the second the other copy notices wait.
+        public static void ShowTimeout(Window owner, string messageBoxText, string caption,int milliseconds = 1000,bool bDialog = true, bool isCanCopy = false)
         {
             ShowCore(owner, messageBoxText, caption, bDialog, isCanCopy, onInit: w =>
             {
@@ -149,6 +172,11 @@ namespace MessageBoxUtils
             });
         }
 
+        public static void ShowTimeout(Window owner, object CurrentContent, string Title, int ms)
+        {
+            ShowTimeout(owner, CurrentContent?.ToString(), Title, ms);
+        }
+
         public static void ShowTimeout(string messageBoxText, int milliseconds, bool bDialog = true, bool isCanCopy = false)
         {
             // Uses the reminder caption from resources, like Error.
@@ -157,8 +185,15 @@ namespace MessageBoxUtils
 
         private static MessageBoxResult ShowCore(Window owner, object messageBoxText, string caption = "", bool bDialog = true, bool isCanCopy = false,
             MessageBoxButton button = MessageBoxButton.OK, MessageBoxImage icon = MessageBoxImage.None, MessageBoxResult defaultResult = MessageBoxResult.None,
-            MessageBoxOptions options = MessageBoxOptions.None, Action<Window> onInit = null)
+            MessageBoxOptions options = MessageBoxOptions.None, Action<Window> onInit = null,
+            bool silence = false, bool topmost = true, bool requestFocus = false, bool systemBox = false)
         {
+            // The callers' "original"/"use the system message box": the plain Windows box, same
+            // text, caption, buttons and icon.
+            if (systemBox)
+                return MessageBox.Show(messageBoxText?.ToString(), caption, button, icon, defaultResult, options);
+
+
             // These two options are rejected, and any other option flags are passed on to the view
             // model.
             if ((options & MessageBoxOptions.DefaultDesktopOnly) == MessageBoxOptions.DefaultDesktopOnly)
@@ -167,12 +202,13 @@ namespace MessageBoxUtils
             if ((options & MessageBoxOptions.ServiceNotification) == MessageBoxOptions.ServiceNotification)
                 throw new NotImplementedException();
 
-            // Modal boxes stay out of the taskbar. Every box stays on top of other windows.
+            // Modal boxes stay out of the taskbar. Every box stays on top of other windows unless
+            // its caller asks otherwise.
             var window = new Window
             {
                 Title = caption,
                 ShowInTaskbar = !bDialog,
-                Topmost = true,
+                Topmost = topmost,
                 Owner = owner,
                 ResizeMode = ResizeMode.NoResize,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
@@ -214,7 +250,8 @@ namespace MessageBoxUtils
 
             // The sound plays before the window is shown, which matches the icon-to-sound mapping
             // in PlayMessageBeep.
-            PlayMessageBeep(icon);
+            if (!silence)
+                PlayMessageBeep(icon);
 
             //默认焦点处理
             window.Loaded += (o, e) =>
@@ -225,6 +262,9 @@ namespace MessageBoxUtils
                 // throw. Because None was replaced above, no element is ever focused through the
                 // empty name.
                 var controlName = controlNames[defaultResult];
+
+                if (requestFocus)
+                    window.Activate();
 
                 if (!string.IsNullOrEmpty(controlName))
                 {

@@ -74,6 +74,8 @@ namespace System {
         Lowercase = Lower,
         LOWERCASE = Lower,
         LowerWithSpace = Lower | LeftSpace | RightSpace,
+        句首 = SentenceStart,
+        句尾 = SentenceEnd,
 
         // kinds of text: no effect on the text
         _ClientAlert = None,
@@ -140,6 +142,7 @@ namespace System {
         ORDER = None,
         OTCService = None,
         Phrase = None,
+        PARAM = None,
         PLAIN = None,
         Plural = None,
         Policy = None,
@@ -190,6 +193,7 @@ namespace System {
         Verb = None,
         VoiceKey = None,
         Warning = None,
+        WARNING = None,
         WHoleSentence = None,
         Word = None,
         Word_formatMessage = None,
@@ -201,5 +205,7 @@ namespace System {
         WT_Decision = None,
         WT_Sentence = None,
         xmlFormatCodeRaw = None,
+        行 = None,
+        列 = None,
     }
 }

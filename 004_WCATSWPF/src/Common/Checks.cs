@@ -23,7 +23,7 @@ namespace WCATSWPF.Common
             {
                 if (lines[i].Length != attributes.Length)
                 {
-                    errors.Add($"{LangSwitch.GetString("Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe")}{attributes.Length}{LangSwitch.GetString("Res_ColumnDataTheFirstRowIsHeader")}");
+                    errors.Add($"{ResourcesHelper.GetResource("Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe")}{attributes.Length}{ResourcesHelper.GetResource("Res_ColumnDataTheFirstRowIsHeader")}");
                     break;
                 }
             }
@@ -31,7 +31,7 @@ namespace WCATSWPF.Common
             {
                 // The message ends with the expected column list, using Description when set and
                 // otherwise Name, e.g. "[Code]  [Price]".
-                throw new Exception($"{LangSwitch.GetString("Res_WrongDataFormatTheDetailsAreAsFollows")}\r\n{string.Join("\r\n", errors)}\r\n\r\n{string.Join("  ", attributes.Select(p => $"[{p.Description ?? p.Name}]"))}");
+                throw new Exception($"{ResourcesHelper.GetResource("Res_WrongDataFormatTheDetailsAreAsFollows")}\r\n{string.Join("\r\n", errors)}\r\n\r\n{string.Join("  ", attributes.Select(p => $"[{p.Description ?? p.Name}]"))}");
             }
         }
         /// <summary>
@@ -65,7 +65,7 @@ namespace WCATSWPF.Common
         {
             if (v <= 0)
             {
-                throw new Exception(LangSwitch.GetString("Res_PleaseImportOptionalShares"));
+                throw new Exception(ResourcesHelper.GetResource("Res_PleaseImportOptionalShares"));
             }
         }
         /// <summary>

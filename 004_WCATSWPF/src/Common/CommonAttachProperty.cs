@@ -265,7 +265,7 @@ namespace WCATSWPF.Common
         {
             // Uses the Windows Forms clipboard, which requires an STA thread like the WPF one.
             System.Windows.Forms.Clipboard.SetDataObject(text);
-            MessageBoxUtils.WPFMessageBox.ShowTimeout(Window.GetWindow(elem), text, Lang.LangSwitch.GetString("Res_CopySucceeded"));
+            MessageBoxUtils.WPFMessageBox.ShowTimeout(Window.GetWindow(elem), text, ResourcesHelper.GetResource("Res_CopySucceeded"));
         }
 
         /// <summary>
@@ -498,14 +498,14 @@ namespace WCATSWPF.Common
             // subscriptions.
             UnReg();
             window.Closed += Window_Closed;
-            Mvvm.Messenger.Default.Register<Lang.LangSwitch.LanguageChangedArgs>(window, Lang.LangSwitch.LanguageChangedArgs.Token, LangChanged);
+            Mvvm.Messenger.Default.Register<LocalizationHelper>(window, LocalizationHelper.Token, LangChanged);
         }
         private void UnReg()
         {
             window.Closed -= Window_Closed;
-            Mvvm.Messenger.Default.Unregister<Lang.LangSwitch.LanguageChangedArgs>(window, Lang.LangSwitch.LanguageChangedArgs.Token, LangChanged);
+            Mvvm.Messenger.Default.Unregister<LocalizationHelper>(window, LocalizationHelper.Token, LangChanged);
         }
-        private void LangChanged(Lang.LangSwitch.LanguageChangedArgs item)
+        private void LangChanged(LocalizationHelper item)
         {
             // Captured on the messenger's thread: when the message arrives off the UI thread, the
             // culture is also applied on the UI thread before refreshing.
@@ -518,7 +518,7 @@ namespace WCATSWPF.Common
             {
                 if (!sw)
                 {
-                    Lang.LangSwitch.Singleton.SetCultureInfo();
+                    LocalizationHelper.Singleton.SetCultureInfo();
                 }
                 // Each element refreshes at most one binding, tried in the order content, text
                 // box, text block, header, column header; the first one found wins.

@@ -166,7 +166,7 @@ namespace WCATSWPF.Common
             var selectedDatas = selectedItems.Cast<T>().ToList();
             if (isThrow && selectedDatas.Count == 0)
             {
-                throw new Exception(ResourcesHelper.GetResource(nameof(Resource.Res.Res_PleaseSelectAtLeastOneItem)));
+                throw new Exception(ResourcesHelper.GetResource(nameof(Res.Res_PleaseSelectAtLeastOneItem)));
             }
             return selectedDatas;
         }

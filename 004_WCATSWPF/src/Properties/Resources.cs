@@ -54,6 +54,7 @@ namespace WCATSWPF.Properties
         public static string Res_Stopped => global::System.ResourcesHelper.GetResource("Res_Stopped", Culture);
         public static string Res_Term => global::System.ResourcesHelper.GetResource("Res_Term", Culture);
         public static string Res_TheCurrentArbitrageStatusIsNotAccuratePleaseTryAgainLater => global::System.ResourcesHelper.GetResource("Res_TheCurrentArbitrageStatusIsNotAccuratePleaseTryAgainLater", Culture);
+        public static string Res_TheCurrentNumberOfBasketsToBePurchasedIsInsufficientIfTheData => global::System.ResourcesHelper.GetResource("Res_TheCurrentNumberOfBasketsToBePurchasedIsInsufficientIfTheData", Culture);
         public static string Res_TheFirst => global::System.ResourcesHelper.GetResource("Res_TheFirst", Culture);
         public static string Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe => global::System.ResourcesHelper.GetResource("Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe", Culture);
         public static string Res_TheStartTimeCannotBeGreaterThanTheEndTime => global::System.ResourcesHelper.GetResource("Res_TheStartTimeCannotBeGreaterThanTheEndTime", Culture);

@@ -19,6 +19,7 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel
 {

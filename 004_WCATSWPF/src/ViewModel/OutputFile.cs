@@ -8,6 +8,7 @@ using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using static MessageBoxUtils.WPFMessageBox;
 using CONST = WCATSWPF.Const;
+using ResString = System.UiKey;
 
 namespace WCATSWPF.ViewModel
 {

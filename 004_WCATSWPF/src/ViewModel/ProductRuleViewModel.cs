@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
+using ResString = System.UiKey;
 
 namespace WCATSWPF.ViewModel
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using WCATSWPF.Common;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Base
 {

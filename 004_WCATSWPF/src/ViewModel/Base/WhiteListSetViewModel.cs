@@ -8,6 +8,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using WCATSCS.Utils.CSVFile;
 using WCATSWPF.Common;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Base
 {

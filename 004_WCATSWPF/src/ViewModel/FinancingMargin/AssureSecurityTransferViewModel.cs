@@ -15,6 +15,7 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Trade;
+using Reses = WCATSWPF.Res.Reses;
 
 namespace WCATSWPF.ViewModel.FinancingMargin;
 

@@ -19,6 +19,7 @@ using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Mine;
 using static WCATSWPF.Helper.WHelper;
 using SELDETIA.ViewModel.FinancingMargin;
+using static System.ResourcesHelper;
 
 namespace WCATSWPF.ViewModel.FinancingMargin
 {

@@ -17,6 +17,8 @@ namespace WCATSWPF.ViewModel.Mine
         bool _ShowTransferMenuItem = true;
         DateTime _LatestAccountFilterTime = DateTime.MinValue;
         object _TimerLock = new object();
+        // The text of a key, as the screen's titles and messages ask for it.
+        private static string T(string resourceName, WordsType type = WordsType.None) => ResourcesHelper.GetResource(resourceName, type);
         public AccountViewModel()
         {
             DisplayName = ResourcesHelper.GetResource("Res_MyAccount");

@@ -48,6 +48,7 @@ using WCATSWPF.ViewModel.Base;
 using WCATSWPF.ViewModel.Trade;
 using ZeroMQ;
 using Task = System.Threading.Tasks.Task;
+using DynamicResourceHelper = System.ResourcesHelper;
 
 
 namespace WCATSWPF.ViewModel.SecuritiesLending

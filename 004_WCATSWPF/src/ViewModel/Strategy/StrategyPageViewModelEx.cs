@@ -32,6 +32,7 @@ using static System.Collections.Specialized.BitVector32;
 using System.Collections.ObjectModel;
 using Microsoft.Win32;
 using System.Security.Cryptography;
+using WCATSWPF.Const;
 
 namespace WCATSWPF.ViewModel.Strategy
 {

@@ -16,10 +16,10 @@ namespace WCATSWPF.ViewModel.Trade
             // Only the string codes "0" and "2" map to share classes; every other code, including
             // "1", shows as unknown.
             if (currency == "0")
-                return Resources.Res_AShares();
+                return Resources.Res_AShares;
             else if (currency == "2")
-                return Resources.Res_ConversionOfHShares();
-            return Resources.Res_Unknown();
+                return Resources.Res_ConversionOfHShares;
+            return Resources.Res_Unknown;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

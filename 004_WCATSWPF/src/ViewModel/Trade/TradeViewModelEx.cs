@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Windows.Data;
 using WCATSWPF.ViewModel.FinancingMargin;
-using static System.Ui;
+using static System.Ui_zh_Hans;
 using CATSBizManager_CSharp;
 using System.ComponentModel;
 using WCATSWPF.Const;

@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
+using ResStringKey = System.UiKey;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

@@ -11,6 +11,7 @@ using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

@@ -203,7 +203,7 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
 
             Window wnd = new DefaultWindow
             {
-                Title = Res.Res.Res_ViewParameters,
+                Title = Res.Res_ViewParameters,
                 ShowInTaskbar = false,
                 ResizeMode = ResizeMode.NoResize,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
@@ -286,7 +286,7 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
 
                 Window wnd = new DefaultWindow
                 {
-                    Title = Res.Res.Res_Amend + Helpers.GetStrategyResource(StrategyType.GPDX) + Res.Res.Res_Parameters,
+                    Title = Res.Res_Amend + Helpers.GetStrategyResource(StrategyType.GPDX) + Res.Res_Parameters,
                     ShowInTaskbar = false,
                     ResizeMode = ResizeMode.NoResize,
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
@@ -321,7 +321,7 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
 
                 Window wnd = new DefaultWindow
                 {
-                    Title = Res.Res.Res_Amend + Helpers.GetStrategyResource(StrategyType.GPDX) + Res.Res.Res_Parameters,
+                    Title = Res.Res_Amend + Helpers.GetStrategyResource(StrategyType.GPDX) + Res.Res_Parameters,
                     ShowInTaskbar = false,
                     ResizeMode = ResizeMode.NoResize,
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
@@ -460,7 +460,7 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
             {
                 SymbolFullToSymbolNameConverter mdConverter = new SymbolFullToSymbolNameConverter();
                 string symbolname = mdConverter.Convert(SymbolFull, null, null, null) as string;
-                ClientAlertManager.Singleton.AppendLocalAlert($"{Res.Res.Res_Underlying}{symbolname}（{SymbolFull}）{Res.Res.Res_TheCurrentProfitAndLossAreClose}StopClosePnl", "");
+                ClientAlertManager.Singleton.AppendLocalAlert($"{Res.Res_Underlying}{symbolname}（{SymbolFull}）{Res.Res_TheCurrentProfitAndLossAreClose}StopClosePnl", "");
             }
         }
 

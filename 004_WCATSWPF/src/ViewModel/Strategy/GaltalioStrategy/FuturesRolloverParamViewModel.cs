@@ -3,6 +3,7 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.ViewModel.Trade;
+using static System.UiKey;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy
 {

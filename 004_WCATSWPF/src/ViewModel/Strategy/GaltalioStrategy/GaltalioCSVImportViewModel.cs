@@ -17,6 +17,7 @@ using WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.ViewModel.Trade;
 using static CATSBizManager_CSharp.CATSBizMarketData;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy
 {

@@ -260,7 +260,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                             {
                                 // The adapter callback may arrive off the UI thread, so the
                                 // failure message is marshalled to the dispatcher.
-                                Application.Current.Dispatcher.BeginInvoke(new Action(() => WCATSWPF.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FailedToModifyPolicy", WordsType.Policy) + msg, ResourcesHelper.GetResource("Res_Remind"), true)), (System.Array.Empty<object>()));
+                                Application.Current.Dispatcher.BeginInvoke(new Action(() => MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FailedToModifyPolicy", WordsType.Policy) + msg, ResourcesHelper.GetResource("Res_Remind"), true)), (System.Array.Empty<object>()));
                             }
                         });
                     }

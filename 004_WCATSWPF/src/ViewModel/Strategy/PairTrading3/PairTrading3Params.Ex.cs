@@ -8,6 +8,7 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
 using static WCATSWPF.Helper.WHelper;
+using Localization = System;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3;
 
@@ -660,7 +661,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
     {
         // The unit is shown only outside English and only once both symbol and account type are
         // set; otherwise the last text stays.
-        if (!Localization.Singleton.IsEn && !SymbolFull.IsNullOrEmptyOrWhiteSpace() && !AccountType.IsNullOrEmptyOrWhiteSpace())
+        if (!LocalizationHelper.Singleton.IsEn && !SymbolFull.IsNullOrEmptyOrWhiteSpace() && !AccountType.IsNullOrEmptyOrWhiteSpace())
         {
             UnitText = "(" + GetQtyUnitText(SymbolFull, AccountType) + ")";
         }

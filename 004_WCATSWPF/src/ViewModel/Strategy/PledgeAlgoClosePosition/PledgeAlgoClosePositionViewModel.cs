@@ -20,6 +20,7 @@ using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
 {

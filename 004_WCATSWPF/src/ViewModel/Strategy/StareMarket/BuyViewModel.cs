@@ -23,6 +23,7 @@ using WCATSWPF.Contracts;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Trade;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket
 {

@@ -19,6 +19,7 @@ using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Strategy.PythonBackTest;
 using WCATSWPF.ViewModel.Trade;
+using ConstName = System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket
 {

@@ -491,7 +491,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         }
                         catch (Exception ex)
                         {
-                            WCATSWPF.MessageBoxUtils.WPFMessageBox.Show(ex.Message, true);
+                            MessageBoxUtils.WPFMessageBox.Show(ex.Message, true);
                         }
 
                     }, param =>
@@ -520,7 +520,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         // help panel starts hidden next time.
                         if (this._IsNeedPromptUserAbountHelpInfo)
                         {
-                            WCATSWPF.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_ClickTheQuestionMarkIconAtTheTopRightToViewTheHelpInformation"), ResourcesHelper.GetResource("Res_Remind"), true);
+                            MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_ClickTheQuestionMarkIconAtTheTopRightToViewTheHelpInformation"), ResourcesHelper.GetResource("Res_Remind"), true);
                             this._IsNeedPromptUserAbountHelpInfo = false;
                         }
                         IsShowHelpInfo = false;

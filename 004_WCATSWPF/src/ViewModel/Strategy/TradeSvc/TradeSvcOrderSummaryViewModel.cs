@@ -11,6 +11,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
 
 using CATSBizManager_CSharp;
+using static System.Ui_zh_Hans;
 
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc;

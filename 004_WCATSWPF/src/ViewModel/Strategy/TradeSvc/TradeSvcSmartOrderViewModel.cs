@@ -10,6 +10,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Helper;
 using WCATSWPF.View;
 using WCATSWPF.ViewModel.Trade;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.TradeSvc;
 

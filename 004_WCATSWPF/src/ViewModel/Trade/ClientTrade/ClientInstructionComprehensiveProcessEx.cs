@@ -11,6 +11,7 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Other;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

@@ -15,6 +15,7 @@ using WCATSWPF.Model;
 using WCATSWPF.Utils;
 using WCATSWPF.ViewModel.Strategy.StareMarket;
 using WCATSWPF.ViewModel.Trade;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS
 {

@@ -7,6 +7,7 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade.AutoScan;
+using ResFlags = System.WordsType;
 
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade
