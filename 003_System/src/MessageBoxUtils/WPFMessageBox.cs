@@ -377,9 +377,10 @@ namespace MessageBoxUtils
 
         #region 业务便捷
         /// <summary>
-        /// Blocks until closed and returns true only for Yes.
+        /// Blocks until closed and returns true only for Yes. The message may be any object, e.g. a
+        /// view model shown through its template (param.YesNo()).
         /// </summary>
-        public static bool YesNo(object msg) => ShowCore(null, msg, ResourcesHelper.GetResource("Res_Remind", null), button: MessageBoxButton.YesNo, icon: MessageBoxImage.Question, defaultResult: MessageBoxResult.Yes) == MessageBoxResult.Yes;
+        public static bool YesNo(this object msg) => ShowCore(null, msg, ResourcesHelper.GetResource("Res_Remind", null), button: MessageBoxButton.YesNo, icon: MessageBoxImage.Question, defaultResult: MessageBoxResult.Yes) == MessageBoxResult.Yes;
 
         public static void SetCanCopyContentStyle(Window window, string messageBoxText)
         {
