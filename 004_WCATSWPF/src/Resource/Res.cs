@@ -5,7 +5,9 @@ namespace WCATSWPF
 {
     // The names under which the terminal's files read the theme library's localized strings. Each
     // text class is System.Ui_zh_Hans under another name: its Res_X properties give the text of key
-    // Res_X in the current language. The key classes are System.UiKey.
+    // Res_X in the current language. The key classes are System.UiKey. A type of the namespace wins
+    // over a file's alias of the same name: in the files that say "using Res = System.ResourcesHelper"
+    // or "using Ui = System.Ui_zh_Hans", Res and Ui are these classes, which give the same.
 
     /// <summary>Res.Res_Remind (the text), Res.GetResource("Res_Remind"), nameof(Res.Reses.Res_X), Res.Lang.Res_X (the key).</summary>
     public class Res : Ui_zh_Hans
