@@ -27,7 +27,7 @@ namespace WCATSWPF
         /// <summary>
         /// Convert DBF record to T object
         /// </summary>
-        protected abstract T FromRecord(int index);
+        protected virtual T FromRecord(int index) => throw new NotSupportedException();
 
         /// <summary>
         /// Convert T object to DBF record
@@ -131,5 +131,17 @@ namespace WCATSWPF
 
             DBFLib.DBF_WriteRecord(libPtr, index);
         }
+    }
+
+    /// <summary>Access flag DBFFileRW always adds to the open mode.</summary>
+    public enum DBFid
+    {
+        DBF_WRITE = DBFLib.OPEN_MODE_READ_WRITE
+    }
+
+    /// <summary>Sharing mode DBFFileRW opens with unless the exporter passes its own.</summary>
+    public enum OpenOptions
+    {
+        DBF_SHARE = DBFLib.OPEN_MODE_SHARE_OPEN
     }
 }

@@ -63,7 +63,7 @@ namespace WCATSWPF
             String ret;
             // isFlushAll hands over whatever is still buffered after the loop. This includes the
             // header alone when there were no rows. Without it the tail rows would be lost.
-            if (ExportData.TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (ExportData.TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -119,7 +119,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (ExportData.TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (ExportData.TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -177,7 +177,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -233,7 +233,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -291,7 +291,7 @@ namespace WCATSWPF
 
             // Emits the remaining buffered rows. When items is non-null but empty, this emits the
             // header alone.
-            if (TryFlushBuff(sb, out string ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out string ret, true))
             {
                 yield return ret;
             }
@@ -350,7 +350,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -425,7 +425,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -495,7 +495,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -542,7 +542,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -597,7 +597,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }
@@ -646,7 +646,7 @@ namespace WCATSWPF
                 }
             }
             String ret;
-            if (TryFlushBuff(sb, out ret, isFlushAll: true))
+            if (TryFlushBuff(sb, out ret, true))
             {
                 yield return ret;
             }

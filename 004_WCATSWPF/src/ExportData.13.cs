@@ -53,7 +53,7 @@ namespace WCATSWPF
                     // Localized side text is escaped because translations may contain commas or
                     // quotes. The ?? "" keeps a missing resource as an empty cell so the column
                     // count stays aligned.
-                    sb.Append(Common.Helpers.EscapeCsvStr(ResourcesHelper.GetResource(TradesideToUIKey(item.TxnDrc)) ?? "")).Append(",");
+                    sb.Append(Common.Helpers.EscapeCsvStr(ResourcesHelper.GetResource(WHelper.TradesideToUIKey(item.TxnDrc)) ?? "")).Append(",");
                     // int.Parse throws on a null, empty or non-numeric SubOrdrStCode, and since
                     // this runs during enumeration, the exception surfaces in the caller's loop
                     // after earlier chunks have already been yielded. The parsed number is cast

@@ -95,7 +95,7 @@ namespace WCATSWPF
 			}
 			// The final flush sits outside the item check. The header and any unflushed rows are
 			// passed to it even when there are no items.
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -136,7 +136,7 @@ namespace WCATSWPF
 				}
 
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -185,7 +185,7 @@ namespace WCATSWPF
 				}
 
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -297,7 +297,7 @@ namespace WCATSWPF
 					}
 				}
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -390,7 +390,7 @@ namespace WCATSWPF
 					}
 				}
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -497,7 +497,7 @@ namespace WCATSWPF
 					}
 				}
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}

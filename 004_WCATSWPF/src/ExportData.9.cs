@@ -103,7 +103,7 @@ namespace WCATSWPF
             // Always runs, even when margins is null or empty, so the caller still receives the
             // header row as the final chunk; isFinal presumably makes TryFlushBuff hand back
             // whatever remains regardless of size.
-            if (TryFlushBuff(sb, out var final, isFinal: true))
+            if (TryFlushBuff(sb, out var final, true))
             {
                 yield return final;
             }
@@ -179,7 +179,7 @@ namespace WCATSWPF
                     }
                 }
             }
-            if (TryFlushBuff(sb, out var final, isFinal: true))
+            if (TryFlushBuff(sb, out var final, true))
             {
                 yield return final;
             }
@@ -270,7 +270,7 @@ namespace WCATSWPF
                     }
                 }
             }
-            if (TryFlushBuff(sb, out var final, isFinal: true))
+            if (TryFlushBuff(sb, out var final, true))
             {
                 yield return final;
             }
@@ -350,7 +350,7 @@ namespace WCATSWPF
                     }
                 }
             }
-            if (TryFlushBuff(sb, out var final, isFinal: true))
+            if (TryFlushBuff(sb, out var final, true))
             {
                 yield return final;
             }
@@ -448,7 +448,7 @@ namespace WCATSWPF
                     }
                 }
             }
-            if (TryFlushBuff(sb, out var final, isFinal: true))
+            if (TryFlushBuff(sb, out var final, true))
             {
                 yield return final;
             }

@@ -373,7 +373,7 @@ public static partial class ExportData
         return title;
     }
 
-    private static string SymbolFullToSymbol(string symbolFull)
+    private static string SymbolFullToSymbol(this string symbolFull)
     {
         // Blank or whitespace-only input yields an empty string, so a CSV cell is still written
         // rather than the extension method being called on it.
@@ -385,7 +385,7 @@ public static partial class ExportData
         return symbolFull.RipExchange();
     }
 
-    private static string SymbolFullToName(string symbolFull)
+    private static string SymbolFullToName(this string symbolFull)
     {
         if (symbolFull.IsNullOrEmptyOrWhiteSpace())
         {
@@ -399,7 +399,7 @@ public static partial class ExportData
     /// Strips ASCII commas, for example "1,234.5" becomes "1234.5", so number text cannot split
     /// into extra CSV columns.
     /// </summary>
-    private static string RemoveDot(string text)
+    private static string RemoveDot(this string text)
     {
         if (string.IsNullOrEmpty(text))
         {

@@ -128,6 +128,24 @@ namespace WCATSWPF
         }
 
         /// <summary>
+        /// A positive whole number written without sign or leading zero: "8080" passes, "0", "08"
+        /// and "-1" fail; null or blank is false.
+        /// </summary>
+        public static bool IsIntergerNonZero(this string str)
+        {
+            return !string.IsNullOrWhiteSpace(str) && System.Text.RegularExpressions.Regex.IsMatch(str, @"^[1-9]\d*$");
+        }
+
+        // The account-type tests of CATSBizBase in the extension form the screens call them in.
+        public static bool IsStockAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsStockAcct(acctType);
+        public static bool IsCreditAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsCreditAcct(acctType);
+        public static bool IsFutureAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsFutureAcct(acctType);
+        public static bool IsOptionAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsOptionAcct(acctType);
+        public static bool IsEQDAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsEQDAcct(acctType);
+        public static bool IsYLGESSAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsYLGESSAcct(acctType);
+        public static bool IsA5OPR0Acct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsA5OPR0Acct(acctType);
+
+        /// <summary>
         /// 空或只包含空白
         /// </summary>
         public static bool IsEmpty(this string str)

@@ -437,14 +437,14 @@ public partial class CATSAssetAdapter
                       // A5 accounts sum two groups separately. Positions in currency "0" go
                       // through the normal calculation, and positions in currency "2" go through
                       // the GGT calculation.
-                      if (IsA5StockAcct(acct.AcctType) || IsA5StockOPRAcct(acct.AcctType))
+                      if (WHelper.IsA5StockAcct(acct.AcctType) || IsA5StockOPRAcct(acct.AcctType))
                       {
                           var posList = GetFundPositionListCopy(acct.AcctType, acct.Account, "0");
                           var gPosList = GetFundPositionListCopy(acct.AcctType, acct.Account, "2");
                           CalculateStockPositionValues(f, posList.Cast<AccountStockPositionViewModel>());
                           CalculateA5GGTStockPositionValues(f, gPosList.Cast<AccountStockPositionViewModel>());
                       }
-                      else if (IsGGTAcct(acct.AcctType))
+                      else if (WHelper.IsGGTAcct(acct.AcctType))
                       {
                           // GGT accounts value only their currency "2" positions, whatever
                           // currency the fund row carries.
@@ -457,7 +457,7 @@ public partial class CATSAssetAdapter
                           CalculateStockPositionValues(f, posList.Cast<AccountStockPositionViewModel>());
                       }
 
-                      if (IsGGTAcct(f.AccountType))
+                      if (WHelper.IsGGTAcct(f.AccountType))
                       {
                           // GGT funds show no asset total or ratio, so NaN is set rather than a
                           // misleading zero.
@@ -472,7 +472,7 @@ public partial class CATSAssetAdapter
                               // total of 200 and a ratio of 0.4.
                               f.AccountAsset = f.EnabledBalance + f.FrozenBalance + f.MarketValue;
                           }
-                          else if (IsA5StockAcct(acct.AcctType) || IsA5StockOPRAcct(acct.AcctType))
+                          else if (WHelper.IsA5StockAcct(acct.AcctType) || IsA5StockOPRAcct(acct.AcctType))
                           {
                               f.AccountAsset = f.CurrentBalance + f.MarketValue + f.ClearAmt + f.AdjustAmt;
                               // A5 accounts add clearing and adjustment amounts to the total, and
@@ -518,7 +518,7 @@ public partial class CATSAssetAdapter
                       var posList = GetFundPositionListCopy(acct.AcctType, acct.Account, f.Currency);
                       CalculateOptionPositionValuesToFund(f, posList.Cast<AccountOptionPositionViewModel>());
                       // For SELREVEX option accounts, TotalEquity is not recomputed here.
-                      if (!IsSELREVEXOptionAcct(acct.AcctType))
+                      if (!WHelper.IsSELREVEXOptionAcct(acct.AcctType))
                       {
                           f.TotalEquity = f.CurrentBalance + f.PositionMarketValue;
                       }
@@ -540,7 +540,7 @@ public partial class CATSAssetAdapter
                     {
                         // GGT funds are filed under currency "2" regardless of their own Currency,
                         // so they must be removed from that same collection.
-                        var fc = GetFundCollectionByMoney(IsGGTAcct(f.AccountType) ? "2" : f.Currency);
+                        var fc = GetFundCollectionByMoney(WHelper.IsGGTAcct(f.AccountType) ? "2" : f.Currency);
                         fc.Remove(f);
                     }
                 }
@@ -620,7 +620,7 @@ public partial class CATSAssetAdapter
                 }
                 else
                 {
-                    if (IsCYMERELAcct(acctType))
+                    if (WHelper.IsCYMERELAcct(acctType))
                     {
                         // For CYMEREL accounts without a commodity currency, the currency is taken
                         // from m_strPositionDate when it is set, otherwise "0".

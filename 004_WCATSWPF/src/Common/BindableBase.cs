@@ -50,7 +50,7 @@ namespace WCATSWPF.Common
         /// Sets the property.
         /// </summary>
         /// <param name="propertyName">The name of the property that changed.</param>
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = "")
         {
             // Copying the delegate first means a handler that unsubscribes between the null check
             // and the call cannot cause a null reference.

@@ -1010,7 +1010,7 @@ namespace WCATSWPF.Common
 
         public static Regex GetRegex(string pattern) => GetRegex(pattern, true);
 
-        public static string EscapeCsvStr(this string obj)
+        public static string EscapeCsvStr(string obj)
         {
             // Wraps the value in quotes and doubles any inner quotes. For example, a"b becomes
             // "a""b".

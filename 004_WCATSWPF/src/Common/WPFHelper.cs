@@ -20,7 +20,7 @@ namespace WCATSWPF.Common
         /// The element named <paramref name="name"/> of type T under <paramref name="root"/>: looked up in
         /// the root's name scope first, then in its visual and logical trees; null when none.
         /// </summary>
-        public static T FindElement<T>(DependencyObject root, string name) where T : class
+        public static T FindElement<T>(this DependencyObject root, string name) where T : class
         {
             if (root == null || string.IsNullOrEmpty(name))
             {

@@ -449,6 +449,20 @@ internal class WindowStateStorage : IDisposable
     }
 }
 [Serializable]
+/// <summary>
+/// The user32 WINDOWPLACEMENT record that Get/SetWindowPlacement fill and read; the normal
+/// position is handed back unchanged, so the round trip through WindowPlacementDto keeps it.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+public struct WINDOWPLACEMENT
+{
+    public int length;
+    public int flags;
+    public int showCmd;
+    public System.Drawing.Point ptMinPosition;
+    public System.Drawing.Point ptMaxPosition;
+    public System.Drawing.Rectangle rcNormalPosition;
+}
 public class WindowPlacementDto
 {
     public int ShowCmd { get; set; }

@@ -89,6 +89,14 @@ namespace WCATSWPF.DataModel
         /// </summary>
         public string Account { get; set; }
         /// <summary>
+        /// 账号 (the name the local API service reads it under)
+        /// </summary>
+        public string Acct => Account;
+        /// <summary>
+        /// Whether the account is a credit (margin) account.
+        /// </summary>
+        public bool isCreditAccount => CATSBizBase.IsCreditAcct(AcctType);
+        /// <summary>
         /// 账户名称
         /// </summary>
         public string AccountName { get; set; }

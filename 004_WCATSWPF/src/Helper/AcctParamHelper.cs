@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using CATSBizManager_CSharp;
@@ -14,6 +15,10 @@ namespace WCATSWPF.Helper
         private static readonly object _mutex = new object();
         private static AcctParamHelper _instance;
         private readonly Dictionary<(string, string, string), string> _params = new Dictionary<(string, string, string), string>();
+        private readonly List<AcctParamItem> _items = new List<AcctParamItem>();
+
+        /// <summary>True once the login's parameter list has been loaded (InitParams), until ResetParams.</summary>
+        public bool IsInited { get; private set; }
 
         public static AcctParamHelper GetInstance()
         {
@@ -29,11 +34,13 @@ namespace WCATSWPF.Helper
             {
                 foreach (AcctParamItem ap in paramList ?? new List<AcctParamItem>())
                 {
+                    _items.Add(ap);
                     if (!string.IsNullOrEmpty(ap.paramKey))
                     {
                         _params[(ap.acctType ?? "", ap.acct ?? "", ap.paramKey)] = ap.paramValue;
                     }
                 }
+                IsInited = true;
             }
         }
 
@@ -42,6 +49,8 @@ namespace WCATSWPF.Helper
             lock (_mutex)
             {
                 _params.Clear();
+                _items.Clear();
+                IsInited = false;
             }
         }
 
@@ -56,6 +65,21 @@ namespace WCATSWPF.Helper
                     return value ?? "";
                 }
                 return "";
+            }
+        }
+
+        /// <summary>The value GetParam gives for key, converted by convert (which also picks the default for an empty value).</summary>
+        public T GetParam<T>(Func<string, T> convert, string key, string acctType = "", string acct = "")
+        {
+            return convert(GetParam(key, acctType, acct));
+        }
+
+        /// <summary>Every loaded parameter item of the given category.</summary>
+        public List<AcctParamItem> GetParamListByCategory(string category)
+        {
+            lock (_mutex)
+            {
+                return _items.Where(p => p.category == category).ToList();
             }
         }
 

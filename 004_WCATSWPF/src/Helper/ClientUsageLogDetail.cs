@@ -400,4 +400,14 @@ namespace WCATSWPF.Helper
             }
         }
     }
+
+    /// <summary>
+    /// A usage log row as the local store keeps it: the server's UsageLogDetail with the date and
+    /// time it was recorded.
+    /// </summary>
+    public class UsageLogDetailEx : UsageLogDetail
+    {
+        public string useddate { get; set; }
+        public string usedtime { get; set; }
+    }
 }

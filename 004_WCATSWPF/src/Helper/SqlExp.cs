@@ -373,4 +373,28 @@ namespace WCATSWPF.Helper
             return SqlExpHelper.ToSqlName(Name) + Op + "@" + ValueName;
         }
     }
+
+    /// <summary>
+    /// Column names and parameters of the statements SqlExp builds: a column name is quoted the way
+    /// SqliteHelper creates it ("Name"), and a member expression such as () => entry.Id gives the
+    /// condition Id = the member's current value.
+    /// </summary>
+    public static class SqlExpHelper
+    {
+        public static string ToSqlName(this string name)
+        {
+            return name == null ? null : "\"" + name + "\"";
+        }
+
+        public static SqlNameOpValue GetWhereExp(Expression<Func<object>> expression)
+        {
+            return new SqlNameOpValue { Name = Common.Helpers.GetPropertyNameFast(expression), Op = "=", Value = expression.Compile()() };
+        }
+
+        /// <summary>A value for an "in" list; its parameter is named after the captured variable.</summary>
+        public static SqlNameOpValue GetWhereValueExp(Expression<Func<object>> expression)
+        {
+            return GetWhereExp(expression);
+        }
+    }
 }

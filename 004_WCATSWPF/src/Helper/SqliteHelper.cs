@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Data.Common;
+using System.IO;
 using System.Reflection;
 using System.Text;
 using Microsoft.Data.Sqlite;
@@ -150,7 +151,7 @@ public static class SqliteHelper
     /// {"TEXT","INTEGER"} and primaryKey "a" produce CREATE TABLE IF NOT EXISTS t( a TEXT, b
     /// INTEGER, primary key(a)).
     /// </summary>
-    public static void CreateTable(string file, string tableName, string password, string[] colNames, string[] colTypes, string primaryKey)
+    public static void CreateTable(string file, string tableName, string password, string[] colNames, string[] colTypes, string primaryKey = null)
     {
         // 创建表
         var sqlString = "CREATE TABLE IF NOT EXISTS " + tableName + "( " + colNames[0] + " " + colTypes[0];
@@ -500,7 +501,7 @@ public static class SqliteHelper
     public static DbTableAttribute GetTableAttribute(this Type type)
     {
         // First throws when the type has no DbTableAttribute.
-        return (DbTableAttribute)type.GetCustomAttributes(typeof(DbTableAttribute)).First();
+        return (DbTableAttribute)type.GetCustomAttributes(typeof(DbTableAttribute), true).First();
     }
 
     public static ReadOnlyCollection<DbColumnAttribute> GetDbColumns(this Type type)
@@ -514,7 +515,7 @@ public static class SqliteHelper
                 var columns = new List<DbColumnAttribute>();
                 foreach (var p in type.GetProperties())
                 {
-                    if (p.GetCustomAttributes(typeof(DbColumnAttribute)).FirstOrDefault() is DbColumnAttribute column)
+                    if (p.GetCustomAttributes(typeof(DbColumnAttribute), true).FirstOrDefault() is DbColumnAttribute column)
                     {
                         // The attribute instance gets its accessor here. Map, Insert and
                         // CreateTable rely on this having been set before they run.
@@ -662,4 +663,21 @@ public class DbColumnAttribute : Attribute
 
         return PropertyInfo?.Name;
     }
+}
+
+/// <summary>
+/// Reads and writes one property of a mapped row object (the accessor DbColumnAttribute keeps).
+/// </summary>
+public class PropertyAccessor
+{
+    public PropertyAccessor(PropertyInfo property)
+    {
+        Property = property;
+    }
+
+    public PropertyInfo Property { get; }
+
+    public object? Get(object obj) => Property.GetValue(obj);
+
+    public void Set(object obj, object? value) => Property.SetValue(obj, value);
 }

@@ -152,7 +152,7 @@ namespace WCATSWPF.Helper
             }
         }
 
-        public static string PadSymbol(string symbol)
+        public static string PadSymbol(this string symbol)
         {
             StringBuilder oStringBuilder = new StringBuilder(symbol);
 
@@ -168,7 +168,7 @@ namespace WCATSWPF.Helper
             return oStringBuilder.ToString();
         }
 
-        public static string PadTime(string time, int dstLength = 6)
+        public static string PadTime(this string time, int dstLength = 6)
         {
             if (time.Length >= dstLength)
             {

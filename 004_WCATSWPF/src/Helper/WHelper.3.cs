@@ -262,7 +262,7 @@ namespace WCATSWPF.Helper
             return WConst.ChinaFutureExchangeList.Contains(exchange) || WConst.ChinaStockExchangeList.Contains(exchange);
         }
 
-        public static bool IsOverseaFutureAcct(string acctType)
+        public static bool IsOverseaFutureAcct(this string acctType)
         {
             return CATSBizBase.IsESFutureAcct(acctType) || CATSBizBase.IsHHESFutureAcct(acctType);
         }
@@ -301,17 +301,17 @@ namespace WCATSWPF.Helper
             return CATSBizBase.IsCreditAcct(acctType) && acctType.Length >= 2 && acctType.ToArray()[acctType.Length - 2] == 'F';
         }
 
-        public static bool IsSELREVEXStockAcct(string acctType)
+        public static bool IsSELREVEXStockAcct(this string acctType)
         {
             return CATSBizBase.IsStockAcct(acctType) && acctType.EndsWith(SELREVEXPrefix + CATSBizBase.ACCT_TYPE_STOCK);
         }
 
-        public static bool IsSELREVEXCreditAcct(string acctType)
+        public static bool IsSELREVEXCreditAcct(this string acctType)
         {
             return CATSBizBase.IsCreditAcct(acctType) && acctType.EndsWith(SELREVEXPrefix + CATSBizBase.ACCT_TYPE_CREDIT);
         }
 
-        public static bool IsSELREVEXOptionAcct(string acctType)
+        public static bool IsSELREVEXOptionAcct(this string acctType)
         {
             // A "0" sits between the prefix and the option type code, unlike the stock and credit
             // checks.
@@ -333,14 +333,14 @@ namespace WCATSWPF.Helper
             return CATSBizBase.IsStockAcct(acctType) && acctType.EndsWith(XTSPrefix + CATSBizBase.ACCT_TYPE_STOCK);
         }
 
-        public static bool IsCYMERELAcct(string acctType)
+        public static bool IsCYMERELAcct(this string acctType)
         {
             // Checks the three characters just before the last one. The type must end in "CYMEREL"
             // plus exactly one trailing character.
             return CATSBizBase.IsStockAcct(acctType) && acctType.Length >= 4 && acctType.Substring(acctType.Length - 4, 3) == "CYMEREL";
         }
 
-        public static bool IsGGTAcct(string acctType)
+        public static bool IsGGTAcct(this string acctType)
         {
             // Checks the two characters just before the last one, i.e. "HK" followed by one
             // trailing character.
@@ -357,17 +357,17 @@ namespace WCATSWPF.Helper
             return CATSBizBase.IsFutureAcct(acctType) && CATSAccountInfoAdapter.GetAcctTypeRemark(acctType) == "GW";
         }
 
-        public static bool IsGWAcct(string acctType)
+        public static bool IsGWAcct(this string acctType)
         {
             return CATSAccountInfoAdapter.GetAcctTypeRemark(acctType) == "GW";
         }
 
-        public static bool IsA5Acct(string acctType)
+        public static bool IsA5Acct(this string acctType)
         {
             return IsA5StockAcct(acctType) || IsA5CreditAcct(acctType);
         }
 
-        public static bool IsA5StockAcct(string acctType)
+        public static bool IsA5StockAcct(this string acctType)
         {
             return CATSBizBase.IsStockAcct(acctType) && acctType.EndsWith(A5Prefix + CATSBizBase.ACCT_TYPE_STOCK);
         }
@@ -377,7 +377,7 @@ namespace WCATSWPF.Helper
             return CATSBizBase.IsCreditAcct(acctType) && acctType.EndsWith(A5Prefix + CATSBizBase.ACCT_TYPE_CREDIT);
         }
 
-        public static bool IsA5OPRAcct(string acctType)
+        public static bool IsA5OPRAcct(this string acctType)
         {
             // Accepts the OPR suffix with either the stock or the credit code, but only if the
             // base check for that kind also holds.
@@ -399,7 +399,7 @@ namespace WCATSWPF.Helper
             return CATSBizBase.IsStockAcct(acctType) && acctType.EndsWith(RISKFILLPrefix + CATSBizBase.ACCT_TYPE_STOCK);
         }
 
-        public static bool IsZYA8StockAcct(string acctType)
+        public static bool IsZYA8StockAcct(this string acctType)
         {
             // Unlike the checks above, the ZY methods do not check the base account kind, and they
             // throw on a null acctType.
@@ -485,7 +485,7 @@ namespace WCATSWPF.Helper
                 process.Kill();           
         }
 
-        public static bool EnsureDirectory(string fileName)
+        public static bool EnsureDirectory(this string fileName)
         {
             string folder = fileName;
             // A path with an extension is treated as a file and its parent folder is created. A
@@ -620,7 +620,7 @@ namespace WCATSWPF.Helper
             return string.Empty;
         }
 
-        public static bool IsFutureSymbol(string symbolFull)
+        public static bool IsFutureSymbol(this string symbolFull)
         {
             string symbolType = GetSymbolTypeDesc(symbolFull);
             return symbolType == _FutureType || symbolType == _OverseaFuturetype;
@@ -632,20 +632,20 @@ namespace WCATSWPF.Helper
             return symbolType == _OverseaFuturetype;
         }
 
-        public static bool IsGGTSymbol(string symbol)
+        public static bool IsGGTSymbol(this string symbol)
         {
             string symbolType = GetSymbolTypeDesc(symbol);
             return symbolType == _GGTType;
         }
 
-        public static bool IsGGSymbol(string symbolFull)
+        public static bool IsGGSymbol(this string symbolFull)
         {
             // "HK" matches only the exact ending. A symbol ending in "HKSZ" is not an "HK" symbol
             // here.
             return !string.IsNullOrEmpty(symbolFull) && IsCommodity(symbolFull) && symbolFull.EndsWith("HK");
         }
 
-        public static bool IsHKZSymbol(string symbolFull)
+        public static bool IsHKZSymbol(this string symbolFull)
         {
             return !string.IsNullOrEmpty(symbolFull) && IsCommodity(symbolFull) && symbolFull.EndsWith("HKZ");
         }
@@ -744,7 +744,7 @@ namespace WCATSWPF.Helper
             return isConsistency;
         }
 
-        public static Dictionary<string, string> StringToDic(string text, string splitter, string valSep)
+        public static Dictionary<string, string> StringToDic(this string text, string splitter, string valSep)
         {
             if (string.IsNullOrEmpty(text))
                 return new Dictionary<string, string>();
@@ -801,7 +801,7 @@ namespace WCATSWPF.Helper
             return string.Empty;
         }
 
-        public static string ToHexString(string text, Encoding encoding)
+        public static string ToHexString(this string text, Encoding encoding)
         {
             if (encoding == null || string.IsNullOrEmpty(text))
                 return string.Empty;
@@ -809,7 +809,7 @@ namespace WCATSWPF.Helper
                 return string.Join("", encoding.GetBytes(text).Select(x => x.ToString("X2")).ToArray());
         }
 
-        public static string FromHexString(string hexStr, Encoding encoding)
+        public static string FromHexString(this string hexStr, Encoding encoding)
         {
             // Odd-length input gives "", while a non-hex character makes Convert.ToByte throw a
             // FormatException.

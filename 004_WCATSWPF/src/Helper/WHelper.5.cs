@@ -173,7 +173,7 @@ namespace WCATSWPF.Helper
         }
         // 修改外部参与相关代码 - 结束
 
-        public static string GetQtyUnitText(string symbol, string acctType)
+        public static string GetQtyUnitText(this string symbol, string acctType)
         {
             var unit = ResourcesHelper.GetResource("Res_Shares");
             if (symbol.IsNullOrEmptyOrWhiteSpace() || acctType.IsNullOrEmptyOrWhiteSpace())
@@ -237,7 +237,7 @@ namespace WCATSWPF.Helper
         /// <param name="priceType"></param>
         /// <param name="priceValue"></param>
         /// <returns></returns>
-        public static double GetOrderPrice(string symbol, string priceType, double priceValue, double tickSize)
+        public static double GetOrderPrice(this string symbol, string priceType, double priceValue, double tickSize)
         {
             if (IsTradeRegistrationEnable)
             {
@@ -274,7 +274,7 @@ namespace WCATSWPF.Helper
         /// </summary>
         /// <param name="symbol"></param>
         /// <returns></returns>
-        public static bool IsSHFullMarketPriceTypeSymbol(string symbol)
+        public static bool IsSHFullMarketPriceTypeSymbol(this string symbol)
         {
             if (IsTradeRegistrationEnable)
             {
@@ -561,7 +561,7 @@ namespace WCATSWPF.Helper
         /// </summary>
         /// <param name="number">双精度浮点数</param>
         /// <returns>小数位数</returns>
-        public static int GetDoubleDecimalPlaces(double number)
+        public static int GetDoubleDecimalPlaces(this double number)
         {
             // 转换为字符串，保留足够的精度
             string numStr = number.ToString("0.####################", System.Globalization.CultureInfo.InvariantCulture);
@@ -619,7 +619,7 @@ namespace WCATSWPF.Helper
         }
 
         // auto arbitrage
-        public static string GoldETFAutoArbitrageTypeUIKeyToValue(string autoArbitrageTypeUIKey)
+        public static string GoldETFAutoArbitrageTypeUIKeyToValue(this string autoArbitrageTypeUIKey)
         {
             if (autoArbitrageTypeUIKey == "Res_CashCreation") return "1";
             if (autoArbitrageTypeUIKey == "Res_InKindCreation") return "2";
@@ -627,7 +627,7 @@ namespace WCATSWPF.Helper
         }
 
         // auto arbitrage
-        public static string GoldETFAutoArbitrageTypeValueToUIKey(string autoArbitrageType)
+        public static string GoldETFAutoArbitrageTypeValueToUIKey(this string autoArbitrageType)
         {
             if (autoArbitrageType == "1") return "Res_CashCreation";
             if (autoArbitrageType == "2") return "Res_InKindCreation";
@@ -684,7 +684,7 @@ namespace WCATSWPF.Helper
         /// <param name="v1"></param>
         /// <param name="v2"></param>
         /// <returns></returns>
-        public static int CompareNumericVersion(string v1, string v2)
+        public static int CompareNumericVersion(this string v1, string v2)
         {
             if (string.IsNullOrEmpty(v1) && string.IsNullOrEmpty(v2)) return 0;
             if (string.IsNullOrEmpty(v1)) return -1;
@@ -703,7 +703,7 @@ namespace WCATSWPF.Helper
         /// <param name="v1"></param>
         /// <param name="v2"></param>
         /// <returns></returns>
-        public static int CompareDotVersion(string v1, string v2)
+        public static int CompareDotVersion(this string v1, string v2)
         {
             if (string.IsNullOrEmpty(v1) && string.IsNullOrEmpty(v2)) return 0;
             if (string.IsNullOrEmpty(v1)) return -1;

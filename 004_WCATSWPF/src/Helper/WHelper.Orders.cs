@@ -17,7 +17,7 @@ namespace WCATSWPF.Helper;
 public static partial class WHelper
 {
     /// <summary>Orders of a server algo instance carry CorrType "ALGO" (their CorrId is the instance).</summary>
-    public static bool IsAlgoOrder(string corrType)
+    public static bool IsAlgoOrder(this string corrType)
     {
         return corrType == "ALGO";
     }
@@ -38,6 +38,19 @@ public static partial class WHelper
     {
         return !IsAlgoOrder(corrType) && !IsClientStrategyOrder(corrType)
             && corrType != "UNKNOWN" && corrType != "CORRTYPE_MANUALBATCH_ORDER";
+    }
+
+    /// <summary>
+    /// Resource key of an order's source: algo orders, and orders placed from the trading screens
+    /// (IsOnlineOrder); any other CorrType is returned as it is.
+    /// </summary>
+    public static string CorrTypeToUIKey(this string corrType)
+    {
+        if (IsAlgoOrder(corrType))
+        {
+            return "Res_AlgoOrder";
+        }
+        return IsOnlineOrder(corrType) ? "Res_ManualOrder" : corrType;
     }
 
     /// <summary>The algo ID an algo order's CorrId starts with (the part before the first '@').</summary>
@@ -95,7 +108,7 @@ public static partial class WHelper
     };
 
     /// <summary>Resource key of a trade side; an unlisted side is returned as it is.</summary>
-    public static string TradesideToUIKey(string tradeSide)
+    public static string TradesideToUIKey(this string tradeSide)
     {
         return tradeSide != null && _TradesideUIKeys.TryGetValue(tradeSide, out var key) ? key : tradeSide;
     }

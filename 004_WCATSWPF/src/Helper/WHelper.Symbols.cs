@@ -14,13 +14,13 @@ namespace WCATSWPF.Helper;
 /// </summary>
 public static partial class WHelper
 {
-    public static string ExtractExchange(string symbol)
+    public static string ExtractExchange(this string symbol)
     {
         return CATSBizBase.ExtractExchange(symbol);
     }
 
     /// <summary>The code without its exchange: 600000.SH gives 600000; a code without a dot stays.</summary>
-    public static string RipExchange(string symbolFull)
+    public static string RipExchange(this string symbolFull)
     {
         if (string.IsNullOrEmpty(symbolFull))
         {
@@ -37,7 +37,7 @@ public static partial class WHelper
     /// those exchanges. A code whose exchange cannot be told throws ArgumentException, or stays as
     /// it is when throwIfUnknown is false.
     /// </summary>
-    public static string AppendExchange(string symbol, bool throwIfUnknown = true, bool searchCommodities = false)
+    public static string AppendExchange(this string symbol, bool throwIfUnknown = true, bool searchCommodities = false)
     {
         if (string.IsNullOrEmpty(symbol) || symbol.Contains("."))
         {
@@ -215,7 +215,13 @@ public static partial class WHelper
         return DateTime.MinValue;
     }
 
-    public static DateTime LocalTime2UtcTime(DateTime localTime)
+    /// <summary>ToDateTime in the extension form the order and strategy-parameter readers use.</summary>
+    public static DateTime ToDateTimeNew(this string time, string date = null)
+    {
+        return ToDateTime(time, date);
+    }
+
+    public static DateTime LocalTime2UtcTime(this DateTime localTime)
     {
         return DateTime.SpecifyKind(localTime, DateTimeKind.Local).ToUniversalTime();
     }

@@ -394,7 +394,7 @@ namespace WCATSWPF.Helper
             }
         }
         //币种转UI
-        static public String CurrencyToUIKey(String moneyType)
+        static public String CurrencyToUIKey(this String moneyType)
         {
             // Codes "0" and "RMB" both map to Res_RMB. Codes "3" to "14" return keys without the
             // Res_ prefix.
@@ -710,12 +710,12 @@ namespace WCATSWPF.Helper
         }
 
         
-        static public string GetPriceString(double price, String symbol)
+        static public string GetPriceString(this double price, String symbol)
         {
             var c=CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
             return GetPriceString(price, c);
         }
-        static public String GetPriceString(double price, Commodity c)
+        static public String GetPriceString(this double price, Commodity c)
         {
  
             // Without commodity data the price falls back to 3 decimals, unlike GetPricePrecision
@@ -737,7 +737,7 @@ namespace WCATSWPF.Helper
             return true;
         }
         //获取昨收价
-        static public double GetPrevClosePrice(String symbol)
+        static public double GetPrevClosePrice(this String symbol)
         {
             Commodity c = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
 
@@ -1255,7 +1255,7 @@ namespace WCATSWPF.Helper
             }
             return tradeSide;
         }
-        static public String TradeSideToUIKey(String tradeSide, String accType)
+        static public String TradeSideToUIKey(this String tradeSide, String accType)
         {
             switch(ConvertAccountTypeToEnum(accType))
             {
@@ -1471,6 +1471,117 @@ namespace WCATSWPF.Helper
 
             // Any unlisted trade side, including null, is treated as a buy.
             return true;
+        }
+            /// <summary>Resource key of an exchange's one-character name (沪, 深, 北); other exchanges are returned as they are.</summary>
+        static public String ConvertExchageToExtraShortNameUIKey(String exchange)
+        {
+            return exchange != null && StockExchangeToExtraShortNameUIKeyMap.TryGetValue(exchange, out string key) ? key : exchange;
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<string, string> _ExchangeShortNameUIKeys = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "SH", "Res_ShanghaiStockExchange" }, { "SZ", "Res_ShenzhenStockExchange" }, { "BJ", "Res_Beijing" },
+            { "CFFEX", "Res_ChinaFinancialFuturesExchange" }, { "SHFE", "Res_ShanghaiFuturesExchange" },
+            { "DCE", "Res_DalianCommodityFuturesExchange" }, { "CZCE", "Res_ZhengzhouCommodityFuturesExchange" },
+            { "INE", "Res_ShanghaiInternationalEnergyTradingCenter" }, { "SGE", "Res_ShanghaiGoldExchange" },
+            { "HK", "Res_HongKongStockExchange" },
+        };
+
+        /// <summary>Resource key of an exchange's name; an unlisted exchange is returned as it is.</summary>
+        static public String ConvertExchageToShortNameUIKey(String exchange)
+        {
+            return exchange != null && _ExchangeShortNameUIKeys.TryGetValue(exchange, out string key) ? key : exchange;
+        }
+
+        /// <summary>Resource key of an order status; a status without one gives its name.</summary>
+        static public String OrderStatusToUIKey(this OrderStatus status)
+        {
+            switch (status)
+            {
+                case OrderStatus.New: return "Res_Reported";
+                case OrderStatus.Filled: return "Res_Filled";
+                case OrderStatus.Canceled: return "Res_CancelledOrder";
+                case OrderStatus.Reject: return "Res_Rejected";
+                case OrderStatus.NotAccepted: return "Res_NotAccepted";
+                case OrderStatus.Replaced: return "Res_Replaced";
+                case OrderStatus.DoneForDay: return "Res_DoneForDay";
+                case OrderStatus.PendingCancel: return "Res_Cancelling";
+                case OrderStatus.CancelReject: return "Res_CancelReject";
+                case OrderStatus.ReplaceReject: return "Res_ReplaceReject";
+                default: return status.ToString();
+            }
+        }
+
+        /// <summary>Option position direction: "2"/"L" long (right holder), "3"/"S" short (obligor).</summary>
+        static public String OptionDirectionToUIKey(String direction)
+        {
+            return direction == "L" ? "Res_LongPosition" : direction == "S" ? "Res_ShortPosition" : DirectionToUIKey(direction);
+        }
+
+        static public String FutureDirectionToUIKey(String direction)
+        {
+            return DirectionToUIKey(direction);
+        }
+
+        /// <summary>The quote's stop state as text: suspended, limit up, limit down, else empty.</summary>
+        static public String MDToStopText(WCATSWPF.ViewModel.CommonMDViewModel md)
+        {
+            if (md == null) return string.Empty;
+            if (md.IsStop) return ResourcesHelper.GetResource("Res_Suspended");
+            if (md.IsUpStop) return ResourcesHelper.GetResource("Res_LimitUp");
+            if (md.IsDownStop) return ResourcesHelper.GetResource("Res_LimitDown");
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The ZSSSL value of a Beijing commodity's extension field ("key:value;..."): false when the
+        /// field is empty or has no ZSSSL entry.
+        /// </summary>
+        static public bool GetBJZSSSL(String ext, out String zsssl)
+        {
+            zsssl = null;
+            if (string.IsNullOrEmpty(ext)) return false;
+            return CATSBizBase.StringToDic(ext, ";", ":").TryGetValue("ZSSSL", out zsssl);
+        }
+
+        /// <summary>One ICMP echo to the host, 1 second at most.</summary>
+        static public System.Threading.Tasks.Task<System.Net.NetworkInformation.PingReply> PingHost(String host)
+        {
+            return new System.Net.NetworkInformation.Ping().SendPingAsync(host, 1000);
+        }
+
+        /// <summary>The pointer's position in screen pixels.</summary>
+        static public Point GetMousePosition()
+        {
+            return System.Windows.Forms.Control.MousePosition;
+        }
+
+        [System.Runtime.InteropServices.DllImport("WinDataCollect.dll", EntryPoint = "CTP_GetSystemInfo", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        private static extern int CTP_GetSystemInfo(byte[] systemInfo, ref int len);
+
+        /// <summary>
+        /// The terminal information a domestic futures login carries: what the futures data-collect
+        /// library (WinDataCollect.dll, beside the program) gathers, base64 encoded; collected once.
+        /// Empty when the library is not there.
+        /// </summary>
+        static public String GetCTPBase64SystemInfo()
+        {
+            if (string.IsNullOrEmpty(CTPBase64SystemInfo))
+            {
+                try
+                {
+                    byte[] buf = new byte[512];
+                    int len = 0;
+                    if (CTP_GetSystemInfo(buf, ref len) == 0 && len > 0)
+                    {
+                        CTPBase64SystemInfo = Convert.ToBase64String(buf, 0, len);
+                    }
+                }
+                catch (DllNotFoundException)
+                {
+                }
+            }
+            return CTPBase64SystemInfo;
         }
     }
 }

@@ -144,4 +144,31 @@ namespace WCATSWPF.Utils
         Currency = 2,
         RT_AVA_AMOUNT = 3
     }
+
+    /// <summary>Column numbers of the option position DBF file OptionPosDBFExport writes, in the order it fills them.</summary>
+    public enum AccountOptionPositionViewModelFieldIdx
+    {
+        Account = 0,
+        AccountType = 1,
+        AccountRemark = 2,
+        ContractCode = 3,
+        SymbolName = 4,
+        SymbolFull = 5,
+        TargetSymbol = 6,
+        OptionType = 7,
+        Direction = 8,
+        CurrentQty = 9,
+        EnabledQty = 10,
+        OpenQty = 11,
+        CloseQty = 12,
+        StopQty = 13,
+        LastPrice = 14,
+        CostPrice = 15,
+        PositionProfit = 16,
+        ExecuteProfit = 17,
+        MarketValue = 18,
+        ExecuteDay = 19,
+        RequirementMargin = 20,
+        RestDay = 21
+    }
 }

@@ -241,7 +241,7 @@ public class AgreeMarginGeneralSourceHisEntrustViewModel : BaseViewModel
         if (!string.IsNullOrWhiteSpace(secuCode))
         {
             symbol = "1";
-            marketID = (ExtractExchange(secuCode) == "SZ" ? "2" : "1");
+            marketID = (WHelper.ExtractExchange(secuCode) == "SZ" ? "2" : "1");
         }
         string beginAppNo = "";
         string outSegAcct = "";

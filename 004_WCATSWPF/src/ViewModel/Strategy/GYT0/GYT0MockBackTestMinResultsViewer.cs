@@ -64,13 +64,13 @@ namespace WCATSWPF.ViewModel.Strategy.GYT0
                 sb.Append(Helpers.EscapeCsvStr($"{it.Pnl:f2}")).Append("\n");
                 // Flushes in chunks while rows are added, so a large result set is yielded piece
                 // by piece rather than held as one string.
-                if (ExportData.TryFlushBuff(sb, out string output, flushAnyway: false))
+                if (ExportData.TryFlushBuff(sb, out string output, false))
                 {
                     yield return output;
                 }
             }
             // Forces out whatever remains, including the header when there are no rows.
-            if (ExportData.TryFlushBuff(sb, out string finalOutput, flushAnyway: true))
+            if (ExportData.TryFlushBuff(sb, out string finalOutput, true))
             {
                 yield return finalOutput;
             }

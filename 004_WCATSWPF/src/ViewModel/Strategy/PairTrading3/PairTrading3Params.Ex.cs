@@ -509,7 +509,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
             TickSize = com.m_dblTickSize;
             PriceFormat = "f" + com.GetPricePrecision().ToString();
 
-            if (IsFutureSymbol(SymbolFull))
+            if (WHelper.IsFutureSymbol(SymbolFull))
             {
                 if (!IsOverseaFutureSymbol(SymbolFull))//国内期货
                 {
@@ -553,7 +553,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
                 }
                 
             }
-            else if (IsGGTSymbol(SymbolFull))
+            else if (WHelper.IsGGTSymbol(SymbolFull))
             {
                 SymbolType = 3;
             }
@@ -637,7 +637,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
     private void SetOpenClose()
     {
         //非期货代码, 或者海外期货，不设置开平
-        if (!IsFutureSymbol(SymbolFull))
+        if (!WHelper.IsFutureSymbol(SymbolFull))
         {
             return;
         }
@@ -662,7 +662,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
         // set; otherwise the last text stays.
         if (!Localization.Singleton.IsEn && !SymbolFull.IsNullOrEmptyOrWhiteSpace() && !AccountType.IsNullOrEmptyOrWhiteSpace())
         {
-            UnitText = "(" + GetQtyUnitText(SymbolFull, AccountType) + ")";
+            UnitText = "(" + WHelper.GetQtyUnitText(SymbolFull, AccountType) + ")";
         }
     }
 
@@ -688,7 +688,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
         }
         else if (acctType.IsFutureAcct())
         {
-            if (!IsOverseaFutureAcct(acctType))
+            if (!WHelper.IsOverseaFutureAcct(acctType))
                 return new List<int> { 2 };
             else
                 return new List<int> { 5 };
@@ -762,7 +762,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
 
     private bool IsHKSymbol(string symbol)
     {
-        return IsGGSymbol(symbol) || IsGGTSymbol(symbol);
+        return WHelper.IsGGSymbol(symbol) || WHelper.IsGGTSymbol(symbol);
     }
 
     public void CopyTo(PairTrading3ParamsEx param)
