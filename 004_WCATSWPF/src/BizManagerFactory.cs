@@ -168,7 +168,7 @@ namespace WCATSWPF
             return tcs.Task;
         }
 
-        private static void Dummy(Int64 arg1)
+        private static void Dummy(IntPtr arg1)
         {
         }
 

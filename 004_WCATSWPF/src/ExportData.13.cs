@@ -53,13 +53,13 @@ namespace WCATSWPF
                     // Localized side text is escaped because translations may contain commas or
                     // quotes. The ?? "" keeps a missing resource as an empty cell so the column
                     // count stays aligned.
-                    sb.Append(Common.Helpers.EscapeCsvStr(ResourcesHelper.GetResource(WHelper.TradesideToUIKey(item.TxnDrc)) ?? "")).Append(",");
+                    sb.Append(Common.Helpers.EscapeCsvStr(ResourcesHelper.GetResource(Helper.WHelper.TradesideToUIKey(item.TxnDrc)) ?? "")).Append(",");
                     // int.Parse throws on a null, empty or non-numeric SubOrdrStCode, and since
                     // this runs during enumeration, the exception surfaces in the caller's loop
                     // after earlier chunks have already been yielded. The parsed number is cast
                     // straight to OrderStatus, so an undefined code still yields an enum value and
                     // is passed to OrderStatusToUIKey as is.
-                    sb.Append(Common.Helpers.EscapeCsvStr(ResourcesHelper.GetResource(OrderStatusToUIKey((OrderStatus)int.Parse(item.SubOrdrStCode))) ?? "")).Append(",");
+                    sb.Append(Common.Helpers.EscapeCsvStr(ResourcesHelper.GetResource(Helper.WHelper.OrderStatusToUIKey((OrderStatus)int.Parse(item.SubOrdrStCode))) ?? "")).Append(",");
                     // Numbers go through RemoveDot after ToString, so the cell reflects the
                     // current culture's formatting of the value before RemoveDot adjusts it.
                     sb.Append($"{RemoveDot(item.EntrtQty.ToString())}").Append(",");
@@ -491,7 +491,7 @@ namespace WCATSWPF
                     sb.Append($"{item.Symbol}").Append(",");
                     // The name lookup may return null for an unknown symbol. That becomes an
                     // empty, escaped cell so the row keeps its nine columns.
-                    sb.Append($"{Common.Helpers.EscapeCsvStr(GetCommodityName(item.Symbol)??"")}").Append(",");
+                    sb.Append($"{Common.Helpers.EscapeCsvStr(Helper.WHelper.GetCommodityName(item.Symbol)??"")}").Append(",");
                     // The market column shows the localized short exchange name rather than the
                     // raw exchange value stored on the item.
                     sb.Append($"{ResourcesHelper.GetResource(ConvertExchageToExtraShortNameUIKey(item.Exchange))}").Append(",");

@@ -7,6 +7,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.Strategy.ETF;
+using WCATSWPF.ViewModel.Strategy.GYT0;
 using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF

@@ -398,9 +398,9 @@ namespace WCATSWPF
                     if (transStatis == null)
                         return ExportData.Empty;
 
-                    // The statistics are recomputed with syncUpdate false right before View is
-                    // read, so the export reflects current data.
-                    transStatis.UpdateExecStatis(syncUpdate: false);
+                    // The statistics are recomputed right before View is read, so the export
+                    // reflects current data.
+                    transStatis.UpdateExecStatis();
                     return ExportData.GetTransactionsStatisticsDailyCSVData(transStatis.View.Cast<TransactionsStatisticsDailyEntry>().ToList());
                 case ExportDataType.DTradePnl:
                     {

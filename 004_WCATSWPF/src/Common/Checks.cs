@@ -17,7 +17,7 @@ namespace WCATSWPF.Common
         /// </summary>
         public static void CheckCsvColumns(List<string[]> lines, params Type[] types)
         {
-            CsvEntryAttribute[] attributes = types.GetCsvEntries();
+            CsvEntryAttribute[] attributes = Helpers.GetCsvEntries(types);
             List<string> errors = new List<string>();
             for (int i = 0; i < lines.Count; i++)
             {

@@ -67,6 +67,19 @@ public static partial class KeyboardHelper {
     };
 
     /// <summary>
+    /// Place of a modifier in a hotkey's text: Control, Shift, Alt, then Windows.
+    /// </summary>
+    public static int GetModifierKeysSort(ModifierKeys modifier) {
+        switch (modifier) {
+            case ModifierKeys.Control: return 0;
+            case ModifierKeys.Shift: return 1;
+            case ModifierKeys.Alt: return 2;
+            case ModifierKeys.Windows: return 3;
+            default: return 4;
+        }
+    }
+
+    /// <summary>
     /// 合并Hotkey的显示字符串
     /// </summary>
     public static string CombineHotkey(ModifierKeys modifiers, Key key) {

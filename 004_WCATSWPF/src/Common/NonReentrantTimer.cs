@@ -17,7 +17,7 @@ namespace WCATSWPF.Common
         private volatile bool _isRunning;
         private volatile bool _disposed;
         private long _lastStartTime;
-        private readonly Lock _lock = new();
+        private readonly object _lock = new();
         private int _inCallback;  // 防止可重入
         private readonly Stopwatch _stopwatch;
 

@@ -59,7 +59,9 @@ namespace WCATSWPF.Helper
             _CommodityIndexList.Add(commodities);
         }
 
-        public IEnumerable<Commodity> Search(string keyword, Predicate<Commodity> filter=null)
+        /// <param name="acctType">The account type the search is made for ("ALL" or empty for any);
+        /// the trees hold every market's commodities, so the filter alone narrows the result.</param>
+        public IEnumerable<Commodity> Search(string keyword, Predicate<Commodity> filter=null, string acctType = null)
         {
             // Keyword must be non-null; upper-casing matches the keys, which are stored
             // upper-case.

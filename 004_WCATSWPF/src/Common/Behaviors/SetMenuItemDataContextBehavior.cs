@@ -45,6 +45,14 @@ namespace WCATSWPF.Common.Behaviors {
             };
         }
 
+        /// <summary>
+        /// The menu item takes the data of the row under the pointer and is shown.
+        /// </summary>
+        private void SetDataContext(FrameworkElement item, ref Visibility visibility) {
+            AssociatedObject.DataContext = item.DataContext;
+            visibility = Visibility.Visible;
+        }
+
         protected override void OnDetaching() {
             ContextMenu cm = (ContextMenu)AssociatedObject.Parent;
             cm.Opened -= Cm_Opened;
