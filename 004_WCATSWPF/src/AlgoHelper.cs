@@ -345,7 +345,7 @@ namespace WCATSWPF
             return null;
         }
 
-        public IEnumerable<BaseAlgoParam> LoadBaseParam(string algoId, bool isOut)
+        public IEnumerable<BaseAlgoParam> LoadBaseParam(string algoId, bool isOut = false)
         {
             if (mapAlgoParamDetail.ContainsKey(algoId))
             {

@@ -128,6 +128,14 @@ namespace WCATSWPF
         }
 
         /// <summary>
+        /// The text of a resource key (for example "Res_Remind") in the current language.
+        /// </summary>
+        public static string GetExtensionById(string id)
+        {
+            return ResourcesHelper.GetResource(id);
+        }
+
+        /// <summary>
         /// A positive whole number written without sign or leading zero: "8080" passes, "0", "08"
         /// and "-1" fail; null or blank is false.
         /// </summary>

@@ -1,3 +1,4 @@
+using CATS_CLA;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
@@ -449,20 +450,6 @@ internal class WindowStateStorage : IDisposable
     }
 }
 [Serializable]
-/// <summary>
-/// The user32 WINDOWPLACEMENT record that Get/SetWindowPlacement fill and read; the normal
-/// position is handed back unchanged, so the round trip through WindowPlacementDto keeps it.
-/// </summary>
-[StructLayout(LayoutKind.Sequential)]
-public struct WINDOWPLACEMENT
-{
-    public int length;
-    public int flags;
-    public int showCmd;
-    public System.Drawing.Point ptMinPosition;
-    public System.Drawing.Point ptMaxPosition;
-    public System.Drawing.Rectangle rcNormalPosition;
-}
 public class WindowPlacementDto
 {
     public int ShowCmd { get; set; }

@@ -1556,6 +1556,39 @@ namespace WCATSWPF.Helper
             return System.Windows.Forms.Control.MousePosition;
         }
 
+        /// <summary>
+        /// The trading and market-data hosts to connect to for a CATS account (or "MD" for the
+        /// market-data service). The address service that hands them out per account is on the
+        /// servers' side; here they come from the ini file: [acct_ip_tcp_debug] host/port (one host
+        /// for both), else [acct_ip_debug] tradingServerAddr/tradingServerPort and
+        /// hqServerAddr/hqServerPort. False, with a message, when neither is set.
+        /// </summary>
+        static public bool GetCatsServerHostInfos(String catsAcct, out System.Collections.Generic.List<CATSServerHostInfo> hostInfos, out int defaultIndex, out String msg)
+        {
+            hostInfos = new System.Collections.Generic.List<CATSServerHostInfo>();
+            defaultIndex = 0;
+            msg = string.Empty;
+            string host = iniReadWriter.ReadString("acct_ip_tcp_debug", "host", "");
+            string port = iniReadWriter.ReadString("acct_ip_tcp_debug", "port", "");
+            if (!string.IsNullOrEmpty(host) && !string.IsNullOrEmpty(port))
+            {
+                hostInfos.Add(new CATSServerHostInfo { TradeServer = host, TradePort = port, HQServer = host, HQPort = port });
+                return true;
+            }
+            string trdAddr = iniReadWriter.ReadString("acct_ip_debug", "tradingServerAddr", "");
+            string trdPort = iniReadWriter.ReadString("acct_ip_debug", "tradingServerPort", "");
+            string hqAddr = iniReadWriter.ReadString("acct_ip_debug", "hqServerAddr", "");
+            string hqPort = iniReadWriter.ReadString("acct_ip_debug", "hqServerPort", "");
+            if (!string.IsNullOrEmpty(trdAddr) && !string.IsNullOrEmpty(trdPort) && !string.IsNullOrEmpty(hqAddr) && !string.IsNullOrEmpty(hqPort))
+            {
+                hostInfos.Add(new CATSServerHostInfo { TradeServer = trdAddr, TradePort = trdPort, HQServer = hqAddr, HQPort = hqPort });
+                return true;
+            }
+            msg = ResourcesHelper.GetResource("Res_UnableToObtainAccountConnectionIPInformationPleaseConfirmWhether");
+            AppendEventLog(LogLevel.Warn, "no server host configured for {0}", catsAcct);
+            return false;
+        }
+
         [System.Runtime.InteropServices.DllImport("WinDataCollect.dll", EntryPoint = "CTP_GetSystemInfo", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         private static extern int CTP_GetSystemInfo(byte[] systemInfo, ref int len);
 

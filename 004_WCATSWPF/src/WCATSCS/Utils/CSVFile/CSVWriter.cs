@@ -26,17 +26,23 @@ namespace WCATSCS.Utils.CSVFile
 
         public void WriteLine(IEnumerable<string> fields)
         {
-            _writer.Write(string.Join(_separator.ToString(), fields.Select(Escape)));
+            WriteLine(fields, false);
+        }
+
+        /// <param name="quoteAll">Quote every field, not only those that need it.</param>
+        public void WriteLine(IEnumerable<string> fields, bool quoteAll)
+        {
+            _writer.Write(string.Join(_separator.ToString(), fields.Select(f => Escape(f, quoteAll))));
             _writer.Write("\r\n");
         }
 
-        private string Escape(string field)
+        private string Escape(string field, bool quoteAll)
         {
             if (field == null)
             {
-                return string.Empty;
+                return quoteAll ? _quote.ToString() + _quote : string.Empty;
             }
-            if (field.IndexOf(_separator) < 0 && field.IndexOf(_quote) < 0 && field.IndexOfAny(new[] { '\r', '\n' }) < 0)
+            if (!quoteAll && field.IndexOf(_separator) < 0 && field.IndexOf(_quote) < 0 && field.IndexOfAny(new[] { '\r', '\n' }) < 0)
             {
                 return field;
             }
