@@ -135,15 +135,6 @@ namespace WCATSWPF
             return ResourcesHelper.GetResource(id);
         }
 
-        /// <summary>
-        /// A positive whole number written without sign or leading zero: "8080" passes, "0", "08"
-        /// and "-1" fail; null or blank is false.
-        /// </summary>
-        public static bool IsIntergerNonZero(this string str)
-        {
-            return !string.IsNullOrWhiteSpace(str) && System.Text.RegularExpressions.Regex.IsMatch(str, @"^[1-9]\d*$");
-        }
-
         // The account-type tests of CATSBizBase in the extension form the screens call them in.
         public static bool IsStockAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsStockAcct(acctType);
         public static bool IsCreditAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsCreditAcct(acctType);
