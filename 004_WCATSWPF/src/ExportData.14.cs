@@ -7,6 +7,7 @@ using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.FinancingMargin;
 using WCATSWPF.ViewModel.Strategy.ETF;
+using WCATSWPF.ViewModel.Strategy.GYT0;
 using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF
@@ -95,7 +96,7 @@ namespace WCATSWPF
 			}
 			// The final flush sits outside the item check. The header and any unflushed rows are
 			// passed to it even when there are no items.
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -136,7 +137,7 @@ namespace WCATSWPF
 				}
 
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -185,7 +186,7 @@ namespace WCATSWPF
 				}
 
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -297,7 +298,7 @@ namespace WCATSWPF
 					}
 				}
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -390,7 +391,7 @@ namespace WCATSWPF
 					}
 				}
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}
@@ -497,7 +498,7 @@ namespace WCATSWPF
 					}
 				}
 			}
-			if (TryFlushBuff(sb, out string tempValue, final: true))
+			if (TryFlushBuff(sb, out string tempValue, true))
 			{
 				yield return tempValue;
 			}

@@ -1,3 +1,4 @@
+using CATS_CLA;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
