@@ -106,7 +106,7 @@ namespace WCATSWPF.CATSAdapter
             if (bIsInsert)
             {
                 // 增加到策略模型对象中去
-                if (model.StrategyType == ViewModel.StrategyType.PythonCustomized)//单独创建策略对象
+                if (model.StrategyType == ViewModel.StrategyType.LocalStrategy)//单独创建策略对象
                 {
                     ViewModel.Strategy.StrategyViewModelFactoryEx.GetInstance().AddStrategy(model);
                 }
@@ -1027,7 +1027,7 @@ namespace WCATSWPF.CATSAdapter
 
                         if (bIsInsert)
                         {
-                            if (vm.StrategyType == ViewModel.StrategyType.PythonCustomized)//单独创建策略对象
+                            if (vm.StrategyType == ViewModel.StrategyType.LocalStrategy)//单独创建策略对象
                             {
                                 ViewModel.Strategy.StrategyViewModelFactoryEx.GetInstance().AddStrategy(vm);
                             }
@@ -1045,7 +1045,7 @@ namespace WCATSWPF.CATSAdapter
                         }
                         else
                         {
-                            if (vm.StrategyType == ViewModel.StrategyType.PythonCustomized)//单独创建策略对象
+                            if (vm.StrategyType == ViewModel.StrategyType.LocalStrategy)//单独创建策略对象
                             {
                                 ViewModel.Strategy.StrategyViewModelFactoryEx.GetInstance().RemoveStrategy(vm);
                             }

@@ -309,7 +309,7 @@ namespace WCATSWPF.HA
                         // Reconciles against every locally held order, because the filter accepts
                         // all. The fill quantity, average price, cancel quantity, status, last
                         // time and text of the local copy overwrite the fetched order.
-                        if (CATSBizManager.GetInstance().GetCatsAcctManager().GetOrderUpdateByFilter(order => true, ref almightyOrders))
+                        if (CATSBizManager.GetInstance().GetCatsAcctManager().GetOrderUpdateByFilter(order => true, out almightyOrders))
                         {
                             int i = 0;
                             foreach (var order in almightyOrders)

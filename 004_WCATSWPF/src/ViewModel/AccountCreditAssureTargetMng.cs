@@ -111,7 +111,7 @@ namespace WCATSWPF.ViewModel
         {
             // While IsQuerying is true, RefreshCommand cannot execute.
             IsQuerying = true;
-            List<AssureTargetViewModel> downloadData = await CATSCreditAssureTargetAdapter.Query(AcctType, Acct);
+            List<AssureTargetViewModel> downloadData = await CATSCreditAssureTargetAdapter.Query(AcctType, Acct, null);
 
             lock (QuerySyncObject)
             {

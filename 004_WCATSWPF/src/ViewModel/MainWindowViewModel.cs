@@ -31,6 +31,7 @@ using WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy;
 using WCATSWPF.ViewModel.Trade;
 using System.Text;
 using Task = System.Threading.Tasks.Task;
+using UniversalStrategyAPI = WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 
 
 namespace WCATSWPF.ViewModel
@@ -1153,7 +1154,7 @@ namespace WCATSWPF.ViewModel
             try
             {
                 CATSBizManager.GetInstance().GetCatsTrdManager().SubSystemNotifyEvent(
-                    pubNofity: new T_CatsPubNotify<SystemNotifyEvent>(async x =>
+                    pubNotify: new T_CatsPubNotify<SystemNotifyEvent>(async x =>
                     {
                         WHelper.AppendEventLog(LogLevel.Debug, "Receive system notify:type[{0}], msg[{1}], extraParam[{2}]", x.sType, x.sMsg, x.sExtraParam);
 
@@ -1189,10 +1190,10 @@ namespace WCATSWPF.ViewModel
                             await WHelper.QueryPriceDiffAndUpdateCache(true);
                         }
                     }),
-                    pubFailedCB: new T_CatsBizNotify<int>(y =>
+                    pAnsCB: new T_CatsBizNotify<int>(y =>
                     {
                         WHelper.AppendEventLog(LogLevel.Debug, "SubSystemNotify:{0}", y.nRetCode);
-                    })
+                    }), pAnsArg: 0
                 );
             }
             catch (CATSBizException ex)
@@ -1209,7 +1210,7 @@ namespace WCATSWPF.ViewModel
             try
             {
                 CATSBizManager.GetInstance().GetCatsTrdManager().SubRiskControlEvent(
-                    pubNofity: new T_CatsPubNotify<RiskControlEvent>(x =>
+                    pubNotify: new T_CatsPubNotify<RiskControlEvent>(x =>
                     {
                         WHelper.AppendEventLog(LogLevel.Info, "risk control event: " + WHelper.DumpObjectSimple(x));
 
@@ -1315,7 +1316,7 @@ namespace WCATSWPF.ViewModel
         {
             try
             {
-                CATSBizManager.GetInstance().GetCatsTrdManager().SubClientNotify(typeFilter: "", pubNofity: new T_CatsPubNotify<ClientNotify>((pubNofity) =>
+                CATSBizManager.GetInstance().GetCatsTrdManager().SubClientNotify(sType: "", pubNotify: new T_CatsPubNotify<ClientNotify>((pubNofity) =>
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "SubClientNotify_pub:{0}", WHelper.DumpObjectSimple(pubNofity));
 
@@ -1323,10 +1324,10 @@ namespace WCATSWPF.ViewModel
                     {
                         ClientAlertManager.Singleton.AppendAlert(pubNofity);
                     }));
-                }), subFailedCB: new T_CatsBizNotify<int>((cb) =>
+                }), pAnsCB: new T_CatsBizNotify<int>((cb) =>
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "SubClientNotifyCB:{0},{1}", cb.nRetCode, cb.sErrorMsg);
-                }));
+                }), pAnsArg: 0);
             }
             catch (CATSBizException)
             {
@@ -1343,7 +1344,7 @@ namespace WCATSWPF.ViewModel
                 // The query uses today as both the start and end date.
                 CATSBizManager.GetInstance().GetCatsTrdManager()
                         .QueryCATSNotification(DateTime.Now, DateTime.Now, "", CATSAccountInfoAdapter.GetCATSAccountInfo().ServiceStation,
-                            pubFailedCB: new T_CatsBizNotify<List<CATSNotification>>((pubNofity) =>
+                            pAnsCB: new T_CatsBizNotify<List<CATSNotification>>((pubNofity) =>
                             {
                                 WHelper.AppendEventLog(LogLevel.Info, "QueryCATSNotification count : {0}", pubNofity.retVal.Count);
 
@@ -2261,7 +2262,7 @@ namespace WCATSWPF.ViewModel
                 }
 
                 CATSBizManager.GetInstance().GetCatsAcctManager().SubRccSubscribeSubAcctOrderStat(acctType, acct,
-                    pubNofity: new T_CatsPubNotify<List<RccSubAcctOrderStat>>(rccSubAcctOrderStats =>
+                    pubNotify: new T_CatsPubNotify<List<RccSubAcctOrderStat>>(rccSubAcctOrderStats =>
                     {
                         if (rccSubAcctOrderStats != null)
                         {
@@ -2308,10 +2309,10 @@ namespace WCATSWPF.ViewModel
                             });
                         }
                     }),
-                    pubFailedCB: new T_CatsBizNotify<int>(cb =>
+                    pAnsCB: new T_CatsBizNotify<int>(cb =>
                     {
                         WHelper.AppendEventLog(LogLevel.Debug, "Biz SubRccSubscribeSubAcctOrderStat:{0}_{1}_{2}_{3}", acctType, acct, cb.nRetCode, cb.sErrorMsg);
-                    })
+                    }), pAnsArg: 0
                 );
             });
             #endregion

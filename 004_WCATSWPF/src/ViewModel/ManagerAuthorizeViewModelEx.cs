@@ -96,7 +96,7 @@ namespace WCATSWPF.ViewModel
                             tobeSetStatus = !group.Status.Value;
 
                         var modifiedItems = new List<AuthorizeItemViewModel>();
-                        foreach (var item in group.Items)
+                        foreach (AuthorizeItemViewModel item in group.Items)
                         {
                             modifiedItems.Add(item);
                         }

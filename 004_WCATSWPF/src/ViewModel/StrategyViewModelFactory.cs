@@ -126,7 +126,7 @@ namespace WCATSWPF.ViewModel
                             _HasSubedStrategyTypeList.Add(type);
                             return;
                         }
-                        if (type == StrategyType.HY_Algo_BTradePortfolioClosedBook)
+                        if (type == StrategyType.Alog)
                         {
                             CATSAlgoAdapterEx.SubInstance();
                             _HasSubedStrategyTypeList.Add(type);

@@ -71,7 +71,16 @@ namespace WCATSWPF.ViewModel
         [Description("Res_Failed")]
         Failed = 102,
         [Description("Res_AutoSell")]
-        AutoSell = 200
+        AutoSell = 200,
+        [Description("Res_Submitting")]
+        Submitting = 103,
+        [Description("Res_Complete")]
+        Done = 104,
+        [Description("Res_CancelledOrder")]
+        CancelSuccessed = 105,
+        [Description("Res_CancelReject")]
+        CancelFailed = 106,
+        ConditionNotMet = 107
     }
 
     public enum StrategyOperationType
@@ -94,7 +103,18 @@ namespace WCATSWPF.ViewModel
         /// </summary>
         Executing = 0,
         Ready = 1,
-        Stopped = 2
+        Stopped = 2,
+        /// <summary>
+        /// The names the strategy pages give the executing state.
+        /// </summary>
+        Running = Executing,
+        Trading = Executing,
+        Tradeable = Executing,
+        SentInstruction = Executing,
+        Passby = Executing,
+        Strategy_Running = Executing,
+        Initializing = Executing,
+        None = Executing
     }
 
     public enum StrategyStatusEx

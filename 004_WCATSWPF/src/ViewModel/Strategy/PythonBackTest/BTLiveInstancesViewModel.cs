@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Linq.Expressions;
 using WCATSWPF.Common;
+using MessageBoxUtils;
 
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest

@@ -28,6 +28,14 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
         public static bool HasInit { get; set; } = false;
         public static string ErrorMsg { get; set; } = string.Empty;
 
+        /// <summary>
+        /// The separate market-data instance (BizInstance); null until Init succeeds.
+        /// </summary>
+        public static CATSBizManager_CSharp.CATSBizManager GetInstance()
+        {
+            return BizInstance;
+        }
+
         private static bool _IsIniting = false;
 
         private static object _InitLock = new object();

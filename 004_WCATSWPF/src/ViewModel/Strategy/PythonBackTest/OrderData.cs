@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using WCATSWPF.Helper;
+using CATSBizManager_CSharp;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 {
-    public class ParseUtils
+    public static class ParseUtils
     {
         public static string ExtractSingleQuote(string singleQuoteText)
         {
@@ -45,7 +45,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             }
             return string.Empty;
         }
-        public static DateTime ParseDateTime(string datetime)
+        public static DateTime ParseDateTime(this string datetime)
         {
             // hh is the 12-hour clock, so hours from 13 to 23 fail to parse; the text is read as
             // UTC and turned into local time.
