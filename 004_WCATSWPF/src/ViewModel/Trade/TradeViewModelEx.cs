@@ -10,6 +10,7 @@ using WCATSWPF.ViewModel.Trade.Fjy;
 using WCATSWPF.ViewModel.Trade.Option;
 using WCATSWPF.ViewModel.Trade.Future;
 using WCATSWPF.ViewModel.Trade.YLGESS;
+using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Trade
 {

@@ -15,7 +15,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         /// Returns null unless the instruction is an order ('O' or 'M'), so a null or cancel
         /// instruction never produces an order.
         /// </summary>
-        public static ClientOrder TranslateToOrder(ClientInstruction instruction)
+        public static ClientOrder TranslateToOrder(this ClientInstruction instruction)
         {
             if (IsOrderInstruction(instruction))
             {
@@ -43,7 +43,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         /// <summary>
         /// Returns null unless the instruction type is 'C'; a null instruction also yields null.
         /// </summary>
-        public static ClientCancel TranslateToCancel(ClientInstruction instruction)
+        public static ClientCancel TranslateToCancel(this ClientInstruction instruction)
         {
             if (IsCancelInstruction(instruction))
             {
@@ -60,14 +60,14 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             return null;
         }
 
-        public static bool IsOrderInstruction(ClientInstruction instruction)
+        public static bool IsOrderInstruction(this ClientInstruction instruction)
         {
             // Both 'O' and 'M' count as order instructions; any other character, including 'C',
             // does not.
             return instruction != null && (instruction.InstructionType == 'O' || instruction.InstructionType == 'M');
         }
 
-        public static bool IsCancelInstruction(ClientInstruction instruction)
+        public static bool IsCancelInstruction(this ClientInstruction instruction)
         {
             return instruction != null && instruction.InstructionType == 'C';
         }

@@ -16,7 +16,7 @@ using WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade;
 using LocalizationHelper = System.LocalizationHelper;
 using ResourcesHelper = System.ResourcesHelper;
 using System.Windows;
-using WCATSWPF.Common.Helpers;
+using static WCATSWPF.Common.Helpers;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {

@@ -141,7 +141,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade
         /// Mark the treatment complete
         /// </summary>
         /// <param name="filePath"></param>
-        public static void MarkFileDone(string filePath, bool hasError)
+        public static void MarkFileDone(string filePath, bool hasError = false)
         {
             string path = Path.GetDirectoryName(filePath);
             // Path of the generated file

@@ -1343,7 +1343,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade
 
                     // The scan interval is clamped to at least 5. For example, a configured 2
                     // becomes 5, and a configured 10 stays 10.
-                    this.InstructionInput = new DBFInstructionInput(this.Param.InstructionInputFile, Math.Max(this.Param.InstructionScanInterval, 5));
+                    this.InstructionInput = new DBFInstructionInput(this.Param.InstructionInputFile, Math.Max((int)this.Param.InstructionScanInterval, 5));
 
                     // In manual model the process gets no input, so nothing is read from the file
                     // on its own. Instructions reach it only through ReadAndEnqueueInstructions,
