@@ -16,10 +16,11 @@ using WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade;
 using LocalizationHelper = System.LocalizationHelper;
 using ResourcesHelper = System.ResourcesHelper;
 using System.Windows;
-using static WCATSWPF.Common.Helpers;
 
 namespace WCATSWPF.ViewModel.Trade.ClientTrade
 {
+    using static WCATSWPF.Common.Helpers;
+
     public class CreditPositionDBFService : BindableBase
     {
         public static CreditPositionDBFService Singleton
