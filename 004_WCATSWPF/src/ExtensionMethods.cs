@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace WCATSWPF
 {
@@ -540,6 +541,15 @@ namespace WCATSWPF
         public static bool IsUshort(this string text)
         {
             return ushort.TryParse(text, out _);
+        }
+
+        /// <summary>
+        /// The name of the property an expression such as t => t.InstanceID reads; obj only gives
+        /// the type.
+        /// </summary>
+        public static string GetPropertyName<T, TProp>(this T obj, Expression<Func<T, TProp>> propertyExpression)
+        {
+            return ((MemberExpression)propertyExpression.Body).Member.Name;
         }
     }
 }

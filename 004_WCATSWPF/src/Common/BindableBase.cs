@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
 namespace WCATSWPF.Common
@@ -93,6 +94,20 @@ namespace WCATSWPF.Common
             // new value.
             propertyValue = newValue;
             this.OnPropertyChanged(propertyName);
+        }
+
+        /// <summary>
+        /// The same as UpdateProperty with a name, the name taken from a property expression such as
+        /// () => Param.
+        /// </summary>
+        protected void UpdateProperty<T>(ref T propertyValue, T newValue, Expression<Func<T>> propertyExpression)
+        {
+            UpdateProperty(ref propertyValue, newValue, ((MemberExpression)propertyExpression.Body).Member.Name);
+        }
+
+        protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        {
+            OnPropertyChanged(((MemberExpression)propertyExpression.Body).Member.Name);
         }
 
         public void Dispose()

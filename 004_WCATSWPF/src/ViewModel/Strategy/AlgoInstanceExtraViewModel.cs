@@ -280,7 +280,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
         #endregion
 
-        public AlgoInstanceExtraViewModel(string symbolFull, string instanceID, bool hasFS, bool hasStat, bool hasOrderList)
+        public AlgoInstanceExtraViewModel(string symbolFull, string instanceID, bool hasFS = true, bool hasStat = true, bool hasOrderList = true)
         {
             List<string> tabNameList = new List<string>();
             if (hasFS)

@@ -246,7 +246,7 @@ namespace WCATSWPF.ViewModel.Strategy
                 // 就绪
                 return 0;
             }
-            else if (this.Status == StrategyStatus.Running)
+            else if (this.Status == StrategyStatus.Executing)
             {
                 return 1;
             }

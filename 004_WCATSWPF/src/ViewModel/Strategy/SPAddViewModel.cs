@@ -82,7 +82,7 @@ namespace WCATSWPF.ViewModel.Strategy
         {
             PropertyChanged += SPAddViewModelEx_PropertyChanged;
             FocusLogicBox = new FocusManagerLogicBox();
-            ParamViewModel = new SPParamViewModel(WHelper.IsBuyTradeSide(TradeSide) ? SPParamType.BUY : SPParamType.SELL, FocusLogicBox);
+            ParamViewModel = new SPParamViewModel(WHelper.IsBuyTradeSide(TradeSide) ? SPParamType.SPMR : SPParamType.SPMC, FocusLogicBox);
             LoginedAccountsView = CATSAccountInfoAdapter.CreateValideAccountView();
             // Accounts sort by SortIndex first, then by account name.
             LoginedAccountsView.SortDescriptions.Add(new SortDescription("SortIndex", ListSortDirection.Ascending));

@@ -325,8 +325,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     {
                         // Pause and resume only act while running or trading. IsPaused decides the
                         // direction, so the same command toggles between the two.
-                        if (Status == StrategyStatus.Running ||
-                                                    Status == StrategyStatus.Trading)
+                        if (Status == StrategyStatus.Executing)
                         {
                             if (IsPaused)
                             {
@@ -454,7 +453,7 @@ namespace WCATSWPF.ViewModel.Strategy
             // Side code is "1" for a buy scan order and "2" for any other type handed to this
             // class.
             TradeSide = type == StrategyType.Buy_ScanOrder ? "1" : "2";
-            InputParam = new SPParam(type == StrategyType.Buy_ScanOrder ? SPParamType.ScanBuy : SPParamType.ScanSell);
+            InputParam = new SPParam(type == StrategyType.Buy_ScanOrder ? SPParamType.SPMR : SPParamType.SPMC);
 
             // Subscribes after InputParam is assigned, so the initial InputParam change is not
             // routed through the level selection. The level is picked when BidAsk or SPPKValue
@@ -473,7 +472,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
         public bool CanPauseResume(object param)
         {
-            return Status == StrategyStatus.Running || Status == StrategyStatus.Trading;
+            return Status == StrategyStatus.Executing;
         }
 
         protected virtual void DoPause()
@@ -626,13 +625,13 @@ namespace WCATSWPF.ViewModel.Strategy
 
         protected override bool CanUpdateInstance(object param)
         {
-            return (Status == StrategyStatus.Running || Status == StrategyStatus.Trading) && !IsPaused;
+            return (Status == StrategyStatus.Executing) && !IsPaused;
         }
         protected override void DoUpdateInstance(object param)
         {
             // Checks the same state as CanUpdateInstance again, since the state may have changed
             // between CanExecute and Execute.
-            if ((Status == StrategyStatus.Running || Status == StrategyStatus.Trading) && !IsPaused)
+            if ((Status == StrategyStatus.Executing) && !IsPaused)
             {
                 SPLimitPriceUpdateViewModel vm = new SPLimitPriceUpdateViewModel(this);
                 // The modal title combines "amend" with highest price for the buy side or lowest
@@ -702,7 +701,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
         protected override void DoViewInstanceParam(object param)
         {
-            SPAddViewModel vm = StrategyUtils.CreateAddViewModel(this.FromSPInstance()) as SPAddViewModel;
+            SPAddViewModel vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromSPInstance(this)) as SPAddViewModel;
             vm.IsJustViewing = true;
             var window = new DefaultWindow
             {
@@ -728,7 +727,7 @@ namespace WCATSWPF.ViewModel.Strategy
         {
             if (Status == StrategyStatus.Ready)
             {
-                SPAddViewModel vm = StrategyUtils.CreateAddViewModel(this.FromSPInstance()) as SPAddViewModel;
+                SPAddViewModel vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromSPInstance(this)) as SPAddViewModel;
                 vm.IsJustViewing = false;
                 vm.IsForChangeParam = true;
 
@@ -804,7 +803,7 @@ namespace WCATSWPF.ViewModel.Strategy
                 }
 
                 // The child copies the latest instance and overrides only the target quantity.
-                UniversalInstruction uni = LatestInstance.FromInstance();
+                UniversalInstruction uni = UniversalUtils.FromInstance(LatestInstance);
 
                 uni.TargetQty = RemainQty.ToString();
 

@@ -1,3 +1,4 @@
+using PaaSLib;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
@@ -306,7 +307,7 @@ namespace WCATSWPF.ViewModel.Strategy
             }
         }
 
-        int _SymbolType = (int)ENUM_SYMBOLTYPE.NOSELECT;
+        int _SymbolType = (int)SymbolTypeEnum.DefaultType;
         /// <summary>
         /// 根据类型过滤账户和证券账户
         /// </summary>
@@ -324,7 +325,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     // account whose mapped type matches, unless the current account already
                     // matches. If no account matches, the selection stays, and a mismatched
                     // account can still be submitted.
-                    if (_SymbolType == (int)ENUM_SYMBOLTYPE.STOCK || _SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE || _SymbolType == (int)ENUM_SYMBOLTYPE.GGT)
+                    if (_SymbolType == (int)SymbolTypeEnum.StockType || _SymbolType == (int)SymbolTypeEnum.FutureType || _SymbolType == (int)SymbolTypeEnum.GGTType)
                     {
                         if (MapAcctTypeToSymbolType(AccountType) != _SymbolType)
                         {
@@ -350,23 +351,23 @@ namespace WCATSWPF.ViewModel.Strategy
         {
             if (string.IsNullOrEmpty(acctType))
             {
-                return (int)ENUM_SYMBOLTYPE.NOSELECT;
+                return (int)SymbolTypeEnum.DefaultType;
             }
             else if (WHelper.IsGGTAcct(acctType))
             {
-                return (int)ENUM_SYMBOLTYPE.GGT;
+                return (int)SymbolTypeEnum.GGTType;
             }
             else if (CATSBizBase.IsStockAcct(acctType) || CATSBizBase.IsCreditAcct(acctType))
             {
-                return (int)ENUM_SYMBOLTYPE.STOCK;
+                return (int)SymbolTypeEnum.StockType;
             }
             else if (CATSBizBase.IsFutureAcct(acctType))
             {
-                return (int)ENUM_SYMBOLTYPE.FUTURE;
+                return (int)SymbolTypeEnum.FutureType;
             }
             else
             {
-                return (int)ENUM_SYMBOLTYPE.NOSELECT;
+                return (int)SymbolTypeEnum.DefaultType;
             }
         }
 
@@ -402,20 +403,20 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 if (WHelper.IsFutureSymbol(SymbolFull))
                 {
-                    SymbolType = (int)ENUM_SYMBOLTYPE.FUTURE;
+                    SymbolType = (int)SymbolTypeEnum.FutureType;
                 }
                 else if (WHelper.IsGGTSymbol(SymbolFull))
                 {
-                    SymbolType = (int)ENUM_SYMBOLTYPE.GGT;
+                    SymbolType = (int)SymbolTypeEnum.GGTType;
                 }
                 else
                 {
-                    SymbolType = (int)ENUM_SYMBOLTYPE.STOCK;
+                    SymbolType = (int)SymbolTypeEnum.StockType;
                 }
             }
             else
             {
-                SymbolType = (int)ENUM_SYMBOLTYPE.NOSELECT;
+                SymbolType = (int)SymbolTypeEnum.DefaultType;
             }
 
             if (MarketData != null)
@@ -927,7 +928,7 @@ namespace WCATSWPF.ViewModel.Strategy
             // Quantity must be strictly positive. Futures additionally need both a hedge flag and
             // an open/close choice.
             var isOk = !string.IsNullOrEmpty(Account) && !string.IsNullOrEmpty(AccountType) && !string.IsNullOrEmpty(SymbolFull) && TargetQty > 0;
-            if (SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE)
+            if (SymbolType == (int)SymbolTypeEnum.FutureType)
             {
                 isOk &= !string.IsNullOrEmpty(CheckedHedgeFlag) && !string.IsNullOrEmpty(CheckedOpenCloseName);
             }
@@ -962,7 +963,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
             instanceModel.TradeSide = GetTradeSide();
             instanceModel.TargetQty = TargetQty;
-            if (SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE)
+            if (SymbolType == (int)SymbolTypeEnum.FutureType)
             {
                 instanceModel.HedgeFlag = CheckedHedgeFlag;
             }

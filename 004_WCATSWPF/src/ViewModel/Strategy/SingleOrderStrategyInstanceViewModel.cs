@@ -1,3 +1,4 @@
+using PaaSLib;
 using System;
 using System.Collections.Generic;
 using WCATSWPF.Common;
@@ -381,7 +382,7 @@ namespace WCATSWPF.ViewModel.Strategy
                         this.StockAcct = vm.StockAcct;
                     }
                     this.TargetQty = vm.TargetQty;
-                    if (vm.SymbolType == (int)SymbolType.FUTURES)
+                    if (vm.SymbolType == (int)SymbolTypeEnum.FutureType)
                     {
                         this.HedgeFlag = vm.CheckedHedgeFlag;
                     }

@@ -152,8 +152,8 @@ namespace WCATSWPF.ViewModel.Strategy {
                         ins = (x as WCATSWPF.ViewModel.Strategy.Algo.AlgoInstanceViewModel).CreateTradeRemainInstruction();
                     } else if(x is SPViewModel) {
                         ins = (x as SPViewModel).CreateTradeRemainInstruction();
-                    } else if(x is StrategyImplAPI.SingleOrderStrategy.SingleOrderStrategyInstanceViewModel) {
-                        ins = (x as StrategyImplAPI.SingleOrderStrategy.SingleOrderStrategyInstanceViewModel).CreateTradeRemainInstruction();
+                    } else if(x is SingleOrderStrategyInstanceViewModel) {
+                        ins = (x as SingleOrderStrategyInstanceViewModel).CreateTradeRemainInstruction();
                     }
                     if(ins != null) {
                         // When relation info is not recorded, the parent ID is set to empty and
@@ -206,8 +206,8 @@ namespace WCATSWPF.ViewModel.Strategy {
                     newIns.SourceID = instruction.SourceID;
                     newIns.CopyTo(instruction); //修改现有的（启动项也保持不变）；点击指令时将参数赋给UI
                 }
-            } else if(addVM is StrategyImplAPI.SingleOrderStrategy.SingleOrderStrategyAddViewModel) {
-                var newIns = UniversalUtils.FromSingleOrderInstance(ins as StrategyImplAPI.SingleOrderStrategy.SingleOrderStrategyInstanceViewModel);
+            } else if(addVM is SingleOrderStrategyAddViewModel) {
+                var newIns = UniversalUtils.FromSingleOrderInstance(ins as SingleOrderStrategyInstanceViewModel);
                 if(newIns != null) {
                     newIns.ParentInstanceID = instruction.ParentInstanceID; //ParentInstanceID信息复制
                     newIns.SourceGroup = instruction.SourceGroup; //原父子关系复制

@@ -187,8 +187,8 @@ namespace WCATSWPF.ViewModel.Strategy {
                         ins = (x as WCATSWPF.ViewModel.Strategy.Algo.AlgoInstanceViewModel).CreateTradeRemainInstruction();
                     } else if(x is SPViewModel) {
                         ins = (x as SPViewModel).CreateTradeRemainInstruction();
-                    } else if(x is StrategyImplAPI.SingleOrderStrategy.SingleOrderStrategyInstanceViewModel) {
-                        ins = (x as StrategyImplAPI.SingleOrderStrategy.SingleOrderStrategyInstanceViewModel).CreateTradeRemainInstruction();
+                    } else if(x is SingleOrderStrategyInstanceViewModel) {
+                        ins = (x as SingleOrderStrategyInstanceViewModel).CreateTradeRemainInstruction();
                     }
                     if(ins != null) {
                         ins.ParentInstanceID = recordChildRelationInfo ? x.InstanceID : string.Empty;

@@ -307,7 +307,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                         // stay changed.
                                         foreach (StrategyInstanceViewModel instance in vms)
                                         {
-                                            instance.DoOperation(StrategyOperationType.Auto);
+                                            instance.DoOperation(StrategyOperationType.Auto, null);
                                         }
                                     }
                                     catch (ArgumentException ex)

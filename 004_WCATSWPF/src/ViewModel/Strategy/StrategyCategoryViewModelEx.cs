@@ -282,7 +282,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
                                             foreach (var item in selectedItems)
                                             {
-                                                (item as StrategyInstanceViewModel)?.DoOperation(StrategyOperationType.Auto);
+                                                (item as StrategyInstanceViewModel)?.DoOperation(StrategyOperationType.Auto, null);
                                             }
                                         }
                                         catch (ArgumentException arex)

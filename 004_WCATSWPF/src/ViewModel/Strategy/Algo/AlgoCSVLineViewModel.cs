@@ -1,3 +1,4 @@
+using PaaSLib;
 using CATSBizManager_CSharp;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -76,7 +77,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                             algoData.SymbolFull = this.SymbolFull;
                             // For convertible bonds and options the preview only takes "1" or "2",
                             // so any buy-like side becomes "1" and everything else becomes "2".
-                            if ((algoData.SymbolType == CGDEnums.EnumSymbolType.CBOND)||(algoData.SymbolType == CGDEnums.EnumSymbolType.OPTION))
+                            if ((algoData.SymbolType == (int)SymbolTypeEnum.FutureType)||(algoData.SymbolType == (int)SymbolTypeEnum.OptionType))
                             {
                                 // 可转债和期权合约处理买卖方向特殊性
                                 if (WHelper.IsBuyTradeSide(this.TradeSide))

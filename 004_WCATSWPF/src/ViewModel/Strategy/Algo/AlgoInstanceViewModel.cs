@@ -1,3 +1,4 @@
+using PaaSLib;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -472,7 +473,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                 {
                     _ViewCreditAlgoCloseInstanceParamsCommand = new RelayCommand((param) =>
                     {
-                        var vm = StrategyUtils.CreateAddViewModel(this.FromAlgoInstance()) as AlgoAddViewModelEx;
+                        var vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
                         if (vm != null)
                         {
                             Dictionary<string, string> baseParams = new Dictionary<string, string>();
@@ -542,10 +543,10 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                             {
                                 // Amendment is only possible while the instruction is live; the
                                 // status is checked again when the user confirms.
-                                if (Status == StrategyStatus.SentInstruction)
+                                if (Status == StrategyStatus.Executing)
                                 {
                                     // 算法参数
-                                    AlgoAddViewModelEx vmOld = StrategyUtils.CreateAddViewModel(this.FromAlgoInstance()) as AlgoAddViewModelEx;
+                                    AlgoAddViewModelEx vmOld = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
                                     if (TargetAmt > 0)
                                     {
                                         vmOld.TargetAmt = TargetAmt;
@@ -611,7 +612,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                     {
                                         // Status may have changed while the dialog was open, so
                                         // the update is sent only if still running.
-                                        if (Status == StrategyStatus.SentInstruction)
+                                        if (Status == StrategyStatus.Executing)
                                         {
                                             Dictionary<string, string> dic = new Dictionary<string, string>();
                                             dic["type"] = "updateParams";
@@ -927,7 +928,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                             // Futures and bonds on non-EQD, non-SWAP accounts collapse the side to
                             // plain buy "1" or sell "2"; other accounts and symbol types keep the
                             // parent's exact side code.
-                            if (vm.SymbolType == (int)SymbolType.Product || vm.SymbolType == (int)SymbolType.BOND)
+                            if (vm.SymbolType == (int)SymbolTypeEnum.FutureType || vm.SymbolType == (int)SymbolTypeEnum.OptionType)
                             {
                                 // 期货 债券
                                 if (!CATSBizBase.IsEQDAcct(vm.AccountType) && !CATSBizBase.IsSWAPAcct(vm.AccountType))
@@ -1224,7 +1225,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                 // The new instruction copies the latest instance in the chain, then only the
                 // target fields are replaced; exactly one of amount and quantity is left
                 // non-empty.
-                UniversalInstruction instruction = LatestInstance.FromInstance();
+                UniversalInstruction instruction = UniversalUtils.FromInstance(LatestInstance);
                 if (targetAmtRemainQty > 0)
                 {
                     // Amount is sent with two decimals, e.g. 40000.456 becomes "40000.46".
@@ -1277,7 +1278,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         protected override void DoViewInstanceParam(object param)
         {
-            var vm = StrategyUtils.CreateAddViewModel(this.FromAlgoInstance()) as AlgoAddViewModelEx;
+            var vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
             if (TargetAmt > 0)
             {
                 vm.TargetAmt = TargetAmt;
@@ -1308,7 +1309,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
         {
             if (Status == StrategyStatus.Ready)
             {
-                var vm = StrategyUtils.CreateAddViewModel(this.FromAlgoInstance()) as AlgoAddViewModelEx;
+                var vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
                 if (TargetAmt > 0)
                 {
                     vm.TargetAmt = TargetAmt;
@@ -1353,7 +1354,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                         this.TargetAmt = 0;
                         TargetQty = vm.TargetQty;
                     }
-                    if (vm.SymbolType == (int)SymbolType.Product)
+                    if (vm.SymbolType == (int)SymbolTypeEnum.FutureType)
                     {
                         HedgeFlag = vm.CheckedHedgeFlag;
                     }
@@ -1382,9 +1383,9 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         protected override void DoUpdateInstance(object param)
         {
-            if (Status == StrategyStatus.SentInstruction)
+            if (Status == StrategyStatus.Executing)
             {
-                AlgoAddViewModelEx vm = StrategyUtils.CreateAddViewModel(this.FromAlgoInstance()) as AlgoAddViewModelEx;
+                AlgoAddViewModelEx vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
                 if (TargetAmt > 0)
                 {
                     vm.TargetAmt = TargetAmt;
@@ -1425,7 +1426,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                 };
                 vm.UpdateInstanceParamEvent += (sender, e) =>
                 {
-                    if (Status == StrategyStatus.SentInstruction)
+                    if (Status == StrategyStatus.Executing)
                     {
                         Dictionary<string, string> dic = new Dictionary<string, string>();
                         dic["type"] = "updateParams";
@@ -1564,7 +1565,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
             {
                 return 0;
             }
-            else if (Status == StrategyStatus.SentInstruction)
+            else if (Status == StrategyStatus.Executing)
             {
                 return 1;
             }
@@ -1846,7 +1847,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         protected override bool CanUpdateInstance(object param)
         {
-            return Status == StrategyStatus.SentInstruction && IsSupportModify;
+            return Status == StrategyStatus.Executing && IsSupportModify;
         }
         #endregion
 
@@ -1883,7 +1884,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                 showerrmsg = param.ToString().ToBoolean(false);
                             }
                             // Only a running instance toggles, based on the local IsPaused flag.
-                            if(Status == StrategyStatus.SentInstruction)
+                            if(Status == StrategyStatus.Executing)
                             {
                                 if(IsPaused)
                                 {
@@ -1907,7 +1908,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         public bool CanPauseResume(object param)
         {
-            if(Status == StrategyStatus.SentInstruction && IsSupportPause)
+            if(Status == StrategyStatus.Executing && IsSupportPause)
             {
                 return true;
             }

@@ -2276,12 +2276,12 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         protected override bool CanUpdateInstance(object param)
         {
             string typeStr = param as string;
-            return Status == StrategyStatus.Running && typeStr != OperatingType;
+            return Status == StrategyStatus.Executing && typeStr != OperatingType;
         }
         protected override void DoUpdateInstance(object param)
         {
             string typeStr = param as string;
-            if (Status == StrategyStatus.Running)
+            if (Status == StrategyStatus.Executing)
             {
                 switch (typeStr)
                 {

@@ -419,7 +419,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 {
                     // Stop is requested for every instance first; the dialog below then waits for
                     // them to finish.
-                    x.DoOperation(StrategyOperationType.Stop);
+                    x.DoOperation(StrategyOperationType.Stop, null);
                 });
 
                 DefaultWindow window = new DefaultWindow

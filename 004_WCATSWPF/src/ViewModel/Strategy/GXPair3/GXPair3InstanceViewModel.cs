@@ -220,7 +220,7 @@ public class GXPair3InstanceViewModel : StrategyInstanceViewModel, IStrategyInst
                 // showing statistics, and is kept when statistics are hidden again.
                 if (_IsShowingStat && InstanceExtraViewModel == null)
                 {
-                    InstanceExtraViewModel = new(Param.SymbolFull, InstanceID, isShowSlice: true, isShowAlgoOutput: false, isShowSubJobChart: true);
+                    InstanceExtraViewModel = new(Param.SymbolFull, InstanceID, true, false, true);
                     // Output is taken from property-change events instead of a parameter object,
                     // so this is cleared right after construction.
                     InstanceExtraViewModel.AlgoOutputParam = null; // 使用PropertyChanged事件

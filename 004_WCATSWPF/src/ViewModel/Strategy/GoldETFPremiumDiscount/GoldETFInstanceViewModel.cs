@@ -34,7 +34,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 
         public bool CanPauseResume(object param)
         {
-            if (this.Status == StrategyStatus.Running)
+            if (this.Status == StrategyStatus.Executing)
                 return true;
             else
                 return false;
@@ -590,7 +590,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 
             StopRunLogRefreshTimer();
             // The tab is removed only after the stop succeeds; here it is only marked hidden.
-            DoOperation(StrategyOperationType.Stop);
+            DoOperation(StrategyOperationType.Stop, null);
             // 移除tab页操作在实例停止成功后操作
             this.NeedToShow = false;
         }

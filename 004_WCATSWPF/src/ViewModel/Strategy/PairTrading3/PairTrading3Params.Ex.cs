@@ -281,12 +281,12 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
                             // Credit accounts offer margin sides; the RemoveAll keeps only sides
                             // that IsBuyTradeSide agrees with this leg's direction.
                             TradeSideList = new List<string> { "A", "C", "1" };
-                            TradeSideList.RemoveAll(x => !IsBuyTradeSide(x));
+                            TradeSideList.RemoveAll(x => !WHelper.IsBuyTradeSide(x));
                         }
                         else
                         {
                             TradeSideList = new List<string> { "2", "B", "D" };
-                            TradeSideList.RemoveAll(x => IsBuyTradeSide(x));
+                            TradeSideList.RemoveAll(x => WHelper.IsBuyTradeSide(x));
                         }
                     }
                     else if (mAccountType.IsEQDAcct())
@@ -439,7 +439,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
         // into one code, e.g. buy with close gives "FC".
         if (NeedOpenClose())
         {
-            return GetFutureTradeSideWidthOpenClose(IsBuyTradeSide(TradeSide), CheckedOpenCloseName);
+            return GetFutureTradeSideWidthOpenClose(WHelper.IsBuyTradeSide(TradeSide), CheckedOpenCloseName);
         }
         return TradeSide;
 
@@ -570,7 +570,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
                         // For a call, the buy side can only close a covered position and the sell
                         // side can only open one, matching GetFutureTradeSideWidthOpenClose which
                         // returns empty for the other pairings.
-                        if (IsBuyTradeSide(TradeSide))
+                        if (WHelper.IsBuyTradeSide(TradeSide))
                         {
                             OpenCloseNames = new List<string>() { _OpenCloseName_New, _OpenCloseName_Close, _OpenCloseName_CoveredClose };
                         }

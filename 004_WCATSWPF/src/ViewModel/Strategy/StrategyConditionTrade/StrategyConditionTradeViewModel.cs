@@ -390,7 +390,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyConditionTrade
                     if (x.Status == StrategyStatus.Executing && Helper.WHelper.IsBuyTradeSide(x.TradeSide))
                     {
                         hasExecuting = true;
-                        x.DoOperation(StrategyOperationType.Stop);
+                        x.DoOperation(StrategyOperationType.Stop, null);
                     }
                 });
 
@@ -434,7 +434,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyConditionTrade
                     if (x.Status == StrategyStatus.Executing && !Helper.WHelper.IsBuyTradeSide(x.TradeSide))
                     {
                         hasExecuting = true;
-                        x.DoOperation(StrategyOperationType.Stop);
+                        x.DoOperation(StrategyOperationType.Stop, null);
                     }
                 });
 

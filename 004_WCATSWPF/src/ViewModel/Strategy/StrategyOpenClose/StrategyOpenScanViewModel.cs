@@ -304,7 +304,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                                 {
                                     if (vm.SourceID == item)
                                     {
-                                        vm.DoOperation(StrategyOperationType.Stop);
+                                        vm.DoOperation(StrategyOperationType.Stop, null);
                                         break;
                                     }
                                 }

@@ -66,7 +66,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             foreach (var item in items)
             {
                 WHelper.AddToSaveSystemParamValueField(lstField, _AmountKeyList[i++]
-                    , item.Item1, remark: "WCATS");
+                    , item.Item1, strRemark: "WCATS");
             }
             WHelper.SaveSystemParamValueField(lstField);
         }

@@ -191,7 +191,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 					//if true and ExtraVM not exist, new one
 					if (_IsShowingStat == true && InstanceExtraViewModel == null)
 					{
-						InstanceExtraViewModel = new AlgoInstanceExtraViewModel(SymbolFull, InstanceID, mIsShowTimeLine: true, mIsShowAutoShow: false, mIsShowStatTab: true);
+						InstanceExtraViewModel = new AlgoInstanceExtraViewModel(SymbolFull, InstanceID, true, false, true);
 						// Output parameters start empty; the statistics tab is filled later, not
 						// at creation.
 						InstanceExtraViewModel.AlgoOutputParam = null;

@@ -96,7 +96,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
                     _pauseresumecommand = new RelayCommand(
                         delegate(object param)
                         {
-                            if (Status == StrategyInstanceStatus.Executing)
+                            if (Status == StrategyStatus.Executing)
                             {
                                 if (IsPaused)
                                     DoResume();
@@ -213,7 +213,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
 
         public bool CanPauseResume(object param)
         {
-            if (Status == StrategyInstanceStatus.Executing)
+            if (Status == StrategyStatus.Executing)
                 return true;
             return false;
         }

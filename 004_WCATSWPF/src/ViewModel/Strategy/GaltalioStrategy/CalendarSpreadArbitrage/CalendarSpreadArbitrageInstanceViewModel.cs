@@ -112,7 +112,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.CalendarSpreadArbitrage
                         {
                             // The execute handler checks Running again, so a click is ignored if
                             // the status changes after the can-execute check.
-                            if (Status == InstanceStatus.Running)
+                            if (Status == StrategyStatus.Executing)
                             {
                                 // The same command toggles between pause and resume depending on
                                 // IsPaused; IsPaused itself is not changed here.
@@ -238,7 +238,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.CalendarSpreadArbitrage
 
         public bool CanPauseResume(object param)
         {
-            if (Status == InstanceStatus.Running)
+            if (Status == StrategyStatus.Executing)
                 return true;
             return false;
         }

@@ -226,7 +226,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage
                     {
                         // Pause and resume only act on a started instance. IsPaused decides which
                         // of the two is sent.
-                        if (Status == EnumStrategyStatus.Started)
+                        if (Status == StrategyStatus.Executing)
                         {
                             if (IsPaused)
                             {
@@ -257,7 +257,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage
         /// <returns></returns>
         public bool CanPauseResume(object param)
         {
-            if (Status == EnumStrategyStatus.Started)
+            if (Status == StrategyStatus.Executing)
             {
                 return true;
             }

@@ -115,7 +115,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover
                 {
                     _pauseresumecommand = new RelayCommand(param =>
                     {
-                        if (Status == eStrategyInstanceStatus.Running)
+                        if (Status == StrategyStatus.Executing)
                         {
                             if (IsPaused)
                             {
@@ -226,7 +226,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover
 
         public bool CanPauseResume(object param)
         {
-            return Status == eStrategyInstanceStatus.Running;
+            return Status == StrategyStatus.Executing;
         }
 
         private void DoPause()
