@@ -32,6 +32,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 {
     public class A5PledgeAlgoClosePositionViewModel : StrategyCategoryViewModel
     {
+        public A5PledgeAlgoClosePositionViewModel()
+            : base(StrategyType.Alog)
+        {
+        }
+
         #region Private Data Members
 
         private object _AccountsSync = new object();

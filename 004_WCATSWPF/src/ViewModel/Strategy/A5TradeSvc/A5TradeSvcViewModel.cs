@@ -32,6 +32,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 {
     public class A5TradeSvcViewModel : StrategyCategoryViewModel
     {
+        public A5TradeSvcViewModel()
+            : base(StrategyType.Alog)
+        {
+        }
+
         public const string TradeSvcSuffix = "TradeSvc";
 
         private object _AccountsSync;

@@ -28,6 +28,11 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
     /// </summary>
     public class PledgeAlgoClosePositionViewModel : StrategyCategoryViewModel
     {
+        public PledgeAlgoClosePositionViewModel()
+            : base(StrategyType.Alog)
+        {
+        }
+
         private object _AccountsSync;
         private ObservableCollection<AccountInfoViewModel> _Accounts;
         private Grid _root;

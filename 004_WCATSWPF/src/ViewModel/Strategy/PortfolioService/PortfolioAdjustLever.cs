@@ -236,7 +236,7 @@ public class PortfolioAdjustLever : BaseViewModel
         get => _LeverFloor;
         set
         {
-            _ = this.UpdateProperty(ref _LeverFloor, value);
+            this.UpdateProperty(ref _LeverFloor, value);
         }
     }
 
@@ -246,7 +246,7 @@ public class PortfolioAdjustLever : BaseViewModel
         get => _LeverCap;
         set
         {
-            _ = this.UpdateProperty(ref _LeverCap, value);
+            this.UpdateProperty(ref _LeverCap, value);
         }
     }
 
@@ -257,7 +257,7 @@ public class PortfolioAdjustLever : BaseViewModel
         get => _WELLAVEXFreeMargin;
         set
         {
-            _ = this.UpdateProperty(ref _WELLAVEXFreeMargin, value);
+            this.UpdateProperty(ref _WELLAVEXFreeMargin, value);
         }
     }
 
@@ -267,7 +267,7 @@ public class PortfolioAdjustLever : BaseViewModel
         get => _WELLAVEXFinCredit;
         set
         {
-            _ = this.UpdateProperty(ref _WELLAVEXFinCredit, value);
+            this.UpdateProperty(ref _WELLAVEXFinCredit, value);
         }
     }
 
@@ -397,7 +397,7 @@ public class PortfolioAdjustLever : BaseViewModel
         get => _LerverRatio;
         set
         {
-            _ = this.UpdateProperty(ref _LerverRatio, value);
+            this.UpdateProperty(ref _LerverRatio, value);
         }
     }
 

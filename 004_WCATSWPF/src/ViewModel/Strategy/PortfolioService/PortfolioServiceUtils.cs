@@ -10,6 +10,7 @@ using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {
+    using wellavex = zentevia;
     /// <summary>
     /// Static helpers that copy service records into view models. Numeric fields arrive as strings
     /// and are turned into UIPrice values whose format string sets how they display ("n2" for two
@@ -37,7 +38,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         public static string DecodeFlatbufferRequest(string req)
         {
             string reqParm = "";
-            wellavex.RootData root = wellavex.RootData.GetRootAsRootData(new FlatBuffers.ByteBuffer(Convert.FromBase64String(req)));
+            wellavex.RootData root = wellavex.RootData.GetRootAsRootData(new Google.FlatBuffers.ByteBuffer(Convert.FromBase64String(req)));
             wellavex.Request pck = root.StData<wellavex.Request>().Value;
             wellavex.Row row = pck.StInput.Value;
             for (int i = 0; i < row.AstColValLength; i++)

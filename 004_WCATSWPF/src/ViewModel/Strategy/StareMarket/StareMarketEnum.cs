@@ -129,11 +129,11 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
     }
 
     /// <summary>
-    /// State of the automatic sell flow; None is the default value 0.
+    /// State of the automatic sell flow; Default is the value 0.
     /// </summary>
     public enum AutoSellState
     {
-        None,
+        Default,
         IsTrigger,
         HasTimedOut
     }

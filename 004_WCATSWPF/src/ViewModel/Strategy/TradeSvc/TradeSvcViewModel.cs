@@ -36,6 +36,11 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
     /// </summary>
     public class TradeSvcViewModel : StrategyCategoryViewModel
     {
+        public TradeSvcViewModel()
+            : base(StrategyType.Alog)
+        {
+        }
+
         public const string TradeSvcSuffix = "TradeSvc";
 
         private static readonly string _FileFileConfigKey = "_PledgeAlgoCloseCSVFileName_";

@@ -27,7 +27,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
             _columns = DBFLib.GetDbfColumns(dbfFilePath);
             // A nonzero result means the file could not be opened read-write; the constructor
             // throws instead of keeping a bad handle.
-            if(DBFLib.DBF_Open(ref libPtr, dbfFilePath, (long)OpenMode.OpenReadWrite) != 0)
+            if(DBFLib.DBF_Open(ref libPtr, dbfFilePath, (int)OpenMode.OpenReadWrite) != 0)
             {
                 throw new Exception(ResourcesHelper.GetResource("Res_FailedToOpenTheDBFFilePleaseConfirmThatTheDBFFileExistsNoOther"));
             }

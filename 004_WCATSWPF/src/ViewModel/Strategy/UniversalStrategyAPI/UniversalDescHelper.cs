@@ -129,7 +129,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 							switch (type)
 							{
 								case StrategyType.Alog:
-									paramObj = instruction.Param.ToAlgoParam();
+									paramObj = UniversalUtils.ToAlgoParam(instruction.Param);
 									break;
 								case StrategyType.Buy_ScanOrder:
 								case StrategyType.Sell_ScanOrder:
@@ -137,13 +137,13 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 									// text gives buy or sell parameters depending on the line's
 									// side.
 									var sptype = instruction.TradeSide.IsBuyTradeSide()?SPParamType.Buy: SPParamType.Sell;
-									var paramEx = instruction.Param.ToSPParam(sptype);
+									var paramEx = UniversalUtils.ToSPParam(instruction.Param, sptype);
 									var paramvm = new SPParamViewModel(sptype, new FocusManagerLogicBox());
 									paramEx.CopyTo(paramvm);
 									paramObj = paramvm;
 									break;
 								case StrategyType.SingleOrder:
-									var orderParam = instruction.Param.ToSingleOrderParam();
+									var orderParam = UniversalUtils.ToSingleOrderParam(instruction.Param);
 									var orderParamvm = new SingleOrderStrategyParamViewModelEx();
 									orderParam.CopyTo(orderParamvm);
 

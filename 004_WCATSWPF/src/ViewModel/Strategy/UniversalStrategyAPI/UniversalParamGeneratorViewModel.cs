@@ -154,7 +154,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                     // The ID is removed before joining so it appears only once, as the leading
                     // field.
                     d.Remove(UniversalUtils._AlgoIDKey);
-                    return algoID + "," + d.DicToString(";", "=");
+                    return algoID + "," + WHelper.DicToString(d, ";", "=");
                 }
             }
             return string.Empty;

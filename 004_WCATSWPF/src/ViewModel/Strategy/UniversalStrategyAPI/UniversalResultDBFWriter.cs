@@ -25,7 +25,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
             _columns = DBFLib.GetDbfColumns(dbfFilePath);
             // A nonzero return means the open failed; the exception keeps a writer with an
             // unusable handle from being created.
-            if (DBFLib.DBF_Open(ref libPtr, dbfFilePath, (long)OpenMode.OpenReadWrite) != 0)
+            if (DBFLib.DBF_Open(ref libPtr, dbfFilePath, (int)OpenMode.OpenReadWrite) != 0)
             {
                 throw new Exception(ResourcesHelper.GetResource("Res_FailedToOpenTheDBFFilePleaseConfirmThatTheDBFFileExistsNoOther"));
             }

@@ -1372,7 +1372,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                         {
                             // A parameter that is not an AlgoCSVImportTargetType defaults to
                             // import by volume.
-                            DoImportCSVFile(o is AlgoCSVImportTargetType ? (AlgoCSVImportTargetType)o : AlgoCSVImportTargetType.ByVolume);
+                            DoImportCSVFile(o is AlgoCSVImportTargetType ? (AlgoCSVImportTargetType)o : AlgoCSVImportTargetType.Qty);
                         });
                 }
                 return _ImportCSVCommand;
@@ -2204,7 +2204,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                     return ins != null && (ins.Status == StrategyStatus.Ready && !string.IsNullOrEmpty(ins.Message));
                 };
 
-                FailedInstanceView.CollectionChanged += (sender, arg) =>
+                ((System.Collections.Specialized.INotifyCollectionChanged)FailedInstanceView).CollectionChanged += (sender, arg) =>
                 {
                     FailedInstanceCount = FailedInstanceView.Cast<StrategyInstanceViewModel>().Count();
                 };
@@ -2416,7 +2416,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 if (string.IsNullOrEmpty(_Instructions))
                                     throw new Exception("指令为空！");
 
-                                if (ShowDialog(SelectedInstructionTargetType == "Res_AccordingToTargetAmount" ? AlgoCSVImportTargetType.ByAmount : AlgoCSVImportTargetType.ByVolume, 
+                                if (ShowDialog(SelectedInstructionTargetType == "Res_AccordingToTargetAmount" ? AlgoCSVImportTargetType.Amt : AlgoCSVImportTargetType.Qty, 
                                     _Instructions, new UniversalInstructionTextReader(), !IsInstructionNeedConfirm))
                                 {
                                     // The input box is cleared only when strategies were actually
