@@ -1,61 +1,75 @@
+using WCATSWPF.ViewModel.Trade.ScanOrder;
+
 namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 {
-    /// <summary>Column numbers of the result DBF file that UniversalResultDBFWriter writes and reads back
-    /// (ReadRecord takes fields 3 to 16 in this order); the instance ID column is the optional last one.</summary>
-    public enum OutputColumn
+    /// <summary>
+    /// DBF_Open modes of the result writers.
+    /// </summary>
+    public enum OpenMode
     {
-        Group = 0,
-        SourceID = 1,
-        Status = 2,
-        AcctType = 3,
-        Acct = 4,
-        Symbol = 5,
-        Side = 6,
-        TargetQty = 7,
-        OrderQty = 8,
-        FilledQty = 9,
-        CancelQty = 10,
-        RejectQty = 11,
-        Count = 12,
-        OrderPrice = 13,
-        AvgPrice = 14,
-        LastOrderStatus = 15,
-        LastError = 16,
-        EventMsg = 17,
-        StrategyInstanceID = 18
+        OpenReadWrite = DBFLib.OPEN_MODE_READ_ONLY | DBFLib.OPEN_MODE_READ_WRITE
     }
 
-    /// <summary>Column numbers of the full result DBF file that UniversalAllResultDBFWriter writes and
-    /// reads back (ReadRecord takes fields 4 to 25 in this order).</summary>
-    public enum OutputAllColumn
+    /// <summary>
+    /// Columns of the result DBF (UniversalResultDBFWriter), in file order: ReadRecord reads
+    /// fields 3 to 16 in this order.
+    /// </summary>
+    public enum OutputColumn : uint
     {
         Group = 0,
-        SourceID = 1,
-        SourceInstanceID = 2,
-        Status = 3,
-        AcctType = 4,
-        Acct = 5,
-        Symbol = 6,
-        Side = 7,
-        TargetQty = 8,
-        OrderQty = 9,
-        FilledQty = 10,
-        PendingQty = 11,
-        CancelQty = 12,
-        RejectQty = 13,
-        Count = 14,
-        FilledCount = 15,
-        PendingCount = 16,
-        CancelCount = 17,
-        RejectCount = 18,
-        OrderPrice = 19,
-        AvgPrice = 20,
-        LastOrderNumber = 21,
-        LastOrderStatus = 22,
-        LastOrderType = 23,
-        LastError = 24,
-        Remark = 25,
-        Reserved = 26,
-        EventMsg = 27
+        SourceID,
+        Status,
+        AcctType,
+        Acct,
+        Symbol,
+        Side,
+        TargetQty,
+        OrderQty,
+        FilledQty,
+        CancelQty,
+        RejectQty,
+        Count,
+        OrderPrice,
+        AvgPrice,
+        LastOrderStatus,
+        LastError,
+        EventMsg,
+        StrategyInstanceID
+    }
+
+    /// <summary>
+    /// Columns of the full result DBF (UniversalAllResultDBFWriter), in file order: ReadRecord
+    /// reads fields 4 to 25 in this order.
+    /// </summary>
+    public enum OutputAllColumn : uint
+    {
+        Group = 0,
+        SourceID,
+        SourceInstanceID,
+        Status,
+        AcctType,
+        Acct,
+        Symbol,
+        Side,
+        TargetQty,
+        OrderQty,
+        FilledQty,
+        PendingQty,
+        CancelQty,
+        RejectQty,
+        Count,
+        FilledCount,
+        PendingCount,
+        CancelCount,
+        RejectCount,
+        OrderPrice,
+        AvgPrice,
+        LastOrderNumber,
+        LastOrderStatus,
+        LastOrderType,
+        LastError,
+        Remark,
+        Reserved,
+        EventMsg
     }
 }
