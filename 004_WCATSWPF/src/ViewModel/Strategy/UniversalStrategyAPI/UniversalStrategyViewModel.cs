@@ -1122,7 +1122,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PressAndHoldCtrlOrShiftAndClickToSelectMultipleLines"), ResourcesHelper.GetResource("Res_Remind"));
+                                MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PressAndHoldCtrlOrShiftAndClickToSelectMultipleLines"), ResourcesHelper.GetResource("Res_Remind"));
                             }));
                         }
                     }
@@ -1509,7 +1509,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 var vm = new StrategyPrivileges((StrategyType)o);
                                 if (!vm.IsVisible)
                                 {
-                                    if (WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureYouWantToNoLongerDisplayUnauthorizedPolicies"), ResourcesHelper.GetResource("Res_Remind"),
+                                    if (MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureYouWantToNoLongerDisplayUnauthorizedPolicies"), ResourcesHelper.GetResource("Res_Remind"),
                                         MessageBoxButton.OKCancel, true, false) == MessageBoxResult.OK)
                                     {
                                         // Removes every strategy type not visible to the user, not
@@ -1609,7 +1609,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 
                                 if (vm.IsAutoEnable != oldAutoEnable)
                                 {
-                                    WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(vm.IsAutoEnable ? ResourcesHelper.GetResource("Res_TimingOutputOn") : ResourcesHelper.GetResource("Res_TimingOutputOff"), ResourcesHelper.GetResource("Res_Remind"));
+                                    MessageBoxUtils.WPFMessageBox.Show(vm.IsAutoEnable ? ResourcesHelper.GetResource("Res_TimingOutputOn") : ResourcesHelper.GetResource("Res_TimingOutputOff"), ResourcesHelper.GetResource("Res_Remind"));
                                 }
                             };
 
@@ -2295,7 +2295,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                     // Closing the frame stops a running scan, after saving its parameters, and
                     // tells the user.
                     ScanViewModel.StartStopCommand.Execute(null);
-                    WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AutoScanStopped"), ResourcesHelper.GetResource("Res_Remind"));
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AutoScanStopped"), ResourcesHelper.GetResource("Res_Remind"));
                 }
             }
 
