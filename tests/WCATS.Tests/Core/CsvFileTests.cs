@@ -38,6 +38,19 @@ namespace WCATS.Tests.Core
         }
 
         [Fact]
+        public void WriterQuotesEveryFieldWhenAskedAndReaderTakesThemBack()
+        {
+            string file = Path.Combine(_dir, "quoted.csv");
+            using (var w = new CSVWriter(file))
+            {
+                w.WriteLine(new[] { "a", null, "b\"c" }, true);
+            }
+            Assert.Equal("\"a\",\"\",\"b\"\"c\"\r\n", File.ReadAllText(file).TrimStart('\uFEFF'));
+            using var r = new CSVReader(file, ',', '"', false);
+            Assert.Equal("a||b\"c", string.Join("|", r.Lines().Single()));
+        }
+
+        [Fact]
         public void ReaderKeepsMalformedQuotesAndShortLines()
         {
             string file = Path.Combine(_dir, "in.csv");
