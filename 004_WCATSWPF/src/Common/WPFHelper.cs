@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Interop;
@@ -99,9 +100,15 @@ namespace WCATSWPF.Common
         }
 
         /// <summary>Whether the element shows text a user can pick words from.</summary>
-        public static bool IsTextType(DependencyObject item)
+        public static bool IsTextType(this DependencyObject item)
         {
             return item is TextBlock || item is TextBox || item is RichTextBox || item is Run;
+        }
+
+        /// <summary>The container (for example the TabItem) of the control's selected item; null when none.</summary>
+        public static T GetSelectedGeneratorItem<T>(this Selector selector) where T : DependencyObject
+        {
+            return selector?.SelectedItem == null ? null : selector.ItemContainerGenerator.ContainerFromItem(selector.SelectedItem) as T;
         }
 
         public static IntPtr GetHandle(Window window)
