@@ -142,7 +142,7 @@ namespace WCATSWPF.CATSAdapter
                     tcs.TrySetResult(rett);
 
                 };
-                return WithTimeout(tcs.Task, TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
+                return Common.Helpers.WithTimeout(tcs.Task, TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
             }
             else
             {
@@ -194,7 +194,7 @@ namespace WCATSWPF.CATSAdapter
                     tcs.TrySetResult(rett);
 
                 };
-                return WithTimeout(tcs.Task, TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
+                return Common.Helpers.WithTimeout(tcs.Task, TimeSpan.FromSeconds(TimeoutSecond), timeoutAction);
             }
             else
             {

@@ -764,7 +764,7 @@ namespace WCATSWPF.Helper
             return new Dictionary<string, string>();
         }
 
-        public static string DicToString(Dictionary<string, string> dic, string splitter, string valSep)
+        public static string DicToString(this Dictionary<string, string> dic, string splitter, string valSep)
         {
             var sb = new StringBuilder();
             if (dic == null || dic.Count == 0)

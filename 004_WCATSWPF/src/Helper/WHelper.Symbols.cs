@@ -257,7 +257,7 @@ public static partial class WHelper
         return dic != null && key != null && dic.TryGetValue(key, out value) ? value : string.Empty;
     }
 
-    public static string SafeGetValueFromConcurrentDic(ConcurrentDictionary<string, string> dic, string key)
+    public static string SafeGetValueFromConcurrentDic(this ConcurrentDictionary<string, string> dic, string key)
     {
         return SafeGetValueFromDic(dic, key);
     }
