@@ -3,9 +3,7 @@ using System.Threading;
 namespace WCATSWPF.Common.Threads
 {
     /// <summary>
-    /// Stop flag of a running job: the job calls Try between its steps and ends with an
-    /// OperationCanceledException once Stop has been called; awaited work takes the token of
-    /// CancellationTokenSource.
+    /// 可停止的运行对象: Try 在停止后抛出 OperationCanceledException, 使运行中的任务在下一个检查点退出
     /// </summary>
     public class TObject
     {
