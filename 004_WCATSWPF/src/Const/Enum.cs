@@ -252,18 +252,6 @@ namespace WCATSWPF.Const
 	#endregion
 
     /// <summary>
-    /// The kind of symbol a single-order strategy is set up for; it picks the account kind to
-    /// select. Futures are 2 (the side code then carries open/close).
-    /// </summary>
-    public enum ENUM_SYMBOLTYPE
-    {
-        NOSELECT = 0,
-        STOCK = 1,
-        FUTURE = 2,
-        GGT = 3
-    }
-
-    /// <summary>
     /// Result of a strategy add screen's input check (GetInputCode): 0 passes, any other code
     /// names the first missing input, whose message InitCodeToMsgDic gives.
     /// </summary>

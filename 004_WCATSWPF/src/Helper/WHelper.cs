@@ -1512,6 +1512,32 @@ namespace WCATSWPF.Helper
             }
         }
 
+        /// <summary>
+        /// Resource key of an agreed-margin contract's status (compact_status): the credit
+        /// contract keys of RZRQStatusToUIKey (0 open, 1 partly returned, 3 returned); another
+        /// status is returned as it is.
+        /// </summary>
+        static public String AgreeMarginStatusToUIKey(String status)
+        {
+            string key = RZRQStatusToUIKey(status);
+            return key == "NA" ? status : key;
+        }
+
+        /// <summary>Extension flag of an agreed-margin contract: "1" extended (yes), "0" not; others as they are.</summary>
+        static public String AgreeMarginPostponeFlagToUIKey(String flag)
+        {
+            return flag == "1" ? "Res_Yes" : flag == "0" ? "Res_No" : flag;
+        }
+
+        /// <summary>
+        /// Contract mode (TType) of an agreed-margin application as shown: "0", "1", "2" are
+        /// T+0, T+1, T+2; another value is shown as it is.
+        /// </summary>
+        static public String AggreMarginTTypeToUIValue(String tType)
+        {
+            return tType == "0" || tType == "1" || tType == "2" ? "T+" + tType : tType;
+        }
+
         /// <summary>Option position direction: "2"/"L" long (right holder), "3"/"S" short (obligor).</summary>
         static public String OptionDirectionToUIKey(String direction)
         {
