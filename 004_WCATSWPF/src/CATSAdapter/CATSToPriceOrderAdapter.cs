@@ -466,7 +466,7 @@ namespace WCATSWPF.CATSAdapter
 
                 // A stop raises a local alert naming the subtype, the monitor symbol and the
                 // instance message. Subtypes without a case leave the description empty.
-                if (vm.Status == StrategyStatus.Stopped)
+                if (vm.Status == ViewModel.StrategyStatus.Stopped)
                 {
                     string StrategyDescript = string.Empty;
                     switch (vm.InstanceType)

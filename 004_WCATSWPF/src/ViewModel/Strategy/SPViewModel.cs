@@ -804,7 +804,7 @@ namespace WCATSWPF.ViewModel.Strategy
                 }
 
                 // The child copies the latest instance and overrides only the target quantity.
-                UniversalInstruction uni = LatestInstance.FromInstance();
+                UniversalInstruction uni = UniversalUtils.FromInstance(LatestInstance);
 
                 uni.TargetQty = RemainQty.ToString();
 

@@ -1224,7 +1224,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                 // The new instruction copies the latest instance in the chain, then only the
                 // target fields are replaced; exactly one of amount and quantity is left
                 // non-empty.
-                UniversalInstruction instruction = LatestInstance.FromInstance();
+                UniversalInstruction instruction = UniversalUtils.FromInstance(LatestInstance);
                 if (targetAmtRemainQty > 0)
                 {
                     // Amount is sent with two decimals, e.g. 40000.456 becomes "40000.46".

@@ -884,7 +884,7 @@ namespace WCATSWPF.ViewModel.Strategy.TTrade
                     {
                         // This checks Executing again at run time, so a command fired after the
                         // status changes does nothing.
-                        if (Status == CATSAdapter.StrategyStatus.Executing)
+                        if (Status == StrategyStatus.Executing)
                         {
                             if (IsPaused)
                             {

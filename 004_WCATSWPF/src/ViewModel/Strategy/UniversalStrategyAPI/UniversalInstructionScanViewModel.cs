@@ -587,15 +587,15 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                     if (vm.SourceChannel == UniversalUtils._AutoScanSourceChannel)
                     {
                         CATSBizAlgoExecStaticUpdate statis = null;
-                        if (CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoExecStaticUpdateCache(vm.GetAlgoID(), vm.InstanceID, ref statis))
+                        if (CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoExecStaticUpdateCache(CATSAdapterHelper.GetAlgoID(vm), vm.InstanceID, ref statis))
                         {
                             ResultMng.OnExecStatisUpdate(statis);
                             AllResultMng.OnExecStatisUpdate(statis);
                         }
-                        else if (UniversalUtils.T0AlgoIds.Contains(vm.GetAlgoID()))
+                        else if (UniversalUtils.T0AlgoIds.Contains(CATSAdapterHelper.GetAlgoID(vm)))
                         {
                             AlgoInstanceInfoEx info = null;
-                            if (CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoInstanceInfoCache(vm.GetAlgoID(), vm.InstanceID, ref info))
+                            if (CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoInstanceInfoCache(CATSAdapterHelper.GetAlgoID(vm), vm.InstanceID, ref info))
                             {
                                 statis = new CATSBizAlgoExecStaticUpdate()
                                 {
