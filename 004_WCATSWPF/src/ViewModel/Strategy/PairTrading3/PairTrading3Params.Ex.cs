@@ -8,6 +8,7 @@ using WCATSWPF.DataModel;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Trade;
 using static WCATSWPF.Helper.WHelper;
+using Localization = System;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3;
 
@@ -281,12 +282,12 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
                             // Credit accounts offer margin sides; the RemoveAll keeps only sides
                             // that IsBuyTradeSide agrees with this leg's direction.
                             TradeSideList = new List<string> { "A", "C", "1" };
-                            TradeSideList.RemoveAll(x => !IsBuyTradeSide(x));
+                            TradeSideList.RemoveAll(x => !WHelper.IsBuyTradeSide(x));
                         }
                         else
                         {
                             TradeSideList = new List<string> { "2", "B", "D" };
-                            TradeSideList.RemoveAll(x => IsBuyTradeSide(x));
+                            TradeSideList.RemoveAll(x => WHelper.IsBuyTradeSide(x));
                         }
                     }
                     else if (mAccountType.IsEQDAcct())
@@ -439,7 +440,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
         // into one code, e.g. buy with close gives "FC".
         if (NeedOpenClose())
         {
-            return GetFutureTradeSideWidthOpenClose(IsBuyTradeSide(TradeSide), CheckedOpenCloseName);
+            return GetFutureTradeSideWidthOpenClose(WHelper.IsBuyTradeSide(TradeSide), CheckedOpenCloseName);
         }
         return TradeSide;
 
@@ -509,7 +510,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
             TickSize = com.m_dblTickSize;
             PriceFormat = "f" + com.GetPricePrecision().ToString();
 
-            if (IsFutureSymbol(SymbolFull))
+            if (WHelper.IsFutureSymbol(SymbolFull))
             {
                 if (!IsOverseaFutureSymbol(SymbolFull))//国内期货
                 {
@@ -553,7 +554,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
                 }
                 
             }
-            else if (IsGGTSymbol(SymbolFull))
+            else if (WHelper.IsGGTSymbol(SymbolFull))
             {
                 SymbolType = 3;
             }
@@ -570,7 +571,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
                         // For a call, the buy side can only close a covered position and the sell
                         // side can only open one, matching GetFutureTradeSideWidthOpenClose which
                         // returns empty for the other pairings.
-                        if (IsBuyTradeSide(TradeSide))
+                        if (WHelper.IsBuyTradeSide(TradeSide))
                         {
                             OpenCloseNames = new List<string>() { _OpenCloseName_New, _OpenCloseName_Close, _OpenCloseName_CoveredClose };
                         }
@@ -637,7 +638,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
     private void SetOpenClose()
     {
         //非期货代码, 或者海外期货，不设置开平
-        if (!IsFutureSymbol(SymbolFull))
+        if (!WHelper.IsFutureSymbol(SymbolFull))
         {
             return;
         }
@@ -660,9 +661,9 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
     {
         // The unit is shown only outside English and only once both symbol and account type are
         // set; otherwise the last text stays.
-        if (!Localization.Singleton.IsEn && !SymbolFull.IsNullOrEmptyOrWhiteSpace() && !AccountType.IsNullOrEmptyOrWhiteSpace())
+        if (!LocalizationHelper.Singleton.IsEn && !SymbolFull.IsNullOrEmptyOrWhiteSpace() && !AccountType.IsNullOrEmptyOrWhiteSpace())
         {
-            UnitText = "(" + GetQtyUnitText(SymbolFull, AccountType) + ")";
+            UnitText = "(" + WHelper.GetQtyUnitText(SymbolFull, AccountType) + ")";
         }
     }
 
@@ -688,7 +689,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
         }
         else if (acctType.IsFutureAcct())
         {
-            if (!IsOverseaFutureAcct(acctType))
+            if (!WHelper.IsOverseaFutureAcct(acctType))
                 return new List<int> { 2 };
             else
                 return new List<int> { 5 };
@@ -762,7 +763,7 @@ public partial class PairTrading3ParamsEx : PairTrading3Params
 
     private bool IsHKSymbol(string symbol)
     {
-        return IsGGSymbol(symbol) || IsGGTSymbol(symbol);
+        return WHelper.IsGGSymbol(symbol) || WHelper.IsGGTSymbol(symbol);
     }
 
     public void CopyTo(PairTrading3ParamsEx param)

@@ -20,6 +20,7 @@ using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
 using WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition;
+using static System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
 {
@@ -28,6 +29,11 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
     /// </summary>
     public class PledgeAlgoClosePositionViewModel : StrategyCategoryViewModel
     {
+        public PledgeAlgoClosePositionViewModel()
+            : base(StrategyType.Alog)
+        {
+        }
+
         private object _AccountsSync;
         private ObservableCollection<AccountInfoViewModel> _Accounts;
         private Grid _root;
