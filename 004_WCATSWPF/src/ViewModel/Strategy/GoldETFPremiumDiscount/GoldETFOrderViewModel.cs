@@ -12,7 +12,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.ETF;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
-using static WCATSWPF.View.Strategy.YLGESSPhysicalRedemptionTradeWidget;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 {
