@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace WCATSWPF
 {
@@ -126,6 +127,23 @@ namespace WCATSWPF
         {
             return date.ToString("yyyy-MM-dd HH:mm:ss");
         }
+
+        /// <summary>
+        /// The text of a resource key (for example "Res_Remind") in the current language.
+        /// </summary>
+        public static string GetExtensionById(string id)
+        {
+            return ResourcesHelper.GetResource(id);
+        }
+
+        // The account-type tests of CATSBizBase in the extension form the screens call them in.
+        public static bool IsStockAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsStockAcct(acctType);
+        public static bool IsCreditAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsCreditAcct(acctType);
+        public static bool IsFutureAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsFutureAcct(acctType);
+        public static bool IsOptionAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsOptionAcct(acctType);
+        public static bool IsEQDAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsEQDAcct(acctType);
+        public static bool IsYLGESSAcct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsYLGESSAcct(acctType);
+        public static bool IsA5OPR0Acct(this string acctType) => CATSBizManager_CSharp.CATSBizBase.IsA5OPR0Acct(acctType);
 
         /// <summary>
         /// 空或只包含空白
@@ -540,6 +558,15 @@ namespace WCATSWPF
         public static bool IsUshort(this string text)
         {
             return ushort.TryParse(text, out _);
+        }
+
+        /// <summary>
+        /// The name of the property an expression such as t => t.InstanceID reads; obj only gives
+        /// the type.
+        /// </summary>
+        public static string GetPropertyName<T, TProp>(this T obj, Expression<Func<T, TProp>> propertyExpression)
+        {
+            return ((MemberExpression)propertyExpression.Body).Member.Name;
         }
     }
 }
