@@ -23,6 +23,14 @@ namespace WCATSWPF.ViewModel.Strategy
     {
         // Layout properties
 
+        /// <summary>
+        /// Whether the category's instances may be subscribed as a batch, and the reason shown when
+        /// not; a category that supports it overrides both.
+        /// </summary>
+        public virtual bool IsSupportBathInstanceSubscribe { get { return false; } }
+
+        public virtual string UnSupportTradeReason { get { return string.Empty; } }
+
         #region CurrentSelectedInstance
 
         private StrategyInstanceViewModel _CurrentSelectedInstance;

@@ -76,7 +76,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                 {
                                     if (order.IsAmountPortfolio)//非均价组合
                                     {
-                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportPerAmt).ToString();
+                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportFromSpecificAmtFile).ToString();
                                     }
                                     else
                                     {
@@ -186,7 +186,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                 {
                                     if (order.IsAmountPortfolio)//非均价组合
                                     {
-                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportPerAmt).ToString();
+                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportFromSpecificAmtFile).ToString();
                                     }
                                     else
                                     {
@@ -566,7 +566,7 @@ namespace WCATSWPF.ViewModel.Strategy
                             {
                                 if (order.IsAmountPortfolio)//非均价组合
                                 {
-                                    order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportPerAmt).ToString();
+                                    order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportFromSpecificAmtFile).ToString();
                                 }
                                 else
                                 {

@@ -364,7 +364,7 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 // Local instances are registered with the extended factory as well, before the
                 // common factory registration that every instance gets.
-                if (instanceList[index].StrategyType == StrategyType.Local)
+                if (instanceList[index].StrategyType == StrategyType.LocalStrategy)
                 {
                     StrategyViewModelFactoryEx.GetInstance().AddStrategy(instanceList[index]);
                 }
@@ -402,7 +402,7 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 if (instanceList[i].Status == StrategyStatus.Ready)
                 {
-                    if (instanceList[i].StrategyType == StrategyType.Local)
+                    if (instanceList[i].StrategyType == StrategyType.LocalStrategy)
                     {
                         StrategyViewModelFactoryEx.GetInstance().AddStrategy(instanceList[i]);
                     }

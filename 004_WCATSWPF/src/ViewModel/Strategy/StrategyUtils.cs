@@ -1,3 +1,4 @@
+using PaaSLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,7 +150,7 @@ namespace WCATSWPF.ViewModel.Strategy
             }
 
             //买卖方向，存在需处理的情况,1买,2卖
-            if (addVM.SymbolType == CommodityType.EQD || addVM.SymbolType == CommodityType.SP)
+            if (addVM.SymbolType == (int)SymbolTypeEnum.FutureType || addVM.SymbolType == (int)SymbolTypeEnum.OptionType)
             {
                 if (CATSBizBase.IsEQDAcct(addVM.AccountType) || CATSBizBase.IsSWAPAcct(addVM.AccountType))
                 {
@@ -276,7 +277,7 @@ namespace WCATSWPF.ViewModel.Strategy
             addVM.SetStockAcct(exchange, instruction.StockAcct);
 
             //买卖方向，存在需处理的情况
-            if (addVM.SymbolType == CommodityType.EQD)
+            if (addVM.SymbolType == (int)SymbolTypeEnum.FutureType)
             {
                 // Unlike the algo form, only EQD symbols are reduced to "1" or "2" here, whatever
                 // the account type.

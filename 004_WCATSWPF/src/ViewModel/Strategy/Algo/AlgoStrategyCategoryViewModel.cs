@@ -852,7 +852,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     var instance =  item as StrategyInstanceViewModel;
                     return instance != null && instance.Status == WCATSWPF.ViewModel.StrategyStatus.Ready && !string.IsNullOrEmpty(instance.Message);
                 };
-                FailedInstanceView.CollectionChanged += (object sender, NotifyCollectionChangedEventArgs arg) =>
+                ((INotifyCollectionChanged)FailedInstanceView).CollectionChanged += (object sender, NotifyCollectionChangedEventArgs arg) =>
                 {
                     FailedInstanceCount = FailedInstanceView.Cast<StrategyInstanceViewModel>().Count();
                 };

@@ -25,9 +25,9 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
             SettingInfo = new ArbOrderSettingInfoViewModel();
             // Buy and sell order parameters start from the same value of 50000, and are replaced
             // by each file's values in CopyFromParam.
-            BuyOrderParam = new ArbOrderParamViewModel(true) { OrderParam = new WCATSWPF.ViewModel.Base.StrategyOrderParam(50000), Title = System.ResourcesHelper.GetResource("Res_ParameterBuy") };
+            BuyOrderParam = new ArbOrderParamViewModel(true) { OrderParam = new WCATSWPF.ViewModel.StrategyOrderParam(50000), Title = System.ResourcesHelper.GetResource("Res_ParameterBuy") };
 
-            SellOrderParam = new ArbOrderParamViewModel(false) { OrderParam =new WCATSWPF.ViewModel.Base.StrategyOrderParam(50000), Title = System.ResourcesHelper.GetResource("Res_ParameterSell") };
+            SellOrderParam = new ArbOrderParamViewModel(false) { OrderParam =new WCATSWPF.ViewModel.StrategyOrderParam(50000), Title = System.ResourcesHelper.GetResource("Res_ParameterSell") };
 
             FileCount = string.Format("您已选择了{0} 个多品种套利策略文件，请执行以下操作。 ", listparms.Count);
         }

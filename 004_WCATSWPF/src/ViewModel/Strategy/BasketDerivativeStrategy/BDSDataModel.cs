@@ -10,13 +10,6 @@ using WCATSWPF.ViewModel.Trade;
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
 {
     /// <summary>
-    /// BDS 策略附加参数。
-    /// </summary>
-    public class BDSOtherParam : SpreadOtherParam
-    {
-    }
-
-    /// <summary>
     /// BDS 策略参数，聚合目标、筐、下单与策略层级附加参数。
     /// </summary>
     public class BDSParam : BindableBase

@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WCATSWPF.CATSAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
 {

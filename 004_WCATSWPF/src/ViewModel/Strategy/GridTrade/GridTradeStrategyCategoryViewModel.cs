@@ -624,7 +624,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                     // first tick already sees the current instances.
                     RefreshCachedInstances();
 
-                    InstanceView.CollectionChanged += OnInstanceCollectionChanged;
+                    ((INotifyCollectionChanged)InstanceView).CollectionChanged += OnInstanceCollectionChanged;
 
                     // First tick after 500 ms, then every 499 ms on a thread-pool thread. Ticks
                     // can overlap if one takes longer than the period.

@@ -38,7 +38,11 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
         /// <summary>
         /// 小计的敞口
         /// </summary>
-        Summary = 3
+        Summary = 3,
+        /// <summary>
+        /// 单个组合的敞口 (a group row whose show flag goes down to its children, as Summary's does)
+        /// </summary>
+        IndividualGroup = 4
     }
 
     /// <summary>

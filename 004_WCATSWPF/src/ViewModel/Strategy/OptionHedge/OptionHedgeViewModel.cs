@@ -626,7 +626,7 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
 
             OptionHedgeType type = (OptionHedgeType)paramer;
 
-            if (type == OptionHedgeType.AccountHedge)
+            if (type == OptionHedgeType.AllAccountHedge)
             {
                 OptionHedgeByAllAccountAddViewModel vm = new OptionHedgeByAllAccountAddViewModel();
                 Window w = new DefaultWindow

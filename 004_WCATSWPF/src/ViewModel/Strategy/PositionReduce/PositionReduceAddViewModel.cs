@@ -295,7 +295,7 @@ namespace WCATSWPF.ViewModel.Strategy.PositionReduce
             }
 
             //直接处理，不走回调形式
-            if (SelectedReduceStyle == PositionReduceStyle.Normal)
+            if (SelectedReduceStyle == PositionReduceStyle.Keep)
             {
                 double overFlowAmount = 0;       
                 var instructions = BuildInstructions(positionList, reducePercent, ref overFlowAmount);

@@ -121,7 +121,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             // was last set.
             get
             {
-                monitorDiffPriceType = (string.Equals(MonitorDiffPriceTypeText, "Res_AbsoluteValue") ? TradePriceDiffTypeEnum.SubValue : TradePriceDiffTypeEnum.OffsetRate);
+                monitorDiffPriceType = (string.Equals(MonitorDiffPriceTypeText, "Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO);
                 return monitorDiffPriceType;
             }
             set
@@ -176,7 +176,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     monitorDiffPriceTypeText = value;
                     OnPropertyChanged("MonitorDiffPriceTypeText");
 
-                    MonitorDiffPriceType = (string.Equals(monitorDiffPriceTypeText, "Res_AbsoluteValue") ? TradePriceDiffTypeEnum.SubValue : TradePriceDiffTypeEnum.OffsetRate);
+                    MonitorDiffPriceType = (string.Equals(monitorDiffPriceTypeText, "Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO);
                 }
             }
         }

@@ -25,6 +25,17 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
     }
 
     /// <summary>
+    /// The price a profit order watches: the given price (1), the open (2) or the last close (3),
+    /// the numbers ToTargetProfitRiseParamViewModel sends as monitorPriceType.
+    /// </summary>
+    public enum TradeMonitorPriceTypeEnum
+    {
+        GIVEN = 1,
+        OPEN = 2,
+        LAST_CLOSE = 3
+    }
+
+    /// <summary>
     /// Values 0 to 3 are price-trigger orders and 4 to 11 are condition orders; values are explicit
     /// so grouping by range holds.
     /// </summary>

@@ -25,7 +25,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             // The subtype is read from a static on ToPriceOrderAddViewModel, so the filter follows
             // whatever subtype that view model holds at the moment the list is filtered, not one
             // captured per instance.
-            if ( ToPriceOrderAddViewModel.StrategeSubType != DJXDStrategeSubType.NONE &&
+            if ( ToPriceOrderAddViewModel.StrategeSubType != DJXDStrategeSubType.SZTP &&
                 ToPriceOrderAddViewModel.StrategeSubType != DJXDStrategeSubType.XDTP &&
                 ToPriceOrderAddViewModel.StrategeSubType != DJXDStrategeSubType.SZQS &&
                 ToPriceOrderAddViewModel.StrategeSubType != DJXDStrategeSubType.XDQS &&

@@ -180,7 +180,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         /// </summary>
         EventHandler _MarketDataUpdatedHandler;
 
-        WCATSWPF.Const.MessageLevel _MsgLevel = MessageLevel.Info;
+        WCATSWPF.Const.MessageLevel _MsgLevel = MessageLevel.Normal;
         public WCATSWPF.Const.MessageLevel MsgLevel
         {
             get

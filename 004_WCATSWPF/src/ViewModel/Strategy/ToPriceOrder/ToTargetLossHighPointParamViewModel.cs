@@ -304,7 +304,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         /// <summary>
         /// The monitored price defaults to the last traded price.
         /// </summary>
-        private string monitorPriceType = ((int)TH_PriceType.PT_Last).ToString();
+        private string monitorPriceType = ((int)WatchPriceTypeValue.ZDJ).ToString();
         /// <summary>
         /// MonitorType
         /// </summary>

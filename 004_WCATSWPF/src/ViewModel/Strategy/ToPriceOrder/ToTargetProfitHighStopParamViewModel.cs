@@ -374,7 +374,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 // The getter ignores the stored field and derives the value from
                 // MonitorDiffPriceTypeText on every read: "Res_AbsoluteValue" gives ABSOLUTE, any
                 // other text including null gives RATE.
-                monitorDiffPriceType = "Res_AbsoluteValue".Equals(MonitorDiffPriceTypeText) ? TradePriceDiffTypeEnum.ABSOLUTE : TradePriceDiffTypeEnum.RATE;
+                monitorDiffPriceType = "Res_AbsoluteValue".Equals(MonitorDiffPriceTypeText) ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
 
@@ -431,7 +431,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     OnPropertyChanged("MonitorDiffPriceTypeText");
                     // Setting the text also sets the enum, so the text, the code and the enum stay
                     // in step whichever of them changes first.
-                    this.MonitorDiffPriceType = this.monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.ABSOLUTE : TradePriceDiffTypeEnum.RATE;
+                    this.MonitorDiffPriceType = this.monitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 }
             }
         }

@@ -55,4 +55,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
         Alert = 1, //提醒
         Order = 2,  //下单
     }
+
+    /// <summary>
+    /// The tabs of an instance's detail panel by index: 综合 (the time-sharing chart, _TabName_FS),
+    /// 状态 (_TabName_Stat) and 成交 (_TabName_OrderList), the indices TabChangedEvent sets.
+    /// </summary>
+    public enum InstanceExtraViewTabEnum
+    {
+        综合 = 0,
+        状态 = 1,
+        成交 = 2
+    }
 }

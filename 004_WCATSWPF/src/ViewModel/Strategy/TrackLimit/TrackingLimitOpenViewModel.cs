@@ -447,7 +447,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                         }
                         // Unknown is a defined member, so it has to be excluded separately from
                         // the IsDefined test.
-                        if (!Enum.IsDefined(typeof(TradePriceType), BLViewModel.TradePriceType) || BLViewModel.TradePriceType == TradePriceType.Unknown)
+                        if (!Enum.IsDefined(typeof(TradePriceType), BLViewModel.TradePriceType) || BLViewModel.TradePriceType == TradePriceType.NNULL)
                         {
                             MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseSelectTransactionPriceType"), ResourcesHelper.GetResource("Res_Remind"), true);
                             return false;
@@ -528,7 +528,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                             MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseInputTheTargetVolumeWhichIsGreaterThan0"), ResourcesHelper.GetResource("Res_Remind"), true);
                             return false;
                         }
-                        if (!Enum.IsDefined(typeof(TradePriceType), ZSSLViewModel.TradePriceType) || ZSSLViewModel.TradePriceType == TradePriceType.Unknown)
+                        if (!Enum.IsDefined(typeof(TradePriceType), ZSSLViewModel.TradePriceType) || ZSSLViewModel.TradePriceType == TradePriceType.NNULL)
                         {
                             MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseSelectTransactionPriceType"), ResourcesHelper.GetResource("Res_Remind"), true);
                             return false;
