@@ -51,7 +51,7 @@ namespace WCATSWPF.Common
         /// Sets the property.
         /// </summary>
         /// <param name="propertyName">The name of the property that changed.</param>
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = "")
         {
             // Copying the delegate first means a handler that unsubscribes between the null check
             // and the call cannot cause a null reference.
@@ -97,14 +97,16 @@ namespace WCATSWPF.Common
         }
 
         /// <summary>
-        /// The same as UpdateProperty with a name, the name taken from a property expression such as
-        /// () => Param.
+        /// UpdateProperty with the property named by an expression, as in () => Name.
         /// </summary>
         protected void UpdateProperty<T>(ref T propertyValue, T newValue, Expression<Func<T>> propertyExpression)
         {
             UpdateProperty(ref propertyValue, newValue, ((MemberExpression)propertyExpression.Body).Member.Name);
         }
 
+        /// <summary>
+        /// OnPropertyChanged for the property named by an expression, as in () => Name.
+        /// </summary>
         protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
         {
             OnPropertyChanged(((MemberExpression)propertyExpression.Body).Member.Name);
