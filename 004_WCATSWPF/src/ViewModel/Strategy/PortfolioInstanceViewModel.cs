@@ -216,7 +216,7 @@ namespace WCATSWPF.ViewModel.Strategy
                         // they are at click time; the ID is not updated while the dialog is open.
                         var vm = new PortfolioReplaceViewModel(this);
                         vm.PortfolioID = this.PortfolioID;
-                        Window window = new Common.DefaultWindow
+                        Window window = new DefaultWindow
                         {
                             Title = ResourcesHelper.GetResource("Res_CombinedWithdrawalAndCompensation"),
                             ShowInTaskbar = false,

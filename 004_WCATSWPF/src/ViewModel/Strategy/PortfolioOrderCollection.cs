@@ -1105,7 +1105,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
         private void Parameter_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(PortfolioOrderParameterViewModel.NumCopies))
+            if (e.PropertyName == nameof(PortfolioOrderParameterViewModelEx.NumCopies))
             {
                 // Only a change to the copy count triggers a new calculation of the buy and sell
                 // reference amounts.

@@ -658,6 +658,19 @@ namespace WCATSWPF.ViewModel.Strategy
             }
         }
 
+        /// <summary>
+        /// The selected row of the account list becomes Account and AccountType; no row clears
+        /// both. A stock or credit account keeps its sub-account, any other clears it.
+        /// </summary>
+        private void OnAccountSelectionChanged()
+        {
+            var model = LoginedAccountsView.CurrentItem as ModelAccount;
+            Account = model?.Account ?? string.Empty;
+            AccountType = model?.AcctType ?? string.Empty;
+            IsCreditOrStockAcct = model != null && (CATSBizBase.IsCreditAcct(model.AcctType) || CATSBizBase.IsStockAcct(model.AcctType));
+            StockAcct = IsCreditOrStockAcct && IsSupportStockAcct ? (CurrentStockAccount?.StockAcct ?? string.Empty) : string.Empty;
+        }
+
         #endregion
         #region 构造函数
         public SingleOrderStrategyAddViewModel(string sourceChannel = "")

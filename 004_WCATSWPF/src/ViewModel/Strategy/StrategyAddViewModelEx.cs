@@ -125,7 +125,7 @@ namespace WCATSWPF.ViewModel.Strategy
         {
             AddInstanceEvent?.Invoke(instance);
 
-            if(instance.StrategyType == Const.StrategyTypeEnum.InnerEasyStrategy)
+            if(instance.StrategyType == StrategyType.LocalStrategy)
                 StrategyViewModelFactoryEx.GetInstance().AddStrategy(instance);
             StrategyViewModelFactory.GetInstance().AddStrategy(instance);
 

@@ -19,6 +19,7 @@ using WCATSCS.Utils.CSVFile;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
+using WCATSWPF.DataModel.Strategy;
 using WCATSWPF.Helper;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel;
@@ -343,7 +344,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     {
                         if (param is AlgoAccountPositionAdjustType)
                         {
-                            AlgoAccountPositionAdjustUtils.DoPositionAdjust((AlgoAccountPositionAdjustType)param, strategyType: StrategyType.Alog);
+                            AlgoAccountPositionAdjustUtils.DoPositionAdjust((AlgoAccountPositionAdjustType)param, string.Empty, onlyStrategyType: StrategyType.Alog);
                         }
                     });
                 }

@@ -140,6 +140,29 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             }
         }
         
+        /// <summary>
+        /// The list of one ETF's daily creation/redemption cash figures, newest first, read for the
+        /// last month at first. item is the day's own figures, shown on top until the day's row is
+        /// in the table.
+        /// </summary>
+        public ETFHisDetailedListViewModel(ETFHisOrderItem item, string etfSymbol)
+        {
+            FirstOrderItem = item;
+            EtfSymbol = etfSymbol;
+            EndDate = DateTime.Now.ToString("yyyyMMdd");
+            _SyncHisOrdersObject = new object();
+            _HisOrderSource = new ObservableCollection<ETFHisOrderViewModel>();
+            CollctionView = SyncNeedListCollecitonView.SafeCreateView(_HisOrderSource, _SyncHisOrdersObject);
+            TimeRangeList = new Dictionary<string, string>
+            {
+                { OneMonth, ResourcesHelper.GetResource("Res_LastMonth") },
+                { ThreeMonth, ThreeMonth + ResourcesHelper.GetResource("Res_Month") },
+                { HalfAYear, ResourcesHelper.GetResource("Res_SixMonths") },
+                { OneYear, OneMonth + ResourcesHelper.GetResource("Res_Year") },
+            };
+            SelectTimeRange = OneMonth;
+        }
+
         private async void LoadHisList()
         {
             // Single quotes in the symbol are doubled so the value stays inside its SQL string

@@ -113,7 +113,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             // locally. Each row's starting selection comes from the instance's IsForceToShow.
             Items = (from ETFInstanceViewModel etfInstance in collecitonView.Cast<ETFInstanceViewModel>()
                      where CATSAccountInfoAdapter.IsAccountValide(etfInstance.Account, etfInstance.AccountType)
-                    && etfInstance.Status == Enum_ActiveState.AcS_Ready &&
+                    && etfInstance.Status == StrategyStatus.Executing &&
                      !etfInstance.IsLocalCreatedInstance
                      select new ETFInstanceShowSettingItem(etfInstance.ETFSubType) {NeedToShow=etfInstance.IsForceToShow, InstanceID = etfInstance.InstanceID,SymbolFull= etfInstance.SymbolFull,StartTime=etfInstance.StartTime}).ToList();
         }

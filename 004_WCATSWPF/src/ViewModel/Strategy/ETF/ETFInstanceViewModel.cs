@@ -2234,7 +2234,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         /// Buy and sell actions lock that button type for up to one second through OperatingType. A
         /// failure resets it at once. Sell failures are not shown in a dialog.
         /// </summary>
-        public void DoArbAction(string actionType, string title, Dictionary<string, string> args, Action<bool, string> callback = null)
+        public void DoArbAction(string actionType, string title, Dictionary<string, string> args = null, Action<bool, string> callback = null)
         {
             if (actionType == "buyStocks" || actionType == "sellETF" ||
                 actionType == "buyETF" || actionType == "sellStocks")

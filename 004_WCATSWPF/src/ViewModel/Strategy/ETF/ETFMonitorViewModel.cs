@@ -257,7 +257,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                                   , "Res_Remind".GetResource(), MessageBoxButton.YesNo, MessageBoxImage.Question, true, false) == MessageBoxResult.No)
                                     return;
                         }
-                        EtfVM.CreateArbInstance(etf, is_over_mkt: true);
+                        EtfVM.CreateArbInstance(etf, isOverOrDiscount: true);
                     });
                 }
                 return _OverArbCommand;
@@ -282,7 +282,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                                   , "Res_Remind".GetResource(), MessageBoxButton.YesNo, MessageBoxImage.Question, true, false) == MessageBoxResult.No)
                                     return;
                         }
-                        EtfVM.CreateArbInstance(etf, is_over_mkt: false);
+                        EtfVM.CreateArbInstance(etf, isOverOrDiscount: false);
                     });
                 }
                 return belowArbCommand;

@@ -750,7 +750,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             _BidAskBookUpdateHandler = BidAskBook_Updated;
             // ExpectEarnings and BasketTrade must exist before QueryETFList. Its callback and
             // OnSelectedETFChanged both use them.
-            ExpectEarnings = CATSETFExpectEarningAdapter.GetETFExpectEarnings();
+            ExpectEarnings = (ObservableCollection<ETFExpectEarningItemViewModel>)CATSETFExpectEarningAdapter.GetETFExpectEarnings();
             BasketTradeParam = new ETFBasketTradeParam();
             BasketTrade = new ETFBasketTradeViewModel(BasketTradeParam, InstanceID);
             QueryETFList();

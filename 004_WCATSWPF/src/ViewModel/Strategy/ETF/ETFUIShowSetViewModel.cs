@@ -213,7 +213,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             // Only registered instances with a valid account are listed, and locally created
             // instances are excluded. Each item starts with NeedToShow equal to the instance's
             // IsForceToShow flag.
-            Items = syncNeedList.Cast<ETFInstanceViewModel>().Where(x => CATSAdapter.CATSAccountInfoAdapter.IsAccountValide(x.Account, x.AccountType) && x.Status == CommonEnums.InstanceStatus.Registered && x.IsLocalCreatedInstance == false).Select(x => new ETFInstanceShowSettingItem(x.ETFSubType) { NeedToShow = x.IsForceToShow,InstanceID = x.InstanceID,SymbolFull=x.SymbolFull,StartTime = x.StartTime}).ToList();
+            Items = syncNeedList.Cast<ETFInstanceViewModel>().Where(x => CATSAdapter.CATSAccountInfoAdapter.IsAccountValide(x.Account, x.AccountType) && x.Status == StrategyStatus.Executing && x.IsLocalCreatedInstance == false).Select(x => new ETFInstanceShowSettingItem(x.ETFSubType) { NeedToShow = x.IsForceToShow,InstanceID = x.InstanceID,SymbolFull=x.SymbolFull,StartTime = x.StartTime}).ToList();
         }
 
     }
@@ -627,7 +627,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                         // would return.
                         listToSaveSysParams.ForEach(lsitem => ETFFeeParam[lsitem.paramKey] = lsitem.paramValue);
                          Helper.WHelper.AppendEventLog(Const.LogLevel.Info, Const.LogShowType.EventWindow, "Remind", "","Parameter saved successfully"); // 参数保存成功
-                        ViewModel.ETFViewModel.ReloadETFFee();
+                        ETFViewModel.ReloadETFFee();
                      }
                      else
                      {

@@ -732,8 +732,8 @@ namespace WCATSWPF.ViewModel.Strategy.GXPair3
                         param.TradeSideShort = fileds[csvIndex++].Trim();
 						param.TargetRate = fileds[csvIndex++].Trim().GetDouble();
 						param.TargetQty = fileds[csvIndex++].Trim().GetInt();
-						param.TradingMode = EnumHelper.CheckEnum(EnumHelper.ToEnum<Data.TradingMode>(fileds[csvIndex++].Trim()));
-						param.TradingStyle = EnumHelper.CheckEnum(EnumHelper.ToEnum<Data.TradingStyle>(fileds[csvIndex++].Trim()));
+						param.TradingMode = EnumHelper.CheckEnum(EnumHelper.ToEnum<TradingMode>(fileds[csvIndex++].Trim()));
+						param.TradingStyle = EnumHelper.CheckEnum(EnumHelper.ToEnum<TradingStyle>(fileds[csvIndex++].Trim()));
 						param.MaxExposureQty = fileds[csvIndex++].Trim().GetInt();
 						param.MaxLoss = fileds[csvIndex++].Trim().GetDouble();
 						// Times are HHmmss, and leading zeros may be missing: "93000" is padded to

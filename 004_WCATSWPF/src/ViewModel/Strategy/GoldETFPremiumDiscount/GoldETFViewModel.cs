@@ -227,7 +227,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             // stays in step with the filtered view.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                InstanceViewCount = ((ICollectionView)InstanceView).Count;
+                InstanceViewCount = InstanceView.Count;
             }));
         }
 

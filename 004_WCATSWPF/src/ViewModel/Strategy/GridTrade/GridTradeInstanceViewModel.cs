@@ -223,7 +223,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                 }
                 vm.EnableAcrossPrompt();
 
-                var win = new WCATSWPF.ViewModel.DefaultWindowEx
+                var win = new WCATSWPF.DefaultWindowEx
                 {
                     Title = $"{ResourcesHelper.GetResource("Res_Amend")}{Common.Helpers.GetStrategyResource(StrategyType.GridTrade)}{ResourcesHelper.GetResource("Res_Parameters")}",
                     ShowInTaskbar = false,
@@ -278,7 +278,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
             vm.IsForChangeParam = false;
             vm.IsJustViewing = true;
 
-            var win = new WCATSWPF.ViewModel.DefaultWindowEx
+            var win = new WCATSWPF.DefaultWindowEx
             {
                 Title = $"{ResourcesHelper.GetResource("Res_Check")}{Common.Helpers.GetStrategyResource(StrategyType.GridTrade)}{ResourcesHelper.GetResource("Res_Parameters")}",
                 ShowInTaskbar = false,

@@ -431,8 +431,8 @@ namespace WCATSWPF.ViewModel.Strategy.PairTrading3
         #region 构造函数
         public PairTrading3AddViewModel()
         {
-            ParamLong = new PairTrading3ParamsEx(isLongPosition: true);
-            ParamShort = new PairTrading3ParamsEx(isLongPosition: false);
+            ParamLong = new PairTrading3ParamsEx(isLongTrade: true);
+            ParamShort = new PairTrading3ParamsEx(isLongTrade: false);
 
             #region Param from lastest config
             // The last account is restored only if it still exists, so a removed account falls

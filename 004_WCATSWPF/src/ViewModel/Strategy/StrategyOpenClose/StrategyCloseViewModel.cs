@@ -227,9 +227,9 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
             {
                 if (IsApplyDefaultParamCheck)
                 {
-                    StrategyCloseParam param = new StrategyCloseParam();
-                    StrategyOpenCloseUtils.LoadCloseParamFromDefault(param);
-                    Monitor.FillAllWithSameParam(param);
+                    StrategyCloseParam closeParam = new StrategyCloseParam();
+                    StrategyOpenCloseUtils.LoadCloseParamFromDefault(closeParam);
+                    Monitor.FillAllWithSameParam(closeParam);
                 }
                 // The total close condition is always loaded from defaults, even when the
                 // per-position default box is off.

@@ -233,8 +233,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             }
         }
 
-        private ViewModel.Common.CommonMDViewModel mdViewModel;
-        public ViewModel.Common.CommonMDViewModel MDViewModel
+        private ViewModel.CommonMDViewModel mdViewModel;
+        public ViewModel.CommonMDViewModel MDViewModel
         {
             get { return mdViewModel; }
             set

@@ -282,7 +282,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 }
             }
 
-            if (e.PropertyName == nameof(ViewModelBase.IsSelected))
+            if (e.PropertyName == nameof(TabHeaderedContentViewModel.IsSelected))
             {
                 var tabHeaderContent = sender as TabHeaderedContentViewModel;
                 if (tabHeaderContent == null || tabHeaderContent.Content == null)

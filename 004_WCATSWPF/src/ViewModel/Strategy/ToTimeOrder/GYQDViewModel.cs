@@ -301,7 +301,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
                         // The true argument opens the dialog in add mode; the double-click handler
                         // passes false for modify.
                         AddGYQDViewModel vm = new AddGYQDViewModel(true);
-                        NormalWindow window = new DefaultWindow()
+                        DefaultWindow window = new DefaultWindow()
                         {
                             Title = System.ResourcesHelper.GetResource("Res_AddGoodTillOrder"),
                             ShowInTaskbar = false,
@@ -419,7 +419,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
                             // load so a modification cannot move the order to another account.
                             vm.AccountComprehensiveInfo.SetAccount(selectInstance.M_sAcctId, selectInstance.M_sAcctType);
                             vm.ModifyInstance = selectInstance;
-                            NormalWindow window = new DefaultWindow()
+                            DefaultWindow window = new DefaultWindow()
                             {
                                 Title = System.ResourcesHelper.GetResource("Res_ModifyOvernightDelegation"),
                                 ShowInTaskbar = false,

@@ -303,7 +303,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
             // the right option.
             vm.SetCheckOpenCloseByTradeSide(vm.TradeSide);
 
-            NormalWindow window = new DefaultWindow()
+            DefaultWindow window = new DefaultWindow()
             {
                 Title = ResourcesHelper.GetResource("Res_Amend") + ResourcesHelper.GetResource(GetStrategyName(WCATSWPF.ViewModel.StrategyType.ToTimeOrder)) + ResourcesHelper.GetResource("Res_Parameters"),
                 ShowInTaskbar = false,
@@ -371,7 +371,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
             vm.HedgeFlag = InputParam.HedgeFlag;
             vm.SetCheckOpenCloseByTradeSide(vm.TradeSide);
 
-            NormalWindow window = new DefaultWindow()
+            DefaultWindow window = new DefaultWindow()
             {
                 Title = ResourcesHelper.GetResource("Res_Check") + ResourcesHelper.GetResource(GetStrategyName(WCATSWPF.ViewModel.StrategyType.ToTimeOrder)) + ResourcesHelper.GetResource("Res_Parameters"),
                 ShowInTaskbar = false,

@@ -252,23 +252,23 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 {
                     _WrapStatusFilterSourceUpdatedCommand = new RelayCommand((o) =>
                         {
-                            List<WCATSWPF.ViewModel.Strategy.List.StrategyStatus> all = new List<WCATSWPF.ViewModel.Strategy.List.StrategyStatus>();
+                            List<WCATSWPF.ViewModel.StrategyStatus> all = new List<WCATSWPF.ViewModel.StrategyStatus>();
                             foreach (AlgoFilterItem item in WrapStatusFilterItems)
                             {
                                 if ((string)item.FilterProperty == _WrapStatusReadyText)
                                 {
                                     if (item.IsChecked)
-                                        all.Add(WCATSWPF.ViewModel.Strategy.List.StrategyStatus.Ready);
+                                        all.Add(WCATSWPF.ViewModel.StrategyStatus.Ready);
                                 }
                                 else if ((string)item.FilterProperty == _WrapStatusExecutingText)
                                 {
                                     if (item.IsChecked)
-                                        all.Add(WCATSWPF.ViewModel.Strategy.List.StrategyStatus.Executing);
+                                        all.Add(WCATSWPF.ViewModel.StrategyStatus.Executing);
                                 }
                                 else if ((string)item.FilterProperty == _WrapStatusStopText)
                                 {
                                     if (item.IsChecked)
-                                        all.Add(WCATSWPF.ViewModel.Strategy.List.StrategyStatus.Stopped);
+                                        all.Add(WCATSWPF.ViewModel.StrategyStatus.Stopped);
                                 }
                             }
                             // When no box is checked the filter becomes null, which shows every
