@@ -1,0 +1,59 @@
+using WCATSWPF.ViewModel.Strategy.ESFutureStrategy;
+
+namespace WCATS.Tests.Strategy
+{
+    // Ratio of futures points grid: the add and update dialogs refuse the grid until CheckValide
+    // gives 0, and the update sends the spreads as the fractions the text stands for.
+    public class ArbitrageParamTests
+    {
+        private static RatioOfFuturesPointsGridParam ValidGrid() => new RatioOfFuturesPointsGridParam
+        {
+            BenchmarkRatio = "2.5", UpSpreadRatioPercent = "1.5", DownSpreadRatioPercent = "2",
+            SingleTargetQty = "3", MaxNetBuyQty = "0", MaxNetSellQty = "10", MaxBuyPositionQty = "0", MaxSellPositionQty = "5",
+        };
+
+        [Fact]
+        public void RatioGridCheckNamesTheFirstBadFieldAndSpreadsBecomeFractions()
+        {
+            var p = ValidGrid();
+            Assert.Equal(0, p.CheckValide());
+            Assert.Equal(0.015, p.DblUpSpreadRatioPercent, 10);
+            Assert.Equal(0.02, p.DblDownSpreadRatioPercent, 10);
+
+            p = ValidGrid(); p.BenchmarkRatio = "0";
+            Assert.Equal(1, p.CheckValide());
+            p = ValidGrid(); p.UpSpreadRatioPercent = "x";
+            Assert.Equal(2, p.CheckValide());
+            Assert.True(double.IsNaN(p.DblUpSpreadRatioPercent));
+            p = ValidGrid(); p.SingleTargetQty = "1.5";   // a quantity must be a whole number
+            Assert.Equal(4, p.CheckValide());
+            p = ValidGrid(); p.MaxSellPositionQty = "-1"; // limits may be 0 but not negative
+            Assert.Equal(8, p.CheckValide());
+
+            // the first failing field wins: benchmark before the single quantity
+            p = ValidGrid(); p.SingleTargetQty = ""; p.BenchmarkRatio = "";
+            Assert.Equal(1, p.CheckValide());
+            Assert.Equal(string.Empty, RatioOfFuturesPointsGridParam.GetInvalideCodeText(0));
+
+            var copy = new RatioOfFuturesPointsGridParam();
+            ValidGrid().CopyTo(copy);
+            Assert.Equal(0, copy.CheckValide());
+            Assert.Equal(0.015, copy.DblUpSpreadRatioPercent, 10);
+        }
+
+        // Each leg's order parameters: side, price type, replace price type and hedge flag, in
+        // that order.
+        [Fact]
+        public void RatioLegOrderParamsNeedSidePriceTypesAndHedgeFlagInOrder()
+        {
+            var leg = new RatioOfFuturesPointsTradeParam { TradeSide = "1", PriceType = "2", PriceTypeBD = "2", HedgeFlag = "1" };
+            Assert.Equal(0, leg.CheckValide());
+            leg.HedgeFlag = "";
+            Assert.Equal(4, leg.CheckValide());
+            leg.PriceType = null;
+            Assert.Equal(2, leg.CheckValide());
+            leg.TradeSide = "";
+            Assert.Equal(1, leg.CheckValide());
+        }
+    }
+}
