@@ -592,13 +592,13 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
             var result = new OrderModel();
             switch (priceType)
             {
-                case BasketBuyingPriceType.前5买5:
-                case BasketBuyingPriceType.前4买4:
-                case BasketBuyingPriceType.前3买3:
-                case BasketBuyingPriceType.前2买2:
-                case BasketBuyingPriceType.前1买1:
-                case BasketBuyingPriceType.本方最优:
-                case BasketBuyingPriceType.对方最优:
+                case BasketBuyingPriceType.SellPrice5_1:
+                case BasketBuyingPriceType.SellPrice5:
+                case BasketBuyingPriceType.SellPrice4:
+                case BasketBuyingPriceType.SellPrice3:
+                case BasketBuyingPriceType.SellPrice2:
+                case BasketBuyingPriceType.SellPrice1:
+                case BasketBuyingPriceType.SellPrice1_1:
                     {
                         var priceAttribute = _AttackPriceTypeDic[priceType];
                         var orderPrice = instance.GetPrice(priceAttribute.PkType);
@@ -618,12 +618,12 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                         result.Qty = Helpers.GetBuyRoundLotSizeQty(instance.Symbol, amt, result.Price);
                         break;
                     }
-                case BasketBuyingPriceType.涨停价5:
-                case BasketBuyingPriceType.涨停价2:
+                case BasketBuyingPriceType.P1:
+                case BasketBuyingPriceType.P2:
                     {
-                        // Example: last price 10.00 gives 11.00 for 涨停价5 and 12.00 for 涨停价2.
+                        // Example: last price 10.00 gives 11.00 for P1 and 12.00 for P2.
                         // Quantity is then rounded to the symbol's buy lot at that price.
-                        result.Price = price * ((priceType == BasketBuyingPriceType.涨停价5) ? 1.1 : 1.2);
+                        result.Price = price * ((priceType == BasketBuyingPriceType.P1) ? 1.1 : 1.2);
                         result.Qty = Helpers.GetBuyRoundLotSizeQty(instance.Symbol, amt, result.Price);
                         break;
                     }

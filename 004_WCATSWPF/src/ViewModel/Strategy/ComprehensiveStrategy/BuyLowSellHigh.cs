@@ -86,7 +86,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                 item.IsAutoChangingEvent += _Buy_IsAutoChangingEvent;
             }
 
-            this.InitBuyLowSellHigh();
+            TestHelper.InitBuyLowSellHigh(this);
             _CategoryPosition = comprehensiveStrategyViewModel.GetCategoryPosition(category, OrderUpdateMng);
         }
 

@@ -285,6 +285,15 @@ public class AutoSellT1Param : ViewModelBase, IDisposable
         #endregion
     }
 
+    /// <summary>
+    /// Shows the steps in a Yes/No box (through the param's view) and tells whether the user
+    /// confirmed them.
+    /// </summary>
+    public bool YesNo()
+    {
+        return WPFMessageBox.YesNo(this);
+    }
+
     #region Items
 
     protected List<StepBase> _Items;

@@ -1,6 +1,7 @@
 using CATSBizManager_CSharp;
 using System.Collections.Specialized;
 using System.Diagnostics;
+using System.IO;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.Common.Commands;
@@ -110,7 +111,7 @@ public class OneClickSellingViewModel : CloseableViewModel
 
     private static string GetFileName()
     {
-        string fileName = PathService.OneClickSellingFileName;
+        string fileName = Helpers.PathService.OneClickSellingFileName;
         return fileName;
     }
 

@@ -735,7 +735,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
             // with the real price in GetOrder, so a non-positive Price marks a typed-price order.
             dbEntry.Price = 0 - (int)commissionPriceType;
             newParam.OrderParam = string.Empty;
-            newParam.CorrType = WCATSWPF.ViewModel.Strategy.StareMarket.StrategyType.StareMarket.ToString();
+            newParam.CorrType = StrategyType.StareMarket.ToString();
             newParam.CorrId = dbEntry.InstanceId;
             return newParam;
         }

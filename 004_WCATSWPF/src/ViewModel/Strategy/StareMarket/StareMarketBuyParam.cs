@@ -899,7 +899,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
             _Param.ReferenceAverage = _ReferenceAverages[0];
         }
 
-        public StareMarketBuyParam(BuyViewModel buyViewModel) : this(null)
+        public StareMarketBuyParam(BuyViewModel buyViewModel) : this((ParamEntry)null)
         {
             this.buyViewModel = buyViewModel;
         }

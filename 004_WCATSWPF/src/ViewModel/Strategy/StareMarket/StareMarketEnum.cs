@@ -23,6 +23,11 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
     public enum CommissionPriceType
     {
         /// <summary>
+        /// 限价(委托价格为触发价加价差; 不是参考数据的索引, 故为 -1)
+        /// </summary>
+        [System.ComponentModel.Description("Res_LimitPrice")]
+        None = -1,
+        /// <summary>
         /// 最新价(委托价格使用的参考数据的索引)
         /// </summary>
         [System.ComponentModel.Description("Res_CurrentPrice")]

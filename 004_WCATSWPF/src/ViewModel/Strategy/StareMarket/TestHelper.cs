@@ -423,7 +423,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                         {
                             Zjcj = new UIPrice(dlg.ViewModel.Value),
                             Cjjj = new UIPrice(dlg.ViewModel.Value),
-                        });
+                        }, EventArgs.Empty);
 
                         return true;
                     }
@@ -566,7 +566,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                         {
                             Zjcj = new UIPrice(dlg.ViewModel.Value),
                             Cjjj = new UIPrice(dlg.ViewModel.Value + 5),
-                        });
+                        }, EventArgs.Empty);
                     }
                 }
             }
@@ -733,7 +733,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
 
             var random = new Random(Guid.NewGuid().GetHashCode());
 
-            var values = EnumHelper.GetEnumValues<AttackPriceType>();
+            var values = EnumHelper.GetEnumValues<AttackSellingNS.AttackPriceType>();
 
             var value = values.GetRandomItemEx(random);
 

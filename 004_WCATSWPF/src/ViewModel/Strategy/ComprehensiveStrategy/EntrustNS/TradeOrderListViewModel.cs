@@ -1,4 +1,5 @@
 using WCATSWPF.CATSAdapter;
+using WCATSWPF.Common;
 using WCATSWPF.DataModel;
 using WCATSWPF.Model;
 using WCATSWPF.ViewModel.Mine;

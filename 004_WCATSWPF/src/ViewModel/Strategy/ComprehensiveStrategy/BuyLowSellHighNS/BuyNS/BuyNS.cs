@@ -166,7 +166,7 @@ public class Session : ViewModelBase, IDisposable
 
         // Frames are handed to OnTrigger in batches. The wait time is the strategy's poll
         // interval.
-        processor = ProducerConsumerProcessorTask<MDataFrame>.CreateByMulti(OnTrigger, cancellationToken: CancellationTokenSource.Token, waitTimeMilliseconds: buyLowSellHigh.ComprehensiveStrategyViewModel.Setting.PollMilliseconds);
+        processor = ProducerConsumerProcessorTask<MDataFrame>.CreateByMulti(OnTrigger, cancellationToken: CancellationTokenSource.Token, tryTakeMillisecondsTimeout: buyLowSellHigh.ComprehensiveStrategyViewModel.Setting.PollMilliseconds);
         MinBuy = 0;
         // Each callback rebuilds the totals from the whole list: the session FilledAmount is the
         // sum over all items, and each instance gets its own item's filled amount.
