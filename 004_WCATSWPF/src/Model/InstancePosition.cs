@@ -3,113 +3,55 @@ using WCATSWPF.Common;
 namespace WCATSWPF.Model
 {
     /// <summary>
-    /// 一个方向的成交持仓: filled amount, quantity and average price, copied from the execution
-    /// statistics.
+    /// One side of a strategy instance's position, filled from its orders' execution statistics:
+    /// filled amount, filled quantity and average price.
     /// </summary>
-    public class PositionCore : ViewModelBase
+    public class PositionCore : BindableBase
     {
-        protected double _Amt;
-        public double Amt
-        {
-            get { return _Amt; }
-            set
-            {
-                if (_Amt != value)
-                {
-                    _Amt = value;
-                    OnPropertyChanged(nameof(Amt));
-                }
-            }
-        }
+        private double _Amt;
+        public double Amt { get => _Amt; set { if (_Amt != value) { _Amt = value; OnPropertyChanged(); } } }
 
-        protected long _Qty;
-        public long Qty
-        {
-            get { return _Qty; }
-            set
-            {
-                if (_Qty != value)
-                {
-                    _Qty = value;
-                    OnPropertyChanged(nameof(Qty));
-                }
-            }
-        }
+        private long _Qty;
+        public long Qty { get => _Qty; set { if (_Qty != value) { _Qty = value; OnPropertyChanged(); } } }
 
-        protected double _AvgPrice;
-        public double AvgPrice
-        {
-            get { return _AvgPrice; }
-            set
-            {
-                if (_AvgPrice != value)
-                {
-                    _AvgPrice = value;
-                    OnPropertyChanged(nameof(AvgPrice));
-                }
-            }
-        }
+        private double _AvgPrice;
+        public double AvgPrice { get => _AvgPrice; set { if (_AvgPrice != value) { _AvgPrice = value; OnPropertyChanged(); } } }
     }
 
     /// <summary>
-    /// 策略示例的持仓: the buy and sell fills of one instance (or one account) and, after Cal, the
-    /// net quantity and net amount (bought minus sold).
+    /// The bought and sold sides of an instance's position (see IInstancePosition); Cal derives
+    /// the net quantity and amount once both sides are filled.
     /// </summary>
-    public class InstancePosition : ViewModelBase
+    public class InstancePosition : BindableBase
     {
         public InstancePosition()
         {
         }
 
-        /// <summary>
-        /// owner is the instance whose fills this position holds.
-        /// </summary>
+        /// <param name="owner">The instance the position belongs to.</param>
         public InstancePosition(object owner)
         {
             Owner = owner;
         }
 
-        public object Owner { get; private set; }
+        public object Owner { get; }
 
         public PositionCore Buy { get; } = new PositionCore();
 
         public PositionCore Sell { get; } = new PositionCore();
 
-        protected long _NetQty;
-        public long NetQty
-        {
-            get { return _NetQty; }
-            set
-            {
-                if (_NetQty != value)
-                {
-                    _NetQty = value;
-                    OnPropertyChanged(nameof(NetQty));
-                }
-            }
-        }
+        private long _NetQty;
+        /// <summary>Bought minus sold quantity.</summary>
+        public long NetQty { get => _NetQty; private set { if (_NetQty != value) { _NetQty = value; OnPropertyChanged(); } } }
 
-        protected double _NetAmt;
-        public double NetAmt
-        {
-            get { return _NetAmt; }
-            set
-            {
-                if (_NetAmt != value)
-                {
-                    _NetAmt = value;
-                    OnPropertyChanged(nameof(NetAmt));
-                }
-            }
-        }
+        private double _NetAmt;
+        /// <summary>Sold minus bought amount.</summary>
+        public double NetAmt { get => _NetAmt; private set { if (_NetAmt != value) { _NetAmt = value; OnPropertyChanged(); } } }
 
-        /// <summary>
-        /// Runs after Buy and Sell are refreshed: net quantity and amount are bought minus sold.
-        /// </summary>
         public void Cal()
         {
             NetQty = Buy.Qty - Sell.Qty;
-            NetAmt = Buy.Amt - Sell.Amt;
+            NetAmt = Sell.Amt - Buy.Amt;
         }
     }
 }

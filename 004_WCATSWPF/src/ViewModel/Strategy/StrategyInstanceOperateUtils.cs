@@ -222,7 +222,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     case 3:
                             // A Stopped instance with a running child counts as stoppable;
                             // StopInstances then stops the child instead of the instance.
-                            instanceList=instanceList.Where(x => x.Status == StrategyStatus.Running|| (x.Status == StrategyStatus.Stopped && x.RunningChildInstance != null));
+                            instanceList=instanceList.Where(x => x.Status == StrategyStatus.Executing|| (x.Status == StrategyStatus.Stopped && x.RunningChildInstance != null));
                             break;
                     case 4:
                     case 5:
@@ -364,7 +364,7 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 // Local instances are registered with the extended factory as well, before the
                 // common factory registration that every instance gets.
-                if (instanceList[index].StrategyType == StrategyType.Local)
+                if (instanceList[index].StrategyType == StrategyType.LocalStrategy)
                 {
                     StrategyViewModelFactoryEx.GetInstance().AddStrategy(instanceList[index]);
                 }
@@ -402,7 +402,7 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 if (instanceList[i].Status == StrategyStatus.Ready)
                 {
-                    if (instanceList[i].StrategyType == StrategyType.Local)
+                    if (instanceList[i].StrategyType == StrategyType.LocalStrategy)
                     {
                         StrategyViewModelFactoryEx.GetInstance().AddStrategy(instanceList[i]);
                     }
