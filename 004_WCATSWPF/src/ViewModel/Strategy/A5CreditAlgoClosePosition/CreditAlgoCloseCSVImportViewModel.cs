@@ -602,7 +602,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                             }
                         }
 
-                        if (line.LoginResult == CreditOperatorLoginResult.Success)
+                        if (line.LoginResult == AccountLoginResultType.SUCCESS)
                         {
                             _LoginSuccessCount += 1;
                             if (_LoginSuccessCount == allLines.Count())

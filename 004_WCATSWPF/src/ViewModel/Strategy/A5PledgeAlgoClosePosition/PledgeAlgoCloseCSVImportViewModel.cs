@@ -439,7 +439,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                                 }
                             }
 
-                            if (line.LoginResult == PledgeAccountLoginResult.Normal)
+                            if (line.LoginResult == A5CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
                             {
                                 // Incremented outside any lock, and it can race across login
                                 // callbacks.

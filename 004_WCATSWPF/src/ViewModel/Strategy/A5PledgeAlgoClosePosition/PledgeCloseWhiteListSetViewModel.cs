@@ -1,6 +1,7 @@
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System.Diagnostics;
+using System.IO;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;

@@ -480,7 +480,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 								}));
 							}
 						}
-						if (line_VM.LoginResult == LoginErrCode.Success)
+						if (line_VM.LoginResult == A5CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
 						{
 							// Unlike _LoginCompleteCount, this counter is incremented outside
 							// _calLoginCountLock.

@@ -302,7 +302,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
         {
             // A whitelist failure sets the red background and message but never changes
             // LoginResult, so the preview stays disabled and no login is sent.
-            if (CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, "") != (int) TradeSvcCheckError.Succeed) //白名单检验报错
+            if (CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, "") != (int) WhiteListCheckResult.Success) //白名单检验报错
             {
                 AccountBackground = (Brush)Application.Current.Resources["_upbrush"];
                 AccountDesc = ResourcesHelper.GetResource("Res_WhitelistCheckFailed") + "," + ResourcesHelper.GetResource("Res_TheAccountOrTargetDoesNotExist");
@@ -331,7 +331,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                 var pass = "UserID=" + operatorNo + "|UserForceLogin=1";
                 // The awaited call returns on the caller's context, so the LoginResult change and
                 // its handlers run on the UI thread when this is started from the UI.
-                TradeAcctLoginOutPut result = await CATSAccountInfoAdapter.TradeAcctLogin(AccountType, Account, operatorPasswd, pass);
+                CRetVal<CATSSubAcct> result = await CATSAccountInfoAdapter.TradeAcctLogin(AccountType, Account, operatorPasswd, pass);
                 if (result.nRetCode == 0)
                 {
                     LoginResult = AccountLoginResultType.SUCCESS;
@@ -617,7 +617,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                                     };
 
                                     int result = CATSTradeSvcRccAdapter.GetInstance().CheckTradeSvcRcc(item);
-                                    if (result != (int) TradeSvcCheckError.Succeed)
+                                    if (result != (int) WhiteListCheckResult.Success)
                                     {
                                         return CATSTradeSvcRccAdapter.GetInstance().GetErrMsg(result);
                                     }
@@ -706,7 +706,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                 return false;
             }
 
-            if (CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, "") != (int) TradeSvcCheckError.Succeed) //白名单校验不通过
+            if (CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, "") != (int) WhiteListCheckResult.Success) //白名单校验不通过
             {
                 err = ResourcesHelper.GetResource("Res_WhitelistCheckFailed") + "," + ResourcesHelper.GetResource("Res_TheAccountOrTargetDoesNotExist");
                 return false;
@@ -729,7 +729,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 
             // Unlike the symbol check, this passes TradeSide, so the whitelist judges the side for
             // this account and symbol.
-            if (CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, TradeSide) != (int) TradeSvcCheckError.Succeed) //白名单校验不通过
+            if (CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, TradeSide) != (int) WhiteListCheckResult.Success) //白名单校验不通过
             {
                 err = ResourcesHelper.GetResource("Res_WhitelistCheckFailed") + "," + ResourcesHelper.GetResource("Res_ThisTradingDirectionIsNotAllowedToPlaceAnOrder");
                 return false;
@@ -946,7 +946,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                             };
 
                             int result = CATSTradeSvcRccAdapter.GetInstance().CheckTradeSvcRcc(item);
-                            if (result != (int) TradeSvcCheckError.Succeed)
+                            if (result != (int) WhiteListCheckResult.Success)
                             {
                                 return false;
                             }

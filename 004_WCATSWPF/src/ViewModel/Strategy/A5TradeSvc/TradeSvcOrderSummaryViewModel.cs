@@ -265,11 +265,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                 kv.Key.AcctName = tradesvc != null ? tradesvc.acctname : String.Empty;
                 // Rejected orders add nothing to pending. For other orders, pending is order minus
                 // filled minus cancelled, floored at 0; for example 1000 - 300 - 200 = 500.
-                kv.Key.PendingQty = kv.Value.Sum(p => p.Status == (int)EOrderStatus.Rejected ? 0 : Math.Max(0, p.OrderQty - p.FilledQty - p.CancelQty));
+                kv.Key.PendingQty = kv.Value.Sum(p => p.Status == (int)Const.OrderStatus.Rejected ? 0 : Math.Max(0, p.OrderQty - p.FilledQty - p.CancelQty));
                 kv.Key.FilledQty = kv.Value.Sum(p => p.FilledQty);
                 kv.Key.CancelQty = kv.Value.Sum(p => p.CancelQty);
                 // A rejected order counts its full order quantity as rejected.
-                kv.Key.RejectQty = kv.Value.Sum(p => p.Status == (int)EOrderStatus.Rejected ? p.OrderQty : 0);
+                kv.Key.RejectQty = kv.Value.Sum(p => p.Status == (int)Const.OrderStatus.Rejected ? p.OrderQty : 0);
                 results.Add(kv.Key);
             }
             return results;

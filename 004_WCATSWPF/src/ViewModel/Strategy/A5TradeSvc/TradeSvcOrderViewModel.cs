@@ -105,7 +105,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                 return true;
             else if (SelectedStatus == _Status_NewAndPartialFilled)
             {
-                return (status == PropertyName.OS_New || status == PropertyName.OS_PartialFilled);
+                return (status == (int)Const.OrderStatus.New || status == (int)Const.OrderStatus.PartialFilled);
             }
             else
                 return status.ToString("D") == SelectedStatus;

@@ -1467,6 +1467,17 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
             }
         }
 
+        /// <summary>
+        /// The values of WrapStatus under the names the status filters of the screens use.
+        /// </summary>
+        public enum WrapedStatus
+        {
+            Ready = 0,
+            Executing = 1,
+            StopAndFinish = 2,
+            StopAndRemain = 3
+        }
+
         private int _WrapStatus;
         /// <summary>
         /// 订单状态指示灯样式

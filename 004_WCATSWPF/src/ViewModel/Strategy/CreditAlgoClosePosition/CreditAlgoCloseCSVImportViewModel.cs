@@ -540,7 +540,7 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() => { CommandManager.InvalidateRequerySuggested(); }), new object[] { });
                             }
                         }
-                        if (csvLine.LoginResult == LoginResult.Success)
+                        if (csvLine.LoginResult == AccountLoginResultType.SUCCESS)
                         {
                             this._LoginSuccessCount += 1;
                             // CsvIsValid becomes true only when every row's login has succeeded

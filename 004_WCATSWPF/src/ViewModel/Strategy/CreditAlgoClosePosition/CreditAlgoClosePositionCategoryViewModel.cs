@@ -1688,8 +1688,8 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                               if (OperatorIsLogined)
                               {
                                   // Any parameter that is not an import target type falls back to
-                                  // the CreditAlgoClosePosition target.
-                                  DoImportCSVFile(o is CreditAlgoCloseCSVImportTargetType ? (CreditAlgoCloseCSVImportTargetType)o : CreditAlgoCloseCSVImportTargetType.CreditAlgoClosePosition);
+                                  // the quantity target.
+                                  DoImportCSVFile(o is CreditAlgoCloseCSVImportTargetType ? (CreditAlgoCloseCSVImportTargetType)o : CreditAlgoCloseCSVImportTargetType.Qty);
                               }
                               else
                               {

@@ -124,7 +124,7 @@ namespace WCATSWPF.ViewModel.Strategy.GYBB
         protected override void DoUpdateInstance(object param)
         {
 
-            if (Status == StrategyStatus.Tradeable)
+            if (Status == StrategyStatus.Executing)
             {
                 GYBBAddViewModel vm = new GYBBAddViewModel();
                 vm.IsJustViewing = false;
@@ -213,7 +213,7 @@ namespace WCATSWPF.ViewModel.Strategy.GYBB
                 {
                     // Status is checked again at execution time, because it may have changed since
                     // CanExecute was last evaluated.
-                    if (Status == StrategyStatus.Tradeable)
+                    if (Status == StrategyStatus.Executing)
                     {
                         if (IsPaused)
                         {
@@ -236,7 +236,7 @@ namespace WCATSWPF.ViewModel.Strategy.GYBB
         public bool CanPauseResume(object param)
         {
             // 只允许在Tradeable状态下执行暂停、继续操作
-            if (Status == StrategyStatus.Tradeable)
+            if (Status == StrategyStatus.Executing)
             {
                 return true;
             }

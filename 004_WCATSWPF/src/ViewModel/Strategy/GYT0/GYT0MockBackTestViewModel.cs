@@ -23,6 +23,29 @@ namespace WCATSWPF.ViewModel.Strategy.GYT0
 {
     public class GYT0MockBackTestViewModel : CloseableViewModel
     {
+        /// <summary>
+        /// Back test of the white list of one T0 strategy type. The dates default to the month that
+        /// ends 30 days ago, the latest end date BackTestCommand accepts; the by-symbol rows are
+        /// filtered by SelectedFilterString.
+        /// </summary>
+        public GYT0MockBackTestViewModel(StrategyType type)
+        {
+            Type = type;
+            Results = new ObservableCollection<GYT0MockBackTestResultInfo>();
+            DetailResults = new ObservableCollection<GYT0MockBackTestResultInfoDetail>();
+            ResultsBySymbol = new ObservableCollection<GYT0MockBackTestResultInfoDetail>();
+            ResultsByDay = new ObservableCollection<GYT0MockBackTestResultInfoDetail>();
+            ResultsDetailsSortByDate = new ObservableCollection<GYT0MockBackTestResultInfoDetail>();
+            EndDate = DateTime.Today.AddDays(-30);
+            BeginDate = EndDate.AddMonths(-1);
+            ResultFilterStrings = new List<string> { _FilterShowAll, _FilterShowWin, _FilterShowLose, _FilterShowNoTrade };
+            SelectedFilterString = _FilterShowAll;
+            ViewTypes = new List<string> { _ViewBySymbol, _ViewByDay, _ViewByDetail };
+            SelectedViewType = _ViewBySymbol;
+            CollectionViewSource.GetDefaultView(ResultsBySymbol).Filter = isb;
+            PropertyChanged += GYT0MockBackTestViewModel_PropertyChanged;
+        }
+
         DateTime beginDate;
         public DateTime BeginDate
         {

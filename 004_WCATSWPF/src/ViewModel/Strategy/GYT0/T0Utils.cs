@@ -117,7 +117,7 @@ namespace WCATSWPF.ViewModel.Strategy.GYT0
             {
                 CATSBizManager.GetInstance().GetCatsAcctManager().QuerySytemParam(keyField, new T_CatsBizNotify<List<CATSBizSystemParam>>(x =>
                 {
-                    if (x.nRetCode == (int)CatsBizErrorCode.SUCCESS)
+                    if (x.nRetCode == (int)ErrorCode.ECODE_SUCCESS)
                     {
                         x.retVal.ForEach(y =>
                         {
@@ -219,7 +219,7 @@ namespace WCATSWPF.ViewModel.Strategy.GYT0
                 CATSBizManager.GetInstance().GetCatsAcctManager().SaveSystemParam(listToSaveSysParams, false,
                     new T_CatsBizNotify<int>(x =>
                 {
-                    if (x.nRetCode == (int)CatsBizErrorCode.SUCCESS)
+                    if (x.nRetCode == (int)ErrorCode.ECODE_SUCCESS)
                     {
                         listToSaveSysParams.ForEach(lsitem =>
                         {
@@ -239,7 +239,7 @@ namespace WCATSWPF.ViewModel.Strategy.GYT0
                     listToSaveSysParams.Clear();
                     // TrySetResult tolerates a second completion, so a duplicate callback cannot
                     // throw.
-                    tcs.TrySetResult(x.nRetCode == (int)CatsBizErrorCode.SUCCESS);
+                    tcs.TrySetResult(x.nRetCode == (int)ErrorCode.ECODE_SUCCESS);
                 }), 0);
             }
             catch (CATSBizException e)

@@ -472,7 +472,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                                 }));
                             }
                         }
-                        if (instruction.LoginResult == CATSCreditClosePositionAdapter.EnumLoginResult.Success)
+                        if (instruction.LoginResult == AccountLoginResultType.SUCCESS)
                         {
 
                             // This counter is incremented outside any lock while callbacks may run

@@ -193,7 +193,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                             // The account, symbol and quantity come from the imported row, so the
                             // preview locks them.
                             vm.CanBaseParamChange = false;
-                            CustomWindow win = new DefaultWindow();
+                            Window win = new DefaultWindow();
                             win.Title = ResourcesHelper.GetResource("Res_AlgorithmTransactionPreview");
                             win.ShowInTaskbar = false;
                             win.ResizeMode = ResizeMode.NoResize;
@@ -388,10 +388,10 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             // The login is sent with an empty password and an empty final argument.
             string pwd = "";
 
-            fyTradeLoginResult loginRes =await   CATSAccountInfoAdapter.TradeAcctLogin(AccountType, Account, pwd, "");
+            CRetVal<CATSSubAcct> loginRes =await   CATSAccountInfoAdapter.TradeAcctLogin(AccountType, Account, pwd, "");
             // Any return code other than success, including a code for a partial result, marks the
             // row as failed.
-            if (loginRes.nRetCode == (int)UI_RetCode.URC_SUCCESS)
+            if (loginRes.nRetCode == (int)ErrorCode.ECODE_SUCCESS)
                 LoginResult = AccountLoginResultType.SUCCESS;
             else
                 LoginResult = AccountLoginResultType.FALIED;

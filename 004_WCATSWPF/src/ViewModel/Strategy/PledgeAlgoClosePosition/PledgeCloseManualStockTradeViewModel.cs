@@ -230,7 +230,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     if (x.Acct == StockTrade.Order?.Account && x.Symbol == StockTrade.Order.Symbol)
                     {
                         //目标状态的订单
-                        if (x.Status == (int)WTSOrderStatus.OS_Accepted || x.Status == (int)WTSOrderStatus.OS_Working)
+                        if (x.Status == (int)Const.OrderStatus.New || x.Status == (int)Const.OrderStatus.PartialFilled)
                         {
                             return true;
                         }
@@ -248,7 +248,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             {
                 // Accepted orders count their full quantity; working orders count only what is
                 // unfilled. For example, a working order of 1000 with 300 filled adds 700.
-                int cjl = item.Status == (int)WTSOrderStatus.OS_Accepted ? item.OrderQty : item.OrderQty - item.FilledQty;
+                int cjl = item.Status == (int)Const.OrderStatus.New ? item.OrderQty : item.OrderQty - item.FilledQty;
 
                 // Only sell-side orders are summed, since they are matched against the ask side.
                 if (!WHelper.IsBuyTradeSide(item.TradeSide))

@@ -131,7 +131,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             List<OrderUpdateViewModel> orders = CATSOrderUpdateExAdapter.Singleton.SubOrders(null).ToList()?.Where(x => 
                 x.AcctType == acctType && x.Acct== acct && x.Symbol == symbol
                 && !WHelper.IsBuyTradeSide(x.TradeSide)
-                && (x.FilledQty > 0 || x.Status == (int)OrderStatusEnum.Pending)).ToList();
+                && (x.FilledQty > 0 || x.Status == (int)Const.OrderStatus.New)).ToList();
             if(orders != null && orders.Count() > 0)
             {
                 var algoOrder = orders.Where(x => WHelper.IsAlgoOrder(x.CorrType));
@@ -140,7 +140,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 {
                     // Pending orders count their full order quantity, because the unfilled
                     // remainder may still execute. Other orders count only what actually filled.
-                    if(order.Status == (int)OrderStatusEnum.Pending)
+                    if(order.Status == (int)Const.OrderStatus.New)
                     {
                         algoQty += order.OrderQty;
                     }
@@ -151,7 +151,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 }
                 foreach (var order in manualOrder)
                 {
-                    if (order.Status == (int)OrderStatusEnum.Pending)
+                    if (order.Status == (int)Const.OrderStatus.New)
                     {
                         manualQty += order.OrderQty;
                     }
@@ -220,14 +220,14 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             List<OrderUpdateViewModel> orders = CATSOrderUpdateExAdapter.Singleton.SubOrders(null).ToList()?.Where(x => 
                         x.AcctType == acctType && x.Acct == acct && x.Symbol == symbol
                         && !WHelper.IsBuyTradeSide(x.TradeSide)
-                        && (x.FilledQty > 0 || x.Status == (int)OrderStatusEnum.Pending)).ToList();
+                        && (x.FilledQty > 0 || x.Status == (int)Const.OrderStatus.New)).ToList();
             if (orders != null && orders.Count() > 0)
             {
                 var algoOrder = orders.Where(x => WHelper.IsAlgoOrder(x.CorrType));
                 var manualOrder = orders.Where(x => !WHelper.IsAlgoOrder(x.CorrType));
                 foreach (var order in algoOrder)
                 {
-                    if (order.Status == (int)OrderStatusEnum.Pending)
+                    if (order.Status == (int)Const.OrderStatus.New)
                     {
                         // Each order is valued at the current last price, not its own order or
                         // fill price. Each term is truncated to int before it is added, so
@@ -241,7 +241,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 }
                 foreach (var order in manualOrder)
                 {
-                    if (order.Status == (int)OrderStatusEnum.Pending)
+                    if (order.Status == (int)Const.OrderStatus.New)
                     {
                         manualAmt += (int)(order.OrderQty * commodityLastPrice * commodityMultiplier);
                     }

@@ -682,7 +682,7 @@ namespace WCATSWPF.ViewModel.Strategy.TTrade
             List<string> needUpdateSymbols = PendingAndFillInfos.Select(x => x.SymbolFull).ToList().Where(x => !MDs.ContainsKey(x)).ToList();
             if (needUpdateSymbols.Count > 0)
             {
-                List<BasicMDViewModel> subedMds = WCATSWPF.CATSAdapter.CATSMDSnapshotAdapter.BatchSubCommonMD(needUpdateSymbols);
+                IList<BasicMDViewModel> subedMds = WCATSWPF.CATSAdapter.CATSMDSnapshotAdapter.BatchSubCommonMD(needUpdateSymbols);
                 foreach (var md in subedMds)
                 {
                     MDs[md.SymbolFull] = md;
@@ -884,7 +884,7 @@ namespace WCATSWPF.ViewModel.Strategy.TTrade
                     {
                         // This checks Executing again at run time, so a command fired after the
                         // status changes does nothing.
-                        if (Status == CATSAdapter.StrategyStatus.Executing)
+                        if (Status == StrategyStatus.Executing)
                         {
                             if (IsPaused)
                             {

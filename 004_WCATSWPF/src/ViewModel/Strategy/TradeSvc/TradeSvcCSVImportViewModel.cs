@@ -551,7 +551,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                         }
                         // CsvIsValid becomes true only when every row logs in OK and the file has
                         // no invalid row. One failed login keeps Add disabled.
-                        if (line.LoginResult == TradeSvcCSVLineViewModel.LoginState.OK)
+                        if (line.LoginResult == CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
                         {
                             _LoginSuccessCount++;
                             if (_LoginSuccessCount == csvLines.Count)

@@ -592,7 +592,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                         };
 
                         int ret = CATSTradeSvcRccAdapter.GetInstance().CheckTradeSvcRcc(item);
-                        if (ret != (int)CATSTradeSvcErrCode.Succ)
+                        if (ret != (int)WhiteListCheckResult.Success)
                         {
                             return CATSTradeSvcRccAdapter.GetInstance().GetErrMsg(ret);
                         }
@@ -609,7 +609,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         public async void DoAccountLogin()
         {
             int ret = CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, "");
-            if (ret != (int)CATSTradeSvcErrCode.Succ)
+            if (ret != (int)WhiteListCheckResult.Success)
             {
                 AccountBackground = (Brush)Application.Current.Resources["_upbrush"];
                 AccountDesc = "Res_WhitelistCheckFailed".GetResource() + "," + "Res_TheAccountOrTargetDoesNotExist".GetResource();
@@ -634,7 +634,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
 
             string scretKey = "";
             var tradeAcctReq = await CATSAccountInfoAdapter.TradeAcctLogin(AccountType, Account, scretKey);
-            if (tradeAcctReq.nRetCode == (int)CATSAccountInfoErrCode.Succ)
+            if (tradeAcctReq.nRetCode == (int)ErrorCode.ECODE_SUCCESS)
             {
                 LoginResult = CreditAlgoClosePosition.AccountLoginResultType.SUCCESS;
             }
@@ -660,7 +660,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 return false;
             }
             int ret = CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, "");
-            if (ret != (int)CATSTradeSvcErrCode.Succ)
+            if (ret != (int)WhiteListCheckResult.Success)
             {
                 err = "Res_WhitelistCheckFailed".GetResource() + "," + "Res_TheAccountOrTargetDoesNotExist".GetResource();
                 return false;
@@ -677,7 +677,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 return false;
             }
             int ret = CATSTradeSvcRccAdapter.GetInstance().CheckItemValid(AccountType, Account, AccountName, SymbolFull, TradeSide);
-            if (ret != (int)CATSTradeSvcErrCode.Succ)
+            if (ret != (int)WhiteListCheckResult.Success)
             {
                 err = "Res_WhitelistCheckFailed".GetResource() + "," + "Res_ThisTradingDirectionIsNotAllowedToPlaceAnOrder".GetResource();
                 return false;
@@ -833,7 +833,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                     };
 
                     int ret = CATSTradeSvcRccAdapter.GetInstance().CheckTradeSvcRcc(item);
-                    if (ret != (int)CATSTradeSvcErrCode.Succ)
+                    if (ret != (int)WhiteListCheckResult.Success)
                     {
                         return false;
                     }

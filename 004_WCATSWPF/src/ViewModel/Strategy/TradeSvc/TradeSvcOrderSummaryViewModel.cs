@@ -289,13 +289,13 @@ public class TradeSvcOrderSummaryViewModel : CloseableViewModel
             item.Key.AcctName = rspItem != null ? rspItem.acctname : string.Empty;
 
             // 未成交
-            item.Key.PendingQty = item.Value.Sum(p => p.Status == (int)GGTgwOrderStatus.Rejected ? 0 : System.Math.Max(0, p.OrderQty - p.FilledQty - p.CancelQty));
+            item.Key.PendingQty = item.Value.Sum(p => p.Status == (int)Const.OrderStatus.Rejected ? 0 : System.Math.Max(0, p.OrderQty - p.FilledQty - p.CancelQty));
             // 已成交
             item.Key.FilledQty = item.Value.Sum(p => p.FilledQty);
             // 已撤单
             item.Key.CancelQty = item.Value.Sum(p => p.CancelQty);
             // 已拒绝
-            item.Key.RejectQty = item.Value.Sum(p => p.Status == (int)GGTgwOrderStatus.Rejected ? p.OrderQty : 0);
+            item.Key.RejectQty = item.Value.Sum(p => p.Status == (int)Const.OrderStatus.Rejected ? p.OrderQty : 0);
 
             results.Add(item.Key);
         }

@@ -1381,22 +1381,22 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                             if ((string)v.FilterProperty == _WrapStatusReadyText) // 不建议直接用Content判断，因为内容会变化
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.Ready);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.Ready);
                             }
                             else if ((string)v.FilterProperty == _WrapStatusExecutingText)
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.Executing);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.Executing);
                             }
                             else if ((string)v.FilterProperty == _WrapStatusStopAndFinishText)
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.StopAndFinish);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.StopAndFinish);
                             }
                             else if ((string)v.FilterProperty == _WrapStatusStopAndRemainText)
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.StopAndRemain);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.StopAndRemain);
                             }
                         }
 

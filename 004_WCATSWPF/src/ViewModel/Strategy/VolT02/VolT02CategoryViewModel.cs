@@ -32,8 +32,8 @@ namespace WCATSWPF.ViewModel.Strategy.VolT02
                 // Live filtering re-evaluates an item when the listed properties change, so an
                 // instance can enter or leave the grid as its merge status or message updates.
                 InstanceView.IsLiveFiltering = true;
-                InstanceView.LiveFilteringProperties.Add(nameof(StrategyInstanceViewModel.MergeWrapStatus));
-                InstanceView.LiveFilteringProperties.Add(nameof(StrategyInstanceViewModel.MergeMessage));
+                InstanceView.LiveFilteringProperties.Add(nameof(SingleOrderStrategyInstanceViewModel.MergeWrapStatus));
+                InstanceView.LiveFilteringProperties.Add(nameof(SingleOrderStrategyInstanceViewModel.MergeMessage));
                 InstanceView.Filter = (item) =>
                 {
                     var instance = item as StrategyInstanceViewModel;
@@ -155,14 +155,14 @@ namespace WCATSWPF.ViewModel.Strategy.VolT02
                         // The property path must match in LiveGroupingProperties and the group
                         // description, or groups will not follow later account description
                         // changes.
-                        InstanceView.LiveGroupingProperties.Add($"{ nameof(StrategyInstanceViewModel.Param) }.{ nameof(VolT02Param.AcctLongDesc) }");
-                        var groupDescr = new PropertyGroupDescription($"{ nameof(StrategyInstanceViewModel.Param) }.{ nameof(VolT02Param.AcctLongDesc) }");
+                        InstanceView.LiveGroupingProperties.Add($"{ nameof(VolT02InstanceViewModel.Param) }.{ nameof(VolT02Param.AcctLongDesc) }");
+                        var groupDescr = new PropertyGroupDescription($"{ nameof(VolT02InstanceViewModel.Param) }.{ nameof(VolT02Param.AcctLongDesc) }");
                         InstanceView.GroupDescriptions.Add(groupDescr);
                     }
                     else if (IsShortAccountGroup)
                     {
-                        InstanceView.LiveGroupingProperties.Add($"{nameof(StrategyInstanceViewModel.Param)}.{nameof(VolT02Param.AcctShortDesc)}");
-                        var groupDescr = new PropertyGroupDescription($"{nameof(StrategyInstanceViewModel.Param)}.{nameof(VolT02Param.AcctShortDesc)}");
+                        InstanceView.LiveGroupingProperties.Add($"{nameof(VolT02InstanceViewModel.Param)}.{nameof(VolT02Param.AcctShortDesc)}");
+                        var groupDescr = new PropertyGroupDescription($"{nameof(VolT02InstanceViewModel.Param)}.{nameof(VolT02Param.AcctShortDesc)}");
                         InstanceView.GroupDescriptions.Add(groupDescr);
                     }
                 }

@@ -471,7 +471,7 @@ namespace WCATSWPF.ViewModel.Strategy.VolT02
         {
             // Amending is only allowed while the instance is Ready; in any other status the call
             // does nothing.
-            if (Status == CATSGatewayBridge.Types.StrategyStatus.Ready)
+            if (Status == StrategyStatus.Ready)
             {
                 var addViewModel = new VolT02AddViewModel();
                 addViewModel.IsJustViewing = false;
