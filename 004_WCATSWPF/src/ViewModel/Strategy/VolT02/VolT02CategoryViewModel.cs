@@ -7,6 +7,7 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using System.Windows;
+using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 
 namespace WCATSWPF.ViewModel.Strategy.VolT02
 {
@@ -32,8 +33,8 @@ namespace WCATSWPF.ViewModel.Strategy.VolT02
                 // Live filtering re-evaluates an item when the listed properties change, so an
                 // instance can enter or leave the grid as its merge status or message updates.
                 InstanceView.IsLiveFiltering = true;
-                InstanceView.LiveFilteringProperties.Add(nameof(SingleOrderStrategyInstanceViewModel.MergeWrapStatus));
-                InstanceView.LiveFilteringProperties.Add(nameof(SingleOrderStrategyInstanceViewModel.MergeMessage));
+                InstanceView.LiveFilteringProperties.Add(nameof(IUniversalInstance.MergeWrapStatus));
+                InstanceView.LiveFilteringProperties.Add(nameof(IUniversalInstance.MergeMessage));
                 InstanceView.Filter = (item) =>
                 {
                     var instance = item as StrategyInstanceViewModel;
