@@ -443,7 +443,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
 
         public static Dictionary<string, string> DoDictionary(string paramValueString)
         {
-            return WHelper.StringToDic(paramValueString);
+            return WHelper.StringToDic(paramValueString, ";", "=");
         }
 
         /// <summary>

@@ -483,7 +483,7 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                         }
 
                         WCATSWPF.Common.SymbolFullToSymbolNameConverter instrumentConvert = new Common.SymbolFullToSymbolNameConverter();
-                        StrategyStatusToTextConverter strategyStatusConver = new StrategyStatusToTextConverter();
+                        Common.StrategyStatusToTextConverter strategyStatusConver = new Common.StrategyStatusToTextConverter();
                         foreach (var algo in all)
                         {
                             // Instances that have no execution statistics are left out of the
