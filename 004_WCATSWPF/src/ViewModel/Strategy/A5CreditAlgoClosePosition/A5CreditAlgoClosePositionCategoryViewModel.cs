@@ -100,6 +100,37 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
             LoadLoginedFundAccount();
         }
 
+        /// <summary>
+        /// Creates what the screen works on before any account is loaded: the fund accounts and
+        /// their view (choosing one logs it in), the account the close-out runs on, the lists the
+        /// queries fill, the operate and order types, the securities-finance close-out algorithms
+        /// with their view, and the selection of the instance list.
+        /// </summary>
+        private void Init()
+        {
+            _AccountsSync = new object();
+            _Accounts = new ObservableCollection<AccountInfoViewModel>();
+            FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
+            FundAccountListView.MoveCurrentToPosition(-1);
+            FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
+
+            ClosePositionAccount = new ModelAccount();
+            Fund = new AccountCreditFundViewModel();
+            StockAccountList = new ObservableCollection<StockAccountViewModel>();
+            PositionList = new ObservableCollection<PositionViewModel>();
+            CreditSecuCompactList = new ObservableCollection<PositionViewModel>();
+            OperateTypeList = new ObservableCollection<OperateTypeViewModel>(WConst.CreditAlgoCloseOperateTypeMap.Keys.Select(x => new OperateTypeViewModel { OperateType = x }));
+            OrderTypeList = new ObservableCollection<OrderTypeViewModel>(WConst.CreditAlgoCloseOrderTypeMap.Keys.Select(x => new OrderTypeViewModel { OrderType = x }));
+
+            AlgoParam = new AlgoParamViewModel(new ClosePositionAlgoTradeHelper(ClosePositionAlgoTradeHelper.BuildAlgoTypes(), ClosePositionAlgoTradeHelper.BuildAlgoInfos()));
+            AlgoView = CollectionViewSource.GetDefaultView(AlgoParam.AlgoInfoSource);
+
+            if (InstanceView != null)
+            {
+                SelectionManager = new StrategyInstanceSelectionManager(InstanceView, InstanceView.SyncObject);
+            }
+        }
+
         protected override void OnLoad(object param)
         {
             _root = param as Grid;
