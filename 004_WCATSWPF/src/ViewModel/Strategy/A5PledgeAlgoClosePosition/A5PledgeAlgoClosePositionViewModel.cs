@@ -33,9 +33,35 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 {
     public class A5PledgeAlgoClosePositionViewModel : StrategyCategoryViewModel
     {
+        /// <summary>
+        /// Creates what the screen works on: the position and fund views, the stock account and
+        /// position lists, the fund accounts and their view (choosing one logs it in with the
+        /// operator's number and password), the manual order form and the securities-finance
+        /// algorithms with their view; then the accounts saved in the registry are loaded.
+        /// </summary>
         public A5PledgeAlgoClosePositionViewModel()
             : base(StrategyType.Alog)
         {
+            StockFundQueyView = StockFundView.CreateStockFundView(QueryStockFundResuts, QueryStockFundSyncObject);
+            PositionView = AccountStockPositionView.CreatePositionView(QueryStockPositions, QueryStockPositionsSyncObject);
+            StockAccountList = new ObservableCollection<StockAccountViewModel>();
+            PositionList = new ObservableCollection<PositionViewModel>();
+
+            _Accounts = new ObservableCollection<AccountInfoViewModel>();
+            FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
+            FundAccountListView.MoveCurrentToPosition(-1);
+            FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
+
+            ManualStockTradeVM = new PledgeCloseManualStockTradeViewModel();
+
+            AlgoParam = new AlgoParamViewModel(new ClosePositionAlgoTradeHelper(ClosePositionAlgoTradeHelper.BuildAlgoTypes(), ClosePositionAlgoTradeHelper.BuildAlgoInfos()));
+            AlgoView = CollectionViewSource.GetDefaultView(AlgoParam.AlgoInfoSource);
+            if (InstanceView != null)
+            {
+                SelectionManager = new StrategyInstanceSelectionManager(InstanceView, InstanceView.SyncObject);
+            }
+
+            LoadLoginedFundAccount();
         }
 
         #region Private Data Members

@@ -32,9 +32,47 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 {
     public class A5TradeSvcViewModel : StrategyCategoryViewModel
     {
+        /// <summary>
+        /// Creates what the screen works on: the fund, position and stock account lists with
+        /// their views, the fund accounts of the trade-service control list (choosing one logs it
+        /// in with the operator's number and password), the order form with its order book handler
+        /// and online order list, and the securities-finance algorithms with their view.
+        /// </summary>
         public A5TradeSvcViewModel()
             : base(StrategyType.Alog)
         {
+            QueryStockFundSyncObject = new object();
+            QueryStockPositionsSyncObject = new object();
+            QueryStockAccountSyncObject = new object();
+            QueryStockFundResuts = new ObservableCollection<StockFundViewModel>();
+            QueryStockPositions = new ObservableCollection<AccountStockPositionViewModel>();
+            StockFundQueyView = StockFundView.CreateStockFundView(QueryStockFundResuts, QueryStockFundSyncObject);
+            PositionView = AccountStockPositionView.CreatePositionView(QueryStockPositions, QueryStockPositionsSyncObject);
+            StockAccountList = new ObservableCollection<StockAccountViewModel>();
+            PositionList = new ObservableCollection<PositionViewModel>();
+
+            _SubedTrdAccountLock = new object();
+            _SubedTrdAccount = new List<ModelAccount>();
+            _SubedFundUpateAccount = new List<ModelAccount>();
+            ClosePositionAccount = new ModelAccount();
+            _AccountsSync = new object();
+            _Accounts = new ObservableCollection<AccountInfoViewModel>();
+            FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
+            FundAccountListView.MoveCurrentToPosition(-1);
+            FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
+
+            StockTradeVM = new TradeSvcLimitPriceOrderViewModel();
+            _BidAskBookUpdateHandler = new EventHandler(BidAskBook_Updated);
+            OnlineTradeOrderList = CreateOnlineTradeOrderList();
+
+            AlgoParam = new AlgoParamViewModel(new ClosePositionAlgoTradeHelper(ClosePositionAlgoTradeHelper.BuildAlgoTypes(), ClosePositionAlgoTradeHelper.BuildAlgoInfos()));
+            AlgoView = CollectionViewSource.GetDefaultView(AlgoParam.AlgoInfoSource);
+            if (InstanceView != null)
+            {
+                SelectionManager = new StrategyInstanceSelectionManager(InstanceView, InstanceView.SyncObject);
+            }
+
+            InitTradeSvc();
         }
 
         public const string TradeSvcSuffix = "TradeSvc";

@@ -29,9 +29,43 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
     /// </summary>
     public class PledgeAlgoClosePositionViewModel : StrategyCategoryViewModel
     {
+        /// <summary>
+        /// Creates what the screen works on: the fund, position and stock account lists with
+        /// their views, the fund accounts and their view (choosing one logs it in), the account the
+        /// close-out runs on, the manual order form, and the securities-finance algorithms with
+        /// their view. The teller logs in first.
+        /// </summary>
         public PledgeAlgoClosePositionViewModel()
             : base(StrategyType.Alog)
         {
+            QueryStockFundSyncObject = new object();
+            QueryStockPositionsSyncObject = new object();
+            QueryStockAccountSyncObject = new object();
+            QueryStockFundResuts = new ObservableCollection<StockFundViewModel>();
+            QueryStockPositions = new ObservableCollection<Mine.AccountStockPositionViewModel>();
+            StockFundQueyView = StockFundView.CreateStockFundView(QueryStockFundResuts, QueryStockFundSyncObject);
+            PositionView = Mine.AccountStockPositionView.CreatePositionView(QueryStockPositions, QueryStockPositionsSyncObject);
+            StockAccountList = new ObservableCollection<StockAccountViewModel>();
+            PositionList = new ObservableCollection<PositionViewModel>();
+
+            _SubedTrdAccount = new List<ModelAccount>();
+            ClosePositionAccount = new ModelAccount();
+            _AccountsSync = new object();
+            _Accounts = new ObservableCollection<AccountInfoViewModel>();
+            FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
+            FundAccountListView.MoveCurrentToPosition(-1);
+            FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
+
+            ManualStockTradeVM = new PledgeCloseManualStockTradeViewModel();
+
+            AlgoParam = new AlgoParamViewModel(new ClosePositionAlgoTradeHelper(ClosePositionAlgoTradeHelper.BuildAlgoTypes(), ClosePositionAlgoTradeHelper.BuildAlgoInfos()));
+            AlgoView = CollectionViewSource.GetDefaultView(AlgoParam.AlgoInfoSource);
+            if (InstanceView != null)
+            {
+                SelectionManager = new StrategyInstanceSelectionManager(InstanceView, InstanceView.SyncObject);
+            }
+
+            OperatorLogin();
         }
 
         private object _AccountsSync;

@@ -36,9 +36,43 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
     /// </summary>
     public class TradeSvcViewModel : StrategyCategoryViewModel
     {
+        /// <summary>
+        /// Creates what the screen works on: the fund, position and stock account lists with
+        /// their views, the fund accounts of the trade-service control list (choosing one logs it
+        /// in), the order form with its order book handler and online order list, and the
+        /// securities-finance algorithms with their view. The operator logs in first.
+        /// </summary>
         public TradeSvcViewModel()
             : base(StrategyType.Alog)
         {
+            QueryStockFundSyncObject = new object();
+            QueryStockPositionsSyncObject = new object();
+            QueryStockAccountSyncObject = new object();
+            QueryStockFundResuts = new ObservableCollection<StockFundViewModel>();
+            QueryStockPositions = new ObservableCollection<AccountStockPositionViewModel>();
+            StockFundQueyView = StockFundView.CreateStockFundView(QueryStockFundResuts, QueryStockFundSyncObject);
+            PositionView = AccountStockPositionView.CreatePositionView(QueryStockPositions, QueryStockPositionsSyncObject);
+            StockAccountList = new ObservableCollection<StockAccountViewModel>();
+            PositionList = new ObservableCollection<PositionViewModel>();
+
+            ClosePositionAccount = new ModelAccount();
+            FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
+            FundAccountListView.MoveCurrentToPosition(-1);
+            FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
+
+            StockTradeVM = new TradeSvcLimitPriceOrderViewModel();
+            _BidAskBookUpdateHandler = new EventHandler(BidAskBook_Updated);
+            OnlineTradeOrderList = CreateOnlineTradeOrderList();
+
+            AlgoParam = new AlgoParamViewModel(new ClosePositionAlgoTradeHelper(ClosePositionAlgoTradeHelper.BuildAlgoTypes(), ClosePositionAlgoTradeHelper.BuildAlgoInfos()));
+            AlgoView = CollectionViewSource.GetDefaultView(AlgoParam.AlgoInfoSource);
+            if (InstanceView != null)
+            {
+                SelectionManager = new StrategyInstanceSelectionManager(InstanceView, InstanceView.SyncObject);
+            }
+
+            InitTradeSvc();
+            OperatorLogin();
         }
 
         public const string TradeSvcSuffix = "TradeSvc";
