@@ -250,4 +250,27 @@ namespace WCATSWPF.Const
 
 
 	#endregion
+
+    /// <summary>
+    /// Result of a strategy add screen's input check (GetInputCode): 0 passes, any other code
+    /// names the first missing input, whose message InitCodeToMsgDic gives.
+    /// </summary>
+    public enum StrategyInputCode
+    {
+        success = 0,
+        no_select_account = 1,
+        no_select_symbol = 2,
+        no_select_begin_time = 3,
+        no_select_end_time = 4,
+        no_input_speed = 5
+    }
+
+    /// <summary>
+    /// Result codes of the common CATS service requests (nRetCode and the answers' Retcode).
+    /// </summary>
+    public enum ECATSCommonErrorCode
+    {
+        E_CATSCOMMON_SUCCESS = 0,
+        E_CATSCOMMON_ERROR = -1
+    }
 }

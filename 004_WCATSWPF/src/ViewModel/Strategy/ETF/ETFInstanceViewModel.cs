@@ -2234,7 +2234,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         /// Buy and sell actions lock that button type for up to one second through OperatingType. A
         /// failure resets it at once. Sell failures are not shown in a dialog.
         /// </summary>
-        public void DoArbAction(string actionType, string title, Dictionary<string, string> args, Action<bool, string> callback = null)
+        public void DoArbAction(string actionType, string title, Dictionary<string, string> args = null, Action<bool, string> callback = null)
         {
             if (actionType == "buyStocks" || actionType == "sellETF" ||
                 actionType == "buyETF" || actionType == "sellStocks")
@@ -2276,12 +2276,12 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         protected override bool CanUpdateInstance(object param)
         {
             string typeStr = param as string;
-            return Status == StrategyStatus.Running && typeStr != OperatingType;
+            return Status == StrategyStatus.Executing && typeStr != OperatingType;
         }
         protected override void DoUpdateInstance(object param)
         {
             string typeStr = param as string;
-            if (Status == StrategyStatus.Running)
+            if (Status == StrategyStatus.Executing)
             {
                 switch (typeStr)
                 {

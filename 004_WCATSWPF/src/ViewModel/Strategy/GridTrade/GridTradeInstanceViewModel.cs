@@ -223,7 +223,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                 }
                 vm.EnableAcrossPrompt();
 
-                var win = new WCATSWPF.ViewModel.DefaultWindowEx
+                var win = new WCATSWPF.DefaultWindowEx
                 {
                     Title = $"{ResourcesHelper.GetResource("Res_Amend")}{Common.Helpers.GetStrategyResource(StrategyType.GridTrade)}{ResourcesHelper.GetResource("Res_Parameters")}",
                     ShowInTaskbar = false,
@@ -260,7 +260,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                             {
                                 // The adapter callback may arrive off the UI thread, so the
                                 // failure message is marshalled to the dispatcher.
-                                Application.Current.Dispatcher.BeginInvoke(new Action(() => WCATSWPF.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FailedToModifyPolicy", WordsType.Policy) + msg, ResourcesHelper.GetResource("Res_Remind"), true)), (System.Array.Empty<object>()));
+                                Application.Current.Dispatcher.BeginInvoke(new Action(() => MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FailedToModifyPolicy", WordsType.Policy) + msg, ResourcesHelper.GetResource("Res_Remind"), true)), (System.Array.Empty<object>()));
                             }
                         });
                     }
@@ -278,7 +278,7 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
             vm.IsForChangeParam = false;
             vm.IsJustViewing = true;
 
-            var win = new WCATSWPF.ViewModel.DefaultWindowEx
+            var win = new WCATSWPF.DefaultWindowEx
             {
                 Title = $"{ResourcesHelper.GetResource("Res_Check")}{Common.Helpers.GetStrategyResource(StrategyType.GridTrade)}{ResourcesHelper.GetResource("Res_Parameters")}",
                 ShowInTaskbar = false,

@@ -19,6 +19,7 @@ using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Strategy.PythonBackTest;
 using WCATSWPF.ViewModel.Trade;
+using ConstName = System.Ui_zh_Hans;
 
 namespace WCATSWPF.ViewModel.Strategy.StareMarket
 {
@@ -735,7 +736,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
             // with the real price in GetOrder, so a non-positive Price marks a typed-price order.
             dbEntry.Price = 0 - (int)commissionPriceType;
             newParam.OrderParam = string.Empty;
-            newParam.CorrType = WCATSWPF.ViewModel.Strategy.StareMarket.StrategyType.StareMarket.ToString();
+            newParam.CorrType = StrategyType.StareMarket.ToString();
             newParam.CorrId = dbEntry.InstanceId;
             return newParam;
         }

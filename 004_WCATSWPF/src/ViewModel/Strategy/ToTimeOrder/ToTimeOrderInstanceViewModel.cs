@@ -210,7 +210,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
                     // The toggle acts only while running; IsPaused decides whether it resumes or
                     // pauses.
                     _pauseresumecommand = new RelayCommand((param) => {
-                        if (Status == StrategyStatus.Running)
+                        if (Status == StrategyStatus.Executing)
                         {
                             if (IsPaused)
                             {
@@ -234,7 +234,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
 
         public bool CanPauseResume(object param)
         {
-            if (Status == StrategyStatus.Running)
+            if (Status == StrategyStatus.Executing)
             {
                 return true;
             }
@@ -303,7 +303,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
             // the right option.
             vm.SetCheckOpenCloseByTradeSide(vm.TradeSide);
 
-            NormalWindow window = new DefaultWindow()
+            DefaultWindow window = new DefaultWindow()
             {
                 Title = ResourcesHelper.GetResource("Res_Amend") + ResourcesHelper.GetResource(GetStrategyName(WCATSWPF.ViewModel.StrategyType.ToTimeOrder)) + ResourcesHelper.GetResource("Res_Parameters"),
                 ShowInTaskbar = false,
@@ -371,7 +371,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
             vm.HedgeFlag = InputParam.HedgeFlag;
             vm.SetCheckOpenCloseByTradeSide(vm.TradeSide);
 
-            NormalWindow window = new DefaultWindow()
+            DefaultWindow window = new DefaultWindow()
             {
                 Title = ResourcesHelper.GetResource("Res_Check") + ResourcesHelper.GetResource(GetStrategyName(WCATSWPF.ViewModel.StrategyType.ToTimeOrder)) + ResourcesHelper.GetResource("Res_Parameters"),
                 ShowInTaskbar = false,

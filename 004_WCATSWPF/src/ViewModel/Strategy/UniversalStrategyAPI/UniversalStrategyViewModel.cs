@@ -1122,7 +1122,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PressAndHoldCtrlOrShiftAndClickToSelectMultipleLines"), ResourcesHelper.GetResource("Res_Remind"));
+                                MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PressAndHoldCtrlOrShiftAndClickToSelectMultipleLines"), ResourcesHelper.GetResource("Res_Remind"));
                             }));
                         }
                     }
@@ -1372,7 +1372,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                         {
                             // A parameter that is not an AlgoCSVImportTargetType defaults to
                             // import by volume.
-                            DoImportCSVFile(o is AlgoCSVImportTargetType ? (AlgoCSVImportTargetType)o : AlgoCSVImportTargetType.ByVolume);
+                            DoImportCSVFile(o is AlgoCSVImportTargetType ? (AlgoCSVImportTargetType)o : AlgoCSVImportTargetType.Qty);
                         });
                 }
                 return _ImportCSVCommand;
@@ -1509,7 +1509,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 var vm = new StrategyPrivileges((StrategyType)o);
                                 if (!vm.IsVisible)
                                 {
-                                    if (WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureYouWantToNoLongerDisplayUnauthorizedPolicies"), ResourcesHelper.GetResource("Res_Remind"),
+                                    if (MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureYouWantToNoLongerDisplayUnauthorizedPolicies"), ResourcesHelper.GetResource("Res_Remind"),
                                         MessageBoxButton.OKCancel, true, false) == MessageBoxResult.OK)
                                     {
                                         // Removes every strategy type not visible to the user, not
@@ -1609,7 +1609,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 
                                 if (vm.IsAutoEnable != oldAutoEnable)
                                 {
-                                    WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(vm.IsAutoEnable ? ResourcesHelper.GetResource("Res_TimingOutputOn") : ResourcesHelper.GetResource("Res_TimingOutputOff"), ResourcesHelper.GetResource("Res_Remind"));
+                                    MessageBoxUtils.WPFMessageBox.Show(vm.IsAutoEnable ? ResourcesHelper.GetResource("Res_TimingOutputOn") : ResourcesHelper.GetResource("Res_TimingOutputOff"), ResourcesHelper.GetResource("Res_Remind"));
                                 }
                             };
 
@@ -2204,7 +2204,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                     return ins != null && (ins.Status == StrategyStatus.Ready && !string.IsNullOrEmpty(ins.Message));
                 };
 
-                FailedInstanceView.CollectionChanged += (sender, arg) =>
+                ((System.Collections.Specialized.INotifyCollectionChanged)FailedInstanceView).CollectionChanged += (sender, arg) =>
                 {
                     FailedInstanceCount = FailedInstanceView.Cast<StrategyInstanceViewModel>().Count();
                 };
@@ -2295,7 +2295,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                     // Closing the frame stops a running scan, after saving its parameters, and
                     // tells the user.
                     ScanViewModel.StartStopCommand.Execute(null);
-                    WCATSWPF.Common.Windows.MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AutoScanStopped"), ResourcesHelper.GetResource("Res_Remind"));
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AutoScanStopped"), ResourcesHelper.GetResource("Res_Remind"));
                 }
             }
 
@@ -2416,7 +2416,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 if (string.IsNullOrEmpty(_Instructions))
                                     throw new Exception("指令为空！");
 
-                                if (ShowDialog(SelectedInstructionTargetType == "Res_AccordingToTargetAmount" ? AlgoCSVImportTargetType.ByAmount : AlgoCSVImportTargetType.ByVolume, 
+                                if (ShowDialog(SelectedInstructionTargetType == "Res_AccordingToTargetAmount" ? AlgoCSVImportTargetType.Amt : AlgoCSVImportTargetType.Qty, 
                                     _Instructions, new UniversalInstructionTextReader(), !IsInstructionNeedConfirm))
                                 {
                                     // The input box is cleared only when strategies were actually
