@@ -34,16 +34,6 @@ namespace CATSBizManager_CSharp
     }
 
     /// <summary>
-    /// Return codes of the common requests the adapters put into nRetCode: success as the answers
-    /// give it, and one code for a request that timed out or threw.
-    /// </summary>
-    public enum ECATSCommonErrorCode
-    {
-        E_CATSCOMMON_SUCCESS = 0,
-        E_CATSCOMMON_ERROR = -1,
-    }
-
-    /// <summary>
     /// Error ids of the answers' return codes (nRetCode, RetCode); CATSERR_NONE is no error.
     /// </summary>
     public enum ErrorID
