@@ -20,7 +20,6 @@ using WCATSWPF.ViewModel.Analysis;
 using WCATSWPF.ViewModel.Mine;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
-using PaaSLib.MessageQueue;
 using System.Reflection;
 using System.Threading;
 

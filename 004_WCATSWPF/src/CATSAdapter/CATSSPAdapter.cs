@@ -141,7 +141,7 @@ namespace WCATSWPF.CATSAdapter
             // are serialized.
             paramDic.Add("priceRangeLowestVols", !string.IsNullOrEmpty(vm.InputParam.PriceRangeVolsString) ? 
                 vm.InputParam.PriceRangeVolsString : SPParam.GetPriceRangeParamString(SPParam.GetPriceRangeVols(vm.InputParam.ParamType)));
-            if (vm.InputParam.SPLimitPrice.IsNaN())
+            if (double.IsNaN(vm.InputParam.SPLimitPrice))
             {
                 paramDic.Add("priceLimitType", PRICE_LIMIT_TYPE_LAST_OR_PRECLOSE);
                 paramDic.Add("priceLimitValue", "");
