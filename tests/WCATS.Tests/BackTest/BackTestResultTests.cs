@@ -77,9 +77,9 @@ namespace WCATS.Tests.BackTest
             Assert.Equal(DateTime.MinValue, ParseUtils.ParseTimestamp("2020-01-02 10:30:00"));
             Assert.Equal("abc", ParseUtils.ExtractSingleQuote("'abc'"));
             Assert.Equal("'abc", ParseUtils.ExtractSingleQuote("'abc"));
-            // the time column of the result file is UTC
-            Assert.Equal(TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2020, 1, 2, 10, 30, 0), TimeZoneInfo.Local),
-                "2020-01-02 10:30:00+00:00".ParseDateTime());
+            // the time column of the result file is UTC, on the 24-hour clock
+            Assert.Equal(TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2020, 1, 2, 14, 30, 0), TimeZoneInfo.Local),
+                "2020-01-02 14:30:00+00:00".ParseDateTime());
         }
 
         private class RoundedComparer : IEqualityComparer<double>

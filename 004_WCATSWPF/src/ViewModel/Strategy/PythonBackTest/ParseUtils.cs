@@ -47,9 +47,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
         }
         public static DateTime ParseDateTime(this string datetime)
         {
-            // hh is the 12-hour clock, so hours from 13 to 23 fail to parse; the text is read as
-            // UTC and turned into local time.
-            string format = "yyyy-MM-dd hh:mm:ss";
+            // The text is read as UTC and turned into local time.
+            string format = "yyyy-MM-dd HH:mm:ss";
             return TimeZoneInfo.ConvertTimeFromUtc(DateTime.ParseExact(datetime.Substring(0, format.Length), format, CultureInfo.InvariantCulture), TimeZoneInfo.Local);
         }
         public static IList<string> ParsePythonListVariable(string text, string variableName)
