@@ -742,7 +742,7 @@ namespace CATSBizManager_CSharp
         /// Saves a batch of parameters under one category. When bCleanAllBeforeSave is true, the
         /// server is asked to clear existing parameters before writing.
         /// </summary>
-        public long SaveSystemParam(List<SystemParamValueField> v_fields, Boolean bCleanAllBeforeSave, T_CatsBizNotify<int> pAnsCB, Int64 arg)
+        public long SaveSystemParam(List<SystemParamValueField> v_fields, Boolean bCleanAllBeforeSave, T_CatsBizNotify<int> pAnsCB, Int64 arg = 0)
         {
             // The request is built on the shared handle in a fixed order: Prepare, then
             // SetCatsAcct, then parameters, then Execute. Setting parameters before Prepare, or

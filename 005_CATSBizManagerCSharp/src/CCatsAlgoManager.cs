@@ -831,7 +831,7 @@ namespace CATSBizManager_CSharp
         /// Only the plain instance map is searched here; agent instances are not looked up. The out
         /// value is null and the result false when sAlgoId has no holder.
         /// </summary>
-        public bool GetAlgoInstanceInfoCache(string sAlgoId, string sAlgoInstId, out AlgoInstanceInfoEx instanceInfo)
+        public bool GetAlgoInstanceInfoCache(string sAlgoId, string sAlgoInstId, ref AlgoInstanceInfoEx instanceInfo)
         {
             lock (_AlgoInstanceExMutex)
             {

@@ -660,10 +660,10 @@ namespace WCATSWPF.ViewModel.Mine
                                                 var accountdata = CATSAssetAdapter.Singleton.GetFundList(tempmodel.Acct, tempmodel.AcctType).Where(x => x.Account == tempmodel.Acct).FirstOrDefault();
                                                 tempmodel.EnabledBalance = string.Format("{0:R}", accountdata?.EnabledBalance.ToString("0.00"));// 获取可取资金
                                                 string tempBankPassword = string.Empty;
-                                                CATSBizManager.GetInstance().GetCatsAcctManager().GetSubAccBankPwd(catsAcctInfo.m_sCatsAcct, tempmodel.AcctType, tempmodel.Acct, ref tempBankPassword);
+                                                CATSBizManager.GetInstance().GetCatsAcctManager().GetSubAccBankPwd(catsAcctInfo.m_sCatsAcct, tempmodel.AcctType, tempmodel.Acct, out tempBankPassword);
                                                 tempmodel.BankPassword = tempBankPassword;
                                                 string tempFunPassword = string.Empty;
-                                                CATSBizManager.GetInstance().GetCatsAcctManager().GetSubAccFundPwd(catsAcctInfo.m_sCatsAcct, tempmodel.AcctType, tempmodel.Acct, ref tempFunPassword);
+                                                CATSBizManager.GetInstance().GetCatsAcctManager().GetSubAccFundPwd(catsAcctInfo.m_sCatsAcct, tempmodel.AcctType, tempmodel.Acct, out tempFunPassword);
                                                 tempmodel.FunPassword = tempFunPassword;
                                             }
                                             // The row is added to the backing list for the current
