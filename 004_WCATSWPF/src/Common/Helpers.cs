@@ -1010,6 +1010,34 @@ namespace WCATSWPF.Common
 
         public static Regex GetRegex(string pattern) => GetRegex(pattern, true);
 
+        /// <summary>
+        /// Sets a property from the text of a server column, converted to the property's type
+        /// (a nullable type by its underlying type, an enum by name or number); empty text gives
+        /// the type's default.
+        /// </summary>
+        public static void SetValueWithConvert(this PropertyInfo prop, object obj, string value)
+        {
+            Type type = Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
+            object converted;
+            if (type == typeof(string))
+            {
+                converted = value;
+            }
+            else if (string.IsNullOrEmpty(value))
+            {
+                converted = prop.PropertyType.IsValueType && Nullable.GetUnderlyingType(prop.PropertyType) == null ? Activator.CreateInstance(prop.PropertyType) : null;
+            }
+            else if (type.IsEnum)
+            {
+                converted = Enum.Parse(type, value);
+            }
+            else
+            {
+                converted = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            prop.SetValue(obj, converted);
+        }
+
         public static string EscapeCsvStr(string obj)
         {
             // Wraps the value in quotes and doubles any inner quotes. For example, a"b becomes
