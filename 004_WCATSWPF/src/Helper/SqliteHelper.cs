@@ -572,8 +572,8 @@ public static class SqliteHelper
 
     public static void UpdateEx(this SqliteConnection connection, SqlExp sqlExp)
     {
-        // Only the parameters from sqlExp are added here; no command text is set.
         using var cmd = connection.CreateCommand();
+        cmd.CommandText = sqlExp.GetUpdateSql();
         cmd.AddParameters(sqlExp);
         cmd.ExecuteNonQuery();
     }
@@ -581,6 +581,7 @@ public static class SqliteHelper
     public static void Delete(this SqliteConnection connection, SqlExp sqlExp)
     {
         using var cmd = connection.CreateCommand();
+        cmd.CommandText = sqlExp.GetDeleteSql();
         cmd.AddParameters(sqlExp);
         cmd.ExecuteNonQuery();
         cmd.Dispose();
