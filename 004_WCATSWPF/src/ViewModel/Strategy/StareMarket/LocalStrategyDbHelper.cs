@@ -9,286 +9,347 @@ using WCATSWPF.Helper;
 namespace WCATSWPF.ViewModel.Strategy.StareMarket
 {
     /// <summary>
-    /// The stare-market strategies' local store: one SQLite table (InstanceEntry.TabName) in
-    /// PathService.StrategyDbFileName holds the buy tasks (Level0), their rules (Level1) and the
-    /// per-account orders of each rule (Level2), and the sell entries, each row tied to its parent
-    /// by ParentInstanceId and to the signed-in CATS account. Rows are never deleted: a removed task
-    /// is marked IsDelete.
+    /// The local stare-market database (PathService.StrategyDbFileName): one Instance table holds
+    /// the buy tasks (Level0), their rules (Level1) and the per-account orders of each rule
+    /// (Level2), linked by ParentInstanceId, and the sell records. Rows of the logged-in CATS
+    /// account only are read; removing marks rows IsDelete. One connection, used under a lock.
     /// </summary>
     public class LocalStrategyDbHelper
     {
-        public static LocalStrategyDbHelper Singleton { get; } = new LocalStrategyDbHelper();
+        public const string BuyInstanceType = "StareMarketBuy";
+        public const string SellInstanceType = "StareMarketSell";
 
-        private const string BuyType = "StareMarketBuy";
-        private const string SellType = "StareMarketSell";
+        private static readonly Lazy<LocalStrategyDbHelper> _Singleton = new Lazy<LocalStrategyDbHelper>(() => new LocalStrategyDbHelper(Helpers.PathService.StrategyDbFileName));
+        public static LocalStrategyDbHelper Singleton => _Singleton.Value;
 
-        private readonly object _lock = new object();
+        private readonly object _Lock = new object();
+        private readonly string _FileName;
+        private SqliteConnection _Connection;
 
-        private static string DbFile => Helpers.PathService.StrategyDbFileName;
-
-        /// <summary>The plain copy Decryption writes beside the database.</summary>
-        private static string DecryptionFile => Path.ChangeExtension(DbFile, ".decryption.db");
-
-        private SqliteConnection Open()
+        public LocalStrategyDbHelper(string fileName)
         {
-            SqliteHelper.CreateFile(DbFile);
-            var connection = SqliteHelper.Open(DbFile);
-            if (!connection.IsTableExists<StareMarketInstanceDbBuyEntry>())
-            {
-                connection.CreateTable<StareMarketInstanceDbBuyEntry>();
-            }
-            return connection;
+            _FileName = fileName;
         }
 
         /// <summary>
-        /// The buy entry of a new task (Level0, its parameters as data) with one Level1 entry per
-        /// cost-dilution rule and, under each rule, one Level2 entry per account of the task holding
-        /// the rule's pre-purchase amount. Nothing is saved here (TryAdd does).
+        /// The plain copy that Decryption writes beside the database.
+        /// </summary>
+        public string DecryptionFileName => Path.Combine(Path.GetDirectoryName(_FileName) ?? "", Path.GetFileNameWithoutExtension(_FileName) + "_decryption" + Path.GetExtension(_FileName));
+
+        private SqliteConnection Connection
+        {
+            get
+            {
+                if (_Connection == null)
+                {
+                    SqliteHelper.CreateFile(_FileName);
+                    var c = SqliteHelper.Open(_FileName);
+                    if (!c.IsTableExists<StareMarketInstanceDbBuyEntry>())
+                    {
+                        c.CreateTable<StareMarketInstanceDbBuyEntry>();
+                    }
+                    _Connection = c;
+                }
+                return _Connection;
+            }
+        }
+
+        private static string CatsAccount => CATSAdapter.CATSAccountInfoAdapter.GetCATSAccountInfo()?.CatsAccount ?? string.Empty;
+
+        #region 读取
+
+        /// <summary>
+        /// The undeleted rows of one instance type of the logged-in account, oldest first.
+        /// </summary>
+        private List<T> Load<T>(string instanceType) where T : InstanceEntry, new()
+        {
+            var e = new T { InstanceType = instanceType, CatsAccount = CatsAccount, IsDelete = false };
+            var exp = SqliteHelper.From<T>(SqlExp.New()).Where(() => e.InstanceType, () => e.CatsAccount, () => e.IsDelete).OrderBy(() => e.Id);
+            lock (_Lock)
+            {
+                return Connection.Map<T>(exp).ToList();
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the buy tasks: each Level0 row with its rules and their orders becomes a
+        /// BuyInstance with its children, added to the view model's list in that order.
+        /// </summary>
+        public void LoadStareMarketStrategy(BuyViewModel vm)
+        {
+            var entries = Load<StareMarketInstanceDbBuyEntry>(BuyInstanceType);
+            var byParent = entries.Where(p => !string.IsNullOrEmpty(p.ParentInstanceId)).ToLookup(p => p.ParentInstanceId);
+            foreach (var entry in entries)
+            {
+                entry.Children = byParent[entry.InstanceId].ToList();
+            }
+            foreach (var entry in entries.Where(p => (InstanceLevel)p.InstanceSubType == InstanceLevel.Level0))
+            {
+                try
+                {
+                    var instance = new BuyInstance
+                    {
+                        InstanceId = entry.InstanceId,
+                        DbEntry = entry,
+                    };
+                    instance.Param = ((BuyDataEntry)entry.UpdateObj()).Param;
+                    instance.AddChildrenByDb(entry);
+                    instance.UpdateParentProgress();
+                    vm.Items.Add(instance);
+                    foreach (var item in instance.Children)
+                    {
+                        vm.Items.Add(item);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    WHelper.AppendEventLog(Const.LogLevel.Error, $"LoadStareMarketStrategy {entry.InstanceId}: {ex.Message}");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gives each account and symbol its sell instance with its records, latest first.
+        /// </summary>
+        public void LoadStareMarketSellStrategy(SellViewModel vm)
+        {
+            var entries = Load<StareMarketInstanceDbSellEntry>(SellInstanceType);
+            foreach (var group in entries.GroupBy(p => p, InstanceEntry.AccountSymbolComparer))
+            {
+                var list = group.Reverse().ToList();
+                vm.AddInstance(list[0], list);
+            }
+        }
+
+        /// <summary>
+        /// The amount of the buy orders sent today (quantity times price of the submitted and
+        /// filled orders), for the opening-ratio check.
+        /// </summary>
+        public double GetOrderAmountToday()
+        {
+            lock (_Lock)
+            {
+                using var cmd = Connection.CreateCommand();
+                cmd.CommandText = $"select sum(Qty * Price) from {InstanceEntry.TabName} where InstanceType = @type and CatsAccount = @cats and IsDelete = 0 and OrderTime >= @today and State in (@submitted, @succeed)";
+                cmd.Parameters.AddWithValue("@type", BuyInstanceType);
+                cmd.Parameters.AddWithValue("@cats", CatsAccount);
+                cmd.Parameters.AddWithValue("@today", DateTime.Today);
+                cmd.Parameters.AddWithValue("@submitted", (int)StrategyDbStatus.Submitted);
+                cmd.Parameters.AddWithValue("@succeed", (int)StrategyDbStatus.Succeed);
+                var v = cmd.ExecuteScalar();
+                return v == null || v == DBNull.Value ? 0 : Convert.ToDouble(v);
+            }
+        }
+
+        #endregion
+
+        #region 新建
+
+        /// <summary>
+        /// The rows of a new buy task: the task, one rule row per cost-dilution rule, and under each
+        /// rule one order row per account, whose amount is the rule's amount shared by the
+        /// accounts' assets.
         /// </summary>
         public static StareMarketInstanceDbBuyEntry GetDbEntry(BuyInstance instance)
         {
             var param = instance.Param;
-            var level0 = NewBuyEntry(InstanceLevel.Level0, instance.InstanceId, null, param.Symbol, instance.AccountType, instance.Account);
-            level0.InstanceData = new BuyDataEntry { Param = param };
-            foreach (var rule in param.CostDilutionEntry.Rules)
-            {
-                var level1 = NewBuyEntry(InstanceLevel.Level1, rule.InstanceID, level0.InstanceId, param.Symbol, instance.AccountType, instance.Account);
-                foreach (var asset in param.Assets)
-                {
-                    var level2 = NewBuyEntry(InstanceLevel.Level2, Helpers.GetGuidn(), level1.InstanceId, param.Symbol, asset.AccountType, asset.Account);
-                    level2.Amount = rule.PrePurchaseAmount;
-                    level1.Children.Add(level2);
-                }
-                level0.Children.Add(level1);
-            }
-            return level0;
-        }
-
-        private static StareMarketInstanceDbBuyEntry NewBuyEntry(InstanceLevel level, string instanceId, string parentId, string symbol, string accountType, string account)
-        {
             var entry = new StareMarketInstanceDbBuyEntry();
             entry.Init();
-            entry.InstanceSubType = (int)level;
-            entry.InstanceId = instanceId;
-            entry.ParentInstanceId = parentId;
-            entry.Symbol = symbol;
-            entry.AccountType = accountType ?? string.Empty;
-            entry.Account = account ?? string.Empty;
-            entry.StateProxy = StrategyDbStatus.Ready;
+            entry.InstanceSubType = (int)InstanceLevel.Level0;
+            entry.InstanceId = instance.InstanceId;
+            entry.Symbol = param.Symbol;
+            entry.Amount = param.PrePurchaseAmount;
+            entry.InstanceData = new BuyDataEntry { Param = param };
+            entry.UpdateDb();
+
+            var assets = param.Assets ?? new List<AccountEntry>();
+            var total = assets.Sum(p => p.AccountAsset);
+            foreach (var rule in param.CostDilutionEntry.Rules)
+            {
+                var entry1 = new StareMarketInstanceDbBuyEntry();
+                entry1.Init();
+                entry1.InstanceSubType = (int)InstanceLevel.Level1;
+                entry1.InstanceId = rule.InstanceID;
+                entry1.ParentInstanceId = entry.InstanceId;
+                entry1.Symbol = param.Symbol;
+                entry1.Amount = rule.PrePurchaseAmount;
+                foreach (var asset in assets)
+                {
+                    var entry2 = new StareMarketInstanceDbBuyEntry();
+                    entry2.Init();
+                    entry2.InstanceSubType = (int)InstanceLevel.Level2;
+                    entry2.InstanceId = Helpers.GetGuidn();
+                    entry2.ParentInstanceId = entry1.InstanceId;
+                    entry2.Symbol = param.Symbol;
+                    entry2.Account = asset.Account;
+                    entry2.AccountType = asset.AccountType;
+                    entry2.Amount = total > 0 ? rule.PrePurchaseAmount * asset.AccountAsset / total : 0;
+                    entry1.Children.Add(entry2);
+                }
+                entry.Children.Add(entry1);
+            }
             return entry;
         }
 
-        /// <summary>Saves a new buy task with its rules and their orders.</summary>
+        /// <summary>
+        /// Saves a buy task with its rules and orders (a row with the same InstanceId is replaced).
+        /// </summary>
         public void TryAdd(BuyInstance instance)
         {
-            TryAdd(Flatten(instance.DbEntry).ToArray());
+            var entries = new List<InstanceEntry>();
+            void Walk(StareMarketInstanceDbBuyEntry e)
+            {
+                entries.Add(e);
+                foreach (var c in e.Children)
+                {
+                    Walk(c);
+                }
+            }
+            Walk(instance.DbEntry);
+            TryAdd(entries.ToArray());
         }
 
-        /// <summary>Saves the current entry of each sell instance.</summary>
+        /// <summary>
+        /// Saves the current record of each sell instance.
+        /// </summary>
         public void TryAdd(params SellInstance[] instances)
         {
             TryAdd(instances.Select(p => p.DbEntry).Where(p => p != null).ToArray());
         }
 
         /// <summary>
-        /// Inserts the entries not saved yet (Id still SqliteHelper.InvalidateId); saved ones are
-        /// left as they are. Each insert gives the entry its row id.
+        /// Inserts the rows, or replaces the row with the same InstanceId; each entry gets the id
+        /// of its row.
         /// </summary>
         public void TryAdd(params InstanceEntry[] entries)
         {
-            lock (_lock)
+            lock (_Lock)
             {
-                using var connection = Open();
-                connection.SaveTransaction(db =>
+                Connection.SaveTransaction(c =>
                 {
-                    foreach (var entry in entries.Where(p => p != null && p.Id == SqliteHelper.InvalidateId))
+                    foreach (var entry in entries)
                     {
-                        entry.UpdateDb();
-                        if (entry is StareMarketInstanceDbSellEntry sell)
-                        {
-                            db.Insert(sell, InstanceEntry.TabName);
-                        }
-                        else
-                        {
-                            db.Insert((StareMarketInstanceDbBuyEntry)entry, InstanceEntry.TabName);
-                        }
+                        c.Insert<InstanceEntry>(entry, InstanceEntry.TabName);
                     }
                 });
             }
         }
 
-        /// <summary>Runs the updates (SqliteHelper.From(...).Set(...).Where(...)) in one transaction.</summary>
-        public void Update(params SqlExp[] updates)
+        #endregion
+
+        #region 修改
+
+        public void Update(params SqlExp[] exps)
         {
-            lock (_lock)
+            lock (_Lock)
             {
-                using var connection = Open();
-                connection.SaveTransaction(db =>
+                Connection.SaveTransaction(c =>
                 {
-                    foreach (var update in updates.Where(p => p != null))
+                    foreach (var exp in exps.Where(p => p != null))
                     {
-                        db.UpdateEx(update);
+                        c.UpdateEx(exp);
                     }
                 });
             }
         }
 
-        /// <summary>Marks the tasks or rules, with everything under them, as deleted.</summary>
+        /// <summary>
+        /// Sets a task and the given rules of it to state (starting a task).
+        /// </summary>
+        public void UpdateLeve0(StareMarketInstanceDbBuyEntry entry, StrategyDbStatus state, List<string> instanceIds)
+        {
+            var now = DateTime.Now;
+            entry.StateProxy = state;
+            entry.UpdateTime = now;
+            var exps = new List<SqlExp>
+            {
+                SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => entry.State, () => entry.UpdateTime).Where(() => entry.Id)
+            };
+            foreach (var child in entry.Children.Where(p => instanceIds.Contains(p.InstanceId)))
+            {
+                child.StateProxy = state;
+                child.UpdateTime = now;
+                exps.Add(SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => child.State, () => child.UpdateTime).Where(() => child.Id));
+            }
+            Update(exps.ToArray());
+        }
+
+        /// <summary>
+        /// Saves rules after an order round, with their order rows.
+        /// </summary>
+        public void UpdateLevel1(IEnumerable<StareMarketInstanceDbBuyEntry> entries)
+        {
+            var list = new List<InstanceEntry>();
+            foreach (var entry in entries.Where(p => p != null))
+            {
+                entry.UpdateDb();
+                list.Add(entry);
+                foreach (var child in entry.Children)
+                {
+                    child.UpdateDb();
+                    list.Add(child);
+                }
+            }
+            TryAdd(list.ToArray());
+        }
+
+        /// <summary>
+        /// Marks the rows and the rows under them deleted.
+        /// </summary>
         public void Remove(params StareMarketInstanceDbBuyEntry[] entries)
         {
-            var updates = new List<SqlExp>();
-            foreach (var entry in entries.Where(p => p != null).SelectMany(Flatten))
+            var exps = new List<SqlExp>();
+            void Walk(StareMarketInstanceDbBuyEntry e)
             {
-                entry.IsDelete = true;
-                entry.UpdateTime = DateTime.Now;
-                updates.Add(SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => entry.IsDelete, () => entry.UpdateTime).Where(() => entry.Id));
-            }
-            Update(updates.ToArray());
-        }
-
-        /// <summary>
-        /// A task starts: the task entry and the rules with the given instance IDs take the state.
-        /// </summary>
-        public void UpdateLeve0(StareMarketInstanceDbBuyEntry level0, StrategyDbStatus state, List<string> instanceIds)
-        {
-            var changed = new List<StareMarketInstanceDbBuyEntry> { level0 };
-            changed.AddRange(level0.Children.Where(p => instanceIds.Contains(p.InstanceId)));
-            var updates = new List<SqlExp>();
-            foreach (var entry in changed)
-            {
-                entry.StateProxy = state;
-                entry.UpdateTime = DateTime.Now;
-                updates.Add(SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => entry.State, () => entry.UpdateTime).Where(() => entry.Id));
-            }
-            Update(updates.ToArray());
-        }
-
-        /// <summary>
-        /// Rules that have just been ordered: the state and error of each rule and of its orders
-        /// (quantity, state, error, order time) are written.
-        /// </summary>
-        public void UpdateLevel1(IEnumerable<StareMarketInstanceDbBuyEntry> level1Entries)
-        {
-            var updates = new List<SqlExp>();
-            DateTime now = DateTime.Now;
-            foreach (var entry in level1Entries.Where(p => p != null))
-            {
-                entry.UpdateTime = now;
-                updates.Add(SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => entry.State, () => entry.ErrorMsg, () => entry.UpdateTime).Where(() => entry.Id));
-                foreach (var order in entry.Children)
+                e.IsDelete = true;
+                e.UpdateTime = DateTime.Now;
+                exps.Add(SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => e.IsDelete, () => e.UpdateTime).Where(() => e.Id));
+                foreach (var c in e.Children)
                 {
-                    order.UpdateTime = now;
-                    order.OrderTime ??= now;
-                    updates.Add(SqliteHelper.From<StareMarketInstanceDbBuyEntry>(SqlExp.New()).Set(() => order.Qty, () => order.State, () => order.ErrorMsg, () => order.OrderTime, () => order.UpdateTime).Where(() => order.Id));
+                    Walk(c);
                 }
             }
-            Update(updates.ToArray());
+            foreach (var entry in entries.Where(p => p != null))
+            {
+                Walk(entry);
+            }
+            Update(exps.ToArray());
         }
+
+        #endregion
+
+        #region 测试
 
         /// <summary>
-        /// Today's ordered amount of the buy strategy: the amounts of the orders placed today that
-        /// went out (submitted or later, failed ones aside).
+        /// Writes a plain copy of the database beside it (DecryptionFileName). The database is
+        /// opened without a password: the program names no key for it.
         /// </summary>
-        public double GetOrderAmountToday()
-        {
-            DateTime today = DateTime.Today;
-            return Load<StareMarketInstanceDbBuyEntry>(BuyType)
-                .Where(p => p.InstanceSubType == (int)InstanceLevel.Level2 && p.OrderTime >= today)
-                .Where(p => p.StateProxy.IsDbTrigger() && p.StateProxy != StrategyDbStatus.Failed)
-                .Sum(p => p.Amount);
-        }
-
-        /// <summary>The saved buy tasks with their rules, as the view shows them.</summary>
-        public void LoadStareMarketStrategy(BuyViewModel viewModel)
-        {
-            var entries = Load<StareMarketInstanceDbBuyEntry>(BuyType);
-            Link(entries, (parent, child) => parent.Children.Add(child));
-            lock (viewModel.ViewLock)
-            {
-                foreach (var level0 in entries.Where(p => p.InstanceSubType == (int)InstanceLevel.Level0).OrderBy(p => p.CreateTime))
-                {
-                    var instance = new BuyInstance { InstanceId = level0.InstanceId, DbEntry = level0 };
-                    instance.Param = (level0.UpdateObj() as BuyDataEntry)?.Param;
-                    instance.AddChildrenByDb(level0);
-                    instance.UpdateParentProgress();
-                    viewModel.Items.Add(instance);
-                    foreach (var child in instance.Children)
-                    {
-                        viewModel.Items.Add(child);
-                    }
-                }
-            }
-        }
-
-        /// <summary>Today's sell entries, one sell instance per account and symbol.</summary>
-        public void LoadStareMarketSellStrategy(SellViewModel viewModel)
-        {
-            DateTime today = DateTime.Today;
-            var entries = Load<StareMarketInstanceDbSellEntry>(SellType).Where(p => p.CreateTime >= today).ToList();
-            foreach (var group in entries.GroupBy(p => p, InstanceEntry.AccountSymbolComparer))
-            {
-                viewModel.AddInstance((StareMarketInstanceDbSellEntry)group.Key, group.OrderBy(p => p.CreateTime).ToList());
-            }
-        }
-
-        /// <summary>Writes a plain copy of the database beside it (for inspection).</summary>
         public void Decryption()
         {
-            lock (_lock)
+            lock (_Lock)
             {
-                DeleteDecryption();
-                using var connection = Open();
-                using var copy = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = DecryptionFile }.ToString());
-                copy.Open();
-                connection.BackupDatabase(copy);
+                var target = DecryptionFileName;
+                if (File.Exists(target))
+                {
+                    File.Delete(target);
+                }
+                using var cmd = Connection.CreateCommand();
+                cmd.CommandText = "VACUUM INTO @file";
+                cmd.Parameters.AddWithValue("@file", target);
+                cmd.ExecuteNonQuery();
             }
         }
 
         public void DeleteDecryption()
         {
-            SqliteConnection.ClearAllPools();
-            if (File.Exists(DecryptionFile))
+            var target = DecryptionFileName;
+            if (File.Exists(target))
             {
-                File.Delete(DecryptionFile);
+                SqliteConnection.ClearAllPools();
+                File.Delete(target);
             }
         }
 
-        /// <summary>The entries of the type for the signed-in CATS account that are not deleted.</summary>
-        private List<T> Load<T>(string instanceType) where T : InstanceEntry, new()
-        {
-            var key = new T
-            {
-                InstanceType = instanceType,
-                CatsAccount = CATSAdapter.CATSAccountInfoAdapter.GetCATSAccountInfo().CatsAccount,
-                IsDelete = false
-            };
-            lock (_lock)
-            {
-                using var connection = Open();
-                var select = SqliteHelper.From<T>(SqlExp.New()).Where(() => key.InstanceType, () => key.CatsAccount, () => key.IsDelete);
-                return connection.Map<T>(select).ToList();
-            }
-        }
-
-        private static void Link<T>(List<T> entries, Action<T, T> addChild) where T : InstanceEntry
-        {
-            var byId = entries.GroupBy(p => p.InstanceId).ToDictionary(p => p.Key, p => p.First());
-            foreach (var entry in entries.Where(p => p.ParentInstanceId != null))
-            {
-                if (byId.TryGetValue(entry.ParentInstanceId, out var parent))
-                {
-                    addChild(parent, entry);
-                }
-            }
-        }
-
-        private static IEnumerable<StareMarketInstanceDbBuyEntry> Flatten(StareMarketInstanceDbBuyEntry entry)
-        {
-            yield return entry;
-            foreach (var child in entry.Children.SelectMany(Flatten))
-            {
-                yield return child;
-            }
-        }
+        #endregion
     }
 }
