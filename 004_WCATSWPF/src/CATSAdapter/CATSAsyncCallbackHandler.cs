@@ -668,7 +668,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 // Response timing is recorded on arrival, before queuing, so it excludes the
                 // dispatch delay.
-                WHelper.ResponseTimeStatisLogHelper.GetInstance().OrderUpdate(orders.Select(x => x.m_strOrderNo).ToList(), DateTime.Now);
+                ResponseTimeStatisLogHelper.GetInstance().OrderUpdate(orders.Select(x => x.m_strOrderNo).ToList(), DateTime.Now);
             }
             OnlyForTradeOrderHandler.BizSubOrderUpdateCallbackInternal(orders);
         }

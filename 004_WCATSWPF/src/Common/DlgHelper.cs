@@ -289,7 +289,7 @@ namespace WCATSWPF.Common
         /// <summary>
         /// 显示  SplashScreenWindow 超时关闭
         /// </summary>
-        public static SplashScreenParam ShowSplashTimeOut(string msg = null, int? autoCloseMilliseconds = 1500, bool isCloseAll = true, bool isDoubleClose = true, MessageBoxImage? messageBoxImage = null)
+        public static SplashScreenParam ShowSplashTimeOut(this string msg, int? autoCloseMilliseconds = 1500, bool isCloseAll = true, bool isDoubleClose = true, MessageBoxImage? messageBoxImage = null)
         {
             return ShowSplash(msg, autoCloseMilliseconds, isCloseAll, isDoubleClose, messageBoxImage);
         }
@@ -297,7 +297,7 @@ namespace WCATSWPF.Common
         /// <summary>
         /// 显示 SplashScreenWindow 超时关闭 显示错误
         /// </summary>
-        public static SplashScreenParam ShowSplashErrorTimeOut(string msg = null, int? autoCloseMilliseconds = 1500, bool isCloseAll = true, bool isDoubleClose = true)
+        public static SplashScreenParam ShowSplashErrorTimeOut(this string msg, int? autoCloseMilliseconds = 1500, bool isCloseAll = true, bool isDoubleClose = true)
         {
             return ShowSplashTimeOut(msg, autoCloseMilliseconds, isCloseAll, isDoubleClose, MessageBoxImage.Error);
         }

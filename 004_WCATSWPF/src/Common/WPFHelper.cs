@@ -111,6 +111,27 @@ namespace WCATSWPF.Common
             return selector?.SelectedItem == null ? null : selector.ItemContainerGenerator.ContainerFromItem(selector.SelectedItem) as T;
         }
 
+        /// <summary>Whether the element is shown on screen now.</summary>
+        public static bool IsVisibility(this UIElement element)
+        {
+            return element != null && element.Visibility == Visibility.Visible && element.IsVisible;
+        }
+
+        /// <summary>
+        /// Gives the element the grid cell, span and margin of the one it takes the place of, so
+        /// wrapping an element in a panel keeps the layout.
+        /// </summary>
+        public static void SetGridSameLayout(this FrameworkElement element, FrameworkElement source)
+        {
+            Grid.SetRow(element, Grid.GetRow(source));
+            Grid.SetColumn(element, Grid.GetColumn(source));
+            Grid.SetRowSpan(element, Grid.GetRowSpan(source));
+            Grid.SetColumnSpan(element, Grid.GetColumnSpan(source));
+            element.Margin = source.Margin;
+            element.HorizontalAlignment = source.HorizontalAlignment;
+            element.VerticalAlignment = source.VerticalAlignment;
+        }
+
         public static IntPtr GetHandle(Window window)
         {
             return new WindowInteropHelper(window).Handle;

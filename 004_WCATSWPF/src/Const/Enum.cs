@@ -89,6 +89,15 @@ namespace WCATSWPF.Const
         ReplaceDone=206,
         /// <summary>Rejected is another name of Reject; Completed marks an order with nothing left to do.</summary>
         Rejected = Reject,
+        /// <summary>
+        /// The names the client-trade statistics count by: Sent an order on the exchange (New),
+        /// Submitting one not yet accepted (PendingNew), Fail a rejected one, Aborted one cancelled
+        /// after part of it filled.
+        /// </summary>
+        Sent = New,
+        Submitting = PendingNew,
+        Fail = Reject,
+        Aborted = PartialCanceled,
         Completed = 9
     }
 

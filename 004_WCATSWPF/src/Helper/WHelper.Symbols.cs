@@ -221,6 +221,20 @@ public static partial class WHelper
         return ToDateTime(time, date);
     }
 
+    /// <summary>
+    /// The time of an EQD trade: the FIX-style "yyyyMMdd-HH:mm:ss[.fff]" the EQD channel sends, else
+    /// what ToDateTime reads.
+    /// </summary>
+    public static DateTime ToTradeDateTimeNew(this string time)
+    {
+        if (!string.IsNullOrWhiteSpace(time) && DateTime.TryParseExact(time.Trim(), new[] { "yyyyMMdd-HH:mm:ss.fff", "yyyyMMdd-HH:mm:ss" },
+                System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var dt))
+        {
+            return dt;
+        }
+        return ToDateTime(time);
+    }
+
     public static DateTime LocalTime2UtcTime(this DateTime localTime)
     {
         return DateTime.SpecifyKind(localTime, DateTimeKind.Local).ToUniversalTime();

@@ -1538,6 +1538,30 @@ namespace WCATSWPF.Helper
             return tType == "0" || tType == "1" || tType == "2" ? "T+" + tType : tType;
         }
 
+        /// <summary>The TRADE_DATE column of an EQD request: today as yyyy-MM-dd.</summary>
+        static public Google.FlatBuffers.Offset<WCATSWPF.ViewModel.OTC.EQDColVal> AssignTradeDateRecord(Google.FlatBuffers.FlatBufferBuilder builder)
+        {
+            return WCATSWPF.ViewModel.OTC.EQDColVal.CreateEQDColVal(builder, builder.CreateString("TRADE_DATE"), builder.CreateString(DateTime.Today.ToString("yyyy-MM-dd")));
+        }
+
+        /// <summary>
+        /// Logs the account in to the agreed-margin bidding service again (after its session
+        /// expired) and then runs onSuccess, or onFailed when the login fails.
+        /// </summary>
+        static public async System.Threading.Tasks.Task AgreeMarginServerLoginToModifyMutil(String acctType, String acct, Action onFailed, Func<System.Threading.Tasks.Task> onSuccess)
+        {
+            var login = await WCATSWPF.CATSAdapter.CATSAwaitAdapter.QueryAgreeMarginPriceBidLogin(acctType, acct);
+            if (login != null && login.nRetCode == 0)
+            {
+                await onSuccess();
+            }
+            else
+            {
+                AppendEventLog(LogLevel.Warn, "agreeMargin login again failed {0}_{1}: {2}", acctType, acct, login?.sErrorMsg);
+                onFailed?.Invoke();
+            }
+        }
+
         /// <summary>Option position direction: "2"/"L" long (right holder), "3"/"S" short (obligor).</summary>
         static public String OptionDirectionToUIKey(String direction)
         {

@@ -131,13 +131,13 @@ namespace WCATSWPF.Utils
 
     /// <summary>
     /// Like ProducerConsumerProcessorTask, but each item waits on a TaskSpeedLimit before its work
-    /// runs.
+    /// runs; by default at most 5 items a second, the CATS request limit.
     /// </summary>
     public class TaskSpeedLimitProcessor<T> : ProducerConsumerProcessorTask<T>
     {
         private readonly TaskSpeedLimit _taskSpeedLimit;
 
-        public TaskSpeedLimitProcessor(Func<ProducerConsumerProcessorTask<T>, T, Task> work, double intervalMilliseconds, int maxProcessingTimes, Action<Exception> exceptionAction = null, CancellationToken? cancellationToken = null)
+        public TaskSpeedLimitProcessor(Func<ProducerConsumerProcessorTask<T>, T, Task> work, double intervalMilliseconds = 1000, int maxProcessingTimes = 5, Action<Exception> exceptionAction = null, CancellationToken? cancellationToken = null)
         {
             if (work == null)
             {

@@ -164,7 +164,7 @@ public class AssureSecurityTransferRequestBatchViewModel : CloseableViewModel
                         }
                         // A timeout of -1 waits for every posted row, so the summary below always
                         // counts all of them.
-                        await processorAsync.WaitComplete(timeOutMs: -1);
+                        await processorAsync.WaitComplete(-1);
 
                         this.BusyViewModel.Close();
                         var sb = new StringBuilder();

@@ -35,7 +35,7 @@ namespace WCATSWPF.ViewModel.Mine
                         account.AcctType.EndsWith(SELREVEXPrefix + CATSBizBase.ACCT_TYPE_CREDIT))
                         )
                         return account.AcctType.EndsWith(CATSBizBase.ACCT_TYPE_OPTION) &&
-                            !WHelper.IsSELREVEXOptionAcct(account.AcctType);
+                            !Helper.WHelper.IsSELREVEXOptionAcct(account.AcctType);
                     else
                         return true;
                 }

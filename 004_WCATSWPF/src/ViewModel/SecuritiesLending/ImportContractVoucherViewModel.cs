@@ -293,7 +293,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 // The code is padded and given an exchange suffix, SH and BJ included. If that
                 // throws, the raw text is kept so the row can still be checked and reported.
                 string tempcode = tokens[2].Trim().PadSymbol();
-                model.SECU_CODE = tempcode.AppendExchange(appendsh: true, appendbj: true);
+                model.SECU_CODE = tempcode.AppendExchange(true, true);
                 model.SECU_NAME = WCATSWPF.Helper.WHelper.GetCommodityName(model.SECU_CODE);
             }
             catch (Exception)

@@ -7,7 +7,6 @@ using static WCATSWPF.ViewModel.MarketData.MarketDataConst;
 using static WCATSWPF.Const.SettingConst;
 using CATSBizManager_CSharp;
 using System.Collections.ObjectModel;
-using static WCATSWPF.Const.ImplicitConditionConst;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

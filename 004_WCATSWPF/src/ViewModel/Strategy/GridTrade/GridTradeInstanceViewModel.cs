@@ -9,7 +9,6 @@ using WCATSWPF.Const;
 using WCATSWPF.ViewModel;
 using WCATSWPF.ViewModel.Strategy;
 using static CATSBizManager_CSharp.Const.Const;
-using static WCATSWPF.Const.Const;
 
 namespace WCATSWPF.ViewModel.Strategy.GridTrade
 {
