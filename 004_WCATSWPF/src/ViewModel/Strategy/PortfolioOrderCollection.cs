@@ -76,7 +76,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                 {
                                     if (order.IsAmountPortfolio)//非均价组合
                                     {
-                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportPerAmt).ToString();
+                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportFromSpecificAmtFile).ToString();
                                     }
                                     else
                                     {
@@ -186,7 +186,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                 {
                                     if (order.IsAmountPortfolio)//非均价组合
                                     {
-                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportPerAmt).ToString();
+                                        order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportFromSpecificAmtFile).ToString();
                                     }
                                     else
                                     {
@@ -566,7 +566,7 @@ namespace WCATSWPF.ViewModel.Strategy
                             {
                                 if (order.IsAmountPortfolio)//非均价组合
                                 {
-                                    order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportPerAmt).ToString();
+                                    order.Portfolio.Remark = "ImportType_" + ((int)PortfolioImportType.ImportFromSpecificAmtFile).ToString();
                                 }
                                 else
                                 {
@@ -1105,7 +1105,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
         private void Parameter_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(PortfolioOrderParameterViewModel.NumCopies))
+            if (e.PropertyName == nameof(PortfolioOrderParameterViewModelEx.NumCopies))
             {
                 // Only a change to the copy count triggers a new calculation of the buy and sell
                 // reference amounts.
