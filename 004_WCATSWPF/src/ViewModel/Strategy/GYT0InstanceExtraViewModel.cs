@@ -2,6 +2,7 @@ using System;
 using System.Windows.Input;
 using WCATSWPF.Common;
 using WCATSWPF.ViewModel.Strategy.GYT0;
+using WCATSWPF.ViewModel.Strategy.QUADAVIK;
 
 namespace WCATSWPF.ViewModel.Strategy
 {

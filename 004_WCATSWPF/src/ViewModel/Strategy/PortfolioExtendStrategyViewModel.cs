@@ -1121,13 +1121,13 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 // Loads authorizations on the existing object, then the first time replaces it
                 // with a new one refreshed every 10 seconds.
-                AuthorizeInfo.LoadAuthorize();
+                AuthorizeInfo.LoadAuthorize(null);
                 if (_AuthorizeInfoRefreshTimer == null)
                 {
                     AuthorizeInfo = new ManagerAuthorizeViewModel(CATSAccountInfoAdapter.GetCATSAccountInfo().ManagerID);
                     _AuthorizeInfoRefreshTimer = new DispatcherTimer();
                     _AuthorizeInfoRefreshTimer.Interval = TimeSpan.FromSeconds(10);
-                    _AuthorizeInfoRefreshTimer.Tick += (o, e) => { AuthorizeInfo.LoadAuthorize(); };
+                    _AuthorizeInfoRefreshTimer.Tick += (o, e) => { AuthorizeInfo.LoadAuthorize(null); };
                     _AuthorizeInfoRefreshTimer.Start();
                 }
                 else

@@ -71,7 +71,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
             // An empty symbol is rejected before the lookup, so GetCommodity is only called with a
             // real code.
             if (string.IsNullOrEmpty(element.Symbol)) return false;
-            CCommodity commodity =
+            Commodity commodity =
                 CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(element.Symbol);
             return commodity != null;
         }

@@ -335,7 +335,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                             {
                                 // The symbol must exist in market data before the side is checked
                                 // against the account type.
-                                CCommodity commodity = CATSBizManager.GetInstance()
+                                Commodity commodity = CATSBizManager.GetInstance()
                                     .GetCatsMDManager()
                                     .GetCommodity(order.Symbol);
                                 if (commodity == null)

@@ -214,7 +214,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
             {
                 // The scanner polls the folder with a 500 value and reads each line through the
                 // open-strategy reader.
-                this.Scaner = new UniversalInstructionScanner(this.Param.InstructionInputDir, 500, new StrategyOpenUniversalInstructionReader());
+                this.Scaner = new UniversalInstructionScanner(this.Param.InstructionInputDir, 500, new StrategyOpenUniversalInstructionReader(), false);
                 this.Scaner.InstructionReadEvent += (x) =>
                 {
                     Dictionary<string, List<UniversalInstruction>> acctMap = new Dictionary<string, List<UniversalInstruction>>();

@@ -1447,7 +1447,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                                         // Only instances whose trade amount differs from the
                                         // filled amount are exported.
                                         foreach (var item in Write(itemsList.Where(p => p.InputParam.TradeAmount != p.InputParam.FinalAmount).ToList()))
-                                            writer.WriteLine(item, false);
+                                            writer.WriteLine(item.Select(x => x?.ToString()), false);
                                     }
                                 });
                         }
