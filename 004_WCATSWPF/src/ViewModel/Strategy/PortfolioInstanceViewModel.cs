@@ -246,7 +246,7 @@ namespace WCATSWPF.ViewModel.Strategy
                 // 就绪
                 return 0;
             }
-            else if (this.Status == StrategyStatus.Executing)
+            else if (this.Status == StrategyStatus.Running)
             {
                 return 1;
             }

@@ -85,10 +85,10 @@ namespace WCATSWPF.ViewModel.Strategy
                             {
                                 return;
                             }
-                            // The update is sent only while the status is Executing and the strategy
+                            // The update is sent only while the status is Passby and the strategy
                             // is not paused, and only when the price differs. The dialog closes in
                             // every case.
-                            if (TargetInstance.Status == StrategyStatus.Executing && TargetInstance.IsPaused == false)
+                            if (TargetInstance.Status == StrategyStatus.Passby && TargetInstance.IsPaused == false)
                             {
                                 if (LimitPrice != TargetInstance.InputParam.SPLimitPrice)
                                 {
@@ -123,7 +123,7 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 return false;
             }
-            if (TargetInstance.Status == StrategyStatus.Executing && TargetInstance.IsPaused == false)
+            if (TargetInstance.Status == StrategyStatus.Passby && TargetInstance.IsPaused == false)
             {
                 return true;
             }

@@ -325,7 +325,8 @@ namespace WCATSWPF.ViewModel.Strategy
                     {
                         // Pause and resume only act while running or trading. IsPaused decides the
                         // direction, so the same command toggles between the two.
-                        if (Status == StrategyStatus.Executing)
+                        if (Status == StrategyStatus.Running ||
+                                                    Status == StrategyStatus.Trading)
                         {
                             if (IsPaused)
                             {
@@ -472,7 +473,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
         public bool CanPauseResume(object param)
         {
-            return Status == StrategyStatus.Executing;
+            return Status == StrategyStatus.Running || Status == StrategyStatus.Trading;
         }
 
         protected virtual void DoPause()
@@ -625,13 +626,13 @@ namespace WCATSWPF.ViewModel.Strategy
 
         protected override bool CanUpdateInstance(object param)
         {
-            return (Status == StrategyStatus.Executing) && !IsPaused;
+            return (Status == StrategyStatus.Running || Status == StrategyStatus.Trading) && !IsPaused;
         }
         protected override void DoUpdateInstance(object param)
         {
             // Checks the same state as CanUpdateInstance again, since the state may have changed
             // between CanExecute and Execute.
-            if ((Status == StrategyStatus.Executing) && !IsPaused)
+            if ((Status == StrategyStatus.Running || Status == StrategyStatus.Trading) && !IsPaused)
             {
                 SPLimitPriceUpdateViewModel vm = new SPLimitPriceUpdateViewModel(this);
                 // The modal title combines "amend" with highest price for the buy side or lowest

@@ -1,4 +1,3 @@
-using PaaSLib;
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
@@ -307,7 +306,7 @@ namespace WCATSWPF.ViewModel.Strategy
             }
         }
 
-        int _SymbolType = (int)SymbolTypeEnum.DefaultType;
+        int _SymbolType = (int)ENUM_SYMBOLTYPE.NOSELECT;
         /// <summary>
         /// 根据类型过滤账户和证券账户
         /// </summary>
@@ -325,7 +324,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     // account whose mapped type matches, unless the current account already
                     // matches. If no account matches, the selection stays, and a mismatched
                     // account can still be submitted.
-                    if (_SymbolType == (int)SymbolTypeEnum.StockType || _SymbolType == (int)SymbolTypeEnum.FutureType || _SymbolType == (int)SymbolTypeEnum.GGTType)
+                    if (_SymbolType == (int)ENUM_SYMBOLTYPE.STOCK || _SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE || _SymbolType == (int)ENUM_SYMBOLTYPE.GGT)
                     {
                         if (MapAcctTypeToSymbolType(AccountType) != _SymbolType)
                         {
@@ -351,23 +350,23 @@ namespace WCATSWPF.ViewModel.Strategy
         {
             if (string.IsNullOrEmpty(acctType))
             {
-                return (int)SymbolTypeEnum.DefaultType;
+                return (int)ENUM_SYMBOLTYPE.NOSELECT;
             }
             else if (WHelper.IsGGTAcct(acctType))
             {
-                return (int)SymbolTypeEnum.GGTType;
+                return (int)ENUM_SYMBOLTYPE.GGT;
             }
             else if (CATSBizBase.IsStockAcct(acctType) || CATSBizBase.IsCreditAcct(acctType))
             {
-                return (int)SymbolTypeEnum.StockType;
+                return (int)ENUM_SYMBOLTYPE.STOCK;
             }
             else if (CATSBizBase.IsFutureAcct(acctType))
             {
-                return (int)SymbolTypeEnum.FutureType;
+                return (int)ENUM_SYMBOLTYPE.FUTURE;
             }
             else
             {
-                return (int)SymbolTypeEnum.DefaultType;
+                return (int)ENUM_SYMBOLTYPE.NOSELECT;
             }
         }
 
@@ -403,20 +402,20 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 if (WHelper.IsFutureSymbol(SymbolFull))
                 {
-                    SymbolType = (int)SymbolTypeEnum.FutureType;
+                    SymbolType = (int)ENUM_SYMBOLTYPE.FUTURE;
                 }
                 else if (WHelper.IsGGTSymbol(SymbolFull))
                 {
-                    SymbolType = (int)SymbolTypeEnum.GGTType;
+                    SymbolType = (int)ENUM_SYMBOLTYPE.GGT;
                 }
                 else
                 {
-                    SymbolType = (int)SymbolTypeEnum.StockType;
+                    SymbolType = (int)ENUM_SYMBOLTYPE.STOCK;
                 }
             }
             else
             {
-                SymbolType = (int)SymbolTypeEnum.DefaultType;
+                SymbolType = (int)ENUM_SYMBOLTYPE.NOSELECT;
             }
 
             if (MarketData != null)
@@ -941,7 +940,7 @@ namespace WCATSWPF.ViewModel.Strategy
             // Quantity must be strictly positive. Futures additionally need both a hedge flag and
             // an open/close choice.
             var isOk = !string.IsNullOrEmpty(Account) && !string.IsNullOrEmpty(AccountType) && !string.IsNullOrEmpty(SymbolFull) && TargetQty > 0;
-            if (SymbolType == (int)SymbolTypeEnum.FutureType)
+            if (SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE)
             {
                 isOk &= !string.IsNullOrEmpty(CheckedHedgeFlag) && !string.IsNullOrEmpty(CheckedOpenCloseName);
             }
@@ -976,7 +975,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
             instanceModel.TradeSide = GetTradeSide();
             instanceModel.TargetQty = TargetQty;
-            if (SymbolType == (int)SymbolTypeEnum.FutureType)
+            if (SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE)
             {
                 instanceModel.HedgeFlag = CheckedHedgeFlag;
             }

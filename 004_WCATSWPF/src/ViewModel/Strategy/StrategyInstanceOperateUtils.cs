@@ -222,7 +222,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     case 3:
                             // A Stopped instance with a running child counts as stoppable;
                             // StopInstances then stops the child instead of the instance.
-                            instanceList=instanceList.Where(x => x.Status == StrategyStatus.Executing|| (x.Status == StrategyStatus.Stopped && x.RunningChildInstance != null));
+                            instanceList=instanceList.Where(x => x.Status == StrategyStatus.Running|| (x.Status == StrategyStatus.Stopped && x.RunningChildInstance != null));
                             break;
                     case 4:
                     case 5:

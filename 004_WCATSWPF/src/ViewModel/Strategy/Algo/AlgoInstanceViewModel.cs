@@ -543,7 +543,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                             {
                                 // Amendment is only possible while the instruction is live; the
                                 // status is checked again when the user confirms.
-                                if (Status == StrategyStatus.Executing)
+                                if (Status == StrategyStatus.SentInstruction)
                                 {
                                     // 算法参数
                                     AlgoAddViewModelEx vmOld = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
@@ -612,7 +612,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                     {
                                         // Status may have changed while the dialog was open, so
                                         // the update is sent only if still running.
-                                        if (Status == StrategyStatus.Executing)
+                                        if (Status == StrategyStatus.SentInstruction)
                                         {
                                             Dictionary<string, string> dic = new Dictionary<string, string>();
                                             dic["type"] = "updateParams";
@@ -1383,7 +1383,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         protected override void DoUpdateInstance(object param)
         {
-            if (Status == StrategyStatus.Executing)
+            if (Status == StrategyStatus.SentInstruction)
             {
                 AlgoAddViewModelEx vm = StrategyUtils.CreateAddViewModel(UniversalUtils.FromAlgoInstance(this)) as AlgoAddViewModelEx;
                 if (TargetAmt > 0)
@@ -1426,7 +1426,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                 };
                 vm.UpdateInstanceParamEvent += (sender, e) =>
                 {
-                    if (Status == StrategyStatus.Executing)
+                    if (Status == StrategyStatus.SentInstruction)
                     {
                         Dictionary<string, string> dic = new Dictionary<string, string>();
                         dic["type"] = "updateParams";
@@ -1565,7 +1565,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
             {
                 return 0;
             }
-            else if (Status == StrategyStatus.Executing)
+            else if (Status == StrategyStatus.SentInstruction)
             {
                 return 1;
             }
@@ -1847,7 +1847,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         protected override bool CanUpdateInstance(object param)
         {
-            return Status == StrategyStatus.Executing && IsSupportModify;
+            return Status == StrategyStatus.SentInstruction && IsSupportModify;
         }
         #endregion
 
@@ -1884,7 +1884,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                 showerrmsg = param.ToString().ToBoolean(false);
                             }
                             // Only a running instance toggles, based on the local IsPaused flag.
-                            if(Status == StrategyStatus.Executing)
+                            if(Status == StrategyStatus.SentInstruction)
                             {
                                 if(IsPaused)
                                 {
@@ -1908,7 +1908,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
 
         public bool CanPauseResume(object param)
         {
-            if(Status == StrategyStatus.Executing && IsSupportPause)
+            if(Status == StrategyStatus.SentInstruction && IsSupportPause)
             {
                 return true;
             }

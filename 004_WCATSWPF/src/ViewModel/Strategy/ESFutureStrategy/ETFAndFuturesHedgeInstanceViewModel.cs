@@ -621,7 +621,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                             // Manual orders are only offered while the instance is running and
                             // idle. They are blocked while placing, paused, outside trading hours,
                             // on market data errors, or after finishing.
-                            if (Status == StrategyStatus.Executing && RunningStatus == RUNNING_STATUS_NORMAL)
+                            if (Status == StrategyStatus.Running && RunningStatus == RUNNING_STATUS_NORMAL)
                             {
                                 return true;
                             }
@@ -650,7 +650,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                         },
                         (param) =>
                         {
-                            if (Status == StrategyStatus.Executing && RunningStatus == RUNNING_STATUS_NORMAL)
+                            if (Status == StrategyStatus.Running && RunningStatus == RUNNING_STATUS_NORMAL)
                             {
                                 return true;
                             }
@@ -706,7 +706,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
         /// </summary>
         private void DoTradeInstance(ETFBuyOrSellViewModel updateParam)
         {
-            if (Status != StrategyStatus.Executing) return;
+            if (Status != StrategyStatus.Running) return;
             if (updateParam == null) return;
             Dictionary<string, string> param = new Dictionary<string, string>();
             // The adapter receives buy or sell both as type and as trade side code: "1" for buy,
@@ -745,7 +745,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                         }),
                         new Predicate<object>(p =>
                         {
-                            if (Status == StrategyStatus.Executing && RunningStatus == RUNNING_STATUS_NORMAL)
+                            if (Status == StrategyStatus.Running && RunningStatus == RUNNING_STATUS_NORMAL)
                             {
                                 return true;
                             }
@@ -783,7 +783,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                         }),
                         new Predicate<object>(p =>
                         {
-                            if (Status == StrategyStatus.Executing && RunningStatus == RUNNING_STATUS_NORMAL)
+                            if (Status == StrategyStatus.Running && RunningStatus == RUNNING_STATUS_NORMAL)
                             {
                                 return true;
                             }
@@ -1069,7 +1069,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                         {
                             // Execution checks the status again, since it may have changed after
                             // CanExecute last ran.
-                            if (Status == StrategyStatus.Executing)
+                            if (Status == StrategyStatus.Running)
                             {
                                 if (IsPaused)
                                 {
@@ -1099,7 +1099,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
         /// </summary>
         public bool CanPauseResume(object param)
         {
-            if (Status == StrategyStatus.Executing)
+            if (Status == StrategyStatus.Running)
             {
                 return true;
             }

@@ -2276,12 +2276,12 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         protected override bool CanUpdateInstance(object param)
         {
             string typeStr = param as string;
-            return Status == StrategyStatus.Executing && typeStr != OperatingType;
+            return Status == StrategyStatus.Running && typeStr != OperatingType;
         }
         protected override void DoUpdateInstance(object param)
         {
             string typeStr = param as string;
-            if (Status == StrategyStatus.Executing)
+            if (Status == StrategyStatus.Running)
             {
                 switch (typeStr)
                 {

@@ -318,7 +318,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                             // longer Running, the command does nothing. Which action runs depends
                             // on the current IsPaused value, so it alternates between pause and
                             // resume.
-                            if (Status == StrategyStatus.Executing)
+                            if (Status == StrategyStatus.Running)
                             {
                                 if (IsPaused == true)
                                 {
@@ -630,7 +630,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
         /// </summary>
         public bool CanPauseResume(object param)
         {
-            if (Status == StrategyStatus.Executing)
+            if (Status == StrategyStatus.Running)
             {
                 return true;
             }

@@ -34,7 +34,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 
         public bool CanPauseResume(object param)
         {
-            if (this.Status == StrategyStatus.Executing)
+            if (this.Status == StrategyStatus.Running)
                 return true;
             else
                 return false;

@@ -210,7 +210,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
                     // The toggle acts only while running; IsPaused decides whether it resumes or
                     // pauses.
                     _pauseresumecommand = new RelayCommand((param) => {
-                        if (Status == StrategyStatus.Executing)
+                        if (Status == StrategyStatus.Running)
                         {
                             if (IsPaused)
                             {
@@ -234,7 +234,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToTimeOrder
 
         public bool CanPauseResume(object param)
         {
-            if (Status == StrategyStatus.Executing)
+            if (Status == StrategyStatus.Running)
             {
                 return true;
             }
