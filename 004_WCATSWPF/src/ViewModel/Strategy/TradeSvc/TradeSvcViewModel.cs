@@ -36,9 +36,43 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
     /// </summary>
     public class TradeSvcViewModel : StrategyCategoryViewModel
     {
+        /// <summary>
+        /// Creates what the screen works on: the fund, position and stock account lists with
+        /// their views, the fund accounts of the trade-service control list (choosing one logs it
+        /// in), the order form with its order book handler and online order list, and the
+        /// securities-finance algorithms with their view. The operator logs in first.
+        /// </summary>
         public TradeSvcViewModel()
             : base(StrategyType.Alog)
         {
+            QueryStockFundSyncObject = new object();
+            QueryStockPositionsSyncObject = new object();
+            QueryStockAccountSyncObject = new object();
+            QueryStockFundResuts = new ObservableCollection<StockFundViewModel>();
+            QueryStockPositions = new ObservableCollection<AccountStockPositionViewModel>();
+            StockFundQueyView = StockFundView.CreateStockFundView(QueryStockFundResuts, QueryStockFundSyncObject);
+            PositionView = AccountStockPositionView.CreatePositionView(QueryStockPositions, QueryStockPositionsSyncObject);
+            StockAccountList = new ObservableCollection<StockAccountViewModel>();
+            PositionList = new ObservableCollection<PositionViewModel>();
+
+            ClosePositionAccount = new ModelAccount();
+            FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
+            FundAccountListView.MoveCurrentToPosition(-1);
+            FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
+
+            StockTradeVM = new TradeSvcLimitPriceOrderViewModel();
+            _BidAskBookUpdateHandler = new EventHandler(BidAskBook_Updated);
+            OnlineTradeOrderList = CreateOnlineTradeOrderList();
+
+            AlgoParam = new AlgoParamViewModel(new ClosePositionAlgoTradeHelper(ClosePositionAlgoTradeHelper.BuildAlgoTypes(), ClosePositionAlgoTradeHelper.BuildAlgoInfos()));
+            AlgoView = CollectionViewSource.GetDefaultView(AlgoParam.AlgoInfoSource);
+            if (InstanceView != null)
+            {
+                SelectionManager = new StrategyInstanceSelectionManager(InstanceView, InstanceView.SyncObject);
+            }
+
+            InitTradeSvc();
+            OperatorLogin();
         }
 
         public const string TradeSvcSuffix = "TradeSvc";
@@ -1386,22 +1420,22 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                             if ((string)v.FilterProperty == _WrapStatusReadyText) // 不建议直接用Content判断，因为内容会变化
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.Ready);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.Ready);
                             }
                             else if ((string)v.FilterProperty == _WrapStatusExecutingText)
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.Executing);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.Executing);
                             }
                             else if ((string)v.FilterProperty == _WrapStatusStopAndFinishText)
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.StopAndFinish);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.StopAndFinish);
                             }
                             else if ((string)v.FilterProperty == _WrapStatusStopAndRemainText)
                             {
                                 if (v.IsChecked)
-                                    listTemp.Add((int)WrapStatus.StopAndRemain);
+                                    listTemp.Add((int)AlgoInstanceViewModel.WrapedStatus.StopAndRemain);
                             }
                         }
 
