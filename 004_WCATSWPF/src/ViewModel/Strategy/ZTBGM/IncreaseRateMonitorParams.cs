@@ -63,16 +63,16 @@ namespace WCATSWPF.ViewModel.Strategy.ZTBGM
                 var col_ = new System.Collections.Generic.List<CATSBizManager_CSharp.SystemParamValueField>();
                 // Values are written with the current culture's ToString, so they must parse back
                 // the same way in LoadDefaultRange.
-                col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_MON1_MIN_RATE, this.RateTuples[0].MinRate.ToString(), string.Empty, "WCATS");
-                col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_MON1_MAX_RATE, this.RateTuples[0].MaxRate.ToString(), string.Empty, "WCATS");
+                WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_MON1_MIN_RATE, this.RateTuples[0].MinRate.ToString(), string.Empty, "WCATS");
+                WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_MON1_MAX_RATE, this.RateTuples[0].MaxRate.ToString(), string.Empty, "WCATS");
 
-                col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_MON2_MIN_RATE, this.RateTuples[1].MinRate.ToString(), string.Empty, "WCATS");
-                col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_MON2_MAX_RATE, this.RateTuples[1].MaxRate.ToString(), string.Empty, "WCATS");
+                WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_MON2_MIN_RATE, this.RateTuples[1].MinRate.ToString(), string.Empty, "WCATS");
+                WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_MON2_MAX_RATE, this.RateTuples[1].MaxRate.ToString(), string.Empty, "WCATS");
 
-                col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_MON3_MIN_RATE, this.RateTuples[2].MinRate.ToString(), string.Empty, "WCATS");
-                col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_MON3_MAX_RATE, this.RateTuples[2].MaxRate.ToString(), string.Empty, "WCATS");
+                WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_MON3_MIN_RATE, this.RateTuples[2].MinRate.ToString(), string.Empty, "WCATS");
+                WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_MON3_MAX_RATE, this.RateTuples[2].MaxRate.ToString(), string.Empty, "WCATS");
 
-                col_.SaveSystemParamValueField();
+                WHelper.SaveSystemParamValueField(col_);
             }
         }
 
@@ -89,8 +89,8 @@ namespace WCATSWPF.ViewModel.Strategy.ZTBGM
         public void SaveMonRateToDefault()
         {
             var col_ = new System.Collections.Generic.List<CATSBizManager_CSharp.SystemParamValueField>();
-            col_.AddToSaveSystemParamValueField(SettingConst.ZTBGM_KEY_DEF_MON_RATE, this.MonRate.ToString(), string.Empty, "WCATS");
-            col_.SaveSystemParamValueField();
+            WHelper.AddToSaveSystemParamValueField(col_, SettingConst.ZTBGM_KEY_DEF_MON_RATE, this.MonRate.ToString(), string.Empty, "WCATS");
+            WHelper.SaveSystemParamValueField(col_);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackSellingNS
                         attackSelling.OrderUpdateMng.AppendNewOrder(order);
                         var r = await CATSAdapter.CATSOrderBatchBySingleOrderAdapter.SubBatchSliceOrderTask(order);
                         r.CheckResults();
-                        $"Qty:{OrderQty},{r}".ShowSplashTimeOut(1500);
+                        DlgHelper.ShowSplashTimeOut($"Qty:{OrderQty},{r}", 1500);
                     }
                     catch (Exception ex)
                     {
@@ -70,7 +70,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackSellingNS
                             attackSelling.ComprehensiveStrategyViewModel.AllStockMng.FailOrder(order);
                             attackSelling.OrderUpdateMng.FailOrder(order);
                         }
-                        ex.Message.ShowSplashErrorTimeOut(1500);
+                        DlgHelper.ShowSplashErrorTimeOut(ex.Message, 1500);
                     }
                 }, (param) => true);
                 return _SellCommand;

@@ -155,9 +155,9 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS
                                             // Tag carries the Instance so each result can be
                                             // logged against its symbol after the batch returns.
                                             op.Tag = instance;
-                                            op.CorrId = nameof(CorrId.FastTradingAttackSelling);
+                                            op.CorrId = nameof(ConstParam.FastTradingAttackSelling);
                                             op.Symbol = instance.Symbol;
-                                            op.TradeSide = TradeSide.SELL;
+                                            op.TradeSide = "2";
                                             op.PriceType = Helpers.GetCustomAttributeDescription(PkType.BID_1);
                                             op.IsMoneyAmount = false;
                                             op.AmountValue = qty;
