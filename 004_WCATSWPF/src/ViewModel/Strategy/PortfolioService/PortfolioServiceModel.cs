@@ -670,6 +670,31 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     public class SetProdByCustomerReq
     {
         /// <summary>
+        /// 产品单元
+        /// </summary>
+        public string prodUnit { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 产品分布
+        /// </summary>
+        public string prodDist { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 产品编码
+        /// </summary>
+        public string prodCode { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 投资成分类型
+        /// </summary>
+        public string invComponentType { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 投资成分
+        /// </summary>
+        public string invComponents { get; set; } = string.Empty;
+
+        /// <summary>
         /// 产品编码2 
         /// </summary>
         public string prodCode2 { get; set; } = string.Empty;

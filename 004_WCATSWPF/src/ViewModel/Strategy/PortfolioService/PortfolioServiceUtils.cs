@@ -63,6 +63,35 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         }
 
         /// <summary>
+        /// The trade plans of a service reply: one TradePlanItem per output row, each column set on
+        /// the property of the same name (columns without one are skipped; a column that cannot be
+        /// set is logged and skipped).
+        /// </summary>
+        public static List<TradePlanItem> ParseTradePlanResponse(wellavex.Response response)
+        {
+            var items = new List<TradePlanItem>();
+            for (int i = 0; i < response.AstOutputLength; ++i)
+            {
+                var row = response.AstOutput(i).Value;
+                var item = new TradePlanItem();
+                for (int j = 0; j < row.AstColValLength; ++j)
+                {
+                    try
+                    {
+                        var colVal = row.AstColVal(j).Value;
+                        typeof(TradePlanItem).GetProperty(colVal.SzColName)?.SetValue(item, colVal.SzColValue);
+                    }
+                    catch (Exception ex)
+                    {
+                        WHelper.AppendEventLog(LogLevel.Error, $"ParseTradePlanResponse {ex.Message}");
+                    }
+                }
+                items.Add(item);
+            }
+            return items;
+        }
+
+        /// <summary>
         /// Each numeric field is assigned only when it parses as a number. Otherwise the view model
         /// keeps whatever value it already had.
         /// </summary>

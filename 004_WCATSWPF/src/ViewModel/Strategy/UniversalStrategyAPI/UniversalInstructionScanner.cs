@@ -39,7 +39,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
         /// <param name="scannerInterval">扫描时间间隔(ms)</param>
         /// <param name="reader">指定解析器</param>
         /// <param name="scanSubDir">是否需要扫描子目录</param>
-        public UniversalInstructionScanner(string fileDir, long scannerInterval, IUniversalInstructionReader reader, bool scanSubDir)
+        public UniversalInstructionScanner(string fileDir, long scannerInterval, IUniversalInstructionReader reader, bool scanSubDir = false)
         {
             this.ScanSubDir = scanSubDir;
             this.InstructionFileDir = fileDir;

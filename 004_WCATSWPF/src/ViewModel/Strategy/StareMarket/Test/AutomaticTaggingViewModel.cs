@@ -86,7 +86,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.Test
                 {
                     var w = scrollViewer.GetChildrenEx<System.Windows.Controls.ScrollContentPresenter>().First();
                     var bitmap = (w as System.Windows.Controls.ContentPresenter).Content as System.Windows.UIElement;
-                    var rtb = Common.WPFHelper.GetSnapshotBitmap(bitmap);
+                    var rtb = (System.Windows.Media.Imaging.RenderTargetBitmap)Common.WPFHelper.GetSnapshotBitmap(bitmap);
                     bs.Add(rtb);
                 }
                 catch (Exception)

@@ -184,7 +184,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.Test
                         try
                         {
                             string contractId = "688139.SH";
-                            var h = await contractId.GetClosePriceSum(4);
+                            var h = await Common.Helpers.GetClosePriceSum(contractId, 4, System.Threading.CancellationToken.None);
                             var s = CATSMDSnapshotAdapter.SubCommonMD(contractId);
                             // This waits with Thread.Sleep on whatever thread resumes after the
                             // await, and never exits while Zjcj stays null.
