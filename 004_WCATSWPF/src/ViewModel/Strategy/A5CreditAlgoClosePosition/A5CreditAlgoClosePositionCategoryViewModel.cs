@@ -111,7 +111,6 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
             _AccountsSync = new object();
             _Accounts = new ObservableCollection<AccountInfoViewModel>();
             FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
-            FundAccountListView.MoveCurrentToPosition(-1);
             FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
 
             ClosePositionAccount = new ModelAccount();

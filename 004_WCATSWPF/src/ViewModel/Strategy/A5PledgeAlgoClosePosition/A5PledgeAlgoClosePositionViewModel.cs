@@ -49,7 +49,6 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
             _Accounts = new ObservableCollection<AccountInfoViewModel>();
             FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
-            FundAccountListView.MoveCurrentToPosition(-1);
             FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
 
             ManualStockTradeVM = new PledgeCloseManualStockTradeViewModel();

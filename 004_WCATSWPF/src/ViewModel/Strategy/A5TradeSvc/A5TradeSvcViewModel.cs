@@ -58,7 +58,6 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
             _AccountsSync = new object();
             _Accounts = new ObservableCollection<AccountInfoViewModel>();
             FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
-            FundAccountListView.MoveCurrentToPosition(-1);
             FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
 
             StockTradeVM = new TradeSvcLimitPriceOrderViewModel();

@@ -113,7 +113,6 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
             _AccountsSync = new object();
             _Accounts = new ObservableCollection<AccountInfoViewModel>();
             FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
-            FundAccountListView.MoveCurrentToPosition(-1);
             FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
 
             ClosePositionAccount = new WCATSWPF.DataModel.ModelAccount();

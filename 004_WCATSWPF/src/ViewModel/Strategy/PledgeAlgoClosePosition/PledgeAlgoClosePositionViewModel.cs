@@ -53,7 +53,6 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             _AccountsSync = new object();
             _Accounts = new ObservableCollection<AccountInfoViewModel>();
             FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
-            FundAccountListView.MoveCurrentToPosition(-1);
             FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
 
             ManualStockTradeVM = new PledgeCloseManualStockTradeViewModel();

@@ -57,7 +57,6 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
 
             ClosePositionAccount = new ModelAccount();
             FundAccountListView = AccountInfoView.CreateAccountInfoView(_Accounts, _AccountsSync);
-            FundAccountListView.MoveCurrentToPosition(-1);
             FundAccountListView.CurrentChanged += FundAccountListView_CurrentChanged;
 
             StockTradeVM = new TradeSvcLimitPriceOrderViewModel();
