@@ -1,11 +1,12 @@
 using Google.FlatBuffers;
+using WCATSWPF.Common;
 using zentevia;
 
 namespace WCATSWPF.CATSAdapter
 {
     /// <summary>
     /// Fills a view model from one zentevia reply row: each column goes to the property of its
-    /// name (SetValueWithConvert); columns with no such property are skipped.
+    /// name (Helpers.SetValueWithConvert); columns with no such property are skipped.
     /// </summary>
     public static class CHelper
     {
