@@ -368,8 +368,10 @@ namespace WCATSWPF.CATSAdapter
             // Available and withdrawable cash are recomputed before the compact list adds entries
             // for new credit accounts, so a newly added account gets its cash figures on the next
             // dispatch.
+#if OTHER_VERSION // another version of the credit compact rows: one row per credit account carrying its cash (AccountCreditCompactViewModel.SECompactInfo, ModelAccount.acctDetail, which exist nowhere); CATSAssetAdapter.3.cs builds the rows per contract (UpdateCreditCompacts)
             UpdateCreditFundCollection();
             UpdateCreditCompactCollection();
+#endif
 
 
             //更新境外持仓资产
@@ -739,6 +741,7 @@ namespace WCATSWPF.CATSAdapter
             return _CreditCompactCollection;
         }
 
+#if OTHER_VERSION // another version of the credit compact rows: one row per credit account carrying its cash (AccountCreditCompactViewModel.SECompactInfo, ModelAccount.acctDetail, which exist nowhere); CATSAssetAdapter.3.cs builds the rows per contract (UpdateCreditCompacts)
         /// <summary>
         /// 更新信用账户相关资金
         /// </summary>
@@ -825,6 +828,7 @@ namespace WCATSWPF.CATSAdapter
                 _CreditCompactCollection.RemoveAll(item => !existCompactKeys.Contains(item.Key));
             }
         }
+#endif
         #endregion
 
         #region 核心方法，持仓调用CATS获取持仓头寸数据
