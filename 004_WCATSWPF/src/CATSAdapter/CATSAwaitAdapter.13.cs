@@ -31,6 +31,7 @@ namespace WCATSWPF.CATSAdapter
         public static readonly string SvcGetCashBalFast = "GetCashBalFast";
         public static readonly string SvcPutTransferCashBalFast = "PutTransferCashBalFast";
         public static readonly string SvcGetWhiteListSwapOrd = "GetWhiteListSwapOrd";
+        public static readonly string SvcGetWhiteListSwapOrdLog = "GetWhiteListSwapOrdLog";
         public static readonly string SvcPutTradeQuotaInstruct = "PutTradeQuotaInstruct";
         public static readonly string SvcGetRiskQuotaStatus = "GetRiskQuotaStatus";
         public static readonly string SvcGetMaxCount = "GetMaxCount";

@@ -340,7 +340,7 @@ namespace WCATSWPF.CATSAdapter
         /// Only the account and trade node are filled in the set row. The remaining filter columns
         /// are always sent as empty strings.
         /// </summary>
-        public static async Task<CRetVal<List<OTCGetCashBalFastItem>>> GetCashBalFastList(string acctType, string acct, string tradeNode)
+        public static async Task<CRetVal<List<OTCGetCashBalFastItem>>> OTCGetCashBalFast(string acctType, string acct, string tradeNode)
         {
             CRetVal<List<OTCGetCashBalFastItem>> crRetVal = new CRetVal<List<OTCGetCashBalFastItem>>();
             crRetVal.retVal = new List<OTCGetCashBalFastItem>();

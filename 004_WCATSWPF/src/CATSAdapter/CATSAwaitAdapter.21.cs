@@ -204,7 +204,6 @@ internal static partial class CATSAwaitAdapter
     }
 
 
-#if OTHER_VERSION // another version of OTCGetRiskQuotaStatus: CATSAwaitAdapter.7.cs builds it
     /// <summary>
     /// 取得風險額度狀態
     /// </summary>
@@ -315,9 +314,7 @@ internal static partial class CATSAwaitAdapter
 
         return qo_retVal;
     }
-#endif
 
-#if OTHER_VERSION // another version of OTCGetSplitContractList: CATSAwaitAdapter.7.cs builds it
     /// <summary>
     /// 取得拆單合約列表
     /// </summary>
@@ -401,5 +398,4 @@ internal static partial class CATSAwaitAdapter
 
         return qo_retVal;
     }
-#endif
 }

@@ -17,7 +17,7 @@ namespace WCATSWPF.CATSAdapter
     /// </summary>
     internal static partial class CATSAwaitAdapter
     {
-#if OTHER_VERSION // another version of OTCGetSplitContractList: CATSAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of OTCGetSplitContractList: CATSAwaitAdapter.21.cs builds it
         /// <summary>
         /// Builds a request whose data row carries CONTRACT_ID and SPLIT_ID, sends it, and maps
         /// each returned row onto an item by column name. The result list is always non-null; on a
@@ -122,7 +122,6 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetSplitDealList: CATSAwaitAdapter.7.cs builds it
         /// <summary>
         /// Same flow as OTCGetSplitContractList, but the data row carries only SPLIT_ID.
         /// </summary>
@@ -215,7 +214,6 @@ namespace WCATSWPF.CATSAdapter
             }
             return retVal;
         }
-#endif
 
         /// <summary>
         /// Same flow, with a data row of CONTRACT_ID, PD_SUB_CLASS and ORDER_DATE. CONTRACT_ID is

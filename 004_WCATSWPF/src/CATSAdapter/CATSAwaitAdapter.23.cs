@@ -350,7 +350,7 @@ internal static partial class CATSAwaitAdapter
         return response;
     }
 
-#if OTHER_VERSION // another version of OTCGetSwapOrderSum (symbol before exchange, where its caller passes exchange first): CATSAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum: CATSAwaitAdapter.24.cs builds it
     public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct,
         string symbol, string exchage, int pageSize, int pageNum)
     {

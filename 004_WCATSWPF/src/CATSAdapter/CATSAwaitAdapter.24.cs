@@ -12,8 +12,7 @@ namespace WCATSWPF.CATSAdapter
     internal static partial class CATSAwaitAdapter
     {
         //fupan swap list
-#if OTHER_VERSION // another version of OTCGetSwapOrderSum (symbol before exchange, where its caller passes exchange first): CATSAwaitAdapter.7.cs builds it
-        public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct, string symbol, string exchage, int pageSize, int pageNum)
+        public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct, string exchage, string symbol, int pageSize, int pageNum)
         {
             string sMethodName = $"OTCGetSwapOrderSum";
             CRetVal<List<OTCGetSwapOrderSumItem>> cRetVal = new CRetVal<List<OTCGetSwapOrderSumItem>>();
@@ -106,7 +105,6 @@ namespace WCATSWPF.CATSAdapter
             }
             return cRetVal;
         }
-#endif
 
         //request list by pagenum
 #if OTHER_VERSION // another version of OTCGetSwapPosition: CATSAwaitAdapter.7.cs builds it

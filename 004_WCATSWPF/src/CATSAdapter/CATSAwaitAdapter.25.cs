@@ -19,6 +19,7 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSAwaitAdapter
     {
+#if OTHER_VERSION // another version of OTCGetUserSubContractList: CATSAwaitAdapter.24.cs builds it
         public static async Task<CRetVal<List<OTCGetUserSubContractListItem>>> OTCGetUserSubContractList(string acctType, string acct)
         {
             var rtn = new CRetVal<List<OTCGetUserSubContractListItem>>();
@@ -110,6 +111,7 @@ namespace WCATSWPF.CATSAdapter
 
             return rtn;
         }
+#endif
 
         public static async Task<CRetVal<List<OTCGetWhiteListOptionItem>>> OTCGetWhiteListOption(string acctType, string acct)
         {

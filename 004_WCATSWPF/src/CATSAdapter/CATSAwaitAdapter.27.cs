@@ -140,7 +140,6 @@ internal static partial class CATSAwaitAdapter
 
     #region 指示平倉
 
-#if OTHER_VERSION // another version of OTCPutTradeQuotaInstruct: CATSAwaitAdapter.7.cs builds it
     /// <summary>
     /// Sends a close-position instruction and returns a single result item.
     /// </summary>
@@ -241,7 +240,6 @@ internal static partial class CATSAwaitAdapter
 
         return _retVal;
     }
-#endif
 
     #endregion
 

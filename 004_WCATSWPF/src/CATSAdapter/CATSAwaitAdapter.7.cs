@@ -104,6 +104,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
+#if OTHER_VERSION // another version of OTCGetWhiteListOption (one item a column of row 0): CATSAwaitAdapter.25.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the option whitelist for one account. The request holds only the common header,
         /// and there is one item per column of the first reply row.
@@ -177,7 +178,9 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
+#if OTHER_VERSION // another version of OTCGetWhiteListSwap (one item a column of row 0): CATSAwaitAdapter.25.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the swap whitelist using the SvcGetSwapCompactList service. Note that the method
         /// name and the service name differ.
@@ -250,6 +253,8 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
+#if OTHER_VERSION // another version of OTCGetPartyInfo (one item a column of row 0): CATSAwaitAdapter.20.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches party information for the account. It takes no filter beyond the common header.
         /// </summary>
@@ -320,7 +325,9 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
+#if OTHER_VERSION // another version of OTCGetQuotaLocateList (one item a column of row 0): CATSAwaitAdapter.20.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the quota locate list for one exchange, symbol and trade date. All three are
         /// sent as plain strings, so the date format is whatever the caller passes.
@@ -399,8 +406,10 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
 
+#if OTHER_VERSION // another version of OTCGetMaxQuotaUs (one item a column of row 0): CATSAwaitAdapter.20.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches maximum quota rows filtered by market type, symbol and asset type, all sent as
         /// strings.
@@ -475,7 +484,9 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
+#if OTHER_VERSION // another version of OTCGetCashBalFast (one item a column of row 0): CATSAwaitAdapter.18.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches fast transfer cash balances. tradeNode is sent under the column name TRADE_CODE.
         /// </summary>
@@ -547,6 +558,7 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
         /// <summary>
         /// Submits a fast cash transfer between trade nodes. Success is a zero code, and retVal
@@ -619,6 +631,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
+#if OTHER_VERSION // another version of OTCGetWhiteListSwapOrd (one item a column of row 0): CATSAwaitAdapter.25.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the swap whitelist order list using SvcGetSwapCompactOrderList. The method name
         /// and service name differ.
@@ -687,8 +700,10 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
 
+#if OTHER_VERSION // another version of OTCPutTradeQuotaInstruct (request fields the view model does not have): CATSAwaitAdapter.27.cs builds it
         /// <summary>
         /// Sends a trade quota instruction built from the view model's fields. The reply's first
         /// row is returned as one item with a name-to-value map.
@@ -786,7 +801,9 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = item;
             return result;
         }
+#endif
 
+#if OTHER_VERSION // another version of OTCGetRiskQuotaStatus (one item a column of row 0): CATSAwaitAdapter.21.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches risk quota status for the account. Only the common header is sent.
         /// </summary>
@@ -851,7 +868,9 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum (one item a column of row 0): CATSAwaitAdapter.24.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches one page of swap order sums. pageNum is 1-based here and is sent to the service
         /// as 0-based.
@@ -927,6 +946,7 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
         
 
@@ -1005,6 +1025,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
+#if OTHER_VERSION // another version of OTCGetSplitContractList (one item a column of row 0): CATSAwaitAdapter.21.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches split contracts for one contract and split id.
         /// </summary>
@@ -1077,6 +1098,7 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
         /// <summary>
         /// Pre-checks a split allocation. The request row carries only the header, and the split
@@ -1253,6 +1275,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
+#if OTHER_VERSION // another version of OTCGetSplitDealList (one item a column of row 0): CATSAwaitAdapter.22.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the deal list for one split id.
         /// </summary>
@@ -1323,6 +1346,7 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
         /// <summary>
         /// Sends split instructions for a contract. The contract and order list travel in the
