@@ -39,7 +39,7 @@ public class DirectStockBatchRepayReqViewModel : CloseableViewModel
         {
             if (_RepayCommand is null)
             {
-                _RepayCommand = new AsyncCommand<object>(
+                _RepayCommand = new Common.Commands.AsyncCommand<object>(
              async param => {
                  try
                  {
