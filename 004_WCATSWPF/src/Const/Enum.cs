@@ -273,4 +273,13 @@ namespace WCATSWPF.Const
         no_select_end_time = 4,
         no_input_speed = 5
     }
+
+    /// <summary>
+    /// Result codes of the common CATS service requests (nRetCode and the answers' Retcode).
+    /// </summary>
+    public enum ECATSCommonErrorCode
+    {
+        E_CATSCOMMON_SUCCESS = 0,
+        E_CATSCOMMON_ERROR = -1
+    }
 }
