@@ -1,4 +1,5 @@
 using WCATSWPF.ViewModel.Strategy.ESFutureStrategy;
+using WCATSWPF.ViewModel.Strategy.Pairs3;
 
 namespace WCATS.Tests.Strategy
 {
@@ -54,6 +55,18 @@ namespace WCATS.Tests.Strategy
             Assert.Equal(2, leg.CheckValide());
             leg.TradeSide = "";
             Assert.Equal(1, leg.CheckValide());
+        }
+
+        // Pair trading: a pair's start and end times are shown as the algorithm receives them;
+        // short codes are left-padded, and what is no time comes back as it was.
+        [Fact]
+        public void PairTimesArePaddedAndABadTimeIsKept()
+        {
+            Assert.Equal("09:30", Pairs3Helpers.FormatIntegerTime("930"));
+            Assert.Equal("09:30:00", Pairs3Helpers.FormatIntegerTime("93000"));
+            Assert.Equal("2561", Pairs3Helpers.FormatIntegerTime("2561"));
+            Assert.Equal("1234567", Pairs3Helpers.FormatIntegerTime("1234567"));
+            Assert.Equal(string.Empty, Pairs3Helpers.FormatIntegerTime(null));
         }
     }
 }
