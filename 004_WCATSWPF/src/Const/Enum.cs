@@ -89,6 +89,15 @@ namespace WCATSWPF.Const
         ReplaceDone=206,
         /// <summary>Rejected is another name of Reject; Completed marks an order with nothing left to do.</summary>
         Rejected = Reject,
+        /// <summary>
+        /// The names the client-trade statistics count by: Sent an order on the exchange (New),
+        /// Submitting one not yet accepted (PendingNew), Fail a rejected one, Aborted one cancelled
+        /// after part of it filled.
+        /// </summary>
+        Sent = New,
+        Submitting = PendingNew,
+        Fail = Reject,
+        Aborted = PartialCanceled,
         Completed = 9
     }
 
@@ -263,14 +272,5 @@ namespace WCATSWPF.Const
         no_select_begin_time = 3,
         no_select_end_time = 4,
         no_input_speed = 5
-    }
-
-    /// <summary>
-    /// Result codes of the common CATS service requests (nRetCode and the answers' Retcode).
-    /// </summary>
-    public enum ECATSCommonErrorCode
-    {
-        E_CATSCOMMON_SUCCESS = 0,
-        E_CATSCOMMON_ERROR = -1
     }
 }
