@@ -1,13 +1,14 @@
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.ViewModel.Strategy.StareMarket;
+using WCATSWPF.ViewModel.Strategy.ZTBGM;
 
 namespace WCATS.Tests.Strategy
 {
-    // Rules the stare-market buy and the portfolio service rest on, through the classes the
+    // Rules the stare-market buy, the portfolio service and ZTBGM rest on, through the classes the
     // screens use. The check's message is looked up in the program's language: run with the
     // language tests.
     [Collection("ThemesLanguage")]
-    public class StareMarketPortfolioTests
+    public class StrategyPart4Tests
     {
         // Stare-market buy: the position-balance limit is checked only when it is ticked, and then
         // must lie in [2, 4].
@@ -41,6 +42,22 @@ namespace WCATS.Tests.Strategy
             Assert.Equal("BJ", EExchgeType.GetExchgeTypeText(EExchgeType.bj));
             Assert.Equal("G", EExchgeType.GetExchgeTypeText(EExchgeType.hgt));
             Assert.Null(EExchgeType.GetExchgeTypeText(null));
+        }
+
+        // ZTBGM common parameters: the percent fields of the setting window and the ratios the
+        // instances use follow each other both ways, and an unset (NaN) ratio ends the exchange.
+        [Fact]
+        public void ZtbgmPercentFieldsAndRatiosFollowEachOther()
+        {
+            var p = new ZTBGMParamEx();
+            p.HundredNotifyRatio = 80;
+            Assert.Equal(0.8, p.NotifyRatio, 10);
+            p.CancelRatio = 0.5;
+            Assert.Equal(50, p.HundredCancelRatio, 10);
+            p.NotifyRatio = double.NaN;
+            Assert.True(double.IsNaN(p.HundredNotifyRatio));
+            p.HundredNotifyRatio = 20;
+            Assert.Equal(0.2, p.NotifyRatio, 10);
         }
     }
 }
