@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.Common;
@@ -39,7 +40,7 @@ public class DirectStockBatchRepayReqViewModel : CloseableViewModel
         {
             if (_RepayCommand is null)
             {
-                _RepayCommand = new AsyncCommand<object>(
+                _RepayCommand = new Common.Commands.AsyncCommand<object>(
              async param => {
                  try
                  {
