@@ -48,14 +48,4 @@ namespace CATSBizManager_CSharp
     {
         nRetCode_OK = 0,
     }
-
-    /// <summary>
-    /// Return codes of the common requests the adapters put into nRetCode: success as the answers
-    /// give it, and one code for a request that timed out or threw.
-    /// </summary>
-    public enum ECATSCommonErrorCode
-    {
-        E_CATSCOMMON_SUCCESS = 0,
-        E_CATSCOMMON_ERROR = -1,
-    }
 }
