@@ -170,6 +170,7 @@ internal static partial class CATSAwaitAdapter
 		return response;
 	}
 
+#if OTHER_VERSION // another version of OTCGetMaxQuotaUs (nothing calls this name; it stamps MARKET_TYPE/SYMBOL/ASSET_TYPE, which the item class does not have): CATSAwaitAdapter.20.cs builds OTCGetMaxQuotaUs
 	/// <summary>
 	/// Queries the maximum US quota. Only the three body columns below are sent with the header
 	/// row. assetType is only copied onto each returned item.
@@ -242,12 +243,13 @@ internal static partial class CATSAwaitAdapter
 		}
 		return response;
 	}
+#endif
 
 	/// <summary>
 	/// Queries contract orders. The header comes from SetReqHeaderCommonParam2, and the body
 	/// filters by symbol, trade type and order date.
 	/// </summary>
-	public static async Task<CRetVal<List<OTCGetContractOrderListItem>>> GetContractOrderList(string acctType, string acct, string symbol, string tradeType, string orderDate)
+	public static async Task<CRetVal<List<OTCGetContractOrderListItem>>> OTCGetContractOrderList(string acctType, string acct, string symbol, string tradeType, string orderDate)
 	{
 		CRetVal<List<OTCGetContractOrderListItem>> response = new CRetVal<List<OTCGetContractOrderListItem>>();
 		response.retVal = new List<OTCGetContractOrderListItem>();

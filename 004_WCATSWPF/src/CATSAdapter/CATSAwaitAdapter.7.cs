@@ -950,6 +950,7 @@ namespace WCATSWPF.CATSAdapter
 
         
 
+#if OTHER_VERSION // another version of OTCGetContractOrderList (one item a column of row 0): CATSAwaitAdapter.19.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches contract orders filtered by symbol, trade type and order date, all passed as
         /// plain strings.
@@ -1024,6 +1025,7 @@ namespace WCATSWPF.CATSAdapter
             result.retVal = items;
             return result;
         }
+#endif
 
 #if OTHER_VERSION // another version of OTCGetSplitContractList (one item a column of row 0): CATSAwaitAdapter.21.cs builds it, one item a row as the item class has it
         /// <summary>
