@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
-using static WCATSWPF.ViewModel.Strategy.FutureStockArb.FutureStockArbInstanceCreator;
 
 namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 {

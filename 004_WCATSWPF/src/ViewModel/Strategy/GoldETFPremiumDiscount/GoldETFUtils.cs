@@ -5,7 +5,6 @@ using CATSBizManager_CSharp;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.ETF;
-using static WCATSWPF.ViewModel.Strategy.ETF.ETFRedeemPositionBoundViewModel;
 
 namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
 {
