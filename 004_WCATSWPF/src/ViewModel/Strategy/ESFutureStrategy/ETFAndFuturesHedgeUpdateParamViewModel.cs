@@ -4,7 +4,6 @@ using System.Windows.Input;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.CATSAdapter;
 using System.Windows.Xps;
-using static WCATSWPF.Service.Message.Notification.EventUpdateStrategyLimitNotification;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {

@@ -8,7 +8,6 @@ using System.Transactions;
 using static WCATSWPF.Common.BindableBase;
 using System.Windows.Controls;
 using MessageBoxUtils;
-using static WCATSWPF.ViewModel.Overview.ConfigOverview;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {
