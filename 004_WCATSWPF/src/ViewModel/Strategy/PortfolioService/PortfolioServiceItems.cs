@@ -3,8 +3,9 @@ using System.Collections.Generic;
 namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 {
     /// <summary>
-    /// One portfolio product row as the portfolio service returns it (QueryMarginProductList, GetProdByDist). Every field is a string, set by column
-    /// name from the service row; an empty string means the service sent nothing for that field.
+    /// One portfolio product row as the portfolio service returns it (QueryMarginProductList,
+    /// GetProdByDist). Every field is a string, set by column name from the service row; an empty
+    /// string means the service sent nothing for that field.
     /// </summary>
     public class ProductItem
     {
@@ -36,8 +37,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     }
 
     /// <summary>
-    /// One component of a product (QueryMarginProductDist); perf holds a JSON list of period/return pairs. Every field is a string, set by column
-    /// name from the service row; an empty string means the service sent nothing for that field.
+    /// One component of a product (QueryMarginProductDist); perf holds a JSON list of period/return
+    /// pairs. Every field is a string, set by column name from the service row; an empty string means
+    /// the service sent nothing for that field.
     /// </summary>
     public class ProductDistItem
     {
@@ -57,8 +59,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     }
 
     /// <summary>
-    /// The period returns of one product; perfs holds a JSON list of period/return pairs. Every field is a string, set by column
-    /// name from the service row; an empty string means the service sent nothing for that field.
+    /// The period returns of one product; perfs holds a JSON list of period/return pairs. Every field
+    /// is a string, set by column name from the service row; an empty string means the service sent
+    /// nothing for that field.
     /// </summary>
     public class PeriodItem
     {
@@ -69,8 +72,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     }
 
     /// <summary>
-    /// The chart history of one product and period; perfs holds a JSON object with the x, y1 and y2 series. Every field is a string, set by column
-    /// name from the service row; an empty string means the service sent nothing for that field.
+    /// The chart history of one product and period; perfs holds a JSON object with the x, y1 and y2
+    /// series. Every field is a string, set by column name from the service row; an empty string means
+    /// the service sent nothing for that field.
     /// </summary>
     public class HistoryItem
     {
@@ -189,8 +193,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     }
 
     /// <summary>
-    /// One product the client held before (QueryMarginClientHisHolding). Every field is a string, set by column
-    /// name from the service row; an empty string means the service sent nothing for that field.
+    /// One product the client held before (QueryMarginClientHisHolding). Every field is a string, set
+    /// by column name from the service row; an empty string means the service sent nothing for that
+    /// field.
     /// </summary>
     public class ClientHisHoldingItem
     {
@@ -211,8 +216,8 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     }
 
     /// <summary>
-    /// One trade plan (job) of the client (QueryMarginClientJob). Every field is a string, set by column
-    /// name from the service row; an empty string means the service sent nothing for that field.
+    /// One trade plan (job) of the client (QueryMarginClientJob). Every field is a string, set by
+    /// column name from the service row; an empty string means the service sent nothing for that field.
     /// </summary>
     public class ClientJobItrem
     {
