@@ -595,7 +595,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                         else if (UniversalUtils.T0AlgoIds.Contains(CATSAdapterHelper.GetAlgoID(vm)))
                         {
                             AlgoInstanceInfoEx info = null;
-                            if (CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoInstanceInfoCache(CATSAdapterHelper.GetAlgoID(vm), vm.InstanceID, out info))
+                            if (CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoInstanceInfoCache(CATSAdapterHelper.GetAlgoID(vm), vm.InstanceID, ref info))
                             {
                                 statis = new CATSBizAlgoExecStaticUpdate()
                                 {
