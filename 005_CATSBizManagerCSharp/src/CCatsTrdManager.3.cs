@@ -523,7 +523,7 @@ namespace CATSBizManager_CSharp
             return nReqId;
         }
 
-        public long DeleteFutureStockArbitrage(List<String> arbitrageIdList, T_CatsBizNotify<Int32> pAnsCB, long arg)
+        public long DeleteFutureStockArbitrage(List<String> arbitrageIdList, T_CatsBizNotify<Int32> pAnsCB, long arg = 0)
         {
             BizBeforeExecCheck();
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_DeleteFutureStockArbitrage(bizManager.GetHandle());

@@ -398,6 +398,9 @@ namespace WCATSWPF.ViewModel
             }
         }
 
+        /// <summary>Whether the instance takes its own data subscription; strategies that do override it.</summary>
+        public virtual bool IsSupportInstanceSubscribe { get { return false; } }
+
         public virtual double TargetAmt
         {
             get { return _TargetAmt; }

@@ -19,7 +19,6 @@ using WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI;
 using static WCATSWPF.CATSAdapter.CATSAccountInfoAdapter;
 using static WCATSWPF.CATSAdapter.CATSCommonMDAdapter;
 using static WCATSWPF.CATSAdapter.CATSCommonTradingAdapter;
-using static WCATSWPF.CATSAdapter.CATSEvent;
 namespace WCATSWPF.ViewModel.Strategy
 {
     /// <summary>

@@ -22,7 +22,6 @@ using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
 using WCATSWPF.ViewModel.Strategy.Algo;
-using static CATSBizManager_CSharp.Entity;
 
 namespace WCATSWPF.ViewModel.Strategy
 {

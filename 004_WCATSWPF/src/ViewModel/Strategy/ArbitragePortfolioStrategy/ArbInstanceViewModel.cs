@@ -11,7 +11,6 @@ using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Properties;
-using static WCATSWPF.CATSAdapter.CATSTWAPStrategyAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
 {

@@ -20,7 +20,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
 using WCATSWPF.Helper;
-using static WCATSWPF.CATSAdapter.CATSStatServerAdapter;
 
 namespace WCATSWPF.ViewModel.Strategy.ETF
 {

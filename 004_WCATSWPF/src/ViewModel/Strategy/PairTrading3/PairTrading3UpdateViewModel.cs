@@ -6,7 +6,6 @@ using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Helper;
 using static CATSBizManager_CSharp.CATSBizManager;
-using static CATSBizManager_CSharp.Customization.Constant;
 
 namespace WCATSWPF.ViewModel.Strategy.PairTrading3
 {
