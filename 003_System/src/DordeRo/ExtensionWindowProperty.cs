@@ -43,7 +43,7 @@ namespace DordeRo  // 顶层命名空间 WCATSThemes
 
         // 是否包含关闭按钮（GetSet）
         public static bool GeHasCloseBtn(DependencyObject d) => (bool)d.GetValue(HasCloseBtnProperty);
-        public static void SetHasCloseBtn(DependencyObject d, bool has) => d.SetValue(HasCloseBtnProperty, has);
+        public static void SetHasCloseBtn(this DependencyObject d, bool has) => d.SetValue(HasCloseBtnProperty, has);
 
         // 标题栏背景属性（DependencyProperty）
         public static readonly DependencyProperty TitleBarBackgroundProperty =

@@ -7,7 +7,8 @@ namespace MessageBoxUtils
 {
     /// <summary>
     /// The content of a WPFMessageBox window: its text, icon and buttons (the view is the
-    /// DataTemplate in Themes/Generic.xaml). A button sets Result and closes the window; a window
+    /// DataTemplate in Themes/Generic.xaml). A button first tells IMsgBox content (OnYes may throw to
+    /// keep the window open), then sets Result and closes the window; a window
     /// closed otherwise (Enter, the close button) gives the default result.
     /// </summary>
     public class MessageBoxViewModel
@@ -98,6 +99,18 @@ namespace MessageBoxUtils
 
         private void Choose(MessageBoxResult result)
         {
+            if (Message is IMsgBox box)
+            {
+                try
+                {
+                    if (result == MessageBoxResult.Yes || result == MessageBoxResult.OK) box.OnYes(); else box.OnNo();
+                }
+                catch (Exception ex)
+                {
+                    WPFMessageBox.ShowError(ex);
+                    return;
+                }
+            }
             Result = result;
             _window?.Close();
         }

@@ -117,11 +117,11 @@ namespace WCATSWPF.ViewModel.SecuritiesLending {
                     }
 
                     // For HY portfolios the Remark records the import type as "ImportType_" plus
-                    // the enum's integer value. An amount portfolio is stored as a cash-amount
+                    // the enum's integer value. An amount portfolio is stored as a specific-amount file
                     // import, and a specific-amount file import is saved as a plain file import.
                     if (order.Portfolio.PortfolioType == PortfolioCommon.HYPortfolio_TYPE) {
                         if (order.IsAmountPortfolio) {
-                            order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportPerAmt)).ToString();
+                            order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportFromSpecificAmtFile)).ToString();
                         } else {
                             if (order.Portfolio.ImporType == PortfolioImportType.ImportFromSpecificAmtFile) {
                                 order.Portfolio.Remark = "ImportType_" + ((int)(PortfolioImportType.ImportFromFileNormal)).ToString();

@@ -735,7 +735,7 @@ namespace SELDETIA.ViewModel.SecuritiesLending
             {
                 if (this._ImportCSVFileCommand == null)
                 {
-                    this._ImportCSVFileCommand = new AsyncCommand<object>(async (p =>
+                    this._ImportCSVFileCommand = new AsyncCommand<object>((async p =>
                     {
                         try
                         {
