@@ -136,7 +136,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 									// Scan order parameters are read by trade side, so the same
 									// text gives buy or sell parameters depending on the line's
 									// side.
-									var sptype = instruction.TradeSide.IsBuyTradeSide()?SPParamType.Buy: SPParamType.Sell;
+									var sptype = instruction.TradeSide.IsBuyTradeSide()?SPParamType.SPMR: SPParamType.SPMC;
 									var paramEx = UniversalUtils.ToSPParam(instruction.Param, sptype);
 									var paramvm = new SPParamViewModel(sptype, new FocusManagerLogicBox());
 									paramEx.CopyTo(paramvm);
