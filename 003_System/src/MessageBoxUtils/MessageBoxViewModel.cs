@@ -99,6 +99,15 @@ namespace MessageBoxUtils
 
         private void Choose(MessageBoxResult result)
         {
+            if (!Tell(result))
+                return;
+            Result = result;
+            _window?.Close();
+        }
+
+        /// <summary>Tells IMsgBox content which result closes the box; false (after showing why) when its OnYes throws.</summary>
+        internal bool Tell(MessageBoxResult result)
+        {
             if (Message is IMsgBox box)
             {
                 try
@@ -108,11 +117,10 @@ namespace MessageBoxUtils
                 catch (Exception ex)
                 {
                     WPFMessageBox.ShowError(ex);
-                    return;
+                    return false;
                 }
             }
-            Result = result;
-            _window?.Close();
+            return true;
         }
     }
 }

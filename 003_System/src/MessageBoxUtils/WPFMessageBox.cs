@@ -287,6 +287,9 @@ namespace MessageBoxUtils
                 }
             };
 
+            // Closed without a button (Enter, the close button): IMsgBox content is told of the default result first.
+            window.Closing += (o, e) => e.Cancel = vm.Result == MessageBoxResult.None && !vm.Tell(defaultResult);
+
             window.Closed += (o, e) =>
             {
                 vm.CloseCommand.Execute(null);
