@@ -6,7 +6,6 @@ using System.Windows.Data;
 using WCATSWPF.ViewModel.Trade;
 using WCATSWPF.Common;
 using System.Data.SqlTypes;
-using static WCATSWPF.ViewModel.Trade.FutureOrderPanelViewModel;
 
 namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 {
