@@ -78,6 +78,18 @@ namespace WCATSWPF.Common
             Enabled = model.HotKey.Enabled;
         }
 
+        /// <summary>
+        /// Takes a key pressed in the T0TS hot-key settings. Its callers pass string.Empty and false
+        /// for the last two arguments; what else they could carry is not known from the code, so
+        /// they change nothing here.
+        /// </summary>
+        public void SetHotKey(bool enabled, Key key, ModifierKeys modifiers, string description, bool isGlobal)
+        {
+            Key = key;
+            Modifiers = modifiers;
+            Enabled = enabled;
+        }
+
         internal void OnHotKeyPressed()
         {
             if (Enabled)

@@ -112,6 +112,18 @@ namespace DordeRo.Controls
             return _textBox;
         }
 
+        /// <summary>Moves the keyboard focus into the text box and selects its text, so that typing replaces it.</summary>
+        public void SetFocus()
+        {
+            if (_textBox == null)
+            {
+                Focus();
+                return;
+            }
+            _textBox.Focus();
+            _textBox.SelectAll();
+        }
+
         protected abstract T Add(T value, T increment);
 
         protected abstract T Subtract(T value, T increment);
