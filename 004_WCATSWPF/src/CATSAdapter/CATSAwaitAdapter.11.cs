@@ -283,12 +283,12 @@ internal static partial class CATSAwaitAdapter
                             var prop = typeof(MT.ContractVoucherInputViewModel).GetProperty(col.Key);
                             if (prop != null)
                             {
-                                // Only the acct column is checked, and a mismatch leaves only that
+                                // Only the ACCOUNT column is checked, and a mismatch leaves only that
                                 // property unset. Type "0" accepts the raw or eight-digit
                                 // zero-padded account. Type "1" compares against the fund account
                                 // from the main session, not against acct, so a null fund account
                                 // rejects every value.
-                                if (col.Key == nameof(MT.ContractVoucherInputViewModel.acct) &&
+                                if (col.Key == nameof(MT.ContractVoucherInputViewModel.ACCOUNT) &&
                                                     ((acctType == "0" &&
                                                      (col.Value != acct &&
                                                       col.Value != acct.PadLeft(8, '0')
@@ -1046,7 +1046,7 @@ internal static partial class CATSAwaitAdapter
                             var prop = typeof(MT.CustomerContactInfo).GetProperty(col.Key);
                             if (prop != null)
                             {
-                                if (col.Key == nameof(MT.CustomerContactInfo.acct) &&
+                                if (col.Key == nameof(MT.CustomerContactInfo.FundAccount) &&
                                                     ((acctType == "0" &&
                                                      (col.Value != acct &&
                                                       col.Value != acct.PadLeft(8, '0')
@@ -1267,7 +1267,7 @@ internal static partial class CATSAwaitAdapter
                             var prop = typeof(MT.CashinfoQueryItem).GetProperty(col.Key);
                             if (prop != null)
                             {
-                                if (col.Key == nameof(MT.CashinfoQueryItem.acct) &&
+                                if (col.Key == nameof(MT.CashinfoQueryItem.FundAccount) &&
                                                     ((acctType == "0" &&
                                                      (col.Value != acct &&
                                                       col.Value != acct.PadLeft(8, '0')

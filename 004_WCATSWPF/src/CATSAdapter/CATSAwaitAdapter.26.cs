@@ -351,7 +351,7 @@ namespace WCATSWPF.CATSAdapter
             List<Offset<EQDColVal>> colValOffsets = new List<Offset<EQDColVal>>();
             colValOffsets.AddRange(new Offset<EQDColVal>[]
             {
-                    EQDColVal.CreateEQDColVal(builder, builder.CreateString("REQ_ID"), builder.CreateString(vm.QuotaRequestNo + "")),
+                    EQDColVal.CreateEQDColVal(builder, builder.CreateString("REQ_ID"), builder.CreateString(vm.RequestId + "")),
                     WHelper.AssignTradeDateRecord(builder),
                     EQDColVal.CreateEQDColVal(builder, builder.CreateString("CONTRACT_ID"), builder.CreateString(acct ?? ""))
                 });

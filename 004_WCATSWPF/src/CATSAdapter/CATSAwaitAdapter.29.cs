@@ -574,8 +574,8 @@ namespace WCATSWPF.CATSAdapter
                                 WHelper.AppendEventLog(LogLevel.Error, $"error : {err.Message}");
                             }
                         }
-                        singleRes.FundAcctType = csFundAcctType;
-                        singleRes.Account = csFundAccount;
+                        singleRes.AcctType = csFundAcctType;
+                        singleRes.FundAccount = csFundAccount;
                         allres.retVal.Add(singleRes);
                     }
                 }

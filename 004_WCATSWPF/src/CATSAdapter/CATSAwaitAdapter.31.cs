@@ -518,8 +518,8 @@ namespace WCATSWPF.CATSAdapter
                         // loops in the list queries.
                         CHelper.FlatBufferModelBuilder(rsp, contractVoucher);
 
-                        contractVoucher.AcctType = acctType;
-                        contractVoucher.FundAccount = fundAccountVal;
+                        contractVoucher.ACCOUNT_TYPE = acctType;
+                        contractVoucher.ACCOUNT = fundAccountVal;
 
                         retVal.retVal = contractVoucher;
                     }

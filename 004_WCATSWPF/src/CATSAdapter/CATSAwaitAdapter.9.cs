@@ -739,16 +739,16 @@ namespace WCATSWPF.CATSAdapter
             result.orgAcct = acct;
 
             FlatBufferBuilder builder = new FlatBufferBuilder(1024);
-            // An exchange type equal to QueryConst.sTF is sent as "2".
-            var exType = string.Equals(QueryConst.sTF, exchangeType) ? "2" : exchangeType;
+            // An exchange type of "0" is sent as "2", as in the other lending queries.
+            var exType = string.Equals("0", exchangeType) ? "2" : exchangeType;
             var astRowColVal = SetAgreeMarginCommonParam(acctType, acct, builder);
             var loginInfo = SecuritiesLendingHelper.GetFundAcctInfo(acctType, acct);
             Offset<ColVal>[] astConditionColVector =
             {
                 ColVal.CreateColVal(builder, builder.CreateString("FundAccount"), builder.CreateString(fundAccount)),
                 //根据CATS开发接口生成
-                ColVal.CreateColVal(builder, builder.CreateString("OP_STATION"), builder.CreateString(loginInfo.OpStation)),
-                ColVal.CreateColVal(builder, builder.CreateString("CURRENCY_CODE"), builder.CreateString(stockCode+"."+QueryConst.sAB)),
+                ColVal.CreateColVal(builder, builder.CreateString("OP_STATION"), builder.CreateString(SecuritiesLendingHelper.GetOpSite())),
+                ColVal.CreateColVal(builder, builder.CreateString("CURRENCY_CODE"), builder.CreateString(stockCode)),
                 ColVal.CreateColVal(builder, builder.CreateString("INVESTOR_ID"), builder.CreateString(fundAccount)),
                 ColVal.CreateColVal(builder, builder.CreateString("EXCH_TYPE"), builder.CreateString(exType)),
                 ColVal.CreateColVal(builder, builder.CreateString("TERM_INDAYS"), builder.CreateString(termInDays)),

@@ -306,7 +306,7 @@ namespace WCATSWPF.CATSAdapter
                 offsets.AddRange(new[] {
                     ColVal.CreateColVal(builder, builder.CreateString("finAcNo"), builder.CreateString(CATSDLIAwaitAdapter.GetFundAcct(tmpAcctType, tmpAcct) ?? "")),
                     ColVal.CreateColVal(builder, builder.CreateString("vacId"), builder.CreateString(req.vacId ?? "")),
-                    ColVal.CreateColVal(builder, builder.CreateString("status"), builder.CreateString(req.status ?? ""))
+                    ColVal.CreateColVal(builder, builder.CreateString("status"), builder.CreateString(req.prodStatus ?? ""))
                 });
 
                 var rowOffset = Row.CreateRow(builder, 0, Row.CreateAstColValVector(builder, offsets.ToArray()));

@@ -235,7 +235,7 @@ namespace WCATSWPF.CATSAdapter
                     // The caller's original account replaces any account columns the service
                     // returned.
                     itm.acctType = origAcctType;
-                    itm.fundAccount = origAcct;
+                    itm.acct = origAcct;
                     ret.retVal.Add(itm);
                 }
             }

@@ -510,7 +510,7 @@ namespace WCATSWPF.CATSAdapter
 
             // The result of this query overwrites ret but is never checked, because QueryAcctParam
             // reassigns ret right after it.
-            if ((catsAcctInfo.m_sClientType.IsConsultantClientType() || catsAcctInfo.m_sClientType.IsManagerClientType()))
+            if ((CATSAccountInfoViewModel.IsConsultantClientType(catsAcctInfo.m_sClientType) || CATSAccountInfoViewModel.IsManagerClientType(catsAcctInfo.m_sClientType)))
             {
                 //获取主客户的登录账号
                 ret = await CATSAccountInfoAdapter.QueryConsultantLoginAccounts();
@@ -1163,7 +1163,7 @@ namespace WCATSWPF.CATSAdapter
         private Task<CRetVal<int>> TradeAcctLogin(CATSBizCatsAcctInfo catsAcctInfo)
         {
             var tcs = new TaskCompletionSource<CRetVal<int>>();
-            var isConsultant = catsAcctInfo.m_sClientType.IsConsultantClientType();
+            var isConsultant = CATSAccountInfoViewModel.IsConsultantClientType(catsAcctInfo.m_sClientType);
             var needLoginSubAccts = catsAcctInfo.vSubAccts
                 .Select(x =>
                 {

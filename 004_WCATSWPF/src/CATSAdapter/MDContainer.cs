@@ -227,7 +227,7 @@ namespace WCATSWPF.CATSAdapter {
                         var cjslMultiplier = CATSBizBase.GetCommodityLotSize(commodity, "");
                         var priceDecimal = string.Format("f{0}", WHelper.GetPricePrecision(commodity));
                         if (md.m_strAssetType !="1" && md.m_strAssetType != "2")
-                        Log.Print($"MDContainer.cs md.m_dblChg:{md.m_dblChg}, md.m_strSymbol:{md.m_strSymbol}, md.m_dblChgPct:{md.m_dblChgPct}");
+                        WHelper.AppendEventLog(Const.LogLevel.Debug, $"MDContainer.cs md.m_dblChg:{md.m_dblChg}, md.m_strSymbol:{md.m_strSymbol}, md.m_dblChgPct:{md.m_dblChgPct}");
                         
                         // For the listed commodity types, change and colouring are measured
                         // against the previous settlement price. All other types use the previous

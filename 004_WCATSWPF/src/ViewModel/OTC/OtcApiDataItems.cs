@@ -225,6 +225,7 @@ namespace WCATSWPF.ViewModel.OTC
     public class EqdQuotaAdjustItem
     {
         public string ACCTTYPE { get; set; } = string.Empty;
+        public string ACCT { get; set; } = string.Empty;
         public string OCCUR_DATE { get; set; } = string.Empty;
         public string OCCUR_TIME { get; set; } = string.Empty;
         public string CONTRACT_ID { get; set; } = string.Empty;

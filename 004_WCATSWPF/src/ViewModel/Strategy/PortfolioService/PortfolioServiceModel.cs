@@ -670,6 +670,12 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
     public class SetProdByCustomerReq
     {
         /// <summary>
+        /// The virtual account (vac) whose product status the CSSvcSetProdByCustomerReq request
+        /// sets.
+        /// </summary>
+        public string vacId { get; set; } = string.Empty;
+
+        /// <summary>
         /// 产品单元
         /// </summary>
         public string prodUnit { get; set; } = string.Empty;

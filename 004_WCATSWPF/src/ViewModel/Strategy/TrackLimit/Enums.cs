@@ -36,6 +36,11 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
         /// 抢盘价
         /// </summary>
         MarketPrice = 19,
+        /// <summary>
+        /// Board-block price: the tracking-limit request sends no price type code or price for it,
+        /// so its number stays on this side (no screen offers it yet).
+        /// </summary>
+        Boardblock,
     }
 
     /// <summary>
