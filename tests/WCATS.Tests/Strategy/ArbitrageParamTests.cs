@@ -1,4 +1,5 @@
 using WCATSWPF.ViewModel.Strategy.ESFutureStrategy;
+using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.ViewModel.Strategy.Pairs3;
 
 namespace WCATS.Tests.Strategy
@@ -67,6 +68,31 @@ namespace WCATS.Tests.Strategy
             Assert.Equal("2561", Pairs3Helpers.FormatIntegerTime("2561"));
             Assert.Equal("1234567", Pairs3Helpers.FormatIntegerTime("1234567"));
             Assert.Equal(string.Empty, Pairs3Helpers.FormatIntegerTime(null));
+        }
+
+        // Futures-against-stock basket: a component keeps weight and quantity as "weight,qty"; the
+        // CSV import lists a row as invalid for a missing or unknown code, a bad weight or quantity.
+        [Fact]
+        public void FutureStockComponentKeepsWeightAndQtyAndBadRowsAreNamed()
+        {
+            var c = new FutureStockArbPortfolioComponentViewModel();
+            c.ParseExtraParams("0.5, 200");
+            Assert.Equal(0.5, c.Weight);
+            Assert.Equal(200, c.Qty);
+            Assert.Equal("0.5,200", c.BuildExtraParams());
+            c.ParseExtraParams("0.5,200,1");   // not two fields: both fall to 0, which passes
+            Assert.Equal((0d, 0L), (c.Weight, c.Qty));
+            Assert.True(FutureStockArbPortfolioElementValidator.IsFieldValide(FutureStockArbPortfolioElementFields.Weight, c));
+            Assert.True(FutureStockArbPortfolioElementValidator.IsFieldValide(FutureStockArbPortfolioElementFields.TargetQty, c));
+
+            c.Weight = double.NaN;
+            c.Qty = -1;
+            Assert.Equal("Res_WeightCannotBeEmptyOrLessThan0", FutureStockArbPortfolioElementValidator.GetErrorDescription(FutureStockArbPortfolioElementFields.Weight, c));
+            Assert.Equal("Res_QuantityCannotBeEmptyOrLessThan0", FutureStockArbPortfolioElementValidator.GetErrorDescription(FutureStockArbPortfolioElementFields.TargetQty, c));
+            Assert.Equal("Res_StockCodeCannotBeEmpty", FutureStockArbPortfolioElementValidator.GetErrorDescription(FutureStockArbPortfolioElementFields.Symbol, c));
+            c.Symbol = "NOSUCH.SH";            // no market data holds it
+            Assert.Equal("Res_TheStockCodeDoesNotExist", FutureStockArbPortfolioElementValidator.GetErrorDescription(FutureStockArbPortfolioElementFields.Symbol, c));
+            Assert.False(FutureStockArbPortfolioElementValidator.IsValide(c));
         }
     }
 }
