@@ -1,3 +1,4 @@
+using WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy;
 using WCATSWPF.ViewModel.Strategy.ESFutureStrategy;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.ViewModel.Strategy.Pairs3;
@@ -93,6 +94,23 @@ namespace WCATS.Tests.Strategy
             c.Symbol = "NOSUCH.SH";            // no market data holds it
             Assert.Equal("Res_TheStockCodeDoesNotExist", FutureStockArbPortfolioElementValidator.GetErrorDescription(FutureStockArbPortfolioElementFields.Symbol, c));
             Assert.False(FutureStockArbPortfolioElementValidator.IsValide(c));
+        }
+
+        // Arbitrage portfolio: a parameter file the add dialog loads is the server's key list
+        // (count, version 1, keys, then values); a cut file, another version or no count loads
+        // nothing. (Filling the legs queries the ETF list through catsapi.dll: not run here.)
+        [Fact]
+        public void ArbPortfolioFileGivesItsKeysAndABrokenFileLoadsNothing()
+        {
+            var sep = ((char)2).ToString();
+            string text = string.Join(sep, "3", "1", "aAcctType", "aAcct", "aTargetQty", "C", "9001", "300");
+            var dic = ArbUtils.ParseSerializeStr(text);
+            Assert.Equal(new[] { "C", "9001", "300" }, new[] { dic["aAcctType"], dic["aAcct"], dic["aTargetQty"] });
+
+            Assert.Empty(ArbUtils.ParseSerializeStr(text.Substring(0, text.LastIndexOf((char)2))));
+            Assert.Empty(ArbUtils.ParseSerializeStr(string.Join(sep, "1", "2", "a", "x")));
+            Assert.Empty(ArbUtils.ParseSerializeStr(string.Join(sep, "0", "1")));
+            Assert.Empty(ArbUtils.ParseSerializeStr(null));
         }
     }
 }
