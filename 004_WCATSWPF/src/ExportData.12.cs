@@ -50,7 +50,7 @@ namespace WCATSWPF
                     sb.Append(item.storeAmount).Append('\t').Append(",");
                     sb.Append(item.preOutAmount).Append('\t').Append(",");
                     sb.Append(item.preInAmount).Append('\t').Append(",");
-                    sb.Append(item.stockName).Append('\t').Append("\n");
+                    sb.Append(item.stockAccount).Append('\t').Append("\n");
                     // Called after every complete row, so a yielded chunk always ends on a row
                     // boundary. When it returns false the row stays in the buffer and is carried
                     // into a later chunk.
