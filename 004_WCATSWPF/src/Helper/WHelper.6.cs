@@ -394,7 +394,17 @@ public static partial class WHelper
             var log = new WCATSWPF.DataModel.LogModel { Time = DateTime.Now, Source = source, Title = title, Description = text, LevelValue = (int)level, IsEventLog = (showType & WCATSWPF.Const.LogShowType.EventWindow) != 0 };
             LogAppended?.Invoke(null, new WCATSWPF.DataModel.LogAppendEventArgs(log, (showType & WCATSWPF.Const.LogShowType.AlertWindow) != 0));
         }
-        if ((showType & WCATSWPF.Const.LogShowType.MsgBox) != 0 && System.Windows.Application.Current != null)
+        if ((showType & WCATSWPF.Const.LogShowType.MsgBox) != 0)
+        {
+            ShowLogMsgBox(text, title);
+        }
+    }
+
+    /// <summary>Apart, so that logging loads no WPF assembly unless a message box is asked for.</summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private static void ShowLogMsgBox(string text, string title)
+    {
+        if (System.Windows.Application.Current != null)
         {
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => MessageBoxUtils.WPFMessageBox.Show(text, title)));
         }
