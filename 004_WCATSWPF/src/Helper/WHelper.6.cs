@@ -400,7 +400,7 @@ public static partial class WHelper
         }
     }
 
-    /// <summary>Apart, so that logging loads no WPF assembly unless a message box is asked for.</summary>
+    /// <summary>Kept apart so that logging without a message box loads no WPF assembly.</summary>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     private static void ShowLogMsgBox(string text, string title)
     {
