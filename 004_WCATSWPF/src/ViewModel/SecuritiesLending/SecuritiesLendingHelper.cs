@@ -189,9 +189,9 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 if (iPotLen1 == 0)
                 {
                     // When the third decimal is 0, any nonzero digit beyond it still rounds up:
-                    // 1.2301 gives "1.24", while 1.2300 gives "1.23". Inputs of four characters or
-                    // fewer have no digits beyond the third.
-                    if(str.Length > 4)
+                    // 1.2301 gives "1.24", while 1.2300 gives "1.23". Inputs that end at the third
+                    // decimal or before have no digits beyond it.
+                    if(str.Length > str1.IndexOf(".") + 3)
                     {
                         if (Convert.ToInt32(str.Substring(str1.IndexOf(".") + 3)) > 0)
                         {
