@@ -177,5 +177,45 @@ namespace WCATS.Tests.ClientTrade
             Assert.Equal(new[] { "ABCD", "     ", "    12" }, rows[2]);
             Assert.Null(DBFLib.GetDbfColumns(Path.Combine(_dir, "none.dbf")));
         }
+
+        [Fact]
+        public void ScannerReadsEachInstructionRowAndFillsAreWrittenToTheTradeFile()
+        {
+            string file = WriteDbf("scan.dbf", InstructionCols,
+                new[] { "O", "C01", "0", "A001", "", "600000.SH", "1", "100", "10.5", "0", "" },
+                new[] { "C", "C01", "0", "A001", "N0009", "", "", "x", "", "", "" });
+            var reader = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade.DBFInstructionReader(file);
+            try
+            {
+                Assert.Equal(2, reader.GetRecordNumber());
+                var order = reader.ReadRecord(0);
+                var cancel = reader.ReadRecord(1);
+                Assert.Equal(('O', "C01", "600000.SH", "1", 100, 10.5), (order.InstructionType, order.ClientId, order.Symbol, order.Tradeside, order.Qty, order.Price));
+                // a quantity or price that does not parse is -1, which the checks then refuse
+                Assert.Equal(('C', "N0009", -1, -1d), (cancel.InstructionType, cancel.OrderNo, cancel.Qty, cancel.Price));
+            }
+            finally
+            {
+                reader.Close();
+            }
+
+            string trades = WriteDbf("trade.dbf", new[] { ("ACCTTYPE", 'C', 6), ("ACCT", 'C', 12), ("SYMBOL", 'C', 12), ("SIDE", 'C', 2),
+                ("ORDERNO", 'C', 10), ("TRADENO", 'C', 10), ("QTY", 'N', 10), ("PRICE", 'N', 12), ("TYPE", 'C', 2), ("TIME", 'C', 23), ("BALANCE", 'N', 14) });
+            var w = new WCATSWPF.ViewModel.Trade.ClientTrade.TradeUpdateDBFWriter(trades);
+            try
+            {
+                w.WriteTradeUpdate(new CATSBizManager_CSharp.TradeUpdate { acctType = "GFEQD", acct = "P1", symbol = "000001.SZ", tradeSide = "1", orderNo = "N1",
+                    tradeNo = "T1", quantity = 500, price = 8.2, tradeType = "0", time = "20260105-09:30:01.250", balance = 4100 });
+                w.WriteTradeUpdate(new CATSBizManager_CSharp.TradeUpdate { acctType = "GFEQD", acct = "P1", orderNo = "N2", price = double.NaN, balance = double.NaN, time = "20260105-09:31:00" });
+                Assert.Equal(2, w.GetRecordNumber());
+            }
+            finally
+            {
+                w.Close();
+            }
+            var rows = ReadRows(trades, 6, 12, 12, 2, 10, 10, 10, 12, 2, 23, 14);
+            Assert.Equal(new[] { "GFEQD", "P1", "000001.SZ", "1", "N1", "T1", "500", "8.2000", "0", "2026-01-05 09:30:01.250", "4100.00" }, rows[0].Select(f => f.Trim()));
+            Assert.Equal(("", ""), (rows[1][7].Trim(), rows[1][10].Trim()));
+        }
     }
 }

@@ -73,5 +73,23 @@ namespace WCATS.Tests.Trade
             Assert.True(forbidden.RC("SZ"));
             Assert.True(forbidden.RC(null));
         }
+
+        [Fact]
+        public void OptionSpeedLimitsTheDistinctCodesInTheWindowAndGivesBackAPartialBatch()
+        {
+            // the option accounts' scan queue: at most 2 codes a minute, 10 orders
+            var queue = new WCATSWPF.ViewModel.Trade.ClientTrade.ClientInstructionRCQueue(2, 10, 60000);
+            foreach (var symbol in new[] { "10001.SH", "10001.SH", "10002.SH", "10003.SH" })
+                queue.Enqueue(new WCATSWPF.ViewModel.Trade.ClientTrade.ClientInstruction { Symbol = symbol });
+            Assert.Equal(3, queue.Dequeue().Count);
+            Assert.Null(queue.Dequeue());
+            Assert.Equal(1, queue.Count);
+
+            var rc = new RC_OrderSpeedWithCode(2, 10, 60000);
+            Assert.False(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A", "B", "C" }));
+            Assert.True(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "C" }));
+            Assert.False(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A", "B" }));
+            Assert.True(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A" }));
+        }
     }
 }
