@@ -217,5 +217,39 @@ namespace WCATS.Tests.ClientTrade
             Assert.Equal(new[] { "GFEQD", "P1", "000001.SZ", "1", "N1", "T1", "500", "8.2000", "0", "2026-01-05 09:30:01.250", "4100.00" }, rows[0].Select(f => f.Trim()));
             Assert.Equal(("", ""), (rows[1][7].Trim(), rows[1][10].Trim()));
         }
+
+        [Fact]
+        public void DbfPlusReadsReservedColumnsChecksTheVersionColumnAndTheOrderedIdCache()
+        {
+            var cols = InstructionCols.Concat(new[] { ("RESERVE1", 'C', 8), ("RESERVE2", 'C', 8), ("c_v0001", 'C', 1) }).ToArray();
+            string file = WriteDbf("plus.dbf", cols, new[] { "O", "ID001", "0", "A001", "", "600000.SH", "1", "100", "10.5", "0", "", "R1", "R2", "" });
+            var reader = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade.DBFUniqueIdInstructionReader(file);
+            var old = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade.DBFUniqueIdInstructionReader(WriteDbf("old.dbf", InstructionCols));
+            try
+            {
+                Assert.True(reader.CheckFileVersion());
+                Assert.False(old.CheckFileVersion());
+                var inst = reader.ReadRecord(0);
+                Assert.Equal(("ID001", "600000.SH", 100, "R1", "R2"), (inst.ClientId, inst.Symbol, inst.Qty, inst.ReserveData1, inst.ReserveData2));
+            }
+            finally
+            {
+                reader.Close();
+                old.Close();
+            }
+
+            string cache = WriteDbf("orderedid.dbf", new[] { ("ODATE", 'C', 10), ("OTIME", 'C', 12), ("CLIENTID", 'C', 16), ("NODEID", 'C', 8), ("WTIME", 'C', 23) },
+                new[] { "2026-01-05", "09:30:00.000", "ID001", "N1", "" }, new[] { "2026-01-05", "09:30:01.000", "ID002", "N2", "" });
+            var ids = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade.DBFCacheClientIdReader(cache);
+            try
+            {
+                Assert.Equal(2, ids.GetRecordNumber());
+                Assert.Equal(("ID002", "N2", "09:30:01.000"), (ids.ReadRecord(1).ClientId, ids.ReadRecord(1).NodeId, ids.ReadRecord(1).OrderTime));
+            }
+            finally
+            {
+                ids.Close();
+            }
+        }
     }
 }
