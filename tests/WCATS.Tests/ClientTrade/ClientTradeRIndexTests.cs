@@ -9,7 +9,7 @@ namespace WCATS.Tests.ClientTrade
 {
     /// <summary>
     /// The per-account limits of the scanners: the account's parameter, else the CATS account's,
-    /// else the built-in default.
+    /// else the built-in default; and the account's ClientOrderRC built from them.
     /// </summary>
     public class ClientTradeRIndexTests
     {
@@ -51,6 +51,34 @@ namespace WCATS.Tests.ClientTrade
             Assert.Equal(100000000, r.OptionOrderCountCountPerTimeUinit("0", "RIX-S1"));
             Assert.Equal(0, r.OptionOrderCountCountPerTimeUinit("B", "RIX-O1"));
             Assert.Equal(4, r.OptionOrderCountCountPerTimeUinit("B", "RIX-O2"));
+        }
+
+        [Fact]
+        public void AccountRiskControlBlocksFailuresInARowRepeatedCancelsAndForbiddenExchanges()
+        {
+            AcctParamHelper.GetInstance().InitParams(new List<AcctParamItem>
+            {
+                P("0", "RIX-RC", SettingConst.ClientTrade_RIndex_StockRCEnable, "1"),
+                P("0", "RIX-RC", SettingConst.ClientTrade_RIndex_FailOrderContinueCount, "2"),
+                P("0", "RIX-RC", SettingConst.ClientTrade_RIndex_SameCancelCount, "1"),
+                P("0", "RIX-RC", SettingConst.ClientTrade_RIndex_ExchangeForbidden_SH, "1"),
+            });
+            var rc = new ClientOrderRC("0", "RIX-RC");
+
+            Assert.False(rc.ExchangeRC("SH", out string msg));
+            Assert.True(rc.ExchangeRC("SZ", out msg));
+            rc.CancelRR("N1");
+            Assert.False(rc.CancelRC("N1", out msg));
+            Assert.True(rc.CancelRC("N2", out msg));
+            rc.FailOrderRR();
+            rc.FailOrderRR();
+            Assert.False(rc.OrderRC(out msg));
+
+            // with risk control off nothing is counted and nothing blocks
+            var off = new ClientOrderRC("0", "RIX-OFF");
+            off.FailOrderRR(1000);
+            off.CancelRR("N1");
+            Assert.True(off.OrderRC(out msg) && off.CancelRC("N1", out msg) && off.ExchangeRC("SH", out msg));
         }
     }
 }

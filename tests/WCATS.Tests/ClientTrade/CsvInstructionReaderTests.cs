@@ -52,5 +52,19 @@ namespace WCATS.Tests.ClientTrade
             Assert.False(CSVInstructionReader.CheckRepeat(lines.Skip(4)));
             Assert.True(CSVInstructionReader.CheckRepeat(lines.Skip(3).Take(2)));
         }
+
+        [Fact]
+        public void OneBadLineOrARepeatedEqdLineRejectsTheWholeFile()
+        {
+            string good = "O,0,A001,600000.SH,100,1,10.5,0";
+            // a missing column, an unknown instruction type, a cancel without its order number
+            Assert.Null(CSVInstructionReader.ReadCSVInstructionFile(Write("a.csv", good, "O,0,A001,600001.SH,100,1,10.5")));
+            Assert.Null(CSVInstructionReader.ReadCSVInstructionFile(Write("b.csv", good, "X,0,A001,600001.SH,100,1,10.5,0")));
+            Assert.Null(CSVInstructionReader.ReadCSVInstructionFile(Write("c.csv", good, "C,0,A001")));
+            // the same account, symbol and side twice among the EQD lines; an EQD line of another account type
+            Assert.Null(CSVInstructionReader.ReadCSVInstructionFile(Write("d.csv",
+                "M,GFEQD,SUBC,000001.SZ,200,1,8.2,0", "M,GFEQD,SUBC,000001.SZ,300,1,8.2,0")));
+            Assert.Null(CSVInstructionReader.ReadCSVInstructionFile(Write("e.csv", good, "M,0,SUBC,000001.SZ,200,1,8.2,0")));
+        }
     }
 }

@@ -179,24 +179,49 @@ namespace WCATS.Tests.ClientTrade
         }
 
         [Fact]
-        public void ScannerReadsEachInstructionRowAndFillsAreWrittenToTheTradeFile()
+        public void ScanReadsRowsPastItsWatermarkAndOrderStatusAndFillsAreWrittenBack()
         {
             string file = WriteDbf("scan.dbf", InstructionCols,
                 new[] { "O", "C01", "0", "A001", "", "600000.SH", "1", "100", "10.5", "0", "" },
                 new[] { "C", "C01", "0", "A001", "N0009", "", "", "x", "", "", "" });
-            var reader = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade.DBFInstructionReader(file);
+            var input = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade.DBFInstructionInput(file, 500);
             try
             {
-                Assert.Equal(2, reader.GetRecordNumber());
-                var order = reader.ReadRecord(0);
-                var cancel = reader.ReadRecord(1);
-                Assert.Equal(('O', "C01", "600000.SH", "1", 100, 10.5), (order.InstructionType, order.ClientId, order.Symbol, order.Tradeside, order.Qty, order.Price));
+                var read = input.ReadInstructions();
+                Assert.Equal(('O', "C01", "600000.SH", "1", 100, 10.5), (read[0].InstructionType, read[0].ClientId, read[0].Symbol, read[0].Tradeside, read[0].Qty, read[0].Price));
                 // a quantity or price that does not parse is -1, which the checks then refuse
-                Assert.Equal(('C', "N0009", -1, -1d), (cancel.InstructionType, cancel.OrderNo, cancel.Qty, cancel.Price));
+                Assert.Equal(('C', "N0009", -1, -1d), (read[1].InstructionType, read[1].OrderNo, read[1].Qty, read[1].Price));
+                Assert.Empty(input.ReadInstructions());
+
+                // a row another system appends is read alone on the next scan; a reset reads all again
+                IntPtr writer = IntPtr.Zero;
+                DBFLib.DBF_Open(ref writer, file, DBFLib.OPEN_MODE_READ_WRITE | DBFLib.OPEN_MODE_SHARE_OPEN);
+                DBFLib.DBF_ClearRecordBuffer(writer);
+                DBFLib.DBF_SetField_TrimLength(writer, 5, "000001.SZ", null);
+                DBFLib.DBF_AppendRecord(writer);
+                DBFLib.DBF_Close(writer);
+                Assert.Equal("000001.SZ", input.ReadInstructions().Single().Symbol);
+                input.ResetWatermark();
+                Assert.Equal(3, input.ReadInstructions().Count);
             }
             finally
             {
-                reader.Close();
+                input.Close();
+            }
+            Assert.Empty(input.ReadInstructions());
+
+            var cols = Enumerable.Range(0, 20).Select(i => ("F" + i, i == 2 || i == 8 || i == 9 || i == 14 || i == 15 || i == 16 ? 'N' : 'C', 24)).ToArray();
+            var orders = new WCATSWPF.ViewModel.Trade.ClientTrade.ClientOrderUpdateDBFWriter(WriteDbf("order.dbf", cols));
+            try
+            {
+                orders.WriteOrderUpdate(new WCATSWPF.ViewModel.Trade.ClientTrade.ClientOrderUpdate { ClientId = "C01", OrderNo = "N0001", Status = 2, OrderQty = 100, OrderPrice = 10.5, FilledQty = 100, AvgPrice = 10.49, ErrMsg = "已成" });
+                var back = orders.ReadRecord(0);
+                Assert.Equal(("C01", "N0001", 2, 100, 10.5, 10.49, "已成"), (back.ClientId, back.OrderNo, back.Status, back.FilledQty, back.OrderPrice, back.AvgPrice, back.ErrMsg));
+                Assert.Null(orders.ReadRecord(1));
+            }
+            finally
+            {
+                orders.Close();
             }
 
             string trades = WriteDbf("trade.dbf", new[] { ("ACCTTYPE", 'C', 6), ("ACCT", 'C', 12), ("SYMBOL", 'C', 12), ("SIDE", 'C', 2),
