@@ -177,5 +177,104 @@ namespace WCATS.Tests.ClientTrade
             Assert.Equal(new[] { "ABCD", "     ", "    12" }, rows[2]);
             Assert.Null(DBFLib.GetDbfColumns(Path.Combine(_dir, "none.dbf")));
         }
+
+        [Fact]
+        public void ScanReadsRowsPastItsWatermarkAndOrderStatusAndFillsAreWrittenBack()
+        {
+            string file = WriteDbf("scan.dbf", InstructionCols,
+                new[] { "O", "C01", "0", "A001", "", "600000.SH", "1", "100", "10.5", "0", "" },
+                new[] { "C", "C01", "0", "A001", "N0009", "", "", "x", "", "", "" });
+            var input = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade.DBFInstructionInput(file, 500);
+            try
+            {
+                var read = input.ReadInstructions();
+                Assert.Equal(('O', "C01", "600000.SH", "1", 100, 10.5), (read[0].InstructionType, read[0].ClientId, read[0].Symbol, read[0].Tradeside, read[0].Qty, read[0].Price));
+                // a quantity or price that does not parse is -1, which the checks then refuse
+                Assert.Equal(('C', "N0009", -1, -1d), (read[1].InstructionType, read[1].OrderNo, read[1].Qty, read[1].Price));
+                Assert.Empty(input.ReadInstructions());
+
+                // a row another system appends is read alone on the next scan; a reset reads all again
+                IntPtr writer = IntPtr.Zero;
+                DBFLib.DBF_Open(ref writer, file, DBFLib.OPEN_MODE_READ_WRITE | DBFLib.OPEN_MODE_SHARE_OPEN);
+                DBFLib.DBF_ClearRecordBuffer(writer);
+                DBFLib.DBF_SetField_TrimLength(writer, 5, "000001.SZ", null);
+                DBFLib.DBF_AppendRecord(writer);
+                DBFLib.DBF_Close(writer);
+                Assert.Equal("000001.SZ", input.ReadInstructions().Single().Symbol);
+                input.ResetWatermark();
+                Assert.Equal(3, input.ReadInstructions().Count);
+            }
+            finally
+            {
+                input.Close();
+            }
+            Assert.Empty(input.ReadInstructions());
+
+            var cols = Enumerable.Range(0, 20).Select(i => ("F" + i, i == 2 || i == 8 || i == 9 || i == 14 || i == 15 || i == 16 ? 'N' : 'C', 24)).ToArray();
+            var orders = new WCATSWPF.ViewModel.Trade.ClientTrade.ClientOrderUpdateDBFWriter(WriteDbf("order.dbf", cols));
+            try
+            {
+                orders.WriteOrderUpdate(new WCATSWPF.ViewModel.Trade.ClientTrade.ClientOrderUpdate { ClientId = "C01", OrderNo = "N0001", Status = 2, OrderQty = 100, OrderPrice = 10.5, FilledQty = 100, AvgPrice = 10.49, ErrMsg = "已成" });
+                var back = orders.ReadRecord(0);
+                Assert.Equal(("C01", "N0001", 2, 100, 10.5, 10.49, "已成"), (back.ClientId, back.OrderNo, back.Status, back.FilledQty, back.OrderPrice, back.AvgPrice, back.ErrMsg));
+                Assert.Null(orders.ReadRecord(1));
+            }
+            finally
+            {
+                orders.Close();
+            }
+
+            string trades = WriteDbf("trade.dbf", new[] { ("ACCTTYPE", 'C', 6), ("ACCT", 'C', 12), ("SYMBOL", 'C', 12), ("SIDE", 'C', 2),
+                ("ORDERNO", 'C', 10), ("TRADENO", 'C', 10), ("QTY", 'N', 10), ("PRICE", 'N', 12), ("TYPE", 'C', 2), ("TIME", 'C', 23), ("BALANCE", 'N', 14) });
+            var w = new WCATSWPF.ViewModel.Trade.ClientTrade.TradeUpdateDBFWriter(trades);
+            try
+            {
+                w.WriteTradeUpdate(new CATSBizManager_CSharp.TradeUpdate { acctType = "GFEQD", acct = "P1", symbol = "000001.SZ", tradeSide = "1", orderNo = "N1",
+                    tradeNo = "T1", quantity = 500, price = 8.2, tradeType = "0", time = "20260105-09:30:01.250", balance = 4100 });
+                w.WriteTradeUpdate(new CATSBizManager_CSharp.TradeUpdate { acctType = "GFEQD", acct = "P1", orderNo = "N2", price = double.NaN, balance = double.NaN, time = "20260105-09:31:00" });
+                Assert.Equal(2, w.GetRecordNumber());
+            }
+            finally
+            {
+                w.Close();
+            }
+            var rows = ReadRows(trades, 6, 12, 12, 2, 10, 10, 10, 12, 2, 23, 14);
+            Assert.Equal(new[] { "GFEQD", "P1", "000001.SZ", "1", "N1", "T1", "500", "8.2000", "0", "2026-01-05 09:30:01.250", "4100.00" }, rows[0].Select(f => f.Trim()));
+            Assert.Equal(("", ""), (rows[1][7].Trim(), rows[1][10].Trim()));
+        }
+
+        [Fact]
+        public void DbfPlusReadsReservedColumnsChecksTheVersionColumnAndTheOrderedIdCache()
+        {
+            var cols = InstructionCols.Concat(new[] { ("RESERVE1", 'C', 8), ("RESERVE2", 'C', 8), ("c_v0001", 'C', 1) }).ToArray();
+            string file = WriteDbf("plus.dbf", cols, new[] { "O", "ID001", "0", "A001", "", "600000.SH", "1", "100", "10.5", "0", "", "R1", "R2", "" });
+            var reader = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade.DBFUniqueIdInstructionReader(file);
+            var old = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade.DBFUniqueIdInstructionReader(WriteDbf("old.dbf", InstructionCols));
+            try
+            {
+                Assert.True(reader.CheckFileVersion());
+                Assert.False(old.CheckFileVersion());
+                var inst = reader.ReadRecord(0);
+                Assert.Equal(("ID001", "600000.SH", 100, "R1", "R2"), (inst.ClientId, inst.Symbol, inst.Qty, inst.ReserveData1, inst.ReserveData2));
+            }
+            finally
+            {
+                reader.Close();
+                old.Close();
+            }
+
+            string cache = WriteDbf("orderedid.dbf", new[] { ("ODATE", 'C', 10), ("OTIME", 'C', 12), ("CLIENTID", 'C', 16), ("NODEID", 'C', 8), ("WTIME", 'C', 23) },
+                new[] { "2026-01-05", "09:30:00.000", "ID001", "N1", "" }, new[] { "2026-01-05", "09:30:01.000", "ID002", "N2", "" });
+            var ids = new WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade.DBFCacheClientIdReader(cache);
+            try
+            {
+                Assert.Equal(2, ids.GetRecordNumber());
+                Assert.Equal(("ID002", "N2", "09:30:01.000"), (ids.ReadRecord(1).ClientId, ids.ReadRecord(1).NodeId, ids.ReadRecord(1).OrderTime));
+            }
+            finally
+            {
+                ids.Close();
+            }
+        }
     }
 }
