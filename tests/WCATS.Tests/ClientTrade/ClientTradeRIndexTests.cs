@@ -11,6 +11,8 @@ namespace WCATS.Tests.ClientTrade
     /// The per-account limits of the scanners: the account's parameter, else the CATS account's,
     /// else the built-in default; and the account's ClientOrderRC built from them.
     /// </summary>
+    // AcctParamHelper is process-wide: the classes that set it run one after the other
+    [Collection("AcctParamHelper")]
     public class ClientTradeRIndexTests
     {
         private static AcctParamItem P(string acctType, string acct, string key, string value) =>

@@ -4,6 +4,8 @@ using WCATSWPF.Helper;
 
 namespace WCATS.Tests.Core
 {
+    // AcctParamHelper is process-wide: the classes that set it run one after the other
+    [Collection("AcctParamHelper")]
     public class AcctParamHelperTests
     {
         [Fact]
