@@ -5,7 +5,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
     /// <summary>
     /// Exposes an existing T0TSAccountInfo for display of the account summary rows.
     /// </summary>
-    class T0TSAccountStatisInfoShowViewModel
+    public class T0TSAccountStatisInfoShowViewModel
     {
         #region Property
 
