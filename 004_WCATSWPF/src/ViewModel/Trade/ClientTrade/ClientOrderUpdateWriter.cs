@@ -225,12 +225,12 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             Item.AvgPrice = GetField(15).ToDouble(-1);
             Item.CancelQty = GetField(16).ToInt(-1);
             // From field 17 on, indexes are shifted by one against the older layout because the
-            // counter order number is inserted here; field 21, the write timestamp, is not read
+            // counter order number is inserted here; field 20, the write timestamp, is not read
             // back.
             Item.CounterOrderNo = GetField(17);
             Item.OrderTime = GetField(18);
             Item.ErrMsg = GetField(19);
-            Item.StockAcct = GetField(20);
+            Item.StockAcct = GetField(21);
             return Item;
         }
 
