@@ -31,3 +31,5 @@ using System.Runtime.InteropServices;
 [assembly: AssemblyVersionAttribute("5.0.2025.67")]
 [assembly: AssemblyFileVersionAttribute("5.0.2025.67")]
 [assembly: NeutralResourcesLanguageAttribute("en-US")]
+// the tests build and read the lending requests through the adapter's internal pieces, as the program does
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WCATS.Tests")]

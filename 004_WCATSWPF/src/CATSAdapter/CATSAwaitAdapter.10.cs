@@ -74,22 +74,8 @@ namespace WCATSWPF.CATSAdapter
             string appNo,
             string tradeType, string basketAppNo, string hisFlag, string appDate, string appDateType)
         {
-            // The method passes itself as the first argument, and the shared helper uses it to
-            // tell which service to call and how to map the other arguments.
-            return QueryAgreeMarginEntrustInfo(QueryCreditAgreeMarginApplyOrderNew, acctType, acct, trdDate, trdDate_Begin, trdDate_End,
-            queryMode,
-            branchNo,
-            clientID,
-            basketProp,
-            appType,
-            appStatus,
-            procFlag,
-            directFlag,
-            exchangeType,
-            stockCode,
-            basketNo,
-            appNo,
-            tradeType, basketAppNo, hisFlag, appDate, appDateType);
+            return QueryAgreeMarginEntrust(acctType, acct, stockCode, exchangeType, queryMode, branchNo, clientID, basketProp, appType, appStatus,
+                procFlag, directFlag, basketNo, appNo, tradeType, basketAppNo, hisFlag, appDate, appDateType, trdDate, trdDate_Begin, trdDate_End);
         }
         /// <summary>
         /// 发起授信证券担保品卖出委托
@@ -118,9 +104,9 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<ContractVoucherInputViewModel>> DoCreditAgreeMarginApply(string acctType, string acct, string market, string symbol, int order_qty, int sl_days, string app_date_type, string app_date, string busi_code, string bid_flag, double sl_rate, double fare_rate, double sub_fare_ratio, double fine_ratio, string companyId = "", string companyname = "", bool isOrienteering = false, bool IsAutoPostpone = false, string AutoPostponeFlag = "", int PostponeDays = 0, string fundLendRate ="")
         {
-            // Null counterparty id and name are turned into empty strings before the shared order
-            // path; the other string arguments are passed on as given.
-            return DoAgreeMarginApplyOrder(DoCreditAgreeMarginApply, acctType, acct, market, symbol, order_qty, sl_days, app_date_type, app_date, busi_code, bid_flag, sl_rate, fare_rate, sub_fare_ratio, fine_ratio, companyId ?? "", companyname ?? "", isOrienteering, IsAutoPostpone, AutoPostponeFlag, PostponeDays, fundLendRate);
+            // Null counterparty id and name are turned into empty strings; the other string
+            // arguments are passed on as given.
+            return AppBOrder(acctType, acct, symbol, market, busi_code, app_date, app_date_type, order_qty, sl_days, fare_rate, sub_fare_ratio, fine_ratio, fundLendRate, isOrienteering, companyId ?? "", companyname ?? "", bid_flag, sl_rate, IsAutoPostpone, AutoPostponeFlag, PostponeDays);
         }
         /// <summary>
         /// 授信融券展期委托
@@ -142,7 +128,7 @@ namespace WCATSWPF.CATSAdapter
         {
             // enddate defaults to "0", which per the parameter notes means the back office works
             // out the extended end date itself.
-            return DoAgreeMarginApplyOrder(DoCreditAgreeMarginForward, acctType, acct, credit_days, fare_rate, sub_fare_ratio, fine_ratio, contract_no, ex_qty, enddate);
+            return AppBOrderPostpone(acctType, acct, contract_no, ex_qty, credit_days, enddate, fare_rate, sub_fare_ratio, fine_ratio);
         }
         /// <summary>
         /// 融券归还委托 指定归还 
@@ -154,7 +140,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<ContractVoucherInputViewModel>> DoCreditAgreeMarginReturn(string acctType, string acct, string contract_no, int return_qty)
         {
-            return DoAgreeMarginApplyOrder(DoCreditAgreeMarginReturn, acctType, acct, contract_no, return_qty);
+            return AppBOrderReturn(acctType, acct, contract_no, return_qty);
         }
 
         /// <summary>
@@ -167,8 +153,8 @@ namespace WCATSWPF.CATSAdapter
         public static Task<CRetVal<ContractVoucherInputViewModel>> DoAgreeMarginCancelApplyOrder(string acctType, string acct, string order_id)
         {
             // The method name says cancel while the summary says price change; the request sent is
-            // whatever the shared helper maps for this method.
-            return DoAgreeMarginApplyOrder(DoAgreeMarginCancelApplyOrder, acctType, acct, order_id);
+            // the cancel of GetAppBOrderCancel.
+            return GetAppBOrderCancel(acctType, acct, order_id);
         }
         /// <summary>
         /// 创建协议篮子
@@ -300,10 +286,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<List<QueryBasketDetailViewModel>>> QueryAgreeMarginBasketDetailInfo(string acctType, string acct, string querymode, string basketNo, string basketCode, string basketName)
         {
-            // The service is picked by member name through nameof, so renaming that member in
-            // AgreeMarginService changes the request sent; basketType is always blank for the
-            // detail query.
-            return QueryAgreeMarginMatchCompactTransList<QueryBasketDetailViewModel>(nameof(AgreeMarginService.SvcQueryAgreeMarginTradeBasketDetail), acctType, acct, querymode, basketNo, basketCode, basketName, basketType: "");
+            return GetBasketDetailAsync(acctType, acct, querymode, basketNo, basketCode, basketName);
         }
 
         /// <summary>
@@ -358,21 +341,8 @@ namespace WCATSWPF.CATSAdapter
             string stockCode,
             string basketNo, string sendStatus, string crdtType, string directFlag, string basketCompactNo)
         {
-            // Same pattern as the apply order query: this method passes itself to select the
-            // compact query and its field mapping.
-            return QueryAgreeMarginEntrustInfo(QueryCreditAgreeMarginCompactNew, acctType, acct, trdDate, trdDate_Begin,
-                trdDate_End, endDate, endDate_Begin, endDate_End,
-            queryMode,
-            corpCode,
-            branchNo,
-            clientID,
-            basketProp,
-            compactNo,
-            compactType,
-            compactStatus,
-            exchangeType,
-            stockCode,
-            basketNo, sendStatus, crdtType, directFlag, basketCompactNo);
+            return QueryAgreeMarginCompact(acctType, acct, stockCode, exchangeType, endDate, endDate_Begin, endDate_End, queryMode, corpCode, branchNo, clientID,
+                basketProp, compactNo, compactType, compactStatus, basketNo, sendStatus, crdtType, directFlag, basketCompactNo, trdDate, trdDate_Begin, trdDate_End);
         }
 
         /// <summary>
@@ -388,9 +358,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<List<QueryBasketViewModel>>> QueryAgreeMarginBasketInfo(string acctType, string acct, string querymode, string basketNo, string basketCode, string basketName, string basketType)
         {
-            // Same shared query path as the detail lookup but with a different service name, and
-            // here the caller's basketType is passed through.
-            return QueryAgreeMarginMatchCompactTransList<QueryBasketViewModel>(nameof(AgreeMarginService.SvcQueryAgreeMarginTradeBasket), acctType, acct, querymode, basketNo, basketCode, basketName, basketType);
+            return GetBasketInfo(acctType, acct, querymode, basketNo, basketType, basketCode, basketName);
         }
 
         /// <summary>
@@ -490,7 +458,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<AgreeMarginQualificationParamViewModel>> QueryAgreeMarginQualification(string acctType, string acct)
         {
-            return DoAgreeMarginLineOrder(QueryAgreeMarginQualification, acctType, acct);
+            return QueryAgreeMarginQualificationParamAsync(acctType, acct);
         }
 
         #endregion
@@ -507,9 +475,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<AgreeMarginAutoForWardParamViewModel>> SetCreditAgreeMarginAutoForwardFlag(string acctType, string acct, string compactNo, string AutoPostponeFlag, int PostponeDays)
         {
-            // PostponeDays is passed as an int; a zero value goes through to the shared helper
-            // unchanged.
-            return DoAgreeMarginLineOrder(SetCreditAgreeMarginAutoForwardFlag, acctType, acct, compactNo, AutoPostponeFlag, PostponeDays);
+            return AutopostponeFlagUpdateAsync(acctType, acct, compactNo, AutoPostponeFlag, PostponeDays);
         }
         #endregion
 
@@ -524,7 +490,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<AuctionPrameViewModel>> QueryAgreeMarginBidPermission(string acctType, string acct)
         {
-            return DoAgreeMarginLineOrder(QueryAgreeMarginBidPermission, acctType, acct);
+            return QueryAgreeMarginPriceBidLogin(acctType, acct);
         }
 
         /// <summary>
@@ -538,7 +504,7 @@ namespace WCATSWPF.CATSAdapter
         public static Task<CRetVal<AuctionPrameViewModel>> DoAgreeMarginBidInformedConsent(string acctType, string acct, string version, string confirm_time)
         {
             // confirm_time is accepted but not forwarded; only version reaches the request.
-            return DoAgreeMarginLineOrder(DoAgreeMarginBidInformedConsent, acctType, acct, version);
+            return GetUpdataMessageInfo(acctType, acct, version);
         }
 
         /// <summary>
@@ -550,7 +516,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<AuctionPrameViewModel>> DoAgreeMarginCancelBidOrder(string acctType, string acct, string bid_order_id)
         {
-            return DoAgreeMarginLineOrder(DoAgreeMarginCancelBidOrder, acctType, acct, bid_order_id);
+            return GetPriceBidBidOrderCancel(acctType, acct, bid_order_id);
         }
 
         /// <summary>
@@ -563,7 +529,7 @@ namespace WCATSWPF.CATSAdapter
         public static Task<CRetVal<AgreeMarginBidRoundApplyTicketsViewModel>> DoAgreeMarginApplyBidRoundOrder(string acctType, string acct, string bidAppNo, int orderQty)
         {
             // The round order quantity goes through as an int with no local range check.
-            return DoAgreeMarginLineOrder(DoAgreeMarginApplyBidRoundOrder, acctType, acct, bidAppNo, orderQty);
+            return PriceBidAppBlBOrderForBidAsync(acctType, acct, bidAppNo, orderQty);
         }
 
 
@@ -580,9 +546,7 @@ namespace WCATSWPF.CATSAdapter
         /// <returns></returns>
         public static Task<CRetVal<List<AgreeMarginExtendQuotaViewModel>>> QueryAgreeMarginExtendQuota(string acctType, string acct, string compactNo, string stockCode, string exchangeType)
         {
-            // Uses the line order helper even though the result is a list; the helper's generic
-            // type sets the shape of the result.
-            return DoAgreeMarginLineOrder(QueryAgreeMarginExtendQuota, acctType, acct, compactNo, stockCode, exchangeType);
+            return QueryAgreeMarginExtendQuotaQuery(acctType, acct, exchangeType, compactNo, stockCode);
         }
 
 

@@ -368,12 +368,18 @@ namespace WCATSWPF.CATSAdapter
             string acctType, string acct,
             string contract_no, int return_qty)
         {
-            string reqName = SvcAppBOrderReturn;
             string serviceName = GetAgreeMarginServiceReqName(SvcAppBOrderReturn);
-            var ret = new CRetVal<ContractVoucherInputViewModel>();
-            ret.retVal = new ContractVoucherInputViewModel();
-            string vAcctType = acctType, vAcct = acct;
+            string reqInBase64 = AppBOrderReturnRequest(acctType, acct, contract_no, return_qty);
+            var reqString = SecuritiesLendingHelper.DecodeFlatbufferRequest(reqInBase64);
+            WHelper.AppendEventLog(LogLevel.Info, $"Info of send {serviceName}: {reqString}");
+            var retval = await CATSUtilityAdapter.QueryFlatBuffer(serviceName, reqInBase64, CATSBizManager.GetInstance());
+            return ReadAppBOrderReturn(retval, acctType, acct);
+        }
 
+        /// <summary>The securities-return order's request (Base64 of its RootData), as it is sent.</summary>
+        internal static string AppBOrderReturnRequest(string acctType, string acct, string contract_no, int return_qty)
+        {
+            string reqName = SvcAppBOrderReturn;
             FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 
             List<Offset<ColVal>> offsetValArr = SetAgreeMarginCommonParam(acctType, acct, builder);
@@ -403,10 +409,14 @@ namespace WCATSWPF.CATSAdapter
 
             // 查询
             builder.Finish(rootData.Value);
-            string reqInBase64 = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
-            var reqString = SecuritiesLendingHelper.DecodeFlatbufferRequest(reqInBase64);
-            WHelper.AppendEventLog(LogLevel.Info, $"Info of send {serviceName}: {reqString}");
-            var retval = await CATSUtilityAdapter.QueryFlatBuffer(serviceName, reqInBase64, CATSBizManager.GetInstance());
+            return Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
+        }
+
+        /// <summary>Reads the securities-return order's answer (the transport result of QueryFlatBuffer).</summary>
+        internal static CRetVal<ContractVoucherInputViewModel> ReadAppBOrderReturn(CRetVal<ByteBuffer> retval, string vAcctType, string vAcct)
+        {
+            var ret = new CRetVal<ContractVoucherInputViewModel>();
+            ret.retVal = new ContractVoucherInputViewModel();
             if (retval.nRetCode == 0)
             {
                 var resRootData = zentevia.RootData.GetRootAsRootData(retval.retVal);

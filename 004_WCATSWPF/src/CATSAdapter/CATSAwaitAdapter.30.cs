@@ -118,12 +118,19 @@ internal static partial class CATSAwaitAdapter
     public static async Task<CRetVal<AgreeMarginQualificationParamViewModel>>
         QueryAgreeMarginQualificationParamAsync(string acctType, string acct)
     {
+        string req = GetAgreeMarginServiceReqName(SvcQualificationQuery);
+        string reqTxt = AgreeMarginQualificationRequest(acctType, acct);
+        string reqInfo = SecuritiesLendingHelper.DecodeFlatbufferRequest(reqTxt);
+        WHelper.AppendEventLog(LogLevel.Info, $" Info of send {req}: {reqInfo}");
+
+        var retVal = await CATSUtilityAdapter.QueryFlatBuffer(req, reqTxt, CATSBizManager.GetInstance());
+        return ReadAgreeMarginQualification(retVal, acctType, acct);
+    }
+
+    /// <summary>The qualification query's request (Base64 of its RootData), as it is sent.</summary>
+    internal static string AgreeMarginQualificationRequest(string acctType, string acct)
+    {
         string svcName = SvcQualificationQuery;
-        string req = GetAgreeMarginServiceReqName(svcName);
-
-        var result = new CRetVal<AgreeMarginQualificationParamViewModel>();
-        result.retVal = new AgreeMarginQualificationParamViewModel();
-
         var builder = new FlatBufferBuilder(1024);
         var reqFields = SetAgreeMarginCommonParam(acctType, acct, builder);
 
@@ -145,12 +152,14 @@ internal static partial class CATSAwaitAdapter
         var requestOffer = Request.CreateRequest(builder, builder.CreateString(svcName), rowOffer, addFieldRowOffer);
         var packageOffer = RootData.CreateRootData(builder, TransData.Request, requestOffer.Value);
         builder.Finish(packageOffer.Value);
+        return Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
+    }
 
-        string reqTxt = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
-        string reqInfo = SecuritiesLendingHelper.DecodeFlatbufferRequest(reqTxt);
-        WHelper.AppendEventLog(LogLevel.Info, $" Info of send {req}: {reqInfo}");
-
-        var retVal = await CATSUtilityAdapter.QueryFlatBuffer(req, reqTxt, CATSBizManager.GetInstance());
+    /// <summary>Reads the qualification query's answer (the transport result of QueryFlatBuffer).</summary>
+    internal static CRetVal<AgreeMarginQualificationParamViewModel> ReadAgreeMarginQualification(CRetVal<ByteBuffer> retVal, string acctType, string acct)
+    {
+        var result = new CRetVal<AgreeMarginQualificationParamViewModel>();
+        result.retVal = new AgreeMarginQualificationParamViewModel();
         if (retVal.nRetCode == 0)
         {
             RootData rootOffer = RootData.GetRootAsRootData(retVal.retVal);

@@ -288,7 +288,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 // Only CATSBizException is turned into a -1 result; other exceptions reach the
                 // caller.
-                return await CURLHelper.PostJsonQueryAsync<ClientIdLogin>("UserLoginByClientId.do", new { acctType = acctType, clientId = clientId });
+                return await AgreeMarginClientIdLoginLogisonApiAsync(clientId, acctType);
             }
             catch (CATSBizManager_CSharp.CATSBizException ex)
             {
@@ -315,7 +315,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 // Only CATSBizException is turned into a -1 result; other exceptions reach the
                 // caller.
-                return await CURLHelper.ZhzqServiceRequestAsync<ClientIdLogin>("FundAccountLogin", new { acctType = acctType, fundAccount = fundAccount });
+                return await FundAccountLoginLogon(fundAccount, acctType);
             }
             catch (CATSBizManager_CSharp.CATSBizException ex)
             {
@@ -461,7 +461,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 try
                 {
-                    result = await CURLHelper.Zqxyg(requestStr, reqName, orgAcctType: orgAcctType, orgAcct: orgAcct);
+                    result.retVal = await ZJZHQuerySecuritiesAsync(reqName, requestStr, orgAcctType, orgAcct);
                 }
                 catch (CATSBizManager_CSharp.CATSBizException ex)
                 {
@@ -597,7 +597,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 try
                 {
-                    var resultList = await CURLHelper.Zqxyg(requestStr, reqName, orgAcctType: orgAcctType, orgAcct: orgAcct);
+                    var resultList = new CRetVal<List<ContractVoucherInputViewModel>> { retVal = await ZJZHQuerySecuritiesAsync(reqName, requestStr, orgAcctType, orgAcct, szSvcName) };
                     // The rate formatting runs only on a non-empty result; an empty list is
                     // returned as is.
                     if (resultList.retVal.Count > 0)
@@ -728,63 +728,10 @@ namespace WCATSWPF.CATSAdapter
         /// <param name="pricingType"></param>
         /// <param name="bidFeeRate"></param>
         /// <returns></returns>
-        public static async Task<CRetVal<TPricingStrategyBidPreRateQueryViewModel>> QueryTPricingStrategyBidPreRate(string acctType, string acct,
+        public static Task<CRetVal<TPricingStrategyBidPreRateQueryViewModel>> QueryTPricingStrategyBidPreRate(string acctType, string acct,
             string fundAccount, string stockCode, string exchangeType, string termInDays, string busiCode, string pricingType, string bidFeeRate)
         {
-            var reqName = GetAgreeMarginServiceReqName(dm_interface_zqxygInvestorBidDurationAdvanceRateQuery);
-
-            CRetVal<TPricingStrategyBidPreRateQueryViewModel> result = new CRetVal<TPricingStrategyBidPreRateQueryViewModel>();
-            result.retVal = new TPricingStrategyBidPreRateQueryViewModel();
-            result.orgAcctType = acctType;
-            result.orgAcct = acct;
-
-            FlatBufferBuilder builder = new FlatBufferBuilder(1024);
-            // An exchange type of "0" is sent as "2", as in the other lending queries.
-            var exType = string.Equals("0", exchangeType) ? "2" : exchangeType;
-            var astRowColVal = SetAgreeMarginCommonParam(acctType, acct, builder);
-            var loginInfo = SecuritiesLendingHelper.GetFundAcctInfo(acctType, acct);
-            Offset<ColVal>[] astConditionColVector =
-            {
-                ColVal.CreateColVal(builder, builder.CreateString("FundAccount"), builder.CreateString(fundAccount)),
-                //根据CATS开发接口生成
-                ColVal.CreateColVal(builder, builder.CreateString("OP_STATION"), builder.CreateString(SecuritiesLendingHelper.GetOpSite())),
-                ColVal.CreateColVal(builder, builder.CreateString("CURRENCY_CODE"), builder.CreateString(stockCode)),
-                ColVal.CreateColVal(builder, builder.CreateString("INVESTOR_ID"), builder.CreateString(fundAccount)),
-                ColVal.CreateColVal(builder, builder.CreateString("EXCH_TYPE"), builder.CreateString(exType)),
-                ColVal.CreateColVal(builder, builder.CreateString("TERM_INDAYS"), builder.CreateString(termInDays)),
-                ColVal.CreateColVal(builder, builder.CreateString("INVESTOR_ID"), builder.CreateString(fundAccount)),
-                ColVal.CreateColVal(builder, builder.CreateString("BUSI_CODE"), builder.CreateString(busiCode)),
-                ColVal.CreateColVal(builder, builder.CreateString("PRICING_TYPE"), builder.CreateString(pricingType)),
-                ColVal.CreateColVal(builder, builder.CreateString("BID_FEE_RATE"), builder.CreateString(bidFeeRate))
-            };
-
-            int num = 0;
-            var requestRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astRowColVal.ToArray()));
-            var conditionRow = Row.CreateRow(builder, num, Row.CreateAstColValVector(builder, astConditionColVector.ToArray()));
-
-            var request = Request.CreateRequest(builder, builder.CreateString(dm_interface_zqxygInvestorBidDurationAdvanceRateQuery), requestRow, conditionRow);
-            var rootData = RootData.CreateRootData(builder, TransData.Request, request.Value);
-            builder.Finish(rootData.Value);
-            //转Base64，方便在C#使用
-            string requestStr = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
-            string decodeRequestStr = SecuritiesLendingHelper.DecodeFlatbufferRequest(requestStr);
-            WHelper.AppendEventLog(LogLevel.Info, "Info of send " + reqName + ": " + decodeRequestStr);
-
-            try
-            {
-                result = await CURLHelper.Zqxyg(requestStr, decodeRequestStr, orgAcctType: acctType, orgAcct: acct);
-            }
-            catch (CATSBizManager_CSharp.CATSBizException cex)
-            {
-                result = new CRetVal<TPricingStrategyBidPreRateQueryViewModel>
-                {
-                    nRetCode = -1,
-                    sErrorMsg = cex.ToString()
-                };
-                WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Error, "Biz  QueryTPricingStrategyBidPreRate " + result.sErrorMsg);
-            }
-
-            return result;
+            return GetTradingBidPreRateAsync(acctType, acct, stockCode, exchangeType, fundAccount, termInDays, busiCode, pricingType, bidFeeRate);
         }
         #endregion
         #endregion

@@ -55,9 +55,10 @@ namespace WCATSWPF.CATSAdapter
     }
 
     /// <summary>
-    /// Stand-in for the client of the margin-trading host, which is no part of this source: no
-    /// connection to that host exists here, so every request is refused with e_return_fail and
-    /// ResponseReceived is never raised.
+    /// Client of the margin-trading services: a request goes to the agreed-margin service under
+    /// GetAgreeMarginServiceReqName(svcName) through catsapi.dll (CATSUtilityAdapter.QueryFlatBuffer),
+    /// and its answer is raised as ResponseReceived before the call returns the transport code, else
+    /// the service's own.
     /// </summary>
     public class MarginTradingRequestClient
     {
@@ -72,7 +73,9 @@ namespace WCATSWPF.CATSAdapter
 
         public int QueryMarginTrading(string svcName, MarginTradingSvrType svrType, string request, int timeoutSeconds)
         {
-            return CRetCodeType.e_return_fail;
+            var ret = CATSUtilityAdapter.QueryFlatBuffer(CATSAwaitAdapter.GetAgreeMarginServiceReqName(svcName), request, null, timeoutSeconds).GetAwaiter().GetResult();
+            ResponseReceived?.Invoke(this, new MarginTradingResponseArgs { RetCode = ret.nRetCode, RetMessage = ret.sErrorMsg, ByteBuffer = ret.retVal });
+            return ret.nRetCode != 0 ? ret.nRetCode : zentevia.RootData.GetRootAsRootData(ret.retVal).StData<zentevia.Response>()?.IRetCode ?? CRetCodeType.e_return_fail;
         }
     }
 }
