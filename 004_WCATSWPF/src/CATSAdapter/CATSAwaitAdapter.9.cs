@@ -597,26 +597,8 @@ namespace WCATSWPF.CATSAdapter
             {
                 try
                 {
-                    var resultList = new CRetVal<List<ContractVoucherInputViewModel>> { retVal = await ZJZHQuerySecuritiesAsync(reqName, requestStr, orgAcctType, orgAcct, szSvcName) };
-                    // The rate formatting runs only on a non-empty result; an empty list is
-                    // returned as is.
-                    if (resultList.retVal.Count > 0)
-                    {
-                        decimal ownedFee = 0.0M;
-                        decimal unOwnedFee = 0.0M;
-                        foreach (var item in resultList.retVal)
-                        {
-                            decimal.TryParse(item.ownedFreeFee, out ownedFee);
-                            decimal.TryParse(item.unOwnedFreeFee, out unOwnedFee);
-                            // Rates arrive as fractions and are shown as percentages with up to
-                            // two decimals. For example "0.0015" gives "0.15%" and "0.00123" gives
-                            // "0.12%". A value that fails to parse leaves the out variable at 0,
-                            // so it shows as "0%".
-                            item.ownedFreeFee = (ownedFee * 100).ToString("0.##") + "%";
-                            item.unOwnedFreeFee = (unOwnedFee * 100).ToString("0.##") + "%";
-                        }
-                    }
-                    result = resultList;
+                    // The rows come as ContractVoucherInputViewModel, mapped by the service name.
+                    result = new CRetVal<List<ContractVoucherInputViewModel>> { retVal = await ZJZHQuerySecuritiesAsync(reqName, requestStr, orgAcctType, orgAcct, szSvcName) };
                 }
                 catch (CATSBizManager_CSharp.CATSBizException cex)
                 {

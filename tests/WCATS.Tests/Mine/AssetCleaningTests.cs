@@ -10,10 +10,10 @@ namespace WCATS.Tests.Mine
         [Fact]
         public void FundSentinelsBecomeNaNAndRealValuesStay()
         {
-            var fund = new CATSBizTradeAcctFund { m_dblEnabledBalance = -99999999999.99, m_dblFrozenBalance = -99999999999.99, m_dblFetchBalance = 100 };
+            var fund = new CATSBizTradeAcctFund { m_dblEnabledBalance = -99999999999.99, m_dblFrozenBalance = -99999999999.99, m_dblFetchBalance = 100, m_dblCurrentBalance = -99999999999.99 };
             AssetUtils.AdjustInvalideValue(fund);
 
-            Assert.Equal((double.NaN, double.NaN, 100d), (fund.m_dblEnabledBalance, fund.m_dblFrozenBalance, fund.m_dblFetchBalance));
+            Assert.Equal((double.NaN, double.NaN, 100d, double.NaN), (fund.m_dblEnabledBalance, fund.m_dblFrozenBalance, fund.m_dblFetchBalance, fund.m_dblCurrentBalance));
             AssetUtils.AdjustInvalideValue(null);
         }
     }

@@ -33,9 +33,9 @@ namespace WCATSWPF.ViewModel.Mine
             {
                 fund.m_dblEnabledBalance = Double.NaN;
             }
-            if (fund.m_dblBeginBalance == _InvalideValue)
+            if (fund.m_dblCurrentBalance == _InvalideValue)
             {
-                fund.m_dblBeginBalance = Double.NaN;
+                fund.m_dblCurrentBalance = Double.NaN;
             }
             if (fund.m_dblFetchBalance == _InvalideValue)
             {
@@ -174,9 +174,9 @@ namespace WCATSWPF.ViewModel.Mine
             {
                 fund.m_dblEnabledBalance = Double.NaN;
             }
-            if (fund.m_dblBeginBalance == _InvalideValue)
+            if (fund.m_dblCurrentBalance == _InvalideValue)
             {
-                fund.m_dblBeginBalance = Double.NaN;
+                fund.m_dblCurrentBalance = Double.NaN;
             }
             if (fund.m_dblFetchBalance == _InvalideValue)
             {

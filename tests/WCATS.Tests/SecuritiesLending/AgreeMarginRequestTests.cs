@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using CATSBizManager_CSharp;
+using Google.FlatBuffers;
+using WCATSWPF.CATSAdapter;
+using WCATSWPF.ViewModel.SecuritiesLending;
+using zentevia;
+
+namespace WCATS.Tests.SecuritiesLending
+{
+    /// <summary>
+    /// The agreed-margin requests the lending tab sends (CATSAwaitAdapter: the qualification query
+    /// the tab opens with, the securities return of a contract) as the service reads them, and
+    /// the service's replies read as the adapter reads what catsapi.dll hands back.
+    /// </summary>
+    public class AgreeMarginRequestTests
+    {
+        private const string AcctType = "0", Acct = "880026";
+
+        static AgreeMarginRequestTests()
+        {
+            // What the fund-account login caches for the account: the header carries it.
+            SecuritiesLendingHelper.AddFundAcctInfo(new ClientIdLogin { AcctType = AcctType, FundAccount = Acct, ClientId = "c26", Token = "tk26" });
+        }
+
+        private static string[] Columns(Row row) =>
+            Enumerable.Range(0, row.AstColValLength).Select(i => row.AstColVal(i).Value.SzColName + "=" + row.AstColVal(i).Value.SzColValue).ToArray();
+
+        private static Request Sent(string base64)
+        {
+            var root = RootData.GetRootAsRootData(new ByteBuffer(Convert.FromBase64String(base64)));
+            Assert.Equal(TransData.Request, root.StDataType);
+            var request = root.StData<Request>().Value;
+            Assert.Equal(new[] { "OP_CODE=" + Acct, "ROUTE_ID=W", "OP_TOKEN=tk26" }, Columns(request.StHeader.Value).Where(c => !c.StartsWith("OP_SITE=")));
+            return request;
+        }
+
+        private static CRetVal<ByteBuffer> Reply(int code, string error, params (string name, string value)[] cols)
+        {
+            var b = new FlatBufferBuilder(256);
+            var offs = cols.Select(c => ColVal.CreateColVal(b, b.CreateString(c.name), b.CreateString(c.value))).ToArray();
+            var row = Row.CreateRow(b, 0, Row.CreateAstColValVector(b, offs));
+            var resp = Response.CreateResponse(b, b.CreateString("svc"), code, b.CreateString(error), Response.CreateAstOutputVector(b, new[] { row }));
+            b.Finish(RootData.CreateRootData(b, TransData.Response, resp.Value).Value);
+            return new CRetVal<ByteBuffer> { retVal = b.DataBuffer };
+        }
+
+        [Fact]
+        public void QualificationQueryAsksForTheFundAccountAndReadsItsFlags()
+        {
+            var request = Sent(CATSAwaitAdapter.AgreeMarginQualificationRequest(AcctType, Acct));
+            Assert.Equal("QualificationQuery", request.SzSvcName);
+            Assert.Equal(new[] { "FundAccount=" + Acct }, Columns(request.StInput.Value));
+
+            var read = CATSAwaitAdapter.ReadAgreeMarginQualification(Reply(0, "", ("Qualification", "1"), ("LendQualification", "0"), ("Unknown", "x")), AcctType, Acct);
+
+            Assert.Equal(0, read.nRetCode);
+            Assert.Equal(("1", "0", Acct, AcctType), (read.retVal.Qualification, read.retVal.LendQualification, read.retVal.Acct, read.retVal.AcctType));
+        }
+
+        // A refusal of the service comes back as its code and text, with an empty contract.
+        [Fact]
+        public void SecuritiesReturnSendsContractAndQuantityAndPassesOnARefusal()
+        {
+            var request = Sent(CATSAwaitAdapter.AppBOrderReturnRequest(AcctType, Acct, "HT001", 300));
+            Assert.Equal("AppBOrderReturn", request.SzSvcName);
+            Assert.Equal(new[] { "FundAccount=" + Acct, "CompactNo=HT001", "Qty=300" }, Columns(request.StInput.Value));
+
+            var done = CATSAwaitAdapter.ReadAppBOrderReturn(Reply(0, "", ("ORDER_ID", "A77")), AcctType, Acct);
+            Assert.Equal((0, "A77", Acct), (done.nRetCode, done.retVal.ORDER_ID, done.retVal.ACCOUNT));
+
+            var refused = CATSAwaitAdapter.ReadAppBOrderReturn(Reply(-12, "contract closed"), AcctType, Acct);
+            Assert.Equal((-12, "contract closed", null), (refused.nRetCode, refused.sErrorMsg, refused.retVal.ORDER_ID));
+        }
+    }
+}
