@@ -1608,10 +1608,11 @@ namespace WCATSWPF.Helper
 
         /// <summary>
         /// The trading and market-data hosts to connect to for a CATS account (or "MD" for the
-        /// market-data service). The address service that hands them out per account is on the
-        /// servers' side; here they come from the ini file: [acct_ip_tcp_debug] host/port (one host
+        /// market-data service), from the ini file: [acct_ip_tcp_debug] host/port (one host
         /// for both), else [acct_ip_debug] tradingServerAddr/tradingServerPort and
-        /// hqServerAddr/hqServerPort. False, with a message, when neither is set.
+        /// hqServerAddr/hqServerPort, else [acct_ip_tcp] host/port (comma lists, one host for
+        /// both each, the last port for hosts beyond the ports), else the address service at
+        /// [acct_ip] host/port (BizManagerFactory.GetConnConfFromHTTP). False, with a message, when none answers.
         /// </summary>
         static public bool GetCatsServerHostInfos(String catsAcct, out System.Collections.Generic.List<CATSServerHostInfo> hostInfos, out int defaultIndex, out String msg)
         {
@@ -1634,9 +1635,25 @@ namespace WCATSWPF.Helper
                 hostInfos.Add(new CATSServerHostInfo { TradeServer = trdAddr, TradePort = trdPort, HQServer = hqAddr, HQPort = hqPort });
                 return true;
             }
-            msg = ResourcesHelper.GetResource("Res_UnableToObtainAccountConnectionIPInformationPleaseConfirmWhether");
-            AppendEventLog(LogLevel.Warn, "no server host configured for {0}", catsAcct);
-            return false;
+            string[] hosts = iniReadWriter.ReadString("acct_ip_tcp", "host", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+            string[] ports = iniReadWriter.ReadString("acct_ip_tcp", "port", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < hosts.Length && ports.Length > 0; i++)
+            {
+                string p = ports[Math.Min(i, ports.Length - 1)];
+                hostInfos.Add(new CATSServerHostInfo { TradeServer = hosts[i], TradePort = p, HQServer = hosts[i], HQPort = p });
+            }
+            if (hostInfos.Count > 0)
+            {
+                return true;
+            }
+            if (!iniReadWriter.ValueExists("acct_ip", "host") || BizManagerFactory.GetConnConfFromHTTP(ref hqAddr, ref hqPort, ref trdAddr, ref trdPort, catsAcct == "MD" ? "catshismd/addr.php" : "cats/addr.php?acct=" + catsAcct, out msg) != 0)
+            {
+                msg = string.IsNullOrEmpty(msg) ? ResourcesHelper.GetResource("Res_UnableToObtainAccountConnectionIPInformationPleaseConfirmWhether") : msg;
+                AppendEventLog(LogLevel.Warn, "no server host configured for {0}", catsAcct);
+                return false;
+            }
+            hostInfos.Add(new CATSServerHostInfo { TradeServer = trdAddr, TradePort = trdPort, HQServer = hqAddr, HQPort = hqPort });
+            return true;
         }
 
         [System.Runtime.InteropServices.DllImport("WinDataCollect.dll", EntryPoint = "CTP_GetSystemInfo", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
