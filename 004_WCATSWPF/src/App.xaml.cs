@@ -412,6 +412,7 @@ namespace WCATSWPF
             // here, before anything loads them. This works only because the updater components are
             // not loaded by this point.
             MoveFile("CATSUpdater_Temp.exe", "CATSUpdater.exe");
+            MoveFile("CATSUpdater_Temp.dll", "CATSUpdater.dll");
             MoveFile("CATSUpdateDll_Temp.dll", "CATSUpdateDll.dll");
             MoveFile("System.Windows.Interactivity_Temp.dll", "System.Windows.Interactivity.dll");
             // Culture-specific satellite assemblies are swapped per non-default language. The

@@ -400,7 +400,6 @@ namespace CATSBizManager_CSharp
                     public int CatsLogin(string sClientAccs, string sClientAccType,string sPassword, string sPasswordType,
         string sCheckImg,string sCheckImgId,string versionCode,ushort channelType, T_CatsBizNotify<CATSBizCatsAcctInfo> rspCallBack, int groupId = 0,ushort exClientNum = 0)
         {
-            BizBeforeExecCheck();
             CATSAPI_Acc.CATSAPI_Prepare_CatsLogin(bizManager.GetHandle());
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "syncFlag", "1"); // 为保证登录后其它请求可以正确操作，采用同步查询子账号
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "clientAccs", sClientAccs);

@@ -89,22 +89,16 @@ namespace WCATSWPF.CATSAdapter
         }
 
         /// <summary>
-        /// Wraps the callback-based login as a task. The client version sent to the service is the
-        /// executing assembly's version, so it follows this assembly's version attribute.
+        /// Wraps the callback-based login as a task (the login that registers the session: account,
+        /// token, node and sub-accounts). The password goes in plain text (type "0"); the client
+        /// version sent is the executing assembly's version.
         /// </summary>
         public static Task<CRetVal<CATSBizCatsAcctInfo>> CatsLogin(string catsAcct, string pwd)
         {
             var tcs = new TaskCompletionSource<CRetVal<CATSBizCatsAcctInfo>>();
-            var req = new CatsLoginReqField()
-            {
-                catsAcct = catsAcct,
-                catsPassword = pwd,
-                identityString = "<IDENTITY_STRING>",
-                wealthCatsVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(),
-            };
             try
             {
-                CATSBizManager.GetInstance().GetCatsAcctManager().CatsLogin(req, (CRetVal<CATSBizCatsAcctInfo> retVal) => { tcs.TrySetResult(retVal); });
+                CATSBizManager.GetInstance().GetCatsAcctManager().CatsLogin(catsAcct, "accountId", pwd, "0", "", "", Assembly.GetExecutingAssembly().GetName().Version.ToString(), 0, (CRetVal<CATSBizCatsAcctInfo> retVal) => { tcs.TrySetResult(retVal); });
             }
             catch (CATSBizException bizEx)
             {

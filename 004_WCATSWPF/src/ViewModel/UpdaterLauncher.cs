@@ -106,7 +106,7 @@ namespace WCATSWPF.ViewModel
                                 var updateHost = GetUpdateHost();
                                 string updateXmlUrl = string.Format(updateXmlUrlFmt, updateHost.Item1, updateHost.Item2, updateSection, GetUpdateXmlFileName());
                                                                   
-                                string args = $"\"{updateXmlUrl}\" \"{Path.GetFileName(Assembly.GetExecutingAssembly().Location)}\" \"{ LocalizationHelper.Singleton.Lang.Name }\"";
+                                string args = $"\"{updateXmlUrl}\" \"{Path.GetFileName(Environment.ProcessPath)}\" \"{ LocalizationHelper.Singleton.Lang.Name }\"";
 
                                 WHelper.StartProcess(updaterExeName, args);
 
