@@ -1,4 +1,9 @@
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using WCATSWPF.Helper;
 
 namespace WCATS.Tests.Start
@@ -42,6 +47,39 @@ namespace WCATS.Tests.Start
             Assert.False(WHelper.GetCatsServerHostInfos("cats1", out hosts, out _, out string msg));
             Assert.Empty(hosts);
             Assert.False(string.IsNullOrEmpty(msg));
+        }
+
+        [Fact]
+        public void TheTcpHostListGivesOneHostEachElseTheAddressServiceAnswers()
+        {
+            string file = Path.Combine(_dir, "w.ini");
+            Use(file, "[acct_ip_tcp]\r\nhost=127.0.0.1,localhost\r\nport=9100\r\n");
+            Assert.True(WHelper.GetCatsServerHostInfos("cats1", out var hosts, out _, out _));
+            Assert.Equal(new[] { "127.0.0.1:9100", "localhost:9100" }, hosts.Select(h => h.TradeServer + ":" + h.HQPort));
+
+            // [acct_ip]: the address service answers "0:hq host:hq port:trade host:trade port"
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using var http = new HttpListener();
+            http.Prefixes.Add($"http://127.0.0.1:{port}/");
+            http.Start();
+            string asked = null;
+            var serve = Task.Run(() =>
+            {
+                var ctx = http.GetContext();
+                asked = ctx.Request.Url.PathAndQuery;
+                byte[] body = Encoding.ASCII.GetBytes("0:127.0.0.1:9002:127.0.0.1:9001");
+                ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            });
+            Use(file, $"[acct_ip]\r\nhost=127.0.0.1\r\nport={port}\r\n");
+            Assert.True(WHelper.GetCatsServerHostInfos("cats1", out hosts, out _, out _));
+            Assert.True(serve.Wait(5000));
+            Assert.Equal("/cats/addr.php?acct=cats1", asked);
+            var h = Assert.Single(hosts);
+            Assert.Equal(("127.0.0.1", "9001", "127.0.0.1", "9002"), (h.TradeServer, h.TradePort, h.HQServer, h.HQPort));
         }
     }
 }
