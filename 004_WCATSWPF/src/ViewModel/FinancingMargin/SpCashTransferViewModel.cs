@@ -209,6 +209,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 if (creditEnsloSecuQtyViewSpcash != value)
                 {
                     creditEnsloSecuQtyViewSpcash = value;
+                    if (value != null) value.CurrentChanged += SelectItemChanged;
                     OnPropertyChanged("CreditEnsloSecuQtyViewSpcash");
                 }
             }
