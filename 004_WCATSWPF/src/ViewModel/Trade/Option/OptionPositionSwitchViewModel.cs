@@ -119,8 +119,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
                         }
                     }), new System.Predicate<object>((param) =>
                     {
-                        // CurrentPosition is refreshed only on tab change and on the views'
-                        // CurrentChanged handlers.
+                        // CurrentPosition follows the tab and the views' current rows.
                         return CurrentPosition != null;
                     }));
                 }
@@ -170,6 +169,9 @@ namespace WCATSWPF.ViewModel.Trade.Option
             {
                 NormalCallShortPositinView = CreateCallShortPositionView(false);
                 CoveredCallShortPositionView = CreateCallShortPositionView(true);
+                NormalCallShortPositinView.CurrentChanged += NormalCallShortPositinView_CurrentChanged;
+                CoveredCallShortPositionView.CurrentChanged += CoveredCallShortPositionView_CurrentChanged;
+                CurrentPosition = GetCurrentPosition();
             }), new object[] { });
         }
 
