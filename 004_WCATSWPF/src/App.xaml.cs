@@ -922,7 +922,8 @@ namespace WCATSWPF
             {
                 window.Close();
             };
-            panel.Focus();
+            // Further typing goes to the panel's box, which exists once the window is loaded.
+            window.Loaded += (s, arg) => WPFHelper.FindElement<TextBox>(window, "PART_TextBox")?.Focus();
             window.ShowDialog();
         }
 
