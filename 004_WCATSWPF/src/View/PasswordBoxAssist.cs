@@ -11,7 +11,19 @@ namespace WCATSWPF.View
     {
         public static readonly DependencyProperty PasswordProperty =
             DependencyProperty.RegisterAttached("Password", typeof(string), typeof(PasswordBoxAssist),
-                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnPasswordChanged));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnPasswordChanged, HookBox));
+
+        // Coercion runs on every binding update, also when the view model's first value equals the
+        // default (null) and OnPasswordChanged is not called: the box's typing is hooked either way.
+        private static object HookBox(DependencyObject d, object value)
+        {
+            if (d is PasswordBox box)
+            {
+                box.PasswordChanged -= Box_PasswordChanged;
+                box.PasswordChanged += Box_PasswordChanged;
+            }
+            return value;
+        }
 
         private static readonly DependencyProperty IsUpdatingProperty =
             DependencyProperty.RegisterAttached("IsUpdating", typeof(bool), typeof(PasswordBoxAssist));
