@@ -666,6 +666,15 @@ namespace WCATSWPF.ViewModel.Strategy
             Account = model?.Account ?? string.Empty;
             AccountType = model?.AcctType ?? string.Empty;
             IsCreditOrStockAcct = model != null && (CATSBizBase.IsCreditAcct(model.AcctType) || CATSBizBase.IsStockAcct(model.AcctType));
+            // The account's stock accounts, filtered to the current exchange.
+            StockAccountsView = model == null ? null : SyncNeedListCollecitonView.SafeCreateView(WHelper.GetStockAccts(model.AcctType, model.Account), null);
+            if (StockAccountsView != null)
+            {
+                StockAccountsView.Filter = StockAccountItemFilter;
+                StockAccountsView.CurrentChanged += StockAccountView_CurrentChanged;
+            }
+            SetStockAccountByExchange();
+            CurrentStockAccount = StockAccountsView?.CurrentItem as ModelStockAccount;
             StockAcct = IsCreditOrStockAcct && IsSupportStockAcct ? (CurrentStockAccount?.StockAcct ?? string.Empty) : string.Empty;
         }
 

@@ -200,6 +200,16 @@ namespace WCATSWPF.ViewModel.Trade
 
                     this.IsCYMERELAccount = this._CurrentAccount != null && WHelper.IsCYMERELAcct(_CurrentAccount.AcctType);
                     this.IsA5StockAcct = this._CurrentAccount != null && WHelper.IsA5StockAcct(_CurrentAccount.AcctType);
+                    // The account's stock accounts: one view an account, filtered to the current exchange.
+                    StockAccountsView = _CurrentAccount == null ? null : _mapStockAcctView.GetOrAdd(_CurrentAccount.AcctType + "|" + _CurrentAccount.Account, key =>
+                    {
+                        var view = SyncNeedListCollecitonView.SafeCreateView(WHelper.GetStockAccts(_CurrentAccount.AcctType, _CurrentAccount.Account), null);
+                        view.Filter = item => StockAccountFilter((ModelStockAccount)item);
+                        view.CurrentChanged += StockAccountView_CurrentChanged;
+                        return view;
+                    });
+                    SetStockAccountByExchange();
+                    CurrentStockAccount = StockAccountsView?.CurrentItem as ModelStockAccount;
                     UpdateAccountFundAndPositionInfo();
                     if (_CurrentAccount == null)
                     {
