@@ -170,6 +170,22 @@ namespace WCATSWPF.ViewModel.Trade
 
         #region Method
 
+        /// <summary>
+        /// The contract list and its selection, the repayment order widget, and the account switch
+        /// that clears the old account's contracts.
+        /// </summary>
+        public RepaymentBySellingBondsViewModel()
+        {
+            QuerySyncObject = new object();
+            CreditCompacts = new ObservableCollection<AccountCreditCompactViewModelEx>();
+            CollctionView = AccountCreditCompactView.CreateCompactView(CreditCompacts, QuerySyncObject);
+            CollctionView.InitSelectionManager();
+            CollctionView.CurrentChanged += CollctionView_CurrentChanged;
+            CollctionView.SelectionManager.PropertyChanged += SelectionManager_PropertyChanged;
+            _RepaymentBySellingBondsTradeWidgeViewModel = new RepaymentBySellingBondsTradeWidgeViewModel();
+            AccountComprehensiveInfo.AccountChanged += AccountComprehensiveInfo_AccountChanged;
+        }
+
         public override AccountComprehensiveInfoViewModel CreateAccountComprehensiveInfo()
         {
             return new CreditAccountComprehensiveInfoViewModel();
