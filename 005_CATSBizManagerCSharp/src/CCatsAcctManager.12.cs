@@ -432,6 +432,7 @@ namespace CATSBizManager_CSharp
             CATSBizManager.CATSBiz_loginfo("Biz CatsLogin(" + retVal.nId + "):accs=" + sClientAccs + ",type=" + sClientAccType + ",passwordtype=" + sPasswordType);
 
             CATSBizCatsAcctInfo catsAcctInfo = new CATSBizCatsAcctInfo();
+            retVal.retVal = catsAcctInfo;
             // The return value of Execute is not checked here, so BizAfterExecCheck never runs for
             // login.
             CATSAPI_Acc.CATSAPI_Execute_CatsLogin(bizManager.GetHandle(), ( x ) =>
@@ -497,8 +498,6 @@ namespace CATSBizManager_CSharp
                            catsAcctInfo.m_sQuestion,
                            catsAcctInfo.m_sMobile
                            );
-
-                        CATSAPI.logdebug("quantum :{0}", CalQuantum(catsAcctInfo.m_sCatsToken,"<QUANTUM_KEY_1>","<QUANTUM_KEY_2>"));
 
                         // The session account, token and node are set only on a successful login
                         // with a result row; a failed login leaves the previous values in place.

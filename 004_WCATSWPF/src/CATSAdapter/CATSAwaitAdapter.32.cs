@@ -28,13 +28,20 @@ namespace WCATSWPF.CATSAdapter
             string compactno
             )
         {
-            string svc_name = SvcTPricingStrategyPricingQueryCats;
             string req_name = GetAgreeMarginServiceReqName(SvcTPricingStrategyPricingQueryCats);
-            CRetVal<ContractVoucherInputViewModel> ret = new CRetVal<ContractVoucherInputViewModel>();
-            ret.retVal = new ContractVoucherInputViewModel();
-            string m_acct_type = acctType;
-            string m_acct = acct;
+            string request_data = ComboQuoteRequest(acctType, acct, symbol, exchange, sl_days, busi_code, compactno);
+            // The decoded form is used only for the log line. The Base64 text is what gets sent.
+            string request_json_info = SecuritiesLendingHelper.DecodeFlatbufferRequest(request_data);
+            WHelper.AppendEventLog(LogLevel.Info, $"Info of send {req_name}: " + request_json_info);
 
+            CRetVal<ByteBuffer> retVal = await CATSUtilityAdapter.QueryFlatBuffer(req_name, request_data, CATSBizManager.GetInstance());
+            return ReadComboQuote(retVal, acctType, acct);
+        }
+
+        /// <summary>The pricing query's request (Base64 of its RootData), as it is sent.</summary>
+        internal static string ComboQuoteRequest(string acctType, string acct, string symbol, string exchange, int sl_days, string busi_code, string compactno)
+        {
+            string svc_name = SvcTPricingStrategyPricingQueryCats;
             var builder = new FlatBufferBuilder(CommConst.G_INIT_BUFFER_SIZE);
 
             if(!string.IsNullOrEmpty(symbol))
@@ -80,12 +87,14 @@ namespace WCATSWPF.CATSAdapter
             builder.Finish(root.Value);
 
             // 获取字节数组
-            string request_data = Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
-            // The decoded form is used only for the log line. The Base64 text is what gets sent.
-            string request_json_info = SecuritiesLendingHelper.DecodeFlatbufferRequest(request_data);
-            WHelper.AppendEventLog(LogLevel.Info, $"Info of send {req_name}: " + request_json_info);
+            return Convert.ToBase64String(builder.DataBuffer.ToSizedArray());
+        }
 
-            CRetVal<ByteBuffer> retVal = await CATSUtilityAdapter.QueryFlatBuffer(req_name, request_data, CATSBizManager.GetInstance());
+        /// <summary>Reads the pricing query's answer (the transport result of QueryFlatBuffer).</summary>
+        internal static CRetVal<ContractVoucherInputViewModel> ReadComboQuote(CRetVal<ByteBuffer> retVal, string m_acct_type, string m_acct)
+        {
+            CRetVal<ContractVoucherInputViewModel> ret = new CRetVal<ContractVoucherInputViewModel>();
+            ret.retVal = new ContractVoucherInputViewModel();
             if (retVal.nRetCode == 0)
             {
                 RootData rootData = RootData.GetRootAsRootData(retVal.retVal);

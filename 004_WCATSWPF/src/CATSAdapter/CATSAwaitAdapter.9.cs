@@ -637,64 +637,8 @@ namespace WCATSWPF.CATSAdapter
                     exchange = exchangeCode;
                 }
             }
-            // Wraps each comma-separated code in double quotes and keeps the commas, so "1,3"
-            // becomes "\"1\",\"3\"". An empty busi_code splits into one empty item and becomes
-            // "\"\"".
-            string[] busiArrays = busi_code.Split(',');
-            busi_code = string.Empty;
-            foreach (var item in busiArrays)
-            {
-                busi_code += '"' + item + '"';
-                busi_code += ',';
-            }
-            busi_code = busi_code.TrimEnd(',');
-            var fundAccount = SecuritiesLendingHelper.GetFundAcctInfo(acctType, acct)?.FundAccount;
-            var result = await CURLHelper.PostJsonQueryAsyncSecond<ContractVoucherInputViewModel>("qryInterestFeeRate.do",
-                new
-                {
-                    acctType = acctType,
-                    acct = acct,
-                    fundAccount = fundAccount,
-                    symbol = symbol,
-                    businessTypeArray = busi_code,
-                    days = sl_days,
-                    compactNo = compactno
-                });
-            // A null retVal is replaced with an empty view model, so callers always get an object
-            // alongside the code and message.
-            if (result.retVal != null)
-            {
-                var data = result.retVal;
-                if (!string.IsNullOrWhiteSpace(data.retFee))
-                {
-                    var dataDouble = double.Parse(data.retFee);
-                    // N2 formats with the current culture's group separator and two decimals, for
-                    // example 1234.5 gives "1,234.50". double.Parse throws on non-numeric text,
-                    // and only blank values are skipped.
-                    data.retFee = dataDouble.ToString("N2");
-                }
-                if (!string.IsNullOrWhiteSpace(data.retPreFeeRate))
-                {
-                    var dataDouble = double.Parse(data.retPreFeeRate);
-                    // The prepaid rate is returned as a fraction and is shown as a percent number
-                    // without the sign. For example 0.0325 becomes "3.25".
-                    data.retPreFeeRate = (dataDouble * 100).ToString("N2");
-                }
-                return new CRetVal<ContractVoucherInputViewModel>
-                {
-                    nRetCode = result.nRetCode,
-                    sErrorMsg = result.sErrorMsg,
-                    sCatsRetMsg = result.sCatsRetMsg,
-                    retVal = data
-                };
-            }
-            return new CRetVal<ContractVoucherInputViewModel>
-            {
-                nRetCode = result.nRetCode,
-                sErrorMsg = result.sErrorMsg,
-                sCatsRetMsg = result.sCatsRetMsg,
-                retVal = new ContractVoucherInputViewModel()
-            };
+            // The rates come from the pricing query, which takes busi_code as it is.
+            return await GetComboQuoteByComboNameAsync(acctType, acct, symbol, exchange, sl_days, busi_code, compactno);
         }
 
         /// <summary>

@@ -10,7 +10,8 @@ namespace WCATS.Tests.SecuritiesLending
 {
     /// <summary>
     /// The agreed-margin requests the lending tab sends (CATSAwaitAdapter: the qualification query
-    /// the tab opens with, the securities return of a contract) as the service reads them, and
+    /// the tab opens with, the securities return of a contract, the pricing query that gives the
+    /// lending fee rate) as the service reads them, and
     /// the service's replies read as the adapter reads what catsapi.dll hands back.
     /// </summary>
     public class AgreeMarginRequestTests
@@ -71,6 +72,24 @@ namespace WCATS.Tests.SecuritiesLending
 
             var refused = CATSAwaitAdapter.ReadAppBOrderReturn(Reply(-12, "contract closed"), AcctType, Acct);
             Assert.Equal((-12, "contract closed", null), (refused.nRetCode, refused.sErrorMsg, refused.retVal.ORDER_ID));
+        }
+
+        // The fee rate of a contract's extension (QueryCreditAgreeMarginFeeRate): the code without its
+        // exchange, market "0" as "2", the business code as given; the rates land, kept to two
+        // decimals, where the extension list and the apply page read them.
+        [Fact]
+        public void FeeRatePricingQuerySendsStockTermAndContractAndReadsTheRates()
+        {
+            var request = Sent(CATSAwaitAdapter.ComboQuoteRequest(AcctType, Acct, "600000.SH", "0", 30, "11ZB", "HT001"));
+            Assert.Equal("TPricingStrategyPricingQueryCats", request.SzSvcName);
+            Assert.Equal(new[] { "PricingType=Stock", "FundAccount=" + Acct, "ExchangeType=2", "StockCode=600000", "TermInDays=30", "BusiCode=11ZB", "CompactNo=HT001" },
+                Columns(request.StInput.Value));
+
+            var read = CATSAwaitAdapter.ReadComboQuote(Reply(0, "", ("FeeRate", "8.5"), ("PreRate", "8"), ("PostRate", "12"),
+                ("ZqRate", "9"), ("ZqPreRate", "8.8"), ("ZqPostRate", "13"), ("BidFlag", "3")), AcctType, Acct);
+            Assert.Equal(0, read.nRetCode);
+            Assert.Equal(("8.50", "8.00", "12.00", "3", Acct), (read.retVal.SL_RATE, read.retVal.SUB_FEE_RATE, read.retVal.PENALTY_RATE, read.retVal.BID_FLAG, read.retVal.ACCOUNT));
+            Assert.Equal(("9.00", "8.80", "13.00"), (read.retVal.ZqRate, read.retVal.ZqPreRate, read.retVal.ZqPostRate));
         }
     }
 }

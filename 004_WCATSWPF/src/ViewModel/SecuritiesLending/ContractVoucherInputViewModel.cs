@@ -2541,12 +2541,5 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 }
             }
         }
-
-        /// <summary>
-        /// Fee (N2 text) and prepaid fee rate (percent number) of the interest fee rate query
-        /// (qryInterestFeeRate.do), as QueryCreditAgreeMarginFeeRate formats them.
-        /// </summary>
-        public string retFee { get; set; }
-        public string retPreFeeRate { get; set; }
     }
 }
