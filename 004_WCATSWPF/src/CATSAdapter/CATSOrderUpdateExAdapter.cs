@@ -640,9 +640,8 @@ namespace WCATSWPF.CATSAdapter
                 }
                 if (CATSBizBase.IsSWAPAcct(order.strAcctType))
                 {
-                    // For SWAP accounts the trade side is worked out from the account type alone,
-                    // and the server's side is replaced.
-                    order.m_strTradeSide = CATSBizBase.SWAPTradeSideConvertBack(order.strAcctType);
+                    // SWAP accounts map the server's trade side back to the terminal's own form.
+                    order.m_strTradeSide = CATSBizBase.SWAPTradeSideConvertBack(order.m_strTradeSide);
                 }
                 orders.Add(order);
             }

@@ -400,11 +400,10 @@ namespace WCATSWPF.CATSAdapter
                     trade.tradeSide = CATSBizBase.EQDTradeSideConvertBack(trade.tradeSide, commodity != null ? commodity.m_strCommodityType : string.Empty);
                 }
 
-                // For SWAP accounts, the side is derived from the account type alone and
-                // overwrites the side from the server.
+                // SWAP sides are converted back to the terminal's own form.
                 if(CATSBizBase.IsSWAPAcct(trade.acctType))
                 {
-                    trade.tradeSide = CATSBizBase.SWAPTradeSideConvertBack(trade.acctType);
+                    trade.tradeSide = CATSBizBase.SWAPTradeSideConvertBack(trade.tradeSide);
                 }
 
                 tradeUpdates.Add(trade);

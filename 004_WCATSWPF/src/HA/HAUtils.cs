@@ -104,7 +104,7 @@ namespace WCATSWPF.HA
                 if (CATSBizBase.IsSWAPAcct(ou.strAcctType))
                 {
                     // 如果是SWAP账户，交易方向需要转换一下
-                    ou.m_strTradeSide = CATSBizBase.SWAPTradeSideConvertBack(ou.strAcctType);
+                    ou.m_strTradeSide = CATSBizBase.SWAPTradeSideConvertBack(ou.m_strTradeSide);
                 }
 
                 orders.Add(ou);

@@ -64,10 +64,13 @@ public static partial class WHelper
         return at < 0 ? corrId : corrId.Substring(0, at);
     }
 
-    /// <summary>Only a limit order ("0") carries a price value of its own.</summary>
+    /// <summary>
+    /// The limit-price types carry a price value of their own: limit ("0"), limit FOK of the
+    /// option board ("OPA"), limit FOK/FAK and stop limit (see OrderTypeToUIKey).
+    /// </summary>
     public static bool IsNeedPriceValue(this string priceType)
     {
-        return priceType == "0";
+        return priceType == "0" || priceType == "OPA" || priceType == "LIMITFOK" || priceType == "LIMITFAK" || priceType == "EQDStopLimit";
     }
 
     /// <summary>Vote orders cannot be cancelled.</summary>
