@@ -87,7 +87,10 @@ namespace WCATSWPF.Const
         PendingReplace = 204,
         ReplaceReject = 205,
         ReplaceDone=206,
-        /// <summary>Rejected is another name of Reject; Completed marks an order with nothing left to do.</summary>
+        /// <summary>
+        /// Rejected is another name of Reject; Completed is the part-filled order whose rest was
+        /// cancelled (PartialCanceled), which may only repeat itself, as Filled and Canceled do.
+        /// </summary>
         Rejected = Reject,
         /// <summary>
         /// The names the client-trade statistics count by: Sent an order on the exchange (New),
@@ -98,7 +101,7 @@ namespace WCATSWPF.Const
         Submitting = PendingNew,
         Fail = Reject,
         Aborted = PartialCanceled,
-        Completed = 9
+        Completed = PartialCanceled
     }
 
     /// <summary>

@@ -20,5 +20,15 @@ namespace WCATS.Tests.Core
             Assert.False("VTE".OrderAllowCancelByTradeSide());
             Assert.Equal(150, WHelper.RoundQty(150, "600000.SH", false));
         }
+
+        // Cancel-all and the cancelable lists keep only the orders that are not completed.
+        [Fact]
+        public void PartCancelledOrdersAreCompletedAndWorkingOnesAreNot()
+        {
+            Assert.True(WHelper.OrderIsCompleted(3));
+            Assert.True(WHelper.OrderIsCompleted(4));
+            Assert.False(WHelper.OrderIsCompleted(1));
+            Assert.False(WHelper.OrderIsCompleted(201));
+        }
     }
 }

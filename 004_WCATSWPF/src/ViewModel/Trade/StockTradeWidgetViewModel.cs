@@ -1835,6 +1835,7 @@ namespace WCATSWPF.ViewModel.Trade
                         // When the snapshot already has a price, the update hook is not
                         // registered, so later ticks never overwrite a price the user may edit.
                         NeedToFillPriceWithMarket = false;
+                        Order.LatestPriceValue = MarketData.Zjcj != null ? MarketData.Zjcj.Value : double.NaN;
 
                         Order.PriceValue = fillPrice;
                         if (Order is CJOrderViewModel)
