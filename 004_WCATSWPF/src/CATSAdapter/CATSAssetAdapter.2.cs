@@ -496,6 +496,7 @@ public partial class CATSAssetAdapter
                       var posList = GetFundPositionListCopy(acct.AcctType, acct.Account, f.Currency);
                       CalculateCreditPositionValues(f, posList.Cast<AccountCreditPositionViewModel>());
                   }
+                  RefreshCreditFund(acct);
               }
               else if (CATSBizBase.IsFutureAcct(acct.AcctType))
               {

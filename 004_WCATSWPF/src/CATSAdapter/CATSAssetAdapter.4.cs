@@ -495,7 +495,7 @@ namespace WCATSWPF.CATSAdapter
                     }
 
                     // The summary is rebuilt only for a named currency. This runs before the
-                    // ratios below, which read the summary's Fund.AccountAsset.
+                    // ratios below, which read the summary's UI_AccountAsset.
                     if (!string.IsNullOrEmpty(currency))
                         UpdateSummaryStockAsset(currency, assets);
                     var summaryAsset = assets.FirstOrDefault(x => x.Account == _AccountSummaryString);
@@ -513,7 +513,7 @@ namespace WCATSWPF.CATSAdapter
                                     // 0.25. A zero asset gives 0 rather than a division error.
                                     position.MarketValueToFundAccountAssetRatio = asset.Fund.AccountAsset != 0 ? position.MarketValue.Value / asset.Fund.AccountAsset : 0.0; // 市值/币别合计
                                     if (summaryAsset != null)
-                                        position.PnlToAllStockAssetRatio = summaryAsset.Fund.AccountAsset != 0 ? position.Pnl.Value / summaryAsset.Fund.AccountAsset : 0.0; // 浮动盈亏/沪港深总资产
+                                        position.PnlToAllStockAssetRatio = summaryAsset.UI_AccountAsset != 0 ? position.Pnl.Value / summaryAsset.UI_AccountAsset : 0.0; // 浮动盈亏/沪港深总资产
                                 }
                             }
                         }
