@@ -284,9 +284,9 @@ namespace WCATSWPF.CATSAdapter
                 if (_LocalCalculateFSPoint)
                 {
                     var Com = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(MDViewModel.SymbolFull);
-                    // Commodity type "05" uses the previous settlement price as the reference
-                    // close; the query path also does this for "08".
-                    double zrsp = (Com?.m_strCommodityType == "05") ? (MDViewModel.PrevSettlementPrice.Value) : (MDViewModel.Zrsp.Value);
+                    // Commodity types "05" and "08" use the previous settlement price as the
+                    // reference close, as the query path does.
+                    double zrsp = (Com?.m_strCommodityType == "05" || Com?.m_strCommodityType == "08") ? (MDViewModel.PrevSettlementPrice.Value) : (MDViewModel.Zrsp.Value);
                     Parameter.UpdateData(CombinFSPoints(), zrsp, MDViewModel.Zgcj.Value, MDViewModel.Zdcj.Value, MDViewModel.Jrkp.Value);
                 }
             }

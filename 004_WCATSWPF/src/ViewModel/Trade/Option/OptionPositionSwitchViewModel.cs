@@ -172,6 +172,13 @@ namespace WCATSWPF.ViewModel.Trade.Option
                 NormalCallShortPositinView.CurrentChanged += NormalCallShortPositinView_CurrentChanged;
                 CoveredCallShortPositionView.CurrentChanged += CoveredCallShortPositionView_CurrentChanged;
                 CurrentPosition = GetCurrentPosition();
+                // The account's switch orders, as the combination margin page lists its orders.
+                if (OrderUpdateMngDic.TryGetValue(CurrentKey, out var ocOrderUpdateMng))
+                {
+                    OUCollection = new OCOrderUpdateCollectionViewModel(ocOrderUpdateMng.SubOrders(), ocOrderUpdateMng.GetCollectionSynchronizationLock(), OptionCombinationTypes);
+                    OUCollection.CheckedOrderText = EnhanceOrderUpdateCollectionViewModelEx._OrderAllText;
+                }
+                RefreshOrderUpdateCommand.Execute(null);
             }), new object[] { });
         }
 
