@@ -173,6 +173,7 @@ namespace WCATSWPF.ViewModel
                                             CheckUpdateCommand.Execute(null);
                                         }
                                         Application.Current.Shutdown();
+                                        break;
                                     }
                                     else
                                     {
