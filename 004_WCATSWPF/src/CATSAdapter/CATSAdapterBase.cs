@@ -979,7 +979,7 @@ namespace WCATSWPF.CATSAdapter
                     string tradeSideParam = asf.mParams.Keys.FirstOrDefault(x => string.Compare("tradeside", x, true) == 0 || string.Compare("side", x, true) == 0);
                     if (tradeSideParam != null)
                     {
-                        asf.mParams[tradeSideParam] = CATSBizBase.A5OPRAccTradeSideConvert(tradeSideParam, asf.mParams[tradeSideParam]);
+                        asf.mParams[tradeSideParam] = CATSBizBase.A5OPRAccTradeSideConvert(vm.AccountType, asf.mParams[tradeSideParam]);
                     }
                 }
 
@@ -1388,6 +1388,10 @@ namespace WCATSWPF.CATSAdapter
                 }
 
                 Helper.WHelper.AppendEventLog(Const.LogLevel.Error, $"CATSAdapterBase.DoResumeInstance Exception: {be.ErrorCode}, {be.ErrorMsg}");
+                if (callback != null)
+                {
+                    callback(false, $"[{be.ErrorCode}]{be.ErrorMsg}");
+                }
             }
         }
 
@@ -1468,16 +1472,16 @@ namespace WCATSWPF.CATSAdapter
 
 
         /// <summary>
-        /// Proceeds only when IsUpdateSyncControl is off, so the IsOperating set below never runs.
-        /// Always sends through AlgoUpdate, even for CEP ids, and tracks nothing in
-        /// _UpdatingViewModels.
+        /// With IsUpdateSyncControl on, it is refused only while a single edit of the same model
+        /// waits for its reply. Always sends through AlgoUpdate, even for CEP ids, and tracks
+        /// nothing in _UpdatingViewModels.
         /// </summary>
         public bool DoBatchUpdateInstance(T vm, Dictionary<string, string> param, Action<bool, string> callback = null)
         {
             //修改批量窗口按钮不创建修改状态提示窗口
             lock (_mutext)
             {
-                if (IsUpdateSyncControl)
+                if (IsUpdateSyncControl && _UpdatingViewModels.Contains(vm))
                 {
                     return false;
                 }

@@ -136,16 +136,13 @@ namespace WCATSWPF.CATSAdapter
                 if (param.IsFallSell)
                 {
                     dic.Add("isFallSell", param.IsFallSell ? "true" : "false");
-                    // The fall-sell fields are read from vm.InputParam, not from param, including
-                    // the spread mode that picks percent or price. If the two differ, the update
-                    // sends the running instance's values for these keys.
-                    if (vm.InputParam.UpDownSpreadMode == GridTradeParamViewModel._UpDownSpreadPercentMode)
+                    if (param.UpDownSpreadMode == GridTradeParamViewModel._UpDownSpreadPercentMode)
                     {
-                        dic.Add("fallSellPercent", (vm.InputParam.FallSellPercent / 100).ToString());
+                        dic.Add("fallSellPercent", (param.FallSellPercent / 100).ToString());
                     }
                     else
                     {
-                        dic.Add("fallSellPrice", vm.InputParam.FallSellPrice.ToString());
+                        dic.Add("fallSellPrice", param.FallSellPrice.ToString());
 
                     }
                     dic.Add("isFallSellGuaranteedPrice", param.IsFallSellGuaranteedPrice ? "true" : "false");
@@ -157,28 +154,26 @@ namespace WCATSWPF.CATSAdapter
                     if (param.IsSellMultipleOrder && param.IsSellMaxMultiple)
                     {
                        
-                        dic.Add("maxSellMultiple", vm.InputParam.MaxSellMultiple.ToString());
+                        dic.Add("maxSellMultiple", param.MaxSellMultiple.ToString());
                     }
                 }
                 if (param.IsTurnBuy)
                 {
                     dic.Add("isTurnBuy", param.IsTurnBuy ? "true" : "false");
-                    // As with fall-sell, the turn-buy mode and values come from vm.InputParam
-                    // rather than from param.
-                    if (vm.InputParam.UpDownSpreadMode == GridTradeParamViewModel._UpDownSpreadPercentMode)
+                    if (param.UpDownSpreadMode == GridTradeParamViewModel._UpDownSpreadPercentMode)
                     {
-                        dic.Add("turnBuyPercent", (vm.InputParam.TurnBuyPercent / 100).ToString());
+                        dic.Add("turnBuyPercent", (param.TurnBuyPercent / 100).ToString());
                     }
                     else
                     {
-                        dic.Add("turnBuyPrice", vm.InputParam.TurnBuyPrice.ToString());
+                        dic.Add("turnBuyPrice", param.TurnBuyPrice.ToString());
                     }
                     dic.Add("isTurnBuyGuaranteedPrice", param.IsTurnBuyGuaranteedPrice ? "true" : "false");
                     dic.Add("isBuyMultipleOrder", param.IsBuyMultipleOrder ? "true" : "false");
                     dic.Add("isBuyMaxMultiple", param.IsBuyMaxMultiple ? "true" : "false");
                     if (param.IsBuyMultipleOrder && param.IsBuyMaxMultiple)
                     {
-                        dic.Add("maxBuyMultiple", vm.InputParam.MaxBuyMultiple.ToString());
+                        dic.Add("maxBuyMultiple", param.MaxBuyMultiple.ToString());
                     }
                 }
             }

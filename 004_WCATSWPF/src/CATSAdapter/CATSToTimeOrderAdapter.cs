@@ -200,7 +200,7 @@ namespace WCATSWPF.CATSAdapter
 
         public static bool DoStop(ToTimeOrderInstanceViewModel vm, Action<bool, string> callback = null)
         {
-            return GetInstance()._Adapter.DoStopInstance(vm, null);
+            return GetInstance()._Adapter.DoStopInstance(vm, callback);
         }
 
         private static Dictionary<string, string> PauseParams(ToTimeOrderInstanceViewModel vm)

@@ -316,12 +316,12 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 			{
 				if (_pauseresumecommand == null)
 				{
-					// The Ready check is repeated at execution time because status may change
+					// The Executing check is repeated at execution time because status may change
 					// between CanExecute and the click. IsPaused picks the direction: a paused
 					// instance is resumed and a running one is paused.
 					_pauseresumecommand = new RelayCommand(param =>
 					{
-						if (Status == StrategyStatus.Ready)
+						if (Status == StrategyStatus.Executing)
 						{
 							if (IsPaused)
 							{
@@ -340,12 +340,12 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 		}
 
 		/// <summary>
-		/// Pausing or resuming is only allowed while the instance is Ready; the command
+		/// Pausing or resuming is only allowed while the instance is Executing; the command
 		/// additionally blocks it while IsOperating.
 		/// </summary>
 		public bool CanPauseResume(object param)
 		{
-			if (Status != StrategyStatus.Ready)
+			if (Status != StrategyStatus.Executing)
 				return false;
 			else
 				return true;
