@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
 using System.Windows.Input;
 using CATSBizManager_CSharp;
 using WCATSWPF.Common;
+using WCATSWPF.Const;
+using WCATSWPF.Helper;
 using WCATSWPF.ViewModel;
 
 
 namespace WCATSWPF.CATSAdapter
 {
     /// <summary>
-    /// Turns bars into chart points for a KXParameter.
+    /// Queries a symbol's bars and turns them into chart points for a KXParameter.
     /// </summary>
     public class CATSKXAdapter
     {
@@ -88,10 +92,65 @@ namespace WCATSWPF.CATSAdapter
             this.Parameter.UpdateData(points);
         }
         /// <summary>
-        /// Has an empty body, so the update command fetches no data.
+        /// Fetches the bars between begin and end (yyyyMMdd): one-minute bars for Min1, day
+        /// candles for Day, and hands them to Update on the UI thread. No 005 query serves the
+        /// other periods, and none takes an indicator, so techName is not sent.
         /// </summary>
         private void QueryKX(string symbol, KXPeriod period, string techName, string begin, string end)
         {
+            DateTime beginDate = DateTime.ParseExact(begin, CCatsMDManager.yyyyMMdd, null);
+            DateTime endDate = DateTime.ParseExact(end, CCatsMDManager.yyyyMMdd, null);
+            try
+            {
+                if (period == KXPeriod.Min1)
+                {
+                    CATSBizManager.GetInstance().GetCatsMDManager().QueryRangeMinuteBar(symbol, beginDate, endDate, (x) =>
+                    {
+                        if (x.nRetCode == 0)
+                        {
+                            Application.Current.Dispatcher.BeginInvoke(new UpdateHandler(Update), x.retVal);
+                        }
+                        else
+                        {
+                            WHelper.AppendEventLog(LogLevel.Error, "QueryKX symbol {0} error : {1}", symbol, x.sErrorMsg);
+                        }
+                    });
+                }
+                else if (period == KXPeriod.Day)
+                {
+                    // The end is exclusive in time, so the day after end keeps end's candle.
+                    CATSBizManager.GetInstance().GetCatsMDManager().QueryCandles(symbol, CCatsMDManager.PeriodType.Day, beginDate, endDate.AddDays(1), (x) =>
+                    {
+                        if (x.nRetCode == 0)
+                        {
+                            // A day candle's volume and turnover are also the day's totals.
+                            List<CATSBizMemBar> bars = x.retVal.Select(c => new CATSBizMemBar
+                            {
+                                m_nDate = int.Parse(c.DateTimeAt.ToString(CCatsMDManager.yyyyMMdd)),
+                                m_nTime = int.Parse(c.DateTimeAt.ToString("HHmmss")),
+                                m_dblOpenPrice = c.OpenPrice,
+                                m_dblHighPrice = c.HighPrice,
+                                m_dblLowPrice = c.LowPrice,
+                                m_dblClosePrice = c.ClosePrice,
+                                m_dblPreClosePrice = c.PreClosePrice,
+                                m_nVolume = c.Volume,
+                                m_dblTurnOver = c.TurnOver,
+                                m_nAllVolume = c.Volume,
+                                m_dblAllTurnOver = c.TurnOver
+                            }).ToList();
+                            Application.Current.Dispatcher.BeginInvoke(new UpdateHandler(Update), bars);
+                        }
+                        else
+                        {
+                            WHelper.AppendEventLog(LogLevel.Error, "QueryKX symbol {0} error : {1}", symbol, x.sErrorMsg);
+                        }
+                    });
+                }
+            }
+            catch (CATSBizException e)
+            {
+                WHelper.AppendEventLog(LogLevel.Debug, "QueryKX symbol {0} exception : {1}", symbol, e.ErrorMsg);
+            }
         }
         #endregion
     }
