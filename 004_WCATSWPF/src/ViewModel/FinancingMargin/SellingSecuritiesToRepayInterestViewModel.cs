@@ -365,8 +365,19 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             }
             ReqVM.SubmitCount = ReqVM.ListPendFees.Count;
         }
+        /// <summary>
+        /// When the pending-fee view loses its current item, the pending selection and amount are
+        /// reset so a stale fee cannot be submitted.
+        /// </summary>
         private void OnCurrentPendFeeViewCurrentChanged(object sender, EventArgs e)
         {
+            if (((ICollectionView)sender).CurrentItem is not PendFeeQueryRspListViewModel)
+            {
+                ReqVM.ListPendFees.Clear();
+                ReqVM.Req.OccurBalance = 0;
+                ReqVM.Req.CompactId = "";
+                ReqVM.SubmitCount = ReqVM.ListPendFees.Count;
+            }
         }
         private void PendFeeSelectItemChanged()
         {

@@ -183,7 +183,7 @@ namespace WCATSWPF.ViewModel.OTC
 
         private void SelectionManager_SelectionChanged()
         {
-            
+            SelectCount = SelectionManager.GetSelectedItems<OTCGetSplitContractListItemViewModel>().Count();
         }
         /// <summary>
         /// Only clearing "select all" is handled. The count is reset first, then each row still

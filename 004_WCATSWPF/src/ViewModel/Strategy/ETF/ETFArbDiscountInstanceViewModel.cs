@@ -262,6 +262,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
 
         private void OnSellStockStepFinishOneTime()
         {
+            IsSellStockInProgress = false;
         }
 
         private void OnBuyETFStepFinishOneTime()

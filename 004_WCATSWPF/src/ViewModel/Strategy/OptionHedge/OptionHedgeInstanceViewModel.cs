@@ -185,8 +185,16 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
         private void SetOrderListFilter()
         {
         }
+        /// <summary>
+        /// Builds the suborder list once the suborder tab is shown: this instance's orders that pass
+        /// the status filter. It is rebuilt only after InstanceID changes.
+        /// </summary>
         private void CreateTradeOrderCollection()
         {
+            if (SelectedTabName == _TabName_OrderList && OrderCollection == null && !string.IsNullOrEmpty(InstanceID))
+            {
+                OrderCollection = new OrderUpdateCollectionViewModel(order => order.CorrId == InstanceID && OrderStatusFilter(order.Status));
+            }
         }
 
         public void OnUpdateChildIDs()
@@ -253,6 +261,8 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
             this.StatusList = new string[] 
             { _Status_All, "0", "1",
                 "2", "3", "4", "5" };
+            // Set through the field: no order collection exists yet to refresh.
+            _SelectedStatus = _Status_All;
 
             CashDeltaVM = new OptionHedgeInstanceCashDeltaViewModel();
 
