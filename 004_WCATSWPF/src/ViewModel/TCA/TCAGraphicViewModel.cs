@@ -775,13 +775,13 @@ namespace WCATSWPF.ViewModel.TCA
             foreach (int time in TradingSessions)
             {
                 var selTimeOrders = orders.ToList<TCAEOSTradeModel>().FindAll(o => o.Time / 100 == time);
-                // With the open-excluded sessions, a first slot of 931 also picks up trades
-                // stamped at minute 930, which has no slot of its own.
+                // With the open-excluded sessions, the first slots 931 and 1301 also pick up
+                // trades stamped at minutes 930 and 1300, which have no slot of their own.
                 if (time == 931)
                 {
                     selTimeOrders = orders.ToList<TCAEOSTradeModel>().FindAll(o => o.Time / 100 == time || o.Time / 100 == 930);
                 }
-                if (time == 1300)
+                if (time == 1301)
                 {
                     selTimeOrders = orders.ToList<TCAEOSTradeModel>().FindAll(o => o.Time / 100 == time || o.Time / 100 == 1300);
                 }
@@ -1066,19 +1066,18 @@ namespace WCATSWPF.ViewModel.TCA
             {
                 foreach (var order in orders)
                 {
-                    if (!ExecuteTimeTotalVolumes.ContainsKey(order.Time))
+                    if (!ExecuteTimeTotalVolumes.ContainsKey(order.Time / 100))
                     {
-                        ExecuteTimeTotalVolumes[order.Time] = 0;
+                        ExecuteTimeTotalVolumes[order.Time / 100] = 0;
                     }
-                    // Volumes are summed per exact trade Time as it arrives.
-                    ExecuteTimeTotalVolumes[order.Time] += order.Quantity;
+                    // Trade times are HHmmss; volumes are summed per HHmm minute.
+                    ExecuteTimeTotalVolumes[order.Time / 100] += order.Quantity;
                 }
             }
 
             if (TradingSessions == null)
                 return new List<long>();
-            // Lookups use session HHmm keys against the stored trade Time keys, so only trades
-            // whose Time equals a session minute are counted.
+            // Minutes with no slot of their own (the session opens, e.g. 930) are not counted.
             return TradingSessions.Select(x => ExecuteTimeTotalVolumes.ContainsKey(x) ? ExecuteTimeTotalVolumes[x] : 0).ToList();
         }
 
