@@ -342,11 +342,48 @@ namespace CATSBizManager_CSharp
 
                 if (nRet == 0)
                 {
+                    // The paging cursor comes first, then the compact rows.
                     CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCurrentCompactResult(bizManager.GetHandle());
-                    // Single-row result: any further rows are ignored.
                     if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {
-                        FillResponse(retVal.retVal);
+                        retVal.retVal.positionStr = GetRSString(bizManager, "positionStr");
+                    }
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditCurrentCompactResult_CreditCurrentCompact(bizManager.GetHandle());
+                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        var c = new CreditCompact();
+                        CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "open_date", ref c.m_nOpen_date);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "compact_id", out c.m_strCompact_id);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "client_id", out c.m_strClient_id);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "fund_account", out c.m_strFund_account);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "money_type", out c.m_strMoney_type);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "exchange_type", out c.m_strExchange_type);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "stock_account", out c.m_strStock_account);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "stock_code", out c.m_strStock_code);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "crdt_ratio", ref c.m_dblCrdt_ratio);
+                        CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "entrust_no", ref c.m_nEntrust_no);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "entrust_price", ref c.m_dblEntrust_price);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "entrust_amount", ref c.m_dblEntrust_amount);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "business_amount", ref c.m_dblBusiness_amount);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "business_balance", ref c.m_dblBusiness_balance);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "business_fare", ref c.m_dblBusiness_fare);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "compact_type", out c.m_strCompact_type);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "compact_status", out c.m_strCompact_status);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "real_compact_balance", ref c.m_dblReal_compact_balance);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "real_compact_amount", ref c.m_dblReal_compact_amount);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "real_compact_fare", ref c.m_dblReal_compact_fare);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "real_compact_interest", ref c.m_dblReal_compact_interest);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "repaid_interest", ref c.m_dblRepaid_interest);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "repaid_amount", ref c.m_dblRepaid_amount);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "repaid_balance", ref c.m_dblRepaid_balance);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "compact_interest", ref c.m_dblCompact_interest);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "used_bail_balance", ref c.m_dblUsed_bail_balance);
+                        CATSAPI.CATSAPI_GetFloatField(bizManager.GetHandle(), "year_rate", ref c.m_dblYear_rate);
+                        CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "ret_end_date", ref c.m_nRet_end_date);
+                        CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "date_clear", ref c.m_nDate_clear);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "compact_postpone_status", out c.m_compact_postpone_status);
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "compact_source", out c.m_strCompact_source);
+                        retVal.retVal.m_Compacts[c.m_strCompact_id] = c;
                     }
                 }
 
@@ -402,11 +439,20 @@ namespace CATSBizManager_CSharp
 
                 if (nRet == 0)
                 {
+                    // The paging cursor comes first, then the quantity rows.
                     CATSAPI_Trade.CATSAPI_Fetch_QueryCreditEnsloSecuQtyResult(bizManager.GetHandle());
-                    // Only the first holding row is copied into the response.
                     if (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
                     {
-                        FillResponse(retVal.retVal);
+                        retVal.retVal.positionStr = GetRSString(bizManager, "positionStr");
+                    }
+                    CATSAPI_Trade.CATSAPI_Fetch_QueryCreditEnsloSecuQtyResult_Items(bizManager.GetHandle());
+                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
+                    {
+                        var c = new CreditEnsloSecuQty();
+                        CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "symbol", out c.symbol);
+                        CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "qty", ref c.qty);
+                        CATSAPI.CATSAPI_GetIntField(bizManager.GetHandle(), "transferAmt", ref c.transferableQuantity);
+                        retVal.retVal.m_Qtys.Add(c);
                     }
                 }
 
@@ -449,40 +495,7 @@ namespace CATSBizManager_CSharp
             // This holds today's local date as an int, for example 2024-03-05 gives 20240305.
             int curdate = System.Convert.ToInt32(DateTime.Now.Date.ToString("yyyyMMdd"));
             
-            if (CATSAPI_Trade.CATSAPI_Execute_QueryCreditCurrentCompact2(bizManager.GetHandle(), delegate (IntPtr i)
-            {
-                int nRet = 0;
-                string sErrorMsg = "";
-                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
-
-                retVal.nRetCode = nRet;
-                retVal.sErrorMsg = sErrorMsg;
-
-                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryCreditCompact2({0}) CB {1},{2}",
-                    retVal.nId,
-                    nRet,
-                    sErrorMsg));
-
-                if (nRet == 0)
-                {
-                    // No FetchResult call comes before this loop. Every row is written into the
-                    // same response object, so after the loop it holds the last row's values, or
-                    // the fields FillResponse does not overwrite.
-                    while (CATSAPI.CATSAPI_GetNext(bizManager.GetHandle()) == 0)
-                    {
-                        FillResponse(retVal.retVal);
-                    }
-                }
-
-                try
-                {
-                    pAnsCB(retVal);
-                }
-                catch (Exception ex)
-                {
-                    CATSBizManager.CATSBiz_logerror(ex.ToString());
-                }
-            }, IntPtr.Zero) != 0)
+            if (CATSAPI_Trade.CATSAPI_Execute_QueryCreditCurrentCompact2(bizManager.GetHandle(), new QueryCreditCompact2Handler { awg = this, retVal = retVal, pAnsCB = pAnsCB, curdate = curdate }.OnAnswer, IntPtr.Zero) != 0)
             {
                 BizAfterExecCheck();
             }

@@ -554,7 +554,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             // one request. Every contract's source must also match the selected
                             // position group, with source "0" going to group "1" and source "1"
                             // going to group "2".
-                            if (WHelper.IsA5CreditAcct(this.Req.AcctType) && this.SelectedPayType == "1" && (this.SelectedTabItemIndex == 1 || this.SelectedTabItemIndex == 2))
+                            if (WHelper.IsA5CreditAcct(this.Req.AcctType) && this.SelectPayTypeIndex == 1 && (this.SelectedTabItemIndex == 1 || this.SelectedTabItemIndex == 2))
                             {
                                 if (this.SelectCompacts.Count > 0)
                                 {
@@ -971,7 +971,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
                 // For this account type, the cash group follows the contract source, using the
                 // same mapping as the check in RepayCommand.
-                if (WHelper.IsA5CreditAcct(x.AcctType) && this.SelectedPayType == "1")
+                if (WHelper.IsA5CreditAcct(x.AcctType) && this.SelectPayTypeIndex == 1)
                 {
                     req.CashgroupProp = x.CompactSource == "0" ? "1" : x.CompactSource == "1" ? "2" : "";
                 }
