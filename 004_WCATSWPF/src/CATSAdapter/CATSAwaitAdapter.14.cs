@@ -87,6 +87,12 @@ namespace WCATSWPF.CATSAdapter
         private static async Task<List<AuctionPrameViewModel>> PriceBidQueryBidMatchApiAsync(string reqName, string requestStr, CRetVal<List<AuctionPrameViewModel>> result, string orgAcctType, string orgAcct)
         {
             var retResult = await CATSUtilityAdapter.QueryFlatBuffer(reqName, requestStr, CATSBizManager.GetInstance());
+            return ReadPriceBidBidMatch(retResult, result, orgAcctType, orgAcct);
+        }
+
+        /// <summary>Reads the bid rounds' answer (the transport result of QueryFlatBuffer) into result.</summary>
+        internal static List<AuctionPrameViewModel> ReadPriceBidBidMatch(CRetVal<ByteBuffer> retResult, CRetVal<List<AuctionPrameViewModel>> result, string orgAcctType, string orgAcct)
+        {
             if (retResult.nRetCode == 0)
             {
                 var rootData = RootData.GetRootAsRootData(retResult.retVal);

@@ -22,9 +22,8 @@ namespace WCATSWPF.CATSAdapter
     internal static partial class CATSAwaitAdapter
     {
         /// <summary>
-        /// Sends a finished agreed-margin request (NewZZSvc) and reads the first row of the
-        /// answer into an AuctionPrameViewModel by column name: text columns as they come, other
-        /// columns converted to the property's type (a value that does not convert is skipped).
+        /// Sends a finished price-bid order (NewZZSvc_PriceBidAppBidOrder) and reads the first row
+        /// of the answer through PriceBidAppBidOrderItem: its BidAppNo is the order's BID_ORDER_ID.
         /// </summary>
         private static async Task<CRetVal<AuctionPrameViewModel>> DoAgreeMarginOrderPrameInfo(string reqName, string requestStr)
         {
@@ -44,24 +43,13 @@ namespace WCATSWPF.CATSAdapter
                 return result;
             }
             var row = resp.AstOutput(0).Value;
+            var item = new PriceBidAppBidOrderItem();
             for (int i = 0; i < row.AstColValLength; i++)
             {
                 var col = row.AstColVal(i).Value;
-                var prop = typeof(AuctionPrameViewModel).GetProperty(col.SzColName ?? "");
-                if (prop == null || !prop.CanWrite)
-                {
-                    continue;
-                }
-                try
-                {
-                    var type = Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
-                    prop.SetValue(result.retVal, type == typeof(string) ? col.SzColValue : Convert.ChangeType(col.SzColValue, type));
-                }
-                catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
-                {
-                    WHelper.AppendEventLog(LogLevel.Warn, $"Biz {reqName}: column {col.SzColName} '{col.SzColValue}' is no {prop.PropertyType.Name}");
-                }
+                typeof(PriceBidAppBidOrderItem).GetProperty(col.SzColName ?? "")?.SetValue(item, col.SzColValue);
             }
+            SecuritiesLendingHelper.CopyPriceBidAppBidOrderParamItem(result.retVal, item);
             return result;
         }
     }

@@ -91,5 +91,21 @@ namespace WCATS.Tests.SecuritiesLending
             Assert.Equal(("8.50", "8.00", "12.00", "3", Acct), (read.retVal.SL_RATE, read.retVal.SUB_FEE_RATE, read.retVal.PENALTY_RATE, read.retVal.BID_FLAG, read.retVal.ACCOUNT));
             Assert.Equal(("9.00", "8.80", "13.00"), (read.retVal.ZqRate, read.retVal.ZqPreRate, read.retVal.ZqPostRate));
         }
+
+        // The auction rounds (QueryAgreeMarginBidRound): the service names its columns as
+        // PriceBidBidMatchItem has them; a round lands under the names the auction screen reads, an
+        // SZ market ("2") as "0", on the account it was asked for.
+        [Fact]
+        public void BidRoundsAreReadUnderTheNamesTheAuctionScreenReads()
+        {
+            var result = new CRetVal<System.Collections.Generic.List<AuctionPrameViewModel>> { retVal = new() };
+            var rounds = CATSAwaitAdapter.ReadPriceBidBidMatch(Reply(0, "", ("BidCode", "B01"), ("ExchangeType", "2"), ("StockCode", "000001"),
+                ("MinTerm", "7"), ("MaxTerm", "28"), ("BidStartTime", "09:30:00"), ("MinBidQty", "1000")), result, AcctType, Acct);
+
+            var round = Assert.Single(rounds);
+            Assert.Equal(("B01", "0", "000001", "7", "28", "09:30:00", "1000"),
+                (round.BID_CODE, round.MARKET, round.SECU_CODE, round.MIN_SL_DAYS, round.MAX_SL_DAYS, round.BID_START_TIME, round.MIN_AMOUNT));
+            Assert.Equal((AcctType, Acct, 0), (round.Acc_Type, round.ACCOUNT, result.nRetCode));
+        }
     }
 }
