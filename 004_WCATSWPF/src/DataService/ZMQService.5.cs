@@ -307,6 +307,10 @@ namespace WCATSWPF.DataService
                         callback?.Invoke(GetTopicString(param), ret, msg, frame);
                     }));
                 }
+                else
+                {
+                    callback?.Invoke(GetTopicString(param), "0", "unsub trade update success", frame);
+                }
                 return;
             }
             DataServiceSingleton.GetInstance().DataPublisher.RemoveSubTradeUpdate(instId);
@@ -377,6 +381,10 @@ namespace WCATSWPF.DataService
                     {
                         callback?.Invoke(GetTopicString(param), ret, msg, frame);
                     }));
+                }
+                else
+                {
+                    callback?.Invoke(GetTopicString(param), "0", "unsub order update success", frame);
                 }
                 return;
             }

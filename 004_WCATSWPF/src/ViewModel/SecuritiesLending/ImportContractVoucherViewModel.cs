@@ -456,6 +456,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                     int rowIndex = 0;
                                     var validModels = new List<ContractVoucherImportModel>();
                                     var errorModels = new List<ContractVoucherImportModel>();
+                                    var validRows = new List<int>();
 
                                     foreach (ContractVoucherImportModel tempmodel in exampledata)
                                     {
@@ -702,6 +703,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                         else
                                         {
                                             validModels.Add(tempmodel);
+                                            validRows.Add(rowIndex);
                                         }
 
                                     }
@@ -713,7 +715,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                         for (int i = 0; i < validModels.Count; i++)
                                         {
                                             ContractVoucherImportModel tempmodel = validModels[i];
-                                            int currentRowIndex = rowIndex;
+                                            int currentRowIndex = validRows[i];
                                             
                                             // Each lookup starts 20 ms after the one before, so 50
                                             // rows take about a second just to dispatch. The

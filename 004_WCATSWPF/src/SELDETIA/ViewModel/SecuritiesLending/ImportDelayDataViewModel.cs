@@ -757,6 +757,7 @@ namespace SELDETIA.ViewModel.SecuritiesLending
                                     int rowIndex = 0;
                                     List<ImportForwordDataViewModel> validModels = new List<ImportForwordDataViewModel>();
                                     List<ImportForwordDataViewModel> errorModels = new List<ImportForwordDataViewModel>();
+                                    List<int> validRows = new List<int>();
                                     foreach (var tempmodel in importModels)
                                     {
                                         StringBuilder sb = new StringBuilder();
@@ -877,6 +878,7 @@ namespace SELDETIA.ViewModel.SecuritiesLending
                                         else
                                         {
                                             validModels.Add(tempmodel);
+                                            validRows.Add(tempRowIndex);
                                         }
                                     }
 
@@ -889,7 +891,7 @@ namespace SELDETIA.ViewModel.SecuritiesLending
                                         for (int i = 0; i < validModels.Count; i++)
                                         {
                                             var tempmodel = validModels[i];
-                                            int currentRowIndex = rowIndex;
+                                            int currentRowIndex = validRows[i];
                                             // Each query starts 20 ms after the previous one, so a
                                             // large file does not fire every request at once.
                                             await Task.Delay(20);
