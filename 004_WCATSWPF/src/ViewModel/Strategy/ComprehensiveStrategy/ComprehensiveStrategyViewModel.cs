@@ -210,7 +210,7 @@ public class ComprehensiveStrategyViewModel : ViewModelBase, ISymbolMD, IBasicMD
     /// </summary>
     public OrderUpdateMng GetOrderUpdateMng(CategoryEnum type, bool isSession = false)
     {
-        var mng = CSUtils.GetOrderUpdateMng(AccountSymbol.Account, type, false);
+        var mng = CSUtils.GetOrderUpdateMng(AccountSymbol.Account, type, isSession);
         if (isSession)
             return mng;
 
