@@ -494,7 +494,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS
                         sessionMng.Add(results.Results);
                         orderCount += results.Results.Count;
                         string errorMessage = null;
-                        // Results map to orders by position from results.Offset; that mapping is
+                        // Results map to the slice's orders by position; that mapping is
                         // trusted only when the count matches, otherwise each order in the slice
                         // shows the split error.
                         if (results.Results.Count == results.Count)
@@ -502,7 +502,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS
                             for (var i = 0; i < results.Results.Count; i++)
                             {
                                 {
-                                    var instanceResult = (InstanceResult)subOrders[i + results.Offset].Tag;
+                                    var instanceResult = (InstanceResult)subOrders[i].Tag;
                                     var result = results.Results[i];
                                     instanceResult.Result = result;
                                     OrdersStatistics.Add(instanceResult.Instance.Symbol, result);
@@ -514,7 +514,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackBuyingNS
                             errorMessage = ConstParam.SplitOrderError;
                             for (int i = 0; i < results.Count; i++)
                             {
-                                var order = subOrders[i + results.Offset];
+                                var order = subOrders[i];
                                 var instanceResult=(InstanceResult)order.Tag;
                                 instanceResult.Instance.Message = errorMessage;
                             }

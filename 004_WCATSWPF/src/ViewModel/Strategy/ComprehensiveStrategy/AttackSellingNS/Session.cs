@@ -186,9 +186,8 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackSellingNS
                         {
                             for (int i = 0; i < result.Results.Count; i++)
                             {
-                                // Offset maps the slice index back to its position in the whole
-                                // order list.
-                                var order = batchOrders[i + result.Offset];
+                                // batchOrders is the slice, so its index is the result's.
+                                var order = batchOrders[i];
                                 var instanceResult = (InstanceResult)order.Tag;
                                 var serverResult = result.Results[i];
                                 instanceResult.Result = serverResult;
@@ -199,7 +198,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.AttackSellingNS
                             var message = ConstParam.SplitOrderError;
                             for (int i = 0; i < result.Count; i++)
                             {
-                                var order = batchOrders[i + result.Offset];
+                                var order = batchOrders[i];
                                 var instanceResult = (InstanceResult)order.Tag;
                                 instanceResult.Instance.Message = message;
                             }

@@ -346,7 +346,7 @@ public class Session : ViewModelBase, IDisposable
                     {
                         for (int i = 0; i < result.Results.Count; i++)
                         {
-                            var item = (InstanceSession.Result)subOrders[i + result.Offset].Tag;
+                            var item = (InstanceSession.Result)subOrders[i].Tag;
                             var instanceResult = result.Results[i];
                             item.ServerResult = instanceResult;
                             OrdersStatistics.Add(item.Instance.Symbol, instanceResult);
@@ -357,7 +357,7 @@ public class Session : ViewModelBase, IDisposable
                         error = ConstParam.SplitOrderError;
                         for (int i = 0; i < result.Count; i++)
                         {
-                            var item = (InstanceSession.Result)subOrders[i + result.Offset].Tag;
+                            var item = (InstanceSession.Result)subOrders[i].Tag;
                             item.Instance.Message = error;
                         }
                         error = ("," + error);

@@ -293,7 +293,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.Sel
                         {
                             for (var i = 0; i < result.Results.Count; i++)
                             {
-                                var item = (InstanceSession.Result)subOrders[i + result.Offset].Tag;
+                                var item = (InstanceSession.Result)subOrders[i].Tag;
                                 var serverResult = result.Results[i];
                                 item.ServerResult = serverResult;
                             }
@@ -303,7 +303,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.Sel
                             msg = ConstParam.SplitOrderError;
                             for (int i = 0; i < result.Count; i++)
                             {
-                                ((InstanceSession.Result)subOrders[i + result.Offset].Tag).Instance.Message = msg;
+                                ((InstanceSession.Result)subOrders[i].Tag).Instance.Message = msg;
                             }
                             msg = "," + msg;
                         }
