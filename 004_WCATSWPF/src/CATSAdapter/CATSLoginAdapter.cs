@@ -529,6 +529,12 @@ namespace WCATSWPF.CATSAdapter
                 }
             }
 
+            // The manual-order risk rules (setting.rc) that the order checks and the settings page
+            // read, and the market-data restrictions; like the price differences below, their
+            // results do not stop the login.
+            await LoadRiskSetting(1);
+            await QueryMDRestrictions(1);
+
             #endregion query assortments
 
             #region query accounts

@@ -26,7 +26,9 @@ namespace WCATSWPF.Common
 
         private readonly HwndSource _hwndSource;
         private readonly Dictionary<int, HotKey> _hotKeys = new Dictionary<int, HotKey>();
-        private int _nextId = 0xA000;
+        // One counter for all hosts: several hosts register on the main window, and WM_HOTKEY
+        // names the hot key only by this id.
+        private static int _nextId = 0xA000;
         private bool _disposed;
 
         public HotKeyHost(HwndSource hwndSource)
