@@ -56,9 +56,9 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             {
                 using (CSVReader reader = new CSVReader(CSVFileName, ',', '"', false))
                 {
-                    // Rows with zero fields are dropped, so a blank line neither becomes the
-                    // header nor shifts row positions.
-                    List<string[]> lines = reader.Lines().Where(x => x.Length > 0).ToList();
+                    // Blank lines (the reader gives one empty field for them) are dropped, so a
+                    // blank line neither becomes the header nor fails every column as a short row.
+                    List<string[]> lines = reader.Lines().Where(x => x.Length > 0 && !(x.Length == 1 && string.IsNullOrEmpty(x[0].Trim()))).ToList();
 
                     if (lines == null || lines.Count == 0)
                     { 
