@@ -405,6 +405,7 @@ namespace WCATSWPF.CATSAdapter
                 { CATSGYT0Adapter.QNDT0_AlgoID, StrategyType.QNDT0 },
                 { CATSGYT0Adapter.XTT0_AlgoID, StrategyType.XTT0 },
                 { CATSVolT02Adapter.VolT02_AlgoID, StrategyType.VolT02 },
+                { CATSGoldETFAdapter.GoldETFPremiumDiscount_AlgoID, StrategyType.GoldETF },
                 { CATSGYT0Adapter.FTT0_AlgoID, StrategyType.FTT0 },
                 { CATSGYT0Adapter.HXSTableT0_AlgoID, StrategyType.HXSTableT0 },
                 { CATSGYT0Adapter.KFPlusT0_AlgoID, StrategyType.KFPlusT0 },

@@ -76,7 +76,7 @@ namespace WCATSWPF.CATSAdapter
 
             ret["replacePriceType_Future"] = futParam.PriceTypeBD;
             ret["replaceTicks_Future"] = futParam.ReplacePriceOffsetTicks.ToString();
-            ret["maxReplaceCount_Future"] = futParam.MaxReplaceNum.ToString();
+            ret["maxReplaceCount_Future"] = futParam.NumReplace.ToString();
             //股票
             ret["acctType_Stock"] = basketParam.AcctType;
             ret["acct_Stock"] = basketParam.Account;
@@ -90,7 +90,7 @@ namespace WCATSWPF.CATSAdapter
             // completeRatio is sent for the stock leg only; the future leg sends no matching key.
             ret["completeRatio"] = basketParam.CompleteRatio.ToString();
             ret["replaceTicks_Stock"] = basketParam.ReplacePriceOffsetTicks.ToString();
-            ret["maxReplaceCount_Stock"] = basketParam.MaxReplaceNum.ToString();
+            ret["maxReplaceCount_Stock"] = basketParam.NumReplace.ToString();
 
             ret["orderSequence"] = vm.OtherParam.OrderSequence;
             ret["intervalTime"] = vm.OtherParam.OrderInterval.ToString();
@@ -205,11 +205,9 @@ namespace WCATSWPF.CATSAdapter
                 {
                     vm.LongFutureParam.AutoCancelSec = SafeConvertStringToInt(paramInfo["autoCancelTime_Stock"]);
                 }
-                // Reads "longContractMaxReplaceCount" into NumReplace, while StartParams sends
-                // MaxReplaceNum under "maxReplaceCount_Stock"; the two keys do not round-trip.
-                if (paramInfo.ContainsKey("longContractMaxReplaceCount"))
+                if (paramInfo.ContainsKey("maxReplaceCount_Stock"))
                 {
-                    vm.LongFutureParam.NumReplace = SafeConvertStringToInt(paramInfo["longContractMaxReplaceCount"]);
+                    vm.LongFutureParam.NumReplace = SafeConvertStringToInt(paramInfo["maxReplaceCount_Stock"]);
                 }
 
                 if (paramInfo.ContainsKey("tradeSide_Stock"))

@@ -788,17 +788,14 @@ namespace WCATSWPF.CATSAdapter
             paraDic["ncOrderPriceType"] = NCParam.PriceType;
             paraDic["ncOrderOffsetTicks"] = NCParam.PriceOffsetTicks.ToString();
             paraDic["ncReplaceOrderPriceType"] = NCParam.PriceTypeBD;
-            // The replace-offset keys sent here are ncReplaceOffsetTicks and fcReplaceOffsetTicks,
-            // while ZQInstanceUpdate reads ncReplaceOrderOffsetTicks and
-            // fcReplaceOrderOffsetTicks.
-            paraDic["ncReplaceOffsetTicks"] = NCParam.ReplacePriceOffsetTicks.ToString();
+            paraDic["ncReplaceOrderOffsetTicks"] = NCParam.ReplacePriceOffsetTicks.ToString();
             paraDic["ncAutoCancelTimeout"] = NCParam.AutoCancelSec.ToString();
             paraDic["ncOrderMaxTryTime"] = NCParam.NumReplace.ToString();
             paraDic["fcSymbol"] = FCParam.Symbol;
             paraDic["fcOrderPriceType"] = FCParam.PriceType;
             paraDic["fcOrderOffsetTicks"] = FCParam.PriceOffsetTicks.ToString();
             paraDic["fcReplaceOrderPriceType"] = FCParam.PriceTypeBD;
-            paraDic["fcReplaceOffsetTicks"] = FCParam.ReplacePriceOffsetTicks.ToString();
+            paraDic["fcReplaceOrderOffsetTicks"] = FCParam.ReplacePriceOffsetTicks.ToString();
             paraDic["fcAutoCancelTimeout"] = FCParam.AutoCancelSec.ToString();
             paraDic["fcOrderMaxTryTime"] = FCParam.NumReplace.ToString();
             paraDic["hedgeFlag"] = NCParam.HedgeFlag;

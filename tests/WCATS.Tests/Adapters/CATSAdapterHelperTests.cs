@@ -15,6 +15,8 @@ namespace WCATS.Tests.Adapters
             Assert.Equal(StrategyType.FutureStockArbitrage, CATSAdapterHelper.GetStrategyTypeByAlgoID("FutureRollForwardStrategy"));
             Assert.Equal(StrategyType.GaltalioArbitrage, CATSAdapterHelper.GetStrategyTypeByAlgoID("FutureRollingForwardStrategy"));
             Assert.Equal(StrategyType.GXPair3, CATSAdapterHelper.GetStrategyTypeByAlgoID("Pair3"));
+            // gold ETF instances (the HA import subscribes their type by it)
+            Assert.Equal(StrategyType.GoldETF, CATSAdapterHelper.GetStrategyTypeByAlgoID("GoldArbitrageStrategy"));
             Assert.Throws<Exception>(() => CATSAdapterHelper.GetStrategyTypeByAlgoID("NoSuchAlgo"));
         }
     }

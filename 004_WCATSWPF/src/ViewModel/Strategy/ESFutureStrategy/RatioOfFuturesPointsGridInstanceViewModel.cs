@@ -465,13 +465,13 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 
 
         /// <summary>
-        /// Parameters can be updated only on a ready, paused instance. This matches
+        /// Parameters can be updated only on a running, paused instance. This matches
         /// CanUpdateInstance, which is checked again here because the state may have changed since
         /// the button was enabled.
         /// </summary>
         protected override void DoUpdateInstance(object param)
         {
-            if (Status == StrategyStatus.Ready && IsPaused)
+            if (Status == StrategyStatus.Executing && IsPaused)
             {
                 RatioOfFuturesPointsGridUpdateViewModel updateVM = new RatioOfFuturesPointsGridUpdateViewModel();
                 this.GridParam.CopyTo(updateVM.GridParam);
@@ -538,7 +538,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 
         protected override bool CanUpdateInstance(object param)
         {
-            return Status == StrategyStatus.Ready && IsPaused;
+            return Status == StrategyStatus.Executing && IsPaused;
         }
 
         protected override void DoViewInstanceParam(object param)
@@ -657,7 +657,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                         {
                             // The status is re-checked at execution time. IsPaused decides the
                             // direction of the toggle.
-                            if (Status == StrategyStatus.Ready)
+                            if (Status == StrategyStatus.Executing)
                             {
                                 if (IsPaused)
                                 {
@@ -678,7 +678,7 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
 
         public bool CanPauseResume(object param)
         {
-            if (Status == StrategyStatus.Ready)
+            if (Status == StrategyStatus.Executing)
             {
                 return true;
             }
@@ -695,12 +695,9 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
             CATSRatioOfFuturePointsGridAdapter.DoResume(this);
         }
 
-        /// <summary>
-        /// Start is sent to the adapter without a completion callback.
-        /// </summary>
         public override void DoStart(Action<bool, string> callback)
         {
-            CATSRatioOfFuturePointsGridAdapter.DoStart(this, null);
+            CATSRatioOfFuturePointsGridAdapter.DoStart(this, callback);
         }
 
         protected override void DoStop(Action<bool, string> callback)
