@@ -267,30 +267,7 @@ namespace CATSBizManager_CSharp
 
             CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryVoteInfo({0}):acctType={1},acct={2},rowcount={3},browindex={4}", cmbRspl.nId, acctType, acct, rowCount, browIndex));
 
-            // The callback here reports only the return code and message. retVal is handed back as
-            // the empty list created above.
-            CATSAPI_Trade.CATSAPI_Execute_QueryVoteinfo(bizManager.GetHandle(), (IntPtr Hwndcb) =>
-            {
-                int nRet = 0;
-                string sErrMsg = "";
-                nRet = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrMsg);
-
-                cmbRspl.nRetCode = nRet;
-                cmbRspl.sErrorMsg = sErrMsg;
-
-                CATSBizManager.CATSBiz_loginfo(string.Format("Biz QueryVoteInfo({0}) CB {1},{2}", cmbRspl.nId, nRet, sErrMsg));
-
-                try
-                {
-                    // Handler exceptions are logged and never reach the native caller.
-                    pAnsCB(cmbRspl);
-                }
-                catch (Exception ex)
-                {
-                    CATSBizManager.CATSBiz_logerror(ex.ToString());
-                }
-                return;
-            }, IntPtr.Zero);
+            CATSAPI_Trade.CATSAPI_Execute_QueryVoteinfo(bizManager.GetHandle(), new QueryVoteinfoHandler { kind = this, rspRetVal = cmbRspl, rspCB = pAnsCB }.OnAnswer, IntPtr.Zero);
         }
 
         /// <summary>

@@ -249,13 +249,13 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             execDatas.m_nOrderQty = ous.Sum(x => x.OrderQty);
             execDatas.m_nFilledQty = ous.Sum(x => x.FilledQty);
             execDatas.m_nCancelQty = ous.Sum(x => x.CancelQty);
-            // Pending quantity is what is left after fills and cancels, floored at zero. An order
-            // in RejectedCancelRequest counts as zero pending. Example: 1000 ordered, 300 filled,
-            // 200 cancelled gives 500 pending.
-            execDatas.m_nPendingQty = ous.Sum(x => x.Status == (int)OrderStatus.CancelReject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty));
+            // Pending quantity is what is left after fills and cancels, floored at zero. A
+            // rejected order counts as zero pending. Example: 1000 ordered, 300 filled, 200
+            // cancelled gives 500 pending.
+            execDatas.m_nPendingQty = ous.Sum(x => x.Status == (int)OrderStatus.Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty));
             // This uses the same pending rule as the quantity above, priced at the order price
             // rather than the fill price. Example: 500 pending at 10.5 gives 5250.
-            execDatas.PendingAmount = ous.Sum(x => (x.Status == (int)OrderStatus.CancelReject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * x.OrderPrice);
+            execDatas.PendingAmount = ous.Sum(x => (x.Status == (int)OrderStatus.Reject ? 0 : Math.Max(0, x.OrderQty - x.FilledQty - x.CancelQty)) * x.OrderPrice);
             execDatas.m_nRejectQty = ous.Sum(x => x.Status == (int)OrderStatus.CancelReject ? 1 : 0);
             execDatas.m_nOrderCnt = ous.Count;
             execDatas.m_nCancelCnt = ous.Sum(x => x.Status == (int)OrderStatus.PendingCancel || x.Status == (int)OrderStatus.Canceled ? 1 : 0);

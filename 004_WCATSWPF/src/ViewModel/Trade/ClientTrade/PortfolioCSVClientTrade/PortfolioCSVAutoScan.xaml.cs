@@ -229,9 +229,10 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
             if (updates != null)
             {
                 // Only updates tagged with the same correlation type and id that the instruction
-                // process is built with at start are counted. Other order flows on the same
-                // callback are ignored.
-                ExecStatisDataMng.OnOrderUpdate(updates.Where(x => x.m_strCorrType == "CLIENT_SCAN_ORDER@4" && x.m_strCorrId == "PORTFOLIO"));
+                // process is built with at start are counted: "PORTFOLIO" for a single order,
+                // "PORTFOLIO@<portfolio>" for a batch. Other order flows on the same callback are
+                // ignored.
+                ExecStatisDataMng.OnOrderUpdate(updates.Where(x => x.m_strCorrType == "CLIENT_SCAN_ORDER@4" && (x.m_strCorrId == "PORTFOLIO" || x.m_strCorrId?.StartsWith("PORTFOLIO@") == true)));
             }
         }
 
