@@ -120,6 +120,7 @@ namespace WCATSWPF.ViewModel.Strategy
         protected override void OnFirstLoad(object param)
         {
             base.OnFirstLoad(param);
+            PingHost();
         }
 
         public void PingHost()
