@@ -1072,9 +1072,9 @@ namespace WCATSWPF.CATSAdapter
                         if (bIsInsert)
                         {
                             CATSBizManager_CSharp.CATSBizAlgoExecStaticUpdate bizExec = new CATSBizManager_CSharp.CATSBizAlgoExecStaticUpdate();
-                            // vm.InstanceID is read here; when this model was just inserted, the
-                            // id may only be set later by the instance push.
-                            if (CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoExecStaticUpdateCache(asf.algoId, vm.InstanceID, ref bizExec))
+                            // The returned id is used, since vm.InstanceID is set only by the
+                            // instance push.
+                            if (CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsAlgoManager().GetAlgoExecStaticUpdateCache(asf.algoId, x.retVal, ref bizExec))
                             {
                                 HandleSubExecStaticUpdate(bizExec);
                             }

@@ -528,9 +528,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
             CATSBizManager.GetInstance().GetCatsTrdManager().QueryCreditCompact(req, (CRetVal<QueryCreditCompactRsp> ret) =>
             {
-                // Success here is judged by ret.arg, not nRetCode. When arg is non-zero, the
+                // Success here is judged by nRetCode. When it is non-zero, the
                 // payload is discarded and only the code and message are passed on.
-                if (ret.arg == 0)
+                if (ret.nRetCode == 0)
                 {
                     tcs.TrySetResult(ret);
                 }

@@ -307,9 +307,9 @@ namespace WCATSWPF.ViewModel.Mine
                 // through the dispatcher.
                 Application.Current.Dispatcher.BeginInvoke(() =>
                 {
-                    // arg of zero means success; a null retVal leaves the placeholder text in
+                    // nRetCode of zero means success; a null retVal leaves the placeholder text in
                     // place.
-                    if (ret.arg == 0)
+                    if (ret.nRetCode == 0)
                     {
                         if (ret.retVal != null)
                         {

@@ -671,7 +671,7 @@ namespace WCATSWPF.ViewModel.Mine
             {
                 _ = Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (ret.arg == 0)
+                    if (ret.nRetCode == 0)
                     {
                         if (ret.retVal != null)
                         {

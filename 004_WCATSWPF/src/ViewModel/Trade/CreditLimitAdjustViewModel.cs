@@ -354,7 +354,7 @@ namespace WCATSWPF.ViewModel.Trade
                         {
                             IsUpdating = false;
 
-                            if (ret.arg == 0 && ret.retVal != null)
+                            if (ret.nRetCode == 0 && ret.retVal != null)
                             {
                                 var assetBalance = ret.retVal.assetBalance;
                                 // For an A5 account, the total is the fund asset balance plus the
@@ -418,7 +418,7 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         System.Windows.Application.Current.Dispatcher.Invoke(() =>
                         {
-                            if (ret.arg == 0 && ret.retVal != null)
+                            if (ret.nRetCode == 0 && ret.retVal != null)
                             {
                                 var assetBalance = ret.retVal.assetBalance;
                                 Total_balance = WHelper.IsA5CreditAcct(translatedAcctType) ? assetBalance + retv.m_dblNet_asset : assetBalance + retv.m_dblAssure_asset - retv.m_dblTotal_debit;
@@ -662,9 +662,9 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         IsUpdating = false;
                         CommandManager.InvalidateRequerySuggested();
-                        // When ret.arg is 0 but retVal is null, nothing changes and no message is
+                        // When ret.nRetCode is 0 but retVal is null, nothing changes and no message is
                         // shown.
-                        if (ret.arg == 0)
+                        if (ret.nRetCode == 0)
                         {
                             if (ret.retVal != null)
                             {
@@ -707,7 +707,7 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         IsUpdating = false;
                         CommandManager.InvalidateRequerySuggested();
-                        if (ret.arg == 0)
+                        if (ret.nRetCode == 0)
                         {
                             if (ret.retVal != null)
                             {

@@ -119,9 +119,9 @@ namespace WCATSWPF.ViewModel.Trade
                 // through the UI dispatcher.
                 CATSBizManager.GetInstance().GetCatsTrdManager().QueryAssureTarget(account.AcctType, account.Account, "",
                     new T_CatsBizNotify<List<AssureTarget>>(ret => { Application.Current.Dispatcher.BeginInvoke(new Action(() => {
-                        // When arg is 0, an empty or null result just leaves the list empty. Any
+                        // When nRetCode is 0, an empty or null result just leaves the list empty. Any
                         // other value is logged and shown to the user.
-                        if (ret.arg == 0)
+                        if (ret.nRetCode == 0)
                         {
                             if (ret.retVal != null && ret.retVal.Count > 0)
                             {
