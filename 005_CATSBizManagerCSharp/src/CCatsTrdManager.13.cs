@@ -62,6 +62,7 @@ namespace CATSBizManager_CSharp
                     // the callback.
                     CATSBizManager.CATSBiz_logerror(string.Format("QueryAssureTarget nErrorCode={0},errMsg={1}", nErrorCode, errMsg));
                 }
+                retVal.retVal = respField;
                 retVal.nRetCode = nErrorCode;
                 retVal.sErrorMsg = errMsg;
 
@@ -124,6 +125,7 @@ namespace CATSBizManager_CSharp
                         respField.Add(commonPortfolio);
                     }
                 }
+                retVal.retVal = respField;
                 retVal.nRetCode = nErrorCode;
                 retVal.sErrorMsg = errMsg;
 
@@ -198,6 +200,7 @@ namespace CATSBizManager_CSharp
                         respField.Add(item.Value);
                     }
                 }
+                retVal.retVal = respField;
                 retVal.nRetCode = nErrorCode;
                 retVal.sErrorMsg = errMsg;
 

@@ -162,7 +162,7 @@ namespace WCATSWPF.ViewModel.Trade
 
         /// <summary>
         /// Builds the extra order parameter. With contracts A and B it yields the prefix, then
-        /// "|compactIdStr=A,B". With no contracts it ends in "compactIdStr=" with nothing after it.
+        /// ";compactIdStr=A,B". With no contracts it ends in "compactIdStr=" with nothing after it.
         /// </summary>
         protected override string GetOrderParam(OrderViewModel order)
         {
@@ -176,7 +176,7 @@ namespace WCATSWPF.ViewModel.Trade
                 }
             }
 
-            return WConst.NoneUseSpcachText + "|" + _strCompactIDs.TrimEnd(',');
+            return WConst.NoneUseSpcachText + ";" + _strCompactIDs.TrimEnd(',');
         }
 
         #endregion Method
