@@ -247,7 +247,7 @@ namespace WCATSWPF.CATSAdapter
 
         /// <summary>
         /// For each valid sub-account, a credit account gets a credit-fund subscription first.
-        /// Every account gets an asset subscription, and a futures account also gets a
+        /// Every account gets an asset and a PMS asset subscription, and a futures account also gets a
         /// position-detail subscription. Invalid accounts are skipped without any message.
         /// </summary>
         static void SubAssetUpdate(List<CATSSubAcct> subAccts)
@@ -289,6 +289,9 @@ namespace WCATSWPF.CATSAdapter
                                         "Biz SubAssetUpdateCB:" + "{0}_{1}_{2}_{3}", subAcct.acctType, subAcct.acct, cb.nRetCode, cb.sErrorMsg
                                         );
                                 });
+                        //主子账户统一订阅PMS资产更新（数据服务的PMS资金/持仓查询读取其缓存）
+                        CATSBizManager.GetInstance().GetCatsAcctManager().SubPMSAssetUpdate(subAcct, CATSAsyncCallbackHandler.BizSubPMSAssetUpdateCallback,
+                                cb => WHelper.AppendEventLog(LogLevel.Debug, "Biz SubPMSAssetUpdateCB:" + "{0}_{1}_{2}_{3}", subAcct.acctType, subAcct.acct, cb.nRetCode, cb.sErrorMsg), 0);
 
                         if (CATSBizBase.IsFutureAcct(subAcct.acctType))
                         {
