@@ -776,7 +776,8 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         /// <summary>
         /// async void: the method is fire-and-forget, and exceptions from the query are not
         /// observed by callers. Expected earnings are loaded immediately only if a trading day on
-        /// or after today exists and the service start time (09:05 on that day) has passed.
+        /// or after today exists and the service start time (09:05 on that day) has passed;
+        /// before it, they are loaded at 09:05.
         /// </summary>
         public async void InitETFList(bool isDelayInitETFList = false)
         {
@@ -801,6 +802,10 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 if (DateTime.Now > serviceStart)
                 {
                     InitExpectEarnings();
+                }
+                else
+                {
+                    DelayInitExpectEarings();
                 }
             }
             else  // 当前交易日为0

@@ -272,7 +272,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             }
             else if (this.Period == CCatsMDManager.PeriodType.ePeriodMin1)
             {
-                if (this.IsAPI)
+                if (summary.IsAPI)
                 {
                     return DateTime.Today.AddYears(-3).AddMonths(1).ToString("yyyyMMdd");
                 }
