@@ -65,14 +65,14 @@ namespace WCATSWPF.DataService
 
 
             FailOrderRC = new RC_FailOrder(DataServiceRIndexs.GetInstance().FailOrderCounts(acctType, acct));
-            // The predicate passed here is true only for these four m_strCorrType values; how
-            // RC_RejectOrder uses it is decided inside that class.
+            // The predicate passed here is true for the client strategy orders (the corr types
+            // GetCorrType gives); how RC_RejectOrder uses it is decided inside that class.
             RejectOrderRC = new RC_RejectOrder(
                 DataServiceRIndexs.GetInstance().RejectOrderCounts(acctType, acct),
                 DataServiceRIndexs.GetInstance().RejectOrderPercent(acctType, acct),
                 DataServiceRIndexs.GetInstance().RejectOrderPercentBaseCount(acctType, acct),
                 acctType, acct,
-                x => x.m_strCorrType == "CLIENT_BACKTESTLIVE_ORDER" || x.m_strCorrType == "CLIENT_JAVASTRATEGY_ORDER" || x.m_strCorrType == "CLIENT_PYTHONSTRATEGY_ORDER" || x.m_strCorrType == "CLIENT_SERVICE_ORDER");
+                x => WHelper.IsClientStrategyOrder(x.m_strCorrType));
             FailCancelRC = new RC_FailCancel(DataServiceRIndexs.GetInstance().FailCancelCounts(acctType, acct));
             SameCancelRC = new RC_SameCancel(DataServiceRIndexs.GetInstance().SameCancelCount(acctType, acct));
             FailOrderPercentRC = new RC_FailOrderPercent(DataServiceRIndexs.GetInstance().FailOrderPercent(acctType, acct), DataServiceRIndexs.GetInstance().FailOrderPercentBaseCount(acctType, acct));
