@@ -408,7 +408,7 @@ namespace WCATSWPF.CATSAdapter
                 param.SetAccountShort(acctTypeShort, acctShort);
             }
             //max net amt
-            param.MaxNetAmt = dic.ContainsKey(_MaxNetAmtKey) ? dic[_MaxNetAmtKey].ToInt(-1) : param.MaxNetAmt;
+            param.MaxNetAmt = dic.ContainsKey(_MaxNetAmtKey) ? dic[_MaxNetAmtKey].ToDouble(-1) : param.MaxNetAmt;
             // An absent or blank symbol list leaves the existing long white list and targets
             // untouched.
             if (dic.ContainsKey(_SymbolLongKey) && !dic[_SymbolLongKey].IsNullOrEmptyOrWhiteSpace())

@@ -186,12 +186,13 @@ namespace WCATSWPF.CATSAdapter
                     // fields in the update are skipped.
                     vm.InputParam.SPBL = pms.ContainsKey("sdRatio") ? double.Parse(pms["sdRatio"]) : vm.InputParam.SPBL;
                     vm.InputParam.SPPL = pms.ContainsKey("lowestTradeInterval") ? int.Parse(pms["lowestTradeInterval"]) : vm.InputParam.SPPL;
-                    vm.TargetAmount = pms.ContainsKey("targetAmt") ? int.Parse(pms["targetAmt"]) : vm.TargetAmount;
+                    vm.TargetAmount = pms.ContainsKey("targetAmt") ? double.Parse(pms["targetAmt"]) : vm.TargetAmount;
                     vm.InputParam.SPPKValue = pms.ContainsKey("scanDepth") ? int.Parse(pms["scanDepth"]) : vm.InputParam.SPPKValue;
                     vm.SymbolFull = pms.ContainsKey("symbol") ? pms["symbol"] : vm.SymbolFull;
-                    // The limit price is rounded to two decimals by formatting and parsing again,
-                    // e.g. "12.345" becomes 12.35 (culture grouping may affect larger values).
-                    vm.InputParam.SPLimitPrice = pms.ContainsKey("limitPrice") ? double.Parse(double.Parse(pms["limitPrice"]).ToString("n2")) : vm.InputParam.SPLimitPrice;
+                    // The limit price is read under the key it is sent with (empty: no limit) and
+                    // rounded to two decimals by formatting and parsing again, e.g. "12.345"
+                    // becomes 12.35 (culture grouping may affect larger values).
+                    vm.InputParam.SPLimitPrice = pms.ContainsKey("priceLimitValue") ? (string.IsNullOrEmpty(pms["priceLimitValue"]) ? double.NaN : double.Parse(double.Parse(pms["priceLimitValue"]).ToString("n2"))) : vm.InputParam.SPLimitPrice;
                     vm.InputParam.AutoCancelSec = pms.ContainsKey("autoCancelSec") ? int.Parse(pms["autoCancelSec"]) : vm.InputParam.AutoCancelSec;
                 }
             }
