@@ -408,8 +408,7 @@ private readonly string _DefaultCreditCompactFile = "newscan_order\\creditcompac
             toBeModifiedConfig[creditEnsloSecuQtyIntervalDBFKey] = CreditEnsloSecuQtyInterval.ToString();
             toBeModifiedConfig[secuImpawnAmtIntervalDBFKey] = SecuImpawnAmtInterval.ToString();
             OutputFiles.Singleton.DBFPlusOrderUpdatesExtInfo.Save();
-            // This saves CancelRejectInfo, while LoadUIParam loads DBFPlusCancelRejectInfo.
-            OutputFiles.Singleton.CancelRejectInfo.Save();
+            OutputFiles.Singleton.DBFPlusCancelRejectInfo.Save();
             WHelper.ModifyConfiguration(toBeModifiedConfig);
         }
         string IDataErrorInfo.Error { get { return null; } }
