@@ -104,5 +104,14 @@ namespace WCATS.Tests.Strategy
                 writer.Close();
             }
         }
+
+        // A single-order instruction priced in ticks keeps its ticks when its replacement is priced
+        // by ratio.
+        [Fact]
+        public void SingleOrderParamKeepsItsTicksBesideAReplaceRatio()
+        {
+            var p = UniversalUtils.ToSingleOrderParam("priceType=1;ticks=2;replacePriceType=1;replaceRatio=0.01;autoCancelTime=5;maxReplaceCount=3");
+            Assert.Equal((true, 2, false, 0.01), (p.IsTicks, p.PriceTicks, p.IsReplaceTicks, p.ReplacePriceOffsetPercent));
+        }
     }
 }

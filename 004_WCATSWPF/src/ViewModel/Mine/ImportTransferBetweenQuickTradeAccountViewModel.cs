@@ -400,7 +400,7 @@ namespace WCATSWPF.ViewModel.Mine
         /// <param name="filePath"></param>
         public IEnumerable<BanlanceTransferReqFieldViewModel> ReadCSVFile(string filePath)
         {
-            using (CSVReader reader = new CSVReader(filePath))
+            using (CSVReader reader = new CSVReader(filePath, ',', '"', true))
             {
                 var csvLinesOfTokens = reader.Lines().ToList();
                 if (csvLinesOfTokens != null)

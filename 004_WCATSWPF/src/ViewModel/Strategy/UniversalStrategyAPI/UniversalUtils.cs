@@ -1291,7 +1291,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
                 param.ReplacePriceParamIndex = param.IsReplaceTicks ? 1 : 0;
             } else if (paramMap.ContainsKey(_SingleOrder_ReplacePriceoffsetPercentKey) && paramMap[_SingleOrder_ReplacePriceoffsetPercentKey].IsDoubleNotNaN()) {
                 param.ReplacePriceOffsetPercent = paramMap[_SingleOrder_ReplacePriceoffsetPercentKey].ToDouble(-1);
-                param.IsTicks = false;
+                param.IsReplaceTicks = false;
             }
 
             return param;
