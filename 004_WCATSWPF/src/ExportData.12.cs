@@ -480,9 +480,7 @@ namespace WCATSWPF
                 sb.Append(item.CbpconferId).Append(",");
                 sb.Append(item.OppoSeatNo).Append(",");
                 sb.Append(item.OppoStockAccount).Append(",");
-                // The original business column here takes OrigRefbusiCode, while the current
-                // export uses OrigRefbusiCodeText.
-                sb.Append(item.OrigRefbusiCode).Append(",");
+                sb.Append(item.OrigRefbusiCodeText).Append(",");
                 sb.Append(item.PreendDate).Append(",");
                 sb.Append(item.PreendReasonText).Append(",");
                 sb.Append(item.StockAccount).Append(",");

@@ -466,7 +466,7 @@ namespace WCATSWPF
                     sb.Append(margin.PostRateText).Append(",");
                     sb.Append(margin.AutoPostponeFlagText).Append(",");
                     sb.Append(margin.PostponeDays).Append(",");
-                    sb.Append(margin.StockAccount + "\t").Append(",");
+                    sb.Append(margin.FundAccount + "\t").Append(",");
                     sb.Append(margin.StockAccount + "\t").Append(",");
                     sb.Append(margin.ExchangeTypeText).Append(",");
                     sb.Append(margin.AppNo + "\t").Append("\n");

@@ -60,7 +60,7 @@ namespace WCATSWPF.Utils
             if (!double.IsNaN(creditFund.Debt))
                 SetField((uint)DBFCreditFundBaseIdx.Debt, creditFund.Debt.ToString("f2"));
             else
-                SetField((uint)DBFCreditFundBaseIdx.Debt, ",");
+                SetField((uint)DBFCreditFundBaseIdx.Debt, "--");
             // The "p2" format multiplies by 100 and may insert group separators, so RemoveDot
             // strips the commas. For example, 12.3456 becomes "1,234.56 %" and is written as
             // "1234.56 %".
@@ -75,7 +75,7 @@ namespace WCATSWPF.Utils
             if (!double.IsNaN(creditFund.EnabledMargin))
                 SetField((uint)DBFCreditFundBaseIdx.EnabledMargin, creditFund.EnabledMargin.ToString("f2"));
             else
-                SetField((uint)DBFCreditFundBaseIdx.EnabledMargin, ",");
+                SetField((uint)DBFCreditFundBaseIdx.EnabledMargin, "--");
             if (!double.IsNaN(creditFund.UsedMargin))
                 SetField((uint)DBFCreditFundBaseIdx.UsedMargin, creditFund.UsedMargin.ToString("f2"));
             else

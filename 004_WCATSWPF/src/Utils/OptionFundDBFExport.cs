@@ -55,7 +55,7 @@ namespace WCATSWPF.Utils
             if (!double.IsNaN(optionFund.EnableBailBalance))
                 SetField((uint)DBFOptionFundIdx.EnableBailBalance, optionFund.EnableBailBalance.ToString("f2"));
             else
-                SetField((uint)DBFOptionFundIdx.EnableBailBalance, ",");
+                SetField((uint)DBFOptionFundIdx.EnableBailBalance, "--");
             // Same percent formatting as the margin risk column above.
             if (!double.IsNaN(optionFund.CurrentMarginRiskPercent))// CurrMarginRiskPercent
                 SetField((uint)DBFOptionFundIdx.CurrMarginRiskPercent, RemoveDot(optionFund.CurrentMarginRiskPercent.ToString("p4")));

@@ -288,6 +288,16 @@ namespace WCATS.Tests.ClientTrade
         }
 
         [Fact]
+        public void MissingFundAmountsAreWrittenAsDashes()
+        {
+            string credit = Copy(@"DBFExport\empty_files\CreditFund.dbf"), option = Copy(@"DBFExport\empty_files\OptionFund.dbf");
+            Append(new CreditFundDBFExport(credit), new AccountCreditFundViewModel { Debt = double.NaN, EnabledMargin = double.NaN });
+            Append(new OptionFundDBFExport(option), new AccountOptionFundViewModel { EnableBailBalance = double.NaN });
+            Assert.Equal(("--", "--"), (Rows(credit)[0][7], Rows(credit)[0][10]));
+            Assert.Equal("--", Rows(option)[0][11]);
+        }
+
+        [Fact]
         public void EQDAvailableAmountFileTakesARow()
         {
             string file = Copy(@"DBFExport\empty_files\EQDAvaAmount.dbf");
