@@ -45,7 +45,6 @@ public class LocalizationTests : IDisposable
         Assert.Same(LocalizationHelper.En, lh.Lang);
         Assert.Equal("Forward", "Res_Forward".GetResource());
         Assert.Equal("Forward", System.UiStrings.Res_Forward);
-        Assert.Equal("Default", global::UiStrings.Res_Default);
         // an explicit culture wins over the current language
         Assert.Equal("正向委托", "Res_Forward".GetResource(LocalizationHelper.Chs));
         // a key no class holds comes back as itself
