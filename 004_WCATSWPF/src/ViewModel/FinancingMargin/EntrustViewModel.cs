@@ -368,7 +368,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             MessageBoxButton.YesNo, MessageBoxImage.Question, true, false) == MessageBoxResult.Yes)
                         {
                             // Every cancellable row (Status "1") in the collection is used,
-                            // including rows hidden by the "only cancellable" filter.
+                            // whether or not the "only cancellable" filter is on.
                             var allotNos =AgreeMarginCollection.Where(x => x.Status == "1").Select(x => x.AllotNo).ToList();
                             CancelApply(allotNos);
                         }
