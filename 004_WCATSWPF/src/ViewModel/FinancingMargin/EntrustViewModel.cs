@@ -367,9 +367,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                         if (MessageBoxUtils.WPFMessageBox.Show(string.Format(ResourcesHelper.GetResource("Res_AreYouSureToCancelAllEntrustments"), SelectionManager.SelectedCount), ResourcesHelper.GetResource("Res_Remind"),
                             MessageBoxButton.YesNo, MessageBoxImage.Question, true, false) == MessageBoxResult.Yes)
                         {
-                            // Every cancellable row (Status "1") in the collection is used,
-                            // whether or not the "only cancellable" filter is on.
-                            var allotNos =AgreeMarginCollection.Where(x => x.Status == "1").Select(x => x.AllotNo).ToList();
+                            // Every row in the collection is used, including rows hidden by the
+                            // "only cancellable" filter.
+                            var allotNos =AgreeMarginCollection.Select(x => x.AllotNo).ToList();
                             CancelApply(allotNos);
                         }
                     });
