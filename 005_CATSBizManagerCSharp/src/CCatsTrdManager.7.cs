@@ -137,6 +137,7 @@ namespace CATSBizManager_CSharp
             CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "symbol", data.symbol);
 
             var retVal = new CRetVal<LoanSharesAmountCanbeBorrowedQueryRsp>();
+            retVal.retVal = new LoanSharesAmountCanbeBorrowedQueryRsp();
             retVal.nId = bizManager.GetNextSequence();
             CATSBizManager.CATSBiz_loginfo(string.Format("Biz LoanSharesAmountCanbeBorrowedQuery({0}):{1}", retVal.nId, DumpObjectSimple(data)));
 

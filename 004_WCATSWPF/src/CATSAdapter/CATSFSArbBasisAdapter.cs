@@ -79,7 +79,7 @@ namespace WCATSWPF.CATSAdapter
         {
             CATSBizManager.GetInstance().GetCatsTrdManager().SubFutureStockBasises(CATSAsyncCallbackHandler.BizSubFSBasisCallback, (cb) =>
             {
-                if (cb.retVal == 0)
+                if (cb.nRetCode == 0)
                 {
                     WHelper.AppendEventLog(LogLevel.Debug, "SubFutureStockBasises sucseed.");
                 }
