@@ -1088,12 +1088,10 @@ namespace WCATSWPF.ViewModel.Trade
                         {
                             balanceValue = AccountComprehensiveInfo.CurrentAccountFund != null ? AccountComprehensiveInfo.CurrentAccountFund.EnabledBalance : 0;
                         }
-                        // This setter divides by 10000, while SetBalancePercentCommand sets
-                        // AmountValue from the same percent without that division. When the
-                        // command runs, both formulas execute in turn and the command's value is
-                        // written last. Example: a balance of 50000 at 0.5 gives 2 here and 25000
-                        // from the command. The cast to int truncates toward zero.
-                        AmountValue = (int)(balanceValue * _BalancePercent / 10000);
+                        // Balance times the 0 to 1 fraction, as SetBalancePercentCommand
+                        // computes it. Example: a balance of 50000 at 0.5 gives 25000. The cast
+                        // to int truncates toward zero.
+                        AmountValue = (int)(balanceValue * _BalancePercent);
                     }
                 }
             }
@@ -1143,10 +1141,10 @@ namespace WCATSWPF.ViewModel.Trade
                                 {
                                     balanceValue = AccountComprehensiveInfo.CurrentAccountFund != null ? AccountComprehensiveInfo.CurrentAccountFund.EnabledBalance : 0;
                                 }
-                                // This overwrites the amount the BalancePercent setter just wrote,
-                                // so the final amount is balance times percent, truncated to int.
-                                // Example: 50000 at 0.5 gives 25000. When the percent is unchanged
-                                // the setter does nothing and only this line runs.
+                                // The same amount the BalancePercent setter writes, balance times
+                                // percent truncated to int. Example: 50000 at 0.5 gives 25000. When
+                                // the percent is unchanged the setter does nothing and only this
+                                // line runs.
                                 AmountValue = (int)(balanceValue * _BalancePercent);
                             }
                         }
