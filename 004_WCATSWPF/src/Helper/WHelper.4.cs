@@ -477,10 +477,9 @@ namespace WCATSWPF.Helper
 
                 double latestPri = latestPrice;
 
-                // Only NaN or infinity fall back to the commodity's last price; a latestPrice of
-                // zero is kept, which collapses the band to [0, 0] so any positive order price is
-                // flagged.
-                if (Helpers.IsNaNOrInfinityDouble(latestPrice))
+                // A latestPrice of zero, NaN or infinity falls back to the commodity's last price,
+                // as the quantity and amount checks treat it.
+                if (latestPrice == 0.0 || Helpers.IsNaNOrInfinityDouble(latestPrice))
                 {
                     latestPri = GetCommodityLastPrice(symbol);
                 }

@@ -320,11 +320,10 @@ namespace WCATSWPF.ViewModel.Analysis
                 {
                     return false;
                 }
-                find = outVal == CheckResult.InBlack;
+                find |= outVal == CheckResult.InBlack;
             }
 
-            // The "*_*" lists are consulted unless the last result recorded by the loop was a
-            // black-list hit.
+            // The "*_*" lists are consulted unless a real account's black list holds the symbol.
             if (!find)
             {
                 var outVal = CheckBlackWhiteList(defaultFakeKey, exchange, code);

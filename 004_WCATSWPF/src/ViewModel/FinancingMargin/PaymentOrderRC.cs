@@ -46,10 +46,10 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             this.AcctType = acctType;
             this.Acct = acct;
             this.IsRCEnable = true;
-            // Both failure counters start from the same configured limit, one for the running
-            // total and one for the consecutive count.
+            // The running total of failures and the consecutive count each take their own
+            // configured limit.
             this.FailOrderRC = new RC_FailOrder(PaymentAutoScanRIndexs.GetInstance().FailOrderCounts(acctType, acct));
-            this.FailOrderContinueRC = new RC_FailOrderContinue(PaymentAutoScanRIndexs.GetInstance().FailOrderCounts(acctType, acct));
+            this.FailOrderContinueRC = new RC_FailOrderContinue(PaymentAutoScanRIndexs.GetInstance().FailOrderContinueCounts(acctType, acct));
             // The rate queue takes the allowed order count and the length of its time window in
             // milliseconds for this account.
             this.SpeedQueue = new PaymentInstructionRCQueue(PaymentAutoScanRIndexs.GetInstance().OrderSpeedQueue(acctType, acct), PaymentAutoScanRIndexs.GetInstance().TimeUnitMilliseconds(acctType, acct));
