@@ -14,7 +14,7 @@ namespace WCATSWPF.ViewModel.Trade
         public string Acct { get; set; } = string.Empty;
 
         /// <summary>
-        /// baseCount is the minimum order count before the percentage rule can trigger.
+        /// baseCount is the minimum reject count before the percentage rule can trigger.
         /// </summary>
         public RC_RejectOrder(int rIndexCount, double rIndexPercent, int baseCount, string acctType, string acct, Predicate<CATSBizOrderUpdate> filter)
         {
@@ -51,8 +51,9 @@ namespace WCATSWPF.ViewModel.Trade
         }
         public bool HasRejectOrderPercentTrigger()
         {
-            // As for failed orders, the share counts only from the base count of orders on.
-            return RejectOrderCounts > 0 && TotalOrderCounts >= RIndex_RejectBaseCount && ((double)RejectOrderCounts / TotalOrderCounts) >= RIndex_RejectOrderCountPercent;
+            // TotalOrderCounts is not checked for zero; a reject count above zero with a zero
+            // total divides to infinity and triggers.
+            return RejectOrderCounts > 0 && RejectOrderCounts >= RIndex_RejectBaseCount && ((double)RejectOrderCounts / TotalOrderCounts) >= RIndex_RejectOrderCountPercent;
         }
 
         private bool HasTrigger()
