@@ -124,6 +124,14 @@ namespace WCATSWPF.ViewModel.Mine
             {
                 OnPropertyChanged("UI_EnabledBalance");
             }
+            else if (e.PropertyName == "FetchBalance")
+            {
+                OnPropertyChanged("UI_FetchBalance");
+            }
+            else if (e.PropertyName == "FrozenBalance")
+            {
+                OnPropertyChanged("UI_FrozenBalance");
+            }
             else if (e.PropertyName == "StockMaketValue" || e.PropertyName == "A5GGTStockMaketValue")
             {
                 OnPropertyChanged("UI_StockMaketValue");
