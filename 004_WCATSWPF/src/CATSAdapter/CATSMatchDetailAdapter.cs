@@ -160,7 +160,7 @@ namespace WCATSWPF.CATSAdapter
             foreach (Tuple<string, WeakReference<MatchDetailReceiver>> tuple in _ReceiverList)
             {
                 MatchDetailReceiver target;
-                if (tuple.Item2.TryGetTarget(out target) && receiver.Symbol == target.Symbol)
+                if (tuple.Item2.TryGetTarget(out target) && target == receiver)
                 {
                     UnSubMatchDetail(receiver.Symbol);
                     _ReceiverList.Remove(tuple);

@@ -1990,7 +1990,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             }
             else if (priceTypeText == "Res_PreviousClosingPrice")
             {
-                return marketData.m_dblClosePrice;
+                return marketData.m_dblPrevClosePrice;
             }
             else if (priceTypeText == "Res_OpeningPrice")
             {
