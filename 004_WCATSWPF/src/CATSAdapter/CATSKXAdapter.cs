@@ -80,8 +80,8 @@ namespace WCATSWPF.CATSAdapter
                 KXPoint point = new KXPoint();
                 point.nDate = bar.m_nDate;
                 point.nTime = timeConverter(bar.m_nTime); ;
-                point.cjje = bar.m_dblAllTurnOver;
-                point.cjsl = bar.m_nAllVolume;
+                point.cjje = bar.m_dblTurnOver;
+                point.cjsl = bar.m_nVolume;
                 point.kpjg = bar.m_dblOpenPrice;
                 point.spjg = bar.m_dblClosePrice;
                 point.sspjg = bar.m_dblPreClosePrice;
@@ -123,7 +123,6 @@ namespace WCATSWPF.CATSAdapter
                     {
                         if (x.nRetCode == 0)
                         {
-                            // A day candle's volume and turnover are also the day's totals.
                             List<CATSBizMemBar> bars = x.retVal.Select(c => new CATSBizMemBar
                             {
                                 m_nDate = int.Parse(c.DateTimeAt.ToString(CCatsMDManager.yyyyMMdd)),
@@ -134,9 +133,7 @@ namespace WCATSWPF.CATSAdapter
                                 m_dblClosePrice = c.ClosePrice,
                                 m_dblPreClosePrice = c.PreClosePrice,
                                 m_nVolume = c.Volume,
-                                m_dblTurnOver = c.TurnOver,
-                                m_nAllVolume = c.Volume,
-                                m_dblAllTurnOver = c.TurnOver
+                                m_dblTurnOver = c.TurnOver
                             }).ToList();
                             Application.Current.Dispatcher.BeginInvoke(new UpdateHandler(Update), bars);
                         }
