@@ -499,12 +499,12 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
         }
 
         /// <summary>
-        /// The caller does not wait for this method. Positions and Funds are assigned only after
-        /// the awaited parser call finishes, which can be after SetResult has moved on to the
-        /// summaries that read Funds.
+        /// The caller does not wait for this method. Funds are assigned before the awaited parser
+        /// call, so the summaries of SetResult read this result's funds; Positions may follow later.
         /// </summary>
         async private void UpdateParameterFundsAndPositions()
         {
+            Parameter.Funds = Parser.GetFunds();
             var positionLists = await Parser.GetPositions();
             if (positionLists != null)
             {
@@ -519,7 +519,6 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             {
                 Parameter.Positions = null;
             }
-            Parameter.Funds = Parser.GetFunds();
         }
 
         private void UpdateParameterOrders()
