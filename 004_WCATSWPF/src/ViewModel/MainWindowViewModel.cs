@@ -545,9 +545,16 @@ namespace WCATSWPF.ViewModel
                 {
                     // Clearing the ExtendView selection (position -1) hides the overlay page
                     // opened by SwitchToUrl. The Switch* methods run this command so the menu
-                    // state matches the tab they select.
+                    // state matches the tab they select. A click on a tab header passes that tab:
+                    // the click binding marks the click handled, so the tab strip does not select
+                    // it and it is selected here.
                     _TabClickCommand = new RelayCommand((o) =>
                     {
+                        if (o is HeaderedContentViewModel tab)
+                        {
+                            CollectionViewSource.GetDefaultView(this.Tabs).MoveCurrentTo(tab);
+                        }
+
                         if (IsShowingExtend)
                         {
                             TabFrame.ExtendView.MoveCurrentToPosition(-1);

@@ -46,6 +46,11 @@ namespace WCATSWPF.ViewModel.OTC
         private string DomeSwapValuSheetTitle => "Res_DomesticSwapValuationSheet";
         #endregion
 
+        public override string GetHeaderName()
+        {
+            return "Res_OverTheCounter";
+        }
+
         private Dictionary<string, ClosableTabHeaderedContentViewModel> swapNode = new Dictionary<string, ClosableTabHeaderedContentViewModel>();
         private Dictionary<string, ClosableTabHeaderedContentViewModel> fundNode = new Dictionary<string, ClosableTabHeaderedContentViewModel>();
         private Dictionary<string, ClosableTabHeaderedContentViewModel> comprehensiveQueryNode = new Dictionary<string, ClosableTabHeaderedContentViewModel>();
