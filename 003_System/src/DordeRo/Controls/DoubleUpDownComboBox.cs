@@ -70,6 +70,7 @@ namespace DordeRo.Controls
 
         public override void OnApplyTemplate()
         {
+            base.OnApplyTemplate();
             // The part is looked up only once, so a later template swap keeps the first
             // DoubleUpDown found.
             if( _UpDown == null )
