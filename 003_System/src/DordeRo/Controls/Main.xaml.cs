@@ -91,6 +91,7 @@ namespace DordeRo.Controls
 
         public override void OnApplyTemplate()
         {
+            base.OnApplyTemplate();
             // The part is looked up only once. A later template keeps the first reference. If the
             // template has no LongUpDown with this name, _UpDown stays null and selection never
             // sets Value.
