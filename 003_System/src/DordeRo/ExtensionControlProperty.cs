@@ -196,6 +196,10 @@ namespace DordeRo  // 顶层命名空间 WCATSThemes
                 // storyboard.
                 storyboard.Begin();
             }
+            else if (uiElement.RenderTransform is RotateTransform rotate)
+            {
+                rotate.BeginAnimation(RotateTransform.AngleProperty, null);
+            }
         }
 
         // 焦点元素属性（DependencyProperty）
