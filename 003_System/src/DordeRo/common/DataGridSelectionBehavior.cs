@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace DordeRo.common;
 
@@ -84,7 +85,8 @@ public static class DataGridSelectionBehavior
             _sw.Restart();
             _lastRow = row;
 
-            if (!dbl) return;
+            // A second click inside a cell already gets the native double-click from that cell.
+            if (!dbl || (e.ClickCount == 2 && IsInCell(e.OriginalSource))) return;
 
             // With no current column, the first column receives the double-click.
             var col = dg.CurrentColumn ?? dg.Columns[0];
@@ -102,6 +104,14 @@ public static class DataGridSelectionBehavior
         catch (Exception)
         {
         }
+    }
+
+    private static bool IsInCell(object source)
+    {
+        var d = source as DependencyObject;
+        while (d != null && d is not DataGridCell)
+            d = d is Visual ? VisualTreeHelper.GetParent(d) : LogicalTreeHelper.GetParent(d);
+        return d != null;
     }
 
     private static DataGridCell GetCell(DataGrid dg, DataGridRow row, DataGridColumn column)
