@@ -427,7 +427,6 @@ namespace MessageBoxUtils
                             // on it.
                             e.Handled = true;
                         };
-                        paragraph.Inlines.Add(hyperlink);
 
                         lastIndex = urlIndex + url.Length;
 
@@ -515,7 +514,12 @@ namespace MessageBoxUtils
             }
             catch (Exception)
             {
-
+                window.Content = new TextBox
+                {
+                    Text = messageBoxText,
+                    IsReadOnly = true,
+                    TextWrapping = TextWrapping.Wrap
+                };
             }
         }
         /// <summary>
