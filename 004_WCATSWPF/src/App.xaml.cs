@@ -423,12 +423,13 @@ namespace WCATSWPF
                 MoveFile(culture.Name + "\\System.Windows.Interactivity.resources_Temp.dll", culture.Name + "\\System.Windows.Interactivity.resources.dll");
             }
 
-            // The relative path depends on the working directory. An empty <appSettings> root is
-            // written so that later reads find a valid document. The Config folder must already
-            // exist, or the FileStream constructor throws.
+            // The relative path depends on the working directory, as WHelper.SettingsFileName does.
+            // An empty <appSettings> root is written so that later reads find a valid document.
+            // The Config folder is created if it does not exist yet.
             string settingsFile = ".\\Config\\app.Settings.xml";
             if (!File.Exists(settingsFile))
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(settingsFile));
                 FileStream stream = new FileStream(settingsFile, FileMode.Create, FileAccess.Write);
                 StreamWriter writer = new StreamWriter(stream);
                 writer.WriteLine("<appSettings></appSettings>");
