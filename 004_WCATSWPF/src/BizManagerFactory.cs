@@ -156,6 +156,7 @@ namespace WCATSWPF
                     }
                     else
                     {
+                        bizManagers.Remove(strKey);
                         tcs.TrySetException(new Exception(string.Format("new bizmanager connect fail:{0}", rsp.sErrorMsg)));
                     }
                 }, 0);
