@@ -1111,6 +1111,11 @@ namespace WCATSWPF.CATSAdapter
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         WHelper.AppendEventLog(Const.LogLevel.Debug, "Del sub acct biz completed! RetCode[{0}] ErrorMsg[{1}] bizid[{2}]", x.nRetCode, x.sErrorMsg, x.nId);
+                        if (x.nRetCode != 0)
+                        {
+                            WHelper.AppendEventLog(Const.LogLevel.Error, Const.LogShowType.AlertLabel | Const.LogShowType.NotifyErrorLog, "", "Account deletion failed", "Delete account ({0}) There was an error when. Please try again later:" + Environment.NewLine + "{1}", account.Account, x.sErrorMsg);
+                            return;
+                        }
                         Refresh();
 
                         GlobalHelper.GetInstance().RaiseAccountRemovedEvent(account);
