@@ -336,9 +336,12 @@ namespace WCATSWPF.CATSAdapter
             });
 
             WHelper.RemoveDicAll(details, (k, v) => !existingSymbol.Contains(k));
-            // Unlike the add above, this removal from the bound list is done outside
+            // Like the add above, this removal from the bound list is done under
             // collectionSync's lock.
-            detailList.RemoveAll(x => !existingSymbol.Contains(x.Symbol));
+            lock (collectionSync.GetCollectionSyncLock())
+            {
+                detailList.RemoveAll(x => !existingSymbol.Contains(x.Symbol));
+            }
         }
 
         private static void UpdateDetail(FutureStockArbIterationDetailViewModel vm, ArbitrageDetails detail)
