@@ -321,6 +321,13 @@ public partial class CATSAssetAdapter
 
             if (bRefresh)
             {
+                foreach (var s in nonFutureSymbols.ToList())
+                {
+                    var c = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(s);
+                    if (c != null && c.m_strCommodityType == "08" && !string.IsNullOrEmpty(c.m_sUnderlying))
+                        nonFutureSymbols.Add(c.m_sUnderlying);
+                }
+
                 // The filtered list is materialized before the dictionary is changed. Enumerating
                 // the dictionary while removing from it would throw.
                 var oldVMRemovedPair = _SubMDSnapshotList.Where(pair => !nonFutureSymbols.Contains(pair.Key)).ToList();
