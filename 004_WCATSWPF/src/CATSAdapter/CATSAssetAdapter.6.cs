@@ -143,13 +143,13 @@ namespace WCATSWPF.CATSAdapter
                     {
                         foreach (FundBaseViewModel fund in list)
                         {
-                            FundBaseViewModel? item = funds.FirstOrDefault(x => x.Account == acct.Account && x.AccountType == acct.AcctType && (x.Currency == fund.Currency));
+                            string rowCurrency = CATSBizBase.IsSWAPAcct(acct.AcctType) && fund is AccountSWAPFundViewModel ? "0" : fund.Currency;
+                            FundBaseViewModel? item = funds.FirstOrDefault(x => x.Account == acct.Account && x.AccountType == acct.AcctType && (x.Currency == rowCurrency));
                             if (item == null)
                             {
-                                // The key uses the fund's currency. For swap accounts this can
-                                // differ from the row's displayed currency, which is forced to "0"
-                                // below.
-                                existAccountKeys.Add(acct.Account + "_" + acct.AcctType + "_" + fund.Currency);
+                                // The key uses the row's currency. For swap accounts this is "0",
+                                // matching the displayed currency set below.
+                                existAccountKeys.Add(acct.Account + "_" + acct.AcctType + "_" + rowCurrency);
                                 item = new FundBaseViewModel();
                                 item.Account = acct.Account;
                                 item.AccountType = acct.AcctType;
@@ -185,7 +185,7 @@ namespace WCATSWPF.CATSAdapter
                             }
                             else
                             {
-                                existAccountKeys.Add(acct.Account + "_" + acct.AcctType + "_" + fund.Currency);
+                                existAccountKeys.Add(acct.Account + "_" + acct.AcctType + "_" + rowCurrency);
                                 item.Account = acct.Account;
                                 item.AccountType = acct.AcctType;
                                 if (CATSBizBase.IsSWAPAcct(acct.AcctType))
