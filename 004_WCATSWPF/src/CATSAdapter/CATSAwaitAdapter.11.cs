@@ -606,7 +606,7 @@ internal static partial class CATSAwaitAdapter
         var astParamCol = new List<Offset<ColVal>>();
         astParamCol.AddRange(new Offset<ColVal>[] {
             ColVal.CreateColVal(builder, builder.CreateString("InfoType"), builder.CreateString(string.IsNullOrWhiteSpace(infoType) ? "" : infoType)),
-            ColVal.CreateColVal(builder, builder.CreateString("FundAccount"), builder.CreateString(string.IsNullOrWhiteSpace(acct) ? "" : acct)),
+            ColVal.CreateColVal(builder, builder.CreateString("FundAccount"), builder.CreateString(string.IsNullOrWhiteSpace(fundAccount) ? "" : fundAccount)),
             ColVal.CreateColVal(builder, builder.CreateString("Tel"), builder.CreateString(string.IsNullOrWhiteSpace(tel) ? "" : tel)),
             ColVal.CreateColVal(builder, builder.CreateString("Email"), builder.CreateString(string.IsNullOrWhiteSpace(email) ? "" : email))
         });
