@@ -508,8 +508,12 @@ namespace WCATSWPF.CATSAdapter
                 var response = resRootData.StData<Response>().Value;
                 if (response.IRetCode == 0)
                 {
-                    // Only the first output row is read. It is read without checking
-                    // AstOutputLength, so an empty output throws here, outside the per-column try.
+                    // Only the first output row is read. With no output rows the empty model
+                    // created at the start is returned with code 0.
+                    if (response.AstOutputLength == 0)
+                    {
+                        return ret;
+                    }
                     var dbRow = response.AstOutput(0).Value;
                     for (int colIdx = 0; colIdx < dbRow.AstColValLength; colIdx++)
                     {
