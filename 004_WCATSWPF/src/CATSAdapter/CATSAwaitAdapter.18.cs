@@ -411,10 +411,9 @@ namespace WCATSWPF.CATSAdapter
                         string? sColName = stColVal.ColName;
                         string? sColValue = stColVal.ColValue;
 
-                        // Unlike the other queries, this uses "!" instead of "?.", so a column
-                        // with no matching property throws here. The catch records it and the loop
-                        // moves on to the next column.
-                        eqdItem.GetType().GetProperty(sColName)!.SetValue(eqdItem, sColValue);
+                        // Like the other queries, this uses "?.", so a column with no matching
+                        // property is skipped.
+                        eqdItem.GetType().GetProperty(sColName)?.SetValue(eqdItem, sColValue);
                     }
                     catch (Exception ex)
                     {
