@@ -182,12 +182,12 @@ internal static partial class CATSAwaitAdapter
 		FlatBufferBuilder fbb = new FlatBufferBuilder(1024);
 		List<Offset<EQDColVal>> sBaseBody = await SetReqHeaderCommonParam3(acctType, acct, fbb);
 		List<Offset<EQDColVal>> sAdd = new List<Offset<EQDColVal>>();
-		// Within the body row, marketType goes to I_CODE and symbol goes to TRADE_TYPE.
+		// Within the body row, symbol goes to I_CODE and marketType goes to TRADE_TYPE.
 		sAdd.AddRange(new Offset<EQDColVal>[3]
 		{
 			EQDColVal.CreateEQDColVal(fbb, fbb.CreateString("CONTRACT_ID"), fbb.CreateString(acct ?? "")),
-			EQDColVal.CreateEQDColVal(fbb, fbb.CreateString("I_CODE"), fbb.CreateString(marketType ?? "")),
-			EQDColVal.CreateEQDColVal(fbb, fbb.CreateString("TRADE_TYPE"), fbb.CreateString(symbol ?? ""))
+			EQDColVal.CreateEQDColVal(fbb, fbb.CreateString("I_CODE"), fbb.CreateString(symbol ?? "")),
+			EQDColVal.CreateEQDColVal(fbb, fbb.CreateString("TRADE_TYPE"), fbb.CreateString(marketType ?? ""))
 		});
 		int taSetOrder = 0;
 		Offset<EQDRow> offset = EQDRow.CreateEQDRow(fbb, taSetOrder, EQDRow.CreateAstColValVector(fbb, sBaseBody.ToArray()));
