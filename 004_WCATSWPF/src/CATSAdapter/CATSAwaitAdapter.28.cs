@@ -368,12 +368,9 @@ namespace WCATSWPF.CATSAdapter
 
                                 string colName = columnValue.SzColName;
                                 string value = columnValue.SzColValue;
-                                // Unlike the other queries this uses the null-forgiving operator,
-                                // so a reply column with no matching property on
-                                // QueryBasketViewModel throws a NullReferenceException. The catch
-                                // below then sets the whole result to -1, even though the
-                                // remaining columns and rows are still mapped and returned.
-                                item.GetType().GetProperty(colName)!.SetValue(item, value);
+                                // As in the other queries, a reply column with no matching
+                                // property on QueryBasketViewModel is skipped.
+                                item.GetType().GetProperty(colName)?.SetValue(item, value);
                             }
                             catch (Exception ex)
                             {
