@@ -511,6 +511,8 @@ namespace WCATSWPF.CATSAdapter
                     if (response.IRetCode == 0)
                     {
                         int rowCount = response.AstOutputLength;
+                        if (rowCount == 0)
+                            return retVal;
                         // Only the first output row is mapped into the single view model.
                         var rsp = response.AstOutput(0).Value;
                         var contractVoucher = new ContractVoucherInputViewModel();
