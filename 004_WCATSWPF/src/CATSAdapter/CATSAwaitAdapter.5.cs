@@ -89,13 +89,18 @@ internal static partial class CATSAwaitAdapter
     {
         // CATSBizManager_CSharp写死限制为100条
         const int maxCount = 100;
-        // Batches are sent one after another, each awaited before the next. Only the result of the
-        // last batch is returned. The sent items are removed from the caller's list, so the list
+        // Batches are sent one after another, each awaited before the next. A failed batch stops the
+        // loop and its result is returned; otherwise the result of the last batch is returned. The
+        // sent items are removed from the caller's list, so the list
         // is consumed as it goes. For example, 250 items go out as 100, 100 and then 50.
         while (insts is { Count: > maxCount })
         {
             var oneTimeInsts = insts.Take(maxCount).ToList();
-            await ConfirmReviewInstructionInternal(oneTimeInsts);
+            var batchRet = await ConfirmReviewInstructionInternal(oneTimeInsts);
+            if (batchRet.nRetCode != 0)
+            {
+                return batchRet;
+            }
             // Removing by the count actually taken keeps the list and the batch in step.
             insts.RemoveRange(0, oneTimeInsts.Count);
         }
