@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using WCATSWPF.Const;
@@ -576,14 +577,14 @@ namespace WCATSWPF.CATSAdapter
             FlatBufferBuilder builder = new(1024);
             List<Offset<EQDColVal>> colVals = await SetReqHeaderCommonParam2(acctType, acct, builder);
             // Node arguments are sent under *_TRADE_CODE column names. AMOUNT is formatted with
-            // double.ToString(), which uses the current culture, so the decimal separator depends
-            // on the machine's locale.
+            // the invariant culture, so the decimal separator does not depend on the machine's
+            // locale.
             colVals.AddRange(new Offset<EQDColVal>[] {
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("TRADE_CODE"),  builder.CreateString(tradeNode)),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("PDSUBCLASS"),  builder.CreateString(pdsubclass)),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("SOURCE_TRADE_CODE"),  builder.CreateString(sourceTradeNode)),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("TARGET_TRADE_CODE"),  builder.CreateString(targetTradeNode)),
-                EQDColVal.CreateEQDColVal(builder, builder.CreateString("AMOUNT"),  builder.CreateString(amount.ToString())),
+                EQDColVal.CreateEQDColVal(builder, builder.CreateString("AMOUNT"),  builder.CreateString(amount.ToString(CultureInfo.InvariantCulture))),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("MODE"),  builder.CreateString(mode))
             });
 
