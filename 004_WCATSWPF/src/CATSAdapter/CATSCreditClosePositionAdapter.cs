@@ -115,8 +115,8 @@ namespace WCATSWPF.CATSAdapter
         //服务器侧  是否存在直接还款
         public static async Task<CRetVal<bool>> CheckDrdtPayoff(string fundAccount)
         {
-            // nRetCode keeps its default even when the query fails, so a failed query also reads
-            // as no pending repayment.
+            // nRetCode keeps its default when the query succeeds; a failed query passes its code
+            // and message through.
             CRetVal<bool> ret = new CRetVal<bool>();
             ret.retVal = false;
             var rtt = await SvrCrdtPayoffQuery(fundAccount);
@@ -135,6 +135,11 @@ namespace WCATSWPF.CATSAdapter
                         }
                     }
                 }
+            }
+            else
+            {
+                ret.nRetCode = rtt.nRetCode;
+                ret.sErrorMsg = rtt.sErrorMsg;
             }
             return ret;
         }
