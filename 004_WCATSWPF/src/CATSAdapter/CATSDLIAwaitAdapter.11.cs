@@ -37,16 +37,15 @@ internal static partial class CATSDLIAwaitAdapter
 			// finAcNo and the common parameters, is built from the translated account type and
 			// number, not the caller's.
 			CRetVal<Tuple<string, string>> hsAcctRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-			// A failed translation only records the error code and message; execution continues,
-			// so a later success does not clear them and the caller may see a nonzero code
-			// alongside a filled list.
+			// A failed translation records the error code and message and returns at once with an
+			// empty list, so no request is sent for an untranslated account.
 			if (hsAcctRet.nRetCode != 0)
 			{
 				retVal.nRetCode = hsAcctRet.nRetCode;
 				retVal.sErrorMsg = hsAcctRet.sErrorMsg;
+				return retVal;
 			}
-			// If the translation failed and left retVal null, this line throws and the outer catch
-			// replaces the recorded error with a generic "Exception:" message and code -1.
+			// Reached only after a successful translation.
 			acctType = hsAcctRet.retVal.Item1;
 			acct = hsAcctRet.retVal.Item2;
 
@@ -158,12 +157,13 @@ internal static partial class CATSDLIAwaitAdapter
 		{
 			// Same order as the credit request: the translated account feeds every column below.
 			CRetVal<Tuple<string, string>> hsAcctRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-			// Failure here is recorded but not returned; see the matching note in the
+			// Failure here is recorded and returned at once; see the matching note in the
 			// credit-raising request.
 			if (hsAcctRet.nRetCode != 0)
 			{
 				retVal.nRetCode = hsAcctRet.nRetCode;
 				retVal.sErrorMsg = hsAcctRet.sErrorMsg;
+				return retVal;
 			}
 			acctType = hsAcctRet.retVal.Item1;
 			acct = hsAcctRet.retVal.Item2;
@@ -256,12 +256,13 @@ internal static partial class CATSDLIAwaitAdapter
 		{
 			// Same order as the credit request: the translated account feeds every column below.
 			CRetVal<Tuple<string, string>> hsAcctRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-			// Failure here is recorded but not returned; see the matching note in the
+			// Failure here is recorded and returned at once; see the matching note in the
 			// credit-raising request.
 			if (hsAcctRet.nRetCode != 0)
 			{
 				retVal.nRetCode = hsAcctRet.nRetCode;
 				retVal.sErrorMsg = hsAcctRet.sErrorMsg;
+				return retVal;
 			}
 			acctType = hsAcctRet.retVal.Item1;
 			acct = hsAcctRet.retVal.Item2;
@@ -352,12 +353,13 @@ internal static partial class CATSDLIAwaitAdapter
 		{
 			// Same order as the credit request: the translated account feeds every column below.
 			CRetVal<Tuple<string, string>> hsAcctRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-			// Failure here is recorded but not returned; see the matching note in the
+			// Failure here is recorded and returned at once; see the matching note in the
 			// credit-raising request.
 			if (hsAcctRet.nRetCode != 0)
 			{
 				retVal.nRetCode = hsAcctRet.nRetCode;
 				retVal.sErrorMsg = hsAcctRet.sErrorMsg;
+				return retVal;
 			}
 			acctType = hsAcctRet.retVal.Item1;
 			acct = hsAcctRet.retVal.Item2;
