@@ -30,6 +30,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctRet.nRetCode;
                     ret.sErrorMsg = acctRet.sErrorMsg;
+                    return ret;
                 }
                 // From here on, acctType and acct hold the translated credit account. The password
                 // lookup, GetFundAcct and the common parameters all see the translated pair, not
@@ -163,6 +164,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctRet.nRetCode;
                     ret.sErrorMsg = acctRet.sErrorMsg;
+                    return ret;
                 }
                 acctType = acctRet.retVal.Item1;
                 acct = acctRet.retVal.Item2;
@@ -270,6 +272,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctRet.nRetCode;
                     ret.sErrorMsg = acctRet.sErrorMsg;
+                    return ret;
                 }
                 acctType = acctRet.retVal.Item1;
                 acct = acctRet.retVal.Item2;
