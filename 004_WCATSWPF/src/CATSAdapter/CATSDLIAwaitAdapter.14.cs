@@ -31,6 +31,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = nRetCode;
                     retVal.sErrorMsg = sErrorMsg;
+                    return retVal;
                 }
                 acctType = results.Item1;
                 acct = results.Item2;
@@ -144,6 +145,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = nRetCode;
                     retVal.sErrorMsg = sErrorMsg;
+                    return retVal;
                 }
                 acctType = results.Item1;
                 acct = results.Item2;
@@ -247,6 +249,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = nRetCode;
                     retVal.sErrorMsg = sErrorMsg;
+                    return retVal;
                 }
                 acctType = results.Item1;
                 acct = results.Item2;
