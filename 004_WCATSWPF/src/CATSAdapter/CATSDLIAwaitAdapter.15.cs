@@ -32,13 +32,13 @@ namespace WCATSWPF.CATSAdapter
             try
             {
                 var hsAcct = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-                // A failed translation only records the error. Execution carries on with whatever
-                // retVal holds, and the request is still sent, so a later error or a success can
-                // overwrite this code.
+                // A failed translation records the error and returns at once, so no request is
+                // sent.
                 if (hsAcct.nRetCode != 0)
                 {
                     ret.nRetCode = hsAcct.nRetCode;
                     ret.sErrorMsg = hsAcct.sErrorMsg;
+                    return ret;
                 }
                 acctType = hsAcct.retVal.Item1;
                 acct = hsAcct.retVal.Item2;
@@ -90,7 +90,7 @@ namespace WCATSWPF.CATSAdapter
                 };
                 // The common service parameters are appended after the product fields in the same
                 // row.
-                colVals.AddRange(SetPortfolioSvcCommonParam(acctType, acct, builder));
+                colVals = colVals.Concat(SetPortfolioSvcCommonParam(acctType, acct, builder)).ToArray();
 
                 var row = wellavex.Row.CreateRow(builder, 0, wellavex.Row.CreateAstColValVector(builder, colVals));
                 var request = wellavex.Request.CreateRequest(builder, builder.CreateString(SvcMarginProductProdUpdProdByCustomer), row);
