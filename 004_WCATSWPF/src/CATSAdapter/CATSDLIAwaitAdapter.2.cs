@@ -36,13 +36,12 @@ internal static partial class CATSDLIAwaitAdapter
         try
         {
             var fastAcctInfo = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct); // 快速账户转换到恒生信用账户
-            // On failure the error is recorded but execution continues; whatever the translation
-            // returned is still used as the account below, and a later success or failure
-            // overwrites nRetCode and sErrorMsg.
+            // On failure the error is recorded and the call returns before any request is built.
             if (fastAcctInfo.nRetCode != 0)
             {
                 retVal.nRetCode = fastAcctInfo.nRetCode;
                 retVal.sErrorMsg = fastAcctInfo.sErrorMsg;
+                return retVal;
             }
             acctType = fastAcctInfo.retVal.Item1;
             acct = fastAcctInfo.retVal.Item2;
@@ -154,13 +153,13 @@ internal static partial class CATSDLIAwaitAdapter
         try
         {
             var fastAcctInfo = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct); // 快速账户转换到恒生信用账户
-            // Unlike the contract, repayment and transfer calls, a failed translation does not
-            // return here; the request is still built from fastAcctInfo.retVal, and the error
-            // fields are overwritten by the service result.
+            // As with the contract, repayment and transfer calls, a failed translation returns
+            // here before any request is built.
             if (fastAcctInfo.nRetCode != 0)
             {
                 retVal.nRetCode = fastAcctInfo.nRetCode;
                 retVal.sErrorMsg = fastAcctInfo.sErrorMsg;
+                return retVal;
             }
             acctType = fastAcctInfo.retVal.Item1;
             acct = fastAcctInfo.retVal.Item2; 
