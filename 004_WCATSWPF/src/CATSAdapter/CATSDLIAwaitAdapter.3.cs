@@ -123,6 +123,7 @@ static partial class CATSDLIAwaitAdapter
             {
                 result.nRetCode = translateCtx.nRetCode;
                 result.sErrorMsg = translateCtx.sErrorMsg;
+                return result;
             }
             // Item1 is the account type and Item2 the account; both replace the incoming
             // parameters from here on.
@@ -257,6 +258,7 @@ static partial class CATSDLIAwaitAdapter
             {
                 result.nRetCode = translateCtx.nRetCode;
                 result.sErrorMsg = translateCtx.sErrorMsg;
+                return result;
             }
             acctType = translateCtx.retVal.Item1;
             acct = translateCtx.retVal.Item2;
@@ -783,6 +785,7 @@ static partial class CATSDLIAwaitAdapter
             {
                 result.nRetCode = translateCtx.nRetCode;
                 result.sErrorMsg = translateCtx.sErrorMsg;
+                return result;
             }
             acctType = translateCtx.retVal.Item1;
             acct = translateCtx.retVal.Item2;
