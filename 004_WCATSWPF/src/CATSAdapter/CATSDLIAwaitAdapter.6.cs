@@ -44,6 +44,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctTrans.nRetCode;
                     ret.sErrorMsg = acctTrans.sErrorMsg;
+                    return ret;
                 }
                 // From here on acctType and acct hold the translated pair, and both the fund
                 // account and the common parameters are built from it.
@@ -169,6 +170,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctTrans.nRetCode;
                     ret.sErrorMsg = acctTrans.sErrorMsg;
+                    return ret;
                 }
                 // From here on the translated account drives the fund account and the common
                 // parameters.
@@ -267,6 +269,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctTrans.nRetCode;
                     ret.sErrorMsg = acctTrans.sErrorMsg;
+                    return ret;
                 }
                 acctType = acctTrans.retVal.Item1;
                 acct = acctTrans.retVal.Item2;
@@ -358,6 +361,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = acctTrans.nRetCode;
                     ret.sErrorMsg = acctTrans.sErrorMsg;
+                    return ret;
                 }
                 acctType = acctTrans.retVal.Item1;
                 acct = acctTrans.retVal.Item2;
