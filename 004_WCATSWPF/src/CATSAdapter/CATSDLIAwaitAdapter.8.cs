@@ -43,6 +43,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = retTup.nRetCode;
                     retVal.sErrorMsg = retTup.sErrorMsg;
+                    return retVal;
                 }
                 // From here on, acctType and acct hold the translated back-office pair. The
                 // caller's originals were saved just above so they can be stamped onto each result
@@ -192,6 +193,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = retTup.nRetCode;
                     retVal.sErrorMsg = retTup.sErrorMsg;
+                    return retVal;
                 }
                 acctType = retTup.retVal.Item1;
                 acct = retTup.retVal.Item2;
@@ -340,6 +342,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = retTup.nRetCode;
                     retVal.sErrorMsg = retTup.sErrorMsg;
+                    return retVal;
                 }
                 acctType = retTup.retVal.Item1;
                 acct = retTup.retVal.Item2;
@@ -464,6 +467,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = retTup.nRetCode;
                     retVal.sErrorMsg = retTup.sErrorMsg;
+                    return retVal;
                 }
                 acctType = retTup.retVal.Item1;
                 acct = retTup.retVal.Item2;
