@@ -119,13 +119,13 @@ namespace WCATSWPF.CATSAdapter
             // 24-hour strings: 14:55:00 becomes "145500".
             var mapValue = new Dictionary<string, string>();
             mapValue.Add("type", "updateParam");
-            // Numbers are formatted with the current culture, so a culture that uses a decimal
-            // comma would send "0,5" for 0.5.
+            // Numbers are formatted with the invariant culture, so 0.5 is always sent as "0.5"
+            // whatever the local decimal separator is.
             mapValue.Add("eachOrderQty", param.EachOrderQty.ToString());
-            mapValue.Add("spreadThreshold", param.SpreadThreshold.ToString());
-            mapValue.Add("minSpreadDiff", param.MinSpreadDiff.ToString());
-            mapValue.Add("closeSpreadThreshold", param.CloseSpreadThreshold.ToString());
-            mapValue.Add("stopClosePnl", param.StopClosePnl.ToString());
+            mapValue.Add("spreadThreshold", param.SpreadThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            mapValue.Add("minSpreadDiff", param.MinSpreadDiff.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            mapValue.Add("closeSpreadThreshold", param.CloseSpreadThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            mapValue.Add("stopClosePnl", param.StopClosePnl.ToString(System.Globalization.CultureInfo.InvariantCulture));
             mapValue.Add("endTime", param.EndTime.ToString("HHmmss"));
             mapValue.Add("stopOpenPosTime", param.StopOpenPosTime.ToString("HHmmss"));
             return CATSGPDXAdapter.GetInstance()._Adapter.DoUpdateInstance(vm, mapValue);
@@ -145,8 +145,8 @@ namespace WCATSWPF.CATSAdapter
                 {"symbol",vm.SymbolFull},
                 {"acctType",vm.AccountType},
                 {"account",vm.Account},
-                {"spreadThreshold",vm.InputParam.SpreadThreshold.ToString()},
-                {"trendReverseThreshold",vm.InputParam.TrendReverseThreshold.ToString()},
+                {"spreadThreshold",vm.InputParam.SpreadThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture)},
+                {"trendReverseThreshold",vm.InputParam.TrendReverseThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture)},
                 {"eachOrderQty",vm.InputParam.EachOrderQty.ToString()},
                 {"maxUseEnableQty",vm.InputParam.MaxPositionUseQty.ToString()},
                 {"maxPos",vm.InputParam.MaxNetBuyQty.ToString()},
@@ -155,12 +155,12 @@ namespace WCATSWPF.CATSAdapter
                 {"beginTime",vm.InputParam.BeginTime.ToString("HHmmss")},
                 {"endTime",vm.InputParam.EndTime.ToString("HHmmss")},
                 {"enableBalancePosition",vm.InputParam.EnableBalancePosition ? "true" : "false"},
-                {"minSpreadDiff",vm.InputParam.MinSpreadDiff.ToString()},
-                {"closeSpreadThreshold",vm.InputParam.CloseSpreadThreshold.ToString()},
-                {"stopClosePnl",vm.InputParam.StopClosePnl.ToString()},
+                {"minSpreadDiff",vm.InputParam.MinSpreadDiff.ToString(System.Globalization.CultureInfo.InvariantCulture)},
+                {"closeSpreadThreshold",vm.InputParam.CloseSpreadThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture)},
+                {"stopClosePnl",vm.InputParam.StopClosePnl.ToString(System.Globalization.CultureInfo.InvariantCulture)},
                 {"stopOpenPosTime",vm.InputParam.StopOpenPosTime.ToString("HHmmss") },
-                {"buyCostRate",vm.InputParam.BuyCostRate.ToString()},
-                {"sellCostRate",vm.InputParam.SellCostRate.ToString()}
+                {"buyCostRate",vm.InputParam.BuyCostRate.ToString(System.Globalization.CultureInfo.InvariantCulture)},
+                {"sellCostRate",vm.InputParam.SellCostRate.ToString(System.Globalization.CultureInfo.InvariantCulture)}
             };
         }
 
@@ -183,14 +183,14 @@ namespace WCATSWPF.CATSAdapter
                     // value rather than resetting it.
                     vm.SymbolFull = instanceFieldParams.ContainsKey("symbol") ? instanceFieldParams["symbol"] : vm.SymbolFull;
 
-                    vm.InputParam.SpreadThreshold = instanceFieldParams.ContainsKey("spreadThreshold") ? double.Parse(instanceFieldParams["spreadThreshold"]) : vm.InputParam.SpreadThreshold;
-                    vm.InputParam.TrendReverseThreshold = instanceFieldParams.ContainsKey("trendReverseThreshold") ? double.Parse(instanceFieldParams["trendReverseThreshold"]) : vm.InputParam.TrendReverseThreshold;
+                    vm.InputParam.SpreadThreshold = instanceFieldParams.ContainsKey("spreadThreshold") ? double.Parse(instanceFieldParams["spreadThreshold"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.SpreadThreshold;
+                    vm.InputParam.TrendReverseThreshold = instanceFieldParams.ContainsKey("trendReverseThreshold") ? double.Parse(instanceFieldParams["trendReverseThreshold"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.TrendReverseThreshold;
                     vm.InputParam.EachOrderQty = instanceFieldParams.ContainsKey("eachOrderQty") ? int.Parse(instanceFieldParams["eachOrderQty"]) : vm.InputParam.EachOrderQty;
                     vm.InputParam.MaxPositionUseQty = instanceFieldParams.ContainsKey("maxUseEnableQty") ? int.Parse(instanceFieldParams["maxUseEnableQty"]) : vm.InputParam.MaxPositionUseQty;
                     vm.InputParam.MaxNetBuyQty = instanceFieldParams.ContainsKey("maxPos") ? int.Parse(instanceFieldParams["maxPos"]) : vm.InputParam.MaxNetBuyQty;
                     // The server may send this as a decimal string, so it is parsed as double and
                     // truncated toward zero: "30.7" becomes 30 seconds.
-                    vm.InputParam.AutoCancelSec = instanceFieldParams.ContainsKey("autoCancelSec") ? (int)double.Parse(instanceFieldParams["autoCancelSec"]) : vm.InputParam.AutoCancelSec;
+                    vm.InputParam.AutoCancelSec = instanceFieldParams.ContainsKey("autoCancelSec") ? (int)double.Parse(instanceFieldParams["autoCancelSec"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.AutoCancelSec;
                     vm.InputParam.ReplaceMaxCount = instanceFieldParams.ContainsKey("replaceMaxCount") ? int.Parse(instanceFieldParams["replaceMaxCount"]) : vm.InputParam.ReplaceMaxCount;
                     // The server may drop leading zeros from times, so the value is padded to six
                     // digits before parsing: "93000" becomes "093000", read as 09:30:00. The date
@@ -200,17 +200,17 @@ namespace WCATSWPF.CATSAdapter
                     vm.InputParam.EndTime = instanceFieldParams.ContainsKey("endTime") ?
                         DateTime.ParseExact(instanceFieldParams["endTime"].PadLeft(6, '0'), "HHmmss", System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.EndTime;
                     vm.InputParam.EnableBalancePosition = instanceFieldParams.ContainsKey("enableBalancePosition") ? bool.Parse(instanceFieldParams["enableBalancePosition"]) : vm.InputParam.EnableBalancePosition;
-                    vm.InputParam.MinSpreadDiff = instanceFieldParams.ContainsKey("minSpreadDiff") ? double.Parse(instanceFieldParams["minSpreadDiff"]) : vm.InputParam.MinSpreadDiff;
-                    vm.InputParam.CloseSpreadThreshold = instanceFieldParams.ContainsKey("closeSpreadThreshold") ? double.Parse(instanceFieldParams["closeSpreadThreshold"]) : vm.InputParam.CloseSpreadThreshold;
-                    vm.InputParam.StopClosePnl = instanceFieldParams.ContainsKey("stopClosePnl") ? double.Parse(instanceFieldParams["stopClosePnl"]) : vm.InputParam.StopClosePnl;
+                    vm.InputParam.MinSpreadDiff = instanceFieldParams.ContainsKey("minSpreadDiff") ? double.Parse(instanceFieldParams["minSpreadDiff"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.MinSpreadDiff;
+                    vm.InputParam.CloseSpreadThreshold = instanceFieldParams.ContainsKey("closeSpreadThreshold") ? double.Parse(instanceFieldParams["closeSpreadThreshold"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.CloseSpreadThreshold;
+                    vm.InputParam.StopClosePnl = instanceFieldParams.ContainsKey("stopClosePnl") ? double.Parse(instanceFieldParams["stopClosePnl"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.StopClosePnl;
                     vm.InputParam.StopOpenPosTime = instanceFieldParams.ContainsKey("stopOpenPosTime") ?
                         DateTime.ParseExact(instanceFieldParams["stopOpenPosTime"].PadLeft(6, '0'), "HHmmss", System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.StopOpenPosTime;
-                    vm.InputParam.BuyCostRate = instanceFieldParams.ContainsKey("buyCostRate") ? double.Parse(instanceFieldParams["buyCostRate"]) : vm.InputParam.BuyCostRate;
-                    vm.InputParam.SellCostRate = instanceFieldParams.ContainsKey("sellCostRate") ? double.Parse(instanceFieldParams["sellCostRate"]) : vm.InputParam.SellCostRate;
+                    vm.InputParam.BuyCostRate = instanceFieldParams.ContainsKey("buyCostRate") ? double.Parse(instanceFieldParams["buyCostRate"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.BuyCostRate;
+                    vm.InputParam.SellCostRate = instanceFieldParams.ContainsKey("sellCostRate") ? double.Parse(instanceFieldParams["sellCostRate"], System.Globalization.CultureInfo.InvariantCulture) : vm.InputParam.SellCostRate;
 
                     // Update the current buy and sell spread thresholds
-                    vm.CurrentBuySpreadThreshold = instanceFieldParams.ContainsKey("buySpreadThreshold") ? double.Parse(instanceFieldParams["buySpreadThreshold"]) : vm.CurrentBuySpreadThreshold;
-                    vm.CurrentSellSpreadThreshold = instanceFieldParams.ContainsKey("sellSpreadThreshold") ? double.Parse(instanceFieldParams["sellSpreadThreshold"]) : vm.CurrentSellSpreadThreshold;
+                    vm.CurrentBuySpreadThreshold = instanceFieldParams.ContainsKey("buySpreadThreshold") ? double.Parse(instanceFieldParams["buySpreadThreshold"], System.Globalization.CultureInfo.InvariantCulture) : vm.CurrentBuySpreadThreshold;
+                    vm.CurrentSellSpreadThreshold = instanceFieldParams.ContainsKey("sellSpreadThreshold") ? double.Parse(instanceFieldParams["sellSpreadThreshold"], System.Globalization.CultureInfo.InvariantCulture) : vm.CurrentSellSpreadThreshold;
                 }
             }
             catch (Exception ex)
