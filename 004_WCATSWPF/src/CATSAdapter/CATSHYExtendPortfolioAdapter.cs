@@ -326,7 +326,17 @@ namespace WCATSWPF.CATSAdapter
             startField.mParams["spcashStatus"] = param.UseSpCash ? "1" : "0";
 
             // 策略参数
-            if (!FillFieldParamsWithParameterViewModel(startField.mParams, param, numCopies))
+            bool filled;
+            try
+            {
+                filled = FillFieldParamsWithParameterViewModel(startField.mParams, param, numCopies);
+            }
+            catch (FormatException ex)
+            {
+                WHelper.AppendEventLog(LogLevel.Info, "CATSHYExtendPortfolioAdapter.DoStartPortfolio Exception:{0}", ex.Message);
+                return;
+            }
+            if (!filled)
             {
                 return;
             }
