@@ -236,13 +236,10 @@ namespace WCATSWPF.CATSAdapter
 
             this.TimerHandler(SubbedMinRatio);
 
-            // Each successful call adds one more handler, so subscribing again makes every tick
-            // run the query once per subscription. The handler reads SubbedMinRatio at tick time,
-            // so the latest threshold is the one used.
-            timer.Elapsed += delegate
-            {
-                this.TimerHandler(SubbedMinRatio);
-            };
+            // The handler stays attached only once, so every tick runs the query once. The handler
+            // reads SubbedMinRatio at tick time, so the latest threshold is the one used.
+            timer.Elapsed -= OnTimerElapsed;
+            timer.Elapsed += OnTimerElapsed;
             timer.Start();
 
             if (!timer.Enabled)
@@ -255,6 +252,11 @@ namespace WCATSWPF.CATSAdapter
 
             WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Debug, $"Start Timer Success!");
             callback?.Invoke(true, string.Empty);
+        }
+
+        private void OnTimerElapsed(object sender, ElapsedEventArgs e)
+        {
+            this.TimerHandler(SubbedMinRatio);
         }
 
         public void UnSubIncreaseRate(Action<bool, string> callback = null)
