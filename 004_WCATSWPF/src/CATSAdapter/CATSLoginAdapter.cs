@@ -687,6 +687,8 @@ namespace WCATSWPF.CATSAdapter
                 {
                     if (WHelper.GetCatsServerHostInfos(this.ViewModel.Account, out List<CATSServerHostInfo> hostInfos, out int defaultIndex, out string msg))
                     {
+                        retVal.nRetCode = (int)ECode.Success;
+                        retVal.sErrorMsg = string.Empty;
                         this.HostInfos = hostInfos;
                         // This assumes defaultIndex lies inside hostInfos whenever the lookup
                         // succeeds.
