@@ -284,8 +284,8 @@ namespace WCATSWPF.CATSAdapter
                 var dtBefore = DateTime.Now;
                 CATSBizManager.GetInstance().GetCatsTrdManager().OrderBatchByOrderSingle(reqField, (x) =>
                 {
-                    // Any exception thrown while building the result is swallowed, which leaves
-                    // the task unfinished.
+                    // Any exception thrown while building the result is passed to the awaiting
+                    // task.
                     try
                     {
                         if (x.nRetCode == 0)
@@ -349,8 +349,9 @@ namespace WCATSWPF.CATSAdapter
                             tcs.SetException(new Exception(x.sErrorMsg));
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        tcs.TrySetException(ex);
                     }
                 });
             }
