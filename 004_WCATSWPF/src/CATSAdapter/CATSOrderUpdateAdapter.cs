@@ -829,14 +829,19 @@ namespace WCATSWPF.CATSAdapter
                 lock (_AdapterLock)
                 {
                     // Cancelable adapters are filled from the base unfreeze view; for a newly
-                    // added adapter, SubUnfreezeCancelOrders calls DoSubOrderUpdate while
-                    // _AdapterLock is held.
+                    // added adapter, SubUnfreezeCancelOrders calls DoSubOrderUpdate after
+                    // _AdapterLock is released.
                     if (!_UnfreezeCancelableLiveFilterList.Contains(adapter))
                     {
                         _UnfreezeCancelableLiveFilterList.Add(adapter);
-                        EnableCollectionSynchronization(adapter.SubOrders());
-                        InitUnfreezeAdapter(adapter);
+                        needSort = true;
                     }
+                }
+
+                if (needSort)
+                {
+                    EnableCollectionSynchronization(adapter.SubOrders());
+                    InitUnfreezeAdapter(adapter);
                 }
             }
         }
@@ -1022,19 +1027,20 @@ namespace WCATSWPF.CATSAdapter
                 return;
             }
 
+            CATSOrderUpdateAlgoInstanceAdapter adapter = null;
             lock (_AdapterLock)
             {
                 var key = parentInstanceID + "_" + symbolFull;
-                CATSOrderUpdateAlgoInstanceAdapter adapter = null;
                 if (_AlgoInstanceAdapterMap.TryGetValue(key, out adapter))
                 {
                     adapter.SetChildInstanceIDs(childInstanceIDs);
-                    // The adapter is refilled from all orders because the change in child IDs
-                    // alters which existing orders match; InitAdapter takes the collection lock
-                    // while _AdapterLock is held.
-                    InitAdapter(adapter);
                 }
             }
+
+            // The adapter is refilled from all orders because the change in child IDs
+            // alters which existing orders match; InitAdapter takes the collection lock
+            // after _AdapterLock is released.
+            InitAdapter(adapter);
         }
 
         #endregion
