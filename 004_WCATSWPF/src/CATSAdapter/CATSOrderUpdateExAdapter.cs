@@ -301,7 +301,7 @@ namespace WCATSWPF.CATSAdapter
         }
         public IEnumerable<string> GetAlgoCorrIds()
         {
-            return _OrdersSource.Connect().AsObservableCache().Items.Where(x => x.CorrType == "ALGO").Select(x => x.CorrId).Distinct();
+            return _OrdersSource.Items.Where(x => x.CorrType == "ALGO").Select(x => x.CorrId).Distinct().ToList();
         }
         /// <summary>
         /// Instrument-based fields are filled only while vm.OrderNo is empty, meaning on first
@@ -416,9 +416,9 @@ namespace WCATSWPF.CATSAdapter
             // The cache is emptied before the reload, so readers may see a partial or empty set
             // while it is rebuilt account by account.
             _OrdersSource.Clear();
-            // This keeps valid accounts and consultant login accounts seen by a manager, but
-            // leaves out the HS close account types that CanSubscribe allows.
-            var validAccts = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide || (CATSAccountInfoAdapter.GetCATSAccountInfo().IsManager && CATSAccountInfoAdapter.IsConsultantLoginAccount(x.AcctType, x.Account))).ToList();
+            // This keeps valid accounts, consultant login accounts seen by a manager, and the HS
+            // close account types that CanSubscribe allows.
+            var validAccts = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide || (CATSAccountInfoAdapter.GetCATSAccountInfo().IsManager && CATSAccountInfoAdapter.IsConsultantLoginAccount(x.AcctType, x.Account)) || CATSBizBase.IsHsCreditCloseAcct(x.AcctType) || CATSBizBase.IsHsStockCloseAcct(x.AcctType) || CATSBizBase.IsHsHKCloseAcct(x.AcctType)).ToList();
             validAccts.ForEach(acct =>
             {
                 var items = CATSBizManager.GetInstance().GetCatsAcctManager().Select_OrderUpdate(acct.AcctType, acct.Account, (x) =>
