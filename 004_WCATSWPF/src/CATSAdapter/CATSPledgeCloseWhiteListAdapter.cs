@@ -58,9 +58,9 @@ namespace WCATSWPF.CATSAdapter
                     foreach (var item in retValue.retVal)
                     {
                         if (item == null) continue;
-                        // Add throws on a duplicate key, which would leave the dictionary only
-                        // partly filled.
-                        _PledgeCloseWhiteItemDic.Add(item.SubAcctType + "_" + item.SubAcct + "_" + item.Symbol, item);
+                        // A duplicate key overwrites the earlier entry, so the dictionary is always
+                        // fully filled.
+                        _PledgeCloseWhiteItemDic[item.SubAcctType + "_" + item.SubAcct + "_" + item.Symbol] = item;
                     }
                 }
             }
