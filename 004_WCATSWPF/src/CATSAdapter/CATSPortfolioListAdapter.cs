@@ -446,8 +446,8 @@ namespace WCATSWPF.CATSAdapter
         /// <summary>
         /// Reads the import type from a remark of the form "ImportType_&lt;name&gt;". A blank
         /// remark, a remark without the marker, or one that does not split into exactly two parts
-        /// gives ImportFromFileNormal. A name that is not a PortfolioImportType member makes
-        /// Enum.Parse throw.
+        /// gives ImportFromFileNormal. A name that is not a PortfolioImportType member also
+        /// gives ImportFromFileNormal.
         /// </summary>
         public static PortfolioImportType GetPortfolioImportType(string remark)
         {
@@ -460,7 +460,11 @@ namespace WCATSWPF.CATSAdapter
                 var arr = remark.Split('_');
                 if (arr != null && arr.Length == 2)
                 {
-                    return (PortfolioImportType)Enum.Parse(typeof(PortfolioImportType), arr[1]);
+                    PortfolioImportType importType;
+                    if (Enum.TryParse(arr[1], out importType))
+                    {
+                        return importType;
+                    }
                 }
             }
             return PortfolioImportType.ImportFromFileNormal;
