@@ -21,10 +21,9 @@ namespace WCATSWPF.CATSAdapter
 
         private static IntervalLimitFunc<List<SecuImpawnAmtQryItem>> GetLimitFunc(string acctType, string acct, string symbol)
         {
-            // The key is acctType concatenated with acct, without a separator. The symbol is not
-            // part of the key, so the limiter cached for an account keeps querying the symbol it
-            // was first created with. Later symbols for that account are ignored.
-            var key = acctType + acct;
+            // The key is acctType concatenated with acct, without a separator, followed by the
+            // symbol after a separator, so each account and symbol pair gets its own limiter.
+            var key = acctType + acct + "|" + symbol;
             IntervalLimitFunc<List<SecuImpawnAmtQryItem>> limitFunc = null;
             if(!_LimitFuncDic.TryGetValue(key, out limitFunc))
             {
