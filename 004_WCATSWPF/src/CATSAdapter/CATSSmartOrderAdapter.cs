@@ -126,8 +126,7 @@ namespace WCATSWPF.CATSAdapter
         public async static Task<List<ServerResult>> SubmitSmartOrderTask(this ViewModel.Trade.BaseOrderViewModel vm,
       string corrType = "", string corrId = "", string portfolioId = "")
         {
-            // Builds the same order fields as SubmitSmartOrder except extAcct, which is not set
-            // here.
+            // Builds the same order fields as SubmitSmartOrder.
             SingleOrderField orderInfo = new SingleOrderField();
             orderInfo.acctType = vm.AcctType;
             orderInfo.acct = vm.Account;
@@ -157,6 +156,7 @@ namespace WCATSWPF.CATSAdapter
             orderInfo.corrId = corrId ?? string.Empty;
             orderInfo.portfolioId = portfolioId ?? string.Empty;
             orderInfo.stockAcct = vm.StockAcct ?? string.Empty;
+            orderInfo.extAcct = vm.ExtAcct ?? string.Empty;
             if (CATSBizBase.IsEQDAcct(vm.AcctType))
             {
                 Commodity comdty = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(vm.Symbol);
