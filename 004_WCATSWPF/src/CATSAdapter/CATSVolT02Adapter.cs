@@ -166,6 +166,10 @@ namespace WCATSWPF.CATSAdapter
             }
             // update view
             var coll = vm.ExecStatisDataView == null ? _Adapter.GetExecStatisDatasView(vm.InstanceID) : vm.ExecStatisDataView;
+            if (coll == null)
+            {
+                return;
+            }
             IEnumerable<StrategyExecStatisDataViewModel> buyDatas = null;
             IEnumerable<StrategyExecStatisDataViewModel> sellDatas = null;
             if (coll != null)
