@@ -259,9 +259,12 @@ namespace WCATSWPF.CATSAdapter
 
                 if (cb)
                 {
-                    // This path runs on the caller's thread, unlike the callback path, which goes
-                    // through the dispatcher.
-                    EnableRefresh(true);
+                    // Like the callback path, this goes through the dispatcher, so it runs after
+                    // the queued pause.
+                    Application.Current.Dispatcher.BeginInvoke(() =>
+                    {
+                        EnableRefresh(true);
+                    });
                 }
             }
         }
