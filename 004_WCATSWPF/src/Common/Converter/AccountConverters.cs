@@ -59,9 +59,9 @@ namespace WCATSWPF.Common.Converter {
                         accountType = "Res_SimulationOptions".GetResource();
                     }
                     else {
-                        // An unknown type code with no matching dictionary entry throws here,
-                        // outside the try below.
-                        accountType = listDict.FirstOrDefault(y => y.m_sKey == accountType).m_sValue;
+                        // An unknown type code with no matching dictionary entry keeps the raw
+                        // code.
+                        accountType = listDict.FirstOrDefault(y => y.m_sKey == accountType)?.m_sValue ?? accountType;
                     }
 
                     // The parameter has the form "start:length". The length is cut to what is
