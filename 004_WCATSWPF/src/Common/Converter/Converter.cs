@@ -25,10 +25,10 @@ namespace WCATSWPF.Common.Converter
 
             if (values == null || values.Length != 5)
                 return null;
-            string tradeSide = values[0].ToString();
-            string entrustPrice = values[1].ToString();
-            string scale = values[2].ToString();
-            string entrustNo = values[allOrderCancelIndex].ToString();
+            string tradeSide = System.Convert.ToString(values[0]);
+            string entrustPrice = System.Convert.ToString(values[1]);
+            string scale = System.Convert.ToString(values[2]);
+            string entrustNo = System.Convert.ToString(values[allOrderCancelIndex]);
 
             // The label is the limit-price text followed by the localized text for the side, as
             // chosen by WHelper.TradesideToUIKey.
