@@ -91,19 +91,27 @@ namespace WCATSWPF.Common
 
         private void Start()
         {
-            // Runs only once items exist and an initial selection is pending; the pending list is
-            // cleared, selection is reset and the list is set to null so it is used only once.
+            // Runs only once items exist and an initial selection is pending; selection is reset to
+            // the pending items and the list is set to null so it is used only once.
             if (AssociatedObject.Items.Count > 0 && SelectionContainer.InitSelectionItems != null)
             {
                 if (AssociatedObject is ListBox listBox)
                 {
                     listBox.SelectedItems.Clear();
+                    foreach (var item in SelectionContainer.InitSelectionItems)
+                    {
+                        listBox.SelectedItems.Add(item);
+                    }
                     SelectionContainer.InitSelectionItems = null;
                     return;
                 }
                 if (AssociatedObject is DataGrid dGrid)
                 {
                     dGrid.SelectedItems.Clear();
+                    foreach (var item in SelectionContainer.InitSelectionItems)
+                    {
+                        dGrid.SelectedItems.Add(item);
+                    }
                     SelectionContainer.InitSelectionItems = null;
                     return;
                 }
