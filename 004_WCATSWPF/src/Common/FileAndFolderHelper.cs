@@ -526,9 +526,11 @@ namespace WCATSWPF.Common
                 // that the wrapper is reused, so the page's visual tree and layout stay intact.
                 if (!ContentControls.TryGetValue(item, out var contentControl))
                 {
+                    var content = tabItem.Content;
+                    tabItem.Content = null;
                     contentControl = new ContentControl
                     {
-                        Content = tabItem.Content,
+                        Content = content,
                         Visibility = Visibility.Collapsed
                     };
                     ContentControls[item] = contentControl;
