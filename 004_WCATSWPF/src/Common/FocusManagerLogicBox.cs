@@ -175,16 +175,16 @@ namespace WCATSWPF.Common
 
                     do
                     {
-                        // Wraps around and skips elements that are not Visible (hidden or
-                        // collapsed), stopping once it comes back to current. With 3 elements and
-                        // current at 2, it tries index 0.
+                        // Wraps around and skips elements that are not shown (hidden, collapsed or
+                        // under a collapsed parent) or are disabled, stopping once it comes back to
+                        // current. With 3 elements and current at 2, it tries index 0.
                         i = (i + 1) % this.ElementList.Count;
                         inputElement = this.ElementList[i];
                         if (inputElement == current)
                         {
                             return;//是自己
                         }
-                    } while (inputElement is FrameworkElement fe && fe.Visibility != Visibility.Visible);//最多循环到自己
+                    } while (inputElement is FrameworkElement fe && (!fe.IsVisible || !fe.IsEnabled));//最多循环到自己
 
                     // Non-FrameworkElement entries are never skipped, whatever their state.
                     Keyboard.Focus(inputElement);
