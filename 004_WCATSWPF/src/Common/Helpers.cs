@@ -1337,7 +1337,7 @@ namespace WCATSWPF.Common
 
         public static T GetRandomItemEx<T>(this IEnumerable<T> buf, Random random = null)
         {
-            return random.GetRandomItemEx(buf);
+            return (random ?? new Random()).GetRandomItemEx(buf);
         }
 
         public static T GetRandomItemEx<T>(this Random random, IEnumerable<T> buf)
