@@ -114,7 +114,8 @@ namespace WCATSWPF.Common
         {
             // After Stop sets _timer to null the chain ends here, which is how Stop takes effect
             // for a running callback.
-            if (_disposed || _timer == null) return;
+            var timer = _timer;
+            if (_disposed || timer == null) return;
 
             // 计算需要等待的时间
             var elapsed = _stopwatch.ElapsedMilliseconds - _lastStartTime;
@@ -125,7 +126,7 @@ namespace WCATSWPF.Common
             try
             {
                 // 调度下一次执行
-                _timer.Change(delay, -1);
+                timer.Change(delay, -1);
             }
             catch (ObjectDisposedException)
             {
