@@ -60,7 +60,7 @@ namespace WCATSWPF.Common
         /// </summary>
         public string GetStringSync(string uri)
         {
-            Task<string> data = GetStringAsync(uri);
+            Task<string> data = Task.Run(() => GetStringAsync(uri));
             data.Wait();
 
             return data.Result;
