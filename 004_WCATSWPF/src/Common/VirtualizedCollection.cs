@@ -172,9 +172,15 @@ namespace WCATSWPF.Common
                 _loadedIndexes.Add(i + newItems.Count);
             }
 
-            // 如果新增项在可视范围内，刷新加载
+            // 新增项在已加载块之前时，块整体后移
+            if (_currentCenter >= 0 && startIndex < _currentCenter - _chunkSize / 2)
+            {
+                _currentCenter += newItems.Count;
+            }
+
+            // 如果新增项在已加载块内，刷新加载（块起点为 0 时块可超出中心 + _chunkSize / 2）
             if (startIndex >= _currentCenter - _chunkSize / 2 &&
-                startIndex <= _currentCenter + _chunkSize / 2)
+                startIndex <= Math.Max(0, _currentCenter - _chunkSize / 2) + _chunkSize)
             {
                 LoadChunk(_currentCenter);
             }
@@ -199,11 +205,17 @@ namespace WCATSWPF.Common
                 _loadedIndexes.Add(i - oldItems.Count);
             }
 
-            // 如果移除项在可视范围内，刷新加载
-            if (startIndex >= _currentCenter - _chunkSize / 2 &&
-                startIndex <= _currentCenter + _chunkSize / 2)
+            // 移除项在已加载块之前时，块整体前移
+            if (_currentCenter >= 0 && startIndex < _currentCenter - _chunkSize / 2)
             {
-                LoadChunk(_currentCenter);
+                _currentCenter -= Math.Min(oldItems.Count, _currentCenter - _chunkSize / 2 - startIndex);
+            }
+
+            // 如果移除项在已加载块内，刷新加载（块起点为 0 时块可超出中心 + _chunkSize / 2）
+            if (startIndex >= _currentCenter - _chunkSize / 2 &&
+                startIndex <= Math.Max(0, _currentCenter - _chunkSize / 2) + _chunkSize)
+            {
+                LoadChunk(Math.Min(_currentCenter, Count - 1));
             }
             else
             {
