@@ -84,7 +84,7 @@ namespace WCATSWPF.Common
             generator?.RemoveAll();
             RemoveInternalChildRange(0, InternalChildren.Count);
 
-            using (generator?.StartAt(new GeneratorPosition(_firstVisibleIndex, 0),
+            using (generator?.StartAt(new GeneratorPosition(-1, _firstVisibleIndex + 1),
                        GeneratorDirection.Forward, true))
             {
                 for (int i = _firstVisibleIndex; i <= _lastVisibleIndex; i++)
