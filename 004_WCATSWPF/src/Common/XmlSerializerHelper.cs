@@ -166,7 +166,8 @@ namespace WCATSWPF.Common
             {
                 using (XmlWriter xmlWriter = XmlWriter.Create(memStream, settings ?? Settings))
                 {
-                    serializer.Serialize(memStream, obj, EmptyNamespaces);
+                    serializer.Serialize(xmlWriter, obj, EmptyNamespaces);
+                    xmlWriter.Flush();
                     return memStream.ToArray();
                 }
             }
@@ -199,7 +200,7 @@ namespace WCATSWPF.Common
         public static T Deserialize<T>(this string fileName)
         {
             var serializer = new XmlSerializer(typeof(T));
-            using (FileStream stream = new FileStream(fileName, FileMode.Open))
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 return (T)serializer.Deserialize(stream);
             }
@@ -230,7 +231,7 @@ namespace WCATSWPF.Common
         /// </summary>
         public static T OpenXmlReader<T>(string fileName, XmlReaderSettings settings, Func<XmlReader, T> func)
         {
-            using (FileStream stream = new FileStream(fileName, FileMode.Open))
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 if (settings == null)
                 {
