@@ -238,7 +238,7 @@ namespace WCATSWPF.Controls
             return commodities.Where(x =>
             {
                 bool accept = true;
-                if (AcceptTypesList.Any())
+                if (AcceptTypesList.Any(t => t.Length > 0))
                 {
                     accept = AcceptTypesList.Contains(x.m_strCommodityType);
                 }
