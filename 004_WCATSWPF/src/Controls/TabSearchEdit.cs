@@ -659,6 +659,10 @@ namespace WCATSWPF.Controls
 
         private void ScrollToNext()
         {
+            if (_ContentVisible == null || ContentList == null)
+            {
+                return;
+            }
             object currentContent = _ContentVisible.Content;
             int index = ContentList.IndexOf(currentContent);
             // Scrolls only when the shown item is in the list and there is more than one item.
@@ -707,6 +711,7 @@ namespace WCATSWPF.Controls
             // The parent panel's ActualHeight is the distance each panel moves.
             _Container = VisualTreeHelper.GetParent(_ContentVisible) as Panel;
             OnContentUpdated();
+            OperateTimer(true);
         }
 
         private void ResetPosition()
