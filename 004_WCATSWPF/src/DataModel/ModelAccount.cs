@@ -741,10 +741,10 @@ namespace WCATSWPF.DataModel
                             {
                                 return;
                             }
-                            // The request sends EditingRemark, but on success Remark is set to the
-                            // command parameter. The panel closes right away and does not wait for
+                            // The request sends the command parameter, and on success Remark is set
+                            // to the same value. The panel closes right away and does not wait for
                             // the callback.
-                            CATSAccountInfoAdapter.DoUpdateRemark(this, EditingRemark, (ret, msg) =>
+                            CATSAccountInfoAdapter.DoUpdateRemark(this, remark, (ret, msg) =>
                             {
                                 if (ret)
                                 {
