@@ -75,9 +75,9 @@ namespace WCATSWPF.DataModel.Strategy
                 {
                     return ((DateTime)Value).ToString("HH:mm");
                 }
-                // Reached when Value is the blank string from Convert, so a whitespace StringValue
+                // A blank string from Convert displays as blank; any other non-DateTime value
                 // displays as "00:00".
-                return DateTime.MinValue.ToString("HH:mm");
+                return Value is string ? string.Empty : DateTime.MinValue.ToString("HH:mm");
             }
             else
             {
