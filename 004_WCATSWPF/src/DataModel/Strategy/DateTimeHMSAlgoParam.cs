@@ -27,9 +27,8 @@ namespace WCATSWPF.DataModel.Strategy
         {
             if (this.StringValue.IsNullOrEmptyOrWhiteSpace())
             {
-                // Blank text passes through unchanged, so callers must handle a string as well as
-                // a DateTime.
-                return StringValue;
+                // Blank text yields no value, so it is displayed and saved as empty.
+                return null;
             }
             else
             {
@@ -71,7 +70,6 @@ namespace WCATSWPF.DataModel.Strategy
                 {
                     return ((DateTime)Value).ToString("HH:mm:ss");
                 }
-                // A whitespace-only StringValue reaches this branch and shows "00:00:00".
                 return DateTime.MinValue.ToString("HH:mm:ss");
             }
             else
