@@ -25,6 +25,7 @@ namespace WCATSWPF.DataModel.Strategy
         public override string ConvertToDisplayValue()
         {
             // "n0" adds culture group separators: 1234567 shows as "1,234,567" under en-US.
+            if (this.StringValue.IsNullOrEmptyOrWhiteSpace()) return this.StringValue;
             return long.Parse(this.StringValue).ToString("n0");
         }
     }
