@@ -9,8 +9,8 @@ namespace WCATSWPF.DataModel.Strategy
     {
         public override bool IsStringValueValide(string stringValue)
         {
-            //为空经过滤为true   double.Parse只能转化“2%”；返回NAN，可解决这个问题。
-            return ((stringValue.IsNullOrEmptyOrWhiteSpace()) || double.IsNaN(stringValue.ToDouble()) || 
+            //为空经过滤为true   以“%”结尾时去掉“%”后再校验是否为数字。
+            return ((stringValue.IsNullOrEmptyOrWhiteSpace()) || (stringValue.Trim().EndsWith("%") && stringValue.Trim().TrimEnd('%').IsDouble()) || 
                    ((stringValue.IsDouble())&&(!double.IsNaN(stringValue.ToDouble()))));
         }
         /// <summary>
