@@ -216,9 +216,8 @@ namespace WCATSWPF.DataService
         /// </summary>
         public void SetIsUserConfirmOrder(bool confirm)
         {
-            // This tests only the globally loaded field, not the AcctParamHelper lookup that
-            // IsMustUserConfirmOrder uses.
-            if (!RIndex_MustUserConfirmOrder)
+            // This uses the AcctParamHelper lookup, which falls back to the globally loaded field.
+            if (!IsMustUserConfirmOrder)
             {
                 IsUserConfirmOrder = confirm;
             }
