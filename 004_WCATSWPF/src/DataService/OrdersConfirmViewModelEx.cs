@@ -26,6 +26,8 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
 
     private bool _CanCancelUserConfirmOrder = true;
 
+    private ObservableCollection<OrderEntity> _Entitys;
+
     public ICommand ConfirmCommand
     {
         get
@@ -34,6 +36,7 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
             {
                 _ConfirmCommand = new RelayCommand((Action<object>)delegate
                 {
+                    DetachEntitys();
                     this.ConfirmEvent?.Invoke(this, new EventArgs());
                 });
             }
@@ -50,6 +53,7 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
             {
                 _CancelCommand = new RelayCommand((Action<object>)delegate
                 {
+                    DetachEntitys();
                     this.CancelEvent?.Invoke(this, new EventArgs());
                 });
             }
@@ -110,11 +114,21 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
         CanCancelUserConfirmOrder = !DataServiceRIndexs.GetInstance().IsMustUserConfirmOrder;
         IsUserConfirmOrder = DataServiceRIndexs.GetInstance().IsUserConfirmOrder;
         entitys.CollectionChanged += Entitys_CollectionChanged;
+        _Entitys = entitys;
         // With no lock supplied, a fresh object is locked, so the initial fill is not synchronized
         // with writers of the source collection.
         lock (syncLock ?? new object())
         {
             ResetOrders(entitys);
+        }
+    }
+
+    private void DetachEntitys()
+    {
+        if (_Entitys != null)
+        {
+            _Entitys.CollectionChanged -= Entitys_CollectionChanged;
+            _Entitys = null;
         }
     }
 
@@ -166,11 +180,13 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
         }
 
         // The emptiness check is posted to the UI dispatcher so that the close runs on the UI
-        // thread, even when the source collection changes on another thread.
+        // thread, even when the source collection changes on another thread. A check posted
+        // before the handler was detached closes nothing.
         Application.Current.Dispatcher.BeginInvoke((Action)delegate
         {
-            if (Orders.Count == 0)
+            if (_Entitys != null && Orders.Count == 0)
             {
+                DetachEntitys();
                 CloseCommand.Execute(null);
             }
         });
