@@ -192,8 +192,9 @@ namespace WCATSWPF.DataService
                     WHelper.AppendEventLog(LogLevel.Error, LogShowType.MsgInBoth | LogShowType.OutMsgWindow,
                         "CATSCommonMDAdapter", $"Market subscription failed", "{0} Market subscription failed:{1}", symbolFull, ex.ErrorMsg);
 
-                    // When the call throws, the count recorded above stays in place. Only the
+                    // When the call throws, the count recorded above is taken back out and the
                     // caller is told "1".
+                    RemoveSubSymbol(symbolFull);
                     callback?.Invoke("1", ex.ErrorMsg);
                 }
             }
@@ -386,22 +387,28 @@ namespace WCATSWPF.DataService
                 }
                 try
                 {
-                    // No count is rolled back here. The counts recorded above stay in place
-                    // whatever result code the back end returns.
+                    // When the back end returns a failure code, the counts recorded above for the
+                    // new symbols are rolled back.
                     CATSBizManager.GetInstance().GetCatsMDManager().SubMarketSnapshotData(
                         newSymbols,
                         BizSubMarketDataSnapshotCallback,
                         (cb) =>
                         {
                             WHelper.AppendEventLog(LogLevel.Debug, "subbed marketdataSnapshots: {0}:{1},{2}", string.Join(",", newSymbols), cb.nRetCode, cb.sErrorMsg);
+                            if (cb.nRetCode != 0)
+                            {
+                                newSymbols.ForEach(RemoveSnapshotSubSymbol);
+                            }
                             callback?.Invoke(cb.nRetCode.ToString(), cb.sErrorMsg);
                         },
                         0);
                 }
                 catch (CATSBizException ex)
                 {
-                    // Only the caller is told "1". The counts recorded above are not rolled back.
+                    // The counts recorded above for the new symbols are rolled back, and the
+                    // caller is told "1".
                     WHelper.AppendEventLog(LogLevel.Debug, "SubMarketDataSnapshotFailed: {0}:{1}", string.Join(",", symbolFullList), ex.ErrorMsg);
+                    newSymbols.ForEach(RemoveSnapshotSubSymbol);
                     callback?.Invoke("1", ex.ErrorMsg);
                 }
             }
