@@ -1607,7 +1607,7 @@ namespace WCATSWPF.DataService
                          select String.Join(GetSepString(), new[] {
                              result.SECU_CODE,
                              result.SECU_NAME,
-                             result.MARKET = result.MARKET=="2"?"0":result.MARKET,
+                             result.MARKET=="2"?"0":result.MARKET,
                              result.MATURITY_AMT,
                              result.OVERDUE_AMT,
                              result.PENDING,
