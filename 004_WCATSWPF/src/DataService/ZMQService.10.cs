@@ -285,6 +285,11 @@ namespace WCATSWPF.DataService
                     // the reply.
                     _latestDoStockTransferTime = DateTime.Now;
                     var retVal = await CATSAwaitAdapter.SpecialStockTransfer(acctType, acct, symbol2QtyDic, "0");  //auxinfo，子账户穿透传入“0”
+                    if (retVal != null && retVal.nRetCode != 0)
+                    {
+                        callback?.Invoke(GetTopicString(param), "1", $"Transfer Error {retVal.nRetCode}({retVal.sErrorMsg})", frame);
+                        return;
+                    }
                     retValList = retVal?.retVal;
                 }
                 else
