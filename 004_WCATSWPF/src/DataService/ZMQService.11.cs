@@ -40,9 +40,8 @@ public partial class ZMQService
         var paramSymbolValue = param.ContainsKey("symbol") ? param["symbol"] : string.Empty;
         var paramTradeDateValue = param.ContainsKey("tradedate") ? param["tradedate"] : string.Empty;
         var paramAssettypeValue = param.ContainsKey("assettype") ? param["assettype"] : string.Empty;
-        // A missing loan_rate becomes NaN, which the check further down rejects; a present but
-        // unparsable value becomes -1 and passes that check.
-        var paramLoanRateValue = param.ContainsKey("loan_rate") ? ExtensionMethods.ToDouble(param["loan_rate"], -1) : double.NaN;
+        // A missing or unparsable loan_rate becomes NaN, which the check further down rejects.
+        var paramLoanRateValue = param.ContainsKey("loan_rate") ? ExtensionMethods.ToDouble(param["loan_rate"], double.NaN) : double.NaN;
         // A present but non-numeric ordercount is rejected here with its own message, so the NaN
         // check further down only catches a missing ordercount.
         if (param.ContainsKey("ordercount") && !param["ordercount"].IsDoubleNotNaN())
@@ -485,9 +484,9 @@ public partial class ZMQService
 	    //1.账户为空查询全部
 	    if (string.IsNullOrEmpty(acct) && string.IsNullOrEmpty(acctType))
 	    {
-		    // Only EQD accounts are queried when no account is given, so stock or credit accounts
-		    // are never included in the all-accounts reply.
-		    var items = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide && CATSBizBase.IsFixEQDAcct(x.AcctType)).ToList();
+		    // When no account is given, the same stock and credit account types accepted by the
+		    // single-account path are queried.
+		    var items = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide && (WHelper.IsA5CreditAcct(x.AcctType) || WHelper.IsNormalStockAcct(x.AcctType) || WHelper.IsA5StockAcct(x.AcctType))).ToList();
 		    foreach (var accounts in items)
 		    {
 			    var quotaLocateListData = await GetNewSharesEquityQtyFunc(accounts.AcctType,accounts.Acct).DoFunc();
