@@ -146,10 +146,9 @@ namespace WCATSWPF.DataService
 
         private static IntervalLimitFunc<List<AgreeMarginCompactViewModel>> GetLimitCompactFunc(string acctType, string acct, string trdDate, string trdDate_Begin, string trdDate_End, string endDate, string endDate_Begin, string endDate_End, string queryMode, string corpCode, string branchNo, string clientID, string basketProp, string compactNo, string compactType, string compactStatus, string exchangeType, string stockCode, string basketNo, string sendStatus, string crdtType, string directFlag, string basketCompactNo)
         {
-            // The key is every argument joined with no separator, so different argument lists can
-            // produce the same string. For example acctType "1" with acct "23" gives the same key
-            // as acctType "12" with acct "3".
-            string key = acctType + acct + trdDate + trdDate_Begin + trdDate_End + endDate + endDate_Begin + endDate_End + queryMode + corpCode + branchNo + clientID + basketProp + compactNo + compactType + compactStatus + exchangeType + stockCode + basketNo + sendStatus + crdtType + directFlag + basketCompactNo;
+            // The key is every argument joined with a separator, so each argument keeps its own
+            // position in the key.
+            string key = string.Join("\u0001", acctType, acct, trdDate, trdDate_Begin, trdDate_End, endDate, endDate_Begin, endDate_End, queryMode, corpCode, branchNo, clientID, basketProp, compactNo, compactType, compactStatus, exchangeType, stockCode, basketNo, sendStatus, crdtType, directFlag, basketCompactNo);
 
             // TryGetValue followed by an indexer set is not one atomic step. Two concurrent first
             // calls with the same key can each build a function, and the later assignment replaces
@@ -222,8 +221,8 @@ namespace WCATSWPF.DataService
                     //初始化appbtoken
                     var resultQuery = await GetLimitCompactFunc(tmp.AcctType, tmp.Account, "", TrdDate_Begin, TrdDate_End, "", EndDate_Begin, EndDate_End, string.IsNullOrWhiteSpace(QueryMode) ? "A" : QueryMode, CorpCode, "", "", "", CompactNo, "", "0", Market, Symbol, "", "1", "", "", "").DoFunc();
                     // Each account's cached result is appended in account-list order. If one
-                    // account's query returns no list, AddRange receives null and throws.
-                    result.AddRange(resultQuery);
+                    // account's query returns no list, that account adds no rows.
+                    if (resultQuery != null) result.AddRange(resultQuery);
                 }
             }
             else
@@ -256,11 +255,9 @@ namespace WCATSWPF.DataService
 
         private static IntervalLimitFunc<List<AgreeMarginEntrustViewModel>> GetLimitEntrustFunc(string acctType, string acct, string trdDate, string trdDate_Begin, string trdDate_End, string queryMode, string branchNo, string clientID, string basketProp, string appType, string appStatus, string procFlag, string directFlag, string exchangeType, string stockCode, string basketNo, string appNo, string tradeType, string basketAppNo, string hisFlag, string appDate, string appDateType)
         {
-            // This key omits several arguments, among them the two submission-date bounds,
-            // queryMode, appStatus, appNo, directFlag and hisFlag. Two requests that differ only
-            // in those share one cached function, and its delegate keeps the arguments from
-            // whichever call created it first.
-            string key = acctType + trdDate + acct + exchangeType + stockCode + tradeType + appType + appDate + appDateType;
+            // This key includes every argument, joined with a separator, so requests that differ
+            // in any argument use separate cached functions.
+            string key = string.Join("\u0001", acctType, acct, trdDate, trdDate_Begin, trdDate_End, queryMode, branchNo, clientID, basketProp, appType, appStatus, procFlag, directFlag, exchangeType, stockCode, basketNo, appNo, tradeType, basketAppNo, hisFlag, appDate, appDateType);
 
             if (!_LimitEntrustFuncDic.TryGetValue(key, out var func))
             {
@@ -415,10 +412,9 @@ namespace WCATSWPF.DataService
 
         private static IntervalLimitFunc<List<ExpireManageInputViewModel>> GetLimitMonitorInfoFunc(string acctType, string acct, string exchange, string symbol)
         {
-            // The key is built by joining the values with no separator, so the same ambiguity
-            // applies here. For example exchange "A" with symbol "BC" collides with exchange "AB"
-            // with symbol "C".
-            string key = acctType + acct + exchange + symbol;
+            // The key is built by joining the values with a separator, as above, so exchange "A"
+            // with symbol "BC" and exchange "AB" with symbol "C" get separate keys.
+            string key = string.Join("\u0001", acctType, acct, exchange, symbol);
 
             if (!_GetLimitMonitorInfoDic.TryGetValue(key, out var func))
             {
