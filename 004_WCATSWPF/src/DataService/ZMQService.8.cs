@@ -405,7 +405,14 @@ namespace WCATSWPF.DataService
                 else if (IsShowingInstructionConfirmWindow && InstructionConfirmWindow != null)
                 {
                     //下单二次确认置顶弹窗
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() => Helper.FlashWindowHelper.Flash(new WindowInteropHelper(InstructionConfirmWindow).Handle)));
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        var window = InstructionConfirmWindow;
+                        if (window != null)
+                        {
+                            Helper.FlashWindowHelper.Flash(new WindowInteropHelper(window).Handle);
+                        }
+                    }));
                 }
             }
         }
