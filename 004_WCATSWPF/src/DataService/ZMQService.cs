@@ -305,15 +305,16 @@ namespace WCATSWPF.DataService
                 {
                     try
                     {
-                        // A failing constructor leaves rc null, and the null is still stored, so
-                        // the key is never retried and every later caller gets null for that
-                        // account. Callers must null-check the result.
+                        // A failing constructor leaves rc null, and the null is not stored, so
+                        // the key is retried on the next call for that account. Callers must
+                        // null-check the result.
                         rc = new DataServiceRC(acctType, acct);
+                        AcctToRCMap[key] = rc;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        WHelper.AppendEventLog(LogLevel.Info, "DataServiceRC Create Exception : {0}\r\n{1}", e.Message, e.StackTrace);
                     }
-                    AcctToRCMap[key] = rc;
                 }
             }
             return rc;
