@@ -395,10 +395,8 @@ namespace WCATSWPF
                     sb.Append(info.m_nOpen_date).Append(",");
                     sb.Append(info.m_nRet_end_date).Append(",");
                     sb.Append(info.m_nDate_clear).Append(",");
-                    // Looks up the instrument by stock code to print its name.
-                    Commodity stockInfo = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(info.m_strStock_code);
-                    // When no instrument is found, the code itself is written in its place.
-                    sb.Append(stockInfo == null ? info.m_strStock_code : stockInfo.m_strCommodityName).Append(",");
+                    // The stock code column always holds the code itself.
+                    sb.Append(info.m_strStock_code).Append(",");
                     sb.Append(info.m_dblEntrust_price).Append(",");
                     sb.Append(info.m_dblEntrust_amount).Append(",");
                     sb.Append(info.m_dblBusiness_amount).Append(",");
