@@ -85,10 +85,9 @@ public static partial class ExportData {
 
                 sb.Append("\t").Append(item.FundAccount).Append(",");
                 sb.Append("\t").Append(item.StockAccount).Append(",");
-                // The exchange column goes through the same TradingSystemConverter as the contract
-                // mode column; the ExchangeToExtraShortNameConverter created above is never used
-                // in this loop.
-                sb.Append(tradingSystemConv.Convert(item.Exchange, null, null, null)).Append(",");
+                // The exchange column goes through the ExchangeToExtraShortNameConverter created
+                // above.
+                sb.Append(exShortNameConv.Convert(item.Exchange, null, null, null)).Append(",");
                 sb.Append("\t").Append(item.AllotNo).Append(",");
                 sb.Append("\t").Append(item.ConfirmAllotNo).Append(",");
                 // Only Remark goes through EscapeCsvStr because it is free text; the other fields
