@@ -579,10 +579,9 @@ namespace WCATSWPF
                     sb.Append(item.ScrName).Append(",");
                     sb.Append(item.CompName).Append(",");
                     sb.Append(RemoveDot(item.Weight.ToString())).Append(",");
-                    // .Value on a nullable throws InvalidOperationException when MarketValue is
-                    // null, which aborts the export part way through enumeration. The "0.00"
+                    // A null MarketValue is written as an empty cell. The "0.00"
                     // format fixes two decimals, for example 12.3 becomes "12.30".
-                    sb.Append(RemoveDot(item.MarketValue.Value.ToString("0.00"))).Append(",");
+                    sb.Append(item.MarketValue != null ? RemoveDot(item.MarketValue.Value.ToString("0.00")) : "").Append(",");
                     // The three change columns use default ToString, so their number of decimals
                     // follows the stored value.
                     sb.Append(RemoveDot(item.TodayRnf.ToString())).Append(",");
