@@ -136,9 +136,9 @@ namespace WCATSWPF
                         IEnumerable<AccountStockAssetViewModel> temp;
                         lock (CATSAssetAdapter.Singleton.GetAssetCollectionSyncLock()) // 其实是为了同步内部的资金
                         {
-                            // Only the reference is taken inside the lock. The collection itself
-                            // is enumerated later, by GetStockFundAssetCSVData.
-                            temp = (data as AccountStockAssetCollection);
+                            // The collection is copied inside the lock, so GetStockFundAssetCSVData
+                            // works on a snapshot.
+                            temp = (data as AccountStockAssetCollection).ToList();
                         }
         
                         // This shape returns early with asset rows. It never reaches
