@@ -225,9 +225,9 @@ namespace WCATSWPF
         }
 
         /// <summary>
-        /// Stock position layout: 19 columns, with the shareholder code last. This method reads
-        /// CostPrice, LastPrice, ProfitRate and Pnl through .Value without the null checks used in
-        /// GetSWAPPosCSVData.
+        /// Stock position layout: 19 columns, with the shareholder code last. This method checks
+        /// CostPrice, LastPrice, ProfitRate and Pnl for null before reading .Value, as
+        /// GetSWAPPosCSVData does.
         /// </summary>
         public static IEnumerable<string> GetEQDPosCSVData(IEnumerable<AccountEQDPositionViewModel> poss)
         {
@@ -269,7 +269,7 @@ namespace WCATSWPF
                     sb.Append(pos.CloseQty.ToString()).Append(",");
                     // A NaN price becomes an empty cell, but its comma is still written. The row
                     // then keeps its column count and later values stay under their headers.
-                    if (!double.IsNaN(pos.CostPrice.Value))
+                    if (pos.CostPrice != null && !double.IsNaN(pos.CostPrice.Value))
                     {
                         sb.Append(pos.CostPrice.ToString()).Append(",");
                     }
@@ -278,7 +278,7 @@ namespace WCATSWPF
                         sb.Append(",");
                     }
 
-                    if (!double.IsNaN(pos.LastPrice.Value))
+                    if (pos.LastPrice != null && !double.IsNaN(pos.LastPrice.Value))
                     {
                         sb.Append(pos.LastPrice.ToString()).Append(",");
                     }
@@ -298,7 +298,7 @@ namespace WCATSWPF
                         sb.Append(",");
                     }
 
-                    if (!double.IsNaN(pos.ProfitRate.Value))
+                    if (pos.ProfitRate != null && !double.IsNaN(pos.ProfitRate.Value))
                     {
                         sb.Append(String.Format("{0:f2}", pos.ProfitRate.Value)).Append(",");
                     }
@@ -307,7 +307,7 @@ namespace WCATSWPF
                         sb.Append(",");
                     }
 
-                    if (!double.IsNaN(pos.Pnl.Value))
+                    if (pos.Pnl != null && !double.IsNaN(pos.Pnl.Value))
                     {
                         sb.Append(String.Format("{0:f2}", pos.Pnl.Value)).Append(",");
                     }
