@@ -250,12 +250,16 @@ namespace WCATSWPF
             {
                 foreach (var columnHeader in dataGridVm.ColumnHeaders)
                 {
-                    // A header only gets a cell when its column definition exists and has a
-                    // non-blank display name.
+                    // Every header gets a cell. As in the grid, a column with no definition is
+                    // titled with its raw name, and a blank display name leaves the cell empty.
                     var columnDef = TCAUtils.GetColumnDefinition(columnHeader);
                     if (columnDef != null && !string.IsNullOrWhiteSpace(columnDef.display_name))
                     {
                         sb.Append(columnDef.display_name).Append(",");
+                    }
+                    else
+                    {
+                        sb.Append(columnDef == null ? columnHeader : string.Empty).Append(",");
                     }
                 }
                 // Every header cell, including the last one, ends with a comma before the line
