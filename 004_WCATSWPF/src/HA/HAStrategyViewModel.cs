@@ -218,7 +218,17 @@ namespace WCATSWPF.HA
 
         private void QueryHAInfo()
         {
-            Task.Run(new Func<Task>(this.QueryHAInfoAsync));
+            Task.Run(new Func<Task>(this.QueryHAInfoAsync)).ContinueWith(t =>
+            {
+                string errMsg = t.Exception.GetBaseException().Message;
+                WHelper.AppendEventLog(LogLevel.Error, $"HA.QueryInstance failed: {errMsg}");
+                this.Clear();
+                this.HasQueryComplete = false;
+                this.IsInTransction = false;
+                this.TransactionText = string.Empty;
+                if (this.QueryFailEvent != null)
+                    this.QueryFailEvent(errMsg);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
@@ -364,9 +374,8 @@ namespace WCATSWPF.HA
         }
         /// <summary>
         /// Pages through one account's orders, 1000 per request, starting at cursor "0" and
-        /// stopping when the server returns "0". Returns null only on a non-zero return code, after
-        /// raising QueryFailEvent. After an exception the pages gathered so far are returned as if
-        /// complete.
+        /// stopping when the server returns "0". Returns null on a non-zero return code or an
+        /// exception, after raising QueryFailEvent.
         /// </summary>
         async private Task<List<CATSBizOrderUpdate>> QueryOrderUpdates(string acctType, string acct)
         {
@@ -397,9 +406,12 @@ namespace WCATSWPF.HA
                 catch(Exception ex)
                 {
                     WHelper.AppendEventLog(LogLevel.Error, $"HA.QueryOrderUpdates {acctType}（{acct}）failed in cursor {cursor}： {ex.Message}");
-                    // Resetting the cursor ends the loop, so a throwing page is logged and dropped
-                    // instead of retried forever.
+                    // A throwing page is logged and reported, and the query stops instead of
+                    // retrying forever.
                     cursor = "0";
+                    if (this.QueryFailEvent != null)
+                        this.QueryFailEvent($"{LanguageMgr.GetWords("Res_InquiryAccountNumber")}{acctType}（{acct}）{LanguageMgr.GetWords("Res_OrderFailure")}{ex.Message}");
+                    return null;
                 }
             } while (cursor != "0");
             return result;
