@@ -34,7 +34,9 @@ namespace WCATSWPF.HA
                     return vm;
                 }));
             }
-            OrderCollection = new OrderUpdateCollectionViewModelEx(null);
+            // The collection views the shared order cache, so it is limited to these order numbers.
+            var orderNos = new HashSet<string>(orders.Select(x => x.OrderNo));
+            OrderCollection = new OrderUpdateCollectionViewModelEx(x => orderNos.Contains(x.OrderNo));
         }
 
         // ==========================================
