@@ -30,6 +30,7 @@ namespace WCATSWPF.Helper
         /// constructor.
         /// </summary>
         BlockingCollection<List<Commodity>> _CommodityIndexList = new BlockingCollection<List<Commodity>>();
+        readonly object _IndexMutex = new object();
 
         CommodityIndexer()
         {
@@ -68,13 +69,17 @@ namespace WCATSWPF.Helper
             keyword = keyword.ToUpper();
             
             // Reads whichever tree is current; a rebuild may swap it at any time, and the old
-            // trees are then cleared, so a search racing a swap can see partial results.
-            var result = SearchTree(keyword, this.treeSymbolNoExch);
+            // trees are cleared only under the same lock, so results are copied out inside it.
+            IEnumerable<Commodity> result;
+            lock (_IndexMutex)
+            {
+                result = SearchTree(keyword, this.treeSymbolNoExch);
 
-            // Union removes a commodity found in more than one tree.
-            result = result.Union(SearchTree(keyword, this.treeSymbolName));
+                // Union removes a commodity found in more than one tree.
+                result = result.Union(SearchTree(keyword, this.treeSymbolName));
 
-            result = result.Union(SearchTree(keyword, this.treeSymbolWithExch));
+                result = result.Union(SearchTree(keyword, this.treeSymbolWithExch)).ToList();
+            }
             
             if(filter != null) {
                 result = result.Where(x => filter(x));
@@ -110,7 +115,10 @@ namespace WCATSWPF.Helper
             this.treeSymbolName = this.treeSymbolNameBuild;
 
             // Old trees are emptied after the swap to drop their references.
-            toClear.ForEach(x => x.Clear());
+            lock (_IndexMutex)
+            {
+                toClear.ForEach(x => x.Clear());
+            }
             toClear.Clear();  
         }
 
