@@ -41,6 +41,10 @@ internal sealed class KeyboardShieldController
     private Window  _window;
     private Boolean _running;
 
+    // Ends of the last Shift selection, kept because Select(start, length) always puts the anchor at the lower end.
+    private Int32 _shiftAnchor = -1;
+    private Int32 _shiftMoving = -1;
+
     // ---- PasswordBox selection / mutation reflection cache ----
     // PasswordBox does not expose its selection publicly, so it is read and written through reflection
     private static PropertyInfo _passwordBoxSelectionProperty;
@@ -480,6 +484,12 @@ internal sealed class KeyboardShieldController
             var selectionLength = Math.Abs(moving - anchor);
             if (shift)
             {
+                if (Math.Min(_shiftAnchor, _shiftMoving) == selectionStart && Math.Abs(_shiftMoving - _shiftAnchor) == selectionLength)
+                {
+                    anchor = _shiftAnchor;
+                    moving = _shiftMoving;
+                }
+
                 // 扩/缩选区：锚点固定，移动端走动
                 switch (vk)
                 {
@@ -504,6 +514,8 @@ internal sealed class KeyboardShieldController
                 // The anchor stays where it is and only the moving end is clamped into range.
                 // Anchor 3 with Shift+Home selects from 0 with length 3, which puts the caret at
                 // the start.
+                _shiftAnchor = anchor;
+                _shiftMoving = moving;
                 SelectPasswordBox(passwordBox, Math.Min(anchor, moving), Math.Abs(moving - anchor));
                 return;
             }
