@@ -227,7 +227,7 @@ namespace WCATSWPF.Helper
             this.DoPutNavigatePage(treePageAllSpellBuild, page.SubPageSpell.ToUpper(), page);
 
             // Substrings starting at every position except the last; for "ABC" this gives A, AB,
-            // ABC, B and BC. They keep the spelling's original case.
+            // ABC, B and BC. They are upper-cased like the other spell keys.
             for (int i = 0; i < page.SubPageSpell.Length - 1; ++i)
             {                
                 for (int j = 1; j <= page.SubPageSpell.Length; ++j)
@@ -237,7 +237,7 @@ namespace WCATSWPF.Helper
                         //越界
                         break;
                     }
-                    string keyspell = page.SubPageSpell.Substring(i, j);
+                    string keyspell = page.SubPageSpell.Substring(i, j).ToUpper();
                     this.DoPutNavigatePage(treePageMiddleSpellBuild, keyspell, page);
                 }
             }
