@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace WCATSWPF.Helper;
 
@@ -16,6 +17,6 @@ public class ReferenceEqualityComparer : EqualityComparer<object>
         if (obj == null)
             return 0;
 
-        return obj.GetHashCode();
+        return RuntimeHelpers.GetHashCode(obj);
     }
 }
