@@ -344,9 +344,8 @@ namespace WCATSWPF.Helper
             {
                 lock (this)
                 {
-                    // The return statements below leave the method, not just the current
-                    // iteration, so any order numbers after that point in the list are not
-                    // processed.
+                    // The continue statements below skip only the current order number; the
+                    // remaining order numbers in the list are still processed.
                     foreach (var orderNo in orderNos)
                     {
                         OrderLogItem log;
@@ -362,13 +361,13 @@ namespace WCATSWPF.Helper
                         {
                             if(log == null)
                             {
-                                return;
+                                continue;
                             }
                             // The entry exists but has no BeginTime yet, so no duration can be
                             // computed.
                             if (log.BeginTime == DateTime.MinValue)
                             {
-                                return;
+                                continue;
                             }
                             // Only the first update's time counts. Later updates keep the original
                             // timestamp.
@@ -459,13 +458,13 @@ namespace WCATSWPF.Helper
                 if (ResponseTimeStatisLogHelper._instance.StrategyLogTotalCount > 2)
                 {
                     ResponseTimeStatisLogHelper._instance._CacheStrategyLogs.Add(log);
-                    // Unlike the order path, this buffer is never cleared after a batch. Each
-                    // later item adds to it and triggers another evaluation over everything cached
-                    // so far.
+                    // As in the order path, this buffer is cleared once a batch has been
+                    // evaluated.
                     if (ResponseTimeStatisLogHelper._instance._CacheStrategyLogs.Count >= ResponseTimeStatisLogHelper._instance.StrategyLogWindowCount)
                     {
                         // 准备数据
                         List<ResponseTimeStatisLogHelper.StrategyLogItem> list = ResponseTimeStatisLogHelper._instance._CacheStrategyLogs.OrderBy((ResponseTimeStatisLogHelper.StrategyLogItem x) => x.ConfirmElapseMS).ToList<ResponseTimeStatisLogHelper.StrategyLogItem>();
+                        ResponseTimeStatisLogHelper._instance._CacheStrategyLogs.Clear();
                         ResponseTimeStatisLogHelper.StrategyLogItem strategyLogItem = list[0];
                         ResponseTimeStatisLogHelper.StrategyLogItem strategyLogItem2 = list[list.Count - 1];
                         ISet<ResponseTimeStatisLogHelper.StrategyLogItem> set = null;
