@@ -383,8 +383,7 @@ namespace WCATSWPF.Helper
                 deleteRes = await CATSAwaitAdapter.DeleteAcctParam(deleteItems);
             }
 
-            // Each later result overwrites ret, so the value returned reflects the last operation
-            // that ran, not all three.
+            // The value returned is false if any operation that ran reported an item error.
             if (addRes != null)
             {
                 ret = addRes.retVal.FirstOrDefault(x => x.errorCode != "0") == null ? true : false;
@@ -392,13 +391,13 @@ namespace WCATSWPF.Helper
 
             if (updateRes != null)
             {
-                ret = updateRes.retVal.FirstOrDefault(x => x.errorCode != "0") == null ? true : false;
+                ret = ret && (updateRes.retVal.FirstOrDefault(x => x.errorCode != "0") == null ? true : false);
             }
 
             if (deleteRes != null)
             {
                 // Delete failures saying the item does not exist are ignored.
-                ret = deleteRes.retVal.FirstOrDefault(x => x.errorCode != "0" && IsNotFilterErrmsg(x.errorMsg)) == null ? true : false;
+                ret = ret && (deleteRes.retVal.FirstOrDefault(x => x.errorCode != "0" && IsNotFilterErrmsg(x.errorMsg)) == null ? true : false);
             }
 
             return ret;
