@@ -322,6 +322,11 @@ public static class SqliteHelper
                             var ts = TimeSpan.Parse((string)value);
                             column.PropertyAccessor.Set(instance, ts);
                         }
+                        else if (pi == typeof(Guid) && fieldType == typeof(string))
+                        {
+                            var guid = Guid.Parse((string)value);
+                            column.PropertyAccessor.Set(instance, guid);
+                        }
                         else
                         {
                             column.PropertyAccessor.Set(instance, Convert.ChangeType(value, pi));
