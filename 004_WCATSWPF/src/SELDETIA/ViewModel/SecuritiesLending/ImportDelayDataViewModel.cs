@@ -756,7 +756,7 @@ namespace SELDETIA.ViewModel.SecuritiesLending
 
                                     int rowIndex = 0;
                                     List<ImportForwordDataViewModel> validModels = new List<ImportForwordDataViewModel>();
-                                    List<ImportForwordDataViewModel> errorModels = new List<ImportForwordDataViewModel>();
+                                    ObservableCollection<ImportForwordDataViewModel> errorModels = ErrowModels;
                                     List<int> validRows = new List<int>();
                                     foreach (var tempmodel in importModels)
                                     {
