@@ -175,8 +175,17 @@ namespace WCATSWPF.Utils
         {
             IsExportFinish = false;
 
-            await CATSEQDAvaAmountUpdateAdapter.Singleton.GetVavNationalNet(CATSAccountInfoAdapter.GetAccountList()?
-                .ToList().Where(x => x.IsLogined && x.IsAccountValide).ToList());
+            try
+            {
+                await CATSEQDAvaAmountUpdateAdapter.Singleton.GetVavNationalNet(CATSAccountInfoAdapter.GetAccountList()?
+                    .ToList().Where(x => x.IsLogined && x.IsAccountValide).ToList());
+            }
+            catch (Exception ex)
+            {
+                WHelper.AppendEventLog(Const.LogLevel.Error, "stock fund ava amount refresh exception: " + ex.Message);
+                IsExportFinish = true;
+                return;
+            }
 
             SettingViewModel setting = new SettingViewModel();
             string dir = setting.BasicSetting.DBFAutoExportDirectory;
