@@ -242,13 +242,17 @@ namespace WCATSWPF.Utils
                 }
                 else if (this._index == 0)
                 {
-                    // Index 0 means a batch just ended. If the interval has not fully passed,
-                    // timing restarts at this first call of the new window.
+                    // Index 0 means a batch just ended. Timing restarts at this first call of the
+                    // new window.
                     this._index += 1;
                     TimeSpan ts = this._interval - this._sw.Elapsed;
                     if (ts > TimeSpan.Zero)//证明剩余时间不超过设定时间，但 _index != this._maxProcessingTimes
                     {
                         this._sw.Restart();//从新计时
+                    }
+                    else
+                    {
+                        this._sw.Restart();
                     }
                 }
                 else
