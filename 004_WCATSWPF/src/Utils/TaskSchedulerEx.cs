@@ -105,7 +105,14 @@ namespace WCATSWPF.Utils
             // For a daily timer only the time of day is compared, so if started at 15:00 with a
             // 09:00 trigger, the action runs now and again tomorrow at 09:00.
             if (_isRunFirst && ShouldRunImmediately(triggerTime, specificDate)) // 立即触发第一次
+            {
                 this._action?.Invoke(this);
+                if (specificDate.HasValue)
+                {
+                    _nextTriggerTime = DateTime.MaxValue;
+                    return;
+                }
+            }
 
             // Delays the first poll until the trigger time; a past trigger gives a zero delay and
             // a poll right away.
