@@ -61,7 +61,7 @@ namespace WCATSWPF.View
             AppendEventLog(LogLevel.Error, "DoubleMaskUpDown.AssociatedObject_PreviewTextInput.Start");
             // Blocks typed text that IsDouble rejects. Digits are normally already handled in
             // PreviewKeyDown.
-            if (!e.Text.IsDouble())
+            if (!e.Text.IsDouble() && e.Text != "-" && e.Text != ".")
             {
                 e.Handled = true;
             }
@@ -234,6 +234,11 @@ namespace WCATSWPF.View
                         {
                             AppendEventLog(LogLevel.Error, "Mask.PreviewKeyDown.22");
                             textBox.Text = orgText.Substring(0, start) + e.Key.KeyToChar() + orgText.Substring(start + 1);
+                            textBox.Select(start + 1, 0);
+                        }
+                        else
+                        {
+                            textBox.Text = orgText.Substring(0, start) + e.Key.KeyToChar() + orgText.Substring(start);
                             textBox.Select(start + 1, 0);
                         }
                         e.Handled = true;
