@@ -75,7 +75,7 @@ namespace WCATSWPF.View
         {
             // TickCount is in milliseconds and wraps, but the int subtraction still gives the
             // right small difference across the wrap.
-            if (Environment.TickCount - _lastPopupClosedTick < 200)
+            if (unchecked((uint)(Environment.TickCount - _lastPopupClosedTick)) < 200)
             {
                 // 200 ms 内刚被关闭的，说明这次 Click 是「外部点击关闭」触发的，
                 // 再把 Popup 打开会违背直觉，因此直接忽略。
