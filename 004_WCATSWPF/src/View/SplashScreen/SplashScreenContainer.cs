@@ -155,7 +155,6 @@ namespace WCATSWPF.View.SplashScreen
                 if (dispatcher != null)
                 {
                     dispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
-                    Dispatcher.Run();
                 }      
             }
             catch (Exception)
