@@ -145,9 +145,9 @@ namespace WCATSWPF.View.Trade.Option.TDisplay
         /// </summary>
         private int GetNextSectionClosestIndex(int itemIndex)
         {
-            // Throws for the last item index, which has no abstraction entry.
+            // Every item index has an abstraction entry.
             ItemAbstraction abstractItem = _abstractPanel[itemIndex];
-            if (abstractItem.Section < _abstractPanel.SectionCount - 1)
+            if (abstractItem.Section < _abstractPanel.Max(x => x.Section))
             {
                 return _abstractPanel.Where(x => x.Section == (abstractItem.Section + 1)).OrderBy(x => Math.Abs(x.SectionIndex - abstractItem.SectionIndex)).First()._index;
             }
@@ -443,9 +443,8 @@ namespace WCATSWPF.View.Trade.Option.TDisplay
             // Abstract panel data generation
             if (_abstractPanel == null)
             {
-                // Built from Items.Count - 1 entries, so the last item index has no abstraction
-                // entry.
-                this._abstractPanel = new WrapPanelAbstraction(this._itemsControl.Items.Count - 1);
+                // Built with one abstraction entry per item.
+                this._abstractPanel = new WrapPanelAbstraction(this._itemsControl.Items.Count);
             }
 
             // A DataContext that is not a TDisplayViewModel throws here, and the catch in
@@ -610,7 +609,7 @@ namespace WCATSWPF.View.Trade.Option.TDisplay
             {
                 // Default fill: it anchors on the start index ScrollRange[0] and adds columns
                 // rightward while each one fits whole into the remaining space s.
-                ScrollRange[1] = mid - 1;
+                ScrollRange[1] = ScrollRange[0] - 1;
                 int r = ScrollRange[0];
                 for (; r < mid; r++)
                 {
@@ -709,7 +708,7 @@ namespace WCATSWPF.View.Trade.Option.TDisplay
             {
                 // The default anchors on the start index ScrollRange[2], fills rightward to the
                 // last item, then back-fills leftward while space remains.
-                ScrollRange[3] = count - 1;
+                ScrollRange[3] = ScrollRange[2] - 1;
                 for (int i = ScrollRange[2]; i < count; i++)
                 {
                     double b = columns[i].Width.Value;
