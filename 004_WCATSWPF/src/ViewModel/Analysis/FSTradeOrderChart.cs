@@ -101,15 +101,29 @@ namespace WCATSWPF.ViewModel.Analysis
         }
 
         /// <summary>
-        /// Only unregisters when the setting turns display off. Turning it back on just clears
-        /// IsNotShow; no collection is created and no handler is re-registered here.
+        /// Unregisters and clears the markers when the setting turns display off. Turning it back
+        /// on creates the collection if needed, re-registers the handler and redraws.
         /// </summary>
         private void SettingChangedHandler(object sender, EventArgs args)
         {
+            var wasNotShow = IsNotShow;
             IsNotShow = BasicSettingViewModel.NotShowOrderInfo();
             if (IsNotShow && _OrderUpdateHandler != null)
             {
                 CATSOrderUpdateExAdapter.UnRegisterWeakRefreshEvent(_OrderUpdateHandler);
+            }
+            if (IsNotShow)
+            {
+                OrderDrawing = new DrawingGroup();
+            }
+            else if (wasNotShow)
+            {
+                if (OrderCollection == null)
+                    OrderCollection = CreateOrderCollection();
+                if (_OrderUpdateHandler == null)
+                    _OrderUpdateHandler = new EventHandler(OrderUpdateHandler);
+                CATSOrderUpdateExAdapter.RegisterWeakRefreshEvent(_OrderUpdateHandler);
+                UpdateDrawing();
             }
         }
 
