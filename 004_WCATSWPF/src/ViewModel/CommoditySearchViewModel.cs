@@ -55,9 +55,9 @@ namespace WCATSWPF.ViewModel
 
         protected IEnumerable<string> AcceptTypesList
         {
-            // Null AcceptTypes throws here. An empty string splits into one empty entry, so Any()
+            // Null AcceptTypes yields no entries, so no type restriction applies. An empty string splits into one empty entry, so Any()
             // is true and only commodities with an empty type pass.
-            get { return AcceptTypes.Split(','); }
+            get { return AcceptTypes == null ? Enumerable.Empty<string>() : AcceptTypes.Split(','); }
         }
 
         private void OnSearchTextChanged()
