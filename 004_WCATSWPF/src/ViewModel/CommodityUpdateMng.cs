@@ -20,6 +20,7 @@ namespace WCATSWPF.ViewModel
         private bool IsHanding { get; set; } = false; // 是否正在处理中，避免重入问题
         private bool LoadingModeChangeFlag { get; set; } = false; // 批量与实时模式切换标记
         private bool CommodityReloadFlag { get; set; } = false; // 全量 or 增量
+        private bool PartialReloadFlag { get; set; } = false; // 部分加载走重载分支
 
         private static object _CommodityParamsMutex = new object();
         /// <summary>
@@ -59,7 +60,7 @@ namespace WCATSWPF.ViewModel
             {
                 // Forces the partial path to take the reload branch rather than the incremental
                 // query.
-                CommodityReloadFlag = true;
+                PartialReloadFlag = true;
                 var commodityParams = GetCommodityListParamByExchange(exchangeList);
                 HandlePartialCommodityUpdate(commodityParams);
             });
@@ -70,7 +71,7 @@ namespace WCATSWPF.ViewModel
         {
             App.Current.Dispatcher.BeginInvoke(() =>
             {
-                CommodityReloadFlag = true; // 更新标记，使得后续在 HandleCommodityUpdate 中检查
+                PartialReloadFlag = true; // 更新标记，使得后续在 HandlePartialCommodityUpdate 中检查
                 HandlePartialCommodityUpdate(commodityParams);
             });
         }
@@ -154,17 +155,15 @@ namespace WCATSWPF.ViewModel
             {
                 IsHanding = true;
             }
-            if (CommodityReloadFlag) // 全量加载
+            if (PartialReloadFlag) // 全量加载
             {
-                CommodityReloadFlag = false;
+                PartialReloadFlag = false;
 
                 bool success = await ReloadCommoditys(3, commodityParams);
                 string t_success = success ? "1" : "0";
 
                 await App.Current.Dispatcher.BeginInvoke(() =>
                 {
-                    IsHanding = false;
-
                     if (t_success == "1")
                     {
                         UpdateInitedCommodityParams(commodityParams);
@@ -334,7 +333,7 @@ namespace WCATSWPF.ViewModel
 
         /// <summary>
         /// Params are "type1,type2;x;exch1,exch2;flag" with at least 4 fields. A customer entry
-        /// loses every exchange that a default has for any of its types with the same flag.
+        /// loses every exchange that the defaults have for all of its types with the same flag.
         /// Example: default "A;..;SH,SZ;11" and customer "A;..;SZ,HK;11" give customer
         /// "A;..;HK;11". An entry left with no exchanges is dropped entirely. Entries with fewer
         /// than 4 fields pass through unchanged.
@@ -385,17 +384,10 @@ namespace WCATSWPF.ViewModel
 
                 var filteredExchanges = new List<string>(exchanges);
 
-                foreach (var commodityType in commodityTypes)
-                {
-                    var key = $"{commodityType}_{flag}";
-                    if (defaultExchangesByCommodityAndFlag.TryGetValue(key, out var defaultExchanges))
-                    {
-                        // Removal is keyed per type. For a multi-type entry, an exchange is
-                        // removed if any single type's default covers it, even if the other types
-                        // are not covered.
-                        filteredExchanges.RemoveAll(ex => defaultExchanges.Contains(ex));
-                    }
-                }
+                // An exchange is removed only when the defaults cover it for every type of the
+                // entry.
+                filteredExchanges.RemoveAll(ex => commodityTypes.Length > 0 && commodityTypes.All(commodityType =>
+                    defaultExchangesByCommodityAndFlag.TryGetValue($"{commodityType}_{flag}", out var defaultExchanges) && defaultExchanges.Contains(ex)));
 
                 if (filteredExchanges.Count > 0)
                 {
