@@ -241,7 +241,16 @@ namespace WCATSWPF.ViewModel
                 // previous close fills half the height, e.g. close 10, high 10.5, low 9.8 gives
                 // 0.5.
                 double dY = Math.Max(Math.Abs(Parameter.Zgjg - Parameter.Zrsp), Math.Abs(Parameter.Zdjg - Parameter.Zrsp));
-                dY = (dY / Parameter.Zrsp) * Parameter.Zrsp;
+                if (Parameter.Zrsp != 0)
+                {
+                    dY = (dY / Parameter.Zrsp) * Parameter.Zrsp;
+                }
+                // A flat session has no spread; any positive divisor then keeps the lines at
+                // mid-height.
+                if (!(dY > 0))
+                {
+                    dY = 1;
+                }
                 double h = ChartSize.Height / 2;
                 double w = ChartSize.Width / (fullPointCount - 1);
                 double k = ChartSize.Height / 2;
