@@ -107,7 +107,7 @@ namespace WCATSWPF.ViewModel
                     double maxValue = 0;
                     foreach (var item in points)
                     {
-                        if (item.cjsl > maxValue)
+                        if (item != null && item.cjsl > maxValue)
                         {
                             maxValue = item.cjsl;
                         }
