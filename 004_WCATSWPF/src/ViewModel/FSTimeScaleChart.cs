@@ -96,8 +96,8 @@ namespace WCATSWPF.ViewModel
                         if (i != xs.Count - 1)
                         {
                             FormattedText text = new FormattedText(new UITime(Parameter.TimeScale[j][i]).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Arial"), 12, brush);
-                            // Labels are right-aligned to their tick: the text ends at xs[i].
-                            geos.Children.Add(text.BuildGeometry(new Point(xs[i] - text.Width, 0)));
+                            // Labels are left-aligned to their tick: the text starts at xs[i].
+                            geos.Children.Add(text.BuildGeometry(new Point(xs[i], 0)));
                         }
                     }
                 }
@@ -118,8 +118,7 @@ namespace WCATSWPF.ViewModel
             {
                 x = (int)(x + 0.5);
                 FormattedText text = new FormattedText(new UITime(timeMinutes).ToString(), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Arial"), 13, (Brush)Application.Current.Resources["_equalbrush"]);
-                // The readout ends at the rounded cursor x, matching the axis labels, which also
-                // end at their tick.
+                // The readout ends at the rounded cursor x.
                 x = x - text.Width;
                 // The background leaves 2 pixels free at the top and bottom of the strip.
                 group.Children.Add(new GeometryDrawing((Brush)Application.Current.Resources["_hqcursordatabgbrush"], null, new RectangleGeometry(new Rect(new Point(x, 2), new Point(x + text.Width, ChartSize.Height - 2)))));
