@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -239,16 +240,22 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
         /// <summary>
         /// async void: exceptions from the query are not observed by callers. Both OnLoad and
-        /// account changes can start overlapping queries.
+        /// account changes can start overlapping queries; only the reply to the latest one is used.
         /// </summary>
+        private int _queryVersion;
         private async void QueryAgreeMargin()
         {
+            var version = Interlocked.Increment(ref _queryVersion);
             // Nothing is queried until an account number has been set.
             if (!string.IsNullOrWhiteSpace(ParamViewModel.Acct))
             {
                 var ret = await FinancingSecuritiesRequestManage.AgreeMarginConfirmQuery(ParamViewModel);
                 await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (version != Volatile.Read(ref _queryVersion))
+                    {
+                        return;
+                    }
                     if (ret.nRetCode == 0)
                     {
                         // The list is cleared only after a successful query, so a failed query
