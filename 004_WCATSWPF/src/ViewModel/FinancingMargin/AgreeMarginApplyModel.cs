@@ -722,12 +722,15 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             }
         }
 
+        private int _RatiosQueryVersion;
+
         /// <summary>
         /// Runs as async void from property-change handlers, so nothing awaits it. Overlapping
         /// calls can finish in either order.
         /// </summary>
         private async void UpdateRatios()
         {
+            int version = ++_RatiosQueryVersion;
             // The rate query needs a whole number of days above zero. For "7" it continues. For
             // "", "abc" or "0" it clears the rates and sends no query.
             if (!this.Request.CompactTerm.IsInt() || this.Request.CompactTerm.ToInt() <= 0)
@@ -735,6 +738,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 this.Request.SubFareRatio = Double.NaN;
                 this.Request.FareRatio = Double.NaN;
                 this.Request.FineRatio = Double.NaN;
+                IsUpdatingRatios = false;
                 return;
             }
             // While this is true, IsCanApply returns false, so the request cannot be submitted
@@ -750,6 +754,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             // the view.
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                // Only the most recent query may update the rates or the busy flag.
+                if (version != _RatiosQueryVersion)
+                    return;
                 // Cleared on both success and failure, so a failed query does not leave the apply
                 // command disabled.
                 IsUpdatingRatios = false;
