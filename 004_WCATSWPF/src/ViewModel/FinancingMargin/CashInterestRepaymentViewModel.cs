@@ -1453,9 +1453,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                 throw new Exception($"line[{row}]无效的合约编号");
                             }
                             // The amount comes from the cached contract, not from the file.
-                            // Compact type "0" repays only its interest; every other type uses the
-                            // balance.
-                            entry.TotalNeedPayBalance = dataSourceRsp.Compact_type == "0" ? dataSourceRsp.Real_compact_interest : dataSourceRsp.Real_compact_balance;
+                            // Compact type "2" repays balance plus interest; every other type
+                            // repays only its interest.
+                            entry.TotalNeedPayBalance = dataSourceRsp.Compact_type == "2" ? (dataSourceRsp.Real_compact_balance + dataSourceRsp.Real_compact_interest) : (dataSourceRsp.Real_compact_interest);
                             entry.OccurBalance = entry.TotalNeedPayBalance;
                             lstResult.Add(entry);
                         }
