@@ -320,7 +320,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 List<string> errors = new List<string>();
                 var validAccounts = this.ReqVM.CreditAccountComprehensiveInfo.LoginedAccountsView.Cast<ModelAccount>().ToList();
                 var compactView = this.CreditCompactView?.SourceCollection as IEnumerable<AccountCreditCompactViewModel>;
-                var compacts = compactView?.ToList();
+                var compactFilter = this.CreditCompactView?.Filter;
+                var compacts = compactView?.Where((p) => compactFilter == null || compactFilter(p)).ToList();
                 for (int i = 0; i < lines.Count; ++i)
                 {
                     var lineArray = lines[i];
