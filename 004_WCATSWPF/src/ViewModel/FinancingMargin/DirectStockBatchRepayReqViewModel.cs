@@ -89,6 +89,10 @@ public class DirectStockBatchRepayReqViewModel : CloseableViewModel
                      {
                          CloseCommand.Execute(null);
                      }
+                     else
+                     {
+                         Items = faileds.Select(p => p.Obj!).ToList();
+                     }
                  }
                  catch (Exception ex)
                  {
