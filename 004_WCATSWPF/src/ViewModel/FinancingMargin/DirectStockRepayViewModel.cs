@@ -85,7 +85,7 @@ public class DirectStockRepayViewModel : BaseViewModel
 
     private void UpdatePositionsInfo()
     {
-        // Both branches apply the same filter. The else branch reads CurrentAccount while it is
+        // Both branches apply the same filter. The else branch runs while CurrentAccount is
         // null.
         if (ReqVM.CreditAccountComprehensiveInfo.CurrentAccount is not null)
         {
@@ -137,11 +137,17 @@ public class DirectStockRepayViewModel : BaseViewModel
             if (creditPositionView is null) return;
 
 
-            var creditAccountCompactView = (creditPositionView as AccountCreditPositionView).CompactView;
+            if (creditPositionView is not AccountCreditPositionView accountCreditPositionView)
+            {
+                CreditCompactView = AccountCreditCompactView.CreateCompactView(new ArrayList(0), new object());
+                CreditPositionView = SyncNeedListCollecitonView.SafeCreateView(new ArrayList(0), new object());
+                return;
+            }
+            var creditAccountCompactView = accountCreditPositionView.CompactView;
             if (creditAccountCompactView is not null)
             {
-                var account = ReqVM.CreditAccountComprehensiveInfo.CurrentAccount.Account;
-                var accountType = ReqVM.CreditAccountComprehensiveInfo.CurrentAccount.AcctType;
+                var account = ReqVM.CreditAccountComprehensiveInfo.CurrentAccount?.Account;
+                var accountType = ReqVM.CreditAccountComprehensiveInfo.CurrentAccount?.AcctType;
                 lock (creditAccountCompactView.SyncObject)
                 {
                     using (creditAccountCompactView.DeferRefresh())
