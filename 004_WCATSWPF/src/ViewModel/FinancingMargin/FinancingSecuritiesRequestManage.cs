@@ -1011,6 +1011,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
         public static async void LoanSharesAmountCanbeBorrowedQuery(System.Action<LoanSharesAmountCanbeBorrowedQueryRspViewModle> callback,
                                                                                                         string acct, string acctType, string creditType = "", string symbol = "")
         {
+            try
+            {
             var acctTranslation = await AgreeMarginAutoHSCreditAcctTradeLoginMng.AutoTranslateFastAcctToHSAndLogin(acctType, acct);
             if (acctTranslation.nRetCode == 0)
             {
@@ -1052,6 +1054,17 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                         }
                     });
                 });
+            }
+            else
+            {
+                WHelper.AppendEventLog(LogLevel.Error, $"LoanSharesAmountCanbeBorrowedQuery ret error code [{acctTranslation.nRetCode}]: {acctTranslation.sErrorMsg}");
+                Application.Current.Dispatcher.BeginInvoke(() => MessageBoxUtils.WPFMessageBox.Show($"[{acctTranslation.nRetCode}] {acctTranslation.sErrorMsg}", true));
+            }
+            }
+            catch (CATSBizException e)
+            {
+                WHelper.AppendEventLog(LogLevel.Error, $"LoanSharesAmountCanbeBorrowedQuery Exception: {e.ErrorCode}, {e.ErrorMsg}");
+                Application.Current.Dispatcher.BeginInvoke(() => MessageBoxUtils.WPFMessageBox.Show($"[{e.ErrorCode}] {e.ErrorMsg}", true));
             }
         }
         /// <summary>
@@ -1192,6 +1205,10 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             callback?.Invoke(false, 0, $"[{ret.nRetCode}] {ret.sErrorMsg}");
                         }
                     });
+                }
+                else
+                {
+                    callback?.Invoke(false, 0, $"[{acctTranslation.nRetCode}] {acctTranslation.sErrorMsg}");
                 }
             }
             catch (CATSBizException e)
