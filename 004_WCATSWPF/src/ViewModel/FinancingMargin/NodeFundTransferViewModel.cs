@@ -1,6 +1,7 @@
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Threading;
 using Ui = System.Ui_zh_Hans;
@@ -117,9 +118,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             req.acctSecond = "";
             req.fundPassword = "";
             req.moneyType = "";
-            // The amount goes out as double.ToString() under the current culture, e.g. 1234.5
+            // The amount goes out as double.ToString() under the invariant culture, e.g. 1234.5
             // becomes "1234.5".
-            req.occurBalance = TransferAmt.ToString();
+            req.occurBalance = TransferAmt.ToString(CultureInfo.InvariantCulture);
             req.direction = TransferDirection;
             req.extraParam = "";
             string msg = string.Empty;
