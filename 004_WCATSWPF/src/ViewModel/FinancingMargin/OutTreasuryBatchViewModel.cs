@@ -432,6 +432,11 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                 MessageBoxUtils.WPFMessageBox.Show(string.Join("\r\n", messages), ResourcesHelper.GetResource("Res_Remind"), true);
                                 return;
                             }
+                            if (this.AccountComprehensiveInfo.CurrentAccount == null)
+                            {
+                                MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseSelectAccountFirst"), true);
+                                return;
+                            }
                             var rspModels = insertVMs.Select(x => new AgreeMarginWillFinishViewModel()
                             {
                                 AllotNo = x.AllotNo,
