@@ -550,7 +550,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             }
 
             //划拨类型
-            if (order.RepayType.Length > 0)
+            if (order.RepayType.Length > 1)
             {
                 resultMessage += ResourcesHelper.GetResource("Res_ReturnCategory") + ResourcesHelper.GetResource("Res_ExceedingFieldLength") + ",";
                 isvalid = false;
