@@ -32,8 +32,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
         }
 
         /// <summary>
-        /// Guards the list during refresh; the view below is built with ViewLock instead, so the
-        /// two locks are different objects.
+        /// Not used for the list; refresh locks ViewLock, the same lock the view below is built with.
         /// </summary>
         public object _PendFeeLock { get; private set; } = new object();
         private  bool _IsQueryingPendFee = false;
@@ -131,11 +130,22 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             if (AccountComprehensiveInfo.CurrentAccount != null)
             {
                 ModelAccount account = AccountComprehensiveInfo.CurrentAccount;
-                // An account change while waiting does not cancel this query; its result still
-                // replaces the list.
-                List<PendFeeQueryRspListViewModel> pendFeeQueryRspList = await CATSCreditPendFeeAdapter.Query(account.AcctType,account.Account);
+                // If the account changes while waiting, this query's result is dropped.
+                List<PendFeeQueryRspListViewModel> pendFeeQueryRspList;
+                try
+                {
+                    pendFeeQueryRspList = await CATSCreditPendFeeAdapter.Query(account.AcctType,account.Account);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (account != AccountComprehensiveInfo.CurrentAccount)
+                {
+                    return;
+                }
 
-                lock (_PendFeeLock)
+                lock (ViewLock)
                 {
                     // Cleared even when the query returns nothing, so an account with no pending
                     // interest shows an empty list, not old rows.
