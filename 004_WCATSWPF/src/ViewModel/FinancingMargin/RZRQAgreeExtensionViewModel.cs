@@ -265,6 +265,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             {
                 var AcctType = AccountComprehensiveInfo.CurrentAccount.AcctType;
                 var Acct = AccountComprehensiveInfo.CurrentAccount.Account;
+                var origAcctType = AcctType;
+                var origAcct = Acct;
                 bool canDoQuerying = true;
                 if (CATSBizBase.IsSELREVEXCreditAcct(AcctType))
                 {
@@ -329,6 +331,12 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     // succeeded. The 45-second cooldown is measured from the end of the query, not
                     // from the click.
                     callback?.Invoke();
+                    var nowAccount = AccountComprehensiveInfo.CurrentAccount;
+                    if (nowAccount == null || !Equals(nowAccount.AcctType, origAcctType) || !Equals(nowAccount.Account, origAcct))
+                    {
+                        IsQuerying = false;
+                        return;
+                    }
                     // The list is cleared even when the query returns null or nothing. A refresh
                     // that finds nothing therefore empties the table rather than keeping stale
                     // rows.
@@ -806,6 +814,10 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             {
                 CRetVal<Tuple<string, string>>? retVal =
                     await AgreeMarginAutoHSCreditAcctTradeLoginMng.AutoTranslateFastAcctToHSAndLogin(acctType, acct);
+
+                var nowAccount = AccountComprehensiveInfo?.CurrentAccount;
+                if (nowAccount == null || !Equals(nowAccount.AcctType, acctType) || !Equals(nowAccount.Account, acct))
+                    return;
 
                 // On success, the pair is stored first and then the ready flag is set.
                 // GetTranslatedAccount checks the flag and a non-empty type.
