@@ -143,8 +143,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                 // remaining list. The remaining list shrinks as batches are sent.
                                 var req = GetBatchSellingSecuritiesToRepayInterest(finalRepayList.Count > this._ReqPerCount ? finalRepayList.Take(this._ReqPerCount).ToList() : finalRepayList, "1");
                                 // Once the cap is used up, further batches are not sent at all.
-                                // reqCount still counts them, though, so the success total
-                                // reported below includes them.
+                                // Only batches actually posted are counted in the success total
+                                // reported below.
                                 if (tempMaxOccurBalance <= 0)
                                     break;
                                 if (req.OccurBalance > tempMaxOccurBalance)
@@ -183,9 +183,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             this._BusyViewModel.Close();
                             StringBuilder sb = new StringBuilder();
                             var fails = listResult.Where(p => !p.IsSuccess).ToList();//找到失败的数量
-                            // Successes are derived as planned batches minus failures, not counted
+                            // Successes are derived as posted batches minus failures, not counted
                             // from the returned results.
-                            sb.AppendLine($"成功提交{reqCount - fails.Count} 批，失败：{fails.Count} 批");
+                            sb.AppendLine($"成功提交{index - fails.Count} 批，失败：{fails.Count} 批");
                             sb.AppendLine();
                             foreach (var fail in fails)
                             {
