@@ -712,7 +712,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
         }
         /// <summary>
         /// async void, so callers cannot await it. IsQueryingPendFee disables the refresh command
-        /// while a query is running. An exception from the query leaves the flag set.
+        /// while a query is running. An exception from the query is shown and the flag is cleared.
         /// </summary>
         public async void UpdatePendFee()
         {
@@ -724,6 +724,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 PendFeeSelectionManager.SelectedCount = 0;
                 PendFeeSelectionManager.IsAllSelected = false;
             }
+            try
+            {
             if (ReqVM.CreditAccountComprehensiveInfo.CurrentAccount != null)
             {
                 var rows = await CATSCreditPendFeeAdapter.Query(ReqVM.CreditAccountComprehensiveInfo.CurrentAccount.AcctType, ReqVM.CreditAccountComprehensiveInfo.CurrentAccount.Account);
@@ -768,6 +770,11 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                         ReqVM.Req.OccurBalance = ReqVM.TotalNeedPayBalance;
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                WPFMessageBox.Show(ex.Message, true);
             }
 
             IsQueryingPendFee = false;
@@ -1049,7 +1056,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 // another contract type or account in the same collection can therefore pass the
                 // id check; the account check below only compares the account string, not the
                 // account type.
-                var oldPositions = (CreditCompactView.SourceCollection as IEnumerable<AccountCreditCompactViewModel>)?.ToList(); // 以前查询的持仓, 用户可能在后续排序或查询
+                var oldPositions = (CreditCompactView?.SourceCollection as IEnumerable<AccountCreditCompactViewModel>)?.ToList(); // 以前查询的持仓, 用户可能在后续排序或查询
                 if (SelectedTabItemIndex == 0)
                 {
                     var pendeing = (PendFeeQueryView.SourceCollection as IEnumerable<PendFeeQueryRspListViewModel>)?.ToList();
@@ -1137,11 +1144,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             }
 
                             // Amount due for a CSV row comes from the loaded contract, not from
-                            // the file: type "0" uses the real interest, every other type uses the
-                            // real balance. This differs from the selection totals, which use
-                            // balance plus interest for type "2" and interest only on the interest
-                            // tab.
-                            obj.TotalNeedPayBalance = oldpos.Compact_type == "0" ? oldpos.Real_compact_interest : oldpos.Real_compact_balance;
+                            // the file: type "2" uses balance plus interest and every other type
+                            // interest only, matching the batch built from a selection.
+                            obj.TotalNeedPayBalance = oldpos.Compact_type == "2" ? oldpos.Real_compact_balance + oldpos.Real_compact_interest : oldpos.Real_compact_interest;
                             obj.OccurBalance = obj.TotalNeedPayBalance;
                             list.Add(obj);
                         }
