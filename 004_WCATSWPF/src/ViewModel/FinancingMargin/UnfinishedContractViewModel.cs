@@ -1,6 +1,7 @@
 using MessageBoxUtils;
 using System;
 using System.Collections.ObjectModel;
+using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using WCATSWPF.CATSAdapter;
@@ -82,6 +83,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
         }
 
         private object _syncObject = new object();
+        private int _queryVersion;
         public UnfinishedContractViewModel()
         {
             AccountComprehensiveInfo = new CreditAccountComprehensiveInfoViewModel();
@@ -118,15 +120,16 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             return;
                         }
                         // Account type and account are read after the null check; a later account
-                        // change starts another query, and whichever completes last fills the
-                        // list.
+                        // change starts another query, and only the most recently started query
+                        // fills the list.
+                        var version = Interlocked.Increment(ref _queryVersion);
                         var retList = await CATSCreditAgreeMarginAdapter.QueryUnfinishedContract(AccountComprehensiveInfo.CurrentAccount.AcctType, AccountComprehensiveInfo.CurrentAccount.Account);
                         // The collection is bound to the UI, so Clear and AddRange run on the
                         // dispatcher thread rather than the thread the await resumes on.
                         await Application.Current.Dispatcher.BeginInvoke(() => {
                             lock (_syncObject)
                             {
-                                if (AgreeMaginList != null)
+                                if (AgreeMaginList != null && version == Volatile.Read(ref _queryVersion))
                                 {
                                     // Clear then AddRange replaces the whole list; an empty result
                                     // leaves the view empty.
