@@ -268,7 +268,15 @@ namespace WCATSWPF.ViewModel
                 (sender as ICloseable).RequestClosing -= new EventHandler(ExtendModel_PreRequestClose_InWindow);
             }
 
-            _FloatingWindowMap.Remove(vm);
+            Window w;
+            if (_FloatingWindowMap.TryGetValue(vm, out w))
+            {
+                _FloatingWindowMap.Remove(vm);
+                if (w != null)
+                {
+                    w.Close();
+                }
+            }
             if (vm is IFrameViewModelObserver)
             {
                 (vm as IFrameViewModelObserver).RemovedFromeFrame();
@@ -299,7 +307,9 @@ namespace WCATSWPF.ViewModel
                 {
                     if (pair.Value == w)
                     {
-                        this.ExtendModel_PreRequestClose_InWindow(pair.Key, new System.EventArgs());
+                        BaseViewModel key = pair.Key;
+                        this._FloatingWindowMap.Remove(key);
+                        this.ExtendModel_PreRequestClose_InWindow(key, new System.EventArgs());
                         break;
                     }
                 }
