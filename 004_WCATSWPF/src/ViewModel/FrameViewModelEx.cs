@@ -57,12 +57,13 @@ namespace WCATSWPF.ViewModel
                                 if (latestTab.SubTab == null)
                                 {
                                     latestTab.SubTab = _SelectedTab;
-                                    // Returning here also skips SelectTabChanged for this
-                                    // selection.
+                                    // Subscribers are still notified of this selection.
+                                    SelectTabChanged?.Invoke(this, new EventArgs());
                                     return;
                                 }
                                 else if (latestTab.SubTab == _SelectedTab)
                                 {
+                                    SelectTabChanged?.Invoke(this, new EventArgs());
                                     return;
                                 }
                             }
@@ -317,7 +318,11 @@ namespace WCATSWPF.ViewModel
                 }
             }
 
+            Window floatWnd;
+            _FloatingWindowMap.TryGetValue(vm, out floatWnd);
             _FloatingWindowMap.Remove(vm);
+            if (floatWnd != null && floatWnd.IsVisible)
+                floatWnd.Close();
 
             // 仅当点击关闭按钮，且确认关闭时，终止添加
             if (cl == null || !needAppendTab)
