@@ -156,8 +156,8 @@ namespace WCATSWPF.ViewModel
 
         /// <summary>
         /// Widens max and min over the series that the current indicator actually draws, so its
-        /// lines fill the panel height. The caller seeds both with 0, so zero always stays inside
-        /// the range.
+        /// lines fill the panel height. The caller seeds both with 0, so zero stays inside the
+        /// range, except for BOLL and SAR, which are seeded to follow the prices.
         /// </summary>
         void GetMaxminTech(IList<KXPoint> points, ref double max, ref double min)
         {
@@ -218,10 +218,12 @@ namespace WCATSWPF.ViewModel
                 WhiteTech = null;
                 PurpleTech = null;
 
-                // Both start at 0 rather than at the first value, so the range always includes the
-                // zero line.
-                double max = 0;
-                double min = 0;
+                // Both start at 0 rather than at the first value, so the range includes the zero
+                // line. BOLL and SAR are drawn on the price scale, so their range follows the data.
+                bool priceScale = string.Compare(Parameter.TechName, "boll", StringComparison.OrdinalIgnoreCase) == 0
+                    || string.Compare(Parameter.TechName, "sar", StringComparison.OrdinalIgnoreCase) == 0;
+                double max = priceScale ? double.MinValue : 0;
+                double min = priceScale ? double.MaxValue : 0;
                 GetMaxminTech(points, ref max, ref min);
 
                 // Names are compared ignoring case. Any name not matched below is drawn as three
