@@ -227,14 +227,19 @@ namespace WCATSWPF.ViewModel
             GlobalHelper.GetInstance().TradeServerAddr,
             GlobalHelper.GetInstance().TradeServerPort);
 
-            var updateRet = await CATSAwaitAdapter.CatsConnect(hqServerAddr, hqServerPort, tradeServerAddr, tradeServerPort);
+            try
+            {
+                var updateRet = await CATSAwaitAdapter.CatsConnect(hqServerAddr, hqServerPort, tradeServerAddr, tradeServerPort);
 
-            ret.nRetCode = updateRet.nRetCode;
-            ret.sErrorMsg = updateRet.sErrorMsg;
-
-            // Set runs only after the awaited connect returns. If CatsConnect throws, the gate
-            // stays closed.
-            ConnectCatsserverEvent.Set();
+                ret.nRetCode = updateRet.nRetCode;
+                ret.sErrorMsg = updateRet.sErrorMsg;
+            }
+            finally
+            {
+                // Set runs after the awaited connect returns or throws, so the gate always
+                // reopens.
+                ConnectCatsserverEvent.Set();
+            }
 
             return ret;
         }
