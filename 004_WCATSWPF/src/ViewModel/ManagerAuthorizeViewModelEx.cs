@@ -15,6 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Xml;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.Const;
@@ -509,13 +510,14 @@ namespace WCATSWPF.ViewModel
             {
                 DataContractSerializer contractSerializer = new DataContractSerializer(typeof(AuthorizeItemSerialize));
                 using (Stream fStream = new FileStream("AuthStatus.txt", FileMode.Open, FileAccess.Read))
+                using (XmlReader xReader = XmlReader.Create(fStream, new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment }))
                 {
-                    // Reads objects until ReadObject throws at the end of the data. That exception
-                    // is logged and the items read so far are returned, so a missing or truncated
+                    // Reads objects until no further element remains. Any exception is logged
+                    // and the items read so far are returned, so a missing or truncated
                     // file gives a partial or empty list.
-                    while(true)
+                    while(xReader.IsStartElement())
                     {
-                        var item = (AuthorizeItemSerialize)contractSerializer.ReadObject(fStream);
+                        var item = (AuthorizeItemSerialize)contractSerializer.ReadObject(xReader);
                         if (item == null) break;
                         retVal.Add(item);
                     }
