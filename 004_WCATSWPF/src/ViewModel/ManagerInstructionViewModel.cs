@@ -340,6 +340,8 @@ namespace WCATSWPF.ViewModel
 
         private static HotKeyHost HKHost { get; set; }
 
+        private static ManagerInstructionViewModel HotKeyTarget;
+
         private bool _IsBlackWhiteListReady;
         public bool IsBlackWhiteListReady
         {
@@ -437,8 +439,8 @@ namespace WCATSWPF.ViewModel
             try
             {
                 // The hotkey host is static, so Ctrl+F1 and Ctrl+F2 are registered once per
-                // process and wired to the first instance created; later instances never get their
-                // own hotkeys.
+                // process; presses are routed to the most recently created instance.
+                HotKeyTarget = this;
                 if (HKHost == null)
                 {
                     HKHost = new HotKeyHost(HwndSource.FromVisual(Application.Current.MainWindow) as HwndSource);
@@ -756,12 +758,12 @@ namespace WCATSWPF.ViewModel
 
         private void ConfirmKey_HotKeyPressed(object sender, HotKeyEventArgs e)
         {
-            ConfirmCommand.Execute(null);
+            HotKeyTarget?.ConfirmCommand.Execute(null);
         }
 
         private void RejectKey_HotKeyPressed(object sender, HotKeyEventArgs e)
         {
-            RejectCommand.Execute(null);
+            HotKeyTarget?.RejectCommand.Execute(null);
         }
         protected void ConfigView()
         {
