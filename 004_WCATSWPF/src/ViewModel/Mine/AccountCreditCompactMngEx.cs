@@ -100,8 +100,21 @@ namespace WCATSWPF.ViewModel.Mine
             }
 
             this.IsQuerying = true;
-            var listAsync = await CATSCreditCompactAdapter.Query(this.AcctType, this.Acct, null);
-            List<AccountCreditCompactViewModel> list = listAsync;
+            List<AccountCreditCompactViewModel> list;
+            try
+            {
+                var listAsync = await CATSCreditCompactAdapter.Query(this.AcctType, this.Acct, null);
+                list = listAsync;
+            }
+            catch (Exception)
+            {
+                this.IsQuerying = false;
+                await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    CommandManager.InvalidateRequerySuggested();
+                }));
+                return;
+            }
 
             // Clear and insert run under the lock shared with the view, so bound views never see a
             // half-replaced list; a null or empty result leaves the list empty.
