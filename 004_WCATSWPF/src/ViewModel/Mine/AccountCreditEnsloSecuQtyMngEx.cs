@@ -97,14 +97,16 @@ namespace WCATSWPF.ViewModel.Mine
 
 
         /// <summary>
-        /// async void: returns before the query completes, and exceptions are unobserved. The
-        /// summary pseudo-account is skipped.
+        /// async void: returns before the query completes; a failed query leaves the list as it
+        /// was. The summary pseudo-account is skipped.
         /// </summary>
         public async void Refresh()
         {
             if (this.Acct == CATSAssetAdapter._AccountSummaryString) return;
 
             this.IsQuerying = true;
+            try
+            {
             List<AccountCreditEnsloSecuQtyViewModel> vms = await CATSCreditEnsloSecuQtyAdapter.Query(AcctType, Acct, string.Empty, IsSpCash);
 
             // Clear and AddRange run under the same lock the view was registered with, so the
@@ -115,6 +117,10 @@ namespace WCATSWPF.ViewModel.Mine
                 CreditEnsloSecuQtys.AddRange(vms);
             }
             this.HasData = true;
+            }
+            catch (Exception)
+            {
+            }
 
             // IsQuerying must be cleared before requerying, or the refresh command's CanExecute
             // would still report false.
