@@ -90,6 +90,8 @@ public class AccountCreditMarginTargetMng : Common.BindableBase
     public async void Refresh()
     {
         IsQuerying = true;
+        try
+        {
         var ret = await CATSAdapter.CATSCreditMarginTargetAdapter.Query(AcctType, Acct, string.Empty);
         // The full cache and the filtered list are replaced under the lock the view was created
         // with, so the view never enumerates a half-cleared list.
@@ -104,7 +106,14 @@ public class AccountCreditMarginTargetMng : Common.BindableBase
         // HasData stays true once the first query has finished, even if that query returned no
         // rows.
         HasData = true;
-        IsQuerying = false;
+        }
+        catch (Exception)
+        {
+        }
+        finally
+        {
+            IsQuerying = false;
+        }
         // Forces commands to re-query CanExecute on the UI thread, so RefreshCommand re-enables
         // now that IsQuerying is false.
         await App.Current.Dispatcher.BeginInvoke(() => System.Windows.Input.CommandManager.InvalidateRequerySuggested());
