@@ -305,9 +305,9 @@ namespace WCATSWPF.ViewModel.Mine
                         // below records that as a row error.
                         dsBatchOpr.Qty = Convert.ToInt32(line[index++].Trim());
                         dsBatchOpr.PositionType = Convert.ToInt32(line[index++].Trim());
-                        // The column must be an integer; any non-zero value becomes true and zero
-                        // becomes false.
-                        dsBatchOpr.NeedLock = Convert.ToBoolean(int.Parse(line[index++].Trim()));
+                        // The column must be an integer; zero (locked) becomes true and any
+                        // non-zero value becomes false.
+                        dsBatchOpr.NeedLock = int.Parse(line[index++].Trim()) == 0;
 
                         dsBatchOpr.Check();
                         if (accounts.FirstOrDefault(p => p.Account == dsBatchOpr.Account && p.AcctType == dsBatchOpr.AcctType) == null)
