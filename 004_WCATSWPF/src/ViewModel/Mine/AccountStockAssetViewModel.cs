@@ -604,9 +604,9 @@ namespace WCATSWPF.ViewModel.Mine
         public IEnumerable<BasePositionViewModel> GetPositionsCopy()
         {
             ObservableCollection<object> originalCollection;
-            // Only the GGT check picks the source here. The A5 and AssetCurrency branches of
-            // CreatePositionView are not used, so the two can pick different collections.
-            if (WHelper.IsGGTAcct(this.AccountType))
+            // The source is picked by the same account type, AssetCurrency and GGT rules as
+            // CreatePositionView, so the two use the same collection.
+            if (WHelper.IsGGTAcct(this.AccountType) || (this.AssetCurrency == "2" && (WHelper.IsA5StockAcct(this.AccountType) || WHelper.IsRISKFILL0Acct(this.AccountType) || WHelper.IsZYA8StockAcct(this.AccountType) || WHelper.IsSELREVEXStockAcct(this.AccountType))))
                 originalCollection = CATSAssetAdapter.Singleton.GetPositionCollectionByMoney("2");
             else
                 originalCollection = CATSAssetAdapter.Singleton.GetPositionCollectionByMoney(this.Currency);
