@@ -83,13 +83,23 @@ namespace WCATSWPF.ViewModel.Mine
         private bool _IsQuerying = false;
         public bool IsQuerying { get { return _IsQuerying; } set { if (_IsQuerying != value) { _IsQuerying = value; OnPropertyChanged(nameof(IsQuerying)); } } }
         /// <summary>
-        /// async void: errors from the query are not seen by the caller. IsQuerying stays true if
-        /// the query throws, which keeps RefreshCommand disabled.
+        /// async void: errors from the query are not seen by the caller. If the query throws,
+        /// IsQuerying is reset so RefreshCommand is enabled again.
         /// </summary>
         public async void Refresh()
         {
             IsQuerying= true;
-            CRetVal<List<RefBusiLendEntrust>> ret = await CATSAwaitAdapter.RefBusiHisLendEntrustQuery(AcctType, Acct, 0, 0, "", "", "", 0, "", "");
+            CRetVal<List<RefBusiLendEntrust>> ret;
+            try
+            {
+                ret = await CATSAwaitAdapter.RefBusiHisLendEntrustQuery(AcctType, Acct, 0, 0, "", "", "", 0, "", "");
+            }
+            catch (Exception)
+            {
+                IsQuerying = false;
+                await Application.Current.Dispatcher.BeginInvoke(new Action(() => { CommandManager.InvalidateRequerySuggested(); }));
+                return;
+            }
 
             // Rebuilds the cache and the visible list under the lock the view shares. With no
             // result or an empty one, both lists end up empty.
