@@ -64,13 +64,15 @@ namespace WCATSWPF.ViewModel.Mine
         private void RefreshCreditFundInfo()
         {
             // Re-reads every valid credit account from the manager instead of only the account
-            // that changed. It touches _FundCollection without taking the fund lock.
+            // that changed. It touches _FundCollection only while holding the fund lock.
             var tAccounts = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide && CATSBizBase.IsCreditAcct(x.AcctType)).ToList();
             tAccounts.ForEach((ModelAccount acct) =>
             {
                 CATSBizCreditAcctFund tCreditFund = null;
                 if(CATSBizManager.GetInstance().GetCatsAcctManager().GetCreditAcctCopy(acct.AcctType,acct.Account,out tCreditFund))
                 {
+                    lock (_FundCollectionSynchronizationLock)
+                    {
                     var fund = _FundCollection.FirstOrDefault(exist => exist.Account == acct.Account && exist.AccountType == acct.AcctType) as AccountCreditFundViewModel;
                     // Credit details are shown only once the fund account row exists. Without it
                     // the fetched data is dropped.
@@ -78,6 +80,7 @@ namespace WCATSWPF.ViewModel.Mine
                     {
                         AssetUtils.AdjustCreditFundInvalideValue(tCreditFund);
                         AssetUtils.CopyCreditFundEx(fund, tCreditFund);
+                    }
                     }
                 }
             });
@@ -256,7 +259,7 @@ namespace WCATSWPF.ViewModel.Mine
             // Futures, domestic and overseas, use streaming subscriptions in _SubMDList. Other
             // instruments use snapshot subscriptions in _SubMDSnapshotList. Each list is pruned
             // against its own symbol set.
-            var nonexist_mDs = _SubMDList.Where(pair => !existFutureSymbols.Contains(pair.Key));
+            var nonexist_mDs = _SubMDList.Where(pair => !existFutureSymbols.Contains(pair.Key)).ToList();
             foreach (var mD in nonexist_mDs)
             {
                 CATSCommonMDAdapter.UnSubCommonMD(mD.Value);
