@@ -177,8 +177,8 @@ namespace WCATSWPF.ViewModel.Mine
             }
         }
 
-        private List<BanlanceTransferReqFieldViewModel> BankToFundMods { get; set; }
-        private List<BanlanceTransferReqFieldViewModel> FundToBankMods { get; set; }
+        private List<BanlanceTransferReqFieldViewModel> BankToFundMods { get; set; } = new List<BanlanceTransferReqFieldViewModel>();
+        private List<BanlanceTransferReqFieldViewModel> FundToBankMods { get; set; } = new List<BanlanceTransferReqFieldViewModel>();
         private ObservableCollection<BanlanceTransferReqFieldViewModel> _BankTransferVmCollection = new ObservableCollection<BanlanceTransferReqFieldViewModel>();
         private bool canExcute = true;
 
