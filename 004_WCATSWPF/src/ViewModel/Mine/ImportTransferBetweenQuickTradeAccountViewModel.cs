@@ -78,7 +78,7 @@ namespace WCATSWPF.ViewModel.Mine
         }
         private List<BanlanceTransferReqFieldViewModel> NormaToQuickMods { get; set; }
         private List<BanlanceTransferReqFieldViewModel> QuickToNormaMods { get; set; }
-        private bool _IsNormaToQuickTransfer = false;
+        private bool _IsNormaToQuickTransfer = true;
         /// <summary>
         /// 是否转入快速交易
         /// </summary>
@@ -153,7 +153,7 @@ namespace WCATSWPF.ViewModel.Mine
         public ImportTransferBetweenQuickTradeAccountViewModel()
         {
             // Setting the direction here runs the setter, which sets IsNormaToQuickTransfer from
-            // the string comparison. That flag is already false, so nothing changes and the setter
+            // the string comparison. That flag is already true, so nothing changes and the setter
             // body that touches the lists does not run. This matters because NormaToQuickMods and
             // QuickToNormaMods are still null until OnLoad.
             this.TransferDirectionText = _NormalToQuickText;
