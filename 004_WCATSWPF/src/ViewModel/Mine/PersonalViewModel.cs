@@ -173,6 +173,11 @@ namespace WCATSWPF.ViewModel.Mine
 				}
 				this.OperateAuthrozeTimer(false);
 			};
+			var initialModel = CollectionViewSource.GetDefaultView(this.Tabs).CurrentItem as HeaderedContentViewModel;
+			if (initialModel != null && (string)initialModel.Header == _ProduceTitle)
+			{
+				this.OperateAuthrozeTimer(true);
+			}
 		}
 	}
 }
