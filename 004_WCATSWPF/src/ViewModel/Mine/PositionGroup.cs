@@ -251,6 +251,10 @@ namespace WCATSWPF.ViewModel.Mine
 			this.GroupPropertyName = groupPropertyName;
 			lock (GetCollectionSyncLock())
 			{
+				if (this.View.Groups != null)
+				{
+					((INotifyCollectionChanged)this.View.Groups).CollectionChanged -= GroupCollectionChangedEventHandler;
+				}
 				using (this.View.DeferRefresh())
 				{
 					this.View.GroupDescriptions.Clear();
