@@ -239,12 +239,12 @@ namespace WCATSWPF.ViewModel.Mine
                             }
                         );
                     }, (param) => !IsInTransaction && !string.IsNullOrEmpty(Question1) && !string.IsNullOrWhiteSpace(Answer1) && !string.IsNullOrWhiteSpace(Answer2) && !string.IsNullOrWhiteSpace(Answer3) && !string.IsNullOrWhiteSpace(MobileNumber)
-                        && (!HasSetSecondCheckInfo || (Answer1 != OldInfo.Answer1 || Answer2 != OldInfo.Answer2 || Answer3 != OldInfo.Answer3 || MobileNumber != OldInfo.MobileNumber))
+                        && (!HasSetSecondCheckInfo || OldInfo == null || (Answer1 != OldInfo.Answer1 || Answer2 != OldInfo.Answer2 || Answer3 != OldInfo.Answer3 || MobileNumber != OldInfo.MobileNumber))
                     );
                 }
                 // When verification is already set, Set stays disabled until an answer or the
-                // mobile number differs from the loaded values; this reads OldInfo, so it relies
-                // on the query having filled it.
+                // mobile number differs from the loaded values; if the query did not fill OldInfo,
+                // there is nothing to compare against and this condition does not block Set.
                 return _SetCommand;
             }
         }
