@@ -349,14 +349,15 @@ namespace WCATSWPF.ViewModel.Mine
         }
 
         bool _IsLoading { get; set; }  // 是否正在加载
+        bool _QueryPending;  // A query was asked for while another was running
         // 查询可取资金
         async Task QueryTransferAmount()
         {
             if (AccountComprehensiveInfo != null && AccountComprehensiveInfo.CurrentAccount != null)
             {
-                // A query started while another is running is dropped, not queued, so a quick
-                // account switch can leave the balance of the earlier account.
-                if (_IsLoading) return;  // 现在不让多线程调用, 查询完后再次查询
+                // A query started while another is running is remembered and run again once the
+                // running one finishes, so the balance follows the latest account.
+                if (_IsLoading) { _QueryPending = true; return; }  // 现在不让多线程调用, 查询完后再次查询
                 _IsLoading = true;
                 try
                 {
@@ -392,6 +393,11 @@ namespace WCATSWPF.ViewModel.Mine
                 finally
                 {
                     _IsLoading = false;
+                    if (_QueryPending)
+                    {
+                        _QueryPending = false;
+                        QueryTransferAmount();
+                    }
                 }
             }
         }
