@@ -21,6 +21,8 @@ namespace WCATSWPF.ViewModel.OTC
     {
         // 是否已经挂载风控报单反馈处理函数
         private static bool _HasInitedProcessRCOrderUpdated = false;
+        // 已经挂载风控报单反馈处理函数的账号类型
+        private static ISet<string> _InitedRCOrderUpdatedCorrTypes = new HashSet<string>();
 
         private static object RCMapLock { get; set; } = new object();
         /// <summary>
@@ -149,7 +151,7 @@ namespace WCATSWPF.ViewModel.OTC
                 orderUpdateProcess.ProcessRCOrderUpdateEvent += OrderUpdateProcess_ProcessRCOrderUpdateEvent;
                 orderUpdateProcess.ProcessRCCancelRejectEvent += OrderUpdateProcess_ProcessRCCancelRejectEvent;
             }
-            else if (!_HasInitedProcessRCOrderUpdated)
+            else if (_InitedRCOrderUpdatedCorrTypes.Add(corrType))
             {
                 //多个CATSAsyncCallbackHandler时，每个Model都报能收到主推，这些Model都需要处理OrderUpdatedLiveProcess_ProcessRCOrderUpdateEvent，并且事件入口需要过滤。
                 CATSAsyncCallbackHandler.Singleton.OrderUpdated += (orderUpdates) =>
