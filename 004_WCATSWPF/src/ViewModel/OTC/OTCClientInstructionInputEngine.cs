@@ -143,6 +143,10 @@ namespace WCATSWPF.ViewModel.OTC
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "ClientInstructionInputEngine Thread Exception : {0}\r\n{1}", ex.Message, ex.StackTrace);
 
+                    // 线程异常退出，同样标记结束并通知等待方
+                    IsStoped = true;
+                    StopedEvent?.Invoke(this, new EventArgs());
+
                     // 使用Dispatcher的委托方法在GUI线程调用WPF窗口
                     if (Application.Current != null)
                     {
