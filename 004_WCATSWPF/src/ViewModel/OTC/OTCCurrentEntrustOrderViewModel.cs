@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -22,6 +23,7 @@ namespace WCATSWPF.ViewModel.OTC
         private static readonly object _SyncSwapOrderInquiryLock = new object();
         ObservableCollectionPlus<OTCGetSwapOrderItemViewModel> _SwapOrderInquirySource = new ObservableCollectionPlus<OTCGetSwapOrderItemViewModel>();
         private ICommand _RefreshCommand;
+        private int _LoadVersion;
         #endregion
 
         #region Ctor
@@ -109,6 +111,7 @@ namespace WCATSWPF.ViewModel.OTC
         private async void LoadSwapOrder()
         {
             IsQuerying = true;
+            int version = Interlocked.Increment(ref _LoadVersion);
             CRetVal<List<OTCGetSwapOrderItem>> ret = new CRetVal<List<OTCGetSwapOrderItem>>();
             List<OTCGetSwapOrderItemViewModel> SwapOrder = new List<OTCGetSwapOrderItemViewModel>();
             await Task.Run(async () =>
@@ -136,6 +139,11 @@ namespace WCATSWPF.ViewModel.OTC
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (version != Volatile.Read(ref _LoadVersion))
+                    {
+                        return;
+                    }
+                    IsQuerying = false;
                     if (ret?.nRetCode == 0)
                     {
                         if (ret?.retVal != null)
