@@ -23,6 +23,7 @@ namespace WCATSWPF.ViewModel.OTC
         private static readonly object _SyncCurrentSwapPositionLock = new object();
         ObservableCollection<OTCGetSwapPositionItemViewModel> _CurrentSwapPositionSource = new ObservableCollection<OTCGetSwapPositionItemViewModel>();
         private ICommand _RefreshCommand;
+        private int _LoadVersion;
         #endregion
 
         #region Ctor
@@ -110,6 +111,7 @@ namespace WCATSWPF.ViewModel.OTC
         /// </summary>
         private async void LoadCurrentSwapPosition()
         {
+            int version = System.Threading.Interlocked.Increment(ref _LoadVersion);
             IsQuerying = true;
             CRetVal<List<OTCGetSwapPositionItem>> ret = new CRetVal<List<OTCGetSwapPositionItem>>();
             List<OTCGetSwapPositionItemViewModel> CurrentSwapPosition = new List<OTCGetSwapPositionItemViewModel>();
@@ -138,6 +140,11 @@ namespace WCATSWPF.ViewModel.OTC
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (version != System.Threading.Volatile.Read(ref _LoadVersion))
+                    {
+                        return;
+                    }
+                    IsQuerying = false;
                     if (ret?.nRetCode == 0)
                     {
                         if (ret?.retVal != null)
