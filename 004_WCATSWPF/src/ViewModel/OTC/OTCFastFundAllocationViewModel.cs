@@ -458,6 +458,7 @@ namespace WCATSWPF.ViewModel.OTC
                                 // view models and can change FundAv and the warning flag.
                                 Application.Current.Dispatcher.Invoke(() =>
                                 {
+                                    if (SelectedAccount != account) return;
                                     if (ret?.nRetCode == 0 && ret?.retVal != null)
                                     {
                                         foreach (OTCGetCashBalFastItemViewModel item in CashBalFastInfo)
