@@ -42,6 +42,11 @@ namespace WCATSWPF.ViewModel.OTC
         /// </summary>
         private bool _IsQuerying;
 
+        /// <summary>
+        /// 查询序号，只接受最近一次查询的结果
+        /// </summary>
+        private int _LoadVersion;
+
         #region 过滤条件
         /// <summary>
         /// 委托状态
@@ -268,9 +273,11 @@ namespace WCATSWPF.ViewModel.OTC
             IsQuerying = true;
             CRetVal<List<OTCGetRiskQuotaStatusItem>> ret = new CRetVal<List<OTCGetRiskQuotaStatusItem>>();
             List<OTCGetRiskQuotaStatusItemViewModel> RiskQuotaStatus = new List<OTCGetRiskQuotaStatusItemViewModel>();
+            var account = CurrentAccount;
+            int version = ++_LoadVersion;
             await Task.Run(async () =>
             {
-                ret = await CATSAwaitAdapter.OTCGetRiskQuotaStatus(CurrentAccount.AcctType, CurrentAccount.Account);
+                ret = await CATSAwaitAdapter.OTCGetRiskQuotaStatus(account.AcctType, account.Account);
                 // IsQuerying is cleared as soon as the reply arrives, before the rows are copied
                 // into the list.
                 IsQuerying = false;
@@ -296,6 +303,10 @@ namespace WCATSWPF.ViewModel.OTC
                 // thread and under the shared lock.
                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (version != _LoadVersion)
+                    {
+                        return;
+                    }
                     if (ret?.nRetCode == 0 && ret?.retVal != null)
                     {
                         // 额度申请列表
