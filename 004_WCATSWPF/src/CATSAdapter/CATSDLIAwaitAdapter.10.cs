@@ -46,6 +46,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = transAcct.nRetCode;
                     ret.sErrorMsg = transAcct.sErrorMsg;
+                    return ret;
                 }
 
                 // From here on, acctType and acct hold the translated account. Both the finAcNo
@@ -177,6 +178,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = transAcct.nRetCode;
                     ret.sErrorMsg = transAcct.sErrorMsg;
+                    return ret;
                 }
 
                 acctType = transAcct.retVal.Item1;
@@ -288,6 +290,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = transAcct.nRetCode;
                     ret.sErrorMsg = transAcct.sErrorMsg;
+                    return ret;
                 }
 
                 acctType = transAcct.retVal.Item1;
@@ -394,6 +397,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     ret.nRetCode = transAcct.nRetCode;
                     ret.sErrorMsg = transAcct.sErrorMsg;
+                    return ret;
                 }
 
                 acctType = transAcct.retVal.Item1;
