@@ -45,6 +45,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     soRetInfo.nRetCode = firstConvertRet.nRetCode;
                     soRetInfo.sErrorMsg = firstConvertRet.sErrorMsg;
+                    return soRetInfo;
                 }
                 string tmpAcctType = firstConvertRet.retVal.Item1;
                 string tmpAcct = firstConvertRet.retVal.Item2;
@@ -360,6 +361,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     soRetInfo.nRetCode = firstConvertRet.nRetCode;
                     soRetInfo.sErrorMsg = firstConvertRet.sErrorMsg;
+                    return soRetInfo;
                 }
                 string tmpAcctType = firstConvertRet.retVal.Item1;
                 string tmpAcct = firstConvertRet.retVal.Item2;
