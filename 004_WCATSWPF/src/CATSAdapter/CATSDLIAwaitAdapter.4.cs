@@ -418,9 +418,10 @@ internal static partial class CATSDLIAwaitAdapter
             var acctRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
             if (acctRet.nRetCode != 0)
             {
-                // Failure here does not stop the query, and the translated values are still used.
+                // Failure here returns at once, so no query goes out for an unresolved account.
                 retVal.nRetCode = acctRet.nRetCode;
                 retVal.sErrorMsg = acctRet.sErrorMsg;
+                return retVal;
             }
             acctType = acctRet.retVal.Item1;
             acct = acctRet.retVal.Item2;
