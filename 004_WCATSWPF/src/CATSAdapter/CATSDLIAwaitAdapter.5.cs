@@ -303,6 +303,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = taskHsAccTranslate.nRetCode;
                     retVal.sErrorMsg = taskHsAccTranslate.sErrorMsg;
+                    return retVal;
                 }
                 acctType = taskHsAccTranslate.retVal.Item1;
                 acct = taskHsAccTranslate.retVal.Item2;
@@ -419,6 +420,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = taskHsAccTranslate.nRetCode;
                     retVal.sErrorMsg = taskHsAccTranslate.sErrorMsg;
+                    return retVal;
                 }
                 acctType = taskHsAccTranslate.retVal.Item1;
                 acct = taskHsAccTranslate.retVal.Item2;
