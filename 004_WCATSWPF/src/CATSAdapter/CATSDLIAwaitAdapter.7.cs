@@ -34,7 +34,7 @@ namespace WCATSWPF.CATSAdapter
                 string srcAcctType = acctType;
                 string srcAcct = acct;
                 var tradeAcctInfoRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; }
+                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; return ret; }
                 // From here acctType and acct hold the translated pair. The request below is built
                 // from them, while srcAcctType and srcAcct keep the caller's values for the
                 // returned items.
@@ -161,7 +161,7 @@ namespace WCATSWPF.CATSAdapter
                 string srcAcctType = acctType;
                 string srcAcct = acct;
                 var tradeAcctInfoRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; }
+                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; return ret; }
                 acctType = tradeAcctInfoRet.retVal.Item1;
                 acct = tradeAcctInfoRet.retVal.Item2;
 
@@ -278,7 +278,7 @@ namespace WCATSWPF.CATSAdapter
                 string srcAcctType = acctType;
                 string srcAcct = acct;
                 var tradeAcctInfoRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; }
+                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; return ret; }
                 acctType = tradeAcctInfoRet.retVal.Item1;
                 acct = tradeAcctInfoRet.retVal.Item2;
 
@@ -386,7 +386,7 @@ namespace WCATSWPF.CATSAdapter
                 string srcAcctType = acctType;
                 string srcAcct = acct;
                 var tradeAcctInfoRet = await AgreeMarginAutoHSCreditAcctTradeLoginMng.TranslateFastToHSAcct(acctType, acct);
-                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; }
+                if (tradeAcctInfoRet.nRetCode != 0) { ret.nRetCode = tradeAcctInfoRet.nRetCode; ret.sErrorMsg = tradeAcctInfoRet.sErrorMsg; return ret; }
                 acctType = tradeAcctInfoRet.retVal.Item1;
                 acct = tradeAcctInfoRet.retVal.Item2;
 
