@@ -40,6 +40,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = acctRet.nRetCode;
                     retVal.sErrorMsg = acctRet.sErrorMsg;
+                    return retVal;
                 }
                 acctType = acctRet.retVal.Item1;
                 acct = acctRet.retVal.Item2;
@@ -148,6 +149,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = acctRet.nRetCode;
                     retVal.sErrorMsg = acctRet.sErrorMsg;
+                    return retVal;
                 }
                 acctType = acctRet.retVal.Item1;
                 acct = acctRet.retVal.Item2;
@@ -267,6 +269,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = acctRet.nRetCode;
                     retVal.sErrorMsg = acctRet.sErrorMsg;
+                    return retVal;
                 }
                 acctType = acctRet.retVal.Item1;
                 acct = acctRet.retVal.Item2;
@@ -381,6 +384,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     retVal.nRetCode = acctRet.nRetCode;
                     retVal.sErrorMsg = acctRet.sErrorMsg;
+                    return retVal;
                 }
                 acctType = acctRet.retVal.Item1;
                 acct = acctRet.retVal.Item2;
