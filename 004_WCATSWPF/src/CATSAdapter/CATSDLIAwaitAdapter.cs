@@ -162,11 +162,10 @@ namespace WCATSWPF.CATSAdapter
 
                     ret.nRetCode = retAcct.nRetCode;
                     ret.sErrorMsg = retAcct.sErrorMsg;
+                    return ret;
                 }
-                // The translated account replaces acctType and acct even when translation reported
-                // a failure; the error code set just above stays in ret, but the request is still
-                // built and sent, and a later success path does not overwrite it unless the
-                // service call fails.
+                // A failed translation returns above with its code and message, so only a
+                // translated account replaces acctType and acct and reaches the request.
                 acctType = retAcct.retVal.Item1;
                 acct = retAcct.retVal.Item2;
 
@@ -277,10 +276,10 @@ namespace WCATSWPF.CATSAdapter
 
                     ret.nRetCode = retAcct.nRetCode;
                     ret.sErrorMsg = retAcct.sErrorMsg;
+                    return ret;
                 }
-                // The translated account replaces acctType and acct even when translation reported
-                // a failure; the error code set just above stays in ret, and the request is still
-                // built and sent with whatever retVal holds.
+                // A failed translation returns above with its code and message, so only a
+                // translated account replaces acctType and acct and reaches the request.
                 acctType = retAcct.retVal.Item1;
                 acct = retAcct.retVal.Item2;
 
