@@ -429,9 +429,10 @@ namespace WCATSWPF.CATSAdapter
                     (unfreezeBaseCancelableAdapter.SubOrders() as ObservableCollection<OrderUpdateViewModel>)?.Clear();
                 }
 
-                // Only valid accounts, or consultant login accounts when the user is a manager,
-                // are reloaded; this is the same account test OnDispatch applies to live updates.
-                CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide || (CATSAccountInfoAdapter.GetCATSAccountInfo().IsManager && CATSAccountInfoAdapter.IsConsultantLoginAccount(x.AcctType, x.Account))).ToList().ForEach(acct =>
+                // Valid accounts, consultant login accounts when the user is a manager, and the HS
+                // close account types are reloaded; this is the same account test OnDispatch
+                // applies to live updates.
+                CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide || (CATSAccountInfoAdapter.GetCATSAccountInfo().IsManager && CATSAccountInfoAdapter.IsConsultantLoginAccount(x.AcctType, x.Account)) || CATSBizBase.IsHsCreditCloseAcct(x.AcctType) || CATSBizBase.IsHsStockCloseAcct(x.AcctType) || CATSBizBase.IsHsHKCloseAcct(x.AcctType)).ToList().ForEach(acct =>
 {
     foreach (var vm in CATSBizManager.GetInstance().GetCatsAcctManager().Select_OrderUpdate(acct.AcctType, acct.Account,
         x => {
