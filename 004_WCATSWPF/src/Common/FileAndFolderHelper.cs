@@ -578,9 +578,11 @@ namespace WCATSWPF.Common
                     // visible at once.
                     if (!ContentControls.TryGetValue(item, out var contentControl))
                     {
+                        var content = tabItem.Content;
+                        tabItem.Content = null;
                         contentControl = new ContentControl
                         {
-                            Content = tabItem.Content,
+                            Content = content,
                             Visibility = Visibility.Visible
                         };
                         ContentControls[item] = contentControl;
