@@ -78,6 +78,16 @@ namespace WCATS.Tests.Strategy
             Assert.NotNull(p.CombiningOrdersError);
         }
 
+        // Algo time parameters (HHmm text): an unset time shows blank, a set one as HH:mm.
+        [Fact]
+        public void AlgoTimeParameterShowsBlankWhenUnset()
+        {
+            var p = new WCATSWPF.DataModel.Strategy.DateTimeHMAlgoParam { StringValue = "" };
+            Assert.Equal("", p.DisplayValue);
+            p.StringValue = "930";
+            Assert.Equal("09:30", p.DisplayValue);
+        }
+
         // To-price orders: the price-difference kind the screen shows (text), the code a parameter
         // file holds and the code sent ("1" absolute, "2" ratio) follow each other.
         [Fact]
