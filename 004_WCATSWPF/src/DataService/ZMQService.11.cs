@@ -284,10 +284,10 @@ public partial class ZMQService
     
     private static IntervalLimitFunc<List<EqdQuotaAdjustItemViewModel>>  GetLimitEqdQuotaAdjustListInfoFunc(string acctType,string acct, string exchange, string symbol, string occrdate, string assettype)
     {
-	    // The key joins all six filters with no separator, so different filter sets that join to
-	    // the same text share one limiter; every distinct filter combination adds an entry that
-	    // stays in the dictionary.
-	    var key = $"{acctType}{acct}{exchange}{symbol}{occrdate}{assettype}";
+	    // The key joins all six filters with a separator, so each distinct filter set gets its
+	    // own limiter; every distinct filter combination adds an entry that stays in the
+	    // dictionary.
+	    var key = string.Join("\u0001", acctType, acct, exchange, symbol, occrdate, assettype);
 	    if (!_GetLimitEqdQuotaAdjustListInfoDic.TryGetValue(key, out var intervalLimitFunc)) {
 		    intervalLimitFunc = new IntervalLimitFunc<List<EqdQuotaAdjustItemViewModel>>(IntervalEqdQuotaAdjustListTime,
 			    async () =>
@@ -368,9 +368,9 @@ public partial class ZMQService
     
     private static IntervalLimitFunc<List<EqdNodelayRecallOrderItemViewModel>>  GetLimitEqdNodelayRecallOrderInfoFunc(string acctType,string acct, string exchange, string securitycode, string tradetype, string assettype, string orderid, string orderstatus, string finishflag, string connectflag)
     {
-	    // All ten filters are joined with no separator, so each distinct combination gets its own
-	    // limiter, and combinations that join to the same text share one.
-	    var key = $"{acctType}{acct}{exchange}{securitycode}{tradetype}{assettype}{orderid}{orderstatus}{finishflag}{connectflag}";
+	    // All ten filters are joined with a separator, so each distinct combination gets its own
+	    // limiter.
+	    var key = string.Join("\u0001", acctType, acct, exchange, securitycode, tradetype, assettype, orderid, orderstatus, finishflag, connectflag);
 	    if (!_GetLimitEqdNodelayRecallOrderInfoDic.TryGetValue(key, out var intervalLimitFunc)) {
 		    intervalLimitFunc = new IntervalLimitFunc<List<EqdNodelayRecallOrderItemViewModel>>(IntervalEqdNodelayRecallOrderTime,
 			    async () =>
@@ -445,9 +445,9 @@ public partial class ZMQService
     
     private static IntervalLimitFunc<List<OTCGetQuotaLocateListItemViewModel>>  GetLimitEqdQuotaLocateListInfoFunc(string acctType,string acct, string exchange, string symbol, string tradedate)
     {
-	    // The key joins account type, account, exchange, symbol and trade date with no separator,
+	    // The key joins account type, account, exchange, symbol and trade date with a separator,
 	    // so each distinct query gets its own limiter.
-	    var key = $"{acctType}{acct}{exchange}{symbol}{tradedate}";
+	    var key = string.Join("\u0001", acctType, acct, exchange, symbol, tradedate);
 	    if (!_GetLimitEqdQuotaLocateListInfoDic.TryGetValue(key, out var intervalLimitFunc)) {
 		    intervalLimitFunc = new IntervalLimitFunc<List<OTCGetQuotaLocateListItemViewModel>>(IntervalEqdQuotaLocateListTime,
 			    async () =>
