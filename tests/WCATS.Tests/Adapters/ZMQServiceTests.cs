@@ -51,6 +51,24 @@ namespace WCATS.Tests.Adapters
             Assert.Equal(new[] { "", "10000@", "1", "need symbol like symbol=xxxxxx.SH" }, Ask(port, "10000", "columns=x"));
         }
 
+        /// <summary>
+        /// A quota order (20045) from an authorised strategy whose loan_rate is not a number is
+        /// refused at the rate check, before the remaining checks and before any order is sent.
+        /// </summary>
+        [Fact]
+        public void QuotaOrderWithAnUnparsableLoanRateIsRefused()
+        {
+            int port = FreePort();
+            var service = new ZMQService(port.ToString());
+            var authorised = (ISet<string>)typeof(ZMQService).GetField("_AuthorisedInstIDs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+            authorised.Add("q1");
+            var run = typeof(ZMQService).GetMethod("RunService", BindingFlags.NonPublic | BindingFlags.Instance);
+            new Thread(() => { try { run.Invoke(service, null); } catch (Exception) { } }) { IsBackground = true }.Start();
+
+            Assert.Equal(new[] { "", "20045@u3", "1", "invalid loanRate ,loanRate is empty" },
+                Ask(port, "20045@u3", "instid=q1;acct=1001;accttype=FEQD;symbol=600000;loan_rate=abc;tradedate=20240102;ordercount=100"));
+        }
+
         [Fact]
         public void GridDataRoundTripsThroughParseAndMalformedInputGivesNull()
         {
