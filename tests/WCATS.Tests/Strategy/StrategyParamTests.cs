@@ -88,6 +88,19 @@ namespace WCATS.Tests.Strategy
             Assert.Equal("09:30", p.DisplayValue);
         }
 
+        // An HHmmss algorithm parameter left blank stays blank on screen and when its value is
+        // written back, instead of turning into midnight.
+        [Fact]
+        public void BlankHHmmssAlgoParamIsShownAndSavedBlank()
+        {
+            var p = new WCATSWPF.DataModel.Strategy.DateTimeHMSAlgoParam { StringValue = "" };
+            Assert.Equal("", p.DisplayValue);
+            p.Value = p.Value;
+            Assert.Equal("", p.StringValue);
+            p.StringValue = "93000";
+            Assert.Equal("09:30:00", p.DisplayValue);
+        }
+
         // To-price orders: the price-difference kind the screen shows (text), the code a parameter
         // file holds and the code sent ("1" absolute, "2" ratio) follow each other.
         [Fact]
