@@ -663,7 +663,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                     // fail locally.
                                     var rowIndex = 0;
                                     var validModels = new List<ImportReturnDataViewModel>();
-                                    var errorModels = new List<ImportReturnDataViewModel>();
+                                    var errorModels = ErrowModels;
                                     foreach (var mod in returns)
                                     {
                                         StringBuilder sb = new StringBuilder();
