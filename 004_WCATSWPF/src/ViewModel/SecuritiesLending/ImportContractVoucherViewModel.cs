@@ -455,7 +455,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                 {
                                     int rowIndex = 0;
                                     var validModels = new List<ContractVoucherImportModel>();
-                                    var errorModels = new List<ContractVoucherImportModel>();
+                                    var errorModels = ErrowModels;
                                     var validRows = new List<int>();
 
                                     foreach (ContractVoucherImportModel tempmodel in exampledata)
