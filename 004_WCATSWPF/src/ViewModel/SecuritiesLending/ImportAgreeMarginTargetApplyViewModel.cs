@@ -527,7 +527,7 @@ public class ImportAgreeMarginTargetApplyViewModel : CloseableViewModel
                                      // nothing.
                                      if (temp != null && temp.Count() > 0)
                                      {
-                                         var errorModels = new List<ContractVoucherImportModel>();
+                                         var errorModels = ErrowModels;
                                          int currentRowIndex = 0;
                                          List<ContractVoucherImportModel> tempmodels = new List<ContractVoucherImportModel>();
                                          foreach (var tempmodel in temp)
@@ -674,9 +674,9 @@ public class ImportAgreeMarginTargetApplyViewModel : CloseableViewModel
                                                  tempmodel.RowIndex = currentRowIndex;
                                                  tempmodel.Error_Msg = builder.ToString().Trim('\r', '\n');
                                                  errorModels.Add(tempmodel);
-                                                 // ErrorCount is taken from this import's local list.
-                                                 // A second import starts again from zero rather than
-                                                 // adding to the rows already on screen.
+                                                 // ErrorCount is taken from ErrowModels, so it also
+                                                 // counts the error rows of earlier imports still on
+                                                 // screen.
                                                  ErrorCount = errorModels.Count;
                                                  // Flagged rows are added through the dispatcher
                                                  // because the bound collection must only change on
