@@ -30,4 +30,20 @@ public class CollateralTransferTests
         line.EntrustAmount = 100;
         line.Check();
     }
+
+    // The batch sends its rows through a TaskSpeedLimitProcessor (5 a second by default): a window
+    // whose requests were slow must not leave the next windows without a limit.
+    [Fact]
+    public async Task AfterASlowWindowTheNextWindowIsStillLimited()
+    {
+        var limit = new WCATSWPF.Utils.TaskSpeedLimit(200, 2, System.Threading.CancellationToken.None);
+        await limit.LimitAsync();
+        await Task.Delay(300);
+        await limit.LimitAsync();
+
+        var sw = System.Diagnostics.Stopwatch.StartNew();
+        await limit.LimitAsync();
+        await limit.LimitAsync();
+        Assert.True(sw.ElapsedMilliseconds >= 150, $"second request of the new window after {sw.ElapsedMilliseconds} ms");
+    }
 }
