@@ -1,5 +1,6 @@
 using CATSBizManager_CSharp;
 using System;
+using System.Globalization;
 using System.Windows;
 using MessageBoxUtils;
 using Ui = global::UiStrings;
@@ -113,8 +114,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             req.acctTypeSecond = "";
             req.acctSecond = "";
             req.fundPassword = "";
-            // The amount is serialised with the current culture's number format.
-            req.occurBalance = MarginTransferAmt.ToString();
+            // The amount is serialised with the invariant culture's number format.
+            req.occurBalance = MarginTransferAmt.ToString(CultureInfo.InvariantCulture);
             req.direction = TransferDirection;
             req.extraParam = "";
             string msg = string.Empty;
