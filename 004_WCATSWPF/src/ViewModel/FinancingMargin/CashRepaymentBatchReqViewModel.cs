@@ -287,8 +287,8 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                     //生成批量当前取出的计划委托
                                     var req = GetBatchCashRepayment(items.Count > _ReqPerCount ? items.Take(_ReqPerCount).ToList() : items, "1");
 
-                                    // Once the limit is used up, later batches are never posted,
-                                    // yet reqCount still counts them as sent.
+                                    // Once the limit is used up, later batches are never posted
+                                    // and are not counted as sent.
                                     if (balance <= 0)
                                     {
                                         break;
@@ -322,9 +322,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                 var msgBuilder = new StringBuilder();
 
                                 var listErr = listResult.Where(p => !p.IsSuccess).ToList();
-                                // Successes are reqCount minus failures. Batches skipped because
-                                // the limit ran out still count as successes.
-                                msgBuilder.AppendLine($"成功提交{reqCount - listErr.Count} 批，失败：{listErr.Count} 批");
+                                // Successes are the posted batches minus failures. Batches skipped
+                                // because the limit ran out are not counted.
+                                msgBuilder.AppendLine($"成功提交{index - listErr.Count} 批，失败：{listErr.Count} 批");
                                 #endregion
                                 msgBuilder.AppendLine();
                                 foreach (var err in listErr)
