@@ -157,9 +157,9 @@ public class CashInterestRepaymentBatchReqViewModel : CloseableViewModel {
                         var sb = new StringBuilder();
 
                         var result = listResult.Where(p => !p.IsSuccess).ToList();
-                        // The success count is reqCount minus failures, so batches skipped because
-                        // the balance ran out are counted as submitted.
-                        sb.AppendLine($"成功提交{reqCount - result.Count} 批，失败：{result.Count} 批");
+                        // The success count is the posted batches minus failures, so batches skipped
+                        // because the balance ran out are not counted as submitted.
+                        sb.AppendLine($"成功提交{count - result.Count} 批，失败：{result.Count} 批");
                         sb.AppendLine();
                         foreach (var ret in result)
                             sb.AppendLine($"{ret.Msg}");
