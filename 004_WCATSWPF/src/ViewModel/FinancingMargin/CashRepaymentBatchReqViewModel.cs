@@ -241,11 +241,15 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                     msgBuilder.AppendLine($"{err.Msg}");
                                 }
                                 MessageBoxUtils.WPFMessageBox.Show($"{msgBuilder}", ResourcesHelper.GetResource("Res_Remind"),showError:true);
-                                // The window closes only when every request succeeded, so failed
-                                // rows stay on screen for another try.
+                                // The window closes only when every request succeeded; otherwise
+                                // only the failed rows stay on screen for another try.
                                 if (listErr.Count == 0)
                                 {
                                     CloseCommand.Execute(null);
+                                }
+                                else
+                                {
+                                    Items = listErr.Select(p => p.Obj).ToList();
                                 }
                                 #endregion
                             }
