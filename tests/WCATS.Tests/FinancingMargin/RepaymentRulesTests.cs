@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using WCATSWPF.ViewModel.FinancingMargin;
 
 namespace WCATS.Tests.FinancingMargin;
@@ -29,6 +31,23 @@ public class RepaymentRulesTests
         ins.RepayType = "";
         ins.PayType = "2";
         Assert.Equal(string.Empty, PaymentInstructionUtils.TranslateToOrder(ins).BusinessType);
+    }
+
+    // File-scan repayment: a scanned order that names a one-character repay type passes the
+    // field checks before it is sent (the processor's constructor needs the WPF dispatcher, so
+    // the check is called on an uninitialised one).
+    [Fact]
+    public void ScannedOrderWithARepayTypePassesTheFieldChecks()
+    {
+        var order = new PaymentOrder("C001")
+        {
+            AcctType = "A5", Acct = "1001", PayType = "0", RepayType = "1",
+            CashGroupProp = "1", MoneyType = "0", OccurBalance = 100,
+        };
+        var process = RuntimeHelpers.GetUninitializedObject(typeof(PaymentInstructionProcess));
+        var check = typeof(PaymentInstructionProcess).GetMethod("CheckValue", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.True((bool)check.Invoke(process, new object[] { order }));
+        Assert.Equal(string.Empty, order.ErrorMsg);
     }
 
     // A line of a batch repayment file needs its account, then its account type.
