@@ -99,13 +99,24 @@ namespace WCATSWPF.ViewModel.Mine
 
         /// <summary>
         /// async void: callers cannot await completion, and an exception from the query is not
-        /// returned to the caller.
+        /// returned to the caller. If the query throws, IsQuerying is reset so RefreshCommand is
+        /// enabled again.
         /// </summary>
         public async void Refresh()
         {
             // IsQuerying disables RefreshCommand through its CanExecute until the query finishes.
             IsQuerying = true;
-            var qrlendEntrusts = await WCATSWPF.CATSAdapter.CATSAwaitAdapter.RefBusiLendEntrustQuery(AcctType, Acct, "0", "0", "", "", "", 0, "", "");
+            CRetVal<List<RefBusiLendEntrust>> qrlendEntrusts;
+            try
+            {
+                qrlendEntrusts = await WCATSWPF.CATSAdapter.CATSAwaitAdapter.RefBusiLendEntrustQuery(AcctType, Acct, "0", "0", "", "", "", 0, "", "");
+            }
+            catch (Exception)
+            {
+                IsQuerying = false;
+                await Application.Current.Dispatcher.BeginInvoke(new Action(() => { CommandManager.InvalidateRequerySuggested(); }));
+                return;
+            }
             // The lock matches the object registered with EnableCollectionSynchronization, so the
             // bound view does not read the list while it is being rebuilt.
             lock (QuerySyncObject)
