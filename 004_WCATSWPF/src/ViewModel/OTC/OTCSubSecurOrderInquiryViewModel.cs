@@ -43,6 +43,11 @@ namespace WCATSWPF.ViewModel.OTC
         /// 是否正在查询
         /// </summary>
         private bool _IsQuerying = false;
+
+        /// <summary>
+        /// 查询序号，只接受最近一次查询的结果
+        /// </summary>
+        private int _LoadVersion;
         #endregion
 
         /// <summary>
@@ -345,6 +350,7 @@ namespace WCATSWPF.ViewModel.OTC
             IsQuerying = true;
             CRetVal<List<OTCGetQuotaOrderListItem>> ret = new CRetVal<List<OTCGetQuotaOrderListItem>>();
             List<OTCGetQuotaOrderListItemViewModel> SubSecurOrder = new List<OTCGetQuotaOrderListItemViewModel>();
+            int version = ++_LoadVersion;
             await Task.Run(async () =>
             {
                 ret = await CATSAwaitAdapter.OTCGetQuotaOrderList(CurrentAccount.AcctType, CurrentAccount.Account);
@@ -373,6 +379,11 @@ namespace WCATSWPF.ViewModel.OTC
                 // empty and logs the code and message.
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (version != _LoadVersion)
+                    {
+                        return;
+                    }
+                    IsQuerying = false;
                     if (ret?.nRetCode == 0)
                     {
                         if (ret?.retVal != null)
