@@ -19,6 +19,10 @@ public class OTCQuotaLocateInquiryViewModel : OTCServiceBaseViewModel
     /// </summary>
     private static readonly object _SyncQuotaLocateInquiryLock = new();
     private ObservableCollectionPlus<OTCGetQuotaLocateListItemViewModel> _QuotaLocateInquirySource = new();
+    /// <summary>
+    /// 查询序号，只接受最近一次查询的结果
+    /// </summary>
+    private int _LoadVersion;
     public SyncNeedListCollecitonView QuotaLocateInquiryView { get; set; }
 
     private OTCGetQuotaLocateListItemViewModel? _SelectSecurItem;
@@ -96,6 +100,7 @@ public class OTCQuotaLocateInquiryViewModel : OTCServiceBaseViewModel
 
         CRetVal<List<OTCGetQuotaLocateListItem>?>? Ret = new CRetVal<List<OTCGetQuotaLocateListItem>?>();
         List<OTCGetQuotaLocateListItemViewModel> Source = new List<OTCGetQuotaLocateListItemViewModel>();
+        int version = ++_LoadVersion;
         await Task.Run(async () =>
         {
             // Empty strings are passed for the three query filters, so the full list is fetched
@@ -123,6 +128,11 @@ public class OTCQuotaLocateInquiryViewModel : OTCServiceBaseViewModel
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
+                if (version != _LoadVersion)
+                {
+                    return;
+                }
+                IsQuerying = false;
                 // On failure the list is cleared rather than left showing data from a previous
                 // account.
                 if (Ret?.nRetCode == 0 && Ret?.retVal is not null)
