@@ -91,6 +91,9 @@ namespace WCATSWPF.ViewModel.OTC
         /// </summary>
         private bool _IsQuerying = false;
 
+        // 查询序号，只接受最近一次查询的结果
+        private int _LoadVersion;
+
         // 是否在当前显示页
         private bool _IsSelected = false;
 
@@ -590,6 +593,7 @@ namespace WCATSWPF.ViewModel.OTC
             IsQuerying = true;
             CRetVal<List<OTCGetSplitInstrListItem>> ret = new CRetVal<List<OTCGetSplitInstrListItem>>();
             List<OTCGetSplitInstrListItemViewModel> SplitInstrList = new List<OTCGetSplitInstrListItemViewModel>();
+            int version = ++_LoadVersion;
             await Task.Run(async () =>
             {
                 ret = await CATSAwaitAdapter.OTCGetSplitInstrList(CurrentAccount.AcctType, CurrentAccount.Account);
@@ -612,6 +616,10 @@ namespace WCATSWPF.ViewModel.OTC
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (version != _LoadVersion)
+                    {
+                        return;
+                    }
                     if (ret?.nRetCode == 0)
                     {
                         if (ret?.retVal != null)
