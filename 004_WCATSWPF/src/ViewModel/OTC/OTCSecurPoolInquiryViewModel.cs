@@ -52,6 +52,8 @@ namespace WCATSWPF.ViewModel.OTC
         private string _TraDate = "--";
         private ICommand _RefreshCommand;
         private bool _IsQuerying;
+        // 查询序号，只接受最近一次查询的结果
+        private int _LoadVersion;
         private int _TabSelectedIndex;
 
         // 条件查询
@@ -188,6 +190,7 @@ namespace WCATSWPF.ViewModel.OTC
             TraDate = "--";
             CRetVal<List<OTCGetQuotaSummaryListItem>> ret = new CRetVal<List<OTCGetQuotaSummaryListItem>>();
             List<OTCGetQuotaSummaryListItemViewModel> SecurPool = new List<OTCGetQuotaSummaryListItemViewModel>();
+            int version = ++_LoadVersion;
 
             await Task.Run(async () =>
             {
@@ -216,6 +219,10 @@ namespace WCATSWPF.ViewModel.OTC
             {
                 App.Current.Dispatcher.Invoke(() =>
                 {
+                    if (version != _LoadVersion)
+                    {
+                        return;
+                    }
                     if (ret?.nRetCode == 0)
                     {
                         if (ret?.retVal != null)
