@@ -208,6 +208,11 @@ namespace WCATSWPF.ViewModel.OTC
                 // the same lock passed to SafeCreateView.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
+                    // A late reply for an account that is no longer current is dropped.
+                    if (!string.Equals(AcctType + AcctAcc, CurrentAccount?.AcctType + CurrentAccount?.Account))
+                    {
+                        return;
+                    }
                     if (ret?.nRetCode == 0 && ret?.retVal != null)
                     {
                         lock (_SyncWhiteListInquiryLock)
