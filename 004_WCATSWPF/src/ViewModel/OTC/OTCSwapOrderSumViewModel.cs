@@ -60,6 +60,8 @@ namespace WCATSWPF.ViewModel.OTC
 
 
         private bool _IsQuerying;
+        // 查询序号，只接受最近一次查询的结果
+        private int _LoadVersion;
 
 
         private const string Group = "1";
@@ -280,6 +282,7 @@ namespace WCATSWPF.ViewModel.OTC
             _IsGroup = NotGroup;
             CRetVal<List<OTCGetSwapOrderSumItem>> ret = new CRetVal<List<OTCGetSwapOrderSumItem>>();
             var SwapOrderSumList = new List<OTCGetSwapOrderSumItemViewModel>();
+            int version = ++_LoadVersion;
             await Task.Run(async () =>
             {
                 ret = await CATSAwaitAdapter.OTCGetSwapOrderSum(CurrentAccount.AcctType, CurrentAccount.Account, "", Symbol, pageSize, CurrentPage);
@@ -303,6 +306,10 @@ namespace WCATSWPF.ViewModel.OTC
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (version != _LoadVersion)
+                    {
+                        return;
+                    }
                     if (ret?.nRetCode == 0 && ret?.retVal != null)
                     {
                         lock (_SyncSwapOrderSumLock)
@@ -340,6 +347,10 @@ namespace WCATSWPF.ViewModel.OTC
             // non-empty IsGroup, otherwise NotGroup.
             await System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (version != _LoadVersion)
+                {
+                    return;
+                }
                 if (SwapOrderSumList.Count() > 0)
                 {
                     _IsGroup = SwapOrderSumList.FirstOrDefault(x => !string.IsNullOrEmpty(x.IsGroup))?.IsGroup ?? NotGroup;
