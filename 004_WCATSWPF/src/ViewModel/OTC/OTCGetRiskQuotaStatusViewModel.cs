@@ -307,6 +307,7 @@ namespace WCATSWPF.ViewModel.OTC
                     {
                         return;
                     }
+                    IsQuerying = false;
                     if (ret?.nRetCode == 0 && ret?.retVal != null)
                     {
                         // 额度申请列表
