@@ -40,12 +40,12 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                     try
                     {
                         rc = new ClientOrderRC(acctType, acct);
+                        AcctToRCMap[rcKey] = rc;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        WHelper.AppendEventLog(LogLevel.Info, "ClientOrderRC Create Exception : {0}\r\n{1}", e.Message, e.StackTrace);
                     }
-
-                    AcctToRCMap[rcKey] = rc;
                 }
             }
             return rc;
@@ -54,6 +54,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         private System.Threading.AutoResetEvent _RCInstructionEvent = new System.Threading.AutoResetEvent(false);
 
         private static bool _HasInitedProcessRCOrderUpdated = false;
+        private static ISet<string> _InitedRCOrderUpdatedCorrTypes = new HashSet<string>();
 
         public ClientInstructionComprehensiveProcessEx(string corrType, string corrId, IClientInstructionInput instructionInput, ClientOrderUpdateProcess orderUpdateProcess = null)
             : base(corrType, corrId, instructionInput, orderUpdateProcess)
@@ -119,7 +120,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             }
             else
             {
-                if (!_HasInitedProcessRCOrderUpdated)
+                if (_InitedRCOrderUpdatedCorrTypes.Add(corrType))
                 {
                     CATSAsyncCallbackHandler.Singleton.OrderUpdated += (orderUpdates) =>
                     {
@@ -556,6 +557,11 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 catch (Exception ex)
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "ClientInstructionInputEngine Thread Exception : {0}\r\n{1}", ex.Message, ex.StackTrace);
+                    this.IsStoped = true;
+                    if (StopedEvent != null)
+                    {
+                        StopedEvent(this, new EventArgs());
+                    }
                     if (System.Windows.Application.Current != null)
                     {
                         System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)delegate
