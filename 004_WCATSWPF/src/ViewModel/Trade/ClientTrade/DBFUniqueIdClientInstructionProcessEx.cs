@@ -22,9 +22,8 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
     public class DBFUniqueIdClientInstructionProcessEx : DBFUniqueIdClientInstructionProcess
     {
         /// <summary>
-        /// Shared by every instance and keyed "acctType_acct". A null value is cached when
-        /// construction fails, so a later lookup for that account sees no risk control instead of
-        /// retrying.
+        /// Shared by every instance and keyed "acctType_acct". Nothing is cached when construction
+        /// fails, so the next lookup for that account retries.
         /// </summary>
         private static Dictionary<string, ClientOrderRC> AcctToRCMap = new Dictionary<string, ClientOrderRC>();
         private static object RCMapLock { get; set; } = new object();
@@ -42,7 +41,8 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 
         /// <summary>
         /// Creates the account's controller on first use under the map lock. If the constructor
-        /// throws, null is stored and returned, and callers treat null as no risk control.
+        /// throws, the error is logged and null is returned, and callers treat null as no risk
+        /// control for that call.
         /// </summary>
         private ClientOrderRC GetRC(string acctType, string acct)
         {
@@ -55,11 +55,12 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                     try
                     {
                         rc = new ClientOrderRC(acctType, acct);
+                        AcctToRCMap[key] = rc;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        WHelper.AppendEventLog(LogLevel.Info, "ClientOrderRC Create Exception : {0}\r\n{1}", e.Message, e.StackTrace);
                     }
-                    AcctToRCMap[key] = rc;
                 }
             }
             return rc;
@@ -143,10 +144,9 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             }
             else
             {
-                // The flag is static, so only the first instance built without orderUpdateProcess
-                // subscribes to the global callbacks. Later instances, even with another corrType,
-                // add no handlers.
-                if (!_HasInitedProcessRCOrderUpdated)
+                // The set is static, so only the first instance per corrType built without
+                // orderUpdateProcess subscribes to the global callbacks.
+                if (_InitedRCOrderUpdatedCorrTypes.Add(corrType))
                 {
                     CATSAsyncCallbackHandler.Singleton.OrderUpdated += (orderUpdates) =>
                     {
@@ -170,6 +170,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         }
 
         static bool _HasInitedProcessRCOrderUpdated = false;
+        static ISet<string> _InitedRCOrderUpdatedCorrTypes = new HashSet<string>();
 
         /// <summary>
         /// Mirror of the send callback. If the send result is already parked, settle it now.
