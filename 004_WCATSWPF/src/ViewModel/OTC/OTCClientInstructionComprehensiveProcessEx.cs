@@ -26,8 +26,8 @@ namespace WCATSWPF.ViewModel.OTC
 
         private static object RCMapLock { get; set; } = new object();
         /// <summary>
-        /// Shared by every instance and keyed by "acctType_acct"; a null value is stored when
-        /// construction fails, so that account is never retried and is treated as uncontrolled.
+        /// Shared by every instance and keyed by "acctType_acct"; nothing is stored when
+        /// construction fails, so that account is retried on its next lookup.
         /// </summary>
         private static Dictionary<string, OTCClientOrderRC> AcctToRCMap = new Dictionary<string, OTCClientOrderRC>();
         /// <summary>
@@ -60,12 +60,12 @@ namespace WCATSWPF.ViewModel.OTC
                     try
                     {
                         rc = new OTCClientOrderRC(acctType, acct);
+                        AcctToRCMap[mapKey] = rc;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        WHelper.AppendEventLog(LogLevel.Info, "OTCClientOrderRC Create Exception : {0}\r\n{1}", e.Message, e.StackTrace);
                     }
-                    // Caches the null too, so a failing constructor is not rerun on every order.
-                    AcctToRCMap[mapKey] = rc;
                 }
             }
             return rc;
