@@ -335,6 +335,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "PaymentInstructionInputEngine Thread Exception : {0}\r\n{1}", ex.Message, ex.StackTrace);
 
+                    IsStoped = true;
+                    StopedEvent?.Invoke(this, new EventArgs());
+
                     if (null != Application.Current)
                     {
                         Application.Current.Dispatcher.BeginInvoke(() =>
