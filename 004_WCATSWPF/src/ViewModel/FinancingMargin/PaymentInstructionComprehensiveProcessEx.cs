@@ -118,13 +118,12 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     try
                     {
                         rc = new PaymentOrderRC(acctType, acct);
+                        AcctToRCMap[key] = rc;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        WHelper.AppendEventLog(LogLevel.Info, "PaymentOrderRC Create Exception : {0}\r\n{1}", e.Message, e.StackTrace);
                     }
-                    // A null is cached when construction throws, so later lookups skip the retry
-                    // and treat the account as having no risk control.
-                    AcctToRCMap[key] = rc;
                 }
             }
             return rc;
