@@ -1,6 +1,7 @@
 using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
+using System.Globalization;
 using System.Windows;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.ViewModel.Trade;
@@ -164,9 +165,9 @@ namespace WCATSWPF.ViewModel.Mine
             f.acctSecond = "";
             f.fundPassword = "";
             f.moneyType = "";
-            // Sent with the default double-to-string conversion, not the "N2" format used in the
-            // confirmation text.
-            f.occurBalance = TransferAmt.ToString();
+            // Sent with the invariant-culture double-to-string conversion, not the "N2" format used
+            // in the confirmation text.
+            f.occurBalance = TransferAmt.ToString(CultureInfo.InvariantCulture);
             // Direction code comes from the base class, defaulting to "1"; this class never
             // changes it.
             f.direction = this.TransferDirection;
