@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -110,7 +111,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
             fundTransferBetweenNodesReqField.acctSecond = "";
             fundTransferBetweenNodesReqField.fundPassword = "";
             fundTransferBetweenNodesReqField.moneyType = "";
-            fundTransferBetweenNodesReqField.occurBalance = TransferAmt.ToString();
+            fundTransferBetweenNodesReqField.occurBalance = TransferAmt.ToString(CultureInfo.InvariantCulture);
             fundTransferBetweenNodesReqField.direction = TransferDirection;
             fundTransferBetweenNodesReqField.extraParam = "";
 
