@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -1023,9 +1024,9 @@ namespace WCATSWPF.ViewModel.OTC
                         // expressed only by the order of the two accounts.
                         req.direction = "1";//"0":转出;"1":转入
                         req.moneyType = "";
-                        // The amount is sent as the default string form of the double, so the text
-                        // the server gets follows the current culture's number format.
-                        req.occurBalance = this.OccurBalance.ToString();
+                        // The amount is sent as the invariant-culture string form of the double, so
+                        // its decimal separator does not depend on the current culture.
+                        req.occurBalance = this.OccurBalance.ToString(CultureInfo.InvariantCulture);
                         req.extraParam = this.SelectExtra;
                         req.fundPassword = String.Empty;
                         IsSubmitting = true;
