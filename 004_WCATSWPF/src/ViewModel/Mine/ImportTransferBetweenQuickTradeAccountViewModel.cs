@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -290,9 +291,9 @@ namespace WCATSWPF.ViewModel.Mine
                     reqfield.acctType = mod.AcctType;
                     reqfield.acct = mod.Acct;
                     reqfield.fundPassword = mod.FunPassword;
-                    // The amount goes out as the double's default ToString. For example, 1500.5 is
-                    // sent as "1500.5", and 100 is sent as "100" with no decimal places.
-                    reqfield.occurBalance = mod.Balance.ToString();
+                    // The amount goes out as the double's invariant-culture ToString. For example,
+                    // 1500.5 is sent as "1500.5", and 100 is sent as "100" with no decimal places.
+                    reqfield.occurBalance = mod.Balance.ToString(CultureInfo.InvariantCulture);
                     // The back end uses "0" to mean transfer into quick trade and "1" to mean
                     // transfer out. The direction is read once per row, so it should not be
                     // changed while a batch is running.
