@@ -3,6 +3,7 @@ namespace WCATSWPF.ViewModel.Mine
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -323,7 +324,7 @@ namespace WCATSWPF.ViewModel.Mine
                         acct = mod.Acct,
                         bankPassword = mod.BankPassword,
                         fundPassword = mod.FunPassword,
-                        occurBalance = mod.Balance.ToString(),
+                        occurBalance = mod.Balance.ToString(CultureInfo.InvariantCulture),
                         transDirection = IsBankToFundTransfer ? "1" : "2"
                     };
                     handleCount++;
