@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Packaging;
 using System.Linq;
 using System.Threading.Tasks;
@@ -36,7 +37,7 @@ namespace WCATSWPF.CATSAdapter
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("PD_SUB_CLASS"), builder.CreateString(pdsubclass??"")),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("SOURCE_TRADE_NODE"), builder.CreateString(sourceTradeNode??"")),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("TARGET_TRADE_NODE"), builder.CreateString(targetTradeNode??"")),
-                EQDColVal.CreateEQDColVal(builder, builder.CreateString("ALLOCATE_AMOUNT"), builder.CreateString(amount.ToString())),
+                EQDColVal.CreateEQDColVal(builder, builder.CreateString("ALLOCATE_AMOUNT"), builder.CreateString(amount.ToString(CultureInfo.InvariantCulture))),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("TRANSFER_MODE"), builder.CreateString(mode??"")),
             });
 
