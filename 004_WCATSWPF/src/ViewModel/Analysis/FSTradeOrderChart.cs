@@ -313,9 +313,17 @@ namespace WCATSWPF.ViewModel.Analysis
                 IEnumerable<OrderUpdateViewModel> orders = OrderCollection.View.Cast<OrderUpdateViewModel>();
                 var interval = Math.Max(Math.Abs(Parameter.Zgjg - Parameter.Zrsp), Math.Abs(Parameter.Zdjg - Parameter.Zrsp));
                 // Dividing and then multiplying by Zrsp leaves interval unchanged apart from
-                // rounding. If Zgjg and Zdjg both equal Zrsp, interval is 0 and y becomes infinite
-                // or NaN.
-                interval = interval / Parameter.Zrsp * Parameter.Zrsp;
+                // rounding.
+                if (Parameter.Zrsp != 0)
+                {
+                    interval = interval / Parameter.Zrsp * Parameter.Zrsp;
+                }
+                // A flat session has no spread; any positive divisor then keeps the markers at
+                // mid-height.
+                if (!(interval > 0))
+                {
+                    interval = 1;
+                }
                 var chartHalfHeight = ChartSize.Height / 2;
                 // fullPointCount must be at least 2; with 1 the width is divided by zero.
                 var time_interval = ChartSize.Width / (fullPointCount - 1);
