@@ -28,9 +28,8 @@ namespace WCATSWPF.DataModel.Strategy
         {
             if (this.StringValue.IsNullOrEmptyOrWhiteSpace())
             {
-                // Empty or whitespace is returned as the string itself, so Value is not always a
-                // DateTime.
-                return StringValue;
+                // Blank text yields no value, so it is displayed and saved as empty.
+                return null;
             }
             else
             {
@@ -75,8 +74,8 @@ namespace WCATSWPF.DataModel.Strategy
                 {
                     return ((DateTime)Value).ToString("HH:mm");
                 }
-                // A blank string from Convert displays as blank; any other non-DateTime value
-                // displays as "00:00".
+                // A string value displays as blank; any other non-DateTime value displays as
+                // "00:00".
                 return Value is string ? string.Empty : DateTime.MinValue.ToString("HH:mm");
             }
             else
