@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using Google.FlatBuffers;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Packaging;
 using System.Linq;
 using System.Threading.Tasks;
@@ -36,7 +37,7 @@ namespace WCATSWPF.CATSAdapter
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("PD_SUB_CLASS"), builder.CreateString(pdsubclass??"")),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("SOURCE_TRADE_NODE"), builder.CreateString(sourceTradeNode??"")),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("TARGET_TRADE_NODE"), builder.CreateString(targetTradeNode??"")),
-                EQDColVal.CreateEQDColVal(builder, builder.CreateString("ALLOCATE_AMOUNT"), builder.CreateString(amount.ToString())),
+                EQDColVal.CreateEQDColVal(builder, builder.CreateString("ALLOCATE_AMOUNT"), builder.CreateString(amount.ToString(CultureInfo.InvariantCulture))),
                 EQDColVal.CreateEQDColVal(builder, builder.CreateString("TRANSFER_MODE"), builder.CreateString(mode??"")),
             });
 
@@ -368,12 +369,9 @@ namespace WCATSWPF.CATSAdapter
 
                                 string colName = columnValue.SzColName;
                                 string value = columnValue.SzColValue;
-                                // Unlike the other queries this uses the null-forgiving operator,
-                                // so a reply column with no matching property on
-                                // QueryBasketViewModel throws a NullReferenceException. The catch
-                                // below then sets the whole result to -1, even though the
-                                // remaining columns and rows are still mapped and returned.
-                                item.GetType().GetProperty(colName)!.SetValue(item, value);
+                                // As in the other queries, a reply column with no matching
+                                // property on QueryBasketViewModel is skipped.
+                                item.GetType().GetProperty(colName)?.SetValue(item, value);
                             }
                             catch (Exception ex)
                             {

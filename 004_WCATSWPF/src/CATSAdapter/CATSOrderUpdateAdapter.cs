@@ -429,9 +429,10 @@ namespace WCATSWPF.CATSAdapter
                     (unfreezeBaseCancelableAdapter.SubOrders() as ObservableCollection<OrderUpdateViewModel>)?.Clear();
                 }
 
-                // Only valid accounts, or consultant login accounts when the user is a manager,
-                // are reloaded; this is the same account test OnDispatch applies to live updates.
-                CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide || (CATSAccountInfoAdapter.GetCATSAccountInfo().IsManager && CATSAccountInfoAdapter.IsConsultantLoginAccount(x.AcctType, x.Account))).ToList().ForEach(acct =>
+                // Valid accounts, consultant login accounts when the user is a manager, and the HS
+                // close account types are reloaded; this is the same account test OnDispatch
+                // applies to live updates.
+                CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide || (CATSAccountInfoAdapter.GetCATSAccountInfo().IsManager && CATSAccountInfoAdapter.IsConsultantLoginAccount(x.AcctType, x.Account)) || CATSBizBase.IsHsCreditCloseAcct(x.AcctType) || CATSBizBase.IsHsStockCloseAcct(x.AcctType) || CATSBizBase.IsHsHKCloseAcct(x.AcctType)).ToList().ForEach(acct =>
 {
     foreach (var vm in CATSBizManager.GetInstance().GetCatsAcctManager().Select_OrderUpdate(acct.AcctType, acct.Account,
         x => {
@@ -829,14 +830,19 @@ namespace WCATSWPF.CATSAdapter
                 lock (_AdapterLock)
                 {
                     // Cancelable adapters are filled from the base unfreeze view; for a newly
-                    // added adapter, SubUnfreezeCancelOrders calls DoSubOrderUpdate while
-                    // _AdapterLock is held.
+                    // added adapter, SubUnfreezeCancelOrders calls DoSubOrderUpdate after
+                    // _AdapterLock is released.
                     if (!_UnfreezeCancelableLiveFilterList.Contains(adapter))
                     {
                         _UnfreezeCancelableLiveFilterList.Add(adapter);
-                        EnableCollectionSynchronization(adapter.SubOrders());
-                        InitUnfreezeAdapter(adapter);
+                        needSort = true;
                     }
+                }
+
+                if (needSort)
+                {
+                    EnableCollectionSynchronization(adapter.SubOrders());
+                    InitUnfreezeAdapter(adapter);
                 }
             }
         }
@@ -1022,19 +1028,20 @@ namespace WCATSWPF.CATSAdapter
                 return;
             }
 
+            CATSOrderUpdateAlgoInstanceAdapter adapter = null;
             lock (_AdapterLock)
             {
                 var key = parentInstanceID + "_" + symbolFull;
-                CATSOrderUpdateAlgoInstanceAdapter adapter = null;
                 if (_AlgoInstanceAdapterMap.TryGetValue(key, out adapter))
                 {
                     adapter.SetChildInstanceIDs(childInstanceIDs);
-                    // The adapter is refilled from all orders because the change in child IDs
-                    // alters which existing orders match; InitAdapter takes the collection lock
-                    // while _AdapterLock is held.
-                    InitAdapter(adapter);
                 }
             }
+
+            // The adapter is refilled from all orders because the change in child IDs
+            // alters which existing orders match; InitAdapter takes the collection lock
+            // after _AdapterLock is released.
+            InitAdapter(adapter);
         }
 
         #endregion

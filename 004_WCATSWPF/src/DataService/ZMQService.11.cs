@@ -40,9 +40,8 @@ public partial class ZMQService
         var paramSymbolValue = param.ContainsKey("symbol") ? param["symbol"] : string.Empty;
         var paramTradeDateValue = param.ContainsKey("tradedate") ? param["tradedate"] : string.Empty;
         var paramAssettypeValue = param.ContainsKey("assettype") ? param["assettype"] : string.Empty;
-        // A missing loan_rate becomes NaN, which the check further down rejects; a present but
-        // unparsable value becomes -1 and passes that check.
-        var paramLoanRateValue = param.ContainsKey("loan_rate") ? ExtensionMethods.ToDouble(param["loan_rate"], -1) : double.NaN;
+        // A missing or unparsable loan_rate becomes NaN, which the check further down rejects.
+        var paramLoanRateValue = param.ContainsKey("loan_rate") ? ExtensionMethods.ToDouble(param["loan_rate"], double.NaN) : double.NaN;
         // A present but non-numeric ordercount is rejected here with its own message, so the NaN
         // check further down only catches a missing ordercount.
         if (param.ContainsKey("ordercount") && !param["ordercount"].IsDoubleNotNaN())
@@ -285,10 +284,10 @@ public partial class ZMQService
     
     private static IntervalLimitFunc<List<EqdQuotaAdjustItemViewModel>>  GetLimitEqdQuotaAdjustListInfoFunc(string acctType,string acct, string exchange, string symbol, string occrdate, string assettype)
     {
-	    // The key joins all six filters with no separator, so different filter sets that join to
-	    // the same text share one limiter; every distinct filter combination adds an entry that
-	    // stays in the dictionary.
-	    var key = $"{acctType}{acct}{exchange}{symbol}{occrdate}{assettype}";
+	    // The key joins all six filters with a separator, so each distinct filter set gets its
+	    // own limiter; every distinct filter combination adds an entry that stays in the
+	    // dictionary.
+	    var key = string.Join("\u0001", acctType, acct, exchange, symbol, occrdate, assettype);
 	    if (!_GetLimitEqdQuotaAdjustListInfoDic.TryGetValue(key, out var intervalLimitFunc)) {
 		    intervalLimitFunc = new IntervalLimitFunc<List<EqdQuotaAdjustItemViewModel>>(IntervalEqdQuotaAdjustListTime,
 			    async () =>
@@ -369,9 +368,9 @@ public partial class ZMQService
     
     private static IntervalLimitFunc<List<EqdNodelayRecallOrderItemViewModel>>  GetLimitEqdNodelayRecallOrderInfoFunc(string acctType,string acct, string exchange, string securitycode, string tradetype, string assettype, string orderid, string orderstatus, string finishflag, string connectflag)
     {
-	    // All ten filters are joined with no separator, so each distinct combination gets its own
-	    // limiter, and combinations that join to the same text share one.
-	    var key = $"{acctType}{acct}{exchange}{securitycode}{tradetype}{assettype}{orderid}{orderstatus}{finishflag}{connectflag}";
+	    // All ten filters are joined with a separator, so each distinct combination gets its own
+	    // limiter.
+	    var key = string.Join("\u0001", acctType, acct, exchange, securitycode, tradetype, assettype, orderid, orderstatus, finishflag, connectflag);
 	    if (!_GetLimitEqdNodelayRecallOrderInfoDic.TryGetValue(key, out var intervalLimitFunc)) {
 		    intervalLimitFunc = new IntervalLimitFunc<List<EqdNodelayRecallOrderItemViewModel>>(IntervalEqdNodelayRecallOrderTime,
 			    async () =>
@@ -446,9 +445,9 @@ public partial class ZMQService
     
     private static IntervalLimitFunc<List<OTCGetQuotaLocateListItemViewModel>>  GetLimitEqdQuotaLocateListInfoFunc(string acctType,string acct, string exchange, string symbol, string tradedate)
     {
-	    // The key joins account type, account, exchange, symbol and trade date with no separator,
+	    // The key joins account type, account, exchange, symbol and trade date with a separator,
 	    // so each distinct query gets its own limiter.
-	    var key = $"{acctType}{acct}{exchange}{symbol}{tradedate}";
+	    var key = string.Join("\u0001", acctType, acct, exchange, symbol, tradedate);
 	    if (!_GetLimitEqdQuotaLocateListInfoDic.TryGetValue(key, out var intervalLimitFunc)) {
 		    intervalLimitFunc = new IntervalLimitFunc<List<OTCGetQuotaLocateListItemViewModel>>(IntervalEqdQuotaLocateListTime,
 			    async () =>
@@ -485,9 +484,9 @@ public partial class ZMQService
 	    //1.账户为空查询全部
 	    if (string.IsNullOrEmpty(acct) && string.IsNullOrEmpty(acctType))
 	    {
-		    // Only EQD accounts are queried when no account is given, so stock or credit accounts
-		    // are never included in the all-accounts reply.
-		    var items = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide && CATSBizBase.IsFixEQDAcct(x.AcctType)).ToList();
+		    // When no account is given, the same stock and credit account types accepted by the
+		    // single-account path are queried.
+		    var items = CATSAccountInfoAdapter.GetAccountListCopy().Where(x => x.IsAccountValide && (WHelper.IsA5CreditAcct(x.AcctType) || WHelper.IsNormalStockAcct(x.AcctType) || WHelper.IsA5StockAcct(x.AcctType))).ToList();
 		    foreach (var accounts in items)
 		    {
 			    var quotaLocateListData = await GetNewSharesEquityQtyFunc(accounts.AcctType,accounts.Acct).DoFunc();

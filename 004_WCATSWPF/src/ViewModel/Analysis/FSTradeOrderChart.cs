@@ -101,15 +101,29 @@ namespace WCATSWPF.ViewModel.Analysis
         }
 
         /// <summary>
-        /// Only unregisters when the setting turns display off. Turning it back on just clears
-        /// IsNotShow; no collection is created and no handler is re-registered here.
+        /// Unregisters and clears the markers when the setting turns display off. Turning it back
+        /// on creates the collection if needed, re-registers the handler and redraws.
         /// </summary>
         private void SettingChangedHandler(object sender, EventArgs args)
         {
+            var wasNotShow = IsNotShow;
             IsNotShow = BasicSettingViewModel.NotShowOrderInfo();
             if (IsNotShow && _OrderUpdateHandler != null)
             {
                 CATSOrderUpdateExAdapter.UnRegisterWeakRefreshEvent(_OrderUpdateHandler);
+            }
+            if (IsNotShow)
+            {
+                OrderDrawing = new DrawingGroup();
+            }
+            else if (wasNotShow)
+            {
+                if (OrderCollection == null)
+                    OrderCollection = CreateOrderCollection();
+                if (_OrderUpdateHandler == null)
+                    _OrderUpdateHandler = new EventHandler(OrderUpdateHandler);
+                CATSOrderUpdateExAdapter.RegisterWeakRefreshEvent(_OrderUpdateHandler);
+                UpdateDrawing();
             }
         }
 
@@ -299,9 +313,17 @@ namespace WCATSWPF.ViewModel.Analysis
                 IEnumerable<OrderUpdateViewModel> orders = OrderCollection.View.Cast<OrderUpdateViewModel>();
                 var interval = Math.Max(Math.Abs(Parameter.Zgjg - Parameter.Zrsp), Math.Abs(Parameter.Zdjg - Parameter.Zrsp));
                 // Dividing and then multiplying by Zrsp leaves interval unchanged apart from
-                // rounding. If Zgjg and Zdjg both equal Zrsp, interval is 0 and y becomes infinite
-                // or NaN.
-                interval = interval / Parameter.Zrsp * Parameter.Zrsp;
+                // rounding.
+                if (Parameter.Zrsp != 0)
+                {
+                    interval = interval / Parameter.Zrsp * Parameter.Zrsp;
+                }
+                // A flat session has no spread; any positive divisor then keeps the markers at
+                // mid-height.
+                if (!(interval > 0))
+                {
+                    interval = 1;
+                }
                 var chartHalfHeight = ChartSize.Height / 2;
                 // fullPointCount must be at least 2; with 1 the width is divided by zero.
                 var time_interval = ChartSize.Width / (fullPointCount - 1);

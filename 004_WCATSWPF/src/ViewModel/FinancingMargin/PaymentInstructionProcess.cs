@@ -335,6 +335,9 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "PaymentInstructionInputEngine Thread Exception : {0}\r\n{1}", ex.Message, ex.StackTrace);
 
+                    IsStoped = true;
+                    StopedEvent?.Invoke(this, new EventArgs());
+
                     if (null != Application.Current)
                     {
                         Application.Current.Dispatcher.BeginInvoke(() =>
@@ -550,7 +553,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             }
 
             //划拨类型
-            if (order.RepayType.Length > 0)
+            if (order.RepayType.Length > 1)
             {
                 resultMessage += ResourcesHelper.GetResource("Res_ReturnCategory") + ResourcesHelper.GetResource("Res_ExceedingFieldLength") + ",";
                 isvalid = false;

@@ -2,6 +2,7 @@ using CATSBizManager_CSharp;
 using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -78,7 +79,7 @@ namespace WCATSWPF.ViewModel.Mine
         }
         private List<BanlanceTransferReqFieldViewModel> NormaToQuickMods { get; set; }
         private List<BanlanceTransferReqFieldViewModel> QuickToNormaMods { get; set; }
-        private bool _IsNormaToQuickTransfer = false;
+        private bool _IsNormaToQuickTransfer = true;
         /// <summary>
         /// 是否转入快速交易
         /// </summary>
@@ -153,7 +154,7 @@ namespace WCATSWPF.ViewModel.Mine
         public ImportTransferBetweenQuickTradeAccountViewModel()
         {
             // Setting the direction here runs the setter, which sets IsNormaToQuickTransfer from
-            // the string comparison. That flag is already false, so nothing changes and the setter
+            // the string comparison. That flag is already true, so nothing changes and the setter
             // body that touches the lists does not run. This matters because NormaToQuickMods and
             // QuickToNormaMods are still null until OnLoad.
             this.TransferDirectionText = _NormalToQuickText;
@@ -290,9 +291,9 @@ namespace WCATSWPF.ViewModel.Mine
                     reqfield.acctType = mod.AcctType;
                     reqfield.acct = mod.Acct;
                     reqfield.fundPassword = mod.FunPassword;
-                    // The amount goes out as the double's default ToString. For example, 1500.5 is
-                    // sent as "1500.5", and 100 is sent as "100" with no decimal places.
-                    reqfield.occurBalance = mod.Balance.ToString();
+                    // The amount goes out as the double's invariant-culture ToString. For example,
+                    // 1500.5 is sent as "1500.5", and 100 is sent as "100" with no decimal places.
+                    reqfield.occurBalance = mod.Balance.ToString(CultureInfo.InvariantCulture);
                     // The back end uses "0" to mean transfer into quick trade and "1" to mean
                     // transfer out. The direction is read once per row, so it should not be
                     // changed while a batch is running.

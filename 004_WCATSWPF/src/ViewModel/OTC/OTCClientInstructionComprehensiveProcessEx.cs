@@ -21,11 +21,13 @@ namespace WCATSWPF.ViewModel.OTC
     {
         // 是否已经挂载风控报单反馈处理函数
         private static bool _HasInitedProcessRCOrderUpdated = false;
+        // 已经挂载风控报单反馈处理函数的账号类型
+        private static ISet<string> _InitedRCOrderUpdatedCorrTypes = new HashSet<string>();
 
         private static object RCMapLock { get; set; } = new object();
         /// <summary>
-        /// Shared by every instance and keyed by "acctType_acct"; a null value is stored when
-        /// construction fails, so that account is never retried and is treated as uncontrolled.
+        /// Shared by every instance and keyed by "acctType_acct"; nothing is stored when
+        /// construction fails, so that account is retried on its next lookup.
         /// </summary>
         private static Dictionary<string, OTCClientOrderRC> AcctToRCMap = new Dictionary<string, OTCClientOrderRC>();
         /// <summary>
@@ -58,12 +60,12 @@ namespace WCATSWPF.ViewModel.OTC
                     try
                     {
                         rc = new OTCClientOrderRC(acctType, acct);
+                        AcctToRCMap[mapKey] = rc;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        WHelper.AppendEventLog(LogLevel.Info, "OTCClientOrderRC Create Exception : {0}\r\n{1}", e.Message, e.StackTrace);
                     }
-                    // Caches the null too, so a failing constructor is not rerun on every order.
-                    AcctToRCMap[mapKey] = rc;
                 }
             }
             return rc;
@@ -149,7 +151,7 @@ namespace WCATSWPF.ViewModel.OTC
                 orderUpdateProcess.ProcessRCOrderUpdateEvent += OrderUpdateProcess_ProcessRCOrderUpdateEvent;
                 orderUpdateProcess.ProcessRCCancelRejectEvent += OrderUpdateProcess_ProcessRCCancelRejectEvent;
             }
-            else if (!_HasInitedProcessRCOrderUpdated)
+            else if (_InitedRCOrderUpdatedCorrTypes.Add(corrType))
             {
                 //多个CATSAsyncCallbackHandler时，每个Model都报能收到主推，这些Model都需要处理OrderUpdatedLiveProcess_ProcessRCOrderUpdateEvent，并且事件入口需要过滤。
                 CATSAsyncCallbackHandler.Singleton.OrderUpdated += (orderUpdates) =>
