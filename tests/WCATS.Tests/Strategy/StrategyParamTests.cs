@@ -78,21 +78,18 @@ namespace WCATS.Tests.Strategy
             Assert.NotNull(p.CombiningOrdersError);
         }
 
-        // Algo time parameters (HHmm text): an unset time shows blank, a set one as HH:mm.
+        // Algo time parameters (HHmm and HHmmss text) left blank stay blank on screen and when
+        // their value is written back, instead of turning into midnight; a set one shows its time.
         [Fact]
-        public void AlgoTimeParameterShowsBlankWhenUnset()
+        public void BlankAlgoTimeParametersAreShownAndSavedBlank()
         {
-            var p = new WCATSWPF.DataModel.Strategy.DateTimeHMAlgoParam { StringValue = "" };
-            Assert.Equal("", p.DisplayValue);
-            p.StringValue = "930";
-            Assert.Equal("09:30", p.DisplayValue);
-        }
+            var hm = new WCATSWPF.DataModel.Strategy.DateTimeHMAlgoParam { StringValue = "" };
+            Assert.Equal("", hm.DisplayValue);
+            hm.Value = hm.Value;
+            Assert.Equal("", hm.StringValue);
+            hm.StringValue = "930";
+            Assert.Equal("09:30", hm.DisplayValue);
 
-        // An HHmmss algorithm parameter left blank stays blank on screen and when its value is
-        // written back, instead of turning into midnight.
-        [Fact]
-        public void BlankHHmmssAlgoParamIsShownAndSavedBlank()
-        {
             var p = new WCATSWPF.DataModel.Strategy.DateTimeHMSAlgoParam { StringValue = "" };
             Assert.Equal("", p.DisplayValue);
             p.Value = p.Value;
