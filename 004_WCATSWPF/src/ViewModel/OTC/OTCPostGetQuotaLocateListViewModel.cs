@@ -91,6 +91,7 @@ namespace WCATSWPF.ViewModel.OTC
                             Jsetting.StringEscapeHandling = StringEscapeHandling.Default;
 
                             int ForeachCount = 0;
+                            bool batchFailed = false;
                             for (int i = 0; i < item.Value.Count; i += batchSize)
                             {
                                 ForeachCount++;
@@ -100,6 +101,7 @@ namespace WCATSWPF.ViewModel.OTC
                                 CRetVal<string> putresult = await CATSAwaitAdapter.OTCPutEqdPbSignTrade(AcctType, Acct, UserSignData);
                                 if (putresult == null || putresult.nRetCode != 0)
                                 {
+                                    batchFailed = true;
                                     // A failed batch clears every sub-account password of that
                                     // user and adds the user to the failure text; later batches
                                     // are still sent.
@@ -113,7 +115,7 @@ namespace WCATSWPF.ViewModel.OTC
                                         loginFailMsg += item.Key + "-" + putresult?.sErrorMsg + "\r\n";
                                     }
                                 }
-                                else if (Math.Ceiling((double)item.Value.Count / (double)batchSize) == ForeachCount)
+                                else if (!batchFailed && Math.Ceiling((double)item.Value.Count / (double)batchSize) == ForeachCount)
                                 {
                                     foreach (ModelAccount userAcct in UserIdAcctList[item.Key])
                                     {
