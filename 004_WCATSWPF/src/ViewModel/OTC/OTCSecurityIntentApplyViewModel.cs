@@ -325,6 +325,14 @@ namespace WCATSWPF.ViewModel.OTC
                                 if (!string.IsNullOrWhiteSpace(userId))
                                     OTCServiceUtils._DicWhiteListSwapOrd[userId + acct] = WhiteList;
                             }
+                            if (this.CurrentAccount != null && Equals(this.CurrentAccount.Account, acct) && Equals(this.CurrentAccount.AcctType, acctType))
+                            {
+                                lock (_SyncSymbolListLock)
+                                {
+                                    _SymbolListSource.Clear();
+                                    _SymbolListSource.AddRange(WhiteList);
+                                }
+                            }
                         }
                     }
                     else
@@ -367,7 +375,7 @@ namespace WCATSWPF.ViewModel.OTC
             {
                 // LoadWhiteListInfo is async void and returns at its first await. The cache read
                 // straight after it runs before the fetch has finished, so on a first load the
-                // list can stay empty until this method runs again.
+                // fetch fills the list itself when it completes.
                 this.LoadWhiteListInfo();
                 List<OTCGetWhiteListSwapOrdItemViewModel> firstWhiteList = OTCServiceUtils.GetCacheWhiteList(userId, acct);
                 if (firstWhiteList != null)
