@@ -1417,8 +1417,8 @@ namespace WCATSWPF.ViewModel.OTC
         {
             vm.Acct = item.ACCT;
             vm.AcctType = item.ACCTTYPE;
-            vm.TradeNode = item.BRANCH_TRADE_NODE;
-            vm.BranchTradeNode = item.TRADE_NODE;
+            vm.TradeNode = item.TRADE_NODE;
+            vm.BranchTradeNode = item.BRANCH_TRADE_NODE;
             // Amounts go through ChangeDataToD so that exponent forms such as "2E-5" are handled.
             // The result is then cast back to double for display.
             if (item.TRANSABLE_LONG_AMOUNT.IsDouble())
