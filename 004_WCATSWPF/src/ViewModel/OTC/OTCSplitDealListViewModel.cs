@@ -151,7 +151,7 @@ namespace WCATSWPF.ViewModel.OTC
                 // under the list lock.
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
-                    if(ret?.nRetCode == 0)
+                    if(!x.IsFaulted && ret?.nRetCode == 0)
                     {
                         if (ret?.retVal != null)
                         {
@@ -163,13 +163,15 @@ namespace WCATSWPF.ViewModel.OTC
                             return;
                         }
                     }
-                    // A non-zero return code or a null result empties the list rather than keeping
-                    // earlier rows, then logs the code and message.
+                    // A non-zero return code, a null result or a failed task empties the list rather
+                    // than keeping earlier rows, then logs the code and message or the exception.
                     lock (_SyncSplitDealListLock)
                     {
                         _SplitDealListSource.Clear();
                     }
-                    WHelper.AppendEventLog(LogLevel.Debug, $"Biz OTCGetSplitDealList failed:{ret.nRetCode}_{ret.sErrorMsg}");
+                    WHelper.AppendEventLog(LogLevel.Debug, x.IsFaulted
+                        ? $"Biz OTCGetSplitDealList failed:{x.Exception?.GetBaseException().Message}"
+                        : $"Biz OTCGetSplitDealList failed:{ret.nRetCode}_{ret.sErrorMsg}");
                 });
             });
 
