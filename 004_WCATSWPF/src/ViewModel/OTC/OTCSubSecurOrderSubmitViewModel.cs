@@ -368,8 +368,8 @@ namespace WCATSWPF.ViewModel.OTC
                             }
                             else
                             {
-                                // A value that does not parse as a number adds no error and leaves
-                                // OrderCount unset. Numbers above 2,000,000,000 are rejected
+                                // A value that does not parse as a number is reported as not an
+                                // integer. Numbers above 2,000,000,000 are rejected
                                 // before the integer check, which keeps int.Parse below
                                 // int.MaxValue (2,147,483,647).
                                 if (tokens[7].Trim().IsDouble())
@@ -390,6 +390,12 @@ namespace WCATSWPF.ViewModel.OTC
                                     {
                                         mod.OrderCount = int.Parse(tokens[7].Trim());
                                     }
+                                }
+                                else
+                                {
+                                    sb.Append(string.Format(ResourcesHelper.GetResource("Res_RowIndexDataOTC"), rowindex));
+                                    sb.Append(ResourcesHelper.GetResource("Res_ApplyQuantityMustBeAnInteger"));
+                                    sb.Append("\r\n");
                                 }
                             }
 
@@ -682,6 +688,8 @@ namespace WCATSWPF.ViewModel.OTC
             // only after the loop has finished.
             await Task.Run(async () =>
             {
+                try
+                {
                 foreach (var line in listmods)
                 {
                     // Each row gets a fresh request id and the current time stamp just before it
@@ -704,7 +712,11 @@ namespace WCATSWPF.ViewModel.OTC
                 }
                 // This is reset inside the worker before the continuation shows the summary, so
                 // the commands become usable again before the message box appears.
-                IsApplying = false;
+                }
+                finally
+                {
+                    IsApplying = false;
+                }
             }).ContinueWith(x =>
             {
                 App.Current.Dispatcher.Invoke(() =>
