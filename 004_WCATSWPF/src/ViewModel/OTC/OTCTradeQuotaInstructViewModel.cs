@@ -338,6 +338,12 @@ namespace WCATSWPF.ViewModel.OTC
                                     mod.InstructCount = int.Parse(tokens[4].Trim());
                                 }
                             }
+                            else
+                            {
+                                sb.Append(string.Format(ResourcesHelper.GetResource("Res_RowIndexDataOTC"), rowindex));
+                                sb.Append(ResourcesHelper.GetResource("Res_Thequotalimitmustbeinteger"));
+                                sb.Append("\r\n");
+                            }
 
 
                             string typ = mod.AcctType;
@@ -657,6 +663,8 @@ namespace WCATSWPF.ViewModel.OTC
             // strictly one after another, with a 30 ms pause between calls.
             await Task.Run(async () =>
             {
+                try
+                {
                 foreach (var line in listmods)
                 {
                     SetParam(line);
@@ -675,12 +683,19 @@ namespace WCATSWPF.ViewModel.OTC
                     }
                     await Task.Delay(30);
                 }
-
-                IsApplying = false;
+                }
+                finally
+                {
+                    IsApplying = false;
+                }
             }).ContinueWith(x =>
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (x.IsFaulted)
+                    {
+                        WPFMessageBox.Show(x.Exception.GetBaseException().Message, ResourcesHelper.GetResource("Res_Remind"), true);
+                    }
                     WPFMessageBox.Show(string.Format(ResourcesHelper.GetResource("Res_OTCSubmitReturnTips"), listmods.Count, failCount, successCount), ResourcesHelper.GetResource("Res_Remind"), true);
                     SelectionManager.IsAllSelected = false;
                     SelectCount = 0;
