@@ -181,7 +181,7 @@ namespace WCATSWPF.ViewModel.OTC
                IsCandDoStopProfitOrStopLoss = true;
                return;
             }
-            if (algoParam?.AlgoId == OTCAlgoTradeHelper.AlgoID_DMA)
+            if (algoParam?.AlgoId == OTCAlgoTradeHelper.AlgoID_DMA && !(isOverseaFuture && marketOrderParam == "1" && SelectPriceTypeText == _MarketOrder))
             {
                SelectPriceTypeText = _LimitOrder;
             }
@@ -1488,6 +1488,7 @@ namespace WCATSWPF.ViewModel.OTC
 
             }).ContinueWith(x =>
             {
+               x.GetAwaiter().GetResult();
                // Results are applied on the UI thread, under the same lock the collection view was
                // created with, so the view never sees a half-filled list.
                Application.Current.Dispatcher.Invoke(() =>
