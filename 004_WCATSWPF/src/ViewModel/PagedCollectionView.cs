@@ -115,10 +115,10 @@ namespace WCATSWPF.ViewModel
             this.PageCount = (this.Count + this._PageSize - 1) / this._PageSize;
             this.CanChangePage = this.PageCount > 1;
             // If the list shrinks below the current page, moving to the last page already
-            // refreshes the view. With 0 pages this sets PageIndex to 0.
-            if (_PageIndex > _PageCount)
+            // refreshes the view. With 0 pages this keeps PageIndex at 1.
+            if (_PageIndex > _PageCount || _PageIndex < 1)
             {
-                PageIndex = _PageCount;
+                PageIndex = Math.Max(_PageCount, 1);
                 return;
             }
 
