@@ -576,6 +576,7 @@ namespace WCATSWPF.ViewModel
                 {
                     if (WHelper.GetCatsServerHostInfos(CatsAcct, out System.Collections.Generic.List<CATSServerHostInfo> hostInfos, out int defaulthostinfoindex, out string errorMessage))
                     {
+                        ret.nRetCode = 0;
                         HostInfos = hostInfos;
                         // Assumes the helper returns an index within the list whenever it reports
                         // success.
