@@ -26,7 +26,14 @@ namespace WCATSWPF.ViewModel
 
             _Timer = new System.Windows.Threading.DispatcherTimer();
             _Timer.Interval = TimeSpan.FromMilliseconds(2000);
-            _Timer.Tick += _Timer_Tick;
+            var weakSelf = new WeakReference<ReviewInstructionsSelectionManager>(this);
+            _Timer.Tick += (sender, e) =>
+            {
+                if (weakSelf.TryGetTarget(out var self))
+                    self._Timer_Tick(sender, e);
+                else
+                    (sender as System.Windows.Threading.DispatcherTimer)?.Stop();
+            };
             _Timer.Start();
 
         }
