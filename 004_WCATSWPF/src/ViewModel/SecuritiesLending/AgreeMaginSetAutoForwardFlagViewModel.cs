@@ -64,10 +64,9 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         }
 
         /// <summary>
-        /// Static, so every open instance of this dialog shares the account of whichever was
-        /// constructed last.
+        /// The account this dialog instance submits under.
         /// </summary>
-        static ModelAccount CurrentAccount; // 当前账户
+        ModelAccount CurrentAccount; // 当前账户
         private string autoflag;
 
         public event EventHandler AutoFlagChangedEvent;
@@ -125,13 +124,14 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 {
                     _PostponeDays = value;
                     #region 整体批量设置
-                    // Changing the batch days also pushes the current batch flag to every row, so
-                    // rows edited individually lose their own flag.
+                    // Changing the batch days also pushes the current batch flag, when one is
+                    // chosen, to every row, so rows edited individually lose their own flag.
                     if (SetAutoFlagViewModels.Count > 0)
                     {
                         foreach (var item in SetAutoFlagViewModels)
                         {
-                            item.AutoFlag = AutoFlag;
+                            if (AutoFlag != null)
+                                item.AutoFlag = AutoFlag;
                             item.PostponeDays = value;
                         }
                     }
@@ -395,9 +395,8 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                     // A tab follows the contract number so spreadsheet tools keep it as text,
                     // stripping no leading zeros; import trims it away.
                     sb.Append(item.CompactNo).Append("\t").Append(",");
-                    // Exports AutoPostponeFlag, not the AutoFlag the grid edits and the submit
-                    // sends.
-                    sb.Append(item.AutoPostponeFlag).Append(",");//自动展期标志
+                    // Exports the AutoFlag the grid edits and the submit sends.
+                    sb.Append(item.AutoFlag).Append(",");//自动展期标志
                     sb.Append(item.PostponeDays).Append("\n");//自动展期天数
 
                     if (ExportData.TryFlushBuff(sb, out string textnonewlines, false))
