@@ -123,6 +123,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         private ICommand _RefreshCommand;
         private bool _IsHasTargerPermission;
         private bool _IsQueryNc013;
+        private int _Nc0013RequestVersion;
         private ObservableCollection<AgreeMarginDirectTradingPartersViewModel> _RspDataSource = new ObservableCollection<AgreeMarginDirectTradingPartersViewModel>();
         private object _SyncLoginAcctObject = new object();
         private static readonly object ViewLock = new object();
@@ -181,7 +182,14 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         public async void RequestNC0013Data(DataModel.ModelAccount Accountmod)
         {
             IsQueryNc013 = true;
+            int requestVersion = ++_Nc0013RequestVersion;
             CATSBizManager_CSharp.CRetVal<System.Collections.Generic.List<AgreeMarginDirectTradingPartersViewModel>> retval = await CATSAwaitAdapter.QueryAgreeMarginDirectTradingParters(Accountmod?.AcctType, Accountmod?.Account, string.IsNullOrWhiteSpace(Order?.Symbol) ? "" : Order?.Symbol);
+            // A reply to a query that a newer one has replaced is ignored, so only the latest
+            // query updates the grid and the busy flag.
+            if (requestVersion != _Nc0013RequestVersion)
+            {
+                return;
+            }
             // The flag is cleared before the result is checked, so a failed query still lets
             // RefreshCommand run again.
             IsQueryNc013 = false;
