@@ -480,7 +480,7 @@ IsQueryDelayRate=true;
 // This loop reads DelayDataSource, not the inputmod argument, so each call re-prices every row
 // currently in the extension list. Basket rows are skipped, and they keep whatever rates they
 // already have.
-foreach(var mod in DelayDataSource)
+foreach(var mod in DelayDataSource.ToList())
 {
 if(mod.IsBasket==true)continue;
 
