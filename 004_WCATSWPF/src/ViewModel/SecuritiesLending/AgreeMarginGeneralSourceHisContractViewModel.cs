@@ -213,7 +213,6 @@ public class AgreeMarginGeneralSourceHisContractViewModel : BaseViewModel
         }
     }
     #region 请求历史合约的消息
-    private static readonly object hisNc0009Lock = new object();
     /// <summary>
     /// Queries history contracts for the current account and replaces the list contents on success.
     /// On failure the previous rows stay and the error is logged and shown.
@@ -254,9 +253,9 @@ public class AgreeMarginGeneralSourceHisContractViewModel : BaseViewModel
         IsHisNc0009Querying = false;
         if (queryResult is not null && queryResult.nRetCode == 0)
         {
-            // The clear and refill run as one step under a static lock, so two replies cannot
+            // The clear and refill run as one step under the view's lock, so two replies cannot
             // interleave their rows.
-            lock (hisNc0009Lock)
+            lock (His_ViewLock)
             {
                 His_ExistenceRspDataSource.Clear();
                 var data = queryResult.retVal;
