@@ -41,10 +41,10 @@ public class AgreeMarginGeneralSourceViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// This flag is static, so it is shared by every instance. After the first load of any
+    /// This flag belongs to each instance. After the first load of this
     /// instance, later loads call SwitchTabPage directly instead of resetting the selected tab.
     /// </summary>
-    private static bool _IsFirstLoad = false;
+    private bool _IsFirstLoad = false;
 
 
     /// <summary>
