@@ -138,11 +138,9 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         }
 
         /// <summary>
-        /// Static, so the flag is shared by every instance: after one instance has loaded, a new
-        /// instance skips the initial selection and SwitchTabPage then matches neither tab until
-        /// one is chosen.
+        /// Per instance, so every new instance makes the initial selection on its own first load.
         /// </summary>
-        private static bool _IsFirstLoad = false;
+        private bool _IsFirstLoad = false;
         /// <summary>
         /// Child view models are created lazily on first show and kept afterwards; the shown page
         /// is made visible and the other one hidden, and only if it already exists.
