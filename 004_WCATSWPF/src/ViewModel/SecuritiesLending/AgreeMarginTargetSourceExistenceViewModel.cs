@@ -994,6 +994,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             if (listmods != null && listmods.Count > 0)
             {
                 IsDataForwarding = true;
+                var items = listmods.ToList();
                 var failcount = 0;
                 var successcount = 0;
 
@@ -1001,7 +1002,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 // server sees the submissions in list order and never concurrently.
                 await Task.Run(async () =>
                 {
-                    foreach (var item in listmods)
+                    foreach (var item in items)
                     {
                         var rpsdata = await RequestNC0004Data(item);
                         if (rpsdata.Item1 != 0)
@@ -1134,11 +1135,12 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             if (listmods != null && listmods.Count > 0)
             {
                 IsDataReturning = true;
+                var items = listmods.ToList();
                 var failcount = 0;
                 var successcount = 0;
                 await Task.Run(async () =>
                 {
-                    foreach (var item in listmods)
+                    foreach (var item in items)
                     {
                         var rpsdata = await RequestNC0005Data(item);
                         if (rpsdata.Item1 != 0)
@@ -1561,7 +1563,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                         SyncRequestNC0004Data(this.ForwardDataSource);
                     }, (p) =>
                     {
-                        return ForwardDataSource != null && ForwardDataSource.Count() > 0;
+                        return ForwardDataSource != null && ForwardDataSource.Count() > 0 && !IsDataForwarding;
                     });
                 }
                 return _SubmitDelayDataCommand;
