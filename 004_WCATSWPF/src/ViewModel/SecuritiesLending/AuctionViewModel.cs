@@ -282,12 +282,17 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         }
 
         DispatcherTimer _NC0304RefreshTimer;
+        private bool _IsTimerRefresh = false;
         private void Nc0304Timer_Tick(object sender, EventArgs e)
         {
             // A blank code means nothing is selected, for example just after ReSetData, so the
             // tick does nothing.
             if (!string.IsNullOrWhiteSpace(_BID_CODE))
+            {
+                _IsTimerRefresh = true;
                 SyncRefreshNC0304Data(_BID_CODE);//竞拍场次通过自动查询
+                _IsTimerRefresh = false;
+            }
         }
 
         #endregion
@@ -1255,7 +1260,9 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             // Permission is cleared before the query, so bidding stays disabled while the check is
             // pending or if it fails.
             IsHasBidPermission = false;
-            var result = await CATSAwaitAdapter.QueryAgreeMarginBidPermission(AccountComprehensiveInfo?.CurrentAccount?.AcctType, AccountComprehensiveInfo?.CurrentAccount?.Account);
+            var queriedAccount = AccountComprehensiveInfo?.CurrentAccount;
+            var result = await CATSAwaitAdapter.QueryAgreeMarginBidPermission(queriedAccount?.AcctType, queriedAccount?.Account);
+            if (queriedAccount != AccountComprehensiveInfo?.CurrentAccount) return;
             if (result != null && result.nRetCode == 0)
             {
                 // A qualification of "0" means the supplementary agreement is missing, so
@@ -1437,6 +1444,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
 
         private async void SyncRefreshNC0304Data(string bid_code)
         {
+            bool isTimerRefresh = _IsTimerRefresh;
             if (AccountComprehensiveInfo == null ||
                 AccountComprehensiveInfo.CurrentAccount == null)
             {
@@ -1467,7 +1475,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                             MIN_SL_DAYS = Nc0306RspData.SL_DAYS;
                             MIN_AMOUNT = double.Parse(Nc0306RspData.AMOUNT).ToString("0");
                         }
-                        else if(IsSelectNc0303Data)
+                        else if(IsSelectNc0303Data && !isTimerRefresh)
                         {
                             // When a round row is selected, the form starts from the round's
                             // minimum term, minimum amount and starting rate. The rate string is
