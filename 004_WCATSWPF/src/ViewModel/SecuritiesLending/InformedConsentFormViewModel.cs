@@ -159,9 +159,9 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 var txt = --icount;
                 WaitSecond = txt.ToString();
             }
-            // This assigns the backing field directly, so no change notification is raised and a
-            // bound label keeps showing the last count instead of "确认".
-            waitsecond = "确认";
+            // This sets the property, so a change notification is raised and a bound label
+            // switches from the last count to "确认".
+            WaitSecond = "确认";
             IsCanConfirm = true;
         }
         /// <summary>
