@@ -686,10 +686,11 @@ namespace WCATSWPF.ViewModel.SecuritiesLending {
                             return;
                         }
 
-                        // UseSpCash is set on CurrentOrder, not on the order passed in. This needs
-                        // CurrentOrder and its ExtendParameter to be non-null, otherwise it
-                        // throws.
-                        CurrentOrder.ExtendParameter.Param.UseSpCash = true;
+                        // UseSpCash is set on the order passed in, and only when it has an
+                        // ExtendParameter.
+                        if (curOrder.ExtendParameter != null) {
+                            curOrder.ExtendParameter.Param.UseSpCash = true;
+                        }
                         // Only saved portfolios can be ordered, and the can-execute check matches
                         // this. A plain Parameter goes to the HY adapter; otherwise a valid
                         // ExtendParameter goes to the extended adapter.
