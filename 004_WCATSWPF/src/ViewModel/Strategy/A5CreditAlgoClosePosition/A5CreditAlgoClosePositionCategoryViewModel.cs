@@ -206,8 +206,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                     if (PositionList != null && SelectedSymbol != null)
                     {
                         PositionViewModel curSymbol = PositionList.FirstOrDefault(x => x.FullSymbol == SelectedSymbol.FullSymbol);
-                        availQty = curSymbol.EnabledQty.ToInt();
-                        price = curSymbol.lastPrice;
+                        if (curSymbol != null)
+                        {
+                            availQty = curSymbol.EnabledQty.ToInt();
+                            price = curSymbol.lastPrice;
+                        }
                     }
                 }
                 // With no position row for the symbol, or no last price, the price stays 0 and the
@@ -2153,9 +2156,12 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                     // are refreshed.
                     SelectedSymbolChanged();
                     SelectedOrderTypeChanged();
-                    // Recomputing from the asset selection overwrites TargetQty for every operate
-                    // type, including any value SelectedSymbolChanged has just set.
-                    AssetCompactsSelectionManager_SelectionChanged();
+                    // Recomputing from the asset selection overwrites TargetQty, except under MQCK
+                    // and MQHQ, which keep the value already set for them.
+                    if (SelectedOperateType == null || (SelectedOperateType.OperateType != "MQCK" && SelectedOperateType.OperateType != "MQHQ"))
+                    {
+                        AssetCompactsSelectionManager_SelectionChanged();
+                    }
                     OrderParamIsValid = CheckOrderParamIsValid();
                     lock (QueryCreditSecuCompactsSyncObject)
                     {
