@@ -193,7 +193,8 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                             // to the next control so the operator can keep typing.
                             if (CanOperate())
                             {
-                                DoLogin();
+                                if (!LoginInprogress)
+                                    DoLogin();
                             }
                             else if (Keyboard.FocusedElement is UIElement keyboardFocus)
                             {
