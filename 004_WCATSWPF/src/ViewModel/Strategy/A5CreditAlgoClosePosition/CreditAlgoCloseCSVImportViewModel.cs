@@ -471,6 +471,13 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                     var isValid = lines.FirstOrDefault(x => x.IsValide() == false) == null;
                     HasInvalideLine = !isValid;
                 }
+                else
+                {
+                    lock (_calLoginCountLock)
+                    {
+                        _LoginIsComplete = true;
+                    }
+                }
                 Lines = lines;
 
                 if (!HasInvalideLine)
@@ -489,6 +496,13 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
             catch (Exception ex)
             {
                 ErrorMsg = ex.Message;
+                if (Lines == null)
+                {
+                    lock (_calLoginCountLock)
+                    {
+                        _LoginIsComplete = true;
+                    }
+                }
 
                 //清空合计金额显示
                 ReferenceTatoalBuyAmount = double.NaN;
