@@ -671,7 +671,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                     // IsCompactIdValid rejects that case.
                     if (!(OperateType == "MQCK"))
                     {
-                        if (string.IsNullOrEmpty(CompactId))
+                        if (string.IsNullOrEmpty(CompactId) && OrderType != "SXGH")
                         {
                             return _CompactIdError;
                         }                        
