@@ -99,12 +99,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
         }
         /// <summary>
         /// Login is enabled only when both fields hold more than whitespace. While a login is
-        /// running this returns true; the LoginCommand check blocks repeats, but EnterCommand
-        /// checks only this method.
+        /// running this returns false, so neither LoginCommand nor EnterCommand starts another.
         /// </summary>
         public bool CanOperate()
         {
-            return LoginInprogress || (ValidateAccount() == null && ValidatePassword() == null);
+            return !LoginInprogress && (ValidateAccount() == null && ValidatePassword() == null);
         }
 
 
