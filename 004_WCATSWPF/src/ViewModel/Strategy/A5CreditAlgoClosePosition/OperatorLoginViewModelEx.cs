@@ -124,6 +124,10 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                     // moves focus to the next control, so Enter steps through the form.
                     _EnterCommand = new RelayCommand((param) =>
                     {
+                        if (LoginInprogress)
+                        {
+                            return;
+                        }
                         if (CanOperate())
                         {
                             // Enter trims only trailing whitespace from all three values, unlike
