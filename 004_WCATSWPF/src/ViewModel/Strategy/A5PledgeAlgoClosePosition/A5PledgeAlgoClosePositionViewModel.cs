@@ -434,8 +434,8 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                         {
                             CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsAcctManager().AddA5OPERCloseAcct(new CATSBizManager_CSharp.CATSBizTradeAcctInfo
                             {
-                                m_strAcctType = ClosePositionAccount.AcctType = instance.AccountType,
-                                m_strAcct = ClosePositionAccount.Account = instance.Account
+                                m_strAcctType = instance.AccountType,
+                                m_strAcct = instance.Account
                             });
                             CATSAccountInfoAdapter.Refresh();
                             SubOrderUpdate(instance.AccountType, instance.Account, true);
