@@ -224,9 +224,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         /// <returns></returns>
         public bool CanOperate()
         {
-            // ValidateAccount returns null when all inputs are present, so this is true either
-            // when the form is complete or while a login is running.
-            return LoginInprogress || ValidateAccount().IsNullOrEmptyOrWhiteSpace();
+            // ValidateAccount returns null when all inputs are present, so this is true only
+            // when the form is complete and no login is running.
+            return !LoginInprogress && ValidateAccount().IsNullOrEmptyOrWhiteSpace();
         }
 
         public event EventHandler PledgeFundAccountLoginResultChanged;
