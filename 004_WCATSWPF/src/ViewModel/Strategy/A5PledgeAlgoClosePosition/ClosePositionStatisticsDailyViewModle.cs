@@ -227,6 +227,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 var updatedData = CalExecStatisDatas(CATSOrderUpdateExAdapter.Singleton.SubOrders(isMyOrder).Where(x => x.AcctType.IsA5OPRAcct() && x.CorrId != "UNKNOWN" && x.CorrType != "UNKNOWN" && x.OrderNo.Split('_')?.Length > 0 && x.OrderNo.Split('_')[0].IsA5OPR0Acct() && CalAccounts.Contains(x.Acct)).ToList()).ToDictionary(p => p, p => p);
 
                 // 更新已有条目的数据
+                var mdEntries = new List<ClosePositionStatisticsDailyViewModleEntry>();
                 for (int i = _data.Count - 1; i >= 0; i--)
                 {
                     var oldEntry = _data[i];
@@ -235,9 +236,10 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                         oldEntry.Qty = newEntry.Qty;
                         oldEntry.Amount = newEntry.Amount;
                         oldEntry.AvgPrice = newEntry.AvgPrice;
+                        mdEntries.Add(oldEntry);
 
                         // What is left in updatedData after this loop are new entries only; they
-                        // alone get market data and are appended below.
+                        // alone are appended below.
                         updatedData.Remove(newEntry);
                     }
                     else
@@ -246,11 +248,12 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                     }
                 }
                 List<string> symbols = new List<string>();
-                if (updatedData != null && updatedData.Count > 0)
+                mdEntries.AddRange(updatedData.Keys);
+                if (mdEntries.Count > 0)
                 {
-                    foreach (var item in updatedData)
+                    foreach (var item in mdEntries)
                     {
-                        symbols.Add(item.Value.Symbol);
+                        symbols.Add(item.Symbol);
                     }
                 }
                 if (symbols.Count > 0)
@@ -258,15 +261,15 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                     var mdViewModles = CATSMDSnapshotAdapter.BatchSubCommonMD(symbols);
                     if (mdViewModles != null && mdViewModles.Count > 0)
                     {
-                        foreach (var v in updatedData)
+                        foreach (var v in mdEntries)
                         {
-                            var fria = mdViewModles.FirstOrDefault(x => x.SymbolFull == v.Value.Symbol);
+                            var fria = mdViewModles.FirstOrDefault(x => x.SymbolFull == v.Symbol);
                             if (fria != null && fria.Cjje != null)
                             {
-                                v.Value.Cjje = fria.Cjje;
+                                v.Cjje = fria.Cjje;
                                 // Share of market turnover, e.g. Amount 50,000 against Cjje
                                 // 10,000,000 gives 0.005, shown with format "p4".
-                                v.Value.TransactionProportion = new UIPrice(v.Value.Amount / fria.Cjje.Value, 0d, "p4");
+                                v.TransactionProportion = new UIPrice(v.Amount / fria.Cjje.Value, 0d, "p4");
                             }
                         }
                     }
@@ -285,7 +288,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
         private void TransactionsStatisticsDaily_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (!(sender is TransactionsStatisticsDaily entry))
+            if (!(sender is ClosePositionStatisticsDailyViewModle))
                 return;
 
             try
