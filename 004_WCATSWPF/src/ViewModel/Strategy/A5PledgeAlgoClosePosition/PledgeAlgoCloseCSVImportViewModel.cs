@@ -45,6 +45,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         private int _LoginCompleteCount = 0;
         private int _LoginSuccessCount = 0;
         private bool _LoginIsComplete = false;
+        private int _LoadGeneration = 0;
         private double _ReferenceTatoalBuyAmount;
         private double _ReferenceTatoalSellAmount;
 
@@ -339,13 +340,13 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         {
             try
             {
-                // A new polling task starts on every load. It feeds the login queue until every
-                // row of this load has reported a login result.
-                RunDoAccountLogin();
                 List<PledgeAlgoCloseCSVLineViewModel> list = ParseFileContent(FileName);
 
                 if (list != null && list.Count > 0)
                 {
+                    // A new polling task starts on every load with rows. It feeds the login queue until every
+                    // row of this load has reported a login result.
+                    RunDoAccountLogin();
                     HasInvalideLine = list.FirstOrDefault(x => !x.IsValide()) != null;
                 }
                 Lines = list;
@@ -374,6 +375,14 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             using (CSVReader reader = new CSVReader(fileName))
             {
                 _LoginSuccessCount = 0;
+                int loadGeneration;
+                lock (_calLoginCountLock)
+                {
+                    _LoadGeneration++;
+                    _LoginCompleteCount = 0;
+                    _LoginIsComplete = false;
+                    loadGeneration = _LoadGeneration;
+                }
                 CsvIsValid = false;
                 List<PledgeAlgoCloseCSVLineViewModel> list = new List<PledgeAlgoCloseCSVLineViewModel>();
                 // Drops blank rows: no fields, or a single whitespace field. The remaining rows
@@ -424,10 +433,13 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                         {
                             lock (_calLoginCountLock)
                             {
+                                if (loadGeneration != _LoadGeneration)
+                                {
+                                    return;
+                                }
                                 _LoginCompleteCount++;
                                 // Completion is reached when the count of finished logins hits the
-                                // row count. Handlers left from an earlier load of other rows also
-                                // bump this counter.
+                                // row count. Handlers left from an earlier load are ignored.
                                 if (_LoginCompleteCount == lines.Count)
                                 {
                                     _LoginIsComplete = true;
@@ -461,15 +473,24 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
         private void RunDoAccountLogin()
         {
+            int loadGeneration;
+            lock (_calLoginCountLock)
+            {
+                loadGeneration = _LoadGeneration;
+            }
             Task.Factory.StartNew(() =>
             {
                 // Every 20 ms it logs in any queued rows. It pauses 100 ms after each 21 logins to
-                // spread requests out, and it exits only when completion is flagged.
+                // spread requests out, and it exits when completion is flagged or a newer load starts.
                 while (true)
                 {
                     System.Threading.Thread.Sleep(20);
                     lock (_calLoginCountLock)
                     {
+                        if (loadGeneration != _LoadGeneration)
+                        {
+                            break;
+                        }
                         if (_LoginIsComplete)
                         {
                             _LoginCompleteCount = 0;
