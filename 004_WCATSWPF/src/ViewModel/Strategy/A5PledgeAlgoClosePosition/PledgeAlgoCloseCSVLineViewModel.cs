@@ -329,12 +329,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             switch (field)
             {
                 case PledgeAlgoCloseCSVLineFields.AccountType:
-                    // An empty or unknown AccountType reports the symbol error keys, so the
-                    // message names the stock code, not the account type.
+                    // An empty or unknown AccountType reports the account type error.
                     if (String.IsNullOrEmpty(AccountType))
-                        return _SymbolEmptyError;
+                        return _AccountTypeError;
                     if (!IsAccountTypeValide())
-                        return _SymbolNotExistError;
+                        return _AccountTypeError;
                     break;
                 case PledgeAlgoCloseCSVLineFields.Account:
                     if (LoginResult != AccountLoginResultType.SUCCESS)
