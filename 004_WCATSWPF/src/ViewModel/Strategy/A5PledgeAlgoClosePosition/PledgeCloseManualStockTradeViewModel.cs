@@ -206,9 +206,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         EventHandler _BidAskBookUpdateHandler;
         void BidAskBook_Updated(object sender, EventArgs e)
         {
-            // Pending counts are cleared on the five-level ask view first, so levels with no
+            // Pending counts are cleared on the full ask list first, so levels with no
             // matching order show blank rather than a stale value.
-            foreach (BidAskBookItem bookItem in BBViewModel.ReverseFiveAskBookItems)
+            foreach (BidAskBookItem bookItem in BBViewModel.ReverseAskBookItems)
                 bookItem.PendingCount = null;
 
             // Status 0 or 1 counts as still pending. Account and symbol must both match the
