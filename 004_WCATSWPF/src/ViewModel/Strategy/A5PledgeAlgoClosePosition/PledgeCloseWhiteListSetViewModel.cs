@@ -242,14 +242,14 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
             // The rows are appended, not replaced, so calling this again on the same screen adds
             // duplicate rows.
-            this.WhiteList.AddRange(BWMng.WhiteList.Select(x => new WhiteItemEx()
+            this.WhiteList.AddRange(BWMng.WhiteList?.Select(x => new WhiteItemEx()
             {
                 SubAcctType = x.SubAcctType,
                 SubAcct = x.SubAcct,
                 Symbol = x.Symbol,
                 ShortLimitQty = x.ShortLimitQty,
                 LongLimitQty = x.LongLimitQty,
-            }).ToList());
+            }).ToList() ?? new List<WhiteItemEx>());
         }
 
         /// <summary>
@@ -410,7 +410,8 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                     WhiteList.AddRange(whitelist_list);
                     // Newly imported accounts are logged in right away so that confirm can check
                     // them.
-                    RunDoAccountLogin();
+                    if (WhiteList.Count > 0)
+                        RunDoAccountLogin();
                     HasChange = true;
                 }
             }
@@ -437,14 +438,14 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
             BWMng.WhiteList?.ForEach(x => WHelper.AppendEventLog(LogLevel.Debug, $"{x.SubAcctType} {x.SubAcct} {x.Symbol} {x.LongLimitQty} {x.ShortLimitQty} {x.ForbiddenTradeSideText}"));
 
-            this.WhiteList.AddRange(BWMng.WhiteList.Select(x => new WhiteItemEx()
+            this.WhiteList.AddRange(BWMng.WhiteList?.Select(x => new WhiteItemEx()
             {
                 SubAcctType = x.SubAcctType,
                 SubAcct = x.SubAcct,
                 Symbol = x.Symbol,
                 ShortLimitQty = x.ShortLimitQty,
                 LongLimitQty = x.LongLimitQty,
-            }).ToList());
+            }).ToList() ?? new List<WhiteItemEx>());
             if (WhiteList.Count == 0)
             {
                 return;
