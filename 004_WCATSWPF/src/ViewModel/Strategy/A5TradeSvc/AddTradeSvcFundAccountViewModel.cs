@@ -17,7 +17,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
     {
         /// <summary>
         /// Set for the span of one DoLogin call; CanOperate treats it as passing, and the
-        /// LoginCommand guard is what blocks a second login while one is running.
+        /// LoginCommand and EnterCommand guards block a second login while one is running.
         /// </summary>
         private bool _LoginInprogress = false;
         private bool _ChangOpAccount = false;
@@ -194,7 +194,8 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                     {
                         if (CanOperate())
                         {
-                            DoLogin();
+                            if (!LoginInprogress)
+                                DoLogin();
                         }
                         else
                         {
@@ -212,7 +213,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 
         /// <summary>
         /// True while a login is running or once every field is filled. EnterCommand reads it to
-        /// choose between logging in and moving focus on, and LoginCommand adds its own
+        /// choose between logging in and moving focus on, and both commands add their own
         /// LoginInprogress check on top.
         /// </summary>
         public bool CanOperate()
