@@ -28,6 +28,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 		List<TradeSvcCSVLineViewModel> _DoAccountLoginList = new List<TradeSvcCSVLineViewModel>();
 		object _doLoginLock = new object();
 		object _calLoginCountLock = new object();
+		volatile bool _ParseIsDone = false;
 
 		Dictionary<string, TradeSvcCSVLineViewModel> GroupInsts = new Dictionary<string, TradeSvcCSVLineViewModel>();
 
@@ -374,10 +375,24 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 			{
 				GroupInsts.Clear();
 				// The login worker starts before parsing. It drains _DoAccountLoginList every 20
-				// ms while ParseFileContent is still adding rows to it, and it stops only once
-				// every row has reported a login result.
+				// ms while ParseFileContent is still adding rows to it, and it stops once parsing
+				// has finished and the list is drained, or once every row has reported a login result.
+				lock (_calLoginCountLock)
+				{
+					_LoginCompleteCount = 0;
+					_LoginIsComplete = false;
+				}
+				_ParseIsDone = false;
 				RunDoAccountLogin();
-				List<TradeSvcCSVLineViewModel> list = ParseFileContent(this.FileName);
+				List<TradeSvcCSVLineViewModel> list = null;
+				try
+				{
+					list = ParseFileContent(this.FileName);
+				}
+				finally
+				{
+					_ParseIsDone = true;
+				}
 				if (list != null && list.Count() > 0)
 				{
 					this.HasInvalideLine = list.FirstOrDefault(v => !v.IsValide()) != null;
@@ -517,6 +532,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 							break;
 						}
 					}
+					bool parseDone = _ParseIsDone;
 					lock (_doLoginLock)
 					{
 						int count = 0;
@@ -533,6 +549,10 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 							}
 						}
 						this._DoAccountLoginList.Clear();
+					}
+					if (parseDone)
+					{
+						break;
 					}
 				}
 			}
