@@ -148,6 +148,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 
         private void RefreshView()
         {
+            var oldCollection = this.OrderCollection;
             if (this.OrderCollection != null)
             {
                 var isShowingCorrTypeAndId = this.OrderCollection.IsShowingCorrTypeAndId;
@@ -159,7 +160,13 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 
             // Each refresh replaces the whole collection rather than re-filtering, so bindings see
             // a new OrderCollection instance.
-            this.OrderCollection = new OrderUpdateCollectionViewModelEx(FilterEx);
+            var newCollection = new OrderUpdateCollectionViewModelEx(FilterEx);
+            if (oldCollection != null)
+            {
+                newCollection.IsShowingCorrTypeAndId = oldCollection.IsShowingCorrTypeAndId;
+                newCollection.IsShowingCatsAcct = oldCollection.IsShowingCatsAcct;
+            }
+            this.OrderCollection = newCollection;
         }
     }
 }
