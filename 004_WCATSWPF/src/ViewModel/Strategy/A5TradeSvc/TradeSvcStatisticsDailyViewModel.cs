@@ -294,7 +294,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 
         private void TransactionsStatisticsDaily_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (sender is TransactionsStatisticsDaily)
+            if (sender is TradeSvcStatisticsDailyViewModel)
             {
                 try
                 {
