@@ -157,8 +157,8 @@ namespace WCATSWPF.ViewModel.Strategy.AccountPortfolioBuy
 
         public override void DoStart(Action<bool, string> callback)
         {
-            // The callback is not passed on here, unlike DoStop.
-            CATSAPBAdapter.DoStart(this, null);
+            // The callback is passed on here, as in DoStop.
+            CATSAPBAdapter.DoStart(this, callback);
         }
 
         protected override void DoStop(Action<bool, string> callback)
