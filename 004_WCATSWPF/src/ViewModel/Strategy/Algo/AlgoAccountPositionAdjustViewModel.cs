@@ -470,10 +470,9 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                    true);
                 return;
             }
-            // The total includes zero and negative targets, but instances are built only for
-            // positive ones. So when some targets are not positive, the scaled shares of the built
-            // instances add up to a different total than the rate entered.
-            long totalTargetQty = this.PositionAdjustInfo.TargetInfos.Sum(x => x.TargetQty);
+            // The total counts only positive targets, the same ones instances are built for, so
+            // the scaled shares of the built instances add up to the rate entered.
+            long totalTargetQty = this.PositionAdjustInfo.TargetInfos.Where(x => x.TargetQty > 0L).Sum(x => x.TargetQty);
             var list = this.PositionAdjustInfo.TargetInfos.Where(x => x.TargetQty > 0L).Select(x =>
             {
                 StrategyInstanceViewModel instance;
