@@ -74,12 +74,13 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
             return false;
         }
         /// <summary>
-        /// The child IDs are kept from the last successful lookup when the child list is null.
+        /// The child IDs are cleared when the child list is null.
         /// </summary>
         protected override OrderUpdateCollectionViewModel CreateOrderCollection()
         {
             // 路演期间不考虑多个母单开关这个功能。
             IList<StrategyInstanceViewModel> childList = CATSAdapterInstanceRelationInfo.GetCopyChildInstanceList(InstanceID);
+            ChildInstIDs = new List<string>();
             if (childList != null)
             {
                 ChildInstIDs = childList.Select(x => { return x.InstanceID; }).ToList();
