@@ -207,6 +207,9 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     // keep, so this is true only when at least one optional parameter is not
                     // listed in the customized setting, that is, one the filter below hides.
                     HasOptionalParam = InputParam.Except(lstShowParams).ToList().Any(x => x.IsOptionParam && !visibleCustomizedParams.Contains(x.ParamName));
+                    // This resets the toggle for each new algorithm. It runs before the filter
+                    // below is set, so any show-all filter its setter installs is replaced.
+                    ShowOptionalParam = false;
                     ListCollectionView icv = CollectionViewSource.GetDefaultView(InputParam) as ListCollectionView;
                     if (icv != null)
                     {
@@ -222,11 +225,6 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                  : !obj.IsOptionParam || ShowOptionalParam;
                         });
                     }
-                    // This resets the toggle for each new algorithm. Its setter only replaces the
-                    // filter when the value actually changes to false from true, so the filter set
-                    // above stays in place.
-                    ShowOptionalParam = false;
-
                     // Focus is not moved into the first input on the initial selection before the
                     // view has loaded. After that, ShouldFocusInput is pulsed true then false so
                     // that a binding reacting to the change fires again on the next selection.
@@ -719,7 +717,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     return false;
                 }
 
-                return InputParam.FirstOrDefault(x => !x.IsParamValide()) == null;
+                return InputParam != null && InputParam.FirstOrDefault(x => !x.IsParamValide()) == null;
             }
         }
 
