@@ -425,7 +425,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
         {
             get
             {
-                if (string.IsNullOrEmpty(AlgoId))
+                if (string.IsNullOrEmpty(AlgoId) || this.InputParam == null)
                 {
                     return false;
                 }
