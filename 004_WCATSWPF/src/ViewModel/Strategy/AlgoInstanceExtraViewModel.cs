@@ -307,6 +307,7 @@ namespace WCATSWPF.ViewModel.Strategy
             if (childInstances != null)
                 ChildInstIDs = childInstances.Select(x => x.InstanceID).ToList();
 
+            OrderCollection?.RefreshView();
             CreateFSViewModel();
             CreateTradeOrderCollection();
         }
