@@ -301,7 +301,7 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
         }
 
         /// <summary>
-        /// A zero result from CheckValide counts as valid. Legs C and D are checked only when they
+        /// A zero result from CheckValide counts as valid. Legs C to H are checked only when they
         /// exist.
         /// </summary>
         private bool IsInputCompleted()
@@ -310,6 +310,10 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
                    TargetB.TargetInfo.CheckValide() == 0 &&
                    (TargetC == null || TargetC.TargetInfo.CheckValide() == 0) &&
                    (TargetD == null || TargetD.TargetInfo.CheckValide() == 0) &&
+                   (TargetE == null || TargetE.TargetInfo.CheckValide() == 0) &&
+                   (TargetF == null || TargetF.TargetInfo.CheckValide() == 0) &&
+                   (TargetG == null || TargetG.TargetInfo.CheckValide() == 0) &&
+                   (TargetH == null || TargetH.TargetInfo.CheckValide() == 0) &&
 
                    SettingInfo.SettingInfo.CheckValide() == 0 &&        //套利设置参数
                    BuyOrderParam.OrderParam.CheckValide() == 0 &&  //买下单参数
