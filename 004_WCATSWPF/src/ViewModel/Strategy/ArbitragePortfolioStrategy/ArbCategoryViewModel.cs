@@ -233,6 +233,7 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
             {
                 Dispatcher.Run();
             });
+            VoicePlayThread.IsBackground = true;
 
             VoicePlayThread.Start();
 
@@ -326,10 +327,9 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
                         // the newly filled quantity is spoken.
                         if (OrderUpdateCache.ContainsKey(orderUpdate.m_strOrderNo))
                         {
-                            // When this setting is on, partial fills are not spoken. Once the
-                            // order completes, the cached update is replaced each time, so the
-                            // next difference is measured from the last update seen, not from the
-                            // last one spoken.
+                            // When this setting is on, partial fills are not spoken and the
+                            // cached update is kept, so the difference at completion covers every
+                            // fill since the last update spoken.
                             if (_IsVoiceBroadcastCompleteStatus)
                             {
                                 //语音播报完结状态
@@ -337,6 +337,10 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
                                 {
                                     //完结状态才进行语音播报
                                     PlayVoice(GetVoiceString(OrderUpdateCache[orderUpdate.m_strOrderNo], orderUpdate));
+                                }
+                                else
+                                {
+                                    continue;
                                 }
                             }
                             else
@@ -348,8 +352,9 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
                         {
                             PlayVoice(GetVoiceString(orderUpdate));
                         }
-                        // The cache is refreshed even when nothing was spoken, so the next fill
-                        // difference is measured from this update and not from an older one.
+                        // Apart from partial fills held back above, the cache is refreshed even
+                        // when nothing was spoken, so the next fill difference is measured from
+                        // this update and not from an older one.
                         OrderUpdateCache[orderUpdate.m_strOrderNo] = orderUpdate;
                     }
                 }
