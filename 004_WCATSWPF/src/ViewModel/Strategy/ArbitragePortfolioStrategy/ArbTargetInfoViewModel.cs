@@ -339,6 +339,10 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
             {
                 this.TradeSideList = new List<string>() { "1", "FA", "FC", "2", "FD", "FB" };
             }
+            else
+            {
+                this.TradeSideList = null;
+            }
 
             // Unknown account types get empty lists, not null, so the Contains calls in
             // OnAccountChanged do not throw. The opposite side gets its own copy of the same
