@@ -62,11 +62,11 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                 }
                 // Each unsubscribe is matched to the subscription the constructor made, which
                 // depends on whether the account is a credit account.
-                if (_AccountStockAsset != null)
+                if (!CATSBizBase.IsCreditAcct(Account.AcctType))
                 {
                     CATSAssetAdapter.Singleton.UnSubMainlandStockAssets();
                 }
-                if (_AccountCreditAsset != null)
+                else
                 {
                     CATSAssetAdapter.Singleton.UnSubMainlandCreditAssets();
                 }
@@ -96,8 +96,8 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                 var r=   CATSAssetAdapter.Singleton.SubMainlandStockAssets();
                 _AccountStockAsset = r.FirstOrDefault(p => p.EqualsAcct(account));
                 // Depends on the stock asset list holding an entry for this account;
-                // FirstOrDefault gives null otherwise and this call then throws.
-                StockPositionView = _AccountStockAsset.CreatePositionView();
+                // FirstOrDefault gives null otherwise and no view is built.
+                StockPositionView = _AccountStockAsset?.CreatePositionView();
             }
           
             _AssetUpdateHandler = new EventHandler(AssetUpdateHandler);
