@@ -346,8 +346,8 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
             }
             finally
             {
-                // The session manager lives only for one order run. It is disposed once Start
-                // returns, whether or not the run succeeded.
+                // The session manager lives only for one order run. It is disposed when the sending
+                // task finishes, or once Start returns if no sending task took it over.
                 sessionMng?.Dispose();
             }
         }
@@ -491,6 +491,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                 Task<int> task = null;
                 if (isOrder)
                 {
+                    var mng = sessionMng;
                     task = Task.Run(async () =>
                      {
                          var success = 0;
@@ -505,11 +506,11 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                              {
                                  comprehensiveStrategyViewModel.AllStockMng.AppendNewOrder(subOrders);
                                  OrderUpdateMng.AppendNewOrder(subOrders);
-                                 sessionMng.AppendNewOrder(subOrders);
+                                 mng.AppendNewOrder(subOrders);
 
                                  var result = await res.Result;
                                  result.CheckResults();
-                                 sessionMng.Add(result.Results);
+                                 mng.Add(result.Results);
                                  if (result.Results.Count == result.Count)
                                  {
                                      //按顺序返回
@@ -547,12 +548,14 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                                  {
                                      comprehensiveStrategyViewModel.AllStockMng.FailOrder(subOrders);
                                      OrderUpdateMng.FailOrder(subOrders);
-                                     sessionMng.FailOrder(subOrders);
+                                     mng.FailOrder(subOrders);
                                  }
                              }
                          }
                          return success;
                      });
+                    task.ContinueWith(t => mng.Dispose());
+                    sessionMng = null;
                 }
 
                 if (isShowSplash)
