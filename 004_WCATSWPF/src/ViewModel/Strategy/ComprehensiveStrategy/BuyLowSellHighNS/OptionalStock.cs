@@ -39,7 +39,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS
             _Items.EnableCollectionSynchronization(InstancesLock);
         }
 
-        public OptionalStock(BuyLowSellHigh buyLowSellHigh)
+        public OptionalStock(BuyLowSellHigh buyLowSellHigh) : this()
         {
             this.buyLowSellHigh = buyLowSellHigh;
             // Refreshes each entry's account position whenever the account reports an asset
