@@ -111,7 +111,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.Sel
                 {
                     await Processor.WaitComplete(ConstParam.WaitServerTimeoutMilliseconds);
                 },
-                CancellationTokenSource.Token);
+                CancellationToken.None);
             }
         }
         public List<Instance> Instances { get=>_instances; }
@@ -399,7 +399,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy.BuyLowSellHighNS.Sel
                             if (!Helpers.IsNaNOrInfinityDouble(average) && average >= option2.Value)
                             {
                                 var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(instance.Symbol);
-                                WHelper.Log(Const.LogLevel.Info, $"sell Trigger Symbol:{instance.Symbol},Price:{etem.Price},PrevClose:{commodity.m_dblPrevClose},average:{average} >= Value:{option2.Value}");
+                                WHelper.Log(Const.LogLevel.Info, $"sell Trigger Symbol:{instance.Symbol},Price:{etem.Price},PrevClose:{commodity?.m_dblPrevClose},average:{average} >= Value:{option2.Value}");
                                 var qty = GetQty(instance, position);
                                 if (qty != null)
                                 {
