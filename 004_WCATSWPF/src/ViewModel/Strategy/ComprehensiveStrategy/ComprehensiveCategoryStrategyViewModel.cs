@@ -175,10 +175,13 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
 
         public void AddedToFrame()
         {
+            CATSBizManager.GetInstance().GetCatsTrdManager()._PMSPositionUpdateEvent -= ComprehensiveCategoryStrategyViewModel__PMSPositionUpdateEvent;
+            CATSBizManager.GetInstance().GetCatsTrdManager()._PMSPositionUpdateEvent += ComprehensiveCategoryStrategyViewModel__PMSPositionUpdateEvent;
         }
 
         public void RemovedFromeFrame()
         {
+            CATSBizManager.GetInstance().GetCatsTrdManager()._PMSPositionUpdateEvent -= ComprehensiveCategoryStrategyViewModel__PMSPositionUpdateEvent;
         }
 
         /// <summary>
