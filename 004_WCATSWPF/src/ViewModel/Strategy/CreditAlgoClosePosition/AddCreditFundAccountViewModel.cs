@@ -101,12 +101,12 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
         }
         #endregion
         /// <summary>
-        /// Also true while a login is running; LoginCommand blocks that case on its own, but
-        /// EnterCommand does not.
+        /// False while a login is running, so neither LoginCommand nor EnterCommand starts
+        /// another one.
         /// </summary>
         public bool CanOperate()
         {
-            return LoginInprogress || ValidateAccount() == null;
+            return !LoginInprogress && ValidateAccount() == null;
         }
 
         public int LoginResult
@@ -137,7 +137,7 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
         private async void DoLogin(string operatorNo)
         {
             this.LoginInprogress = true;
-            CRetVal<CATSSubAcct> ret = await CATSAccountInfoAdapter.TradeAcctLogin(CATSBizManager_CSharp.CATSBizBase.ACCT_TYPE_HS_CREDIT_CLOSE, FundAccount,"", "");
+            CRetVal<CATSSubAcct> ret = await CATSAccountInfoAdapter.TradeAcctLogin(CATSBizManager_CSharp.CATSBizBase.ACCT_TYPE_HS_CREDIT_CLOSE, operatorNo,"", "");
             if (ret.nRetCode == 0)
             {
                 LoginResult = 0;
