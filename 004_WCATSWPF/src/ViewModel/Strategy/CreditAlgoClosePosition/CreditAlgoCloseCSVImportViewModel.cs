@@ -409,18 +409,18 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
         }
 
         /// <summary>
-        /// The background login loop starts before parsing so it can pick up rows as
-        /// ParseFileContent queues them. Any parse error is shown through ErrorMsg, and both totals
+        /// The background login loop starts after parsing and picks up the rows that
+        /// ParseFileContent queued. Any parse error is shown through ErrorMsg, and both totals
         /// become NaN.
         /// </summary>
         private void LoadFile()
         {
             try
             {
-                RunDoAccountLogin();
                 var lines = ParseFileContent(this.FileName);
                 if (lines != null && lines.Count() > 0)
                 {
+                    RunDoAccountLogin();
                     var invalideItem = lines.FirstOrDefault(x => !x.IsValide());
                     if (invalideItem != null)
                     {
@@ -469,6 +469,13 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
 
         private List<CreditAlgoCloseCSVLineViewModel> ParseFileContent(string fileName)
         {
+            int loginGeneration;
+            lock (_calLoginCountLock)
+            {
+                loginGeneration = ++this._LoginGeneration;
+                this._LoginCompleteCount = 0;
+                this._LoginIsComplete = false;
+            }
             using (var csvReader = new CSVReader(fileName, ',', '"', false))
             {
                 // Both the success count and CsvIsValid are reset for the new file, so the Add
@@ -530,6 +537,10 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                     {
                         lock (_calLoginCountLock)
                         {
+                            if (loginGeneration != this._LoginGeneration)
+                            {
+                                return;
+                            }
                             this._LoginCompleteCount += 1;
                             // When the number of login callbacks reaches the row count, the flag
                             // set here lets the login loop exit. Commands are also requeried on
@@ -564,12 +575,21 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
         /// </summary>
         private void RunDoAccountLogin() 
         {
+            int loginGeneration;
+            lock (_calLoginCountLock)
+            {
+                loginGeneration = this._LoginGeneration;
+            }
             Task.Factory.StartNew(() =>
             {
                 while (true)
                 {
                     lock (_calLoginCountLock)
                     {
+                        if (loginGeneration != this._LoginGeneration)
+                        {
+                            break;
+                        }
                         if (this._LoginIsComplete)
                         {
                             this._LoginCompleteCount = 0;
@@ -620,6 +640,8 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
         private int _LoginSuccessCount = 0;
 
         private bool _LoginIsComplete = false;
+
+        private int _LoginGeneration = 0;
 
         public double ReferenceTatoalBuyAmount
         {
