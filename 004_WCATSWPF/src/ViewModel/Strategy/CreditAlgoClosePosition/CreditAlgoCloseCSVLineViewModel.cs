@@ -850,11 +850,11 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                     }
                     break;
                 case CreditAlgoCloseCSVLineFields.CompactId:
-                    // MQCK rows get no contract ID message; for other rows an empty ID is reported
-                    // before the format check.
+                    // MQCK rows get no contract ID message; for other rows, except SXGH orders, an
+                    // empty ID is reported before the format check.
                     if (this.OperateType != "MQCK")
                     {
-                        if (string.IsNullOrEmpty(this.CompactId))
+                        if (string.IsNullOrEmpty(this.CompactId) && this.OrderType != "SXGH")
                         {
                             return _CompactIdError;
                         }
