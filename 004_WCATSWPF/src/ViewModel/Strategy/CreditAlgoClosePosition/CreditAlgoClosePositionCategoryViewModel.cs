@@ -2221,12 +2221,15 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                     OnPropertyChanged("SelectedSymbol");
                     // The order matters. The symbol handler may set TargetQty and the stock
                     // account, and then the editable compacts are updated before the quantity is
-                    // recomputed from the asset compact selection.
+                    // recomputed from the asset compact selection outside MQCK.
                     SelectedSymbolChanged();
                     SelectedOrderTypeChanged();
 
                     //重新计算数量
-                    AssetCompactsSelectionManager_SelectionChanged();
+                    if (SelectedOperateType == null || SelectedOperateType.OperateType != "MQCK")
+                    {
+                        AssetCompactsSelectionManager_SelectionChanged();
+                    }
 
                     OrderParamIsValid = CheckOrderParamIsValid();
 
