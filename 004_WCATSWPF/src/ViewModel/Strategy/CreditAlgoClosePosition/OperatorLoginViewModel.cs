@@ -92,6 +92,10 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
 					{
 						// Enter logs in once both fields are filled. Otherwise it moves focus to
 						// the next control so the operator can finish the form.
+						if (LoginInprogress)
+						{
+							return;
+						}
 						if (CanOperate())
 						{
 							DoLogin(OperatorNo.Trim(), OpPassword.Trim());
