@@ -100,6 +100,10 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
 				{
 					_EnterCommand = new RelayCommand(param =>
 					{
+						if (LoginInprogress)
+						{
+							return;
+						}
 						if (CanOperate())
 						{
 							// Unlike LoginCommand, Enter only trims trailing whitespace from the
