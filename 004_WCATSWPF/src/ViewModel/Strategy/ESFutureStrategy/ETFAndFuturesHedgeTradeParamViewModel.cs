@@ -212,8 +212,8 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
             IsBuy = isBuy;
             // Title holds a resource key, not display text; the view looks it up.
             Title = IsBuy ? "Res_ParameterBuy" : "Res_ParameterSell";
-            // Overwritten almost at once by UpdateTradeSideList, which always sets the first list
-            // item, "1". The sell side therefore also starts on "1".
+            // Kept by UpdateTradeSideList, which only falls back to the first list item when the
+            // current side is blank or not in the list.
             TradeSide = IsBuy ? "1" : "2";
             // The first entry becomes the default HedgeFlag in InitDefaultParam.
             HedgeFlags = new List<string>() { "1", "3" };
@@ -259,9 +259,12 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                 items = new List<string> { "1", "2" };
             }
             TradeSideList = items;
-            // Always picks the first entry. Because both branches build the same list, buy and
-            // sell both default to "1".
-            TradeSide = items[0];
+            // Picks the first entry only when no valid side is already set, so the side chosen in
+            // the constructor is kept.
+            if (String.IsNullOrWhiteSpace(TradeSide) || !items.Contains(TradeSide))
+            {
+                TradeSide = items[0];
+            }
         }
 
 
