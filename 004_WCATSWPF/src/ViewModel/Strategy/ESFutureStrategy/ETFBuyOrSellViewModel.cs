@@ -334,15 +334,19 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
         }
 
         /// <summary>
-        /// One-shot handler: it unsubscribes after its first update, whether or not the symbol
-        /// still matches. A symbol change in the meantime leaves the price as NaN.
+        /// One-shot handler: it unsubscribes after its first update that has a latest price, or
+        /// when the symbol no longer matches. A symbol change in the meantime leaves the price as NaN.
         /// </summary>
         private void MarketData_Updated(object sender, EventArgs e)
         {
             var md = (sender as CommonMDViewModel);
             if (this.Symbol == md.SymbolFull)
             {
-                // Reads the latest price, which throws if it is still null on this update.
+                // Without a latest price on this update, stay subscribed and wait for the next one.
+                if (md.Zjcj == null)
+                {
+                    return;
+                }
                 PriceValue = md.Zjcj.Value;
             }
             md.UnRegisterWeakRefreshEvent(_MarketDataUpdatedHandler);
