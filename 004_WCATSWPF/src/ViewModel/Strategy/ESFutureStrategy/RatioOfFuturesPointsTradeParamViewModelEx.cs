@@ -209,8 +209,8 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
             }
 
             TradeSideList = valuses;
-            // Defaults the direction to the first entry, "1", whichever side this leg is.
-            TradeSide = valuses[0];
+            // Defaults the direction to this leg's side: "1" for a buy leg, "2" for a sell leg.
+            TradeSide = IsBuy ? valuses[0] : valuses[1];
         }
 
         /// <summary>
