@@ -1441,9 +1441,8 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 }
                 if (!WHelper.ConfirmMaxBatchTradeOrderAmount(PRInfoAmount, ref needContinueCheck))
                     return;
-                // A short basket skips the confirm dialog as well, and the order goes straight to
-                // submission.
-                if (!needContinueCheck && !isLackBalance && BasicSettingViewModel.ConfirmBeforeTrade())
+                // A short basket goes through the same confirm dialog before submission.
+                if (!needContinueCheck && BasicSettingViewModel.ConfirmBeforeTrade())
                 {
                     if (MessageBoxUtils.WPFMessageBox.Show(String.Format(ResourcesHelper.GetResource("Res_ConfirmOrderSubmission")), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, true, false) != MessageBoxResult.Yes)
                     {
