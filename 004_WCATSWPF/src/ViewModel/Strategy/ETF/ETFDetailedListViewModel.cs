@@ -171,10 +171,9 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                         List<string> message = new List<string>();
                         for (int i = 0; i < allLines.Count; i++)
                         {
-                            // Only rows after the first two are column-checked. Rows 0 and 1 may
-                            // have any width, but the parsing loop below still reads indexes 0..2
-                            // of every row, so a short first or second row throws IndexOutOfRange
-                            // there. The exception is reported by the outer catch.
+                            // Only rows after the first two are column-checked. Rows 0 and 1 are
+                            // header rows, may have any width, and are skipped by the parsing
+                            // loop below.
                             if (allLines[i].Length != 3 && i > 1)
                             {
                                 message.Add($"{"Res_TheNumberOfColumnsInTheFileContentDoesNotMeetTheRequirementsThe".GetResource(WordsType.SpaceAfter)}{3}{"Res_ColumnData".GetResource(WordsType.SpaceBefore | WordsType.LowerCase)}");
@@ -188,18 +187,18 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
 
                         StringBuilder sb = new StringBuilder();
 
-                        var index = 0;
+                        var index = 2;
 
                         var tempOrderItems = new List<ETFDetailItemViewModel>();
-                        // Every row becomes an item, even one that fails validation. Errors are
+                        // Every data row becomes an item, even one that fails validation. Errors are
                         // collected and the method returns before anything is committed. This way
                         // one message lists every bad row instead of stopping at the first.
-                        for (int i = 0; i < allLines.Count; i++)
+                        for (int i = 2; i < allLines.Count; i++)
                         {
                             ETFDetailItemViewModel orderItem = new ETFDetailItemViewModel();
 
-                            // index counts from 1 and reports physical CSV rows. It includes the
-                            // first two rows, which are still parsed as data here.
+                            // index reports physical CSV rows. It counts from 3, because the
+                            // first two rows are headers and are not parsed as data here.
                             index++;
 
                             if (!string.IsNullOrWhiteSpace(allLines[i][0].Trim()) && !string.IsNullOrWhiteSpace(allLines[i][1].Trim()))
