@@ -237,6 +237,13 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                         }
                     }
                 }
+                else
+                {
+                    lock (_SyncHisOrdersObject)
+                    {
+                        _HisOrderSource.Clear();
+                    }
+                }
             }
             else
             {
