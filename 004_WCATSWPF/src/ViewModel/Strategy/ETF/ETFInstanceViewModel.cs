@@ -1304,7 +1304,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             if (IsRunLogAutoScrollToLast && _LogDataGrid != null && RunLogsView != null && _LogDataGrid.DataContext == this)
             {
                 int count = _LogDataGrid.Items.Count;
-                if (force || (count > 0 && LatestScrollItemsCount != count))
+                if (count > 0 && (force || LatestScrollItemsCount != count))
                 {
                     SelectedRunLogItem = LatestRunLog;
                     LatestScrollItemsCount = count;
