@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Xml;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
 using WCATSWPF.DataModel;
@@ -640,13 +641,14 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 using (System.IO.Stream stream = new FileStream(S_SerializeFileName,
                             FileMode.Open,
                             FileAccess.Read))
+                using (XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment }))
                 {
-                    // Reading continues until ReadObject returns null or throws. Hitting the end
-                    // of the concatenated stream normally ends in an exception, which is logged.
+                    // Reading continues until ReadObject returns null or throws. Reaching the end
+                    // of the concatenated stream yields null, which ends the loop.
                     // Any entries read before that point are still kept.
                     while (true)
                     {
-                        ETFSelfTradeSerialize serialize = (ETFSelfTradeSerialize)serializer.ReadObject(stream);
+                        ETFSelfTradeSerialize serialize = reader.MoveToContent() == XmlNodeType.Element ? (ETFSelfTradeSerialize)serializer.ReadObject(reader) : null;
 
                         if (serialize == null)
                         {
@@ -1015,6 +1017,8 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
 
                     CATSQueryMDAdapter.UnSubCommonMD(CommonMD);
                     CATSQueryMDAdapter.UnSubBidAsk(BBViewModel);
+                    CommonMD = null;
+                    BBViewModel = null;
                 }
                 if (TabVM != null)
                 {
