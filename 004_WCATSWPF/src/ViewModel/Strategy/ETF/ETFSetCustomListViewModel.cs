@@ -169,7 +169,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
 
         /// <summary>
         /// Appends to CustomList without clearing it, so calling this twice lists the same groups
-        /// twice. IsQueryingCustomList is set here and never reset in this method.
+        /// twice. IsQueryingCustomList is set here while loading and reset when loading ends.
         /// </summary>
         public async void LoadCustomList()
         {
@@ -186,6 +186,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 }
 
             }
+            IsQueryingCustomList = false;
 
         }
 
