@@ -82,13 +82,14 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         }
 
         /// <summary>
-        /// async void: a quick change of symbol can start overlapping queries, and whichever
-        /// finishes last fills the table.
+        /// async void: a quick change of symbol can start overlapping queries; only a query whose
+        /// code still matches Order.Symbol when it completes fills the table.
         /// </summary>
         private async void LoadData()
         {
             // Codes that the market data manager does not recognise skip the query, and the table
             // keeps its previous rows.
+            var symbol = Order.Symbol;
             var com = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
             if (com == null)
                 return;
@@ -111,7 +112,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             {
                 CRetVal<CATSFDData> retVal = await CATSAwaitAdapter.QueryFDData(sqlBase, paramNames, paramValues, manager);
 
-                if (retVal.nRetCode == 0)
+                if (retVal.nRetCode == 0 && string.Equals(symbol, Order.Symbol))
                 {
                     // The table is cleared only on a success code, so a failed query leaves the
                     // previous rows in place.
