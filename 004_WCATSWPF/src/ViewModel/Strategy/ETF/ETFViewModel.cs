@@ -524,7 +524,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                     foreach (var m in InstanceView)
                     {
                         ETFInstanceViewModel instance = m as ETFInstanceViewModel;
-                        if (instance != null && instance.SymbolFull == (item as ETFInstanceViewModel).SymbolFull)
+                        if (instance != null && !ReferenceEquals(instance, item) && instance.SymbolFull == (item as ETFInstanceViewModel).SymbolFull)
                         {
                             //newItems的SymbolFull和listView的SymbolFull相等，则不会继续订阅了
                             isReSubscrible = false;
@@ -880,7 +880,8 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             {
                 // Fires when the text is exactly as long as the value formatted with four
                 // decimals; e.g. "1.2345" is length 6.
-                if (textBox.Text.Length == textBox.Text.ToDouble().ToString("0.0000").Length)
+                bool isDigitKey = (e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9);
+                if (isDigitKey && textBox.Text.Length == textBox.Text.ToDouble().ToString("0.0000").Length)
                 {
                     textBox.Text = textBox.Text.Substring(0, textBox.Text.Length - 2) + e.Key.ToString().Substring(e.Key.ToString().Length - 1, 1);
                     textBox.Focus();
