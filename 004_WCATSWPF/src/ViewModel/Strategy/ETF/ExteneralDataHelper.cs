@@ -403,12 +403,16 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         private async void loadIndexWeightQty(ETFInfoViewModel ETFInfo, string tradeDate = "")
         {
             string etfSymbol = ETFInfo.ETFSymbol;
+            bool started = false;
             try
             {
                 // A second concurrent start for the same ETF does nothing once the flag is set.
-                if (!indexWeightLoading.ContainsKey(etfSymbol))
+                lock (indexWeightLoadingLock)
                 {
-                    indexWeightLoading[etfSymbol] = true;
+                    started = indexWeightLoading.TryAdd(etfSymbol, true);
+                }
+                if (started)
+                {
                     string indexSymbol = await getIndexSymbol(etfSymbol);
                     if (indexSymbol?.Length > 0)
                     {
@@ -466,15 +470,18 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             }
             finally
             {
-                if (indexWeightLoading.ContainsKey(ETFInfo.ETFSymbol))
+                lock (indexWeightLoadingLock)
                 {
-                    indexWeightLoading.Remove(ETFInfo.ETFSymbol);
+                    if (started && indexWeightLoading.ContainsKey(ETFInfo.ETFSymbol))
+                    {
+                        indexWeightLoading.Remove(ETFInfo.ETFSymbol);
+                    }
+                    if (!indexWeightLoadTimes.ContainsKey(ETFInfo.ETFSymbol))
+                    {
+                        indexWeightLoadTimes[ETFInfo.ETFSymbol] = 0;
+                    }
+                    indexWeightLoadTimes[ETFInfo.ETFSymbol] = indexWeightLoadTimes[ETFInfo.ETFSymbol] + 1;
                 }
-                if (!indexWeightLoadTimes.ContainsKey(ETFInfo.ETFSymbol))
-                {
-                    indexWeightLoadTimes[ETFInfo.ETFSymbol] = 0;
-                }
-                indexWeightLoadTimes[ETFInfo.ETFSymbol] = indexWeightLoadTimes[ETFInfo.ETFSymbol] + 1;
             }
         }
         /// <summary>
