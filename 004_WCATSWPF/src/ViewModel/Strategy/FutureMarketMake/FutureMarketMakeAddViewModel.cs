@@ -264,7 +264,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureMarketMake
                 // clause (22:00 >= 21:00 and 01:00 <= 02:30), even though start > end.
                 return (zoneStart <= startTime || startTime <= zoneEnd)
                && (zoneStart <= endTime || endTime <= zoneEnd)
-               && ((startTime < endTime) || (zoneStart <= startTime && endTime <= zoneEnd));
+               && ((startTime < endTime && !(startTime <= zoneEnd && zoneStart <= endTime)) || (zoneStart <= startTime && endTime <= zoneEnd));
             }
         }
         private bool CheckValide()
