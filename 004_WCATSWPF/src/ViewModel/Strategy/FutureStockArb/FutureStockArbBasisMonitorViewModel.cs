@@ -506,8 +506,8 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 
         private void UpdateFilter()
         {
-            // Locks on the view object itself, not on SyncObject as the other blocks do.
-            lock (BasisView)
+            // Locks on the view's SyncObject, as the other blocks do.
+            lock (BasisView.SyncObject)
             {
                 foreach (FutureStockArbBasisViewModel item in BasisView.SourceCollection)
                 {
