@@ -348,7 +348,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
             {
                 // Reverse of the HundredCompleteRatio setter; truncating cast, so 0.857 shows as
                 // 85. The inequality checks in both setters stop the round trip.
-                HundredCompleteRatio = (int)(CompleteRatio * 100);
+                HundredCompleteRatio = (int)Math.Round(CompleteRatio * 100, 6);
             }
             //如果BasketName是从界面更新来的，则无法触发CurrentSelectedPortfolio更新，需要触发当前组合的变化
             else if (e.PropertyName == nameof(BasketName))
