@@ -85,9 +85,12 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 
         private int IsPairParamValide()
         {
-            // Code 2 covers both an empty symbol and one the market-data manager does not know.
+            // Code 2 covers an empty symbol, one the market-data manager does not know, and a
+            // missing ETF/index entry on the ETF path.
             if (string.IsNullOrEmpty(PairParam.Symbol) ||
                 CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(PairParam.Symbol) == null)
+                return 2;
+            if (!IsBasket && (PairParam as FutureStockArbETFParamViewModel)?.SelectedETFIndexInfo == null)
                 return 2;
             if (string.IsNullOrEmpty(PairParam.PriceType))
                 return 4;
