@@ -279,11 +279,11 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
             else if (e.PropertyName== nameof(CompleteRatio))
             {
                 // Fraction back to percent, truncated: 0.857 becomes 85, not 86.
-                this.HundredCompleteRatio = (int)(this.CompleteRatio * 100);
+                this.HundredCompleteRatio = (int)(decimal)(this.CompleteRatio * 100);
             }
             else if(e.PropertyName == nameof(Confidence))
             {
-                this.HundredConfidence = (int)(this.Confidence * 100);
+                this.HundredConfidence = (int)(decimal)(this.Confidence * 100);
             }
         }
 
