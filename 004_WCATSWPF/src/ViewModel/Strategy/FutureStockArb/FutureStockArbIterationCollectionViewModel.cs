@@ -544,7 +544,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                     // Close needs every selected item to share the future symbol and tracking
                     // symbol of the first one. Rows that do not match are made not editable and
                     // are deselected, so a later check in the close command passes.
-                    iteration.IsCurrentEditable = iteration.CanClose &&
+                    iteration.IsCurrentEditable = iteration.CanClose && !iteration.IsTodayOpen() &&
                                                     iteration.FutureSymbol == futureSymbol && iteration.TrackingSymbol == trackingSymbol;
                     if (!iteration.IsCurrentEditable)
                     {
@@ -560,7 +560,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                 {
                     // Force close matches on the future symbol and basket name instead of the
                     // tracking symbol.
-                    iteration.IsCurrentEditable = iteration.CanForceClose &&
+                    iteration.IsCurrentEditable = iteration.CanForceClose && !iteration.IsTodayOpen() &&
                                                     iteration.FutureSymbol == futureSymbol && iteration.BasketName == basketName;
                     if (!iteration.IsCurrentEditable)
                     {
