@@ -302,7 +302,8 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                                     check.Add(string.Format(ResourcesHelper.GetResource("Res_TheFirst") +
                                         "{0}行导入的账户有误，只能导入该条策略实例对应的期货或现货账户",
                                         lines.IndexOf(tokens) + 1));
-                            }else if (order.AcctType != FutureAccount.Item2 && order.AcctType != StockAccount.Item2)
+                            }else if (!(order.Account == FutureAccount.Item1 && order.AcctType == FutureAccount.Item2) &&
+                                      !(order.Account == StockAccount.Item1 && order.AcctType == StockAccount.Item2))
                             {
                                 check.Add(string.Format(ResourcesHelper.GetResource("Res_TheFirst") +
                                     "{0}行导入的账户类型有误，只能导入该条策略实例对应的期货或现货账户类型", lines.IndexOf(tokens) + 1));
