@@ -156,7 +156,8 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
             get
             {
                 if (_InstanceIDCopyCommand == null)
-                    _InstanceIDCopyCommand = new RelayCommand(param => { System.Windows.Forms.Clipboard.SetDataObject(CurrentSelectedInstance?.InstanceID);
+                    _InstanceIDCopyCommand = new RelayCommand(param => { if (CurrentSelectedInstance == null) return;
+                        System.Windows.Forms.Clipboard.SetDataObject(CurrentSelectedInstance?.InstanceID);
                         MessageBoxUtils.WPFMessageBox.ShowTimeout(null, CurrentSelectedInstance?.InstanceID, ResourcesHelper.GetResource("Res_CopySucceeded"), 1000);
                     });
                 return _InstanceIDCopyCommand;
