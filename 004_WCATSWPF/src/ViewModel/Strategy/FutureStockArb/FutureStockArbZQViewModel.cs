@@ -126,8 +126,8 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                 OtherParam.OrderSequence = OtherParam.OrderSequenceList.ToList()[0];
             }
 
-            // The timer recalculates the spread once a second on the UI thread. The shown code
-            // never stops it.
+            // The timer recalculates the spread once a second on the UI thread. It is stopped
+            // when the dialog closes.
             _BasisRefreshTimer = new DispatcherTimer();
             _BasisRefreshTimer.Interval = TimeSpan.FromMilliseconds(1000);
             _BasisRefreshTimer.Tick += _BasisRefreshTimer_Tick;
@@ -136,6 +136,11 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 
         private void FutureStockArbZQViewModel_RequestClosing(object sender, EventArgs e)
         {
+            if (_BasisRefreshTimer != null)
+            {
+                _BasisRefreshTimer.Stop();
+            }
+
             if (NearFutureMD != null)
             {
                 CATSCommonMDAdapter.UnSubCommonMD(NearFutureMD);
@@ -276,11 +281,16 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 
         /// <summary>
         /// Return 0 when the parameters are valid. Otherwise return a code that
-        /// FutureStockArbOpenViewModel.GetFutureInvalideText turns into a message. The near symbol
-        /// itself is not checked here.
+        /// FutureStockArbOpenViewModel.GetFutureInvalideText turns into a message.
         /// </summary>
         private int IsNearFutureParamValide()
         {
+            if (string.IsNullOrEmpty(NearFutureParam.Symbol) ||
+                CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(NearFutureParam.Symbol) == null)
+            {
+                return 2;
+            }
+
             if (string.IsNullOrEmpty(NearFutureParam.PriceType))
             {
                 return 4;
