@@ -67,9 +67,12 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
                 {
                     _TrendReverseThreshold = value;
                     OnPropertyChanged("TrendReverseThreshold");
-                    // Unlike SpreadThreshold there is no NaN guard here; NaN != NaN, so setting
-                    // NaN would keep the two setters calling each other.
-                    HundredTrendReverseThreshold = value * 100;
+                    // As with SpreadThreshold, the NaN test skips the mirror when both are NaN;
+                    // NaN != NaN, so setting NaN would keep the two setters calling each other.
+                    if (!double.IsNaN(HundredTrendReverseThreshold) || !double.IsNaN(value))
+                    {
+                        HundredTrendReverseThreshold = value * 100;
+                    }
                 }
             }
         }
@@ -84,7 +87,10 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
                 {
                     _HundredTrendReverseThreshold = value;
                     OnPropertyChanged("HundredTrendReverseThreshold");
-                    TrendReverseThreshold = _HundredTrendReverseThreshold / 100;
+                    if (!double.IsNaN(TrendReverseThreshold) || !double.IsNaN(value))
+                    {
+                        TrendReverseThreshold = _HundredTrendReverseThreshold / 100;
+                    }
                 }
             }
         }
