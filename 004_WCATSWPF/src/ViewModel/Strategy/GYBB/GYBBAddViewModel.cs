@@ -310,6 +310,11 @@ public class GYBBAddViewModel : StrategyAddViewModel
 
     private void AccountComprehensiveInfo_AccountChanged(object sender, EventArgs e)
     {
+        var commodity = string.IsNullOrEmpty(mSymbolFull) ? null : CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(mSymbolFull);
+        if (commodity != null)
+        {
+            Param.CurrentSymbolLotSize = CATSBizBase.GetCommodityLotSize(commodity, AccountComprehensiveInfo?.CurrentAccount?.AcctType);
+        }
         // Both an account and a symbol are required; without them no history is queried.
         if (AccountComprehensiveInfo.CurrentAccount?.Account != null && !string.IsNullOrWhiteSpace(mSymbolFull))
         {
