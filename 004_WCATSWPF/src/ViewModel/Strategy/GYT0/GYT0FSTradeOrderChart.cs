@@ -55,12 +55,16 @@ namespace WCATSWPF.ViewModel.Strategy.GYT0
 
         protected override OrderUpdateCollectionViewModel CreateOrderCollection()
         {
-            // When no child list comes back, ChildInstIDs keeps its earlier contents from a
-            // previous instance.
+            // When no child list comes back, ChildInstIDs is emptied so that no IDs from a
+            // previous instance remain.
             IList<StrategyInstanceViewModel> childInsts = CATSAdapterInstanceRelationInfo.GetCopyChildInstanceList(this.InstanceID);
             if (childInsts != null)
             {
                 ChildInstIDs = System.Linq.Enumerable.ToList<string>(System.Linq.Enumerable.Select(childInsts, (StrategyInstanceViewModel x) => { return x.InstanceID; }));
+            }
+            else
+            {
+                ChildInstIDs = new System.Collections.Generic.List<string>();
             }
             return new OrderUpdateCollectionViewModel(OrderUpdateFilter);
         }
