@@ -376,10 +376,10 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
                 {
                     double basis = 0.0;
 
-                    // This reads SelectedETFIndexInfo and throws when it is null, which happens
-                    // right after the future symbol changes and the list is refiltered. The
+                    // This reads SelectedETFIndexInfo, which is null right after the future
+                    // symbol changes and the list is refiltered. The
                     // multiplier is read but never used in the basis.
-                    _ = this.LongFutureParam.SelectedETFIndexInfo.BasisMultiplier;
+                    _ = this.LongFutureParam.SelectedETFIndexInfo?.BasisMultiplier;
 
                     switch (this.EmptyFutureParam.TradeSide)
                     {
