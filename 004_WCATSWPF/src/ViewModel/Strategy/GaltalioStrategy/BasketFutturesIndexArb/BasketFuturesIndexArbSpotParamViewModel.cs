@@ -356,7 +356,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
             else if (e.PropertyName == "CompleteRatio")
             {
                 // Truncates, not rounds: 0.855 becomes 85.
-                HundredCompleteRatio = (int)(this.CompleteRatio * 100);
+                HundredCompleteRatio = (int)Math.Round(this.CompleteRatio * 100, 6);
             }
             else if (e.PropertyName == "BasketName")
             {
