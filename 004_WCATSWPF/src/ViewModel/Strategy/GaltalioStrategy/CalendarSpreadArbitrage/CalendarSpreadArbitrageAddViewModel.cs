@@ -235,6 +235,11 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.CalendarSpreadArbitrage
         /// </summary>
         void CalendarSpreadArbitrageAddViewModel_RequestClosing(object sender, EventArgs e)
         {
+            if (_BasisRefreshTimer != null)
+            {
+                _BasisRefreshTimer.Stop();
+                _BasisRefreshTimer.Tick -= _BasisRefreshTimer_Tick;
+            }
             if (EmptyFutureMD != null)
             {
                 CATSCommonMDAdapter.UnSubCommonMD(EmptyFutureMD);
