@@ -398,7 +398,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage
                 OtherParam.OrderSequence = OtherParam.OrderSequenceList.ToList()[0];
             }
 
-            // The timer is started here and its Tick handler is never detached in this file.
+            // The timer is started here and stopped, with its Tick handler detached, on closing.
             _BasisRefreshTimer = new DispatcherTimer();
             _BasisRefreshTimer.Interval = TimeSpan.FromMilliseconds(1000);
             _BasisRefreshTimer.Tick += _BasisRefreshTimer_Tick;
@@ -418,6 +418,11 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage
             if (LongFutureMD != null)
             {
                 CATSCommonMDAdapter.UnSubCommonMD(LongFutureMD);
+            }
+            if (_BasisRefreshTimer != null)
+            {
+                _BasisRefreshTimer.Stop();
+                _BasisRefreshTimer.Tick -= _BasisRefreshTimer_Tick;
             }
 
         }
