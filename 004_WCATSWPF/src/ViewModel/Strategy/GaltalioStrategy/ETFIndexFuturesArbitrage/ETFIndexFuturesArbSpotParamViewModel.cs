@@ -302,11 +302,11 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.ETFIndexFuturesArbitrage
             {
                 // Casting truncates, so 0.349 shows as 34. The guarded setters stop the two-way
                 // update from looping once the values agree.
-                HundredCompleteRatio = (int)(CompleteRatio * 100);
+                HundredCompleteRatio = (int)Math.Round(CompleteRatio * 100, 6);
             }
             else if (e.PropertyName == "Confidence")
             {
-                HundredConfidence = (int)(Confidence * 100);
+                HundredConfidence = (int)Math.Round(Confidence * 100, 6);
             }
         }
 
