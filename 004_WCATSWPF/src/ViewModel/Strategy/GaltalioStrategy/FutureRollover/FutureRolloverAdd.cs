@@ -128,7 +128,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover
 
 
             // Refreshes the displayed spread once a second (1000 ms) from the latest quotes; it
-            // keeps running for the life of the view model.
+            // runs until the screen closes.
             _BasisRefreshTimer = new DispatcherTimer();
             _BasisRefreshTimer.Interval = new TimeSpan(0, 0, 0, 0, 1000);
             _BasisRefreshTimer.Tick += _BasisRefreshTimer_Tick;
@@ -168,6 +168,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.FutureRollover
         /// </summary>
         private void FutureStockArbZQViewModel_RequestClosing(object sender, EventArgs e)
         {
+            _BasisRefreshTimer.Stop();
             if (NearFutureMD != null)
                 CATSCommonMDAdapter.UnSubCommonMD(NearFutureMD);
             if (FarFutureMD != null)
