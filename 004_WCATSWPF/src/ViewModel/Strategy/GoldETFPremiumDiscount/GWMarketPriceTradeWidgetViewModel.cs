@@ -54,9 +54,12 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             if (e.PropertyName == nameof(Market))
             {
                 LoadPriceTypeList();
-                // Assumes the list is non-empty; for a market other than SZ, SH or BJ
-                // GetPriceTypeList returns null and ToList throws.
-                SelectedPriceType = PriceTypeList.ToList()[0];
+                // For a market other than SZ, SH or BJ GetPriceTypeList returns null, and the
+                // selection is left as it is.
+                if (PriceTypeList != null && PriceTypeList.Any())
+                {
+                    SelectedPriceType = PriceTypeList.ToList()[0];
+                }
             }
             if (e.PropertyName == nameof(SelectedPriceType) && WHelper.MarketPriceTradeNotNeedLimitPrice(Order.Symbol, SelectedPriceType))
             {
