@@ -298,12 +298,12 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                 long cnt = this._LogDataGrid.Items.Count;
                 // Without force, it scrolls only when the row count has changed since the last
                 // scroll, so the half-second refresh tick does not keep moving a user's selection.
-                if (force == true || (cnt > 0 && LatestScrollItemsCount != cnt))
+                if (cnt > 0 && (force == true || LatestScrollItemsCount != cnt))
                 {
                     SelectedRunLogItem = LatestRunLog;
                     LatestScrollItemsCount = cnt;
                     // Subtracting one from the count gives the last row, for example 5 rows
-                    // scrolls to index 4; the count is above zero unless force is set.
+                    // scrolls to index 4; the count is always above zero here.
                     this._LogDataGrid.ScrollIntoView(this._LogDataGrid.Items[(int)cnt - 1]);
                 }
             }
