@@ -182,13 +182,14 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                 ((ICollectionView)this.InstanceView).MoveCurrentToPosition(0);
             }
 
-            // Expects two comma-separated codes. If only one code is given, reading index 1 throws
-            // and the constructor fails. When the key is empty, the built-in defaults are kept.
+            // Expects two comma-separated codes. If only one code is given, the second keeps its
+            // built-in default. When the key is empty, the built-in defaults are kept.
             string goldSpotCodes = WHelper.GetConfigByKey("GoldSpotCodes");
             if (!goldSpotCodes.IsNullOrEmptyOrWhiteSpace()) 
             {
-                YLSymbolFull = goldSpotCodes.Split(',')[0];
-                YLSymbolFull1 = goldSpotCodes.Split(',')[1];
+                var spotCodes = goldSpotCodes.Split(',');
+                YLSymbolFull = spotCodes[0];
+                if (spotCodes.Length > 1) YLSymbolFull1 = spotCodes[1];
             }
 
             //加载沪金和沪金9999行情
@@ -368,18 +369,18 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
         /// </summary>
         protected void LoadYLMarketData()
         {
-            // Each book is reset to an empty placeholder first. The old subscriptions are dropped
+            // The old subscriptions are dropped, and each book is reset to an empty placeholder,
             // before new ones are made, so calling this again does not stack feeds. On first call,
             // YLMDViewModel is still null when it is unsubscribed.
+            CATSCommonMDAdapter.UnSubBidAsk(YLBBViewModel);
             YLBBViewModel = new BidAskBookViewModel("");
             CATSCommonMDAdapter.UnSubCommonMD(YLMDViewModel);
-            CATSCommonMDAdapter.UnSubBidAsk(YLBBViewModel);
             YLMDViewModel = CATSCommonMDAdapter.SubCommonMD(YLSymbolFull);
             YLBBViewModel = CATSCommonMDAdapter.SubBidAsk(YLSymbolFull);
 
+            CATSCommonMDAdapter.UnSubBidAsk(YLBBViewModel1);
             YLBBViewModel1 = new BidAskBookViewModel("");
             CATSCommonMDAdapter.UnSubCommonMD(YLMDViewModel1);
-            CATSCommonMDAdapter.UnSubBidAsk(YLBBViewModel1);
             YLMDViewModel1 = CATSCommonMDAdapter.SubCommonMD(YLSymbolFull1);
             YLBBViewModel1 = CATSCommonMDAdapter.SubBidAsk(YLSymbolFull1);
         }
@@ -405,12 +406,13 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                         Owner = null
                     };
 
-                    // Confirm only updates the stored codes. The live feeds are not re-subscribed
-                    // here, so LoadYLMarketData must run again before the new codes take effect.
+                    // Confirm updates the stored codes and then re-subscribes the live feeds
+                    // through LoadYLMarketData so the new codes take effect.
                     vm.ConfirmEvent += (o, e) =>
                     {
-                        YLSymbolFull = vm.GoldSpotCode1;
-                        YLSymbolFull1 = vm.GoldSpotCode2;
+                        YLSymbolFull = vm.GoldSpotCode1 ?? string.Empty;
+                        YLSymbolFull1 = vm.GoldSpotCode2 ?? string.Empty;
+                        LoadYLMarketData();
                     };
                     vm.RequestClose += (o, e) => window.Close();
                     window.ShowDialog();
