@@ -74,7 +74,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
         }
 
         /// <summary>
-        /// The new widget is created but never added to Widgets, and the default case builds a
+        /// The new widget is created and added to Widgets, and the default case builds a
         /// trade widget.
         /// </summary>
         private void AppendWidget(string widgetType)
@@ -86,11 +86,11 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             switch (widgetType)
             {
                 case "Res_Trade":
-                    { new YLGESSTradeWidgetViewModel(InstanceId); break; }
+                    { (Widgets as ICollection<GoldETFTradeBaseWidgets>)?.Add(new YLGESSTradeWidgetViewModel(InstanceId)); break; }
                 case "Res_PhysicalRedemption":
-                    { new YLGESSPhysicalRedemptionTradeWidgetViewModel(InstanceId); break; }
+                    { (Widgets as ICollection<GoldETFTradeBaseWidgets>)?.Add(new YLGESSPhysicalRedemptionTradeWidgetViewModel(InstanceId)); break; }
                 default:
-                    { new YLGESSTradeWidgetViewModel(InstanceId); break; }
+                    { (Widgets as ICollection<GoldETFTradeBaseWidgets>)?.Add(new YLGESSTradeWidgetViewModel(InstanceId)); break; }
             }
         }
     }
