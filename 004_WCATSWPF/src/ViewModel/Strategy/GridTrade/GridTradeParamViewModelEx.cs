@@ -24,13 +24,6 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                 {
                     _SelectedModeText = value;
                     OnPropertyChanged("SelectedModeText");
-                    // Choosing the grid-price text clears both the fall-sell and turn-buy flags.
-                    // Choosing another text leaves them as they were.
-                    if (_GridPriceText.Equals(SelectedModeText))
-                    {
-                        IsFallSell = false;
-                        IsTurnBuy = false;
-                    }
                 }
             }
         }
@@ -44,6 +37,13 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                 {
                     _SelectedOrderPriceTypeText = value;
                     OnPropertyChanged("SelectedOrderPriceTypeText");
+                    // Choosing the grid-price text clears both the fall-sell and turn-buy flags.
+                    // Choosing another text leaves them as they were.
+                    if (_GridPriceText.Equals(SelectedOrderPriceTypeText))
+                    {
+                        IsFallSell = false;
+                        IsTurnBuy = false;
+                    }
                 }
             }
         }
