@@ -256,6 +256,7 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                     _ConfirmCommand = new RelayCommand(
                 param =>
                 {
+                    SelectedOptionContract.Clear();
                     var call = (CallPairInfosView as OptionContractInfoView)?.SelectionManager.GetSelectedItems<OptionPairInfo>().ToList();
                     if (call != null)
                     {
@@ -270,8 +271,8 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                             {
                                 WPFMessageBox.Show("请选择合约" + validCall.DisplayInfo.ContractName + "的持仓方向");
                             }));
-                            // Returning here leaves SelectedOptionContract unchanged, because
-                            // calls are added only after the check passes.
+                            // Returning here leaves SelectedOptionContract empty, because it
+                            // is cleared first and calls are added only after the check passes.
                             return;
                         }
                         SelectedOptionContract.AddRange(call.Select(x => { return x.DisplayInfo; }));
@@ -288,8 +289,8 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                                 WPFMessageBox.Show("请选择合约" + validPut.DisplayInfo.ContractName + "的持仓方向");
                             }));
                             // By this point the valid calls have already been added to
-                            // SelectedOptionContract. An invalid put stops confirm, but those call
-                            // entries stay in the collection.
+                            // SelectedOptionContract. An invalid put stops confirm; those call
+                            // entries stay until the next confirm clears the collection.
                             return;
                         }
                         SelectedOptionContract.AddRange(put.Select(x => { return x.DisplayInfo; }));
