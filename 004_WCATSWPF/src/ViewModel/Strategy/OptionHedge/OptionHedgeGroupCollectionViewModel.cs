@@ -239,9 +239,9 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                                         }
                                     }
                                     // Takes this group's hedging contracts out of their own
-                                    // registry under that registry's lock. Only Canceled and
-                                    // RemoveCommand touch this registry afterwards; Confirmed
-                                    // leaves it as it is.
+                                    // registry under that registry's lock. Only Canceled,
+                                    // RequestClose and RemoveCommand touch this registry
+                                    // afterwards; Confirmed leaves it as it is.
                                     lock (OptionHedgeUtils.g_SyncGroupUsedForContractObj)
                                     {
                                         foreach (ContractBaseInfo item in vm.UsedForContractVM.SelectedUsedForContractList)
@@ -358,11 +358,28 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
 
                                     vm.RequestClose += (o, e) =>
                                     {
+                                        lock (OptionHedgeUtils.g_SyncGroupContractObj)
+                                        {
+                                            if (oldParticiateContract.SelectedContractList != null && oldParticiateContract.SelectedContractList.Count > 0)
+                                            {
+                                                OptionHedgeUtils.g_ExistGroupContractInfo.AddRange(oldParticiateContract.SelectedContractList);
+                                            }
+                                        }
+                                        lock (OptionHedgeUtils.g_SyncGroupUsedForContractObj)
+                                        {
+                                            foreach (ContractBaseInfo item in oldUsedForContract.SelectedUsedForContractList)
+                                            {
+                                                if (!item.IsFutureContract && !OptionHedgeUtils.g_ExistGroupUsedForContractInfo.Exists(x => x.ContractID == item.ContractID))
+                                                {
+                                                    OptionHedgeUtils.g_ExistGroupUsedForContractInfo.Add(item);
+                                                }
+                                            }
+                                        }
                                         window.Close();
                                     };
                                     // Modal: this blocks until one of the handlers above closes
                                     // the window. The registry edits made before this call are
-                                    // only undone by Confirmed or Canceled, not by RequestClose.
+                                    // undone by Confirmed, Canceled or RequestClose.
                                     window.ShowDialog();
 
                                 }
