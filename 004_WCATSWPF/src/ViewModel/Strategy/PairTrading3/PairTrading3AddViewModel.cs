@@ -384,10 +384,12 @@ namespace WCATSWPF.ViewModel.Strategy.PairTrading3
                                 }
 
                                 // The command parameter "true" starts the legs at once; any other
-                                // value, including null, does not. The result of AddStrategy is
-                                // ignored, so the short leg is still attempted if the long one
-                                // fails.
-                                AddStrategy(((string)o) == "true" ? true : false, out StrategyInstanceViewModel instanceViewModel);
+                                // value, including null, does not. If the long leg is not added,
+                                // the short leg is not attempted and the dialog stays open.
+                                if (!AddStrategy(((string)o) == "true" ? true : false, out StrategyInstanceViewModel instanceViewModel) && i == 0)
+                                {
+                                    return;
+                                }
                             }
                             this.CloseCommand.Execute("");
                         }
