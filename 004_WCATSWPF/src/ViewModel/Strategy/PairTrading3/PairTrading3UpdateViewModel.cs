@@ -48,6 +48,7 @@ namespace WCATSWPF.ViewModel.Strategy.PairTrading3
         public PairTrading3UpdateViewModel(bool isLongTrade)
         {
             Param = new PairTrading3ParamsEx(isLongTrade);
+            _IsLongTrader = isLongTrade;
 
             //记忆有效账号,VA-TRADEINFO
             if (!string.IsNullOrEmpty(_LastestAccount)
