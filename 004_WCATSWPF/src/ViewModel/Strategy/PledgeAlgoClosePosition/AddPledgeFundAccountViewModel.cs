@@ -133,6 +133,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 if (_EnterCommand == null)
                     _EnterCommand = new RelayCommand(param =>
                     {
+                        if (LoginInprogress) return;
                         if (CanOperate())
                         {
                             DoLogin(FundAccount.Trim());
