@@ -326,7 +326,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
 
         void TransactionsStatisticsDaily_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (sender is TransactionsStatisticsDaily)
+            if (sender is ClosePositionStatisticsDailyViewModle)
             {
                 try
                 {
