@@ -40,6 +40,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         private int _LoginCompleteCount;
         private int _LoginSuccessCount;
         private bool _LoginIsComplete;
+        private bool _loginLoopRunning;
+        private int _loginGeneration;
 
         public string FileName
         {
@@ -363,19 +365,18 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         private ICommand _SwitchFileCommand;
 
         /// <summary>
-        /// Login is started before parsing. Rows are queued for login during parsing, and the
-        /// background loop picks them up as they arrive. Any parse error ends up in ErrorMsg, and
+        /// Rows are queued for login during parsing, and the background loop is started once
+        /// parsing yields rows. Any parse error ends up in ErrorMsg, and
         /// the reference amounts are set to NaN so no stale total is shown.
         /// </summary>
         private void LoadFile()
         {
             try
             {
-                RunDoAccountLogin();
-
                 List<PledgeAlgoCloseCSVLineViewModel> lines = ParseFileContent(FileName);
                 if (lines != null && lines.Count() > 0)
                 {
+                    RunDoAccountLogin();
                     this.HasInvalideLine = lines.FirstOrDefault(x => !x.IsValide()) != null;
                 }
                 this.Lines = lines;
@@ -430,6 +431,13 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 {
                     throw new Exception(String.Format(ResourcesHelper.GetResource(ResConst.Res_WrongDataFormatTheDetailsAreAsFollows, WordsType.Colon | WordsType.SpaceAfter) + "\r\n{0}", String.Join("\r\n", error)));
                 }
+                int generation;
+                lock (_calLoginCountLock)
+                {
+                    generation = ++_loginGeneration;
+                    _LoginCompleteCount = 0;
+                    _LoginIsComplete = lines.Count == 0;
+                }
                 foreach (var line in lines)
                 {
                     PledgeAlgoCloseCSVLineViewModel instruction = new PledgeAlgoCloseCSVLineViewModel();
@@ -460,6 +468,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     {
                         lock (_calLoginCountLock)
                         {
+                            if (generation != _loginGeneration)
+                                return;
                             _LoginCompleteCount++;
                             // When every row has reported a login result, whether success or
                             // failure, the login loop is told to stop and commands are re-queried.
@@ -475,11 +485,10 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                         if (instruction.LoginResult == AccountLoginResultType.SUCCESS)
                         {
 
-                            // This counter is incremented outside any lock while callbacks may run
+                            // This counter is incremented atomically because callbacks may run
                             // concurrently. CsvIsValid becomes true only when every row has logged
                             // in successfully and no line is invalid.
-                            _LoginSuccessCount++;
-                            if (_LoginSuccessCount == lines.Count)
+                            if (Interlocked.Increment(ref _LoginSuccessCount) == lines.Count)
                             {
                                 this.CsvIsValid = !(this.HasInvalideLine);
                             }
@@ -496,6 +505,12 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             // The background loop polls every 20 ms and logs in whatever rows are queued. It
             // pauses 100 ms after each 21 logins to spread out requests, and it exits only once
             // the completion flag is set. If a row never reports a result, the loop keeps running.
+            lock (_calLoginCountLock)
+            {
+                if (_loginLoopRunning)
+                    return;
+                _loginLoopRunning = true;
+            }
             Task.Factory.StartNew(() =>
              {
                  while (true)
@@ -507,6 +522,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                          {
                              _LoginCompleteCount = 0;
                              _LoginIsComplete = false;
+                             _loginLoopRunning = false;
                              break;
                          }
                      }
