@@ -443,12 +443,16 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 string password = "";
                 if (needLogin)
                 {
+                    _SubedTrdAccount.Add(temp);
                     // The login is made with an empty password.
                     var retLogin = await CATSAccountInfoAdapter.TradeAcctLogin(temp.AcctType, temp.Account, password, "");
                     if (retLogin.nRetCode == 0)
                     {
-                        _SubedTrdAccount.Add(temp);
                         GlobalHelper.GetInstance().CreditCloseAccountSubOrderUpdateEvent(temp);
+                    }
+                    else
+                    {
+                        _SubedTrdAccount.Remove(temp);
                     }
                 }
                 else
@@ -2088,12 +2092,16 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             }
         }
         /// <summary>
-        /// Next excludes max, and only multiples of 100 are accepted, so the loop never ends when
-        /// no multiple of 100 lies in [min, max). For example min 0, max 50 gives only 0; min 150,
-        /// max 199 loops forever.
+        /// Next excludes max, and only multiples of 100 are accepted; when no multiple of 100 lies
+        /// in [min, max), min is returned. For example min 0, max 50 gives only 0; min 150,
+        /// max 199 gives 150.
         /// </summary>
         private int GetRandomNumber(int min, int max)
         {
+            if (min <= max && Math.Ceiling(min / 100.0) * 100 >= max)
+            {
+                return min;
+            }
             Random rd = new Random();
             int num;
             do
