@@ -50,6 +50,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
 
         EventHandler _BidAskBookUpdateHandler;
 
+        EventHandler _OrderUpdateHandler;
+
         #endregion
 
         #region public properties
@@ -143,7 +145,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
 
         /// <summary>
         /// StockTrade must exist before the SymbolChanged hookup. Orders that already exist get
-        /// status handlers here; later ones get them in the collection-changed handler.
+        /// status handlers here. The adapter hands out a snapshot, so the orders are read again
+        /// on each order update.
         /// </summary>
         public PledgeCloseManualStockTradeViewModel()
         {
@@ -162,6 +165,13 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             {
                 item.StatusChangedEvent += (object o, EventArgs e) => { BidAskBook_Updated(this, new EventArgs()); };
             }
+            // Kept in a field because the adapter holds its handlers weakly.
+            _OrderUpdateHandler = new EventHandler((o, e) =>
+            {
+                _OrderUpdates = new ObservableCollection<OrderUpdateViewModel>(CATSOrderUpdateExAdapter.Singleton.SubOrders(OrderFilter));
+                BidAskBook_Updated(this, e);
+            });
+            CATSOrderUpdateExAdapter.RegisterWeakRefreshEvent(_OrderUpdateHandler);
         }
 
         #endregion
