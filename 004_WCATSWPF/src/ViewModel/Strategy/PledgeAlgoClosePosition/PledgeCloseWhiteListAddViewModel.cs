@@ -160,10 +160,9 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     (param) =>
                     {
                         // The button is enabled only when the account and symbol are not blank
-                        // after trimming and at least one limit is positive. This holds even if
-                        // that positive limit is the one that will be zeroed on add.
+                        // after trimming and the limit of the selected mode is positive.
                         if (!Account.TrimEnd().IsNullOrEmptyOrWhiteSpace() && !SymbolFull.TrimEnd().IsNullOrEmptyOrWhiteSpace()
-                            && (MaxSellQty > 0 || MaxSellAmt > 0))
+                            && ((IsQty && MaxSellQty > 0) || (IsAmt && MaxSellAmt > 0)))
                         {
                             return true;
                         }
