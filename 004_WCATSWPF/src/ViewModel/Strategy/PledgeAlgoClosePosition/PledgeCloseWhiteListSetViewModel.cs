@@ -19,6 +19,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         private int _LoginCompleteCount;
         private int _LoginFailedCount;
         private bool _LoginIsComplete;
+        private int _LoginTargetCount;
         private ICommand _OpenCSVSampleCommand;
         private ICommand _AddWhiteItemCommand;
 
@@ -149,13 +150,20 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         /// </summary>
         private void RunDoAccountLogin()
         {
-            _LoginIsComplete = false;
+            var accts = WhiteList.Distinct(new WhiteItemExComparer()).ToList();
+            lock (_calLoginCountLock)
+            {
+                _LoginIsComplete = false;
+                _LoginCompleteCount = 0;
+                _LoginFailedCount = 0;
+                _LoginTargetCount = accts.Count;
+            }
             Task.Factory.StartNew(() =>
             {
                 var i = 0;
                 // Logins are fired without awaiting them, one per distinct account. After every 21
                 // calls the loop pauses 100 ms to spread the requests over time.
-                foreach (var d in WhiteList.Distinct(new WhiteItemExComparer()))
+                foreach (var d in accts)
                 {
                     i++;
                     DoAccountLogin(d);
@@ -195,10 +203,9 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             {
                 _LoginCompleteCount++;
                 // Completion means one callback for each distinct account, counted with the same
-                // WhiteItemExComparer that RunDoAccountLogin iterates with. The target is
-                // recomputed from the current WhiteList. If the list changes while logins are in
-                // flight, the count may never match it again.
-                if (_LoginCompleteCount == this.WhiteList.Distinct(new WhiteItemExComparer()).Count())
+                // WhiteItemExComparer that RunDoAccountLogin iterates with. The target is the
+                // number of accounts RunDoAccountLogin started, so later list changes do not move it.
+                if (_LoginCompleteCount == _LoginTargetCount)
                 {
                     // _calLoginCountLock is already held here, so this inner lock only re-enters
                     // the same monitor.
@@ -236,7 +243,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             });
             // Rows are appended, not replacing the list. The list is used as loaded, even when the
             // load failed.
-            WhiteList.AddRange(BWMng.WhiteList.Select(x => new WhiteListSetViewModel.WhiteItemEx
+            WhiteList.AddRange(GetWhiteList().Select(x => new WhiteListSetViewModel.WhiteItemEx
             {
                 SubAcctType = x.SubAcctType,
                 SubAcct = x.SubAcct,
@@ -402,8 +409,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         /// </summary>
         public async void SubWhiteListOrderUpdate()
         {
-            // As in LoadWhiteList, the loaded rows are appended to WhiteList without clearing it
-            // first. RunDoAccountLogin then resets the flag that was set here.
+            // The loaded rows replace the rows in WhiteList. RunDoAccountLogin then resets the
+            // flag that was set here.
             _LoginIsComplete = true;
             IsQueryingWhiteList = true;
             var ret = await BWMng.LoadWhiteList();
@@ -417,7 +424,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
             {
                 WHelper.AppendEventLog(Const.LogLevel.Debug, $"{x.SubAcctType} {x.SubAcct} {x.Symbol} {x.LongLimitQty} {x.ShortLimitQty} {x.ForbiddenTradeSideText}");
             });
-            WhiteList.AddRange(BWMng.WhiteList.Select(x => new WhiteListSetViewModel.WhiteItemEx
+            WhiteList.Clear();
+            WhiteList.AddRange(GetWhiteList().Select(x => new WhiteListSetViewModel.WhiteItemEx
             {
                 SubAcctType = x.SubAcctType,
                 SubAcct = x.SubAcct,
