@@ -409,10 +409,17 @@ namespace WCATSWPF.ViewModel.Strategy
                             {
                                 // Expects sExtraParam shaped as "k:v,k:v"; a pair without a colon,
                                 // a duplicate key or a missing acctType, acct or tradeSide key
-                                // throws inside the callback.
-                                var extraParams = c.sExtraParam.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToDictionary(r => r.Split(":".ToCharArray())[0], r => r.Split(":".ToCharArray())[1]);
-                                var componetKey = string.Format("{0}_{1}_{2}_{3}_{4}", p.sPortfolioId, extraParams["acctType"], extraParams["acct"], c.sSymbol, extraParams["tradeSide"]);
-                                portfolioCompToRemark[componetKey] = c.sRemark;
+                                // skips that component with an error log.
+                                try
+                                {
+                                    var extraParams = c.sExtraParam.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToDictionary(r => r.Split(":".ToCharArray())[0], r => r.Split(":".ToCharArray())[1]);
+                                    var componetKey = string.Format("{0}_{1}_{2}_{3}_{4}", p.sPortfolioId, extraParams["acctType"], extraParams["acct"], c.sSymbol, extraParams["tradeSide"]);
+                                    portfolioCompToRemark[componetKey] = c.sRemark;
+                                }
+                                catch (Exception ex)
+                                {
+                                    WHelper.AppendEventLog(LogLevel.Error, "component extra param parse failed:{0}, {1}", c.sExtraParam, ex.Message);
+                                }
                             });
                             // With several portfolios returned, the first component callback sets
                             // the event, so the waiter can resume before later portfolios' remarks
