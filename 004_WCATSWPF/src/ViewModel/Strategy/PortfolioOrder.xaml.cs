@@ -415,6 +415,8 @@ namespace WCATSWPF.ViewModel.Strategy
                 this.OpenCloseNames = null;
                 TradeSideList = null;
             }
+            if (SelectedAccount == null || !CATSBizBase.IsOptionAcct(SelectedAccount.AcctType)) IsOptionAcctSecondLoad = false;
+            if (SelectedAccount == null || !CATSBizBase.IsFutureAcct(SelectedAccount.AcctType)) IsFutureAcctSecondLoad = false;
             IsFutureAcct = SelectedAccount == null ? false : CATSBizBase.IsFutureAcct(SelectedAccount.AcctType);
             ShowUseSpCash = (SelectedAccount == null ? false : (CATSBizBase.IsCreditAcct(SelectedAccount.AcctType)));
         }
@@ -859,9 +861,16 @@ namespace WCATSWPF.ViewModel.Strategy
                             IsConvertibleBond = c.m_strCommodityType == "03" && c.m_strCommoditySubType == "34";
                         }
                     }
-                    // In this branch every component is added to the buy total, whatever its side,
-                    // and the sell total stays 0.
-                    BuyAmount += (IsConvertibleBond ? 100 : WHelper.GetCommodityLastPrice(m.Symbol)) * Qty * GetCommodityMultiplier(m.Symbol) * NumCopies;
+                    // In this branch every component is added to the total that matches the
+                    // chosen trade side.
+                    if (WHelper.IsBuyTradeSide(Parameter.TradeSide))
+                    {
+                        BuyAmount += (IsConvertibleBond ? 100 : WHelper.GetCommodityLastPrice(m.Symbol)) * Qty * GetCommodityMultiplier(m.Symbol) * NumCopies;
+                    }
+                    else
+                    {
+                        SellAmount += (IsConvertibleBond ? 100 : WHelper.GetCommodityLastPrice(m.Symbol)) * Qty * GetCommodityMultiplier(m.Symbol) * NumCopies;
+                    }
                 }
             }
             // Both totals are divided by 10000 before display, so they are shown in units of ten
