@@ -95,6 +95,10 @@ namespace WCATSWPF.ViewModel.Strategy
             this.BuyReplacePriceFormulaIsVisible = BuyParameter.ReplacePriceTypeIndex == 15;
             this.SellFormulaIsVisible = SellParameter.PriceTypeIndex == 15;
             this.SellReplacePriceFormulaIsVisible = SellParameter.ReplacePriceTypeIndex == 15;
+            this.IsBuyPriceTypePercentageOffset = BuyParameter.PriceParamIndex == 0;
+            this.IsBuyReplacePriceTypePercentageOffset = BuyParameter.ReplacePriceParamIndex == 0;
+            this.IsSellPriceTypePercentageOffset = SellParameter.PriceParamIndex == 0;
+            this.IsSellReplacePriceTypePercentageOffset = SellParameter.ReplacePriceParamIndex == 0;
 
             // Handlers are attached last so that only user edits after construction trigger the
             // buy-to-sell syncing and the visibility updates.
