@@ -110,6 +110,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                     // matching text. TxnDrcText raises no notice of its own and refreshes only
                     // through this path.
                     TxnDrcText = ETxnDrc.GetTxnDrcText(value);
+                    OnPropertyChanged("TxnDrcText");
 
                     OnPropertyChanged("TxnDrc");
                 }
@@ -137,6 +138,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                     // Same rule as the direction: the text is filled before the AlgoType notice
                     // because AlgoTypeText never notifies by itself.
                     AlgoTypeText = EAlgoType.GetAlgoTypeText(value);
+                    OnPropertyChanged("AlgoTypeText");
 
                     OnPropertyChanged("AlgoType");
                 }
