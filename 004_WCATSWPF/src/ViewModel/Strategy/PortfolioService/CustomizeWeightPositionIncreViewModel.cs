@@ -339,9 +339,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             IsMarginCreditInfoQuerying = true;
             CATSBizManager_CSharp.CRetVal<List<ClientMarginCreditInfoItem>> rtn = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
             IsMarginCreditInfoQuerying = false;
-            if (rtn.nRetCode == 0 && rtn.retVal != null)
+            if (rtn.nRetCode == 0 && rtn.retVal != null && rtn.retVal.Count > 0)
             {
-                // Only the first returned credit item is used; an empty list would throw here.
+                // Only the first returned credit item is used.
                 PortfolioServiceUtils.CopyClientCreditInfo(ClientMarginCreditInfo, rtn.retVal[0]);
                 MinInitAmt = ClientMarginCreditInfo.AssetFloor.Value;
                 MaxInitAmt = ClientMarginCreditInfo.AssetCap.Value;
@@ -650,6 +650,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             if (totalWeights != 1)
             {
                 MessageBoxUtils.WPFMessageBox.Show("成分信息的权重相加必须等于100%", ResourcesHelper.GetResource("Res_Remind", null), true);
+                SubMDs();
                 return;
             }
             JsonSerializerSettings jsettings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
@@ -693,6 +694,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                     {
                         ConfirmPortfolio = false;
                         _TradePlanSource.Clear();
+                        SubMDs();
                         MessageBoxUtils.WPFMessageBox.Show($"多头组合融资加仓方案生成失败:[{rtn?.nRetCode}]{rtn?.sErrorMsg}", ResourcesHelper.GetResource("Res_Remind", null), true);
 
                     }
@@ -704,6 +706,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                 {
                     ConfirmPortfolio = false;
                     _TradePlanSource.Clear();
+                    SubMDs();
                     MessageBoxUtils.WPFMessageBox.Show($"多头组合融资加仓方案生成失败:[{rtn?.nRetCode}]{rtn?.sErrorMsg}", ResourcesHelper.GetResource("Res_Remind", null), true);
 
                 }
