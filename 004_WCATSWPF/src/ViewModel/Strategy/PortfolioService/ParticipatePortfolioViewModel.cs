@@ -1655,14 +1655,13 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         {
             IsMarginCreditInfoQuerying = true;
             var retVal = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
-            if (retVal.nRetCode == 0 && retVal.retVal != null)
+            if (retVal.nRetCode == 0 && retVal.retVal != null && retVal.retVal.Count > 0)
             {
                 // The querying flag is cleared only on success. On failure it stays true, so
                 // ParticipatePortfolioCommand cannot execute until the credit info loads.
                 IsMarginCreditInfoQuerying = false;
                 // The client's credit data is read from the first element of the result only. An
-                // empty list would throw here, because the null check above does not test the
-                // count.
+                // empty list is handled as a failure by the check above.
                 PortfolioServiceUtils.CopyClientCreditInfo(ClientMarginCreditInfo, retVal.retVal[0]);
                 MinInitAmt = ClientMarginCreditInfo.AssetFloor.Value;
                 MaxInitAmt = ClientMarginCreditInfo.AssetCap.Value;
