@@ -581,11 +581,11 @@ public class PortfolioAdjustLever : BaseViewModel
             // Server types "1" and "2" are both treated as type "6" (all components). Any other
             // value is normalised through a number, so "7.0" becomes "7" and unparsable text
             // becomes "-1".
-            if (result.retVal[0].weightType == "1" || result.retVal[0].weightType == "2")
+            if (result.retVal.Count > 0 && (result.retVal[0].weightType == "1" || result.retVal[0].weightType == "2"))
             {
                 SelectWeightType = "6";
             }
-            else
+            else if (result.retVal.Count > 0)
             {
                 SelectWeightType = result.retVal[0].weightType.ToDouble(-1).ToString("0");
             }
@@ -975,7 +975,7 @@ public class PortfolioAdjustLever : BaseViewModel
                     param => !IsMarginCreditInfoQuerying
                         && !IsTrandePlanExecuting
                         && !double.IsNaN(LerverRatio.Value)
-                        && LeverRatio > LerverRatio.Value);
+                        && LeverRatio > LerverRatio.Value * 100);
             }
             return _AdjustLeverCommand;
         }
