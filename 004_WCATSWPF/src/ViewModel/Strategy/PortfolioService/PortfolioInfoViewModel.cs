@@ -410,6 +410,12 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                 }
             }).ContinueWith(x =>
             {
+                if (x.IsFaulted)
+                {
+                    IsQuerying = false;
+                    WHelper.AppendEventLog(Const.LogLevel.Debug, $"Biz LoadPortfolio failed:{x.Exception?.GetBaseException().Message}");
+                    return;
+                }
                 // The source is replaced on the UI thread, under the same lock the view uses.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
@@ -636,7 +642,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             {
                 // Asks for three years ("3Y") of history for the chosen index.
                 ret = await CATSDLIAwaitAdapter.QueryMarginHistory(acctType, acct, prodCode, index, "3Y");
-                if (ret.nRetCode == 0 && ret.retVal != null && ret.retVal.First() != null)
+                if (ret.nRetCode == 0 && ret.retVal != null && ret.retVal.FirstOrDefault() != null)
                 {
                     var item = ret.retVal.First();
                     // The reply is used only if it is for the requested product and index. A late
@@ -652,7 +658,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                 {
                     if (ret?.nRetCode == 0)
                     {
-                        if (ret?.retVal != null && ret.retVal.First() != null)
+                        if (ret?.retVal != null && ret.retVal.FirstOrDefault() != null)
                         {
                             lock (_SyncHistoryPerioObject)
                             {
