@@ -272,15 +272,18 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                 vm.LeverFloor = new UIPrice(double.Parse(item.leverFloor), 0, "p2");
             }
 
-            // The flag is only ever set to true here, when the current lever ratio exceeds
-            // leverInit. It is never reset, so a reused view model keeps true once it has been
-            // set.
+            // The flag is set to true when the current lever ratio exceeds leverInit, and to
+            // false otherwise, so a reused view model reflects the latest values.
             if (ExtensionMethods.IsDoubleNotNaN(item.leverRatio)
                 && ExtensionMethods.IsDoubleNotNaN(item.leverInit))
             {
                 if (double.Parse(item.leverRatio) > double.Parse(item.leverInit))
                 {
                     vm.IsLeverRatioBigLeverCap = true;
+                }
+                else
+                {
+                    vm.IsLeverRatioBigLeverCap = false;
                 }
             }
 
