@@ -361,11 +361,11 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             IsMarginCreditInfoQuerying = true;
 
             var result = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
-            if (result.nRetCode == 0 && result.retVal != null)
+            if (result.nRetCode == 0 && result.retVal != null && result.retVal.Any())
             {
                 IsMarginCreditInfoQuerying = false;
 
-                // Only the first returned record is copied; an empty list here would throw.
+                // Only the first returned record is copied.
                 PortfolioServiceUtils.CopyClientCreditInfo(ClientMarginCreditInfo, result.retVal[0]);
 
                 MinInitAmt = ClientMarginCreditInfo.AssetFloor.Value;
