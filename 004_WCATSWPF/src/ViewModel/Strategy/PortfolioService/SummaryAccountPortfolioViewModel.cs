@@ -93,6 +93,11 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         {
         }
 
+        private bool IsCurrentAccount(string acctType, string acct)
+        {
+            return CurrentAccount != null && CurrentAccount.AcctType == acctType && CurrentAccount.Account == acct;
+        }
+
         /// <summary>
         /// Sets IsQuering at the start of the chain. It is cleared later, either when the holdings
         /// query fails or after the historical query returns.
@@ -101,6 +106,12 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         {
             IsQuering = true;
             var response = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
+            if (!IsCurrentAccount(acctType, acct))
+            {
+                if (CurrentAccount == null)
+                    IsQuering = false;
+                return;
+            }
 
             // Only the first record is read. If the call fails, the three credit figures keep
             // their previous values.
@@ -162,7 +173,15 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
 
             // The third argument is passed empty, the same as the product code used for the credit
             // query.
-            var response = await CATSDLIAwaitAdapter.QueryMarginClientHolding(CurrentAccount?.AcctType, CurrentAccount?.Account, "");
+            string acctType = CurrentAccount.AcctType;
+            string acct = CurrentAccount.Account;
+            var response = await CATSDLIAwaitAdapter.QueryMarginClientHolding(acctType, acct, "");
+            if (!IsCurrentAccount(acctType, acct))
+            {
+                if (CurrentAccount == null)
+                    IsQuering = false;
+                return;
+            }
 
             if (response != null && response.nRetCode == 0 && response.retVal != null)
             {
@@ -220,7 +239,15 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         public async void LoadHisClientHoldInfo()
         {
             // Reached only from LoadClientHoldInfo after its null check on CurrentAccount.
-            var response = await CATSDLIAwaitAdapter.QueryMarginClientHisHolding(CurrentAccount.AcctType, CurrentAccount.Account, "");
+            string acctType = CurrentAccount.AcctType;
+            string acct = CurrentAccount.Account;
+            var response = await CATSDLIAwaitAdapter.QueryMarginClientHisHolding(acctType, acct, "");
+            if (!IsCurrentAccount(acctType, acct))
+            {
+                if (CurrentAccount == null)
+                    IsQuering = false;
+                return;
+            }
             // Ends the query state whatever the outcome of this last step.
             IsQuering = false;
 
