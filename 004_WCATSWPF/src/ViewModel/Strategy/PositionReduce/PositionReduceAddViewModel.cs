@@ -315,8 +315,12 @@ namespace WCATSWPF.ViewModel.Strategy.PositionReduce
                     {
                         // Average minute volume over bars with positive volume only, so empty
                         // minutes don't pull the average down. Only symbols that returned candles
-                        // get an entry; those without one skip the volume cap below.
-                        volumeDic[item.Key] = (long)(item.Value.Where(x => x.Volume > 0).Average(x => x.Volume));
+                        // with positive volume get an entry; those without one skip the volume cap below.
+                        var tradedCandles = item.Value.Where(x => x.Volume > 0);
+                        if (tradedCandles.Any())
+                        {
+                            volumeDic[item.Key] = (long)(tradedCandles.Average(x => x.Volume));
+                        }
                     }
                     var instructions = BuildInstructions_Complete(positionList, reducePercent, volumeDic);
                     SetInstructionTypeAndParam(instructions, SelectedReduceType, SelectedReduceStyle, SelectedStrategyType);
@@ -354,7 +358,7 @@ namespace WCATSWPF.ViewModel.Strategy.PositionReduce
                 var lotSize = (int)(commodity?.GetCommodityLotSize(currentInstruction.AcctType) ?? 100);
                 var multiplier = (int)(commodity?.GetCommodityMultiplier(currentInstruction.AcctType) ?? 1);
 
-                var currentPositionItem = positionList.FirstOrDefault(pos => pos.SymbolFull == currentInstruction.SymbolFull);
+                var currentPositionItem = positionList.FirstOrDefault(pos => pos.SymbolFull == currentInstruction.SymbolFull && pos.Account == currentInstruction.Account);
                 // Remaining sellable quantity is enabled quantity minus what is already targeted,
                 // so added shares never exceed the enabled quantity.
                 var remindQty = (int)(currentPositionItem.EnabledQty - long.Parse(currentInstruction.TargetQty));
@@ -659,6 +663,15 @@ namespace WCATSWPF.ViewModel.Strategy.PositionReduce
                 catch (Exception ex)
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
+                    lock (_CacheLock)
+                    {
+                        _CandlesCache.Clear();
+                    }
+                    IsGeneratingInstructions = false;
+                    Application.Current.Dispatcher.BeginInvoke(() =>
+                    {
+                        MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource(WCATSWPF.Res.Lang.Res_NoValidTradingOrderHasBeenGeneratedPleaseCheckThePositionAnd), ResourcesHelper.GetResource(WCATSWPF.Res.Lang.Res_Remind));
+                    });
                 }
             });
         }
