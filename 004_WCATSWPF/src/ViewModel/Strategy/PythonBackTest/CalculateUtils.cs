@@ -72,9 +72,9 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
         private static IList<Tuple<DateTime, int>> ExtractMonth(IList<DateTime> times)
         {
-            // An empty or null times list gives null, not an empty list.
+            // An empty or null times list gives an empty list.
             if (times == null || times.Count == 0)
-                return null;
+                return new List<Tuple<DateTime, int>>();
             IList<Tuple<DateTime, int>> result = new List<Tuple<DateTime, int>>();
             for (int i = 0; i < times.Count; ++i)
             {
@@ -578,10 +578,11 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                     // pnl) is that day's return against the previous equity, and only a loss
                     // counts. For example, equity 95 with pnl -5 gives -5/100 = -0.05.
                     maxDrawdown = Math.Min(0.0, portfolioValue.Pnl / (portfolioValue.DynamicEquity - portfolioValue.Pnl));
+                    maxValue = portfolioValue.DynamicEquity;
                 }
                 else
                 {
-                    // The running peak starts at 0 and excludes the first row. A zero peak skips
+                    // The running peak starts from the first row's equity. A zero peak skips
                     // the ratio, which avoids dividing by zero.
                     maxValue = Math.Max(maxValue, portfolioValue.DynamicEquity);
                     if (maxValue != 0.0)
@@ -641,9 +642,9 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
         {
             if (!double.IsNaN(value) && days != 0)
             {
-                // Scales by sqrt(252) and uses days only to reject an empty count. For example, an
-                // average of 0.001 gives about 0.0159.
-                return value * Math.Pow(252, 0.5);
+                // Scales by 252 and uses days only to reject an empty count. For example, an
+                // average of 0.001 gives 0.252.
+                return value * 252;
             }
             return double.NaN;
         }
