@@ -241,8 +241,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                         WHelper.AppendEventLog(LogLevel.Info, $"candles query error: {symbol}, {period}, {beginDateTime}, {endDateTime},errmsg: {cb.sErrorMsg}");
                     }
 
-                    // An exception from the caller's callback is caught and logged, so the chain
-                    // for the remaining symbols stops there.
+                    // An exception from the caller's callback is caught and logged here.
                     pAnsCB(cb);
                 }
                 catch (Exception ex)
@@ -361,7 +360,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                             summary.IsUpdateing = true;
                             // This starts the day after LastDate to avoid fetching the last stored
                             // day again.
-                            QueryCandles(summary.SymbolFull, summary.Period, summary.LastDate.AddDays(1), endDate.AddDays(1), cb =>
+                            QueryCandles(summary.SymbolFull, summary.Period, summary.LastDate.Date.AddDays(1), endDate.AddDays(1), cb =>
                             {
                                 var candles = cb.retVal;
                                 if (candles != null && candles.Count > 0)
@@ -450,8 +449,25 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                     CurrentFillingSymbol = summary.SymbolFull;
                     UpdateToToday(summary, () =>
                     {
-                        SummaryInfoUpdatedEvent?.Invoke(summary);
-                        FillCandlesOneByOne(summaryInfoList, index + 1);
+                        try
+                        {
+                            SummaryInfoUpdatedEvent?.Invoke(summary);
+                        }
+                        catch (Exception ex)
+                        {
+                            CATSBizManager.CATSBiz_logerror("candles summary updated exeception : " + ex.ToString());
+                        }
+                        try
+                        {
+                            FillCandlesOneByOne(summaryInfoList, index + 1);
+                        }
+                        catch (Exception ex)
+                        {
+                            CATSBizManager.CATSBiz_logerror("candles fill exeception : " + ex.ToString());
+                            CurrentFillingSymbol = string.Empty;
+                            DownloadFinished = true;
+                            _FlushEvent.Set();
+                        }
                     });
                 }
                 else
