@@ -71,6 +71,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                     _SearchSymbol = value;
                     OnPropertyChanged("SearchSymbol");
 
+                    lock (_CollectionSynchronizationLock)
+                    {
                     //如果在數據庫中存在此合約，但不在清單中，則加進去
                     if (CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(_SearchSymbol ?? string.Empty) != null &&
                         !_CandleSummaryInfoList.Any(x => x.SymbolFull == SearchSymbol))
@@ -87,6 +89,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
                     //同時切換項目
                     SelectedSummaryInfo = _CandleSummaryInfoList.FirstOrDefault(x => x.SymbolFull == SearchSymbol);
+                    }
                     this.SwitchToItem(SelectedSummaryInfo);
                 }
             }
@@ -392,7 +395,9 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
         {
             if (symbols != null && symbols.Count > 0&&this.Downloader.IsDownloading == false)
             {
-                var infos = symbols.Select(symbol =>
+                List<CandleSummaryInfo> infos;
+                lock (_CollectionSynchronizationLock)
+                infos = symbols.Select(symbol =>
                 {
                     var info = _CandleSummaryInfoList.FirstOrDefault(x => x.SymbolFull == symbol);
                     if (info != null)
@@ -472,11 +477,14 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             {
                 _SummaryInfoDic = MDUtils.GetMin1CandleSummaryInfos();
             }
+            lock (_CollectionSynchronizationLock)
+            {
             _CandleSummaryInfoList.Clear();
             if(_SummaryInfoDic!=null)
             foreach (var symbolInfo in _SummaryInfoDic.Values.ToList())
             {
                 _CandleSummaryInfoList.Add(symbolInfo);
+            }
             }
 
             IsLoadingSummary = false;
