@@ -241,8 +241,11 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                             MessageBoxUtils.WPFMessageBox.Show("云端用户名和密码不能为空,用户名：" + CloudUserId + "，密码：" + CloudUserPwd, true);
                             return;
                         }
-                        // Assumes a row is selected; with no selection SelectedItem is null and
-                        // this line throws.
+                        // With no row selected SelectedItem is null and the command does nothing.
+                        if (SelectedItem == null)
+                        {
+                            return;
+                        }
                         loadCloudTestHistoryResultAndShow(CloudUserId, CloudUserPwd, SelectedItem.TaskId);
                     });
                 }
@@ -277,6 +280,10 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 {
                     _ShowResultFilePathCommand = new RelayCommand((param) =>
                     {
+                        if (SelectedItem == null)
+                        {
+                            return;
+                        }
                         System.IO.DirectoryInfo directInfo = new System.IO.DirectoryInfo(SelectedItem.FilePath);
                         if (directInfo.Exists)
                         {
