@@ -208,7 +208,8 @@ namespace WCATSWPF.ViewModel.OTC
                                 OTCServiceUtils.CopyOTCGetQuotaSummaryList(view, it);
                                 // TraDate is set from each row in turn, so it ends up showing the
                                 // last row's trade date.
-                                TraDate = view.TradeDate;
+                                if (version == _LoadVersion)
+                                    TraDate = view.TradeDate;
                                 SecurPool.Add(view);
                             }
                         }
@@ -250,7 +251,8 @@ namespace WCATSWPF.ViewModel.OTC
             // re-evaluate CanExecute, so Refresh becomes enabled again.
             await App.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                IsQuerying = false;
+                if (version == _LoadVersion)
+                    IsQuerying = false;
                 CommandManager.InvalidateRequerySuggested();
             }));
         }
