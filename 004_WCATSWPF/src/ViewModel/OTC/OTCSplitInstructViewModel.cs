@@ -643,7 +643,7 @@ namespace WCATSWPF.ViewModel.OTC
 
             // IsQuerying is cleared after the list update and commands are re-queried, which
             // re-enables the buttons.
-            await Application.Current.Dispatcher.BeginInvoke(new Action(() => { IsQuerying = false; CommandManager.InvalidateRequerySuggested(); }));
+            await Application.Current.Dispatcher.BeginInvoke(new Action(() => { if (version == _LoadVersion) { IsQuerying = false; } CommandManager.InvalidateRequerySuggested(); }));
         }
         #endregion
     }
