@@ -300,7 +300,7 @@ namespace WCATSWPF.ViewModel.OTC
             // keeps only rows whose status is "2".
             if (instance.Symbol.ToUpper().Contains(ConditionFilterText.ToUpper()) || instance.SymbolShortName.ToUpper().Contains(ConditionFilterText.ToUpper()))
             {
-                if (SelectOrderStatus == string.Empty)
+                if (string.IsNullOrEmpty(SelectOrderStatus))
                 {
                     return instance.OrderStatus.ToUpper().Contains("");
                 }
