@@ -184,7 +184,7 @@ namespace WCATSWPF.ViewModel.OTC
             // continuation, after the worker finishes.
             await Task.Run(async () =>
             {
-                ret = await CATSAwaitAdapter.OTCGetWhiteListSwapOrd(CurrentAccount.AcctType, CurrentAccount.Account);
+                ret = await CATSAwaitAdapter.OTCGetWhiteListSwapOrd(AcctType, AcctAcc);
 
                 if (ret?.nRetCode == 0)
                 {
