@@ -1090,7 +1090,16 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             ContractVoucherImportModel tempmodel = sender as ContractVoucherImportModel;
             if (tempmodel != null)
             {
-                var result = await ResponseNC0201Data(tempmodel);
+                Tuple<int, string, ContractVoucherInputViewModel> result;
+                try
+                {
+                    result = await ResponseNC0201Data(tempmodel);
+                }
+                catch (Exception ex)
+                {
+                    WHelper.AppendEventLog(Const.LogLevel.Error, $"QueryCreditAgreeMarginFeeRate exception :{ex.Message}");
+                    return;
+                }
 
                 // A successful lookup replaces all the rates and takes a new snapshot, so later
                 // rate-type switches restore these values.
