@@ -1464,7 +1464,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                     if (result.Item3 != null)
                     {
                         Nc0304RspData = result.Item3;
-                        if (IsSelectNc0306Data)
+                        if (IsSelectNc0306Data && !isTimerRefresh)
                         {
                             // When an existing order is selected, the form is filled from that
                             // order rather than from the round defaults, so a submit amends it.
