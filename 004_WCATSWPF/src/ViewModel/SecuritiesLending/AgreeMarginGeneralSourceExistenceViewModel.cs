@@ -734,7 +734,7 @@ GiveBackDataSource.Clear();}, p => GiveBackDataSource != null && GiveBackDataSou
 private ICommand _SubmitGiveBackDataCommand;
 public ICommand SubmitGiveBackDataCommand =>_SubmitGiveBackDataCommand??=new RelayCommand(p => {
 if(WPFMessageBox.Show("是否归还选择的数据？", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, true) != MessageBoxResult.Yes) return;
-SyncRequestNC0005Data(GiveBackDataSource);}, p => GiveBackDataSource != null && GiveBackDataSource.Count()>0);
+SyncRequestNC0005Data(GiveBackDataSource);}, p => GiveBackDataSource != null && GiveBackDataSource.Count()>0&&!IsDataReturning);
 
 private ICommand _SubmitDelayDataCommand;
 public ICommand SubmitDelayDataCommand => _SubmitDelayDataCommand??=new RelayCommand(p => {
@@ -763,7 +763,7 @@ return;}
 }
 }
 if(WPFMessageBox.Show("是否展期选择的数据？", ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, true) != MessageBoxResult.Yes) return;
-SyncRequestNC0004Data(DelayDataSource);}, p => DelayDataSource != null && DelayDataSource.Count() > 0&&!IsQueryDelayRate);
+SyncRequestNC0004Data(DelayDataSource);}, p => DelayDataSource != null && DelayDataSource.Count() > 0&&!IsQueryDelayRate&&!IsDataForwarding);
 
 private ICommand _RefreshExistenceEntrustDataCommand;
 public ICommand RefreshExistenceEntrustDataCommand =>_RefreshExistenceEntrustDataCommand??=new RelayCommand(o => {
@@ -991,10 +991,11 @@ private async void SyncRequestNC0004Data(IList<AgreeMarginCompactViewModel>listm
 {
 if(listmods!=null&&listmods.Count>0)
 { IsDataForwarding=true;
+var items=listmods.ToList();
 var failcount=0;
 var successcount=0;
 await Task.Run(async() => {
-foreach(var mod in listmods)
+foreach(var mod in items)
 {
 var ret=await RequestNC0004Data(mod);
 if(ret.Item1 !=0)
@@ -1076,8 +1077,9 @@ if(listmods!=null&&listmods.Count>0)
 var failcount=0;
 var successcount=0;
 IsDataReturning=true;
+var items=listmods.ToList();
 await Task.Run(async() => {
-foreach(var mod in listmods)
+foreach(var mod in items)
 {
 var ret=await RequestNC0005Data(mod);
 if(ret.Item1!=0)
