@@ -173,8 +173,6 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             }
         }
 
-        private static readonly object Nc0013Lock = new object();
-
         /// <summary>
         /// 查询
         /// </summary>
@@ -195,8 +193,8 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             IsQueryNc013 = false;
             if (retval != null && retval.nRetCode == 0)
             {
-                    // Nc0013Lock is separate from ViewLock, which guards the collection view.
-                    lock (Nc0013Lock)
+                    // The clear and refill run under ViewLock, the lock the collection view uses.
+                    lock (ViewLock)
                     {
                         // Clears the old rows whenever the return code is 0, so an empty success
                         // leaves an empty grid and permission unchanged.
