@@ -215,7 +215,6 @@ public class AgreeMarginGeneralSourceHisEntrustViewModel : BaseViewModel
     }
 
     #region 请求历史委托消息
-    private static readonly object hisEntrustNc0009Lock = new object();
     /// <summary>
     /// Queries history orders and replaces the list on success. On failure the old rows remain, and
     /// the error is logged and shown.
@@ -257,9 +256,9 @@ public class AgreeMarginGeneralSourceHisEntrustViewModel : BaseViewModel
         IsHisEntrustNc0009Querying = false;
         if (queryResult is not null && queryResult.nRetCode == 0)
         {
-            // The clear and refill run under a static lock so concurrent replies cannot mix their
+            // The clear and refill run under the view's lock so concurrent replies cannot mix their
             // rows.
-            lock (hisEntrustNc0009Lock)
+            lock (His_EntrustViewLock)
             {
                 His_EntrustRspDataSource.Clear();
                 var data = queryResult.retVal;
