@@ -539,6 +539,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                 // Resets the success count for the new file. CsvIsValid stays false until every
                 // row has logged in successfully.
                 _LoginSuccessCount = 0;
+                int loadGeneration;
+                lock (_calLoginCountLock)
+                {
+                    loadGeneration = _LoadGeneration;
+                }
                 CsvIsValid = false;
                 List<CreditAlgoCloseCSVLineViewModel> lines = new List<CreditAlgoCloseCSVLineViewModel>();
                 // Drops rows with no fields and rows whose only field is blank, so trailing empty
@@ -602,6 +607,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                     {
                         lock (_calLoginCountLock)
                         {
+                            // Handlers left from an earlier load are ignored.
+                            if (loadGeneration != _LoadGeneration)
+                            {
+                                return;
+                            }
                             _LoginCompleteCount += 1;
 
                             // Compared with the number of parsed rows, so one result missing from
@@ -637,8 +647,16 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
 
         private void RunDoAccountLogin()
         {
-            // Polls every 10 ms and logs in whatever rows have been queued. It exits only after
-            // every row of the current file has reported a login result.
+            // Polls every 10 ms and logs in whatever rows have been queued. It exits after every
+            // row of the current file has reported a login result, or when a newer load starts.
+            int loadGeneration;
+            lock (_calLoginCountLock)
+            {
+                _LoadGeneration++;
+                _LoginCompleteCount = 0;
+                _LoginIsComplete = false;
+                loadGeneration = _LoadGeneration;
+            }
             Task.Factory.StartNew(() =>
             {
                 while (true)
@@ -646,6 +664,10 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
 
                     lock (_calLoginCountLock)
                     {
+                        if (loadGeneration != _LoadGeneration)
+                        {
+                            break;
+                        }
                         if (_LoginIsComplete)
                         {
                             _LoginCompleteCount = 0;
@@ -684,6 +706,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
         private int _LoginCompleteCount;
         private int _LoginSuccessCount;
         private bool _LoginIsComplete;
+        private int _LoadGeneration;
         #endregion
 
         #region 合计金额统计
