@@ -474,17 +474,16 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                             var inst = param as AlgoInstanceViewModel;
                             if (inst != null)
                             {
-                                // The stock close account receives this instance's AccountType but
-                                // keeps ClosePositionAccount.Account, so the pair registered here
-                                // mixes values from two sources.
+                                // The instance's own account is registered; ClosePositionAccount
+                                // stays the selected fund account.
                                 if (CATSBizBase.IsA5StockCloseAcct(inst.AccountType))
                                 {
                                     //OPER的质押股票账户
                                     CATSBizManager.GetInstance().GetCatsAcctManager().AddA5OPERCloseAcct(
                                         new CATSBizTradeAcctInfo()
                                         {
-                                            m_strAcctType = ClosePositionAccount.AcctType = inst.AccountType,
-                                            m_strAcct = ClosePositionAccount.Account
+                                            m_strAcctType = inst.AccountType,
+                                            m_strAcct = inst.Account
                                         });
                                     CATSAccountInfoAdapter.Refresh();
                                     this.SubOrderUpdate(inst.AccountType, inst.Account, true);
