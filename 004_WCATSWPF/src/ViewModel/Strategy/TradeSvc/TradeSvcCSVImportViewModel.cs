@@ -35,6 +35,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         private List<TradeSvcCSVLineViewModel> _DoAccountLoginList = new List<TradeSvcCSVLineViewModel>();
         private object _doLoginLock = new object();
         private object _calLoginCountLock = new object();
+        private volatile bool _ParseIsDone = false;
         private Dictionary<string, TradeSvcCSVLineViewModel> GroupInsts = new Dictionary<string, TradeSvcCSVLineViewModel>();
 
         public TradeSvcCSVImportViewModel(TradeSvcImportTargetType type)
@@ -440,9 +441,23 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 // file's totals.
                 GroupInsts.Clear();
                 //并行登录账户
+                lock (_calLoginCountLock)
+                {
+                    _LoginCompleteCount = 0;
+                    _LoginIsComplete = false;
+                }
+                _ParseIsDone = false;
                 RunDoAccountLogin();
 
-                var lines = ParseFileContent(FileName);
+                List<TradeSvcCSVLineViewModel> lines = null;
+                try
+                {
+                    lines = ParseFileContent(FileName);
+                }
+                finally
+                {
+                    _ParseIsDone = true;
+                }
                 if (lines != null && lines.Count() > 0)
                 {
                     // Any single invalid row marks the file as having invalid lines.
@@ -572,7 +587,8 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         private bool _LoginIsComplete = false;
         /// <summary>
         /// Background login loop. Each pass logs in the rows queued so far and clears them, and it
-        /// exits only after all rows of the load have reported a result.
+        /// exits once parsing has finished and the queue is drained, or once all rows of the load
+        /// have reported a result.
         /// </summary>
         private void RunDoAccountLogin()
         {
@@ -592,6 +608,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                             break;
                         }
                     }
+                    bool parseDone = _ParseIsDone;
                     lock (_doLoginLock)
                     {
                         int interval = 0;
@@ -609,6 +626,10 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                         }
                         // Cleared so each row is logged in only once across polling passes.
                         _DoAccountLoginList.Clear();
+                    }
+                    if (parseDone)
+                    {
+                        break;
                     }
                 }
             });
