@@ -278,7 +278,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
 
         private void TransactionsStatisticsDaily_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (sender is not TransactionsStatisticsDaily) return;
+            if (sender is not TradeSvcStatisticsDailyViewModel) return;
 
             try
             {
