@@ -158,9 +158,10 @@ namespace WCATSWPF.ViewModel.Strategy.ESFutureStrategy
                 };
             }
             this.TradeSideList = tradeSideList;
-            // The first entry is preselected, so TradeSide is never empty after construction. As a
-            // result, CheckValide code 1 occurs only if TradeSide is cleared later.
-            this.TradeSide = tradeSideList[0];
+            // This leg's side is preselected: "1" for a buy leg, "2" for a sell leg. TradeSide is
+            // therefore never empty after construction, and CheckValide code 1 occurs only if
+            // TradeSide is cleared later.
+            this.TradeSide = this.IsBuy ? tradeSideList[0] : tradeSideList[1];
         }
     }
 }
