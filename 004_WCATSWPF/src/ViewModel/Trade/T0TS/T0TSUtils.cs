@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Runtime.Serialization;
 using System.IO;
+using System.Xml;
 using System.Windows.Interop;
 using System.Windows.Threading;
 
@@ -685,9 +686,8 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         }
 
         /// <summary>
-        /// Reads objects until ReadObject fails. Reaching the end of the file normally ends in an
-        /// exception, which is logged at Debug level, and everything read before it is still
-        /// applied.
+        /// Reads objects until no further element remains. An exception is logged at Debug level,
+        /// and everything read before it is still applied.
         /// </summary>
         private static void Deserialize()
         {
@@ -696,10 +696,11 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             {
                 DataContractSerializer serializer = new DataContractSerializer(typeof(T0TSWindowSerialize));
                 using (Stream stream = new FileStream("TSLayout.txt", FileMode.Open, FileAccess.Read))
+                using (XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment }))
                 {
                     while (true)
                     {
-                        T0TSWindowSerialize serialize = (T0TSWindowSerialize)serializer.ReadObject(stream);
+                        T0TSWindowSerialize serialize = reader.MoveToContent() == XmlNodeType.Element ? (T0TSWindowSerialize)serializer.ReadObject(reader) : null;
                         if (serialize == null)
                             break;
 
