@@ -127,8 +127,6 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 if (_LoginCommand == null)
                     _LoginCommand = new RelayCommand(param =>
                     {
-                        // The trimmed text becomes the operatorNo argument, but DoLogin logs in
-                        // with the untrimmed FundAccount property.
                         DoLogin(FundAccount.Trim());
                     }, param =>
                     {
@@ -168,8 +166,8 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
 
         public bool CanOperate()
         {
-            // True while a login runs, so a second Enter during a login starts another login.
-            return LoginInprogress || ValidateAccount() == null;
+            // False while a login runs, so a second Enter during a login starts no other login.
+            return !LoginInprogress && ValidateAccount() == null;
         }
 
         public AddTradeSvcFundAccountViewModel() : base()
@@ -190,7 +188,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         {
             LoginInprogress = true;
             // Logs in with empty third and fourth arguments; only the type and account are sent.
-            CRetVal<CATSSubAcct> ret = await CATSAccountInfoAdapter.TradeAcctLogin(SelectedAccountType.AccountType, FundAccount, "", "");
+            CRetVal<CATSSubAcct> ret = await CATSAccountInfoAdapter.TradeAcctLogin(SelectedAccountType.AccountType, operatorNo, "", "");
             if (ret.nRetCode == 0)
             {
                 // Success sets the result, which raises PledgeFundAccountLoginResultChanged for
