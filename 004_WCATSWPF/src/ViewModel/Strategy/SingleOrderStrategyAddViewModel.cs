@@ -789,12 +789,16 @@ namespace WCATSWPF.ViewModel.Strategy
         private EventHandler _MarketDataUpdatedHandler = null;
         private void MarketData_Updated(object sender, EventArgs e)
         {
-            // The handler unregisters itself after the first update, whatever the symbol. An
-            // update for a symbol that has since been replaced is ignored. In view-only mode the
-            // price is never overwritten.
+            // The handler unregisters itself after the first update that has a last price, or
+            // after an update for a symbol that has since been replaced, which is ignored. In
+            // view-only mode the price is never overwritten.
             var mdView = sender as CommonMDViewModel;
             if (SymbolFull == mdView.SymbolFull)
             {
+                if (mdView.Zjcj == null)
+                {
+                    return;
+                }
                 if (IsJustViewing == false)
                 {
                     Param.OrderPrice = mdView.Zjcj.Value;
