@@ -295,8 +295,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
         }
 
         /// <summary>
-        /// Releases both market data subscriptions when the window closes. The timer is not stopped
-        /// here.
+        /// Releases both market data subscriptions and stops the timer when the window closes.
         /// </summary>
         void CalendarSpreadArbitrageAddViewModel_RequestClosing(object sender, EventArgs e)
         {
@@ -305,6 +304,9 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
 
             if (this.LongFutureMD != null)
                 CATSCommonMDAdapter.UnSubCommonMD(this.LongFutureMD);
+
+            if (this._BasisRefreshTimer != null)
+                this._BasisRefreshTimer.Stop();
         }
 
         /// <summary>
