@@ -1,3 +1,4 @@
+using WCATSWPF.ViewModel.Strategy.GPDX;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.ViewModel.Strategy.StareMarket;
 using WCATSWPF.ViewModel.Strategy.ZTBGM;
@@ -58,6 +59,21 @@ namespace WCATS.Tests.Strategy
             Assert.True(double.IsNaN(p.HundredNotifyRatio));
             p.HundredNotifyRatio = 20;
             Assert.Equal(0.2, p.NotifyRatio, 10);
+        }
+
+        // GPDX parameters: a copy from a fresh set carries the unset (NaN) trend-reverse ratio,
+        // which must end the exchange with its percent field; set values still follow both ways.
+        [Fact]
+        public void GpdxUnsetTrendReverseRatioCopiesAndPercentFieldsFollowEachOther()
+        {
+            var p = new GPDXParam();
+            new GPDXParam().CopyTo(p);
+            Assert.True(double.IsNaN(p.TrendReverseThreshold));
+            Assert.True(double.IsNaN(p.HundredTrendReverseThreshold));
+            p.HundredTrendReverseThreshold = 2;
+            Assert.Equal(0.02, p.TrendReverseThreshold, 10);
+            p.TrendReverseThreshold = double.NaN;
+            Assert.True(double.IsNaN(p.HundredTrendReverseThreshold));
         }
     }
 }
