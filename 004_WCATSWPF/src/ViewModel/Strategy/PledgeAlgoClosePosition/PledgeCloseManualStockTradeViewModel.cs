@@ -223,7 +223,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         /// </summary>
         private void BidAskBook_Updated(object sender, EventArgs e)
         {
-            foreach (var item in BBViewModel.ReverseFiveAskBookItems) //对于卖盘首先全部设为空
+            foreach (var item in BBViewModel.ReverseAskBookItems) //对于卖盘首先全部设为空
             {
                 item.PendingCount = null;
             }
