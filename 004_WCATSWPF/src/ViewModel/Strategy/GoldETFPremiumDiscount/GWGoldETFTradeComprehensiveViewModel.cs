@@ -71,8 +71,8 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
         }
 
         /// <summary>
-        /// The widget made here is never added to Widgets, so these calls change nothing that is
-        /// shown. An unknown type falls back to a limit price widget.
+        /// The widget made here is added to Widgets. An unknown type falls back to a limit price
+        /// widget.
         /// </summary>
         private void AppendWidget(string widgetType)
         {
@@ -82,13 +82,13 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             switch (widgetType)
             {
                 case "Res_LimitPrice":
-                    new GWLimitPriceTradeWidgetViewModel(this.InstanceId);
+                    (Widgets as ICollection<GoldETFTradeBaseWidgets>)?.Add(new GWLimitPriceTradeWidgetViewModel(this.InstanceId));
                     break;
                 case "Res_FollowUp":
-                    new GWPurchaseRedeemTradeWidgetViewModel(this.InstanceId);
+                    (Widgets as ICollection<GoldETFTradeBaseWidgets>)?.Add(new GWPurchaseRedeemTradeWidgetViewModel(this.InstanceId));
                     break;
                 default:
-                    new GWLimitPriceTradeWidgetViewModel(this.InstanceId);
+                    (Widgets as ICollection<GoldETFTradeBaseWidgets>)?.Add(new GWLimitPriceTradeWidgetViewModel(this.InstanceId));
                     break;
             }
         }
