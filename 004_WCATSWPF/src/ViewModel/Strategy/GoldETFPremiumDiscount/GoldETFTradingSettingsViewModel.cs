@@ -65,7 +65,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                     _ConfirmCommand = new RelayCommand(param =>
                     {
                         // Stored as "code1,code2". The constructor reads it back by splitting on
-                        // commas and requires at least two parts.
+                        // commas.
                         WHelper.ModifyConfiguration("GoldSpotCodes", GoldSpotCode1 + "," + GoldSpotCode2);
                         // The format must match StringToCollection: one line per unit, as account,
                         // type, unit separated by commas.
@@ -157,9 +157,10 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             var goldSpotCodes = WHelper.GetConfigByKey("GoldSpotCodes");
             if (!goldSpotCodes.IsNullOrEmptyOrWhiteSpace())
             {
-                // A stored value without a comma throws IndexOutOfRangeException at the [1] index.
-                GoldSpotCode1 = goldSpotCodes.Split(',')[0];
-                GoldSpotCode2 = goldSpotCodes.Split(',')[1];
+                // A stored value without a comma leaves the second code empty.
+                var spotCodes = goldSpotCodes.Split(',');
+                GoldSpotCode1 = spotCodes[0];
+                if (spotCodes.Length > 1) GoldSpotCode2 = spotCodes[1];
             }
 
             var tradingUnits = WHelper.GetConfigByKey("YLGESSTradingUnitsItems");
