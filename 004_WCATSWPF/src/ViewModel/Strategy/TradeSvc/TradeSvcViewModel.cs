@@ -474,13 +474,17 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 string password = "";
                 if (needLogin)
                 {
-                    // The login sends an empty password string. On a failed return code the
-                    // account is not recorded, so the next call tries again.
+                    // The login sends an empty password string. The account is recorded before
+                    // the login and dropped on a failed return code, so the next call tries again.
+                    _SubedTrdAccount.Add(modelAcct);
                     var ret = await CATSAccountInfoAdapter.TradeAcctLogin(modelAcct.AcctType, modelAcct.Account, password, "");
                     if (ret.nRetCode == 0)
                     {
-                        _SubedTrdAccount.Add(modelAcct);
                         GlobalHelper.GetInstance().CreditCloseAccountSubOrderUpdateEvent(modelAcct);
+                    }
+                    else
+                    {
+                        _SubedTrdAccount.Remove(modelAcct);
                     }
                 }
                 else
