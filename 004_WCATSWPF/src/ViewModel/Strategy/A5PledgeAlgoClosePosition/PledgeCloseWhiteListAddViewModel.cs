@@ -180,11 +180,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                         },
                         (param) =>
                         {
-                            // Add needs an account, a symbol, and at least one positive limit. The
-                            // account type is not checked here.
+                            // Add needs an account, a symbol, and a positive limit for the chosen
+                            // mode. The account type is not checked here.
                             return !Account.TrimEnd().IsNullOrEmptyOrWhiteSpace()
                             && !SymbolFull.TrimEnd().IsNullOrEmptyOrWhiteSpace()
-                            && (MaxSellQty > 0 || MaxSellAmt > 0);
+                            && ((IsQty && MaxSellQty > 0) || (IsAmt && MaxSellAmt > 0));
                         });
                 }
                 return _AddCommand;
