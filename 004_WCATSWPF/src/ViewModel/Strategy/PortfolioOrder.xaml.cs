@@ -58,8 +58,8 @@ namespace WCATSWPF.ViewModel.Strategy
                     {
                         // The option open/close names are assigned only on the first option
                         // account. Later option selections keep the user's list object. A
-                        // non-option account sets it to null, and the flag is not reset, so the
-                        // names are not rebuilt after that.
+                        // non-option account sets it to null and resets the flag, so the names
+                        // are rebuilt after that.
                         if (!IsOptionAcctSecondLoad)
                         {
                             this.OpenCloseNames = new List<string> { _Option_OpenCloseName_New, _Option_OpenCloseName_Close };
@@ -106,6 +106,8 @@ namespace WCATSWPF.ViewModel.Strategy
                         this.OpenCloseNames = null;
                         TradeSideList = new List<string> { "1", "2" };
                     }
+                    if (!CATSBizBase.IsOptionAcct(PlaceOrderCurrentAccount.AcctType)) IsOptionAcctSecondLoad = false;
+                    if (!CATSBizBase.IsFutureAcct(PlaceOrderCurrentAccount.AcctType)) IsFutureAcctSecondLoad = false;
                     IsFutureAcct = CATSBizBase.IsFutureAcct(PlaceOrderCurrentAccount.AcctType);
                     ShowUseSpCash = (CATSBizBase.IsCreditAcct(PlaceOrderCurrentAccount.AcctType));
                 }
@@ -113,6 +115,8 @@ namespace WCATSWPF.ViewModel.Strategy
                 {
                     this.OpenCloseNames = null;
                     TradeSideList = null;
+                    IsOptionAcctSecondLoad = false;
+                    IsFutureAcctSecondLoad = false;
                 }
             }
         }
