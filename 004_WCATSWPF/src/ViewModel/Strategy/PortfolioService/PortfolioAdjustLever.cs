@@ -354,7 +354,7 @@ public class PortfolioAdjustLever : BaseViewModel
 
         var result = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
 
-        if (result.nRetCode == 0 && result.retVal != null)
+        if (result.nRetCode == 0 && result.retVal != null && result.retVal.Count > 0)
         {
             // Only the first returned row is used.
             PortfolioServiceUtils.CopyClientCreditInfo(ClientMarginCreditInfo, result.retVal[0]);
