@@ -247,7 +247,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             // only on success, so after a failed query the command remains disabled.
             IsMarginCreditInfoQuerying = true;
             var retVal = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
-            if (retVal.nRetCode == 0 && retVal.retVal != null)
+            if (retVal.nRetCode == 0 && retVal.retVal != null && retVal.retVal.Count > 0)
             {
                 IsMarginCreditInfoQuerying = false;
                 PortfolioServiceUtils.CopyClientCreditInfo(this.ClientMarginCreditInfo, retVal.retVal[0]);
