@@ -85,7 +85,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             //注意这里是需要显示加载过程的，加载过程中避免允许执行操作
             IsMarginCreditInfoQuerying = true;
             var retVal = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
-            if (retVal.nRetCode == 0 && retVal.retVal != null)
+            if (retVal.nRetCode == 0 && retVal.retVal != null && retVal.retVal.Count > 0)
             {
                 IsMarginCreditInfoQuerying = false;
 
@@ -341,7 +341,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             //注意这里是需要显示加载过程的，加载过程中避免允许执行操作
             IsMarginCreditInfoQuerying = true;
             var retVal = await CATSDLIAwaitAdapter.QueryClientMarginCreditInfo(acctType, acct, prodCode);
-            if (retVal.nRetCode == 0 && retVal.retVal != null)
+            if (retVal.nRetCode == 0 && retVal.retVal != null && retVal.retVal.Count > 0)
             {
                 IsMarginCreditInfoQuerying = false;
 
