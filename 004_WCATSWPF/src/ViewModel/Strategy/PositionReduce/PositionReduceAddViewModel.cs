@@ -478,7 +478,7 @@ namespace WCATSWPF.ViewModel.Strategy.PositionReduce
                     if (long.Parse(instruction.TargetQty)+ lotSize <= percentVolumeDic[instruction.SymbolFull])
                     {
                         //逻辑计数
-                        var currentPositionItem = positionList.FirstOrDefault(pos => pos.SymbolFull == instruction.SymbolFull);
+                        var currentPositionItem = positionList.FirstOrDefault(pos => pos.SymbolFull == instruction.SymbolFull && pos.Account == instruction.Account);
                         double currentMarketPrice = (currentPositionItem.LastPrice != null && !currentPositionItem.LastPrice.IsNaN) ? currentPositionItem.LastPrice.Value : currentPositionItem.PrevClosePrice.Value;
 
                         var remindQty = (int)(currentPositionItem.EnabledQty - long.Parse(instruction.TargetQty));
