@@ -262,7 +262,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                     {
                         // Only runs registered in taskToDirDict have a known folder; for any other
                         // selection the command does nothing.
-                        if (taskToDirDict.ContainsKey(SelectedItem))
+                        if (SelectedItem != null && taskToDirDict.ContainsKey(SelectedItem))
                         {
                             string instancePath = taskToDirDict[SelectedItem];
                             this.showResult(instancePath);
