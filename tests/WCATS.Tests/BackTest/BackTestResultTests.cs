@@ -69,6 +69,22 @@ namespace WCATS.Tests.BackTest
         }
 
         [Fact]
+        public void SummariesOfEmptySeriesPeakFromTheFirstRowAndAnnualizedAverage()
+        {
+            // empty returns and times give empty summaries, not a crash
+            Assert.Empty(CalculateUtils.CalculateSummarySharpe(new List<double>(), new List<DateTime>()));
+            Assert.Empty(CalculateUtils.CalculateSummaryMaxDrowdown(new List<FundData>(), new List<DateTime>()));
+
+            // the first row is the running peak: 120 then 90 is a quarter down
+            var funds = new[] { new FundData { DynamicEquity = 120, Pnl = 0 }, new FundData { DynamicEquity = 90, Pnl = -30 } };
+            Assert.Equal(-0.25, CalculateUtils.CalculateMaxDrowdown(funds), 10);
+
+            // the average daily return is annualized over 252 days: 0.001 a day is 0.252 a year
+            var average = CalculateUtils.CalculateSummaryAverage(new List<double> { 0.001, 0.001 }, Times.Take(2).ToList());
+            Assert.Equal(0.252, average[0].Item2, 10);
+        }
+
+        [Fact]
         public void ResultFileFieldsAreParsed()
         {
             Assert.Equal("600000.SH", ParseUtils.ParseEquity_Symbol("Equity(1 [600000.SH])"));
