@@ -31,6 +31,8 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
         ObservableCollection<OrderUpdateViewModel> _OrderUpdates = new ObservableCollection<OrderUpdateViewModel>();
 
+        EventHandler _OrderUpdateHandler;
+
         /// <summary>
         /// Only orders from A5OPR0 account types are subscribed, and a null order is rejected
         /// instead of being passed to the account check.
@@ -144,8 +146,8 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
             StockTrade.Order.SymbolChanged += OrderSymbolChanged;
 
-            // Orders that already exist are loaded once here, and later additions arrive through
-            // CollectionChanged, so both paths hook StatusChangedEvent.
+            // Orders that already exist get status handlers here. The adapter hands out a
+            // snapshot, so the orders are read again on each order update.
             List<OrderUpdateViewModel> items = CATSOrderUpdateExAdapter.Singleton.SubOrders(OrderFilter);
             _OrderUpdates.AddRange(items);
             _OrderUpdates.CollectionChanged += _OrderUpdates_CollectionChanged;
@@ -156,6 +158,13 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                     BidAskBook_Updated(this, new EventArgs());
                 };
             }
+            // Kept in a field because the adapter holds its handlers weakly.
+            _OrderUpdateHandler = new EventHandler((o, e) =>
+            {
+                _OrderUpdates = new ObservableCollection<OrderUpdateViewModel>(CATSOrderUpdateExAdapter.Singleton.SubOrders(OrderFilter));
+                BidAskBook_Updated(this, e);
+            });
+            CATSOrderUpdateExAdapter.RegisterWeakRefreshEvent(_OrderUpdateHandler);
         }
 
         /// <summary>
