@@ -40,6 +40,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         private int _LoginFailedCount = 0;
         private BlackWhiteListMng BWMng { get; set; } = new BlackWhiteListMng(CATSPledgeCloseWhiteListAdapter.PledgeCloseListFor);
         private bool _LoginIsComplete = false;
+        private int _LoginTargetCount = 0;
         private object _calLoginCountLock = new object();
         private object _doLoginLock = new object();
         public PledgeCloseWhiteListSetViewModel() : base()
@@ -146,13 +147,18 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         /// </summary>
         private void RunDoAccountLogin()
         {
-            _LoginIsComplete = false;
+            var accts = WhiteList.Distinct(new WhiteItemExComparer()).ToList();
+            lock (_calLoginCountLock)
+            {
+                _LoginIsComplete = false;
+                _LoginTargetCount = accts.Count;
+            }
             Task.Factory.StartNew(() =>
             {
                 int iCount = 0;
                 // Duplicate account entries are logged in only once. The completion check in
-                // DoAccountLogin counts with the same comparer, so the two totals have to agree.
-                foreach (var item in WhiteList.Distinct(new WhiteItemExComparer()))
+                // DoAccountLogin compares with the number of accounts taken here.
+                foreach (var item in accts)
                 {
                     iCount++;
                     // DoAccountLogin is async void and is not awaited, so these logins can overlap
@@ -199,9 +205,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             {
                 _LoginCompleteCount++;
                 // The round counts as complete when the number of finished logins, successful or
-                // not, equals the number of distinct accounts. If the list changes during the
-                // round, the two numbers may never match.
-                if (_LoginCompleteCount == WhiteList.Distinct(new WhiteItemExComparer()).Count())
+                // not, equals the number of distinct accounts the round started, so later list
+                // changes do not move it.
+                if (_LoginCompleteCount == _LoginTargetCount)
                 {
                     lock (_calLoginCountLock)
                     {
