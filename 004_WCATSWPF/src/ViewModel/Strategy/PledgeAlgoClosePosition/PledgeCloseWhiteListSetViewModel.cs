@@ -394,7 +394,8 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     // accounts, and the screen is marked as changed.
                     WhiteList.Clear();
                     WhiteList.AddRange(newWhiteItemList);
-                    RunDoAccountLogin();
+                    if (WhiteList.Count > 0)
+                        RunDoAccountLogin();
                     HasChange = true;
                 }
             }
