@@ -553,10 +553,9 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                         }
                         if (csvLine.LoginResult == AccountLoginResultType.SUCCESS)
                         {
-                            this._LoginSuccessCount += 1;
                             // CsvIsValid becomes true only when every row's login has succeeded
                             // and no row was marked invalid.
-                            if (this._LoginSuccessCount == strings.Count)
+                            if (Interlocked.Increment(ref this._LoginSuccessCount) == strings.Count)
                             {
                                 this.CsvIsValid = !this.HasInvalideLine;
                             }
