@@ -628,8 +628,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
 
                         if (line.LoginResult == AccountLoginResultType.SUCCESS)
                         {
-                            _LoginSuccessCount += 1;
-                            if (_LoginSuccessCount == allLines.Count())
+                            if (Interlocked.Increment(ref _LoginSuccessCount) == allLines.Count())
                             {
                                 // The file becomes startable only when every row logged in
                                 // successfully and no row failed validation.
