@@ -453,10 +453,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
 
                             if (line.LoginResult == A5CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
                             {
-                                // Incremented outside any lock, and it can race across login
-                                // callbacks.
-                                _LoginSuccessCount++;
-                                if (_LoginSuccessCount == lines.Count)
+                                // Incremented atomically, because login callbacks can run
+                                // concurrently.
+                                if (Interlocked.Increment(ref _LoginSuccessCount) == lines.Count)
                                 {
                                     // Valid only when every row logged in normally. One failed
                                     // login leaves the file unusable until it is reloaded.
