@@ -443,6 +443,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 //并行登录账户
                 lock (_calLoginCountLock)
                 {
+                    _LoadGeneration++;
                     _LoginCompleteCount = 0;
                     _LoginIsComplete = false;
                 }
@@ -494,6 +495,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 // Reset on each load, because CsvIsValid is set only when this count reaches the
                 // row count of the current file.
                 _LoginSuccessCount = 0;
+                int loadGeneration = _LoadGeneration;
                 CsvIsValid = false;
                 List<TradeSvcCSVLineViewModel> lines = new List<TradeSvcCSVLineViewModel>();
 
@@ -551,6 +553,11 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                     {
                         lock (_calLoginCountLock)
                         {
+                            // Handlers left from an earlier load are ignored.
+                            if (loadGeneration != _LoadGeneration)
+                            {
+                                return;
+                            }
                             // When every row has reported a login result, the worker is told to
                             // stop, and commands re-query on the UI thread so Add can become
                             // enabled.
@@ -568,8 +575,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                         // no invalid row. One failed login keeps Add disabled.
                         if (line.LoginResult == CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
                         {
-                            _LoginSuccessCount++;
-                            if (_LoginSuccessCount == csvLines.Count)
+                            if (Interlocked.Increment(ref _LoginSuccessCount) == csvLines.Count)
                             {
                                 CsvIsValid = !HasInvalideLine;
                             }
@@ -585,6 +591,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         private int _LoginCompleteCount = 0;
         private int _LoginSuccessCount = 0;
         private bool _LoginIsComplete = false;
+        private int _LoadGeneration = 0;
         /// <summary>
         /// Background login loop. Each pass logs in the rows queued so far and clears them, and it
         /// exits once parsing has finished and the queue is drained, or once all rows of the load
