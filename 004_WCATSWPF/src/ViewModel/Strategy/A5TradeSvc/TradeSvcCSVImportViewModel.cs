@@ -379,6 +379,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 				// has finished and the list is drained, or once every row has reported a login result.
 				lock (_calLoginCountLock)
 				{
+					_LoadGeneration++;
 					_LoginCompleteCount = 0;
 					_LoginIsComplete = false;
 				}
@@ -419,12 +420,14 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 		int _LoginCompleteCount = 0;
 		int _LoginSuccessCount = 0;
 		bool _LoginIsComplete = false;
+		int _LoadGeneration = 0;
 
 		List<TradeSvcCSVLineViewModel> ParseFileContent(string fileName)
 		{
 			using (CSVReader csv = new CSVReader(fileName))
 			{
 				_LoginSuccessCount = 0;
+				int loadGeneration = _LoadGeneration;
 				CsvIsValid = false;
 
 				List<TradeSvcCSVLineViewModel> result = new List<TradeSvcCSVLineViewModel>();
@@ -482,6 +485,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 					{
 						lock (_calLoginCountLock)
 						{
+							// Handlers left from an earlier load are ignored.
+							if (loadGeneration != _LoadGeneration)
+							{
+								return;
+							}
 							_LoginCompleteCount++;
 							// Completion is reached when the number of login results equals the
 							// number of parsed rows. For example, with 5 rows the fifth result
@@ -497,10 +505,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 						}
 						if (line_VM.LoginResult == A5CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
 						{
-							// Unlike _LoginCompleteCount, this counter is incremented outside
-							// _calLoginCountLock.
-							_LoginSuccessCount++;
-							if (_LoginSuccessCount == lines.Count)
+							// Incremented atomically, because login callbacks can run
+							// concurrently.
+							if (Interlocked.Increment(ref _LoginSuccessCount) == lines.Count)
 							{
 								// The file becomes startable only when every row logs in
 								// successfully and no row failed validation. A single failed login
