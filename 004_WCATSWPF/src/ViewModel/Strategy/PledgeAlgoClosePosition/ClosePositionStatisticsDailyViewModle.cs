@@ -253,6 +253,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
 
                 // The loop walks backwards because rows are removed from _data inside it. A
                 // forward index would skip the row that follows each removal.
+                var mdEntries = new List<ClosePositionStatisticsDailyViewModleEntry>();
                 for (int i = _data.Count - 1; i >= 0; i--)
                 {
                     ClosePositionStatisticsDailyViewModleEntry tmpOldItem = _data[i];
@@ -261,15 +262,15 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     if (execDatas.TryGetValue(tmpOldItem, out newItem))
                     {
                         // Existing row objects are updated in place rather than replaced, so bound
-                        // rows keep their identity. Their Cjje and TransactionProportion are not
-                        // touched here.
+                        // rows keep their identity. Their Cjje and TransactionProportion are
+                        // recomputed below.
                         tmpOldItem.Qty = newItem.Qty;
                         tmpOldItem.Amount = newItem.Amount;
                         tmpOldItem.AvgPrice = newItem.AvgPrice;
+                        mdEntries.Add(tmpOldItem);
 
                         // Matched groups are dropped from execDatas. What is left are only the
-                        // groups with no row yet, and only those get market data and are appended
-                        // below.
+                        // groups with no row yet, and only those are appended below.
                         execDatas.Remove(newItem);
                         continue;
                     }
@@ -284,11 +285,12 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                 //批量订阅行情快照并计算成交占比和订单的成交占比
                 List<string> symbols = new List<string>();
 
-                if (execDatas != null && execDatas.Count > 0)
+                mdEntries.AddRange(execDatas.Keys);
+                if (mdEntries.Count > 0)
                 {
-                    foreach (var item in execDatas)
+                    foreach (var item in mdEntries)
                     {
-                        symbols.Add(item.Value.Symbol);
+                        symbols.Add(item.Symbol);
                     }
                 }
                 if (symbols.Count > 0)
@@ -296,19 +298,19 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     IList<BasicMDViewModel> mds = CATSMDSnapshotAdapter.BatchSubCommonMD(symbols);
                     if (mds != null && mds.Count > 0)
                     {
-                        foreach (var item in execDatas)
+                        foreach (var item in mdEntries)
                         {
-                            BasicMDViewModel tmpMD = mds.FirstOrDefault(x => x.SymbolFull == item.Value.Symbol);
+                            BasicMDViewModel tmpMD = mds.FirstOrDefault(x => x.SymbolFull == item.Symbol);
                             // If no snapshot matches by SymbolFull, or it has no Cjje, the entry
                             // keeps its default TransactionProportion of NaN, which displays as
                             // "--".
                             if (tmpMD != null && tmpMD.Cjje != null)
                             {
-                                item.Value.Cjje = tmpMD.Cjje;
+                                item.Cjje = tmpMD.Cjje;
                                 // The share is the group's filled amount over the symbol's market
                                 // turnover. For example, 50,000 / 10,000,000 = 0.005, shown with
                                 // format "p4".
-                                item.Value.TransactionProportion = new UIPrice(item.Value.Amount / tmpMD.Cjje.Value, 0, "p4");
+                                item.TransactionProportion = new UIPrice(item.Amount / tmpMD.Cjje.Value, 0, "p4");
                             }
                         }
                     }
