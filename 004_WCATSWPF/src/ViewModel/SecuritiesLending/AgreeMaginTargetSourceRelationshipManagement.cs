@@ -123,6 +123,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         private ICommand _RefreshCommand;
         private bool _IsHasTargerPermission;
         private bool _IsQueryNc013;
+        private int _Nc0013RequestVersion;
         private ObservableCollection<AgreeMarginDirectTradingPartersViewModel> _RspDataSource = new ObservableCollection<AgreeMarginDirectTradingPartersViewModel>();
         private object _SyncLoginAcctObject = new object();
         private static readonly object ViewLock = new object();
@@ -172,8 +173,6 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             }
         }
 
-        private static readonly object Nc0013Lock = new object();
-
         /// <summary>
         /// 查询
         /// </summary>
@@ -181,14 +180,21 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         public async void RequestNC0013Data(DataModel.ModelAccount Accountmod)
         {
             IsQueryNc013 = true;
+            int requestVersion = ++_Nc0013RequestVersion;
             CATSBizManager_CSharp.CRetVal<System.Collections.Generic.List<AgreeMarginDirectTradingPartersViewModel>> retval = await CATSAwaitAdapter.QueryAgreeMarginDirectTradingParters(Accountmod?.AcctType, Accountmod?.Account, string.IsNullOrWhiteSpace(Order?.Symbol) ? "" : Order?.Symbol);
+            // A reply to a query that a newer one has replaced is ignored, so only the latest
+            // query updates the grid and the busy flag.
+            if (requestVersion != _Nc0013RequestVersion)
+            {
+                return;
+            }
             // The flag is cleared before the result is checked, so a failed query still lets
             // RefreshCommand run again.
             IsQueryNc013 = false;
             if (retval != null && retval.nRetCode == 0)
             {
-                    // Nc0013Lock is separate from ViewLock, which guards the collection view.
-                    lock (Nc0013Lock)
+                    // The clear and refill run under ViewLock, the lock the collection view uses.
+                    lock (ViewLock)
                     {
                         // Clears the old rows whenever the return code is 0, so an empty success
                         // leaves an empty grid and permission unchanged.

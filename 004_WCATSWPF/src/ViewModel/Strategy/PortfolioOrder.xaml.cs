@@ -58,8 +58,8 @@ namespace WCATSWPF.ViewModel.Strategy
                     {
                         // The option open/close names are assigned only on the first option
                         // account. Later option selections keep the user's list object. A
-                        // non-option account sets it to null, and the flag is not reset, so the
-                        // names are not rebuilt after that.
+                        // non-option account sets it to null and resets the flag, so the names
+                        // are rebuilt after that.
                         if (!IsOptionAcctSecondLoad)
                         {
                             this.OpenCloseNames = new List<string> { _Option_OpenCloseName_New, _Option_OpenCloseName_Close };
@@ -106,6 +106,8 @@ namespace WCATSWPF.ViewModel.Strategy
                         this.OpenCloseNames = null;
                         TradeSideList = new List<string> { "1", "2" };
                     }
+                    if (!CATSBizBase.IsOptionAcct(PlaceOrderCurrentAccount.AcctType)) IsOptionAcctSecondLoad = false;
+                    if (!CATSBizBase.IsFutureAcct(PlaceOrderCurrentAccount.AcctType)) IsFutureAcctSecondLoad = false;
                     IsFutureAcct = CATSBizBase.IsFutureAcct(PlaceOrderCurrentAccount.AcctType);
                     ShowUseSpCash = (CATSBizBase.IsCreditAcct(PlaceOrderCurrentAccount.AcctType));
                 }
@@ -113,6 +115,8 @@ namespace WCATSWPF.ViewModel.Strategy
                 {
                     this.OpenCloseNames = null;
                     TradeSideList = null;
+                    IsOptionAcctSecondLoad = false;
+                    IsFutureAcctSecondLoad = false;
                 }
             }
         }
@@ -415,6 +419,8 @@ namespace WCATSWPF.ViewModel.Strategy
                 this.OpenCloseNames = null;
                 TradeSideList = null;
             }
+            if (SelectedAccount == null || !CATSBizBase.IsOptionAcct(SelectedAccount.AcctType)) IsOptionAcctSecondLoad = false;
+            if (SelectedAccount == null || !CATSBizBase.IsFutureAcct(SelectedAccount.AcctType)) IsFutureAcctSecondLoad = false;
             IsFutureAcct = SelectedAccount == null ? false : CATSBizBase.IsFutureAcct(SelectedAccount.AcctType);
             ShowUseSpCash = (SelectedAccount == null ? false : (CATSBizBase.IsCreditAcct(SelectedAccount.AcctType)));
         }
@@ -859,9 +865,16 @@ namespace WCATSWPF.ViewModel.Strategy
                             IsConvertibleBond = c.m_strCommodityType == "03" && c.m_strCommoditySubType == "34";
                         }
                     }
-                    // In this branch every component is added to the buy total, whatever its side,
-                    // and the sell total stays 0.
-                    BuyAmount += (IsConvertibleBond ? 100 : WHelper.GetCommodityLastPrice(m.Symbol)) * Qty * GetCommodityMultiplier(m.Symbol) * NumCopies;
+                    // In this branch every component is added to the total that matches the
+                    // chosen trade side.
+                    if (WHelper.IsBuyTradeSide(Parameter.TradeSide))
+                    {
+                        BuyAmount += (IsConvertibleBond ? 100 : WHelper.GetCommodityLastPrice(m.Symbol)) * Qty * GetCommodityMultiplier(m.Symbol) * NumCopies;
+                    }
+                    else
+                    {
+                        SellAmount += (IsConvertibleBond ? 100 : WHelper.GetCommodityLastPrice(m.Symbol)) * Qty * GetCommodityMultiplier(m.Symbol) * NumCopies;
+                    }
                 }
             }
             // Both totals are divided by 10000 before display, so they are shown in units of ten

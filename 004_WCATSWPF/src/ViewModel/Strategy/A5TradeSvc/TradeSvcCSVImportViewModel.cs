@@ -28,6 +28,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 		List<TradeSvcCSVLineViewModel> _DoAccountLoginList = new List<TradeSvcCSVLineViewModel>();
 		object _doLoginLock = new object();
 		object _calLoginCountLock = new object();
+		volatile bool _ParseIsDone = false;
 
 		Dictionary<string, TradeSvcCSVLineViewModel> GroupInsts = new Dictionary<string, TradeSvcCSVLineViewModel>();
 
@@ -374,10 +375,25 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 			{
 				GroupInsts.Clear();
 				// The login worker starts before parsing. It drains _DoAccountLoginList every 20
-				// ms while ParseFileContent is still adding rows to it, and it stops only once
-				// every row has reported a login result.
+				// ms while ParseFileContent is still adding rows to it, and it stops once parsing
+				// has finished and the list is drained, or once every row has reported a login result.
+				lock (_calLoginCountLock)
+				{
+					_LoadGeneration++;
+					_LoginCompleteCount = 0;
+					_LoginIsComplete = false;
+				}
+				_ParseIsDone = false;
 				RunDoAccountLogin();
-				List<TradeSvcCSVLineViewModel> list = ParseFileContent(this.FileName);
+				List<TradeSvcCSVLineViewModel> list = null;
+				try
+				{
+					list = ParseFileContent(this.FileName);
+				}
+				finally
+				{
+					_ParseIsDone = true;
+				}
 				if (list != null && list.Count() > 0)
 				{
 					this.HasInvalideLine = list.FirstOrDefault(v => !v.IsValide()) != null;
@@ -404,12 +420,14 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 		int _LoginCompleteCount = 0;
 		int _LoginSuccessCount = 0;
 		bool _LoginIsComplete = false;
+		int _LoadGeneration = 0;
 
 		List<TradeSvcCSVLineViewModel> ParseFileContent(string fileName)
 		{
 			using (CSVReader csv = new CSVReader(fileName))
 			{
 				_LoginSuccessCount = 0;
+				int loadGeneration = _LoadGeneration;
 				CsvIsValid = false;
 
 				List<TradeSvcCSVLineViewModel> result = new List<TradeSvcCSVLineViewModel>();
@@ -467,6 +485,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 					{
 						lock (_calLoginCountLock)
 						{
+							// Handlers left from an earlier load are ignored.
+							if (loadGeneration != _LoadGeneration)
+							{
+								return;
+							}
 							_LoginCompleteCount++;
 							// Completion is reached when the number of login results equals the
 							// number of parsed rows. For example, with 5 rows the fifth result
@@ -482,10 +505,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 						}
 						if (line_VM.LoginResult == A5CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
 						{
-							// Unlike _LoginCompleteCount, this counter is incremented outside
-							// _calLoginCountLock.
-							_LoginSuccessCount++;
-							if (_LoginSuccessCount == lines.Count)
+							// Incremented atomically, because login callbacks can run
+							// concurrently.
+							if (Interlocked.Increment(ref _LoginSuccessCount) == lines.Count)
 							{
 								// The file becomes startable only when every row logs in
 								// successfully and no row failed validation. A single failed login
@@ -517,6 +539,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 							break;
 						}
 					}
+					bool parseDone = _ParseIsDone;
 					lock (_doLoginLock)
 					{
 						int count = 0;
@@ -533,6 +556,10 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
 							}
 						}
 						this._DoAccountLoginList.Clear();
+					}
+					if (parseDone)
+					{
+						break;
 					}
 				}
 			}

@@ -35,6 +35,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         private List<TradeSvcCSVLineViewModel> _DoAccountLoginList = new List<TradeSvcCSVLineViewModel>();
         private object _doLoginLock = new object();
         private object _calLoginCountLock = new object();
+        private volatile bool _ParseIsDone = false;
         private Dictionary<string, TradeSvcCSVLineViewModel> GroupInsts = new Dictionary<string, TradeSvcCSVLineViewModel>();
 
         public TradeSvcCSVImportViewModel(TradeSvcImportTargetType type)
@@ -440,9 +441,24 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 // file's totals.
                 GroupInsts.Clear();
                 //并行登录账户
+                lock (_calLoginCountLock)
+                {
+                    _LoadGeneration++;
+                    _LoginCompleteCount = 0;
+                    _LoginIsComplete = false;
+                }
+                _ParseIsDone = false;
                 RunDoAccountLogin();
 
-                var lines = ParseFileContent(FileName);
+                List<TradeSvcCSVLineViewModel> lines = null;
+                try
+                {
+                    lines = ParseFileContent(FileName);
+                }
+                finally
+                {
+                    _ParseIsDone = true;
+                }
                 if (lines != null && lines.Count() > 0)
                 {
                     // Any single invalid row marks the file as having invalid lines.
@@ -479,6 +495,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                 // Reset on each load, because CsvIsValid is set only when this count reaches the
                 // row count of the current file.
                 _LoginSuccessCount = 0;
+                int loadGeneration = _LoadGeneration;
                 CsvIsValid = false;
                 List<TradeSvcCSVLineViewModel> lines = new List<TradeSvcCSVLineViewModel>();
 
@@ -536,6 +553,11 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                     {
                         lock (_calLoginCountLock)
                         {
+                            // Handlers left from an earlier load are ignored.
+                            if (loadGeneration != _LoadGeneration)
+                            {
+                                return;
+                            }
                             // When every row has reported a login result, the worker is told to
                             // stop, and commands re-query on the UI thread so Add can become
                             // enabled.
@@ -553,8 +575,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                         // no invalid row. One failed login keeps Add disabled.
                         if (line.LoginResult == CreditAlgoClosePosition.AccountLoginResultType.SUCCESS)
                         {
-                            _LoginSuccessCount++;
-                            if (_LoginSuccessCount == csvLines.Count)
+                            if (Interlocked.Increment(ref _LoginSuccessCount) == csvLines.Count)
                             {
                                 CsvIsValid = !HasInvalideLine;
                             }
@@ -570,9 +591,11 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
         private int _LoginCompleteCount = 0;
         private int _LoginSuccessCount = 0;
         private bool _LoginIsComplete = false;
+        private int _LoadGeneration = 0;
         /// <summary>
         /// Background login loop. Each pass logs in the rows queued so far and clears them, and it
-        /// exits only after all rows of the load have reported a result.
+        /// exits once parsing has finished and the queue is drained, or once all rows of the load
+        /// have reported a result.
         /// </summary>
         private void RunDoAccountLogin()
         {
@@ -592,6 +615,7 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                             break;
                         }
                     }
+                    bool parseDone = _ParseIsDone;
                     lock (_doLoginLock)
                     {
                         int interval = 0;
@@ -609,6 +633,10 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                         }
                         // Cleared so each row is logged in only once across polling passes.
                         _DoAccountLoginList.Clear();
+                    }
+                    if (parseDone)
+                    {
+                        break;
                     }
                 }
             });

@@ -295,8 +295,7 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
         }
 
         /// <summary>
-        /// Releases both market data subscriptions when the window closes. The timer is not stopped
-        /// here.
+        /// Releases both market data subscriptions and stops the timer when the window closes.
         /// </summary>
         void CalendarSpreadArbitrageAddViewModel_RequestClosing(object sender, EventArgs e)
         {
@@ -305,6 +304,9 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
 
             if (this.LongFutureMD != null)
                 CATSCommonMDAdapter.UnSubCommonMD(this.LongFutureMD);
+
+            if (this._BasisRefreshTimer != null)
+                this._BasisRefreshTimer.Stop();
         }
 
         /// <summary>
@@ -376,10 +378,10 @@ namespace WCATSWPF.ViewModel.Strategy.GaltalioStrategy.BasketFutturesIndexArb
                 {
                     double basis = 0.0;
 
-                    // This reads SelectedETFIndexInfo and throws when it is null, which happens
-                    // right after the future symbol changes and the list is refiltered. The
+                    // This reads SelectedETFIndexInfo, which is null right after the future
+                    // symbol changes and the list is refiltered. The
                     // multiplier is read but never used in the basis.
-                    _ = this.LongFutureParam.SelectedETFIndexInfo.BasisMultiplier;
+                    _ = this.LongFutureParam.SelectedETFIndexInfo?.BasisMultiplier;
 
                     switch (this.EmptyFutureParam.TradeSide)
                     {
