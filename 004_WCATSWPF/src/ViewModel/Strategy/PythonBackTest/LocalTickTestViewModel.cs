@@ -188,8 +188,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 if (CheckedOrderText == _CloudMatch)
                 {
                     IsShowCloudParam = true;
-                    // Only the cloud branch checks for null. The other branches need a config to
-                    // have been loaded, or they throw.
+                    // The cloud branch checks for null here. The other branches return early when
+                    // no config has been loaded.
                     if (rootobject != null && rootobject.mockers != null)
                     {
                         rootobject.mockers.type = "CloudServerMocker";
@@ -202,6 +202,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 else if (CheckedOrderText == _LocalMarketMatch)
                 {
                     IsShowCloudParam = false;
+                    if (rootobject == null || rootobject.mockers == null || _TempRootobject == null) return;
                     rootobject.mockers.type = "LocalSimpleMockerMatchedByTick";
                     rootobject.LocalSimpleMockerMatchedByTick = _TempRootobject.LocalSimpleMockerMatchedByTick;
                     rootobject.LocalSimpleMockerMatchedByTrans = null;
@@ -211,6 +212,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 else if (CheckedOrderText == _LocalTradeByTradeMatch)
                 {
                     IsShowCloudParam = false;
+                    if (rootobject == null || rootobject.mockers == null || _TempRootobject == null) return;
                     rootobject.mockers.type = "LocalSimpleMockerMatchedByTrans";
                     rootobject.LocalSimpleMockerMatchedByTrans = _TempRootobject.LocalSimpleMockerMatchedByTrans;
                     rootobject.LocalSimpleMockerMatchedByTick = null;
@@ -221,6 +223,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             else if (BackTestModeText == _BackTestMode_Minute)
             {
                 IsShowCloudParam = false;
+                if (rootobject == null || rootobject.mockers == null || _TempRootobject == null) return;
                 rootobject.mockers.type = "LocalSimpleMockerMatchedByMinbar";
                 rootobject.LocalSimpleMockerMatchedByMinbar = _TempRootobject.LocalSimpleMockerMatchedByMinbar;
                 rootobject.LocalSimpleMockerMatchedByTrans = null;
@@ -230,6 +233,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             if (IsReal)
             {
                 IsShowCloudParam = false;
+                if (rootobject == null || rootobject.mockers == null || _TempRootobject == null) return;
                 rootobject.mockers.type = "LocalRealTrading";
                 rootobject.LocalRealTrading = _TempRootobject.LocalRealTrading;
                 rootobject.LocalSimpleMockerMatchedByTick = null;
@@ -1141,7 +1145,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 MessageBoxUtils.WPFMessageBox.Show("账户类型不能为空!", ResourcesHelper.GetResource("Res_Remind"), true);
                 return false;
             }
-            else if (IsNumericAndPositive(init_balance) && !acct_type.EndsWith("0") && !acct_type.EndsWith("A") && !acct_type.EndsWith("B") && !IsReal)
+            else if (!IsReal && IsNumericAndPositive(init_balance) && !acct_type.EndsWith("0") && !acct_type.EndsWith("A") && !acct_type.EndsWith("B"))
             {
                 MessageBoxUtils.WPFMessageBox.Show("账户类型只能以'0'，‘A'，'B' 结尾!", ResourcesHelper.GetResource("Res_Remind"), true);
                 return false;
@@ -1997,11 +2001,14 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
                 if (rootobject.pms != null && rootobject.pms.init_positions != null && rootobject.pms.init_positions.Count > 0)
                 {
-                    // One empty row is added for each saved position, but the symbol, quantity and
-                    // cost are not copied into it.
+                    // One row is added for each saved position, with its symbol, quantity and
+                    // cost copied into it.
                     foreach (init_Positions pos in rootobject.pms.init_positions)
                     {
                         LocalTickParamViewModel sMTickParamViewModel = new LocalTickParamViewModel();
+                        sMTickParamViewModel.Order.Symbol = pos.symbol;
+                        sMTickParamViewModel.num = pos.num.ToString();
+                        sMTickParamViewModel.costPrice = pos.costPrice.ToString();
                         LocalTickParamMods.Add(sMTickParamViewModel);
                     }
 
@@ -2340,6 +2347,11 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             return tmpFilePath.Replace(":", "").Replace(@"\", "/");
         }
 
+        private static string QuoteForShell(string value)
+        {
+            return "'" + value.Replace("'", "'\\''") + "'";
+        }
+
         private string convEncode(string write, string fromEncode, string toEncode)
         {
             Encoding from = Encoding.GetEncoding(fromEncode);
@@ -2376,15 +2388,27 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             instancePath = AppDomain.CurrentDomain.BaseDirectory + @"cbtlog\cbttick\" + instid;
             String strategyZip = instancePath + @"/" + strategyName + ".zip";
             // In dir mode, the config is written into the strategy's own folder for a moment so it
-            // ends up in the zip, then it is deleted. In file mode, only the strategy file and the
+            // ends up in the zip, then it is deleted, or the user's own config there is put back.
+            // In file mode, only the strategy file and the
             // config are zipped from a temporary folder.
             if (StrategyUploadText == _StrategyUpload_Dir)
             {
-                Writejson(workPath + @"/catsbtconfig.json");
-                AICloudManager.CompressDirectoryZip(workPath, strategyZip);
-                if (File.Exists(workPath + @"/catsbtconfig.json"))
+                byte[] userConfig = File.Exists(workPath + @"/catsbtconfig.json") ? File.ReadAllBytes(workPath + @"/catsbtconfig.json") : null;
+                try
                 {
-                    File.Delete(workPath + @"/catsbtconfig.json");
+                    Writejson(workPath + @"/catsbtconfig.json");
+                    AICloudManager.CompressDirectoryZip(workPath, strategyZip);
+                }
+                finally
+                {
+                    if (userConfig != null)
+                    {
+                        File.WriteAllBytes(workPath + @"/catsbtconfig.json", userConfig);
+                    }
+                    else if (File.Exists(workPath + @"/catsbtconfig.json"))
+                    {
+                        File.Delete(workPath + @"/catsbtconfig.json");
+                    }
                 }
             }
             else if (StrategyUploadText == _StrategyUpload_File)
@@ -2415,15 +2439,15 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             }
             else if (CheckedLanguageText == _LanguageCSharpNETCore)
             {
-                command += ";/zalveto/.dotnet/dotnet /zalveto/catsbt/CATSBTCSharpNet6Runner.dll --dll=/home/aipaas/" + strategyname;
+                command += ";/zalveto/.dotnet/dotnet /zalveto/catsbt/CATSBTCSharpNet6Runner.dll --dll=" + QuoteForShell("/home/aipaas/" + strategyname);
             }
             else if (CheckedLanguageText == _LanguageJava)
             {
-                command += ";java -jar /zalveto/catsbt/CatsBtJavaRunner.jar --file=./" + strategyname + " --className=\"" + _javaClassName + "\"";
+                command += ";java -jar /zalveto/catsbt/CatsBtJavaRunner.jar --file=" + QuoteForShell("./" + strategyname) + " --className=\"" + _javaClassName + "\"";
             }
             else if (CheckedLanguageText == _LanguagePython)
             {
-                command += ";python3 /zalveto/catsbt/CatsBtPyRunner.py --file=./" + strategyname;
+                command += ";python3 /zalveto/catsbt/CatsBtPyRunner.py --file=" + QuoteForShell("./" + strategyname);
             }
             command += " --instid=" + instid + " --logfilename=/home/aipaas/instance001/log/backtest.log --cfgfilepath=/home/aipaas/instance001 --reqport=21000 --subport=22000";
             if (FuncPrivilegeConst.IsEnabled(FuncPrivilegeConst.FUNC_TICK_BACKTESTAI))
@@ -2739,18 +2763,19 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                         AppendLog(error);
                     }
                 });
+                Process process = BackTestProcess;
                 Task.Factory.StartNew(() =>
                 {
-                    BackTestProcess.WaitForExit();
+                    process.WaitForExit();
                     Thread.Sleep(1000);
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        AppendLog($"End of Back Testing. ({BackTestProcess.ExitCode})！");
+                        AppendLog($"End of Back Testing. ({process.ExitCode})！");
                         StopLogScrollTimer();
                         // A run counts as completed when the exit code is 0 or when an
                         // evaluation.csv was written anyway, so a runner that writes its result
                         // and then exits with a nonzero code still gets an evaluation.
-                        if (BackTestProcess.ExitCode == 0 || File.Exists(Path.Combine(instancePath, @"evaluation.csv")))
+                        if (process.ExitCode == 0 || File.Exists(Path.Combine(instancePath, @"evaluation.csv")))
                         {
                             writeBTMetaInfo(date.ToString("yyyy-MM-dd HH:mm:ss"), "local", strategyPath, "completed", instancePath);
                             LogAndResultSelectedIndex = 1;
@@ -2783,8 +2808,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                             writeBTMetaInfo(date.ToString("yyyy-MM-dd HH:mm:ss"), "local", strategyPath, "exception", instancePath);
                             // Exit code -1 is left out here, so that case stays executing until
                             // the line below. IsExecuting is set to false again a few lines
-                            // further on in every case.
-                            if (BackTestProcess.ExitCode != -1)
+                            // further on when this run is still the current one.
+                            if (process.ExitCode != -1 && BackTestProcess == process)
                             {
                                 IsExecuting = false;
                             }
@@ -2793,9 +2818,11 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
                         // Clearing the process reference makes StopBackTestLocal a no-op until the
                         // next run creates a new process.
-                        BackTestProcess = null;
-
-                        IsExecuting = false;
+                        if (BackTestProcess == process)
+                        {
+                            BackTestProcess = null;
+                            IsExecuting = false;
+                        }
                         // ParentFrame is used without a null check, so this view model needs a
                         // parent frame before a local run ends.
                         ParentFrame.updateTickTestHistoryViewModel();
@@ -2926,37 +2953,48 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                         }));
                     }
                 });
+                Process process = BackTestProcess;
                 Task.Factory.StartNew(() =>
                 {
-                    BackTestProcess.WaitForExit();
+                    process.WaitForExit();
                     Thread.Sleep(1000);
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        AppendLog($"Ended of Live Trading.({BackTestProcess.ExitCode})！");
+                        AppendLog($"Ended of Live Trading.({process.ExitCode})！");
                         StopLogScrollTimer();
                         // Exit code 0 switches to the result tab. Exit code -1 skips the warning
                         // box.
-                        if (BackTestProcess.ExitCode == 0)
+                        if (process.ExitCode == 0)
                         {
                             LogAndResultSelectedIndex = 1;
                         }
-                        else if (BackTestProcess.ExitCode != -1)
+                        else if (process.ExitCode != -1)
                         {
                             MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_ThePolicyExecutionProcessDidNotExitNormallyPleaseCheckTheLog"), ResourcesHelper.GetResource("Res_Remind"), true);
                         }
-                        BackTestProcess = null;
                         // The instance id is unregistered when the live process exits. Back-test
                         // runs have no matching unregister.
-                        DataServiceSingleton.GetInstance().Server.UnRegisterLegalInstID(ExecutingInstID);
-                        ExecutingInstID = string.Empty;
-                        IsExecuting = false;
+                        DataServiceSingleton.GetInstance().Server.UnRegisterLegalInstID(instid);
+                        if (BackTestProcess == process)
+                        {
+                            BackTestProcess = null;
+                            ExecutingInstID = string.Empty;
+                            IsExecuting = false;
+                        }
                     }));
                 });
             }
             catch (Exception ex)
             {
+                AppendLog(ex.Message);
+                WHelper.AppendEventLog(LogLevel.Error, "启动实盘时出现异常：" + ex.Message);
+                BackTestProcess = null;
+                IsLiveExecuting = false;
+                IsExecuting = false;
             }
         }
+
+        private readonly object _logFileLock = new object();
 
         private string utf8ToDefault(string str)
         {
@@ -3000,7 +3038,10 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             {
                 // Back-test runs also write each log line to the run's folder. This happens on the
                 // calling thread, before the line is added to the list through the dispatcher.
-                System.IO.File.AppendAllText(instancePath + @"/frontOutput.log", log + Environment.NewLine);
+                lock (_logFileLock)
+                {
+                    System.IO.File.AppendAllText(instancePath + @"/frontOutput.log", log + Environment.NewLine);
+                }
             }
 
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
