@@ -86,10 +86,10 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
                     using (SqliteDataReader q = select.ExecuteReader())
                     {
-                        // Assumes the table has at least one row; an empty table makes GetDateTime
+                        // Assumes the table has at least one row; an empty table makes the read
                         // throw.
                         q.Read();
-                        DateTime date = q.GetDateTime(0);
+                        DateTime date = DateTime.ParseExact(q.GetValue(0).ToString(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None);
 
                         return date;
                     }
