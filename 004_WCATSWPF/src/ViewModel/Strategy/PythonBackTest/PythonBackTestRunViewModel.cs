@@ -38,8 +38,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             // next run after a reset uses the default image. Only "" is replaced; a null value is
             // passed on as is.
             string mirr = this.CurrMirr == "" ? defaultMirror : this.CurrMirr;
-            // An empty command falls back to "ls". Only "" is replaced, not null.
-            string comm = CurrComm == "" ? "ls" : CurrComm;
+            // An empty or unset command falls back to "ls".
+            string comm = string.IsNullOrEmpty(CurrComm) ? "ls" : CurrComm;
 
             // The aiRun call runs on a pool thread so the window stays responsive. isAIRunEnd is
             // written through the out parameter from that thread.
