@@ -461,10 +461,10 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
             // NaN extremes are treated as 0 so the axis range stays finite. A missing series adds
             // 0 to the range, which keeps zero on the axis.
-            double maxReturn1 = Parameter.Returns != null ? (double.IsNaN(Parameter.Returns.Max()) ? 0.0 : Parameter.Returns.Max()) : 0.0;
-            double minReturn1 = Parameter.Returns != null ? (double.IsNaN(Parameter.Returns.Min()) ? 0.0 : Parameter.Returns.Min()): 0.0;
-            double maxReturn2 = Parameter.BenchmarkReturns != null ? (double.IsNaN(Parameter.BenchmarkReturns.Max()) ? 0.0 : Parameter.BenchmarkReturns.Max()) : 0.0;
-            double minReturn2 = Parameter.BenchmarkReturns != null ? (double.IsNaN(Parameter.BenchmarkReturns.Min()) ? 0.0 : Parameter.BenchmarkReturns.Min()) : 0.0;
+            double maxReturn1 = Parameter.Returns != null && Parameter.Returns.Count > 0 ? (double.IsNaN(Parameter.Returns.Max()) ? 0.0 : Parameter.Returns.Max()) : 0.0;
+            double minReturn1 = Parameter.Returns != null && Parameter.Returns.Count > 0 ? (double.IsNaN(Parameter.Returns.Min()) ? 0.0 : Parameter.Returns.Min()): 0.0;
+            double maxReturn2 = Parameter.BenchmarkReturns != null && Parameter.BenchmarkReturns.Count > 0 ? (double.IsNaN(Parameter.BenchmarkReturns.Max()) ? 0.0 : Parameter.BenchmarkReturns.Max()) : 0.0;
+            double minReturn2 = Parameter.BenchmarkReturns != null && Parameter.BenchmarkReturns.Count > 0 ? (double.IsNaN(Parameter.BenchmarkReturns.Min()) ? 0.0 : Parameter.BenchmarkReturns.Min()) : 0.0;
             // The range is worked out in decimal so the step multiples are exact and the labels
             // come out as round numbers.
             Parameter.ReferenceReturnList = GetReferenceValueSerial((decimal)Math.Min(minReturn1, minReturn2), (decimal)Math.Max(maxReturn1, maxReturn2), 5);
