@@ -63,7 +63,8 @@ namespace WCATSWPF.ViewModel.Strategy
                         // constructor selects the first account, which is why it is checked here.
                         if (!SymbolFull.IsNullOrEmptyOrWhiteSpace() && Param != null)
                         {
-                            Param.CurrentSymbolLotSize = CATSBizBase.GetCommodityLotSize(SymbolFull);
+                            var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(SymbolFull);
+                            Param.CurrentSymbolLotSize = commodity != null ? CATSBizBase.GetCommodityLotSize(commodity, mAccountType) : CATSBizBase.GetCommodityLotSize(SymbolFull);
                         }
                     }
                 }
