@@ -107,7 +107,7 @@ public partial class AutoSellT1: ViewModelBase
                                 throw new Exception(ResourcesHelper.InstancesAreBeingSoldAutomatically + p.Position.SymbolFull + "!");
                             }
                         }
-                        this._Param.Check();
+                        _Param.Check();
                         // The confirmed step list is copied back before saving, so the saved
                         // config and the sessions that follow share the same StepBase objects.
                         this._Param.Items = _Param.Items;
@@ -516,16 +516,15 @@ public class StepSession: ViewModelBase, IDisposable
     }
 
     /// <summary>
-    /// async void: the scheduler callback returns when the first await is hit, so the finally block
-    /// in Start runs before the orders are placed.
+    /// Blocks until the orders are placed, so the finally block in Start runs after they are sent.
     /// </summary>
-    private async void Run(List<SellInstance> items)
+    private void Run(List<SellInstance> items)
     {
         try
         {
             var taskQuery = new TObject();
             taskQuery.Try();
-            await Task.Run(async () =>
+            Task.Run(async () =>
             {
                 List<Tuple<SellInstance, OrderParamViewModel>> list = new();
                 foreach (var p in items)
@@ -598,14 +597,16 @@ public class StepSession: ViewModelBase, IDisposable
                     tasks.Add(task01);
                 }
                 Task.WaitAll(tasks.ToArray());
-            });
+            }).GetAwaiter().GetResult();
         }
         catch (OperationCanceledException)
         {
         }
         catch (Exception ex)
         {
-            Application.Current.TryInvoke(() => ex.ShowError());
+            // Posted, not invoked: this thread holds the scheduler lock that a stop on the UI
+            // thread waits for.
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => ex.ShowError()));
         }
         finally
         {
