@@ -90,11 +90,12 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                 }
             };
             this.BBViewModel.RegisterWeakRefreshEvent(this._BidAskBookHandler);
-            // Cancelling the token only detaches the refresh handler; the bid/ask subscription
-            // stays in place.
+            // Cancelling the token detaches the refresh handler and ends the wait; the bid/ask
+            // subscription stays in place.
             token.Register(() =>
             {
                 this.BBViewModel.UnRegisterWeakRefreshEvent(_BidAskBookHandler);
+                tcs.TrySetResult(null);
             });
             // Waits for a refresh only while either total is still null; with no refresh and no
             // cancellation this await never returns.
