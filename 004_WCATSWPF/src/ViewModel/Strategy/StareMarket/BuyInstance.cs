@@ -106,6 +106,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
 
         }
         private System.Threading.CancellationTokenSource cancellationTokenSource;
+        private Task closePriceSumTask;
         public StareMarketBuyParam.ParamEntry Param
         {
             get => _Param; set
@@ -160,7 +161,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                     // Cancel() stops any fetch still running for an earlier symbol before a new
                     // one starts. That way a slow response for an old symbol cannot overwrite the
                     // sum for the new one.
-                    await DoClosePriceSum(Cancel().Token);
+                    await (closePriceSumTask = DoClosePriceSum(Cancel().Token));
                     UpdateAverage(MDViewModel);
                 }
                 catch (Exception) { }
@@ -193,7 +194,9 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                 // swallowed so the handler never throws.
                 if (ClosePriceSum == null)
                 {
-                    await DoClosePriceSum(Cancel().Token);
+                    if (closePriceSumTask == null || closePriceSumTask.IsCompleted)
+                        closePriceSumTask = DoClosePriceSum(Cancel().Token);
+                    await closePriceSumTask;
                 }
                 UpdateAverage(md);
             }
