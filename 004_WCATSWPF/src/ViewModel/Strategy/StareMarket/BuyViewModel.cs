@@ -740,6 +740,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
         {
             try
             {
+                lock (StateLock)
                 lock (_mutex)
                 {
                     // The _mutex lock keeps this check and Stop from running at the same time as
@@ -1221,9 +1222,15 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                         }
                         continue;
                     }
-                    catch (OperationCanceledException)
+                    catch (OperationCanceledException ex)
                     {
-                        throw;
+                        if (dbEntry1 != null && item.State == StrategyDbStatus.Submitting)
+                        {
+                            dbEntry1.StateProxy = item.State = StrategyDbStatus.Failed;
+                            dbEntry1.ErrorMsg = item.Message = ex.Message;
+                            ret.Errors.Add(new OrderModel { DbEntry1 = dbEntry1, Instance = item });
+                        }
+                        return ret;
                     }
                     catch (Exception ex)
                     {
@@ -1337,6 +1344,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
 
         public void Stop()
         {
+            lock (StateLock)
             lock (_mutex)
             {
                 var session = Session;
