@@ -235,7 +235,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.ScreenWordPickingNS
                     // any other host leaves the element unbadged.
                     if (layer == null)
                     {
-                        if (p is System.Windows.Controls.Panel panel)
+                        if (p is System.Windows.Controls.Panel panel && !panel.IsItemsHost)
                         {
                             var decorator = new AdornerDecorator();
                             decorator.SetGridSameLayout(oldChild);
@@ -309,10 +309,14 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.ScreenWordPickingNS
                             if (func == null || func(child, p))
                             {
                                 var index = list.Count + 1;
-                                // An existing badge on the element is reused and renumbered, so
-                                // running this again does not stack a second badge on the same
-                                // element.
+                                // An existing badge on the element or its content wrappers is
+                                // reused and renumbered, so running this again does not stack a
+                                // second badge on the same element.
                                 var adorner = layer.GetAdorners(oldChild)?.OfType<AutomaticTaggingAdorner>().FirstOrDefault();
+                                for (var w = VisualTreeHelper.GetParent(oldChild); adorner == null && w != null && (w.GetType() == typeof(ContentControl) || w.GetType() == typeof(ContentPresenter)); w = VisualTreeHelper.GetParent(w))
+                                {
+                                    adorner = layer.GetAdorners((UIElement)w)?.OfType<AutomaticTaggingAdorner>().FirstOrDefault();
+                                }
                                 String s = $"{index}";
                                 if (adorner == null)
                                 {
