@@ -146,14 +146,13 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                     foreach (AccountStockPositionViewModel p in buf)
                     {
                         string _key = p.AccountType + "_" + p.Account;
-                        // The first position seen for an account only loads its stock accounts and
-                        // is never filtered. The main-position check applies from the second
-                        // position onward.
+                        // The first position seen for an account loads its stock accounts. The
+                        // main-position check applies to every position.
                         if (!_dicStockAccts.TryGetValue(_key, out var stockAccts))
                         {
-                            _dicStockAccts[_key] = Helper.WHelper.GetStockAccts(p.AccountType, p.Account);
+                            _dicStockAccts[_key] = stockAccts = Helper.WHelper.GetStockAccts(p.AccountType, p.Account);
                         }
-                        else if (!Helper.WHelper.IsMainStockPos(stockAccts, p.SymbolFull, p.StockAcct))
+                        if (!Helper.WHelper.IsMainStockPos(stockAccts, p.SymbolFull, p.StockAcct))
                         {
                             continue;
                         }
@@ -535,8 +534,16 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                 }
                 return;
             }
-            catch (Exception)
-            {              
+            catch (Exception ex)
+            {
+                if (!Session.CancellationTokenSource.IsCancellationRequested)
+                {
+                    Helper.WHelper.AppendEventLog(Const.LogLevel.Error, ex.Message);
+                    foreach (var item in instanceTask.Instances.Where(p => p.State == StrategyDbStatus.Submitted))
+                    {
+                        item.Message = ex.Message;
+                    }
+                }
             }
             finally
             {
