@@ -924,9 +924,9 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
 
         public double GetAvailableAmount(AccountStockAssetViewModel item)
         {
-            // The available amount is EnabledBalance times the proportion. The proportion is used
-            // as given here, without dividing by 100.
-            return item.Fund.EnabledBalance * _Param.ProportionOfSingleNoteAssets;
+            // The available amount is EnabledBalance times the proportion. The proportion is a
+            // percentage, so it is divided by 100.
+            return item.Fund.EnabledBalance * _Param.ProportionOfSingleNoteAssets / 100;
         }
 
         public TotalAsset Total
