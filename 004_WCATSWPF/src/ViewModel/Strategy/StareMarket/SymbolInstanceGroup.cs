@@ -168,10 +168,10 @@ public class SymbolInstanceGroup : ViewModelBase, WCATSWPF.Contracts.ISymbolMD, 
     #region DownAverage5Days 获取前4个交易日的收盘价的平均值，再取当前即时价为第5天价格求5日平均值，此为5日下跌均线。     
 
     /// <summary>
-    /// Returns the latest price, or null when the 4-day sum or the price is not usable; it does not
-    /// return the average.
+    /// Returns the five-day average with the latest price as the fifth day, or null when the 4-day
+    /// sum or the price is not usable.
     /// </summary>
-    public double? DownAverage5Days => GetPrice(false);
+    public double? DownAverage5Days => GetPrice(false) is double price ? (Sum4Days.Value + price) / (4 + 1) : (double?)null;
 
     public void RaiseDownAverage5DaysChanged()
     {
