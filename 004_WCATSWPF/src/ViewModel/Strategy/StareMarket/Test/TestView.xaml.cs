@@ -186,11 +186,11 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.Test
                             string contractId = "688139.SH";
                             var h = await Common.Helpers.GetClosePriceSum(contractId, 4, System.Threading.CancellationToken.None);
                             var s = CATSMDSnapshotAdapter.SubCommonMD(contractId);
-                            // This waits with Thread.Sleep on whatever thread resumes after the
-                            // await, and never exits while Zjcj stays null.
+                            // This waits asynchronously without blocking the thread that resumes
+                            // after the await, and never exits while Zjcj stays null.
                             while (s.Zjcj == null)
                             {
-                                System.Threading.Thread.Sleep(1000);
+                                await System.Threading.Tasks.Task.Delay(1000);
                             }
 
                             // Four prior closes plus the latest price make a five-value average:
