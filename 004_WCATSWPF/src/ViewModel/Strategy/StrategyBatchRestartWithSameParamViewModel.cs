@@ -281,12 +281,12 @@ namespace WCATSWPF.ViewModel.Strategy {
             if(this.Instructions == null || this.Instructions.Count == 0) {
                 return;
             }
-            // One shared dictionary is reused for every instruction. Only the hedge flag key is
-            // overwritten per instruction, taken from that instruction's own parameters. If an
-            // instruction lacks that key, it carries over the previous instruction's hedge flag
-            // value rather than the page value.
+            // A fresh dictionary of page parameters is built for every instruction. Only the hedge
+            // flag key is overwritten per instruction, taken from that instruction's own parameters.
+            // If an instruction lacks that key, it keeps the page value.
             var param = this.GenerateStrategyParamDic(); //use dic这样在界面控制每个字段的使用
             foreach(var ins in this.Instructions) {
+                param = this.GenerateStrategyParamDic();
                 // The strategy type of every instruction is replaced with the selected type,
                 // whatever type each run had before.
                 ins.StrategyType = UniversalUtils.GetInstructionTypeKey(this.CurrentSelectedStrategyType);
