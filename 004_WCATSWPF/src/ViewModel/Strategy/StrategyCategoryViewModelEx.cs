@@ -451,16 +451,16 @@ namespace WCATSWPF.ViewModel.Strategy
             // background hop, and the second applies the live predicate from _FilterSubject on
             // every emission. AutoRefresh on IsRemoved, WrapStatus and MsgLevel re-runs that
             // predicate when those properties change, so an instance that becomes removed leaves
-            // the list without a new source change. The casts to AlgoInstanceViewModel assume
-            // every item in this view is an algo instance; any other type throws inside the
-            // pipeline.
+            // the list without a new source change. WrapStatus and MsgLevel are watched only on
+            // algo instances; other instance types refresh on IsRemoved alone.
             _Subscription = StrategyViewModelFactoryEx.GetInstance().SubView(strategyType)
                 .Connect()
                 .Filter(item => (item != null && !item.IsRemoved))
                 .ObserveOn(scheduler.Background)
                 .AutoRefresh(instance => instance.IsRemoved)
-                .AutoRefresh(instance => ((AlgoInstanceViewModel)instance).WrapStatus)
-                .AutoRefresh(instance => ((AlgoInstanceViewModel)instance).MsgLevel)
+                .AutoRefreshOnObservable(instance => instance is AlgoInstanceViewModel algo
+                    ? algo.WhenAnyPropertyChanged(nameof(AlgoInstanceViewModel.WrapStatus), nameof(AlgoInstanceViewModel.MsgLevel)).Select(_ => true)
+                    : Observable.Never<bool>())
                 .Filter(_FilterSubject)
                 .ObserveOn(scheduler.MainThread)
                 .Bind(out _SourceView)
