@@ -97,14 +97,14 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyConditionTrade
             // waiting for the next market update.
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                this.CheckCondition();
+                if (this.MD != null)
+                    this.CheckCondition();
             });
             return true;
         }
 
         /// <summary>
-        /// MD is not cleared here, so a later Start reuses the unsubscribed MD and does not
-        /// subscribe again.
+        /// MD is cleared here, so a later Start subscribes again.
         /// </summary>
         public void Stop()
         {
@@ -112,6 +112,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyConditionTrade
             {
                 this.MD.UnRegisterWeakRefreshEvent(this._MDUpdateHandler);
                 CATSAdapter.CATSCommonMDAdapter.UnSubCommonMD(this.MD);
+                this.MD = null;
             }
         }
 
