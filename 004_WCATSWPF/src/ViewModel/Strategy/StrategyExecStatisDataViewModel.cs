@@ -517,6 +517,7 @@ namespace WCATSWPF.ViewModel.Strategy
 
             vm.Acct = this._acct;
             vm.AcctType = this._AcctType;
+            vm.StockAcct = this._StockAcct;
             vm.SymbolFull = this._SymbolFull;
             vm.Tradeside = this._Tradeside;
 
