@@ -394,7 +394,7 @@ public class PositionCloseMonitorEngine : BindableBase
 
                             // Toggling while monitoring stops the timer and sets IsMonitoring to
                             // false once the last item is gone.
-                            if (!HasItems)
+                            if (!HasItems && IsMonitoring)
                             {
                                 StartStopMonitorCommand.Execute(null);
                             }
@@ -453,7 +453,7 @@ public class PositionCloseMonitorEngine : BindableBase
                         last = _MonitorToMDMap[one].Zjcj != null ? _MonitorToMDMap[one].Zjcj.Value : (_MonitorToMDMap[one].Zrsp!= null&& !_MonitorToMDMap[one].Zrsp.IsNaN? _MonitorToMDMap[one].Zrsp.Value:double.NaN);
                     }
 
-                    if (!double.IsNaN(last) && last != 0) now += last*one.PositionQty;
+                    if (!double.IsNaN(last) && last != 0 && !double.IsNaN(one.CostPrice) && one.CostPrice != 0) now += last*one.PositionQty;
                     else if (!double.IsNaN(one.CostPrice) && one.CostPrice != 0) now += one.CostPrice*one.PositionQty;
                 }
 
@@ -496,7 +496,7 @@ public class PositionCloseMonitorEngine : BindableBase
                         HasItems = Monitors.Count() > 0;
                     }
                 }
-                if (!HasItems)
+                if (!HasItems && IsMonitoring)
                 {
                     StartStopMonitorCommand.Execute(null);
                 }
