@@ -43,8 +43,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
             // asset update so the file is not written from an empty or partial position list.
             if (CATSAssetAdapter.Singleton.HasAssetDataUpdated)
             {
-                ExportToCSV(Path.Combine(GetDir(), GetExportFileName()));
-                callback?.Invoke(true);
+                callback?.Invoke(ExportToCSV(Path.Combine(GetDir(), GetExportFileName())));
             }
             else
             {
@@ -53,8 +52,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                 CATSAssetAdapter.Singleton.RegisterAssetUpdate(_AssetUpdateHandler = (o, e) =>
                 {
                     CATSAssetAdapter.Singleton.UnRegisterAssetUpdate(_AssetUpdateHandler);
-                    ExportToCSV(Path.Combine(GetDir(), GetExportFileName()));
-                    callback?.Invoke(true);
+                    callback?.Invoke(ExportToCSV(Path.Combine(GetDir(), GetExportFileName())));
                 });
             }
         }
@@ -145,7 +143,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
         /// <summary>
         /// 導出當前股票持倉至csv文件
         /// </summary>
-        private void ExportToCSV(string fileName)
+        private bool ExportToCSV(string fileName)
         {
             WHelper.EnsureDirectory(fileName);
 
@@ -180,9 +178,13 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                             }
                         }
                 }
+                return true;
             }
             catch (Exception)
             {
+                // A partial file would block any later export for the day; the callback gets false.
+                try { File.Delete(fileName); } catch (Exception) { }
+                return false;
             }
         }
 
