@@ -29,8 +29,8 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
 
         /// <summary>
         /// Returns true as soon as any take-profit condition, then any stop-loss condition, is met
-        /// for the rate. A null entry in either list ends the check with false, even if later
-        /// entries would match.
+        /// for the rate. A null profit entry is skipped; a null loss entry ends the check with
+        /// false, even if later entries would match.
         /// </summary>
         public bool CheckCondition(double rate)
         {
@@ -38,7 +38,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
             {
                 if (singleCondition == null)
                 {
-                    return false;
+                    continue;
                 }
                 if (singleCondition.CheckCondition(rate, high: true))
                 {
@@ -329,7 +329,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
             this.StrategyType = closeParam.StrategyType;
             this.StrategyParam = closeParam.StrategyParam;
             // Lists are rebuilt with exactly two profit entries and one loss entry; these may be
-            // null, which CheckCondition treats as stopping.
+            // null, which CheckCondition skips in the profit list.
             ProfitConditions.Clear();
             ProfitConditions.Add(closeParam.ProfitCondition1);
             ProfitConditions.Add(closeParam.ProfitCondition2);
