@@ -240,14 +240,16 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
         }
 
         /// <summary>
-        /// On Add, sender is the collection rather than an added item, so the cast below yields
-        /// null unless the collection is itself a StrategyInstanceViewModel.
+        /// On Add, each added item that is a StrategyInstanceViewModel on this channel has its
+        /// position taken out of the monitor.
         /// </summary>
         void AccountClosePositionViewModel_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            if (e.Action == NotifyCollectionChangedAction.Add && e.NewItems != null)
             {
-                var instance = sender as StrategyInstanceViewModel;
+                foreach (var newItem in e.NewItems)
+                {
+                var instance = newItem as StrategyInstanceViewModel;
                 if (instance != null && instance.SourceChannel == SourceChannel)
                 {
                     // Removal is posted to the UI dispatcher so the monitor is changed on the UI
@@ -259,6 +261,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                         }
                         ));
 
+                }
                 }
             }
         }
