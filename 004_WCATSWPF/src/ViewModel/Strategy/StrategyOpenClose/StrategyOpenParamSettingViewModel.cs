@@ -87,8 +87,8 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                         param =>
                         {
                             // The negated comparisons also reject NaN. Percent is a fraction, so
-                            // this accepts (0, 100] and not just up to 1.
-                            if (!(this.Param.Percent > 0) || !(this.Param.Percent <= 100))
+                            // this accepts (0, 1].
+                            if (!(this.Param.Percent > 0) || !(this.Param.Percent <= 1))
                             {
                                 MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_RatioOfFundUsingShouldBeGreaterThan0AndLessThan100"), ResourcesHelper.GetResource("Res_Remind"));
                                 return;
