@@ -995,6 +995,10 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 return IsScanTradeVisible;
             }
+            else if (leafKey == DBFPlusScanTrade)
+            {
+                return IsDBFUniqueIdScanTradeVisible;
+            }
             else if (leafKey == UniversalStrategy)
             {
                 return IsUniversalVisible;
