@@ -69,6 +69,11 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 					// A non-blank symbol subscribes to market data. On the first refresh tick
 					// where MonitorPrice is still 0, it is set to the last price Zjcj; later ticks
 					// leave it unchanged.
+					if (MDViewModel != null)
+					{
+						CATSAdapter.CATSCommonMDAdapter.UnSubCommonMD(MDViewModel);
+						MDViewModel = null;
+					}
 					if (!string.IsNullOrWhiteSpace(MoniterSymbolFull))
 					{
 						MDViewModel = CATSAdapter.CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
@@ -107,7 +112,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             {
                 // The getter recomputes the enum from the text each time, so a value given to the
                 // setter is overwritten on the next read. The text is the source of truth.
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue")
+                monitorDiffPriceType = "Res_AbsoluteValue".Equals(MonitorDiffPriceTypeText)
                     ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
@@ -260,7 +265,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 
         /// <summary>
         /// Runs after the MoniterSymbolFull setter, since the setter raises PropertyChanged first.
-        /// This subscribes again, so MDViewModel is replaced by a second subscription, and it
+        /// This subscribes only when the setter left no MDViewModel, and it
         /// resets MonitorPrice to the snapshot last price, or 0 when there is none.
         /// </summary>
         private void FallTrendParamViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -293,7 +298,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     CurrentSymbolTickSize = 0.01;
                     CurrentSymbolLotSize = 100;
                 }
-                MDViewModel = CATSAdapter.CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
+                if (MDViewModel == null)
+                    MDViewModel = CATSAdapter.CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
                 var execDetail = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetMarketData(MoniterSymbolFull);
                 MonitorPrice = execDetail == null ? 0 : execDetail.m_dblLastPrice;
             }
