@@ -169,6 +169,10 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     {
                         string oldTradeSide = TradeSide;
                         // Credit accounts add margin buy "A". EQD accounts add "E30" and "E40".
+                        if (strategytype == DJXDStrategeSubType.ZZZY || strategytype == DJXDStrategeSubType.ZZZS
+                            || strategytype == DJXDStrategeSubType.DZZS || strategytype == DJXDStrategeSubType.XQZY)
+                            TradeSideList = new List<string>() { "2" };
+                        else
                         if (CATSBizBase.IsCreditAcct(_AcctType))
                         {
                             TradeSideList = new List<string>() { "1", "A", "2" };
@@ -1357,12 +1361,11 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             }
             AccountComprehensiveInfo.AccountChanged += AccountComprehensiveInfo_AccountChanged;
 
-            // HedgeFlags is only filled when there is a current account at start-up.
-            // AccountComprehensiveInfo_AccountChanged reads HedgeFlags[0] for futures accounts, so
-            // a futures account picked later with no account at start would fail there.
+            // HedgeFlags is filled at start-up whether or not there is a current account.
+            // AccountComprehensiveInfo_AccountChanged reads HedgeFlags[0] for futures accounts.
+            HedgeFlags = new List<string>() { "1", "2", "3" };
             if (AccountComprehensiveInfo.CurrentAccount != null)
             {
-                HedgeFlags = new List<string>() { "1", "2", "3" };
                 // The change handler is called directly so Account, AcctType, the open/close list
                 // and the unit text match the account that was already selected before the event
                 // was wired.
@@ -1377,7 +1380,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             }
             // TradeSideList is never empty here. The constructor sets StrategyType before calling
             // Init, and that setter always fills the list. An account change may replace the list,
-            // but every list built in the AcctType setter has at least two items.
+            // but every list built in the AcctType setter has at least one item.
             TradeSide = TradeSideList.ToList()[0];
         }
 
