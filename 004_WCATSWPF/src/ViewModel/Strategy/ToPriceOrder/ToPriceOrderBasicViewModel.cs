@@ -70,9 +70,9 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         {
             get
             {
-                // This text shows MonitorPrice2DiffValue, not MonitorPriceDiffValue, with a
+                // This text shows MonitorPriceDiffValue with a
                 // percent sign appended; "1.5" shows as "1.5%".
-                return string.Format("{0}%", MonitorPrice2DiffValue);
+                return string.Format("{0}%", MonitorPriceDiffValue);
             }
         }
 
