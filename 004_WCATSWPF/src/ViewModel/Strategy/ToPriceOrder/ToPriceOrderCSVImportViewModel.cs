@@ -1944,6 +1944,9 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         {
             try
             {
+                if (!string.IsNullOrEmpty(ErrorMsg))
+                    throw new Exception(ErrorMsg);
+
                 foreach (ToPriceOrderAddViewModel item in Items)
                 {
                     await item.Do(isStart);
