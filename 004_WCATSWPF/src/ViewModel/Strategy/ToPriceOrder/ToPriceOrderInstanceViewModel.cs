@@ -1176,7 +1176,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                                 InputParam.MonitorPrice2DiffValue = paraVM.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? paraVM.UpOverAbsolute.ToString() : paraVM.UpOverPrecent.ToString();
                                 InputParam.TradePrice = vm.TradePriceValue;
                                 InputParam.TradePriceType = ToPriceOrerType.ToPriceType(vm.PriceTypeList.IndexOf(vm.TradePriceType));
-                                InputParam.TradeSymbol = this.SymbolFull;
+                                InputParam.TradeSymbol = vm.SymbolFull;
                                 InputParam.TradeSide = vm.GetTradeSide();
                                 if (vm.IsNeedHedgeFlag)
                                 {
