@@ -46,7 +46,7 @@ public class ToPriceParamBase : CloseableViewModel
         set
         {
             // A value other than "1", "2" or "3" is stored but changes no flag.
-            if (monitorPriceType != value)
+            if (MonitorPriceType != value)
             {
                 monitorPriceType = value;
                 if (monitorPriceType.Equals("1"))
