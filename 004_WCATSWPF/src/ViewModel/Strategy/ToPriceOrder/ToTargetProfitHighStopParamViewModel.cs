@@ -514,7 +514,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             get
             {
                 // Encodes the cost-price mode as "true_1" for absolute and "true_2" for percent;
-                // if neither flag is set, the last stored value is returned unchanged.
+                // if neither flag is set, an empty string is returned.
+                costPriceFlag = string.Empty;
                 if (IsUpChargeAbsolute)
                 {
                     costPriceFlag = "true_1";
@@ -784,12 +785,14 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     {
                         var stockPosition = AccountComprehensiveInfo.CurrentSymbolPosition as AccountStockPositionViewModel;
                         // Only stock positions carry a cost price here; other position types give
-                        // 0, which leaves the absolute cost option as it was but still allows the
+                        // 0, which turns off the absolute cost option but still allows the
                         // percent option.
                         this.CostPrice = stockPosition == null ? 0 : stockPosition.CostPrice.Value;
-                        if (this.CostPrice != 0)
+                        this.IsUpChargeAbsoluteEnable = this.CostPrice != 0;
+                        if (this.CostPrice == 0 && this.IsUpChargeAbsolute)
                         {
-                            this.IsUpChargeAbsoluteEnable = true;
+                            this.IsUpChargeAbsolute = false;
+                            this.IsSpecifiedPrice = true;
                         }
                         this.IsUpChargePercentEnable = true;
                         this.IsHasPosition = true;
@@ -798,6 +801,10 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                             // The cost price is shown with two decimals whatever the commodity's
                             // tick size is.
                             this.CostPriceText = string.Format($"{ResourcesHelper.GetResource("Res_CostPrice")}" + "({0})" + ResourcesHelper.GetResource("Res_Above"), CostPrice.ToString("F2"));
+                        }
+                        else
+                        {
+                            this.CostPriceText = ResourcesHelper.GetResource("Res_AboveCostPrice");
                         }
                     }
                     // Listeners are told only when AccountComprehensiveInfo is set, so a view
