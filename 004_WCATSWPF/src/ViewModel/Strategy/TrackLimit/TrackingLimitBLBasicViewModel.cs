@@ -429,9 +429,9 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 target.TradePriceDiffValue = source.TradePriceDiffValue;
                 target.TradePriceType = source.TradePriceType;
                 target.TradePrice = source.TradePrice;
-                // Writes the field directly, so no change notice fires and ZtVolDecPercent is not
+                // Goes through the property, so the change notice fires and ZtVolDecPercent is
                 // recomputed on the target.
-                target.ztVolDecPct = source.ZtVolDecPct;
+                target.ZtVolDecPct = source.ZtVolDecPct;
                 target.Symbol = source.Symbol;
                 target.TargetVol = source.TargetVol;
             }
