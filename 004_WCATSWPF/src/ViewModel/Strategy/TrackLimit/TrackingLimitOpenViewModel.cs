@@ -452,13 +452,13 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                             MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseSelectTransactionPriceType"), ResourcesHelper.GetResource("Res_Remind"), true);
                             return false;
                         }
-                        if (BLViewModel.TradePriceType.Equals("1")) //指定价格类型
+                        if (BLViewModel.TradePriceType == TradePriceType.SpecicalPrice) //指定价格类型
                         {
                             if (double.IsNaN(BLViewModel.TradePrice))
                             {
                                 MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseInputSpecifiedPrice"), ResourcesHelper.GetResource("Res_Remind"), true);
+                                return false;
                             }
-                            return false;
                         }
                     }
                     // This normalises the price fields before copying. A specific price keeps the
@@ -504,9 +504,8 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 case TrackingLimitInstanceType.ZSSL:
                     getAmount = false;
                     var ZSSLViewModel = ParamViewModel as TrackingLimitZSSLBasicViewModel;
-                    // ZSSL has no NaN check on ZtVolMin. A NaN fails the <= 0 comparison and so
-                    // passes this test.
-                    if (ZSSLViewModel.ZtVolMin <= 0)
+                    // A NaN fails the <= 0 comparison, so it is tested explicitly here.
+                    if (double.IsNaN(ZSSLViewModel.ZtVolMin) || ZSSLViewModel.ZtVolMin <= 0)
                     {
                         MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseInputMimimumQuantityMustBeGreaterThan0"), ResourcesHelper.GetResource("Res_Remind"), true);
                         return false;
@@ -533,13 +532,13 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                             MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseSelectTransactionPriceType"), ResourcesHelper.GetResource("Res_Remind"), true);
                             return false;
                         }
-                        if (ZSSLViewModel.TradePriceType.Equals("1")) //指定价格类型
+                        if (ZSSLViewModel.TradePriceType == TradePriceType.SpecicalPrice) //指定价格类型
                         {
                             if (double.IsNaN(ZSSLViewModel.TradePrice))
                             {
                                 MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_PleaseInputSpecifiedPrice"), ResourcesHelper.GetResource("Res_Remind"), true);
+                                return false;
                             }
-                            return false;
                         }
                     }
                     switch (ZSSLViewModel.TradePriceType)
