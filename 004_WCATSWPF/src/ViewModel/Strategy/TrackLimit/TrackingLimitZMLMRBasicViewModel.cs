@@ -378,6 +378,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
         public TrackingLimitZMLMRBasicViewModel()
         {
             UpdateFrequentlyUsedCountList();
+            UpdateTargetAmtCountList();
             // Clears the current item so that the first real user pick raises CurrentChanged.
             // Otherwise the initial current item could look like a selection.
             CollectionViewSource.GetDefaultView(FrequentlyUsedCountList).MoveCurrentToPosition(-1);
@@ -474,8 +475,9 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 target.Symbol = source.Symbol;
                 target.CurrentSaleVol = source.CurrentSaleVol;
                 target.ZtSaleMinVol = source.ZtSaleMinVol;
-                // IsCurrentTargetAmt itself is not copied. The target keeps its own mode while
+                // IsCurrentTargetAmt is copied. The target takes the source's mode while
                 // receiving only the source's active value.
+                target.IsCurrentTargetAmt = source.IsCurrentTargetAmt;
                 if (source.IsCurrentTargetAmt)
                 {
                     target.TargetAmt = source.TargetAmt;
