@@ -261,6 +261,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 {
                     orderFlag = value;
                     OnPropertyChanged(nameof(OrderFlag));
+                    OnPropertyChanged(nameof(OrderFlagText));
                 }
             }
         }
@@ -285,7 +286,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             get
             {
                 // Null or blank gives "--"; "0" means no order has been placed, and any other
-                // value means an order has been placed. Changing OrderFlag raises no change notice
+                // value means an order has been placed. Changing OrderFlag raises a change notice
                 // for this property.
                 if (!OrderFlag.IsNullOrEmptyOrWhiteSpace())
                 {
@@ -356,6 +357,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 
                 target.CurrentSale1Vol = source.CurrentSale1Vol;
                 target.ZtSaleMinVol = source.ZtSaleMinVol;
+                target.IsCurrentTargetAmt = source.IsCurrentTargetAmt;
                 // Only the active target is copied, amount or volume, so the other target value on
                 // the target object stays as it was.
                 if (source.IsCurrentTargetAmt)
