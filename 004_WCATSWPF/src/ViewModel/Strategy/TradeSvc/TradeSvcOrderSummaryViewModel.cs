@@ -195,7 +195,10 @@ public class TradeSvcOrderSummaryViewModel : CloseableViewModel
         this._OrderUpdateEventHandler = this.OrderUpdateEventHandler;
         CATSOrderUpdateExAdapter.RegisterWeakRefreshEvent(this._OrderUpdateEventHandler);
 
-        var filteredOrders = CATSOrderUpdateExAdapter.Singleton.SubOrders(null);
+        var filteredOrders = CATSOrderUpdateExAdapter.Singleton.SubOrders(null)
+            .Where(p => (string.IsNullOrEmpty(this.acct) || p.Acct == this.acct)
+                && (string.IsNullOrEmpty(this.acctType) || p.AcctType == this.acctType)
+                && (string.IsNullOrEmpty(this.symbol) || p.Symbol == this.symbol));
         var orderInstances = CalExecStatisDatas(filteredOrders);
 
         // Items are matched by the instance model's equality, which the grouping keys here set
