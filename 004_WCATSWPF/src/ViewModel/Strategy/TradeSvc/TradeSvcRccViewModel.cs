@@ -43,8 +43,18 @@ namespace WCATSWPF.ViewModel.Strategy.TradeSvc
                             // While the reload is running, CanExecute returns false, so a second
                             // click cannot start an overlapping reload.
                             _IsQuerying = true;
-                            await CATSAdapter.CATSTradeSvcRccAdapter.GetInstance().ReLoadTradeSvcRccItems();
-                            _IsQuerying = false;
+                            try
+                            {
+                                await CATSAdapter.CATSTradeSvcRccAdapter.GetInstance().ReLoadTradeSvcRccItems();
+                            }
+                            catch (Exception)
+                            {
+                                return;
+                            }
+                            finally
+                            {
+                                _IsQuerying = false;
+                            }
                             // The list is cleared and refilled under the lock. The lock only helps
                             // if every other code touching the list uses the same _SyncObject.
                             lock(_SyncObject)
