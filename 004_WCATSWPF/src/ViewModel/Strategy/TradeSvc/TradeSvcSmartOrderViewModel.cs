@@ -75,19 +75,26 @@ public class TradeSvcSmartOrderViewModel : SmartOrderViewModelEx
         var submitAcct = Account;
         var submitAcctType = AcctType;
 
-        // In money mode ntUnit stays 0 when the last price or multiplier is unusable, and that
-        // zero quantity is what goes to the risk check.
+        // In money mode a missing last price falls back to the entered limit price; the order is
+        // refused only when neither price nor the multiplier is usable.
         double ntUnit = 0;
         if (IsMoneyAmount)
         {
             var multiple = CATSBizBase.GetCommodityMultiplier(Symbol);
             var lastPrice = WHelper.GetCommodityLastPrice(Symbol);
+            if (!(lastPrice > 0))
+                lastPrice = PriceValue;
 
             if (lastPrice > 0 && multiple != 0)
             {
                 // Money is converted to units: 100000 / 10 / 100 gives 100 units. The result is
                 // not rounded to a whole number.
                 ntUnit = AmountValue / lastPrice / multiple;
+            }
+            else
+            {
+                WPFMessageBox.Show("无法获取最新价或合约乘数，不能按金额委托", Res_Remind);
+                return false;
             }
         }
         else
