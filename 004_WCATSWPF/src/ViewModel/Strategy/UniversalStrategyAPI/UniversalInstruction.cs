@@ -215,6 +215,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
             inst.ParentInstanceID = this.ParentInstanceID;
             inst.AcctType = this.AcctType;
             inst.Account = this.Account;
+            inst.StockAcct = this.StockAcct;
             inst.SymbolFull = this.SymbolFull;
             inst.TradeSide = this.TradeSide;
             inst.TargetQty = this.TargetQty;
