@@ -219,12 +219,20 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
         private IEnumerable<string> ReadCancelInstructions()
         {
             IList<string> sourceIDList = new List<string>();
-            // Each file is renamed before its name is recorded, so if the rename throws, the whole
-            // pass stops at this file.
+            // Each file is renamed before its name is recorded, so if the rename throws, that file
+            // is skipped and left in place for the next pass.
             var weirishuFiles = GetCancelFilesInternal();
             weirishuFiles.ForEach(x =>
             {
-                UniversalInstructionScanner.MarkFileDone(x, false);
+                try
+                {
+                    UniversalInstructionScanner.MarkFileDone(x, false);
+                }
+                catch (Exception ex)
+                {
+                    WHelper.AppendEventLog(LogLevel.Error, string.Format("rename file {0} exception:{1}", Path.GetFileName(x), ex.Message));
+                    return;
+                }
                 // The file name without its extension is the source ID, so "abc.stop" cancels
                 // "abc".
                 string sourceID = Path.GetFileNameWithoutExtension(x);
@@ -243,7 +251,15 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
             var weirishuFiles = GetPauseFilesInternal();
             weirishuFiles.ForEach(x =>
             {
-                UniversalInstructionScanner.MarkFileDone(x, false);
+                try
+                {
+                    UniversalInstructionScanner.MarkFileDone(x, false);
+                }
+                catch (Exception ex)
+                {
+                    WHelper.AppendEventLog(LogLevel.Error, string.Format("rename file {0} exception:{1}", Path.GetFileName(x), ex.Message));
+                    return;
+                }
                 string sourceID = Path.GetFileNameWithoutExtension(x);
                 WHelper.AppendEventLog(LogLevel.Info,
                     "universal strategy: pause sourceID {0}",
@@ -261,7 +277,15 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
             var weirishuFiles = GetResumeFilesInternal();
             weirishuFiles.ForEach(x =>
             {
-                UniversalInstructionScanner.MarkFileDone(x, false);
+                try
+                {
+                    UniversalInstructionScanner.MarkFileDone(x, false);
+                }
+                catch (Exception ex)
+                {
+                    WHelper.AppendEventLog(LogLevel.Error, string.Format("rename file {0} exception:{1}", Path.GetFileName(x), ex.Message));
+                    return;
+                }
                 string sourceID = Path.GetFileNameWithoutExtension(x);
                 WHelper.AppendEventLog(LogLevel.Info,
                     "universal strategy: resume sourceID {0}",
