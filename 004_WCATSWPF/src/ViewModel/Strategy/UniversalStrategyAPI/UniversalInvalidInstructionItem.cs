@@ -81,7 +81,17 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                         lock (_WriterLock)
                                         {
                                             if (UniversalInvalidInstructionWriter != null)
-                                                olist.ForEach(x => UniversalInvalidInstructionWriter.WriteUniversalInstruction(x));
+                                                olist.ForEach(x =>
+                                                {
+                                                    try
+                                                    {
+                                                        UniversalInvalidInstructionWriter.WriteUniversalInstruction(x);
+                                                    }
+                                                    catch (Exception writeEx)
+                                                    {
+                                                        WCATSWPF.Helper.WHelper.AppendEventLog(WCATSWPF.Const.LogLevel.Info, "UniversalFailureCommandUpdateProcess Write Exception : {0}\r\n{1}", writeEx.Message, writeEx.StackTrace);
+                                                    }
+                                                });
                                         }
                                     } while (!_IsStoped);
                                     // Raised only after a clean stop; if the loop throws, only the
