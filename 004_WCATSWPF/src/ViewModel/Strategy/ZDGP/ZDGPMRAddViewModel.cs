@@ -506,7 +506,11 @@ namespace WCATSWPF.ViewModel.Strategy.ZDGP
                 else
                 {
                     Mine.AccountStockPositionViewModel currentSymbolPosition = AccountComprehensiveInfoViewModel.CurrentSymbolPosition as Mine.AccountStockPositionViewModel;
-                    // This fails if CommonMD.DTJ has no value.
+                    // Without a price in CommonMD.DTJ no judgement can be made.
+                    if (CommonMD.DTJ == null)
+                    {
+                        return true;
+                    }
                     return currentSymbolPosition.EnabledQty * CommonMD.DTJ.Value >= targetAmt;
                 }
             }
