@@ -57,6 +57,7 @@ namespace WCATSWPF.ViewModel
         private void SyncTheme()
         {
             _SelectedTheme = _Themes.FirstOrDefault(x => x.Source.Equals(ThemeManager.Current.ThemeSource));
+            OnPropertyChanged(nameof(SelectedTheme));
         }
     }
 }
