@@ -1047,7 +1047,8 @@ namespace WCATSWPF.ViewModel.Trade
                     }
                 }
 
-                WeakEventManager<SyncNeedListCollecitonView, EventArgs>.AddHandler(create, "CurrentChanged", OnCurrentAccountPositionViewCurrentChanged);
+                if (create != null)
+                    WeakEventManager<SyncNeedListCollecitonView, EventArgs>.AddHandler(create, "CurrentChanged", OnCurrentAccountPositionViewCurrentChanged);
 
                 // The credit view's selected tab is recorded before the view is replaced and
                 // applied to the new one after, so switching accounts keeps the same tab open.
