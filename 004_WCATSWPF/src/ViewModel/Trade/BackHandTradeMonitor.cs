@@ -402,7 +402,7 @@ namespace WCATSWPF.ViewModel.Trade
 
                     // Monitoring stops even when the reverse side has been disabled since
                     // monitoring started.
-                    PriceMonitor.StopMonitor();
+                    PriceMonitor?.StopMonitor();
                 }
             }
         }
