@@ -135,21 +135,23 @@ namespace WCATSWPF.ViewModel.Trade
 
 		/// <summary>
 		/// One order per step from start up to and including end. Example: start 10.00, end 10.03,
-		/// gap 0.01 gives 4 orders. Adding floating-point values again and again can drop the last
-		/// price when the sum lands just above the end.
+		/// gap 0.01 gives 4 orders. Steps are summed in decimal so rounding does not drop the last
+		/// price.
 		/// </summary>
 		public virtual IEnumerable<OrderViewModel> GetSplitOrder()
 		{
 			IList<OrderViewModel> result = new List<OrderViewModel>();
 
-			double priceValue = StartPriceValue;
+			decimal priceValue = (decimal)StartPriceValue;
+			decimal endPriceValue = (decimal)EndPriceValue;
+			decimal priceGap = (decimal)PriceGap;
 			// A PriceGap of 0 or below never ends this loop; Submit rejects that case first.
-			while (priceValue <= EndPriceValue)
+			while (priceValue <= endPriceValue)
 			{
 				OrderViewModel vm = new OrderViewModel();
 				CopyOrder(vm);
-				vm.PriceValue = priceValue;
-				priceValue = priceValue + PriceGap;
+				vm.PriceValue = (double)priceValue;
+				priceValue = priceValue + priceGap;
 				result.Add(vm);
 			}
 
