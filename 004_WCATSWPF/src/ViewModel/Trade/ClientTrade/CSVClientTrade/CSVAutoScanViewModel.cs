@@ -390,7 +390,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade
                     WHelper.EnsureDirectory(Param.TradeOutputFile);
                     File.Copy(ClientInstructionUtils.IsUseLongAcctInstructionCSV()
                         ? "CSVClientTrade\\empty_files\\trade_LongAcct.dbf"  // 加长账号的成交流水文件
-                        : "scan_order\\empty_files\\trade.dbf",
+                        : "CSVClientTrade\\empty_files\\trade.dbf",
                         Param.TradeOutputFile, true);
 
                     WHelper.AppendEventLog(LogLevel.Debug, "trade update file {0} cleared", Param.TradeOutputFile);
