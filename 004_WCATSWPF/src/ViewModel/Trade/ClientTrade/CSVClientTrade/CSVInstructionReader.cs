@@ -229,8 +229,8 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade
             var totalQty = 0;
             foreach (var item in items)
             {
-                // Sums int quantities with no overflow check. An unparsed quantity is read as -1
-                // and reduces the total.
+                // Sums int quantities with no overflow check. Lines with an unparsed quantity
+                // were rejected earlier.
                 totalQty += item.Qty;
             }
             firstItem.Qty = totalQty;
@@ -300,11 +300,16 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade
                         line.AcctType = tokens[1].Trim();
                         line.Acct = tokens[2].Trim();
                         line.Symbol = tokens[3].Trim();
-                        // A quantity that cannot be parsed becomes -1 and a price becomes -1. The
-                        // line still counts as valid here.
+                        // A quantity that cannot be parsed becomes -1 and a price becomes -1. An O
+                        // line still counts as valid here; an M line without a quantity is
+                        // refused, as its -1 would reduce the merged total.
                         line.Qty = tokens[4].Trim().ToInt(-1);
                         line.Tradeside = tokens[5].Trim();
                         line.Price = tokens[6].Trim().ToDouble(-1d);
+                        if (line.Qty == -1 && line.InstructionType == 'M')
+                        {
+                            return null;
+                        }
                         line.OrderType = tokens[7].Trim();
                         if (tokens.Length > 8)
                         {
