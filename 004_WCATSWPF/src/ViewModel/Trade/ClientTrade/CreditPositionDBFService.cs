@@ -158,8 +158,19 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         private readonly ConcurrentDictionary<CreditDBFType, bool> _dic = new ConcurrentDictionary<CreditDBFType, bool>();
         public void Start(CreditDBFType creditDbfType)
         {
-            // Parameters are reloaded on every start, so edits made in the dialog take effect; the
-            // CSV type then overrides paths and intervals.
+            // With an export already running, the caller only adds its flag and shares the
+            // writers; files and parameters in use stay untouched.
+            lock (_dic)
+            {
+                if (DBFItems.Count(p => p.Value) > 0)
+                {
+                    _dic[creditDbfType] = true;
+                    Raise();
+                    return;
+                }
+            }
+            // Parameters are reloaded on every start with no export running, so edits made in the
+            // dialog take effect; the CSV type then overrides paths and intervals.
             Param.LoadUIParam(false);
             if (creditDbfType == CreditDBFType.CSV)
             {
