@@ -119,6 +119,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade
                 if (InstructionReader != null)
                 {
                     InstructionReader.Close();
+                    InstructionReader = null;
                 }
                 InstructionReader = new DBFInstructionReader(InstructionFile);
                 InstCntWatermark = 0;
