@@ -1505,8 +1505,15 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade
         }
 
         AutoResetEvent _ProcessWriteClientIdEvent = new AutoResetEvent(false);
+        private volatile bool _WriteCacheClientIdProcessStarted = false;
         void RunWriteCacheClientIdProcess()
         {
+            // One writer loop serves every run; it is started again only after it has ended.
+            if (_WriteCacheClientIdProcessStarted)
+            {
+                return;
+            }
+            _WriteCacheClientIdProcessStarted = true;
 
             Task.Factory.StartNew(() =>
             {
@@ -1533,6 +1540,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade
                 catch (Exception e)
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "RunWriteCacheClientIdProcess Thread Exception : {0}\r\n{1}", e.Message, e.StackTrace);
+                    _WriteCacheClientIdProcessStarted = false;
                     if (Application.Current != null)
                     {
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
