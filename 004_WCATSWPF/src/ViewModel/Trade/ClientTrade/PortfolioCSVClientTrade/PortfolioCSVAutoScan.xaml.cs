@@ -193,8 +193,8 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
                             try
                             {
                                 // The writer is created lazily on the first update after start. If
-                                // creation throws, the error is shown asynchronously, but the
-                                // flush and append below still run against a null writer.
+                                // creation throws, the error is shown asynchronously and the
+                                // record is queued for the next attempt.
                                 if (DBFWriter == null)
                                     DBFWriter = new PortfolioExecStatisDataDBFWriter(Param.OrderOutputFile);
                             }
@@ -204,6 +204,8 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
                                 {
                                     MessageBoxUtils.WPFMessageBox.Show(e.Message, ResourcesHelper.GetResource("Res_Remind"), true);
                                 }));
+                                _StatisDataCache.Enqueue(statisData);
+                                return;
                             }
                             
                             
@@ -589,11 +591,17 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
 
         public void AddedToFrame()
         {
+            if (IsDBFOutEnable)
+            {
+                CATSAdapter.CATSAsyncCallbackHandler.Singleton.OrderUpdated -= ScanOrderMain_OrderUpdated;
+                CATSAdapter.CATSAsyncCallbackHandler.Singleton.OrderUpdated += ScanOrderMain_OrderUpdated;
+            }
         }
 
         public void RemovedFromeFrame()
         {
             Param.SaveUIParam();
+            CATSAdapter.CATSAsyncCallbackHandler.Singleton.OrderUpdated -= ScanOrderMain_OrderUpdated;
 
             // Closing the view while running stops scanning through the same command path, so
             // writers and timers are released.
