@@ -277,6 +277,13 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
                                 this.SubedOrdersEvent(guid, orders);
                             }
                         }
+                        else
+                        {
+                            if (this.SubedOrdersEvent != null)
+                            {
+                                this.SubedOrdersEvent(guid, orders);
+                            }
+                        }
                     },
                     valideorders.Select(x => { return this.CorrType; }).ToList(),
                     valideorders.Select(x => { return CorrId + "@" + x.ClientId; }).ToList());
