@@ -37,9 +37,9 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             if (items == null)
                 return;
 
-            // Starts from every item seen so far, so each call rewrites all known rows, not just
-            // this account's.
+            // Starts from every item seen so far, but only this account's rows are rewritten.
             Dictionary<string, SecuImpawnAmtQryItem> actVMs = new Dictionary<string, SecuImpawnAmtQryItem>();
+            HashSet<string> callKeys = new HashSet<string>();
 
             foreach (var key in _KeyToVMS.Keys)
             {
@@ -53,6 +53,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 // together into the same key.
                 string key = acctType + acct + item.stockAccount + item.symbol;
                 actVMs[key] = item;
+                callKeys.Add(key);
                 _KeyToVMS[key] = item;
             }
 
@@ -61,9 +62,9 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             {
                 if (actVMs.ContainsKey(key))
                 {
-                    // Rows from other accounts are rewritten with this call's acctType and acct,
-                    // not their own.
-                    impawnAmtRW.WriteRecord(_KeyToIndex[key], acctType, acct, actVMs[key], time);
+                    // Only rows from this call's account are rewritten with its acctType and acct.
+                    if (callKeys.Contains(key))
+                        impawnAmtRW.WriteRecord(_KeyToIndex[key], acctType, acct, actVMs[key], time);
                     actVMs.Remove(key);
                 }
             }
