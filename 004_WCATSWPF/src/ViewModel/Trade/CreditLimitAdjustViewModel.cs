@@ -546,6 +546,10 @@ namespace WCATSWPF.ViewModel.Trade
                     // Only accounts of this type are translated, and the call also logs the
                     // account in. Every other type is used as it is.
                     var translatedAcctRes = await ViewModel.FinancingMargin.AgreeMarginAutoHSCreditAcctTradeLoginMng.AutoTranslateFastAcctToHSAndLogin(acctType, acct);
+                    if (AccountComprehensiveInfo?.CurrentAccount?.AcctType != acctType || AccountComprehensiveInfo?.CurrentAccount?.Account != acct)
+                    {
+                        return;
+                    }
                     if (translatedAcctRes != null && translatedAcctRes.nRetCode == 0 && (translatedAcctRes?.retVal) != null)
                     {
                         _cachedTranslatedAcctType = translatedAcctRes.retVal.Item1;
