@@ -35,6 +35,8 @@ namespace WCATSWPF.ViewModel.Trade
 
         public Object ViewLock { get; private set; } = new object();
 
+        private int _TargetQuerySeq = 0;
+
         private SyncNeedListCollecitonView _TargetListView;
         public SyncNeedListCollecitonView TargetListView
         {
@@ -115,10 +117,13 @@ namespace WCATSWPF.ViewModel.Trade
 
                 this._TargetQueryResponseData.Clear();
                 var account = this.AccountComprehensiveInfo.CurrentAccount;
+                var seq = ++this._TargetQuerySeq;
                 // The callback can come on another thread, so the collection is changed only
                 // through the UI dispatcher.
                 CATSBizManager.GetInstance().GetCatsTrdManager().QueryAssureTarget(account.AcctType, account.Account, "",
                     new T_CatsBizNotify<List<AssureTarget>>(ret => { Application.Current.Dispatcher.BeginInvoke(new Action(() => {
+                        if (seq != this._TargetQuerySeq)
+                            return;
                         // When nRetCode is 0, an empty or null result just leaves the list empty. Any
                         // other value is logged and shown to the user.
                         if (ret.nRetCode == 0)
