@@ -61,8 +61,7 @@ namespace WCATSWPF.ViewModel.Trade.EQD
 		}
 		/// <summary>
 		/// Columns are symbol, side, qty, price, algo id, begin time, end time, then one or two
-		/// algo-specific values. At least 8 are required, but the Dynamic branch also reads
-		/// tokens[8].
+		/// algo-specific values. At least 8 are required; a Dynamic row needs 9.
 		/// </summary>
 		private static ClientInstruction ReadCSVLine(string[] tokens)
 		{
@@ -130,6 +129,11 @@ namespace WCATSWPF.ViewModel.Trade.EQD
 						return null;
 					}
 					orderParamKeyValueList[OrderParamKey_MaxPartRate] = tokens[7].Trim();
+					if (tokens.Length < 9)
+					{
+						WHelper.AppendEventLog(LogLevel.Error, $"read EQD csv instruction error column count : {tokens.Length}");
+						return null;
+					}
 					if(!tokens[8].Trim().IsDouble())
 					{
 						WHelper.AppendEventLog(LogLevel.Info, "read EQD csv instruction error minPartRate : " + tokens[8].Trim());
