@@ -220,7 +220,7 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
                 {
                     _StopThumbCommand = new RelayCommand(o =>
                     {
-                        IList<TradeWidgetBaseViewModel> widgets = this.Widgets as IList<TradeWidgetBaseViewModel>;
+                        IList<FjyTradeWidgetBaseViewModel> widgets = this.Widgets as IList<FjyTradeWidgetBaseViewModel>;
                         // Reordering works only when Widgets is an indexable list of this type.
                         // Any other collection leaves the order unchanged.
                         if (null == widgets)
@@ -244,7 +244,7 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
                                 orderedList.AddRange(reArrangeIndexs.Select(x => widgets[x]));
                                 for (int i = 0; i < orderedList.Count; i++)
                                 {
-                                    widgets[i] = orderedList[i] as TradeWidgetBaseViewModel;
+                                    widgets[i] = orderedList[i] as FjyTradeWidgetBaseViewModel;
                                 }
 
                                 //恢复CurrentItem。防止CollectionView CurrentItem错误。
