@@ -235,6 +235,7 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
             }
         }
         bool IsQueryingVote { get; set; }
+        bool _QueryPending;
         /// <summary>
         /// Async void: the caller cannot await it, and IsQueryingVote is the only guard against
         /// overlapping runs.
@@ -244,11 +245,16 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
             if (AccountComprehensiveInfo == null || AccountComprehensiveInfo.CurrentAccount == null)
                 return;
             IsInited = true;
-            // A second call while a query is in flight returns at once, and its account is not
-            // loaded.
+            // A second call while a query is in flight returns at once, and the current account is
+            // queried again once the running query ends.
             if (IsQueryingVote)
+            {
+                _QueryPending = true;
                 return;
+            }
             IsQueryingVote = true;
+            _QueryPending = false;
+            var account = AccountComprehensiveInfo.CurrentAccount;
             List<VoteInfoViewModel> votes = new List<VoteInfoViewModel>();
             // Pages through results 1000 at a time with browIndex as the offset, for at most 10
             // pages, i.e. 10,000 motions; any rows past that are dropped.
@@ -257,7 +263,7 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
             do
             {
                 maxTimes--;
-                var ret = await CATSVoteAdapter.QueryVoteInfo(AccountComprehensiveInfo.CurrentAccount.AcctType, AccountComprehensiveInfo.CurrentAccount.Account, "1000", browIndex.ToString());
+                var ret = await CATSVoteAdapter.QueryVoteInfo(account.AcctType, account.Account, "1000", browIndex.ToString());
                 // A failed page stops paging, and the rows gathered so far are still published
                 // below.
                 if (ret.nRetCode != 0)
@@ -296,8 +302,14 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
             } while (maxTimes > 0);
             // The collections are replaced on the dispatcher thread in one step, so bound views
             // never see a half-filled list.
+            bool stale = false;
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (_QueryPending || AccountComprehensiveInfo == null || AccountComprehensiveInfo.CurrentAccount != account)
+                {
+                    stale = true;
+                    return;
+                }
                 lock (_SyncVoteSourceObj)
                 {
                     _VoteInfoSource.Clear();
@@ -319,6 +331,8 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
             // Reset only after the dispatcher work has finished, so a new query cannot overlap the
             // publish step.
             IsQueryingVote = false;
+            if (stale)
+                QueryVoteInfo();
 
         }
 
