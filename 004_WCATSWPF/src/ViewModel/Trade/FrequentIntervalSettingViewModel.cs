@@ -58,6 +58,11 @@ namespace WCATSWPF.ViewModel.Trade
         /// </summary>
         private bool _bInited = false;
 
+        /// <summary>
+        /// Slot index of each entry in IntervalItems, in the same order.
+        /// </summary>
+        private IList<int> _IntervalSlots = new List<int>();
+
         
         public FrequentIntervalSettingViewModel() { }
 
@@ -119,6 +124,7 @@ namespace WCATSWPF.ViewModel.Trade
             Init();
             if (IntervalItems != null)
                 IntervalItems.Clear();
+            _IntervalSlots.Clear();
             IList<FrequentlyUsedCountItem> items = new List<FrequentlyUsedCountItem>();
             IList<FrequentIntervalCountItem> intervalCountItems = new List<FrequentIntervalCountItem>();
             IList<string> arrays = LoadQtySettingValues();
@@ -128,12 +134,13 @@ namespace WCATSWPF.ViewModel.Trade
                 items.Add(new FrequentlyUsedCountItem(arrays[i], ResourcesHelper.GetResource("Res_CommonlyUsed", WordsType.Prefix) + ResourcesHelper.GetResource(WConst.NumberTextsMap[i + 1])));
                 if (!string.IsNullOrWhiteSpace(arrays[i]) && arrays[i].Contains("-") && arrays[i].Split('-').Length == 2)
                 {
-                    // IsDoubleNotNaN accepts decimals such as "1.5", which int.Parse then rejects
-                    // with an exception.
+                    _IntervalSlots.Add(i);
+                    // IsDoubleNotNaN accepts decimals such as "1.5", which double.Parse then
+                    // reads as they are.
                     if (arrays[i].Split('-')[0].Trim().IsDoubleNotNaN() && arrays[i].Split('-')[1].Trim().IsDoubleNotNaN())//能转换成数字
                     {
-                        var start = int.Parse(arrays[i].Split('-')[0].Trim());
-                        var end = int.Parse(arrays[i].Split('-')[1].Trim());
+                        var start = double.Parse(arrays[i].Split('-')[0].Trim());
+                        var end = double.Parse(arrays[i].Split('-')[1].Trim());
                         intervalCountItems.Add(new FrequentIntervalCountItem(ResourcesHelper.GetResource("Res_CommonlyUsed", WordsType.Prefix) + ResourcesHelper.GetResource(WConst.NumberTextsMap[i + 1]), start, end));
                     }
                     else
@@ -167,13 +174,14 @@ namespace WCATSWPF.ViewModel.Trade
             int i = 0;
             foreach (var item in items)
             {
-                // Items beyond IntervalItems.Count keep their own text; IntervalKeyList[i++]
+                // Items without an interval keep their own text; IntervalKeyList[i++]
                 // assumes items has no more entries than keys.
-                if (i < IntervalItems.Count)
+                int j = _IntervalSlots.IndexOf(i);
+                if (j >= 0 && j < IntervalItems.Count)
                 {
                     // Values format as doubles, e.g. 10000 and 50000 give "10000-50000", which
-                    // parses back with int.Parse.
-                    item.Item1 = $"{IntervalItems[i].Item2}-{IntervalItems[i].Item3}";
+                    // parses back with double.Parse.
+                    item.Item1 = $"{IntervalItems[j].Item2}-{IntervalItems[j].Item3}";
                 }
                 WHelper.AddToSaveSystemParamValueField(systemParamValueFields, IntervalKeyList[i++], item.Item1);
             }
