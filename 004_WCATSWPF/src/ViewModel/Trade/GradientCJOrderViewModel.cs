@@ -235,8 +235,8 @@ namespace WCATSWPF.ViewModel.Trade
             string msgBody = "";
             if (orders.Count > mainDisplayOrder)
             {
-                // Over 30 children, the summary shows the first 15, then the next 15 after a gap.
-                msgBody = GetMsg(orders.Take(halfShow)) + "\r\n......\r\n" + GetMsg(orders.Skip(halfShow).Take(halfShow));
+                // Over 30 children, the summary shows the first 15, then the last 15 after a gap.
+                msgBody = GetMsg(orders.Take(halfShow)) + "\r\n......\r\n" + GetMsg(orders.Skip(orders.Count - halfShow).Take(halfShow));
             }
             else
             {
