@@ -476,10 +476,15 @@ namespace WCATSWPF.ViewModel.Trade
                 DetailReceiver.Callback = new Action<MatchDetailViewModel>((detail) =>
                 {
                     // Ticks arrive off the UI thread, so they are marshalled at Background
-                    // priority. The newest tick is inserted at index 0.
+                    // priority. The newest tick is inserted at index 0. A tick queued before the
+                    // receiver moved to another symbol is dropped.
+                    var tickSymbol = DetailReceiver.Symbol;
                     Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
                     {
-                        MatchDetailList.Insert(0, detail);
+                        if (tickSymbol == DetailReceiver.Symbol)
+                        {
+                            MatchDetailList.Insert(0, detail);
+                        }
                     }));
                 });
                 CATSMatchDetailAdapter.SubMatchDetail(DetailReceiver);
