@@ -290,6 +290,7 @@ namespace WCATSWPF.ViewModel.Trade.LendEntrust
                         RefentrustStatusText = value;
                     }
                     OnPropertyChanged("RefentrustStatus");
+                    OnPropertyChanged("RefentrustStatusText");
                 }
             }
         }
