@@ -312,8 +312,9 @@ namespace WCATSWPF.ViewModel.Trade
 
                         // Each share is truncated to the step and the last order takes whatever
                         // remains, so the parts sum to AmountValue, e.g. 1000 at weights 0.25/0.75
-                        // → 200 then 800. A zero total makes the weights NaN or infinite.
-                        int nTemp = ((int)(AmountValue * dblAccountEnabledBalance / operand) * operand);
+                        // → 200 then 800. With a zero total every share is zero and the last order
+                        // takes the whole quantity.
+                        int nTemp = dblTotalEnabledBalance > 0 ? ((int)(AmountValue * dblAccountEnabledBalance / operand) * operand) : 0;
                         if (x == orders.LastOrDefault())
                         {
                             nTemp = (int)AmountValue - nAllocated;
