@@ -93,8 +93,8 @@ namespace WCATSWPF.ViewModel.Trade
 
 
         /// <summary>
-        /// Price changes recompute the quantity; money-mode or price-type changes only re-evaluate
-        /// visibility, since neither alters the computed number.
+        /// Price and price-type changes recompute the quantity; money-mode changes only re-evaluate
+        /// visibility, since they do not alter the computed number.
         /// </summary>
         private void OrderEx_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -104,6 +104,10 @@ namespace WCATSWPF.ViewModel.Trade
             }
             else if (e.PropertyName == "IsMoneyAmount" || e.PropertyName == "PriceType")
             {
+                if (e.PropertyName == "PriceType")
+                {
+                    UpdateReferenceMaxBuyStockQty();
+                }
                 ShowReferenceMaxBuyStockQty = IsNeedShowReferenceMaxBuyStockQty();
             }
             else if (e.PropertyName == "Symbol")
