@@ -166,8 +166,8 @@ namespace WCATSWPF.ViewModel.Trade.Option
             var postionStr = this.PositionStrList[this.PositionStrList.Count - 1];
             if (String.IsNullOrEmpty(postionStr))
             {
-                // On this early return IsQuerying stays true, so every later request of any kind
-                // is refused by its guard.
+                // IsQuerying is cleared before this early return so later requests are not refused.
+                IsQuerying = false;
                 return;
             }
 
