@@ -192,10 +192,12 @@ namespace WCATSWPF.ViewModel.Trade.Option
                         this.WarnMessage = String.Empty;
                     }
 
-                    // The async void handler can interleave when legs change quickly. Whichever
-                    // reply arrives last sets EnableQty.
+                    // The async void handler can interleave when legs change quickly. Only a reply
+                    // for the pair that is still selected sets EnableQty.
                     if (String.IsNullOrEmpty(this.WarnMessage))
                     {
+                        var callPosition = this.SelectedCallPosition;
+                        var putPosition = this.SelectedPutPosition;
                         var retVal = await CATSAwaitAdapter.ConfirmExerciseOptionCombinationInfo(new ExerciseOptionCombinationConfirmReq()
                         {
                             acctType = this.CurrentAcctType,
@@ -203,6 +205,11 @@ namespace WCATSWPF.ViewModel.Trade.Option
                             firstOptionCode = this.SelectedCallPosition.SymbolFull,
                             secondOptionCode = this.SelectedPutPosition.SymbolFull
                         });
+
+                        if (!ReferenceEquals(callPosition, this.SelectedCallPosition) || !ReferenceEquals(putPosition, this.SelectedPutPosition))
+                        {
+                            return;
+                        }
 
                         if (retVal.nRetCode == 0)
                         {
