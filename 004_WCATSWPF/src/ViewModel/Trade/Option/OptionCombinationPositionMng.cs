@@ -249,6 +249,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
             // to fetch.
             if (string.IsNullOrEmpty(positionStr))
             {
+                this.IsQuerying = false;
                 return;
             }
 
