@@ -151,7 +151,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
                     BackupIsAutoCancel = Order.IsAutoCancel;
                     BackupAutoCancelSec = Order.AutoCancelSec;
                 }
-                else
+                else if (!CanAutoCancel)
                 {
                     CanAutoCancel = true;
                     Order.IsAutoCancel = BackupIsAutoCancel;
