@@ -332,12 +332,12 @@ namespace WCATSWPF.ViewModel.Trade.Option
                 {
                     CanAutoCancel = false;
 
-                    // The backup is taken on every switch to OPA. Restoring from a non-OPA type
-                    // without ever visiting OPA applies the defaults: off, 3 seconds.
+                    // The backup is taken on every switch to OPA. It is restored only when
+                    // leaving OPA for another price type.
                     BackupIsAutoCancel = Order.IsAutoCancel;
                     BackupAutoCancelSec = Order.AutoCancelSec;
                 }
-                else
+                else if (!CanAutoCancel)
                 {
                     CanAutoCancel = true;
 
