@@ -228,8 +228,9 @@ namespace WCATSWPF.ViewModel.Trade
             SelectionManager = new OrderUpdatesSelectionManager(View, ViewLock);
             TagSelectionManager = new OrderUpdatesTagSelectionManager(View, ViewLock);
 
-            // A null source or one that does not raise change events leaves SourceCount at 0.
+            // A null source leaves SourceCount at 0.
             if (null != orderSource) {
+                SourceCount = orderSource.Count;
                 if (orderSource is INotifyCollectionChanged) {
                     // A weak listener, so the source collection does not keep this view model
                     // alive.
