@@ -345,7 +345,7 @@ namespace WCATSWPF.ViewModel.Trade
                 if (!string.IsNullOrEmpty(symbol))
                 {
                     IPortfolioComponet component = MyPortfolio?.Componets?.FirstOrDefault(x => x.Symbol == symbol);
-                    if (component == null && CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol) != null)
+                    if (MyPortfolio != null && component == null && CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol) != null)
                     {
                         MyPortfolio?.AddComponet(new PortfolioExtendComponetViewModel()
                         {
