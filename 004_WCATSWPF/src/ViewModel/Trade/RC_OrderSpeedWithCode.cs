@@ -66,14 +66,19 @@ namespace WCATSWPF.ViewModel.Trade
             i = 0;
             // i stops at the first order that would add a new code beyond the code limit, so only
             // that prefix of orders is considered. Example: limit 4, three codes in window, input
-            // A,A,B gives i=2 after B... the loop ends once four distinct codes are held.
-            while (ordered_codes.Count < RIndex_OrderCodeCountPerTimeUnit && i < codes.Count)
+            // A,A,B gives i=3 after B... the loop ends at the order that would add a fifth code.
+            while (i < codes.Count)
             {
-                var xcode = codes[i++];
-                if (!string.IsNullOrEmpty(xcode))
+                var xcode = codes[i];
+                if (!string.IsNullOrEmpty(xcode) && !ordered_codes.Contains(xcode))
                 {
+                    if (ordered_codes.Count >= RIndex_OrderCodeCountPerTimeUnit)
+                    {
+                        break;
+                    }
                     ordered_codes.Add(xcode);
                 }
+                i++;
             }
             // Also records the allowed count in the base speed log.
             var counts = Math.Min(RC_ProcessOrdersCount(i, moment), i);
