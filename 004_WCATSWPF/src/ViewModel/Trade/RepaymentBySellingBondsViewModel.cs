@@ -296,6 +296,8 @@ namespace WCATSWPF.ViewModel.Trade
             set;
         }
 
+        private int _QueryVersion;
+
         /// <summary>
         /// async void, so callers cannot await it and any exception is not returned to them.
         /// IsQuerying disables RefreshCommand until the query finishes.
@@ -311,50 +313,70 @@ namespace WCATSWPF.ViewModel.Trade
             }
 
             IsQuerying = true;
+            int version = ++_QueryVersion;
 
-            var rows = await CATSCreditCompactAdapter.Query(AcctType, Acct, null);
-            // CreditCompacts is replaced as a whole under the lock, so two overlapping refreshes
-            // do not interleave their rows.
-            lock (QuerySyncObject)
+            try
             {
-                CreditCompacts.Clear();
+                var rows = await CATSCreditCompactAdapter.Query(AcctType, Acct, null);
 
-                if (rows != null && rows.Count != 0)
+                // A newer refresh started while this one was pending; its rows are the ones shown.
+                if (version != _QueryVersion)
                 {
-                    rows.ForEach(a =>
-                    {
-                        // Contracts of type "1" are left out of this list.
-                        if (a.Compact_type != "1")
-                        {
-                            AccountCreditCompactViewModelEx item = new AccountCreditCompactViewModelEx();
-                            item.Account = a.Account;
-                            item.Stock_code = a.Stock_code;
-                            item.Compact_id = a.Compact_id;
-                            item.Crdt_ratio = a.Crdt_ratio;
-                            item.Entrust_price = a.Entrust_price;
-                            item.Entrust_amount = a.Entrust_amount;
-                            item.Business_amount = a.Business_amount;
-                            item.Business_balance = a.Business_balance;
-                            item.Business_fare = a.Business_fare;
-                            item.Compact_source_desc1 = a.Compact_source_desc1;
-                            item.Compact_type_Desc = a.Compact_type_Desc;
-                            item.Compact_status_Desc = a.Compact_status_Desc;
-                            item.Real_compact_amount = a.Real_compact_amount;
-                            item.Real_compact_balance = a.Real_compact_balance;
-                            item.Real_compact_fare = a.Real_compact_fare;
-                            item.Real_compact_interest = a.Real_compact_interest;
-                            item.Used_bail_balance = a.Used_bail_balance;
-                            item.Ret_end_date = a.Ret_end_date;
+                    return;
+                }
 
-                            CreditCompacts.Add(item);
-                        }
-                    });
+                // CreditCompacts is replaced as a whole under the lock, so two overlapping refreshes
+                // do not interleave their rows.
+                lock (QuerySyncObject)
+                {
+                    foreach (var oldItem in CreditCompacts)
+                    {
+                        oldItem.IsSelected = false;
+                    }
+
+                    CreditCompacts.Clear();
+
+                    if (rows != null && rows.Count != 0)
+                    {
+                        rows.ForEach(a =>
+                        {
+                            // Contracts of type "1" are left out of this list.
+                            if (a.Compact_type != "1")
+                            {
+                                AccountCreditCompactViewModelEx item = new AccountCreditCompactViewModelEx();
+                                item.Account = a.Account;
+                                item.Stock_code = a.Stock_code;
+                                item.Compact_id = a.Compact_id;
+                                item.Crdt_ratio = a.Crdt_ratio;
+                                item.Entrust_price = a.Entrust_price;
+                                item.Entrust_amount = a.Entrust_amount;
+                                item.Business_amount = a.Business_amount;
+                                item.Business_balance = a.Business_balance;
+                                item.Business_fare = a.Business_fare;
+                                item.Compact_source_desc1 = a.Compact_source_desc1;
+                                item.Compact_type_Desc = a.Compact_type_Desc;
+                                item.Compact_status_Desc = a.Compact_status_Desc;
+                                item.Real_compact_amount = a.Real_compact_amount;
+                                item.Real_compact_balance = a.Real_compact_balance;
+                                item.Real_compact_fare = a.Real_compact_fare;
+                                item.Real_compact_interest = a.Real_compact_interest;
+                                item.Used_bail_balance = a.Used_bail_balance;
+                                item.Ret_end_date = a.Ret_end_date;
+
+                                CreditCompacts.Add(item);
+                            }
+                        });
+                    }
                 }
             }
-
-            // If the query throws, this line is never reached and the refresh button stays
-            // disabled.
-            IsQuerying = false;
+            finally
+            {
+                // Only the latest refresh re-enables the refresh button.
+                if (version == _QueryVersion)
+                {
+                    IsQuerying = false;
+                }
+            }
 
             // Makes WPF re-evaluate CanExecute now that IsQuerying is false; without it the button
             // may stay greyed out.
