@@ -74,6 +74,27 @@ namespace WCATSWPF.ViewModel.Trade.T0
             }
         }
 
+        /// <summary>
+        /// Every load (a view made again from its template too) restarts the timer and stops it
+        /// when that view is unloaded.
+        /// </summary>
+        protected override void OnLoad(object param)
+        {
+            base.OnLoad(param);
+            var element = param as FrameworkElement;
+            if (element != null)
+            {
+                element.Unloaded -= Root_Unloaded;
+                element.Unloaded += Root_Unloaded;
+            }
+            _timer.Start();
+        }
+
+        private void Root_Unloaded(object sender, RoutedEventArgs e)
+        {
+            _timer.Stop();
+        }
+
         private void KeyEventHandler(object sender, KeyEventArgs e)
         {
         }
@@ -151,7 +172,7 @@ namespace WCATSWPF.ViewModel.Trade.T0
             // account change.
             _timer.Interval = System.TimeSpan.FromSeconds(1);
             _timer.Tick += _timer_Tick;
-            // The timer is never stopped in this class and keeps ticking while the widget lives.
+            // The timer is stopped while the view is unloaded and restarted when it loads again.
             _timer.Start();
         }
 
