@@ -43,6 +43,11 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         /// </summary>
         private static bool IsCtrlSelectStarted { get; set; }=false;
 
+        /// <summary>
+        /// Whether the class key handlers have been registered
+        /// </summary>
+        private static bool IsClassHandlerRegistered = false;
+
         public T0TSBaseWindow()
         {
             Style = (Style)Application.Current.Resources["_DefaultWindow"];
@@ -50,9 +55,13 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             // Class handlers apply to every instance of the type. Passing true means the handler
             // still runs when an inner control has already marked the key event handled, so Ctrl
             // selection works wherever focus sits.
-            EventManager.RegisterClassHandler(typeof(T0TSBaseWindow), Keyboard.PreviewKeyDownEvent, new KeyEventHandler(T0TSBaseWindow_PreviewKeyDown), true);
+            if (!IsClassHandlerRegistered)
+            {
+                IsClassHandlerRegistered = true;
+                EventManager.RegisterClassHandler(typeof(T0TSBaseWindow), Keyboard.PreviewKeyDownEvent, new KeyEventHandler(T0TSBaseWindow_PreviewKeyDown), true);
 
-            EventManager.RegisterClassHandler(typeof(T0TSBaseWindow), Keyboard.PreviewKeyUpEvent, new KeyEventHandler(T0TSBaseWindow_PreviewKeyUp), true);
+                EventManager.RegisterClassHandler(typeof(T0TSBaseWindow), Keyboard.PreviewKeyUpEvent, new KeyEventHandler(T0TSBaseWindow_PreviewKeyUp), true);
+            }
 
             Loaded += T0TSBaseWindow_Loaded;
             LocationChanged += T0TSBaseWindow_LocationChanged;
