@@ -49,9 +49,8 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         }
         public override int GetHashCode()
         {
-            // Inherits the reference-based hash, so two objects that compare equal can hash
-            // differently. Hashed lookups therefore do not group them by Type.
-            return base.GetHashCode();
+            // Hashes by Type, so objects that compare equal also hash equally.
+            return Type.GetHashCode();
         }
         public override string ToString()
         {
