@@ -186,7 +186,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         /// </summary>
         public List<T0TSHotKeyFunction> Clone(T0TSHotKeyFunctionScope scope)
         {
-            return KeyToFuncs.Values.Union(ConfigItems).Where(x=>x.Info.Scope== scope).Select((x) => new T0TSHotKeyFunction(x.Type, x.Info, new HotKey(x.HotKey.Key, x.HotKey.Modifiers))).ToList();
+            return KeyToFuncs.Values.Union(ConfigItems).Where(x=>x.Info.Scope== scope).Select((x) => new T0TSHotKeyFunction(x.Type, x.Info, new HotKey(x.HotKey.Key, x.HotKey.Modifiers) { Enabled = x.HotKey.Enabled })).ToList();
         }
 
         /// <summary>
