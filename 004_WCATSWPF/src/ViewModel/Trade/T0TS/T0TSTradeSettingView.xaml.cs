@@ -33,7 +33,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             var key = e.Key == Key.System ? e.SystemKey : e.Key;
             if(key== Key.Delete)
             {
-                T0TSHotKeyFunction? obj = T0TSHotKeyFunctionMng.GetGlobal().ConfigItems.FirstOrDefault(p => p.Type == T0TSUtils.CurrentHotKeyItem.Type);
+                var obj = T0TSUtils.CurrentHotKeyItem;
                 if (obj != null)
                 {
                     obj.HotKey.SetHotKey(true, key, System.Windows.Input.ModifierKeys.None, string.Empty, false);
@@ -69,7 +69,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             {
                 // A duplicate key and modifier pair on another function throws, so the assignment
                 // below does not run.
-                T0TSHotKeyFunction obj = T0TSHotKeyFunctionMng.GetGlobal().ConfigItems.FirstOrDefault<T0TSHotKeyFunction>(p => p.Type != T0TSUtils.CurrentHotKeyItem.Type && p.HotKey.Equals(new HotKey(key, hotKeyModifiers)));
+                T0TSHotKeyFunction obj = this._items.Items.OfType<T0TSHotKeyFunction>().FirstOrDefault<T0TSHotKeyFunction>(p => p.Type != T0TSUtils.CurrentHotKeyItem.Type && p.HotKey.Equals(new HotKey(key, hotKeyModifiers)));
                 if (obj != null)
                 {
                     ThrowHotkeyException(hotKeyModifiers, key);
