@@ -274,6 +274,10 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             // receiver starts filtering on the new one.
             MatchDetailList.Clear();
             DetailReceiver.Symbol = Order.Symbol;
+            if (OrderQueue != null)
+            {
+                CATSOrderQueueAdapter.GetInstance().UnSubOrderQueue(OrderQueue);
+            }
             OrderQueue = CATSOrderQueueAdapter.GetInstance().SubOrderQueue(Order.Symbol);
             SymbolChanged?.Invoke(this, new EventArgs());
         }
