@@ -420,9 +420,8 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             {
                 if (double.IsNaN(VM.Order.PriceValue))
                 {
-                    // The configured value is negated here, so the first Down press on an empty
-                    // price yields a negative price.
-                    VM.Order.PriceValue = -price;
+                    // The first Down press on an empty price sets the configured price.
+                    VM.Order.PriceValue = price;
                 }
                 else
                 {
@@ -455,9 +454,9 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
 
             if (double.IsNaN(VM.AmountValue))
             {
-                // As with price, the first Down press on an empty quantity sets a negative lot
-                // size rather than leaving NaN.
-                VM.AmountValue = -lotSize;
+                // As with price, the first Down press on an empty quantity sets the lot size
+                // rather than leaving NaN.
+                VM.AmountValue = lotSize;
             }
             else
             {
