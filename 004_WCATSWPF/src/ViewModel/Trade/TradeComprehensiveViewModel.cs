@@ -950,7 +950,7 @@ namespace WCATSWPF.ViewModel.Trade
 
             lock (this.AccountComprehensiveInfo.CurrentAccountPositionView.SyncObject)
             {
-                var r = this.AccountComprehensiveInfo.CurrentAccountPositionView.Cast<BasePositionViewModel>().FirstOrDefault(x => x.SymbolFull == this.Symbol);
+                var r = this.AccountComprehensiveInfo.CurrentAccountPositionView.OfType<BasePositionViewModel>().FirstOrDefault(x => x.SymbolFull == this.Symbol);
                 this.SelectedPositionItem = r == null ? null : r;
             }
         }
