@@ -462,6 +462,10 @@ namespace WCATSWPF.ViewModel.Trade
                         }));
                 };
                 CATSMatchDetailAdapter.SubMatchDetail(this.DetailReceiver);
+                if (!string.IsNullOrEmpty(this.Symbol))
+                {
+                    this.DetailReceiver.Symbol = this.Symbol;
+                }
             }
         }
         #endregion
