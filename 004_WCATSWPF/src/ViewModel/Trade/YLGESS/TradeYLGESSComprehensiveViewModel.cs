@@ -256,7 +256,7 @@ namespace WCATSWPF.ViewModel.Trade.YLGESS
         #region "过滤选择条件"
         protected void UpdateOrderFilter()
         {
-            _OnlineYLGESSTradeOrderList.RefreshView();
+            _OnlineYLGESSTradeOrderList?.RefreshView();
         }
 
 
