@@ -10,8 +10,8 @@ namespace WCATSWPF.ViewModel.WMarketData
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // An unset first value shows as 0 progress.
-            if (values[0] == System.Windows.DependencyProperty.UnsetValue)
+            // An unset first or second value shows as 0 progress.
+            if (values[0] == System.Windows.DependencyProperty.UnsetValue || values[1] == System.Windows.DependencyProperty.UnsetValue)
                 return 0d;
           
             double d0 = System.Convert.ToDouble(values[0]);
