@@ -745,7 +745,7 @@ namespace CATSBizManager_CSharp
         {
             String val = "";
             CATSAPI.CATSAPI_GetCStrField(bizMng.GetHandle(), key, out val);
-            return Boolean.Parse(val);
+            return !String.IsNullOrEmpty(val) && Boolean.Parse(val);
         }
 
         public static Int64 GetRSInt64(CATSBizManager bizMng, String key,long def=0)
@@ -786,7 +786,7 @@ namespace CATSBizManager_CSharp
                 }
                 if (fi.FieldType == typeof(Single))
                 {
-                    fi.SetValue(rsp, GetRSDouble(bizMng, fi.Name, 0));
+                    fi.SetValue(rsp, (Single)GetRSDouble(bizMng, fi.Name, 0));
                     continue;
                 }
                 if (fi.FieldType == typeof(Int32))
@@ -819,7 +819,7 @@ namespace CATSBizManager_CSharp
                 }
                 if (pi.PropertyType == typeof(Single))
                 {
-                    pi.SetValue(rsp, GetRSDouble(bizMng, pi.Name, 0), null);
+                    pi.SetValue(rsp, (Single)GetRSDouble(bizMng, pi.Name, 0), null);
                     continue;
                 }
                 if (pi.PropertyType == typeof(Int32))
@@ -845,11 +845,17 @@ namespace CATSBizManager_CSharp
             Type t = req.GetType();
             foreach (FieldInfo fi in t.GetFields())
             {
-                CATSAPI.CATSAPI_SetParam(bizMng.GetHandle(), fi.Name, fi.GetValue(req).ToString());
+                if (fi.GetValue(req) != null)
+                {
+                    CATSAPI.CATSAPI_SetParam(bizMng.GetHandle(), fi.Name, fi.GetValue(req).ToString());
+                }
             }
             foreach (PropertyInfo pi in t.GetProperties())
             {
-                CATSAPI.CATSAPI_SetParam(bizMng.GetHandle(), pi.Name, pi.GetValue(req, null).ToString());
+                if (pi.GetValue(req, null) != null)
+                {
+                    CATSAPI.CATSAPI_SetParam(bizMng.GetHandle(), pi.Name, pi.GetValue(req, null).ToString());
+                }
             }
         }
 
@@ -870,7 +876,7 @@ namespace CATSBizManager_CSharp
                 }
                 if (fi.FieldType == typeof(Single))
                 {
-                    fi.SetValue(rsp, GetRSDouble(bizManager, fi.Name, 0));
+                    fi.SetValue(rsp, (Single)GetRSDouble(bizManager, fi.Name, 0));
                     continue;
                 }
                 if (fi.FieldType == typeof(Int32))
@@ -903,7 +909,7 @@ namespace CATSBizManager_CSharp
                 }
                 if (pi.PropertyType == typeof(Single))
                 {
-                    pi.SetValue(rsp, GetRSDouble(bizManager, pi.Name, 0), null);
+                    pi.SetValue(rsp, (Single)GetRSDouble(bizManager, pi.Name, 0), null);
                     continue;
                 }
                 if (pi.PropertyType == typeof(Int32))
