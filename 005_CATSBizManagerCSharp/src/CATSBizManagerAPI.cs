@@ -599,9 +599,9 @@ namespace CATSBizManager_CSharp
         public override string ToString()
         {
             // Braces in sExtraParam are doubled so a caller that passes this text to string.Format
-            // as a format string does not fail. This line throws if sExtraParam is null.
+            // as a format string does not fail. A null sExtraParam is printed as empty text.
             return string.Format("sPortfolioId:{0} sSymbol:{1} sExtraParam:{2} sRemark:{3}",
-                                  sPortfolioId, sSymbol, sExtraParam.Replace("{", "{{").Replace("}", "}}"), sRemark);
+                                  sPortfolioId, sSymbol, (sExtraParam ?? "").Replace("{", "{{").Replace("}", "}}"), sRemark);
         }
     }
 
