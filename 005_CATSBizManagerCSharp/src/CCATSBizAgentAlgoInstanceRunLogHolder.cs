@@ -35,16 +35,19 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// Appends the entries to the cache, so entries already there are kept and nothing is
         /// removed or deduplicated. It also overwrites m_sAlgoInstId, which later unsubscribe and
-        /// resubscribe calls send to the server. This method does not take m_Mutex, unlike
+        /// resubscribe calls send to the server. This method takes m_Mutex, like
         /// GetAgentAlgoInstanceRunLog.
         /// </summary>
         public int UpdateAgentAlgoInstanceRunLog(AlgoInstanceRunLog algoRunLog)
         {
-            logCache.algoId = algoRunLog.algoId;
-            m_sAlgoInstId = algoRunLog.algoInstanceId;
-            foreach (RunLog log in algoRunLog.logs)
+            lock(m_Mutex)
             {
-                logCache.logs.Add(log);
+                logCache.algoId = algoRunLog.algoId;
+                m_sAlgoInstId = algoRunLog.algoInstanceId;
+                foreach (RunLog log in algoRunLog.logs)
+                {
+                    logCache.logs.Add(log);
+                }
             }
             return 0;
         }
