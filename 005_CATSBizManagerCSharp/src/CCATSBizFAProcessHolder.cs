@@ -215,6 +215,9 @@ namespace CATSBizManager_CSharp
                     this.bizManager.SetCatsAcct();
                     CATSAPI.CATSAPI_SetParam(this.bizManager.GetHandle(), "aiid", this.m_sAlgoId);
 
+                    // Cleared before sending, so a caller arriving while the reply is pending
+                    // sends its own subscribe request instead of taking the shortcut.
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_FAProcess(this.bizManager.GetHandle(), (IntPtr x) =>
                     {
                         String sErrorMsg;
@@ -224,8 +227,9 @@ namespace CATSBizManager_CSharp
                             // On a failed unsubscribe the count is restored, so the subscription
                             // stays recorded as held and a later unsubscribe can try again.
                             IncSubCnt();
+                            SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                         {
                             SubCanceled();
                         }
@@ -244,6 +248,7 @@ namespace CATSBizManager_CSharp
                         String sErrorMsg;
                         int nRetCode = CATSAPI.CATSAPI_GetLastError(this.bizManager.GetHandle(), out sErrorMsg);
                         CATSAPI.logerror("UnSubFAProcess failed({0})", sErrorMsg);
+                        SubSuccess();
                         throw new CATSBizException() { ErrorCode = nRetCode, ErrorMsg = sErrorMsg, Level = ExceptionLevel.Normal };
                     }
                 }
