@@ -18,11 +18,11 @@ namespace CATSBizManager_CSharp
         }
 
         /// <summary>
-        /// This copy constructor copies only the flag and the count. bizManager stays null, so an
-        /// instance built this way throws as soon as it reaches any method that uses the handle.
+        /// This copy constructor copies the manager, the flag and the count.
         /// </summary>
         public CCATSBizFutureStockArbitrageHolder(CCATSBizFutureStockArbitrageHolder holder)
         {
+            bizManager = holder.bizManager;
             m_bSubFlag = holder.m_bSubFlag;
             m_nSubCnt = holder.m_nSubCnt;
         }
