@@ -287,8 +287,9 @@ namespace CATSBizManager_CSharp
                     CATSAPI_MD.CATSAPI_PreSub_IncreaseRateList(bizManager.GetHandle());
 
                     bizManager.SetCatsAcct();
-                    // Only cnt is set here; minRatio is not sent again on resubscribe.
+                    // The stored cnt and minRatio are sent again on resubscribe.
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "cnt", nCnt.ToString());
+                    CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "minRatio", dblMinRatio.ToString());
 
                     if (CATSAPI_MD.CATSAPI_Subscribe_IncreaseRateList(
                         bizManager.GetHandle(), PubIncreaseRateListCallback, System.IntPtr.Zero,
