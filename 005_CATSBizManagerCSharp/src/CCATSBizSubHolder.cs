@@ -591,16 +591,19 @@ namespace CATSBizManager_CSharp
 
 		/// <summary>
 		/// Appends to the cache, not replaces. algoId and the instance id are overwritten by the
-		/// latest record. This runs without taking m_Mutex, while GetAlgoInstanceRunLog reads under
-		/// it.
+		/// latest record. This runs under m_Mutex, the same lock GetAlgoInstanceRunLog reads
+		/// under.
 		/// </summary>
 		public int UpdateAlgoInstanceRunLog(AlgoInstanceRunLog algoRunLog)
 		{
-			logCache.algoId = algoRunLog.algoId;
-			m_sAlgoInstId = algoRunLog.algoInstanceId;
-			foreach(RunLog temp in algoRunLog.logs)
+			lock (m_Mutex)
 			{
-				logCache.logs.Add(temp);
+				logCache.algoId = algoRunLog.algoId;
+				m_sAlgoInstId = algoRunLog.algoInstanceId;
+				foreach(RunLog temp in algoRunLog.logs)
+				{
+					logCache.logs.Add(temp);
+				}
 			}
 
 			return 0;
