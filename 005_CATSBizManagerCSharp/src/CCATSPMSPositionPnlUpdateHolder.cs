@@ -103,10 +103,10 @@ namespace CATSBizManager_CSharp
 
                 CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "pmsPosition.extraParam", out positionPnl.sExtraParam);
 
-                // The row's valid flag is read by plain name, not under "pnl.", and sValid is
+                // The row's valid flag is read under "pnl.", and sValid is
                 // reused from the portfolio-level read. The same rule applies: only "true" gives
                 // true.
-                CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "valid", out sValid);
+                CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "pnl.valid", out sValid);
                 if ("true" == sValid)
                 {
                     positionPnl.bValid = true;
