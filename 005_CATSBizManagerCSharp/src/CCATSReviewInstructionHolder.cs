@@ -162,9 +162,9 @@ namespace CATSBizManager_CSharp
             lock (this.m_Mutex)
             {
 
-                // This step prepares the request through the AssetUpdate call, while the subscribe
-                // call below is for review instructions.
-                CATSAPI_Trade.CATSAPI_PreSub_AssetUpdate(this.bizManager.GetHandle());
+                // This step prepares the request through the ReviewInstruction call, matching the
+                // subscribe call below.
+                CATSAPI_Trade.CATSAPI_PreSub_ReviewInstruction(this.bizManager.GetHandle());
                 this.bizManager.SetCatsAcct();
                 CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acctType", this.m_sAcctType);
                 CATSAPI.CATSAPI_SetParam(this.bizManager.GetHandle(), "acct", this.m_sAcct);
