@@ -222,7 +222,7 @@ namespace CATSBizManager_CSharp
             {
                 case '1':
                     {
-                        marketData.m_nStopMark = 0;
+                        marketData.m_nStopMark = 1;
                         break;
                     }
                 default:
@@ -2941,7 +2941,7 @@ namespace CATSBizManager_CSharp
 
         private List<string> GetClientMDPasswordList()
         {
-            List<string> passwords = new List<string>();
+            List<string> passwords = new List<string>(mdClientPasswordList);
             return passwords;
         }
 
@@ -3073,8 +3073,8 @@ namespace CATSBizManager_CSharp
                 DateTime nowString = new DateTime(year, 1, 1);
                 string sqliteFile = GetSqliteFile(PeriodType.Day, nowString);
 
-                // The password list passed here is built fresh in GetClientMDPasswordList and not
-                // taken from mdClientPasswordList.
+                // The password list passed here is a copy of mdClientPasswordList made in
+                // GetClientMDPasswordList.
                 using (var conn = GetOpendConnection(sqliteFile, GetClientMDPasswordList()))
                 {
                     if (conn == null)
