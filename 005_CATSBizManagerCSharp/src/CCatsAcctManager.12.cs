@@ -433,9 +433,8 @@ namespace CATSBizManager_CSharp
 
             CATSBizCatsAcctInfo catsAcctInfo = new CATSBizCatsAcctInfo();
             retVal.retVal = catsAcctInfo;
-            // The return value of Execute is not checked here, so BizAfterExecCheck never runs for
-            // login.
-            CATSAPI_Acc.CATSAPI_Execute_CatsLogin(bizManager.GetHandle(), ( x ) =>
+            // BizAfterExecCheck runs only when Execute returns nonzero.
+            if (CATSAPI_Acc.CATSAPI_Execute_CatsLogin(bizManager.GetHandle(), ( x ) =>
             {
                 int nApiRetCode = 0;
                 string sErrorMsg = "";
@@ -555,7 +554,8 @@ namespace CATSBizManager_CSharp
                 retVal.sErrorMsg = sErrorMsg;
                 rspCallBack(retVal);
                 return;
-            }, System.IntPtr.Zero);
+            }, System.IntPtr.Zero) != 0)
+                BizAfterExecCheck(ExceptionLevel.Normal);
             // The sequence is returned so the caller can match it with nId in the callback and in
             // the request and "CB" log lines.
             return (int)Seq;
