@@ -316,12 +316,12 @@ namespace CATSBizManager_CSharp
                             {
                                 if (bPositionFound)
                                 {
-                                    // A new close order reserves its quantity. Enabled is
-                                    // recomputed from the settled m_nEnabledQty rather than from
-                                    // the cache. Example: enabled 10, order qty 3 gives an enabled
+                                    // A new close order reserves its quantity. The enabled cache
+                                    // is lowered by the order qty, so earlier reservations stay.
+                                    // Example: enabled cache 10, order qty 3 gives an enabled
                                     // cache of 7. An open order at SEND leaves positions as they
                                     // are.
-                                    pPositionCache.m_nEnabledQtyCache_C = pPositionCache.m_nEnabledQty - updateOrder.m_nOrderQty;
+                                    pPositionCache.m_nEnabledQtyCache_C -= updateOrder.m_nOrderQty;
                                     pPositionCache.m_bHasUpdate = true;
                                     CATSBizManager.CATSBiz_logdebug("After order update process,Position[symbol:{0} currentqty={1} enableqty={2} todayqty={3}]", strPosiKey, pPositionCache.m_nCurrentQtyCache_C, pPositionCache.m_nEnabledQtyCache_C, pPositionCache.m_nTodayPositionCache_C);
                                 }
