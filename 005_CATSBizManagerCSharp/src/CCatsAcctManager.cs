@@ -181,7 +181,13 @@ namespace CATSBizManager_CSharp
 
                     if (item.m_strAcctType == tradeAcctInfo.m_strAcctType && item.m_strAcct == tradeAcctInfo.m_strAcct)
                     {
-                        item = tradeAcctInfo;
+                        // The stored entry keeps its fund, position and order caches; only the
+                        // account details of the new entry are taken over.
+                        item.m_strBranchName = tradeAcctInfo.m_strBranchName;
+                        item.m_strName = tradeAcctInfo.m_strName;
+                        item.m_strMainFlag = tradeAcctInfo.m_strMainFlag;
+                        item.m_strRemark = tradeAcctInfo.m_strRemark;
+                        item.m_bLoginFlag = tradeAcctInfo.m_bLoginFlag;
                         return 1;
                     }
                 }
