@@ -325,7 +325,7 @@ namespace CATSBizManager_CSharp
 
             // The whole of inData goes in as the single input entry, Input_00, with field
             // separators inside it, as the ParaPackType entry declares.
-            sb.AppendFormat("{{\"k\":\"{0}_{1}\",\"t\":\"{2}\",\"d\":\"{3}\"}},", "Input", 0.ToString("D2"), 0, inData);
+            sb.AppendFormat("{{\"k\":\"{0}_{1}\",\"t\":\"{2}\",\"d\":\"{3}\"}},", "Input", 0.ToString("D2"), 0, EscapeEntryText(inData));
 
             // One empty placeholder is written per result slot. For example, resultCount 3 gives
             // Result_00, Result_01 and Result_02, because "D2" pads the index to two digits.
@@ -434,7 +434,7 @@ namespace CATSBizManager_CSharp
             sb.AppendFormat("{{\"k\":\"{0}\",\"t\":\"{1}\",\"d\":\"{2}\"}},", "OutputCount", 1, nOutTotalCount.ToString());
             sb.AppendFormat("{{\"k\":\"{0}\",\"t\":\"{1}\",\"d\":\"{2}\"}},", "ParaPackType", 0, (int)EnumParaPack.eFieldSeperateData);
 
-            sb.AppendFormat("{{\"k\":\"{0}_{1}\",\"t\":\"{2}\",\"d\":\"{3}\"}},", "Input", 0.ToString("D2"), 0, inData);
+            sb.AppendFormat("{{\"k\":\"{0}_{1}\",\"t\":\"{2}\",\"d\":\"{3}\"}},", "Input", 0.ToString("D2"), 0, EscapeEntryText(inData));
 
             for (var i = 0; i < nOutTotalCount; i++)
             {
@@ -455,6 +455,11 @@ namespace CATSBizManager_CSharp
             }
 
             return retVal;
+        }
+
+        private static string EscapeEntryText(string s)
+        {
+            return s == null ? s : s.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         /// <summary>
