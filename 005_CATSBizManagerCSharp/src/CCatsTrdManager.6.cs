@@ -77,8 +77,7 @@ namespace CATSBizManager_CSharp
         // 约券申请
         public void AgreeMarginForward(string acctType, string acct, string allotNo, int compactTerm, double fareRatio, double subFareRatio, double fineRatio, string endDate, T_CatsBizNotify<string> pAnsCB)
         {
-            // The fineRatio parameter is accepted but is never passed to SetParam, so it has no
-            // effect on the request.
+            // The fineRatio parameter is passed to SetParam like the other ratios.
             BizBeforeExecCheck();
 
             CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Prepare_AgreeMarginForward(bizManager.GetHandle());
@@ -93,6 +92,7 @@ namespace CATSBizManager_CSharp
             // text "NaN", which the gateway would receive as a literal value.
             CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "fareRatio", !double.IsNaN(fareRatio) ? fareRatio.ToString() : string.Empty);
             CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "subFareRatio", !double.IsNaN(subFareRatio) ? subFareRatio.ToString() : string.Empty);
+            CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "fineRatio", !double.IsNaN(fineRatio) ? fineRatio.ToString() : string.Empty);
             // A null endDate is sent as an empty string rather than passing null to SetParam.
             CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "endDate", endDate ?? String.Empty);
 
