@@ -670,9 +670,12 @@ namespace CATSBizManager_CSharp
         public List<AlgoExecStatsItem> GetAlgoExecStats(string instanceId)
         {
             List<AlgoExecStatsItem> retList = new List<AlgoExecStatsItem>();
-            if (algoExecStatsCache.ContainsKey(instanceId))
+            lock (algoExecStatsCache)
             {
-                retList.AddRange(algoExecStatsCache[instanceId].Values);
+                if (algoExecStatsCache.ContainsKey(instanceId))
+                {
+                    retList.AddRange(algoExecStatsCache[instanceId].Values);
+                }
             }
             return retList;
         }
@@ -2697,8 +2700,8 @@ namespace CATSBizManager_CSharp
         public void ResetCATSPwdSendSMS(string catsAcct, string identityId, T_CatsBizNotify<SendSmsRsp> pAnsCB, long arg)
         {
             // This request does not run BizBeforeExecCheck or SetCatsAcct, so it can be used
-            // without an account session. The return value of Execute is not checked, so a
-            // synchronous failure raises no exception and calls no callback.
+            // without an account session. A non-zero Execute return is reported through
+            // BizAfterExecCheck.
             CATSAPI_Inner.CATSAPI_Prepare_SendSMS(bizManager.GetHandle());
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "catsAcct", catsAcct);
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "identityId", identityId);
@@ -2711,7 +2714,7 @@ namespace CATSBizManager_CSharp
 
             CATSBizManager.CATSBiz_loginfo($"Biz SendSMS({retVal.nId})");
 
-            CATSAPI_Inner.CATSAPI_Execute_SendSMS(bizManager.GetHandle(), (nCBArg) =>
+            if (0 != CATSAPI_Inner.CATSAPI_Execute_SendSMS(bizManager.GetHandle(), (nCBArg) =>
                 {
                     int tmpRetVal = 0;
                     string tmpStr;
@@ -2741,7 +2744,10 @@ namespace CATSBizManager_CSharp
                         CATSBizManager.CATSBiz_logerror(ex.ToString());
                     }
 
-                }, (IntPtr)arg);
+                }, (IntPtr)arg))
+            {
+                BizAfterExecCheck(ExceptionLevel.Normal);
+            }
         }
 
         /// <summary>
@@ -2750,8 +2756,8 @@ namespace CATSBizManager_CSharp
         public void ResetCATSPwdVerifyCode(string catsAcct, string verifyCode, string pwdFlowId, T_CatsBizNotify<int> pAnsCB, long arg)
         {
             // Second step of the password reset: checks the SMS code against the pwdFlowId from
-            // the send step. Like the send step, this request has no pre-check and the Execute
-            // return is ignored.
+            // the send step. Like the send step, this request has no pre-check and a non-zero
+            // Execute return is reported through BizAfterExecCheck.
             CATSAPI_Inner.CATSAPI_Prepare_VerifyCode(bizManager.GetHandle());
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "catsAcct", catsAcct);
             CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "verifyCode", verifyCode);
@@ -2765,7 +2771,7 @@ namespace CATSBizManager_CSharp
 
             CATSBizManager.CATSBiz_loginfo($"Biz VerifyCode({retVal.nId})");
 
-            CATSAPI_Inner.CATSAPI_Execute_VerifyCode(bizManager.GetHandle(), (nCBArg) =>
+            if (0 != CATSAPI_Inner.CATSAPI_Execute_VerifyCode(bizManager.GetHandle(), (nCBArg) =>
             {
                 int tmpRetVal = 0;
                 string tmpStr;
@@ -2782,7 +2788,10 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
 
-            }, (IntPtr)arg);
+            }, (IntPtr)arg))
+            {
+                BizAfterExecCheck(ExceptionLevel.Normal);
+            }
         }
 
         /// <summary>
@@ -2806,7 +2815,7 @@ namespace CATSBizManager_CSharp
 
             CATSBizManager.CATSBiz_loginfo($"Biz ResetCATSPassword({retVal.nId})");
 
-            CATSAPI_Inner.CATSAPI_Execute_ResetCATSPassword(bizManager.GetHandle(), (nCBArg) =>
+            if (0 != CATSAPI_Inner.CATSAPI_Execute_ResetCATSPassword(bizManager.GetHandle(), (nCBArg) =>
             {
                 int tmpRetVal = 0;
                 string tmpStr;
@@ -2823,7 +2832,10 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
 
-            }, (IntPtr)arg);
+            }, (IntPtr)arg))
+            {
+                BizAfterExecCheck(ExceptionLevel.Normal);
+            }
         }
 
 
