@@ -163,8 +163,8 @@ namespace CATSBizManager_CSharp
 
         /// <summary>
         /// The two collections are rebuilt so the clone can add or remove entries without touching
-        /// this instance. The PMSPositionPnl objects inside are the same references, so editing one
-        /// entry shows in both.
+        /// this instance. Each PMSPositionPnl is cloned too, so editing one entry does not show in
+        /// the other instance.
         /// </summary>
         public PMSPortfolioPnl DeepClone()
         {
@@ -175,8 +175,9 @@ namespace CATSBizManager_CSharp
             // over. The list order follows dictionary enumeration, not the old list order.
             foreach (KeyValuePair<string, PMSPositionPnl> kv in pnlMap)
             {
-                clone.pnlList.Add(kv.Value);
-                clone.pnlMap[kv.Key] = kv.Value;
+                PMSPositionPnl entry = kv.Value.DeepClone();
+                clone.pnlList.Add(entry);
+                clone.pnlMap[kv.Key] = entry;
             }
             return clone;
         }
