@@ -72,8 +72,12 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 {
                     moniterSymbolFull = value;
                     OnPropertyChanged("MoniterSymbolFull");
-                    // A blank symbol leaves the previous subscription, tick size and lot size in
-                    // place.
+                    // A blank symbol leaves the previous tick size and lot size in place.
+                    if (MDViewModel != null)
+                    {
+                        CATSCommonMDAdapter.UnSubCommonMD(MDViewModel);
+                        MDViewModel = null;
+                    }
                     if (!string.IsNullOrWhiteSpace(MoniterSymbolFull))
                     {
                         MDViewModel = CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
@@ -125,7 +129,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         {
             get
             {
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
+                monitorDiffPriceType = "Res_AbsoluteValue".Equals(MonitorDiffPriceTypeText) ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -270,8 +274,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         {
             if (MDViewModel != null)
             {
-                // Unsubscribing on close releases the quote feed. Only the most recent MDViewModel
-                // is released, since each symbol change replaced it.
+                // Unsubscribing on close releases the quote feed. Each symbol change already
+                // released the one before.
                 CATSCommonMDAdapter.UnSubCommonMD(MDViewModel);
             }
         }
@@ -295,7 +299,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 {
                     UpAndDown = string.Empty;
                 }
-                MDViewModel = CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
+                if (MDViewModel == null)
+                    MDViewModel = CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
                 var md = CATSBizManager.GetInstance().GetCatsMDManager().GetMarketData(MoniterSymbolFull);
                 // This overwrites MonitorPrice with the snapshot last price on every symbol
                 // change, or with 0 when there is no data, which lets the quote callback seed it
