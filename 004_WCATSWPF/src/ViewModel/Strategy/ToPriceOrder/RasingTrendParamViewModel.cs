@@ -92,12 +92,14 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 {
                     moniterSymbolFull = value;
                     OnPropertyChanged("MoniterSymbolFull");
-                    // Setting a blank symbol keeps the previous quote subscription and sizes.
+                    // Setting a blank symbol keeps the previous sizes.
+                    if (MDViewModel != null)
+                    {
+                        CATSCommonMDAdapter.UnSubCommonMD(MDViewModel);
+                        MDViewModel = null;
+                    }
                     if (!string.IsNullOrWhiteSpace(MoniterSymbolFull))
                     {
-                        // This subscribes, and the PropertyChanged handler raised by
-                        // OnPropertyChanged above subscribes again for the same symbol and
-                        // replaces MDViewModel; only the last one is released on closing.
                         MDViewModel = CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
                         if (MDViewModel != null)
                         {
@@ -145,8 +147,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             get
             {
                 // The getter recomputes from MonitorDiffPriceTypeText on every read, so the text
-                // is what actually decides the type; a null text throws here.
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
+                // is what actually decides the type; a null text gives the ratio type.
+                monitorDiffPriceType = "Res_AbsoluteValue".Equals(MonitorDiffPriceTypeText) ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -302,7 +304,8 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                 {
                     UpAndDown = string.Empty;
                 }
-                MDViewModel = CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
+                if (MDViewModel == null)
+                    MDViewModel = CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
                 var marketData = CATSBizManager.GetInstance().GetCatsMDManager().GetMarketData(MoniterSymbolFull);
                 // Overwrites MonitorPrice with the latest price on every symbol change, or 0 when
                 // no market data exists, which lets the quote handler seed it later.
