@@ -62,6 +62,11 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     OnPropertyChanged("MoniterSymbolFull");
                 
                     //注册合约行情
+                    if (MDViewModel != null)
+                    {
+                        CATSAdapter.CATSCommonMDAdapter.UnSubCommonMD(MDViewModel);
+                        MDViewModel = null;
+                    }
                     if (!string.IsNullOrWhiteSpace(this.MoniterSymbolFull))
                     {
                         MDViewModel = CATSAdapter.CATSCommonMDAdapter.SubCommonMD(this.MoniterSymbolFull);
@@ -297,9 +302,10 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     UpAndDown = string.Empty;
                 }
 
-                // Subscribes again on the same symbol the setter already used, and sets
+                // Subscribes only when the setter left no MDViewModel, and sets
                 // MonitorPrice straight from the latest snapshot price, 0 when there is none.
-                MDViewModel = CATSAdapter.CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
+                if (MDViewModel == null)
+                    MDViewModel = CATSAdapter.CATSCommonMDAdapter.SubCommonMD(MoniterSymbolFull);
                 
                 var md = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetMarketData(MoniterSymbolFull);
                 MonitorPrice = md == null ? 0 : md.m_dblLastPrice;
