@@ -331,9 +331,10 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         public string CostPriceFlag
         {
             // Returns "true_1" for absolute above cost and "true_2" for percent. With neither set,
-            // it keeps the last value, which starts empty.
+            // it is empty.
             get
             {
+                costPriceFlag = string.Empty;
                 if (IsUpChargeAbsolute) costPriceFlag = "true_1";
                 if (IsUpChargePercent) costPriceFlag = "true_2";
                 return costPriceFlag;
@@ -525,14 +526,23 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                             // A position that is not a stock position gives a cost of 0.
                             // Position.CostPrice.Value throws if it is null.
                             CostPrice = position == null ? 0 : position.CostPrice.Value;
-                            IsUpChargeAbsoluteEnable = true;
+                            // A zero cost turns off the absolute cost option.
+                            IsUpChargeAbsoluteEnable = CostPrice != 0;
+                            if (CostPrice == 0 && IsUpChargeAbsolute)
+                            {
+                                IsUpChargeAbsolute = false;
+                                IsSpecifiedPrice = true;
+                            }
                             IsUpChargePercentEnable = true;
                             IsHasPosition = true;
-                            // The cost label is updated only for a positive cost. Otherwise the
-                            // text set earlier stays in place.
+                            // The cost label shows the cost only for a positive cost.
                             if (CostPrice > 0)
                             {
                                 CostPriceText = string.Format(ResourcesHelper.GetResource("Res_CostPrice") + "({0})" + ResourcesHelper.GetResource("Res_Above"), CostPrice.ToString("F2"));
+                            }
+                            else
+                            {
+                                CostPriceText = ResourcesHelper.GetResource("Res_AboveCostPrice");
                             }
                         }
                         // Listeners are told about the new symbol only when account info is
