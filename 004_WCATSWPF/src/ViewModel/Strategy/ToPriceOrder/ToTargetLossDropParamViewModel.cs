@@ -480,8 +480,8 @@ public class ToTargetLossDropParamViewModel : CloseableViewModel
     {
         get
         {
-            // Returns "true_1" for absolute or "true_2" for percent above cost; otherwise whatever
-            // was last stored.
+            // Returns "true_1" for absolute or "true_2" for percent above cost; otherwise empty.
+            costPriceFlag = string.Empty;
             if (IsUpChargeAbsolute)
             {
                 costPriceFlag = "true_1";
@@ -729,15 +729,24 @@ public class ToTargetLossDropParamViewModel : CloseableViewModel
                     else
                     {
                         AccountStockPositionViewModel accountStockPositionViewModel = AccountComprehensiveInfo.CurrentSymbolPosition as AccountStockPositionViewModel;
-                        // A position of another type gives a cost of 0, and then the cost text is
-                        // left unchanged.
+                        // A position of another type gives a cost of 0, which turns off the
+                        // absolute cost option.
                         CostPrice = ((accountStockPositionViewModel == null) ? 0.0 : accountStockPositionViewModel.CostPrice.Value);
-                        IsUpChargeAbsoluteEnable = true;
+                        IsUpChargeAbsoluteEnable = CostPrice != 0.0;
+                        if (CostPrice == 0.0 && IsUpChargeAbsolute)
+                        {
+                            IsUpChargeAbsolute = false;
+                            IsSpecifiedPrice = true;
+                        }
                         IsUpChargePercentEnable = true;
                         IsHasPosition = true;
                         if (CostPrice > 0.0)
                         {
                             CostPriceText = string.Format("Res_CostPrice".GetResource() + "({0})" + "Res_Under".GetResource(), CostPrice.ToString("F2"));
+                        }
+                        else
+                        {
+                            CostPriceText = "Res_UnderCostPrice".GetResource();
                         }
                     }
 
