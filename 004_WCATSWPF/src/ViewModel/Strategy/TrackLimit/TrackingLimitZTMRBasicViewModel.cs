@@ -384,6 +384,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
         public TrackingLimitZTMRBasicViewModel()
         {
             UpdateFrequentlyUsedCountList();
+            UpdateTargetAmtCountList();
             // Position -1 leaves nothing selected, so selecting any item later, including the
             // first, raises CurrentChanged.
             CollectionViewSource.GetDefaultView(FrequentlyUsedCountList).MoveCurrentToPosition(-1);
@@ -444,7 +445,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 
         /// <summary>
         /// Works the same way for target amounts, with its own settings entry at the end. The
-        /// constructor does not call it, so TargetAmtCountList stays empty until it is called.
+        /// constructor calls it.
         /// </summary>
         private void UpdateTargetAmtCountList()
         {
