@@ -57,5 +57,17 @@ namespace WCATS.Tests.Strategy
             later.ProfitConditions.Add(new PositionCloseCondition(now.AddHours(1), now.AddHours(2), 0.05));
             Assert.False(later.CheckCondition(0.5));
         }
+
+        // Only a stop-loss set: the two profit entries stay null, yet the stop-loss still fires.
+        [Fact]
+        public void PositionClosesOnStopLossWhenNoProfitRuleIsSet()
+        {
+            var now = DateTime.Now;
+            var item = new PositionMonitorItem();
+            item.ProfitConditions.Add(null);
+            item.ProfitConditions.Add(null);
+            item.LossConditions.Add(new PositionCloseCondition(now.AddHours(-1), now.AddHours(1), -0.03));
+            Assert.True(item.CheckCondition(-0.04));
+        }
     }
 }
