@@ -95,13 +95,20 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                 double multiplier = CATSBizBase.GetCommodityMultiplier(Symbol);
                 //金额要换算成股数再传
                 double lastPrice = WHelper.GetCommodityLastPrice(Symbol);
-                // If there is no last price or the multiplier is zero, orderQty stays 0 and is
-                // still passed to the risk check.
+                // With no last price the entered limit price converts the amount; if neither price
+                // nor the multiplier is usable, the order is refused.
+                if (!(lastPrice > 0))
+                    lastPrice = PriceValue;
                 if (lastPrice > 0 && multiplier != 0)
                 {
                     // For example, 100000 at a last price of 10 with a multiplier of 100 gives 100
                     // units.
                     orderQty = AmountValue / lastPrice / multiplier;
+                }
+                else
+                {
+                    MessageBoxUtils.WPFMessageBox.Show("无法获取最新价或合约乘数，不能按金额委托", ResourcesHelper.GetResource("Res_Remind"));
+                    return false;
                 }
             }
             else
