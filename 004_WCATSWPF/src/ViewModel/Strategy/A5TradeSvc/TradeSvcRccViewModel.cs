@@ -43,8 +43,18 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
                         {
                             // 向 RCC 请求通道参数
                             _IsQuerying = true;
-                            await CATSTradeSvcRccAdapter.GetInstance().ReLoadTradeSvcRccItems();
-                            _IsQuerying = false;
+                            try
+                            {
+                                await CATSTradeSvcRccAdapter.GetInstance().ReLoadTradeSvcRccItems();
+                            }
+                            catch (Exception)
+                            {
+                                return;
+                            }
+                            finally
+                            {
+                                _IsQuerying = false;
+                            }
                             // Clear and refill happen under one lock so readers synchronised on
                             // _SyncObject never see a half-filled list.
                             lock (_SyncObject)
