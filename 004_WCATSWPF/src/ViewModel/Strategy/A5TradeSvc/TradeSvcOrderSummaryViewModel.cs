@@ -182,7 +182,10 @@ namespace WCATSWPF.ViewModel.Strategy.A5TradeSvc
             // reference it could be collected.
             _OrderUpdateEventHandler = OrderUpdateEventHandler;
             CATSOrderUpdateExAdapter.RegisterWeakRefreshEvent(_OrderUpdateEventHandler);
-            var newDatas = CalExecStatisDatas(CATSOrderUpdateExAdapter.Singleton.SubOrders());
+            var newDatas = CalExecStatisDatas(CATSOrderUpdateExAdapter.Singleton.SubOrders()
+                .Where(p => (string.IsNullOrEmpty(this.acct) || p.Acct == this.acct)
+                    && (string.IsNullOrEmpty(this.acctType) || p.AcctType == this.acctType)
+                    && (string.IsNullOrEmpty(this.symbol) || p.Symbol == this.symbol)));
 
             Dictionary<TradeSvcOrderSummaryInstanceViewModel, TradeSvcOrderSummaryInstanceViewModel> Tmesnewdatas = newDatas.ToDictionary(p => p, p => p);
             // The loop walks backwards so removing from _data does not skip any rows.
