@@ -257,6 +257,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 				{
 					orderFlag = value;
 					OnPropertyChanged("OrderFlag");
+					OnPropertyChanged("OrderFlagText");
 				}
 			}
 		}
@@ -348,9 +349,9 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
 				// the same value.
 				target.StrategyType = source.StrategyType == null ? target.strategyType : source.strategyType;
 				target.Symbol = source.Symbol;
-				// Only the active target kind is copied, Amt or Vol per the source flag.
-				// IsCurrentTargetAmt itself is not copied, so the target keeps its own mode and
-				// may display a stale value for the other kind.
+				// Only the active target kind is copied, Amt or Vol per the source flag, and the
+				// target takes the source's IsCurrentTargetAmt.
+				target.IsCurrentTargetAmt = source.IsCurrentTargetAmt;
 				if (source.IsCurrentTargetAmt)
 				{
 					target.TargetAmt = source.TargetAmt;
