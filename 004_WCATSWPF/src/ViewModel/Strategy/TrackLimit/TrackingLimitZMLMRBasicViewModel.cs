@@ -271,6 +271,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 {
                     orderFlag = value;
                     OnPropertyChanged(nameof(OrderFlag));
+                    OnPropertyChanged(nameof(OrderFlagText));
                 }
             }
         }
