@@ -270,6 +270,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 {
                     orderFlag = value;
                     OnPropertyChanged("OrderFlag");
+                    OnPropertyChanged("OrderFlagText");
                 }
             }
         }
