@@ -1092,6 +1092,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 {
                     orderFlag = value;
                     OnPropertyChanged("OrderFlag");
+                    OnPropertyChanged("OrderFlagText");
                 }
             }
             get
