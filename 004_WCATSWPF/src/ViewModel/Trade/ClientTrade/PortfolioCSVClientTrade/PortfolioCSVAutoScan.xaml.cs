@@ -708,7 +708,15 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.PortfolioCSVClientTrade
             {
                 // The rename happens before the event is raised. A stop file is therefore acted on
                 // at most once, even if the cancel cannot be sent yet.
-                MarkFileDone(x, false);
+                try
+                {
+                    MarkFileDone(x, false);
+                }
+                catch (Exception e)
+                {
+                    Helper.WHelper.AppendEventLog(Const.LogLevel.Error, string.Format("rename file {0} exception:{1}", Path.GetFileName(x), e.Message));
+                    return;
+                }
                 string portfolio = Path.GetFileNameWithoutExtension(x);
                 Helper.WHelper.AppendEventLog(Const.LogLevel.Info, "auto trade: stop portfolio {0}", portfolio);
                 portfolioList.Add(portfolio);
