@@ -555,7 +555,10 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                         // The writer lock is held for all writes. This keeps SetWriter and
                         // CloseWriter from swapping or closing a writer in the middle of a batch.
                         // Conversion happens outside the lock, so items converted while
-                        // OrderUpdateWriter is null are discarded, not kept.
+                        // OrderUpdateWriter is null are discarded, not kept. A write that throws
+                        // loses the rest of this batch only; the worker goes on with later ones.
+                        try
+                        {
                         lock (_WriterLock)
                         {
                             if (this.OrderUpdateWriter != null)
@@ -641,6 +644,11 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                                     this.TradeUpdateWriter.WriteTradeUpdate(tradeUpdate);
                                 }
                             }
+                        }
+                        }
+                        catch (Exception writeEx)
+                        {
+                            WHelper.AppendEventLog(LogLevel.Info, "ClientOrderUpdateProcess Write Exception : {0}\r\n{1}", writeEx.Message, writeEx.StackTrace);
                         }
                     }
                     while (!this._IsStoped);
