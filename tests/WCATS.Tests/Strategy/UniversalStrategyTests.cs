@@ -113,5 +113,14 @@ namespace WCATS.Tests.Strategy
             var p = UniversalUtils.ToSingleOrderParam("priceType=1;ticks=2;replacePriceType=1;replaceRatio=0.01;autoCancelTime=5;maxReplaceCount=3");
             Assert.Equal((true, 2, false, 0.01), (p.IsTicks, p.PriceTicks, p.IsReplaceTicks, p.ReplacePriceOffsetPercent));
         }
+
+        // A cloned instruction (the condition-trade screen splits its instructions by side from
+        // clones) keeps the stock account its orders go to.
+        [Fact]
+        public void CloneKeepsTheStockAccount()
+        {
+            var inst = new UniversalInstruction { AcctType = "S0", Account = "1001", StockAcct = "A123456789", SymbolFull = "600000.SH", TradeSide = "1" };
+            Assert.Equal("A123456789", inst.Clone().StockAcct);
+        }
     }
 }
