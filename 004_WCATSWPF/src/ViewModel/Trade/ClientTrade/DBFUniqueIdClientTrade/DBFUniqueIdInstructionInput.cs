@@ -118,8 +118,8 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade
             {
                 if (InstructionReader != null)
                     InstructionReader.Close();
-                // If reopening throws, the old reader is already closed but is still assigned, and
-                // the watermark is not reset.
+                // If reopening throws, no reader is left assigned and the watermark is not reset.
+                InstructionReader = null;
                 InstructionReader = new DBFUniqueIdInstructionReader(InstructionFile);
                 InstCntWatermark = 0;
             }
