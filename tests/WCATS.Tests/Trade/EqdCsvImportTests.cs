@@ -38,5 +38,12 @@ namespace WCATS.Tests.Trade
             Assert.Null(EQDCSVInstructionReader.ReadCSVInstructionFile(Write("K02.csv",
                 "600000.SH,1,100,10.5,DMA,,,", "000001.SZ,2,200,8.2,TWAP,later,10:00:00,")));
         }
+
+        [Fact]
+        public void ADynamicRowWithoutItsMinimumRateRejectsTheFileWithoutThrowing()
+        {
+            Assert.Null(EQDCSVInstructionReader.ReadCSVInstructionFile(Write("K03.csv",
+                "000001.SZ,2,200,8.2,DYNAMIC,09:30:00,10:00:00,0.2")));
+        }
     }
 }
