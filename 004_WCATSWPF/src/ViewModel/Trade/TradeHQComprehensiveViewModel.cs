@@ -452,13 +452,18 @@ namespace WCATSWPF.ViewModel.Trade
                 this.MatchDetailList = new ObservableCollection<Analysis.MatchDetailViewModel>();
                 this.DetailReceiver = new CATSMatchDetailAdapter.MatchDetailReceiver();
                 // Ticks arrive through the adapter and are inserted newest first on the UI thread
-                // at Background priority.
+                // at Background priority. A tick queued before the receiver moved to another
+                // symbol is dropped.
                 this.DetailReceiver.Callback = (detail) =>
                 {
+                    var tickSymbol = this.DetailReceiver.Symbol;
                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
                         (Action)(() =>
                         {
-                            this.MatchDetailList.Insert(0, detail);
+                            if (tickSymbol == this.DetailReceiver.Symbol)
+                            {
+                                this.MatchDetailList.Insert(0, detail);
+                            }
                         }));
                 };
                 CATSMatchDetailAdapter.SubMatchDetail(this.DetailReceiver);
