@@ -88,7 +88,7 @@ namespace WCATSWPF.ViewModel.Trade
 
 
         /// <summary>
-        /// Price edits recompute the quantity; money-mode or price-type edits only re-evaluate
+        /// Price and price-type edits recompute the quantity; money-mode edits only re-evaluate
         /// visibility.
         /// </summary>
         private void OrderEx_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -99,6 +99,10 @@ namespace WCATSWPF.ViewModel.Trade
             }
             else if (e.PropertyName == "IsMoneyAmount" || e.PropertyName == "PriceType")
             {
+                if (e.PropertyName == "PriceType")
+                {
+                    UpdateReferenceMaxBuyStockQty();
+                }
                 ShowReferenceMaxBuyStockQty = IsNeedShowReferenceMaxBuyStockQty();
             }
             else if (e.PropertyName == "Symbol")
