@@ -303,6 +303,10 @@ namespace WCATSWPF.ViewModel.Trade
             }
             else if (e.PropertyName == "IsMoneyAmount" || e.PropertyName == "PriceType")
             {
+                if (e.PropertyName == "PriceType")
+                {
+                    UpdateReferenceMaxBuyStockQty();
+                }
                 ShowReferenceMaxBuyStockQty = IsNeedShowReferenceMaxBuyStockQty();
             }
             else if (e.PropertyName == "Symbol")
