@@ -224,6 +224,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
             var begin = PositionStrList.Last();
             if (string.IsNullOrEmpty(begin))
             {
+                IsQuerying = false;
                 return;
             }
             var result = await CATSAdapter.CATSAwaitAdapter.QueryOptionCombinationOrderUpdatesVM(AcctType, Acct, begin, RequestNum);
