@@ -642,12 +642,11 @@ namespace WCATSWPF.ViewModel.Trade
 
             if (orderSource != null)
             {
+                this.SourceCount = orderSource.Count;
                 var notifier = orderSource as System.Collections.Specialized.INotifyCollectionChanged;
                 if (notifier != null)
                 {
                     // A weak listener keeps orderSource from holding this view model alive.
-                    // SourceCount stays 0 until the first collection change, because it is not
-                    // filled in here.
                     System.Collections.Specialized.CollectionChangedEventManager.AddListener(notifier, this);
                 }
             }
