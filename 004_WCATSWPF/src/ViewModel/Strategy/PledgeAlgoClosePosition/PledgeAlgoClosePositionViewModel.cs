@@ -2078,13 +2078,13 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                         int max = 0;
                         if (SelectIntervalValue.Split('-')[0].IsDoubleNotNaN())
                         {
-                            // IsDoubleNotNaN accepts decimals, but int.Parse does not, so a side
-                            // such as "100.5" throws here.
-                            min = int.Parse(SelectIntervalValue.Split('-')[0]);
+                            // IsDoubleNotNaN accepts decimals such as "100.5"; they are read as
+                            // doubles and truncated.
+                            min = (int)double.Parse(SelectIntervalValue.Split('-')[0]);
                         }
                         if (SelectIntervalValue.Split('-')[1].IsDoubleNotNaN())
                         {
-                            max = int.Parse(SelectIntervalValue.Split('-')[1]);
+                            max = (int)double.Parse(SelectIntervalValue.Split('-')[1]);
                         }
                         ManualStockTradeVM.StockTrade.AmountValue = GetRandomNumber(min, max);
                     }
