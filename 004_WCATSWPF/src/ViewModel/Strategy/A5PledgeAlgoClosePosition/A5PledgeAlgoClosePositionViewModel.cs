@@ -2469,11 +2469,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                             int Volume2 = 0;
                             if (SelectIntervalValue.Split('-')[0].IsDoubleNotNaN())
                             {
-                                Volume1 = int.Parse(SelectIntervalValue.Split('-')[0]);
+                                Volume1 = (int)double.Parse(SelectIntervalValue.Split('-')[0]);
                             }
                             if (SelectIntervalValue.Split('-')[1].IsDoubleNotNaN())
                             {
-                                Volume2 = int.Parse(SelectIntervalValue.Split('-')[1]);
+                                Volume2 = (int)double.Parse(SelectIntervalValue.Split('-')[1]);
                             }                          
                                 ManualStockTradeVM.StockTrade.AmountValue = GetRandomNumber(Volume1, Volume2);
                     }
