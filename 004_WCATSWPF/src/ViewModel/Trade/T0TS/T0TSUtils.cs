@@ -655,10 +655,10 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             {
                 try
                 {
-                    // The serializer is created for the base type. T0TSTradeWindowSerialize
-                    // entries can only be written and read back if the data contract allows that
-                    // derived type.
-                    DataContractSerializer serializer = new DataContractSerializer(typeof(T0TSWindowSerialize));
+                    // The serializer is created for the base type with the derived
+                    // T0TSTradeWindowSerialize as a known type, so trade window entries can be
+                    // written and read back.
+                    DataContractSerializer serializer = new DataContractSerializer(typeof(T0TSWindowSerialize), new Type[] { typeof(T0TSTradeWindowSerialize) });
                     using (Stream stream = new FileStream("TSLayout.txt", FileMode.Create, FileAccess.Write))
                     {
                         t0TSWindowSerializes.ForEach(x =>
@@ -694,7 +694,7 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             List<T0TSWindowSerialize> list = new List<T0TSWindowSerialize>();
             try
             {
-                DataContractSerializer serializer = new DataContractSerializer(typeof(T0TSWindowSerialize));
+                DataContractSerializer serializer = new DataContractSerializer(typeof(T0TSWindowSerialize), new Type[] { typeof(T0TSTradeWindowSerialize) });
                 using (Stream stream = new FileStream("TSLayout.txt", FileMode.Open, FileAccess.Read))
                 using (XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment }))
                 {
