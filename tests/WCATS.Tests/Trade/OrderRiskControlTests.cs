@@ -91,5 +91,14 @@ namespace WCATS.Tests.Trade
             Assert.False(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A", "B" }));
             Assert.True(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A" }));
         }
+
+        [Fact]
+        public void OptionSpeedAtItsCodeLimitStillTakesOrdersForCodesAlreadyInTheWindow()
+        {
+            var rc = new RC_OrderSpeedWithCode(2, 10, 60000);
+            Assert.True(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A", "B" }));
+            Assert.True(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "A", "B", "A" }));
+            Assert.False(rc.RC_TryProcessOrdersCountWithCodes(new List<string> { "C" }));
+        }
     }
 }
