@@ -232,6 +232,7 @@ namespace CATSBizManager_CSharp
                     // for one instance.
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", "");
 
+                    SubCanceled();
                     if (CATSAPI_CSharp.CATSAPI_Algo.CATSAPI_UnSubscribe_AgentAlgoExecStatisDataByAlgoId(
                         bizManager.GetHandle(),
                         (IntPtr x) =>
@@ -243,8 +244,9 @@ namespace CATSBizManager_CSharp
                                 // The server refused the unsubscribe, so the decrement above is
                                 // undone and the subscription still counts this caller.
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -268,6 +270,7 @@ namespace CATSBizManager_CSharp
                         int nErrorCode = CATSAPI_CSharp.CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
 
                         CATSAPI_CSharp.CATSAPI.logerror("UnSubAgentAlgoExecStaticUpdate failed({0})", sErrorMsg);
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = nErrorCode,
