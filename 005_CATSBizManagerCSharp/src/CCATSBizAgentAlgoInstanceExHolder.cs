@@ -171,6 +171,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_Algo.CATSAPI_PreUnSub_AgentAlgoInstanceEx(bizManager.GetHandle());
                     bizManager.SetCepCatsAcct();
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
+                    SubCanceled();
                     if (CATSAPI_Algo.CATSAPI_UnSubscribe_AgentAlgoInstanceEx(bizManager.GetHandle(), (x) =>
                     {
                         string sErrorMsg;
@@ -181,8 +182,9 @@ namespace CATSBizManager_CSharp
                             // The service kept the subscription, so the reference is taken back.
                             // The flag stays set.
                             IncSubCnt();
+                            SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                         {
                             SubCanceled();
                         }
@@ -203,6 +205,7 @@ namespace CATSBizManager_CSharp
                         CATSAPI.logerror("UnSubAgentAlgoInstanceEx failed({0})", sErrorMsg);
                         // The reference removed at the top is not restored here, even though the
                         // request was never sent.
+                        SubSuccess();
                         throw new CATSBizException() { ErrorCode = iRetCode, ErrorMsg = sErrorMsg, Level = ExceptionLevel.Normal };
                     }
                 }
