@@ -196,6 +196,7 @@ namespace CATSBizManager_CSharp
                     bizManager.SetCepCatsAcct();
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", m_sAlgoInstId);
+                    SubCanceled();
                     if (CATSAPI_CSharp.CATSAPI_Algo.CATSAPI_UnSubscribe_AgentAlgoRunLog(
                         bizManager.GetHandle(),
                         (IntPtr x) =>
@@ -207,8 +208,9 @@ namespace CATSBizManager_CSharp
                                 // A refused unsubscribe restores the count, and the subscription
                                 // stays active.
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -232,6 +234,7 @@ namespace CATSBizManager_CSharp
                         int nErrorCode = CATSAPI_CSharp.CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
 
                         CATSAPI_CSharp.CATSAPI.logerror("UnSubAgentAlgoInstanceRunLog failed({0})", sErrorMsg);
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = nErrorCode,
