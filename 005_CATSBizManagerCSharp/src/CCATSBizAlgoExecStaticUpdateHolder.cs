@@ -230,6 +230,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", "");
 
+                    SubCanceled();
                     if (CATSAPI_Algo.CATSAPI_UnSubscribe_AlgoExecStatisDataByAlgoId(bizManager.GetHandle(),
                             (IntPtr x) =>
                             {
@@ -240,8 +241,9 @@ namespace CATSBizManager_CSharp
                                 if (iRetCode != 0)
                                 {
                                     IncSubCnt();
+                                    SubSuccess();
                                 }
-                                else
+                                else if (m_nSubCnt <= 0)
                                 {
                                     SubCanceled();
                                 }
@@ -263,6 +265,7 @@ namespace CATSBizManager_CSharp
                         int iRetCode = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out errMsg);
                         CATSAPI.logerror("UnSubAlgoExecStaticUpdate failed({0})", errMsg);
 
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = iRetCode,
