@@ -208,6 +208,7 @@ namespace CATSBizManager_CSharp
                     
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
 
+                    SubCanceled();
                     if (CATSAPI_Algo.CATSAPI_UnSubscribe_AlgoInstanceEx(bizManager.GetHandle(),
                             (IntPtr x) =>
                             {
@@ -218,8 +219,9 @@ namespace CATSBizManager_CSharp
                                 if (iRetCode != 0)
                                 {
                                     IncSubCnt();
+                                    SubSuccess();
                                 }
-                                else
+                                else if (m_nSubCnt <= 0)
                                 {
                                     SubCanceled();
                                 }
@@ -241,6 +243,7 @@ namespace CATSBizManager_CSharp
                         int iRetCode = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out errMsg);
                         CATSAPI.logerror("UnSubAlgoInstanceEx failed({0})", errMsg);
 
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = iRetCode,
