@@ -205,6 +205,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acctType", m_sAcctType);
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acct", m_sAcct);
 
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_AgentTrade(bizManager.GetHandle(),
                         new TS_Notify_t((IntPtr pArg) =>
                         {
@@ -213,8 +214,9 @@ namespace CATSBizManager_CSharp
                             if (nErr != 0)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -236,6 +238,7 @@ namespace CATSBizManager_CSharp
                         string sErrMsg = "";
                         int nErr = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrMsg);
                         CATSAPI.logerror("UnSubAgentTradeUpdates failed({0})", sErrMsg);
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = nErr,
