@@ -182,8 +182,9 @@ namespace CATSBizManager_CSharp
                         if (nRetCode != 0)
                         {
                             IncSubCnt();
+                            SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                         {
                             SubCanceled();
                         }
@@ -201,6 +202,7 @@ namespace CATSBizManager_CSharp
                     };
                     IntPtr pAnsArgIntptr = (IntPtr)pAnsArg;
                     // If the send fails the count stays decremented while the flag stays set.
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_ClientNotify(bizManager.GetHandle(), pReqNotifycb, pAnsArgIntptr) != 0)
                     {
                         string sError = "";
@@ -210,6 +212,7 @@ namespace CATSBizManager_CSharp
                         ex.ErrorCode = nRetCode;
                         ex.ErrorMsg = sError;
                         ex.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw ex;
                     }
                     #endregion
