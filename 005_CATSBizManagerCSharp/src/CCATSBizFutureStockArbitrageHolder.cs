@@ -279,6 +279,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_PreUnSub_FutureStockArbitrage(bizManager.GetHandle());
                     bizManager.SetCatsAcct();
                     int nRetCode;
+                    SubCanceled();
                     nRetCode = CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_UnSubscribe_FutureStockArbitrage(bizManager.GetHandle(), (IntPtr x) =>
                     {
                         string s;
@@ -289,8 +290,9 @@ namespace CATSBizManager_CSharp
                             // The server kept the subscription, so the count taken at the start is
                             // given back. The flag is left set.
                             IncSubCnt();
+                            SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                         {
                             SubCanceled();
                         }
@@ -318,6 +320,7 @@ namespace CATSBizManager_CSharp
                         ex.ErrorCode = nErrCode;
                         ex.ErrorMsg = sErrorMsg;
                         ex.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw ex;
                     }
                 }
