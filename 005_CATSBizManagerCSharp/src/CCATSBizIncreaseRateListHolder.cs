@@ -201,6 +201,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "cnt", nCnt.ToString());
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "minRatio", dblMinRatio.ToString());
 
+                    SubCanceled();
                     if (CATSAPI_MD.CATSAPI_UnSubscribe_IncreaseRateList(bizManager.GetHandle(),
                         x => {
                             string errMsg;
@@ -210,8 +211,9 @@ namespace CATSBizManager_CSharp
                                 // The server refused the unsubscribe, so the count is raised back
                                 // and the subscription stays.
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -227,6 +229,7 @@ namespace CATSBizManager_CSharp
                         be.ErrorCode = nRetCode;
                         be.ErrorMsg = sError;
                         be.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw be;
                     }
                 }
