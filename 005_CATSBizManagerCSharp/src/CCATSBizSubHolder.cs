@@ -755,6 +755,7 @@ namespace CATSBizManager_CSharp
 					CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
 					CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", m_sAlgoInstId);
 
+					SubCanceled();
 					if (CATSAPI_Algo.CATSAPI_UnSubscribe_AlgoRunLog(bizManager.GetHandle(),
 						(IntPtr x) => {
 									string strErrorMsg;
@@ -764,8 +765,9 @@ namespace CATSBizManager_CSharp
 									if (nRetCode != 0)
 									{
 										IncSubCnt(); //restore counter since cancel failed
+										SubSuccess();
 									}
-									else
+									else if (m_nSubCnt <= 0)
 									{
 										SubCanceled();
 									}
@@ -791,6 +793,7 @@ namespace CATSBizManager_CSharp
 						e.ErrorCode = nRetCode;
 						e.ErrorMsg = strErrorMsg;
 						e.Level = ExceptionLevel.Normal;
+						SubSuccess();
 						throw e;
 					}
 				}
