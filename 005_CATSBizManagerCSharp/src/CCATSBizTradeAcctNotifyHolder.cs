@@ -188,8 +188,9 @@ namespace CATSBizManager_CSharp
                         if (nRetCode != 0)
                         {
                             IncSubCnt();
+                            SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                         {
                             SubCanceled();
                         }
@@ -208,6 +209,7 @@ namespace CATSBizManager_CSharp
                     IntPtr pAnsArgIntptr = (IntPtr)pAnsArg;
                     // On send failure the exception leaves the count decremented and the flag
                     // still set.
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_TradeAcctNotify(bizManager.GetHandle(), pReqNotifycb, pAnsArgIntptr) != 0)
                     {
                         string sError = "";
@@ -217,6 +219,7 @@ namespace CATSBizManager_CSharp
                         ex.ErrorCode = nRetCode;
                         ex.ErrorMsg = sError;
                         ex.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw ex;
                     }
                     #endregion
