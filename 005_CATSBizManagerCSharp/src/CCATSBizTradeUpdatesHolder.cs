@@ -223,6 +223,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acctType", m_sAcctType);
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "acct", m_sAcct);
 
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_Trade(bizManager.GetHandle(),
                         new TS_Notify_t((IntPtr pArg) =>
                         {
@@ -233,8 +234,9 @@ namespace CATSBizManager_CSharp
                                 // If the server rejects the unsubscribe, this restores the count
                                 // taken off at the start of the method.
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -256,6 +258,7 @@ namespace CATSBizManager_CSharp
                         string sErrMsg = "";
                         int nErr = CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrMsg);
                         CATSAPI.logerror("UnSubTradeUpdates failed({0})", sErrMsg);
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = nErr,
