@@ -172,6 +172,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_Trade.CATSAPI_PreUnSub_ETFArbitragePositionUpdate(bizManager.GetHandle());
                     bizManager.SetCatsAcct();
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", sAlgoInstanceId);
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_ETFArbitragePositionUpdate(bizManager.GetHandle(),
                         new TS_Notify_t((nargs) =>
                         {
@@ -183,8 +184,9 @@ namespace CATSBizManager_CSharp
                             if (0 != nLastError)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -212,6 +214,7 @@ namespace CATSBizManager_CSharp
                         sException.ErrorCode = nLastError;
                         sException.ErrorMsg = sErrorMsg;
                         sException.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw sException;
                     }
                 }
