@@ -224,6 +224,7 @@ namespace CATSBizManager_CSharp
                             String.Format("Biz UnSubETFExpectEarnings({0}):symbol={1}",
                                     retVal.nId, symbol));
 
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_ETFExpectEarnings(bizManager.GetHandle(),
                         new TS_Notify_t((nargs) =>
                         {
@@ -239,8 +240,9 @@ namespace CATSBizManager_CSharp
                             if (0 != nLastError)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -268,6 +270,7 @@ namespace CATSBizManager_CSharp
                         sException.ErrorCode = nLastError;
                         sException.ErrorMsg = sErrorMsg;
                         sException.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw sException;
                     }
                 }
