@@ -276,6 +276,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "portfolioId", sPMSPortfolioId);
 
                     Int32 ret;
+                    SubCanceled();
                     if (0 != (ret = CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_UnSubscribe_PMSPositionPnlUpdate(bizManager.GetHandle(),
                         x =>
                         {
@@ -287,8 +288,9 @@ namespace CATSBizManager_CSharp
                             if (0 != nErrorCode)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -314,6 +316,7 @@ namespace CATSBizManager_CSharp
                         exc.ErrorCode = nErrorCode;
                         exc.ErrorMsg = sErrorMsg;
                         exc.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw exc;
                     }
                 }
