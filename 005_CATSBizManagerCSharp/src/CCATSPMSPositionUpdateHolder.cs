@@ -236,6 +236,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "portfolioId", sPMSPortfolioId);
 
                     Int32 ret;
+                    SubCanceled();
                     if (0 != (ret = CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_UnSubscribe_PMSPositionUpdate(bizManager.GetHandle(),
                         x =>
                         {
@@ -248,8 +249,9 @@ namespace CATSBizManager_CSharp
                             if (0 != nErrorCode)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -275,6 +277,7 @@ namespace CATSBizManager_CSharp
                         exc.ErrorCode = nErrorCode;
                         exc.ErrorMsg = sErrorMsg;
                         exc.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw exc;
                     }
                 }
