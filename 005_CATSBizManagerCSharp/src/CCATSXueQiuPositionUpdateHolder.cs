@@ -166,6 +166,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_Trade.CATSAPI_PreUnSub_UnSubscribeXueQiuPortfolioUpdate(bizManager.GetHandle());
                     bizManager.SetCatsAcct();
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "xueQiuPortfolioId", sXueQiuPortfolioId);
+                    SubCanceled();
                     if (CATSAPI_Trade.CATSAPI_UnSubscribe_UnSubscribeXueQiuPortfolioUpdate(bizManager.GetHandle(),
                         new TS_Notify_t((nargs) =>
                         {
@@ -177,8 +178,9 @@ namespace CATSBizManager_CSharp
                             if (0 != nLastError)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -206,6 +208,7 @@ namespace CATSBizManager_CSharp
                         sException.ErrorCode = nLastError;
                         sException.ErrorMsg = sErrorMsg;
                         sException.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw sException;
                     }
                 }
