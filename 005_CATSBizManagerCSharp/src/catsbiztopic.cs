@@ -158,6 +158,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "category", m_sCategory);
 
 
+                    this.SubCanceled();
                     if (CATSAPI_Inner.CATSAPI_UnSubscribe_Tag(bizManager.GetHandle(), delegate(IntPtr x)
                     {
 
@@ -169,8 +170,9 @@ namespace CATSBizManager_CSharp
                             // The gateway refused the unsubscribe, so the caller is put back into
                             // the count and the subscription stays active.
                             this.IncSubCnt();
+                            this.SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                             this.SubCanceled();
 
                         retVal.nRetCode = nErrNo;
@@ -198,6 +200,7 @@ namespace CATSBizManager_CSharp
                         E.ErrorCode = nErrNo;
                         E.ErrorMsg = strMsg;
                         E.Level = ExceptionLevel.Normal;
+                        this.SubSuccess();
                         throw E;
                     }
                 }
