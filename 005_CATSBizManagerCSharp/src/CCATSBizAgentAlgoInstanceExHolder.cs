@@ -180,7 +180,7 @@ namespace CATSBizManager_CSharp
                         if (retCode != 0)
                         {
                             // The service kept the subscription, so the reference is taken back.
-                            // The flag stays set.
+                            // The flag is set again.
                             IncSubCnt();
                             SubSuccess();
                         }

@@ -288,7 +288,7 @@ namespace CATSBizManager_CSharp
                         if (nRetCode2 != 0)
                         {
                             // The server kept the subscription, so the count taken at the start is
-                            // given back. The flag is left set.
+                            // given back. The flag is set again.
                             IncSubCnt();
                             SubSuccess();
                         }
