@@ -35,16 +35,19 @@ namespace CATSBizManager_CSharp
         /// <summary>
         /// Appends the entries to the cache, so entries already there are kept and nothing is
         /// removed or deduplicated. It also overwrites m_sAlgoInstId, which later unsubscribe and
-        /// resubscribe calls send to the server. This method does not take m_Mutex, unlike
+        /// resubscribe calls send to the server. This method takes m_Mutex, like
         /// GetAgentAlgoInstanceRunLog.
         /// </summary>
         public int UpdateAgentAlgoInstanceRunLog(AlgoInstanceRunLog algoRunLog)
         {
-            logCache.algoId = algoRunLog.algoId;
-            m_sAlgoInstId = algoRunLog.algoInstanceId;
-            foreach (RunLog log in algoRunLog.logs)
+            lock(m_Mutex)
             {
-                logCache.logs.Add(log);
+                logCache.algoId = algoRunLog.algoId;
+                m_sAlgoInstId = algoRunLog.algoInstanceId;
+                foreach (RunLog log in algoRunLog.logs)
+                {
+                    logCache.logs.Add(log);
+                }
             }
             return 0;
         }
@@ -193,6 +196,7 @@ namespace CATSBizManager_CSharp
                     bizManager.SetCepCatsAcct();
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", m_sAlgoInstId);
+                    SubCanceled();
                     if (CATSAPI_CSharp.CATSAPI_Algo.CATSAPI_UnSubscribe_AgentAlgoRunLog(
                         bizManager.GetHandle(),
                         (IntPtr x) =>
@@ -204,8 +208,9 @@ namespace CATSBizManager_CSharp
                                 // A refused unsubscribe restores the count, and the subscription
                                 // stays active.
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -229,6 +234,7 @@ namespace CATSBizManager_CSharp
                         int nErrorCode = CATSAPI_CSharp.CATSAPI.CATSAPI_GetLastError(bizManager.GetHandle(), out sErrorMsg);
 
                         CATSAPI_CSharp.CATSAPI.logerror("UnSubAgentAlgoInstanceRunLog failed({0})", sErrorMsg);
+                        SubSuccess();
                         throw new CATSBizException
                         {
                             ErrorCode = nErrorCode,

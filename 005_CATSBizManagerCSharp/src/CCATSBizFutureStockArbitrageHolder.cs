@@ -18,11 +18,11 @@ namespace CATSBizManager_CSharp
         }
 
         /// <summary>
-        /// This copy constructor copies only the flag and the count. bizManager stays null, so an
-        /// instance built this way throws as soon as it reaches any method that uses the handle.
+        /// This copy constructor copies the manager, the flag and the count.
         /// </summary>
         public CCATSBizFutureStockArbitrageHolder(CCATSBizFutureStockArbitrageHolder holder)
         {
+            bizManager = holder.bizManager;
             m_bSubFlag = holder.m_bSubFlag;
             m_nSubCnt = holder.m_nSubCnt;
         }
@@ -279,6 +279,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_PreUnSub_FutureStockArbitrage(bizManager.GetHandle());
                     bizManager.SetCatsAcct();
                     int nRetCode;
+                    SubCanceled();
                     nRetCode = CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_UnSubscribe_FutureStockArbitrage(bizManager.GetHandle(), (IntPtr x) =>
                     {
                         string s;
@@ -287,10 +288,11 @@ namespace CATSBizManager_CSharp
                         if (nRetCode2 != 0)
                         {
                             // The server kept the subscription, so the count taken at the start is
-                            // given back. The flag is left set.
+                            // given back. The flag is set again.
                             IncSubCnt();
+                            SubSuccess();
                         }
-                        else
+                        else if (m_nSubCnt <= 0)
                         {
                             SubCanceled();
                         }
@@ -318,6 +320,7 @@ namespace CATSBizManager_CSharp
                         ex.ErrorCode = nErrCode;
                         ex.ErrorMsg = sErrorMsg;
                         ex.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw ex;
                     }
                 }

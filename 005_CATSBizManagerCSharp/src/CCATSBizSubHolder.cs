@@ -591,16 +591,19 @@ namespace CATSBizManager_CSharp
 
 		/// <summary>
 		/// Appends to the cache, not replaces. algoId and the instance id are overwritten by the
-		/// latest record. This runs without taking m_Mutex, while GetAlgoInstanceRunLog reads under
-		/// it.
+		/// latest record. This runs under m_Mutex, the same lock GetAlgoInstanceRunLog reads
+		/// under.
 		/// </summary>
 		public int UpdateAlgoInstanceRunLog(AlgoInstanceRunLog algoRunLog)
 		{
-			logCache.algoId = algoRunLog.algoId;
-			m_sAlgoInstId = algoRunLog.algoInstanceId;
-			foreach(RunLog temp in algoRunLog.logs)
+			lock (m_Mutex)
 			{
-				logCache.logs.Add(temp);
+				logCache.algoId = algoRunLog.algoId;
+				m_sAlgoInstId = algoRunLog.algoInstanceId;
+				foreach(RunLog temp in algoRunLog.logs)
+				{
+					logCache.logs.Add(temp);
+				}
 			}
 
 			return 0;
@@ -752,6 +755,7 @@ namespace CATSBizManager_CSharp
 					CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoId", m_sAlgoId);
 					CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "algoInstanceId", m_sAlgoInstId);
 
+					SubCanceled();
 					if (CATSAPI_Algo.CATSAPI_UnSubscribe_AlgoRunLog(bizManager.GetHandle(),
 						(IntPtr x) => {
 									string strErrorMsg;
@@ -761,8 +765,9 @@ namespace CATSBizManager_CSharp
 									if (nRetCode != 0)
 									{
 										IncSubCnt(); //restore counter since cancel failed
+										SubSuccess();
 									}
-									else
+									else if (m_nSubCnt <= 0)
 									{
 										SubCanceled();
 									}
@@ -788,6 +793,7 @@ namespace CATSBizManager_CSharp
 						e.ErrorCode = nRetCode;
 						e.ErrorMsg = strErrorMsg;
 						e.Level = ExceptionLevel.Normal;
+						SubSuccess();
 						throw e;
 					}
 				}

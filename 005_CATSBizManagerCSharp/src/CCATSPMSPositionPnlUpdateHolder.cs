@@ -103,10 +103,10 @@ namespace CATSBizManager_CSharp
 
                 CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "pmsPosition.extraParam", out positionPnl.sExtraParam);
 
-                // The row's valid flag is read by plain name, not under "pnl.", and sValid is
+                // The row's valid flag is read under "pnl.", and sValid is
                 // reused from the portfolio-level read. The same rule applies: only "true" gives
                 // true.
-                CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "valid", out sValid);
+                CATSAPI_CSharp.CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "pnl.valid", out sValid);
                 if ("true" == sValid)
                 {
                     positionPnl.bValid = true;
@@ -276,6 +276,7 @@ namespace CATSBizManager_CSharp
                     CATSAPI_CSharp.CATSAPI.CATSAPI_SetParam(bizManager.GetHandle(), "portfolioId", sPMSPortfolioId);
 
                     Int32 ret;
+                    SubCanceled();
                     if (0 != (ret = CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_UnSubscribe_PMSPositionPnlUpdate(bizManager.GetHandle(),
                         x =>
                         {
@@ -287,8 +288,9 @@ namespace CATSBizManager_CSharp
                             if (0 != nErrorCode)
                             {
                                 IncSubCnt();
+                                SubSuccess();
                             }
-                            else
+                            else if (m_nSubCnt <= 0)
                             {
                                 SubCanceled();
                             }
@@ -314,6 +316,7 @@ namespace CATSBizManager_CSharp
                         exc.ErrorCode = nErrorCode;
                         exc.ErrorMsg = sErrorMsg;
                         exc.Level = ExceptionLevel.Normal;
+                        SubSuccess();
                         throw exc;
                     }
                 }
