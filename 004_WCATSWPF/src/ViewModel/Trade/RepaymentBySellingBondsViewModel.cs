@@ -315,68 +315,59 @@ namespace WCATSWPF.ViewModel.Trade
             IsQuerying = true;
             int version = ++_QueryVersion;
 
-            try
+            var rows = await CATSCreditCompactAdapter.Query(AcctType, Acct, null);
+            // A newer refresh started while this one was pending; its rows are the ones shown, and
+            // it clears IsQuerying.
+            if (version != _QueryVersion)
             {
-                var rows = await CATSCreditCompactAdapter.Query(AcctType, Acct, null);
+                return;
+            }
 
-                // A newer refresh started while this one was pending; its rows are the ones shown.
-                if (version != _QueryVersion)
+            // CreditCompacts is replaced as a whole under the lock, so two overlapping refreshes
+            // do not interleave their rows.
+            lock (QuerySyncObject)
+            {
+                foreach (var oldItem in CreditCompacts)
                 {
-                    return;
+                    oldItem.IsSelected = false;
                 }
 
-                // CreditCompacts is replaced as a whole under the lock, so two overlapping refreshes
-                // do not interleave their rows.
-                lock (QuerySyncObject)
+                CreditCompacts.Clear();
+
+                if (rows != null && rows.Count != 0)
                 {
-                    foreach (var oldItem in CreditCompacts)
+                    rows.ForEach(a =>
                     {
-                        oldItem.IsSelected = false;
-                    }
-
-                    CreditCompacts.Clear();
-
-                    if (rows != null && rows.Count != 0)
-                    {
-                        rows.ForEach(a =>
+                        // Contracts of type "1" are left out of this list.
+                        if (a.Compact_type != "1")
                         {
-                            // Contracts of type "1" are left out of this list.
-                            if (a.Compact_type != "1")
-                            {
-                                AccountCreditCompactViewModelEx item = new AccountCreditCompactViewModelEx();
-                                item.Account = a.Account;
-                                item.Stock_code = a.Stock_code;
-                                item.Compact_id = a.Compact_id;
-                                item.Crdt_ratio = a.Crdt_ratio;
-                                item.Entrust_price = a.Entrust_price;
-                                item.Entrust_amount = a.Entrust_amount;
-                                item.Business_amount = a.Business_amount;
-                                item.Business_balance = a.Business_balance;
-                                item.Business_fare = a.Business_fare;
-                                item.Compact_source_desc1 = a.Compact_source_desc1;
-                                item.Compact_type_Desc = a.Compact_type_Desc;
-                                item.Compact_status_Desc = a.Compact_status_Desc;
-                                item.Real_compact_amount = a.Real_compact_amount;
-                                item.Real_compact_balance = a.Real_compact_balance;
-                                item.Real_compact_fare = a.Real_compact_fare;
-                                item.Real_compact_interest = a.Real_compact_interest;
-                                item.Used_bail_balance = a.Used_bail_balance;
-                                item.Ret_end_date = a.Ret_end_date;
+                            AccountCreditCompactViewModelEx item = new AccountCreditCompactViewModelEx();
+                            item.Account = a.Account;
+                            item.Stock_code = a.Stock_code;
+                            item.Compact_id = a.Compact_id;
+                            item.Crdt_ratio = a.Crdt_ratio;
+                            item.Entrust_price = a.Entrust_price;
+                            item.Entrust_amount = a.Entrust_amount;
+                            item.Business_amount = a.Business_amount;
+                            item.Business_balance = a.Business_balance;
+                            item.Business_fare = a.Business_fare;
+                            item.Compact_source_desc1 = a.Compact_source_desc1;
+                            item.Compact_type_Desc = a.Compact_type_Desc;
+                            item.Compact_status_Desc = a.Compact_status_Desc;
+                            item.Real_compact_amount = a.Real_compact_amount;
+                            item.Real_compact_balance = a.Real_compact_balance;
+                            item.Real_compact_fare = a.Real_compact_fare;
+                            item.Real_compact_interest = a.Real_compact_interest;
+                            item.Used_bail_balance = a.Used_bail_balance;
+                            item.Ret_end_date = a.Ret_end_date;
 
-                                CreditCompacts.Add(item);
-                            }
-                        });
-                    }
+                            CreditCompacts.Add(item);
+                        }
+                    });
                 }
             }
-            finally
-            {
-                // Only the latest refresh re-enables the refresh button.
-                if (version == _QueryVersion)
-                {
-                    IsQuerying = false;
-                }
-            }
+
+            IsQuerying = false;
 
             // Makes WPF re-evaluate CanExecute now that IsQuerying is false; without it the button
             // may stay greyed out.
