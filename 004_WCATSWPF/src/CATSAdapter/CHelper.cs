@@ -22,7 +22,7 @@ namespace WCATSWPF.CATSAdapter
     }
 
     /// <summary>
-    /// The failure a service answers in place of a Response (CATSAwaitAdapter.31 reads it when the
+    /// The failure a service answers in place of a Response (CATSAwaitAdapter.EntrustsAndCompacts.cs reads it when the
     /// reply carries no Response): its code and message, as a FlatBuffers table in the layout of
     /// the zentevia tables.
     /// </summary>

@@ -3,7 +3,7 @@ using System;
 namespace WCATSWPF.CATSAdapter
 {
     /// <summary>
-    /// Return codes of the margin-trading and business queries (CATSAwaitAdapter.11):
+    /// Return codes of the margin-trading and business queries (CATSAwaitAdapter.AgreeMarginQueries.cs):
     /// success, failure, and a query that succeeded with no rows.
     /// </summary>
     public static class CRetCodeType

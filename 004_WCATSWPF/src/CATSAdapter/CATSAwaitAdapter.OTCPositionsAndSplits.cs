@@ -105,7 +105,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
-#if OTHER_VERSION // another version of OTCGetWhiteListOption (one item a column of row 0): CATSAwaitAdapter.25.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetWhiteListOption (one item a column of row 0): CATSAwaitAdapter.OTCWhiteLists.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the option whitelist for one account. The request holds only the common header,
         /// and there is one item per column of the first reply row.
@@ -181,7 +181,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetWhiteListSwap (one item a column of row 0): CATSAwaitAdapter.25.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetWhiteListSwap (one item a column of row 0): CATSAwaitAdapter.OTCWhiteLists.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the swap whitelist using the SvcGetSwapCompactList service. Note that the method
         /// name and the service name differ.
@@ -255,7 +255,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 #endif
-#if OTHER_VERSION // another version of OTCGetPartyInfo (one item a column of row 0): CATSAwaitAdapter.20.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetPartyInfo (one item a column of row 0): CATSAwaitAdapter.OTCPartyAndQuotaLocates.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches party information for the account. It takes no filter beyond the common header.
         /// </summary>
@@ -328,7 +328,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetQuotaLocateList (one item a column of row 0): CATSAwaitAdapter.20.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetQuotaLocateList (one item a column of row 0): CATSAwaitAdapter.OTCPartyAndQuotaLocates.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the quota locate list for one exchange, symbol and trade date. All three are
         /// sent as plain strings, so the date format is whatever the caller passes.
@@ -410,7 +410,7 @@ namespace WCATSWPF.CATSAdapter
 #endif
 
 
-#if OTHER_VERSION // another version of OTCGetMaxQuotaUs (one item a column of row 0): CATSAwaitAdapter.20.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetMaxQuotaUs (one item a column of row 0): CATSAwaitAdapter.OTCPartyAndQuotaLocates.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches maximum quota rows filtered by market type, symbol and asset type, all sent as
         /// strings.
@@ -487,7 +487,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetCashBalFast (one item a column of row 0): CATSAwaitAdapter.18.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetCashBalFast (one item a column of row 0): CATSAwaitAdapter.OTCRatesAndCash.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches fast transfer cash balances. tradeNode is sent under the column name TRADE_CODE.
         /// </summary>
@@ -632,7 +632,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
-#if OTHER_VERSION // another version of OTCGetWhiteListSwapOrd (one item a column of row 0): CATSAwaitAdapter.25.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetWhiteListSwapOrd (one item a column of row 0): CATSAwaitAdapter.OTCWhiteLists.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the swap whitelist order list using SvcGetSwapCompactOrderList. The method name
         /// and service name differ.
@@ -704,7 +704,7 @@ namespace WCATSWPF.CATSAdapter
 #endif
 
 
-#if OTHER_VERSION // another version of OTCPutTradeQuotaInstruct (request fields the view model does not have): CATSAwaitAdapter.27.cs builds it
+#if OTHER_VERSION // another version of OTCPutTradeQuotaInstruct (request fields the view model does not have): CATSAwaitAdapter.OTCLendingAndTransfer.cs builds it
         /// <summary>
         /// Sends a trade quota instruction built from the view model's fields. The reply's first
         /// row is returned as one item with a name-to-value map.
@@ -804,7 +804,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetRiskQuotaStatus (one item a column of row 0): CATSAwaitAdapter.21.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetRiskQuotaStatus (one item a column of row 0): CATSAwaitAdapter.OTCQuotaOrders.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches risk quota status for the account. Only the common header is sent.
         /// </summary>
@@ -871,7 +871,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetSwapOrderSum (one item a column of row 0): CATSAwaitAdapter.24.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum (one item a column of row 0): CATSAwaitAdapter.OTCSubContracts.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches one page of swap order sums. pageNum is 1-based here and is sent to the service
         /// as 0-based.
@@ -951,7 +951,7 @@ namespace WCATSWPF.CATSAdapter
 
         
 
-#if OTHER_VERSION // another version of OTCGetContractOrderList (one item a column of row 0): CATSAwaitAdapter.19.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetContractOrderList (one item a column of row 0): CATSAwaitAdapter.OTCSignTradesAndContractOrders.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches contract orders filtered by symbol, trade type and order date, all passed as
         /// plain strings.
@@ -1028,7 +1028,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of OTCGetSplitContractList (one item a column of row 0): CATSAwaitAdapter.21.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetSplitContractList (one item a column of row 0): CATSAwaitAdapter.OTCQuotaOrders.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches split contracts for one contract and split id.
         /// </summary>
@@ -1278,7 +1278,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
-#if OTHER_VERSION // another version of OTCGetSplitDealList (one item a column of row 0): CATSAwaitAdapter.22.cs builds it, one item a row as the item class has it
+#if OTHER_VERSION // another version of OTCGetSplitDealList (one item a column of row 0): CATSAwaitAdapter.OTCSplitLists.cs builds it, one item a row as the item class has it
         /// <summary>
         /// Fetches the deal list for one split id.
         /// </summary>

@@ -170,7 +170,7 @@ internal static partial class CATSAwaitAdapter
 		return response;
 	}
 
-#if OTHER_VERSION // another version of OTCGetMaxQuotaUs (nothing calls this name; it stamps MARKET_TYPE/SYMBOL/ASSET_TYPE, which the item class does not have): CATSAwaitAdapter.20.cs builds OTCGetMaxQuotaUs
+#if OTHER_VERSION // another version of OTCGetMaxQuotaUs (nothing calls this name; it stamps MARKET_TYPE/SYMBOL/ASSET_TYPE, which the item class does not have): CATSAwaitAdapter.OTCPartyAndQuotaLocates.cs builds OTCGetMaxQuotaUs
 	/// <summary>
 	/// Queries the maximum US quota. Only the three body columns below are sent with the header
 	/// row. assetType is only copied onto each returned item.

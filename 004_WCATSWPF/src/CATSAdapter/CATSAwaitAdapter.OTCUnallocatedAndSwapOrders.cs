@@ -13,7 +13,7 @@ namespace WCATSWPF.CATSAdapter;
 
 internal static partial class CATSAwaitAdapter
 {
-#if OTHER_VERSION // another version of OTCGetSplitInstrList: CATSAwaitAdapter.22.cs builds it
+#if OTHER_VERSION // another version of OTCGetSplitInstrList: CATSAwaitAdapter.OTCSplitLists.cs builds it
     public static async Task<CRetVal<List<OTCGetSplitInstrListItem>>> OTCGetSplitInstrList(string acctType, string acct)
     {
         CRetVal<List<OTCGetSplitInstrListItem>> response =
@@ -350,7 +350,7 @@ internal static partial class CATSAwaitAdapter
         return response;
     }
 
-#if OTHER_VERSION // another version of OTCGetSwapOrderSum: CATSAwaitAdapter.24.cs builds it
+#if OTHER_VERSION // another version of OTCGetSwapOrderSum: CATSAwaitAdapter.OTCSubContracts.cs builds it
     public static async Task<CRetVal<List<OTCGetSwapOrderSumItem>>> OTCGetSwapOrderSum(string acctType, string acct,
         string symbol, string exchage, int pageSize, int pageNum)
     {

@@ -296,7 +296,7 @@ namespace WCATSWPF.CATSAdapter
             return retVal;
         }
 
-#if OTHER_VERSION // another version of OTCGetQuotaOrderList: CATSAwaitAdapter.21.cs builds it
+#if OTHER_VERSION // another version of OTCGetQuotaOrderList: CATSAwaitAdapter.OTCQuotaOrders.cs builds it
         /// <summary>
         /// Lists the quota orders for an account. The only filter is CONTRACT_ID, which is set to
         /// the account. The header uses SetReqHeaderCommonParam1, as in the other calls apart from

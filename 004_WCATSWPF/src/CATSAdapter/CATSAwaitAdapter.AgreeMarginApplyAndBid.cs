@@ -428,7 +428,7 @@ namespace WCATSWPF.CATSAdapter
 
         #region 可直接对手交易方
 
-#if OTHER_VERSION // another version of QueryAgreeMarginDirectTradingParters: CATSAwaitAdapter.29.cs builds it
+#if OTHER_VERSION // another version of QueryAgreeMarginDirectTradingParters: CATSAwaitAdapter.AgreeMarginQuotasAndParties.cs builds it
         /// <summary>
         /// 查询授信可直接对手交易方
         /// </summary>

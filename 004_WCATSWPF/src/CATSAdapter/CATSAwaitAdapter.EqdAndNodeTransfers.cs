@@ -14,7 +14,7 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSAwaitAdapter
     {
-#if OTHER_VERSION // another version of OTCGetSwapallSubContractList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.24.cs builds it
+#if OTHER_VERSION // another version of OTCGetSwapallSubContractList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCSubContracts.cs builds it
         /// <summary>
         /// Pass-through; contractType and compoFlag default to null and are forwarded as given.
         /// </summary>
@@ -99,7 +99,7 @@ namespace WCATSWPF.CATSAdapter
         }
 
 
-#if OTHER_VERSION // another version of GetQuotaAdjustList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.18.cs builds it
+#if OTHER_VERSION // another version of GetQuotaAdjustList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCRatesAndCash.cs builds it
         /// <summary>
         /// /场外期权交易查询额度调整接口
         /// </summary>
@@ -125,7 +125,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 
-#if OTHER_VERSION // another version of GetWebFixrates (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.18.cs builds it
+#if OTHER_VERSION // another version of GetWebFixrates (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCRatesAndCash.cs builds it
         public static async Task<CRetVal<List<OtcWebFixratesItem>>> GetWebFixrates(string acctType, string acct,string fromCCY)
         {
             var result = await CATSUtilityAdapter.GetWebFixrates(acctType, acct, fromCCY);
@@ -133,7 +133,7 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }
 #endif
-#if OTHER_VERSION // another version of GetVavNationalNet (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.18.cs builds it
+#if OTHER_VERSION // another version of GetVavNationalNet (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCRatesAndCash.cs builds it
         public static async Task<CRetVal<EQDVavNationalNetItem>> GetVavNationalNet(string acctType, string acct, string currency)
         {
             var result = await CATSUtilityAdapter.GetVavNationalNet(acctType, acct, currency);
@@ -141,21 +141,21 @@ namespace WCATSWPF.CATSAdapter
             return result;
         }      
 #endif
-#if OTHER_VERSION // another version of OTCGetUserSubContractList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.24.cs builds it
+#if OTHER_VERSION // another version of OTCGetUserSubContractList (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCSubContracts.cs builds it
         public static async Task<CRetVal<List<OTCGetUserSubContractListItem>>> OTCGetUserSubContractList(string acctType, string acct)
         {
             return await CATSUtilityAdapter.OTCGetUserSubContractList(acctType, acct);
         }
 #endif
         // 场外期权交易接口(T+N行权入口查询交易分手订单)
-#if OTHER_VERSION // another version of OTCGetSplitUnallocated (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.23.cs builds it
+#if OTHER_VERSION // another version of OTCGetSplitUnallocated (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCUnallocatedAndSwapOrders.cs builds it
         public static async Task<CRetVal<List<OTCGetSplitUnallocatedItem>>> OTCGetSplitUnallocated(string acctType, string acct,string pbSubClass, string orderDate)
         {
             return await CATSUtilityAdapter.OTCGetSplitUnallocated(acctType, acct, pbSubClass, orderDate);
         }
 #endif
         // 场外期权交易接口(T+N行权入口查询主子合约的成交内部号)
-#if OTHER_VERSION // another version of OTCGetSplitFinished (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.22.cs builds it
+#if OTHER_VERSION // another version of OTCGetSplitFinished (forwards to a CATSUtilityAdapter member that exists nowhere): CATSAwaitAdapter.OTCSplitLists.cs builds it
         public static async Task<CRetVal<List<OTCGetSplitFinishedItem>>> OTCGetSplitFinished(string acctType, string acct, string pbSubClass, string orderDate)
         {
             return await CATSUtilityAdapter.OTCGetSplitFinished(acctType, acct, pbSubClass, orderDate);

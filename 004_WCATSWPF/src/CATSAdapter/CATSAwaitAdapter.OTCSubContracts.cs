@@ -107,7 +107,7 @@ namespace WCATSWPF.CATSAdapter
         }
 
         //request list by pagenum
-#if OTHER_VERSION // another version of OTCGetSwapPosition: CATSAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of OTCGetSwapPosition: CATSAwaitAdapter.OTCPositionsAndSplits.cs builds it
         public static async Task<CRetVal<List<OTCGetSwapPositionItem>>> OTCGetSwapPosition(string acctType, string acct)
         {
             string sMethodName = "OTCGetSwapPosition";

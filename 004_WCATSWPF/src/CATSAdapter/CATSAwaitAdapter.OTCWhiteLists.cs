@@ -19,7 +19,7 @@ namespace WCATSWPF.CATSAdapter
 {
     internal static partial class CATSAwaitAdapter
     {
-#if OTHER_VERSION // another version of OTCGetUserSubContractList: CATSAwaitAdapter.24.cs builds it
+#if OTHER_VERSION // another version of OTCGetUserSubContractList: CATSAwaitAdapter.OTCSubContracts.cs builds it
         public static async Task<CRetVal<List<OTCGetUserSubContractListItem>>> OTCGetUserSubContractList(string acctType, string acct)
         {
             var rtn = new CRetVal<List<OTCGetUserSubContractListItem>>();

@@ -17,7 +17,7 @@ namespace WCATSWPF.CATSAdapter
     /// </summary>
     internal static partial class CATSAwaitAdapter
     {
-#if OTHER_VERSION // another version of OTCGetSplitContractList: CATSAwaitAdapter.21.cs builds it
+#if OTHER_VERSION // another version of OTCGetSplitContractList: CATSAwaitAdapter.OTCQuotaOrders.cs builds it
         /// <summary>
         /// Builds a request whose data row carries CONTRACT_ID and SPLIT_ID, sends it, and maps
         /// each returned row onto an item by column name. The result list is always non-null; on a
