@@ -24,8 +24,8 @@ namespace WCATSWPF.CATSAdapter
 
         /// <summary>
         /// The portfolio service's request names that the other pieces send. Like the names that
-        /// CATSDLIAwaitAdapter.3.cs declares, each is "CS" and the constant's name; the update of a
-        /// customer product is sent under the name that CATSDLIAwaitAdapter.3.cs writes out for it.
+        /// CATSDLIAwaitAdapter.ProductsAndPlans.cs declares, each is "CS" and the constant's name; the update of a
+        /// customer product is sent under the name that CATSDLIAwaitAdapter.ProductsAndPlans.cs writes out for it.
         /// </summary>
         public static readonly string SvcClientAllTaskTrade = "CSSvcClientAllTaskTrade";
         public static readonly string SvcClientAsset = "CSSvcClientAsset";

@@ -122,7 +122,7 @@ namespace WCATSWPF.CATSAdapter
 
         #region Portfolio Interface
 
-#if OTHER_VERSION // another version of QueryMarginFundAcctInfo (calls CATSUtilityAdapter.RequestData, which exists nowhere): CATSDLIAwaitAdapter.9.cs builds it
+#if OTHER_VERSION // another version of QueryMarginFundAcctInfo (calls CATSUtilityAdapter.RequestData, which exists nowhere): CATSDLIAwaitAdapter.FundAcctAndProducts.cs builds it
         /// <summary>
         /// Single-record query answered directly by the shared RequestData helper rather than the
         /// hand-built FlatBuffer path.
@@ -133,7 +133,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryMarginProductList (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.10.cs builds it
+#if OTHER_VERSION // another version of QueryMarginProductList (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.ProductListAndPositionPlans.cs builds it
         /// <summary>
         /// Parameter names are sent as keys via nameof, so renaming a parameter changes the key the
         /// service receives.
@@ -450,27 +450,27 @@ namespace WCATSWPF.CATSAdapter
 
         #region Portfolio Interface 2.0
 
-#if OTHER_VERSION // another version of QueryMarginClientHolding (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientHolding (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.HoldingsAndTaskTrades.cs builds it
         public static async Task<CRetVal<List<ClientHoldingItem>>> QueryMarginClientHolding(string acctType, string acct, string status)
         {
             return await CATSUtilityAdapter.RequestDataList<ClientHoldingItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginClientHolding", acctType, acct, new Dictionary<string, string>() { { nameof(status), status ?? "" } });
         }
 #endif
-#if OTHER_VERSION // another version of QueryMarginClientHisHolding (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientHisHolding (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.HoldingsAndTaskTrades.cs builds it
         public static async Task<CRetVal<List<ClientHisHoldingItem>>> QueryMarginClientHisHolding(string acctType, string acct, string status)
         {
             return await CATSUtilityAdapter.RequestDataList<ClientHisHoldingItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginClientHisHolding", acctType, acct, new Dictionary<string, string>() { { nameof(status), status ?? "" } });
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryClientAsset (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.6.cs builds it
+#if OTHER_VERSION // another version of QueryClientAsset (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.ClientAssetCreditAndLog.cs builds it
         public static async Task<CRetVal<List<ClientAssetItem>>> QueryClientAsset(string acctType, string acct, string vacId)
         {
             return await CATSUtilityAdapter.RequestDataList<ClientAssetItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryClientAsset", acctType, acct, new Dictionary<string, string>() { { nameof(vacId), vacId ?? "" } });
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryMarginClientJob (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.8.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientJob (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.JobsAndOrders.cs builds it
         /// <summary>
         /// Results are always requested sorted by begin time, newest first, regardless of the
         /// filters passed.
@@ -480,7 +480,7 @@ namespace WCATSWPF.CATSAdapter
             return await CATSUtilityAdapter.RequestDataList<ClientJobItrem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginClientJob", acctType, acct, new Dictionary<string, string>() { { nameof(beginDate), beginDate ?? "" }, { nameof(endDate), endDate ?? "" }, { nameof(prodCode), prodCode ?? "" }, { nameof(vacId), vacId ?? "" }, { nameof(jobStatus), jobStatus ?? "" }, { nameof(PortfolioServiceUtils.orderBy), PortfolioServiceUtils.ORDER_BY_BEGIN_TIME_DESC } });
         }
 #endif
-#if OTHER_VERSION // another version of QueryMarginHisClientJob (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.9.cs builds it
+#if OTHER_VERSION // another version of QueryMarginHisClientJob (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.FundAcctAndProducts.cs builds it
         /// <summary>
         /// Same filters and ordering as QueryMarginClientJob, against the history endpoint.
         /// </summary>
@@ -489,13 +489,13 @@ namespace WCATSWPF.CATSAdapter
             return await CATSUtilityAdapter.RequestDataList<ClientJobItrem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginHisClientJob", acctType, acct, new Dictionary<string, string>() { { nameof(beginDate), beginDate ?? "" }, { nameof(endDate), endDate ?? "" }, { nameof(prodCode), prodCode ?? "" }, { nameof(vacId), vacId ?? "" }, { nameof(jobStatus), jobStatus ?? "" }, { nameof(PortfolioServiceUtils.orderBy), PortfolioServiceUtils.ORDER_BY_BEGIN_TIME_DESC } });
         }
 #endif
-#if OTHER_VERSION // another version of QueryMarginClientTaskTrade (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.9.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientTaskTrade (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.FundAcctAndProducts.cs builds it
         public static async Task<CRetVal<List<TaskTradeItem>>> QueryMarginClientTaskTrade(string acctType, string acct, string jobId)
         {
             return await CATSUtilityAdapter.RequestDataList<TaskTradeItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginClientTaskTrade", acctType, acct, new Dictionary<string, string>() { { nameof(jobId), jobId ?? "" } });
         }
 #endif
-#if OTHER_VERSION // another version of QueryMarginClientAllTaskTrade (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientAllTaskTrade (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.HoldingsAndTaskTrades.cs builds it
         /// <summary>
         /// No filter parameters; the service returns all task trades for the account.
         /// </summary>
@@ -505,28 +505,28 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryMarginClientHisTaskTrade (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientHisTaskTrade (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.HoldingsAndTaskTrades.cs builds it
         public static async Task<CRetVal<List<TaskTradeItem>>> QueryMarginClientHisTaskTrade(string acctType, string acct, string jobId)
         {
             return await CATSUtilityAdapter.RequestDataList<TaskTradeItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginClientHisTaskTrade", acctType, acct, new Dictionary<string, string>() { { nameof(jobId), jobId ?? "" } });
         }          
 #endif
 
-#if OTHER_VERSION // another version of QueryMarginClientOrder (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.8.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientOrder (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.JobsAndOrders.cs builds it
         public static async Task<CRetVal<List<ClientOrderItem>>> QueryMarginClientOrder(string acctType, string acct, string algoId)
         {
             return await CATSUtilityAdapter.RequestDataList<ClientOrderItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginClientOrder", acctType, acct, new Dictionary<string, string>() { { nameof(algoId), algoId ?? "" } });
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryClientMarginCreditInfo (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.6.cs builds it
+#if OTHER_VERSION // another version of QueryClientMarginCreditInfo (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.ClientAssetCreditAndLog.cs builds it
         public static async Task<CRetVal<List<ClientMarginCreditInfoItem>>> QueryClientMarginCreditInfo(string acctType, string acct, string prodCode)
         {
             return await CATSUtilityAdapter.RequestDataList<ClientMarginCreditInfoItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryClientMarginCreditInfo", acctType, acct, new Dictionary<string, string>() { { nameof(prodCode), prodCode ?? "" } });
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongOpen (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.12.cs builds it
+#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongOpen (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.LongOpenPlans.cs builds it
         /// <summary>
         /// All numeric inputs such as initAmount and initLever travel as strings; null becomes an
         /// empty string rather than being omitted.
@@ -537,7 +537,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
 
-#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongLeverUp (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.11.cs builds it
+#if OTHER_VERSION // another version of QueryMarginTxnPlanGenLongLeverUp (calls CATSUtilityAdapter.RequestDataList, which exists nowhere): CATSDLIAwaitAdapter.LeverAndCreditPlans.cs builds it
         public static async Task<CRetVal<List<TradePlanItem>>> QueryMarginTxnPlanGenLongLeverUp(string acctType, string acct, string vacId, string leverRatio)
         {
             return await CATSUtilityAdapter.RequestDataList<TradePlanItem>(CATSBizManager.GetInstance(), PortfolioServiceSvcName, "QueryMarginTxnPlanGenLongLeverUp", acctType, acct, new Dictionary<string, string>() { { nameof(vacId), vacId ?? "" }, { nameof(leverRatio), leverRatio ?? "" } });

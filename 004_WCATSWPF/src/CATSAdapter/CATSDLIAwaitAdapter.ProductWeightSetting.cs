@@ -14,7 +14,7 @@ namespace WCATSWPF.CATSAdapter
     using wellavex = zentevia;
     internal static partial class CATSDLIAwaitAdapter
     {
-#if OTHER_VERSION // another version of SetProdByCustomer, named as the service constant it sends: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of SetProdByCustomer, named as the service constant it sends: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
         /// <summary>
         /// Creates or updates a product for the customer's credit account. It returns a single
         /// value taken from the service reply in retVal.
@@ -254,7 +254,7 @@ namespace WCATSWPF.CATSAdapter
             return ret;
         }
         
-#if OTHER_VERSION // another version of TxnPlanGenLongRebalance, named as the service constant it sends: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of TxnPlanGenLongRebalance, named as the service constant it sends: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
         /// <summary>
         /// Asks the service for a long-side rebalancing trade plan for one product and vacId. Each
         /// output row becomes one TradePlanItem.

@@ -214,7 +214,7 @@ static partial class CATSDLIAwaitAdapter
         return result;
     }
 
-#if OTHER_VERSION // another version of GetCalculationWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.4.cs builds it
+#if OTHER_VERSION // another version of GetCalculationWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.ClientCreditAndCalculationWeight.cs builds it
     /// <summary>
     /// The three weight calls share GetProdCalculationWeight and differ only in the service name
     /// and in which optional arguments they pass.
@@ -225,14 +225,14 @@ static partial class CATSDLIAwaitAdapter
     }
 #endif
 
-#if OTHER_VERSION // another version of GetProdComponentWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.5.cs builds it
+#if OTHER_VERSION // another version of GetProdComponentWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.ComponentWeightAndClientAsset.cs builds it
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ProductProdCalculationWeightItem>>> GetProdComponentWeight(string acctType, string acct, string prodCode)
     {
         return await GetProdCalculationWeight(SvcMarginProductGetProdComponentWeight, acctType, acct, prodCode);
     }
 #endif
 
-#if OTHER_VERSION // another version of SetProdWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.13.cs builds it
+#if OTHER_VERSION // another version of SetProdWeight (calls GetProdCalculationWeight, which exists nowhere): CATSDLIAwaitAdapter.ProductWeightSetting.cs builds it
     public static async Task<CRetVal<List<ViewModel.Strategy.PortfolioService.ProductProdCalculationWeightItem>>> SetProdWeight(string acctType, string acct, string prodCode, string weightType, string componentWeight)
     {
         // components is passed as null and componentWeight supplies the weights for the set
@@ -419,7 +419,7 @@ static partial class CATSDLIAwaitAdapter
             szReqName: "CSSvcMarginProductProdSetProdByCustomer", szDataBuff: szDataBuff);
     }
 
-#if OTHER_VERSION // another version of UpdProdByCustomer: CATSDLIAwaitAdapter.15.cs builds it
+#if OTHER_VERSION // another version of UpdProdByCustomer: CATSDLIAwaitAdapter.ProductUpdateAndEQDAvaAmount.cs builds it
     public static async Task<CRetVal<string>> UpdProdByCustomer(string acctType, string acct, ViewModel.Strategy.PortfolioService.UpdProdByCustomerReq req)
     {
         #region 请求构建
@@ -998,7 +998,7 @@ static partial class CATSDLIAwaitAdapter
         return result;
     }
 
-#if OTHER_VERSION // another version of QueryClientOperateLog (keyed by a websocket session's operator, which exists nowhere): CATSDLIAwaitAdapter.6.cs builds it
+#if OTHER_VERSION // another version of QueryClientOperateLog (keyed by a websocket session's operator, which exists nowhere): CATSDLIAwaitAdapter.ClientAssetCreditAndLog.cs builds it
     /// <summary>
     /// The acctType and acct parameters are not used to build this request.
     /// </summary>

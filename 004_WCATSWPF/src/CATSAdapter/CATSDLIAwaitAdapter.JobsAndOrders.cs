@@ -14,7 +14,7 @@ namespace WCATSWPF.CATSAdapter
     internal static partial class CATSDLIAwaitAdapter
     {
         
-#if OTHER_VERSION // another version of QueryMarginClientHolding: CATSDLIAwaitAdapter.7.cs builds it
+#if OTHER_VERSION // another version of QueryMarginClientHolding: CATSDLIAwaitAdapter.HoldingsAndTaskTrades.cs builds it
         /// <summary>
         /// Query client holding list. 
         /// </summary>

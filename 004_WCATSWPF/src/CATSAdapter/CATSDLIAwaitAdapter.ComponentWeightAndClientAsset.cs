@@ -18,7 +18,7 @@ namespace WCATSWPF.CATSAdapter
     internal static partial class CATSDLIAwaitAdapter
     {
         // SVC_Client_SLO_SELLBUY
-#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
         public static async Task<CRetVal<List<ClientSloSellbuyItem>>> GetClientSloSellbuy(
            string acctType,
            string acct
@@ -158,7 +158,7 @@ namespace WCATSWPF.CATSAdapter
         }
 #endif
         //상품코드로 상품구성요소 상품 받아오기
-#if OTHER_VERSION // another version of GetProdByDist: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of GetProdByDist: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
         public static async Task<CRetVal<List<ProductItem>>> GetProdByDist(
             string acctType,
             string acct,

@@ -160,7 +160,7 @@ namespace WCATSWPF.CATSAdapter
             return soRetInfo;
         }
 
-#if OTHER_VERSION // another version of QueryPlanGenLongCustomTrade: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of QueryPlanGenLongCustomTrade: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
         /// <summary>
         /// Builds a custom long trade plan. The five list parameters are comma-separated and
         /// positional: the n-th entry of each list describes the same trade, so all five need the

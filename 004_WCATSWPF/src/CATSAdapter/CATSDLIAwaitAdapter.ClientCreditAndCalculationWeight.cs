@@ -16,7 +16,7 @@ namespace WCATSWPF.CATSAdapter;
 /// </summary>
 internal static partial class CATSDLIAwaitAdapter
 {
-#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of GetClientSloSellbuy: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
     /// <summary>
     /// 获取客户委托标的股票卖出买入数 (限SLO账户)
     /// </summary>
@@ -152,7 +152,7 @@ internal static partial class CATSDLIAwaitAdapter
     }
 #endif
 
-#if OTHER_VERSION // another version of GetClientCreditContract: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of GetClientCreditContract: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
     /// <summary>
     /// 获取信用合约信息
     /// </summary>
@@ -281,7 +281,7 @@ internal static partial class CATSDLIAwaitAdapter
     }
 #endif
 
-#if OTHER_VERSION // another version of GetClientGuaranteeSecurityInfo: CATSDLIAwaitAdapter.3.cs builds it
+#if OTHER_VERSION // another version of GetClientGuaranteeSecurityInfo: CATSDLIAwaitAdapter.ProductsAndPlans.cs builds it
     /// <summary>
     /// 查询证券担保证券资产
     /// </summary>
