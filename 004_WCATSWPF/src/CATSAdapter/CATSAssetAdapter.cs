@@ -371,7 +371,7 @@ namespace WCATSWPF.CATSAdapter
             // Available and withdrawable cash are recomputed before the compact list adds entries
             // for new credit accounts, so a newly added account gets its cash figures on the next
             // dispatch.
-#if OTHER_VERSION // another version of the credit compact rows: one row per credit account carrying its cash (AccountCreditCompactViewModel.SECompactInfo, ModelAccount.acctDetail, which exist nowhere); CATSAssetAdapter.3.cs builds the rows per contract (UpdateCreditCompacts)
+#if OTHER_VERSION // another version of the credit compact rows: one row per credit account carrying its cash (AccountCreditCompactViewModel.SECompactInfo, ModelAccount.acctDetail, which exist nowhere); CATSAssetAdapter.AcctPositionsAndFunds.cs builds the rows per contract (UpdateCreditCompacts)
             UpdateCreditFundCollection();
             UpdateCreditCompactCollection();
 #endif
@@ -744,7 +744,7 @@ namespace WCATSWPF.CATSAdapter
             return _CreditCompactCollection;
         }
 
-#if OTHER_VERSION // another version of the credit compact rows: one row per credit account carrying its cash (AccountCreditCompactViewModel.SECompactInfo, ModelAccount.acctDetail, which exist nowhere); CATSAssetAdapter.3.cs builds the rows per contract (UpdateCreditCompacts)
+#if OTHER_VERSION // another version of the credit compact rows: one row per credit account carrying its cash (AccountCreditCompactViewModel.SECompactInfo, ModelAccount.acctDetail, which exist nowhere); CATSAssetAdapter.AcctPositionsAndFunds.cs builds the rows per contract (UpdateCreditCompacts)
         /// <summary>
         /// 更新信用账户相关资金
         /// </summary>
