@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace CATSBizManager_CSharp
 {
-    // CommonManageFunc and CommonManageFuncGBK as CCatsTrdManager.5.cs had them: an older
+    // CommonManageFunc and CommonManageFuncGBK as CCatsTrdManager.Products.cs had them: an older
     // version built on RSData and bizManager.bizplugin, which exist nowhere. Nothing calls them.
     // Kept out of the build (see README).
     public partial class CCatsTrdManager : CATSBizBase
