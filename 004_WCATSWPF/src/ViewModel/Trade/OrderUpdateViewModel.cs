@@ -1,745 +1,449 @@
-using DynamicData;
-using DynamicData.Binding;
-using Google.FlatBuffers;
 using System;
-using System.Buffers.Text;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reactive.Linq;
-using System.Reactive.Subjects;
-using System.Runtime.InteropServices.JavaScript;
-using System.Runtime.Versioning;
-using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Threading;
 using WCATSWPF.CATSAdapter;
 using WCATSWPF.Common;
-using WCATSWPF.Model;
-using static WCATSWPF.ViewModel.Trade.OrderUpdateViewModel;
+using WCATSWPF.Const;
+using WCATSWPF.Helper;
 
 namespace WCATSWPF.ViewModel.Trade
 {
-    public class OrderUpdateCollectionForWindowViewModel : BindableBase
+    /// <summary>
+    /// Bindable row for one order update. Only Tag, Status, IsSelected and IsCurrentEditable raise
+    /// change notifications. Other properties are expected to be set before binding.
+    /// </summary>
+    public class OrderUpdateViewModel : BindableBase, ISelectableItem, IDisposable, IEquatable<OrderUpdateViewModel>
     {
-        public ICommand _CancelAllOrderCommand;
+        private bool _IsSelected;
+        private int _Status;
+        private string _Tag = String.Empty;
+        private bool _IsCurrentEditable = true;
+        public ICommand _CancelOrderCommand;
+        private bool _disposed;
 
-        ICommand _CancelSelectedOrderCommand;
+        public string Acct { get; set; }
 
-        public ICommand CancelAllOrderCommand
+        public string AcctType { get; set; }
+
+        public string Symbol { get; set; }
+
+        public string OrderNo { get; set; }
+
+        public string TradeSide { get; set; }
+
+        public double AvgPrice { get; set; }
+
+        public double OrderPrice { get; set; }
+
+        public int CancelQty { get; set; }
+
+        public int FilledQty { get; set; }
+
+        public double FilledAmount { get; set; }
+
+        public int OrderQty { get; set; }
+
+        public int OrderRemainQty { get; set; }
+
+        public string CatsAcct { get; set; }
+
+        public string OrderParam { get; set; }
+
+        public string OrderType { get; set; }
+
+        public DateTime OrderTime { get; set; }
+
+        public DateTime LastTime { get; set; }
+
+        public string Text { get; set; }
+
+        public string CorrId { get; set; }
+
+        public string CorrType { get; set; }
+
+        public string PortfolioId { get; set; }
+
+        public string OrderDate { get; set; }
+
+        public string ExtAcct { get; set; }
+
+        public string StockAcct { get; set; }
+
+        public string Tag
         {
             get
             {
-                if (_CancelAllOrderCommand == null)
-                {
-                    _CancelAllOrderCommand = new RelayCommand((param) =>
-                    {
-                        // Cancels every order now in the filtered, sorted View, not every order in
-                        // the source feed.
-                        DoCancelOrders(View.Cast<OrderUpdateViewModel>());
-                    });
-                }
-                return _CancelAllOrderCommand;
-            }
-        }
-
-        public ICommand CancelSelectedOrderCommand
-        {
-            get
-            {
-                if (_CancelSelectedOrderCommand == null)
-                {
-                    _CancelSelectedOrderCommand = new RelayCommand((param) =>
-                    {
-                        // Selected-order cancel works only while the selection manager is in
-                        // editing mode; outside that mode the command does nothing.
-                        if (!this.SelectionManager.IsEditingIteration)
-                            return;
-                        DoCancelOrders(this.SelectionManager.GetSelectedItems<OrderUpdateViewModel>());
-                        // A non-empty string parameter keeps the selection in editing mode after
-                        // cancelling, so more orders can be cancelled; a null, empty or non-string
-                        // parameter ends the mode.
-                        if (string.IsNullOrEmpty(param as string))
-                            this.SelectionManager.IsEditingIteration = false;
-                    });
-                }
-                return _CancelSelectedOrderCommand;
-            }
-        }
-
-        /// <summary>
-        /// 当前这条数据对象
-        /// </summary>
-        OrderUpdateViewModel _CurrentSelectedItem;
-        public OrderUpdateViewModel CurrentSelectedItem
-        {
-            get
-            {
-                return this._CurrentSelectedItem;
+                return this._Tag;
             }
             set
             {
-                if (this._CurrentSelectedItem != value)
+                if (this._Tag != value)
                 {
-                    this._CurrentSelectedItem = value;
-                    this.OnPropertyChanged("CurrentSelectedItem");
+                    this._Tag = value;
+                    this.OnPropertyChanged("Tag");
                 }
             }
         }
 
-        bool _OrderSelectionIsEditingIteration = false;
-        public bool OrderSelectionIsEditingIteration
+        public string Payload { get; set; }
+
+        public string ClOrderNo { get; set; }
+
+        public string AcctName { get; set; }
+
+        public int PricePrecision { get; set; }
+
+        public double Multiplier { get; set; }
+
+        public bool IsPriceForAmount { get; set; }
+
+        public string Remark { get; set; }
+
+        public string OperatorId { get; set; }
+
+        #region UI
+        public ArcProgressViewModel ArcProgressViewModel { get; set; }
+        public bool IsSelected
+        {
+            get { return this._IsSelected; }
+            set { this.UpdateProperty(ref this._IsSelected, value); }
+        }
+        public bool IsCurrentEditable
+        {
+            get { return this._IsCurrentEditable; }
+            set { this.UpdateProperty(ref this._IsCurrentEditable, value); }
+        }
+        #endregion
+
+        #region StatusChangedEvent
+        public int Status
         {
             get
             {
-                return this._OrderSelectionIsEditingIteration;
+                return this._Status;
             }
             set
             {
-                if (this._OrderSelectionIsEditingIteration != value)
+                if (this._Status != value)
                 {
-                    this._OrderSelectionIsEditingIteration = value;
-                    this.OnPropertyChanged("OrderSelectionIsEditingIteration");
+                    this._Status = value;
+                    // StatusChangedEvent fires only on an actual change, after the property
+                    // notification, so cancel-button state is re-evaluated once per status
+                    // transition.
+                    this.OnPropertyChanged("Status");
+
+                    this.StatusChangedEvent?.Invoke(this, new EventArgs());
                 }
             }
         }
 
-        /// <summary>
-        /// 进入多个订单单号选择模式
-        /// </summary>
-        ICommand _SetTagSelectionIterationCommmand = null;
-        /// <summary>
-        /// 进入多个订单单号选择模式
-        /// </summary>
-        public ICommand SetTagSelectionIterationCommmand
+        public event EventHandler StatusChangedEvent;
+        #endregion
+
+        public ICommand CancelOrderCommand
         {
             get
             {
-                if (this._SetTagSelectionIterationCommmand == null)
+                if (this._CancelOrderCommand == null)
                 {
-                    this._SetTagSelectionIterationCommmand = new RelayCommand((param) =>
+                    this._CancelOrderCommand = new RelayCommand(param =>
                     {
-                        this.TagSelectionManager.IsEditingIteration = true;
-
+                        CancelOrderUpdate(this);
+                    }, param =>
+                    {
+                        // Cancel is enabled while the order is not completed and its trade side is
+                        // not a vote. CancelOrderUpdate separately checks whether the trade side
+                        // allows cancelling.
+                        return !((OrderStatus)Status).OrderIsCompleted() && !TradeSide.OrderIsVote();
                     });
                 }
-                return this._SetTagSelectionIterationCommmand;
+
+                return this._CancelOrderCommand;
             }
         }
 
-        /// <summary>
-        /// 给单个订单添加标签
-        /// </summary>
-        ICommand _AddSingleTagCommand = null;
-        /// <summary>
-        /// 给单个订单添加标签
-        /// </summary>
-        public ICommand AddSingleTagCommand
+        public OrderUpdateViewModel()
         {
-            get
-            {
-                if (this._AddSingleTagCommand == null)
-                {
-                    _AddSingleTagCommand = new RelayCommand((param) =>
-                    {
+            this.StatusChangedEvent += this.OrderUpdateViewModel_StatusChangedEvent;
 
-                        // Only an OrderUpdateViewModel with a non-blank OrderNo opens the dialog;
-                        // any other parameter is ignored.
-                        if (param != null && param is OrderUpdateViewModel)
+            // Both constructor arguments are passed straight to ArcProgressViewModel. Dispose
+            // releases this instance.
+            this.ArcProgressViewModel = new ArcProgressViewModel(8, 10);
+        }
+
+        private void OrderUpdateViewModel_StatusChangedEvent(object sender, EventArgs e)
+        {
+            // RelayCommand CanExecute is re-queried only on the UI thread, and Status may be set
+            // from another thread.
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                CommandManager.InvalidateRequerySuggested();
+            }));
+        }
+
+        /// <summary>
+        /// Cancels a single order. Completed orders and null are ignored silently, while an
+        /// uncancellable trade side shows a notice.
+        /// </summary>
+        public static void CancelOrderUpdate(OrderUpdateViewModel ou)
+        {
+            if (ou == null || ((OrderStatus)ou.Status).OrderIsCompleted())
+            {
+                return;
+            }
+
+            if (!ou.TradeSide.OrderAllowCancelByTradeSide())
+            {
+                MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_ThisOrderCanTBeCancelled"), ResourcesHelper.GetResource("Res_Remind"), true);
+                return;
+            }
+
+            // The confirmation dialog appears only when the setting asks for it. Any answer other
+            // than Yes aborts before anything is sent.
+            if (BasicSettingViewModel.ConfirmBeforeTradeCancel() && MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureToCancelTheOrder"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, true, false) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            var trade = new TradeCancelItem
+            {
+                Acct = ou.Acct,
+                AcctType = ou.AcctType,
+                OrderNoToCancel = ou.OrderNo
+            };
+            CATSOrderUpdateExAdapter.CancelOrdersEx(new List<TradeCancelItem>() { trade }, (ret, msg, results) =>
+            {
+                // The adapter callback may run off the UI thread, so all message boxes are shown
+                // through the application dispatcher.
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (ret)
+                    {
+                        if (results != null)
                         {
-                            var item = param as OrderUpdateViewModel;
-                            if (item != null && !ExtensionMethods.IsNullOrEmptyOrWhiteSpace(item.OrderNo))
+                            // Result entries whose second item is empty count as failures. Item1
+                            // is shown as the order number and Item3 as the error text.
+                            var fails = results.Where(x => x.Item2.IsEmpty()).ToList();
+                            if (fails != null && fails.Count > 0)
                             {
-                                var tagModel = new AddTagViewModel("ORDER");
-                                tagModel.ItemList.Add(item.OrderNo);
-                                // The existing tag is preloaded only when it is not blank, so a
-                                // blank tag leaves the dialog's default value in place.
-                                if (!ExtensionMethods.IsNullOrEmptyOrWhiteSpace(item.Tag))
+                                // With a single result the bare error text is shown. Otherwise the
+                                // failures are listed one line per order under a heading.
+                                if (results.Count() == 1)
                                 {
-                                    tagModel.Tag = item.Tag;
+                                    MessageBoxUtils.WPFMessageBox.Show(fails[0].Item3, ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true, false);
                                 }
-
-                                var addTagWnd = new DefaultWindow
+                                else
                                 {
-                                    Title = ResourcesHelper.GetResource("Res_AddTag"),
-                                    ShowInTaskbar = false,
-                                    ResizeMode = ResizeMode.NoResize,
-                                    WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                                    Owner = Application.Current.MainWindow,
-                                    Padding = new Thickness(0, 0, 0, 0),
-                                    Width = 283,
-                                    Height = 160,
-                                    Content = tagModel
-                                };
-
-                                // Once the window has loaded, the caret is moved to the end of the
-                                // preloaded tag text. The text box is looked up by the name
-                                // "_tagname", and if it is not found nothing happens.
-                                addTagWnd.Loaded += (sender, arg) =>
-                                {
-                                    var textbox = WPFHelper.FindElement<TextBox>(addTagWnd, "_tagname");
-                                    if (textbox != null)
+                                    var sb = new StringBuilder();
+                                    sb.AppendLine(ResourcesHelper.GetResource("Res_ErrorsOccurredInTheFollowingCancellations", WordsType.Colon));
+                                    foreach (var f in fails)
                                     {
-                                        textbox.SelectionStart = textbox.Text.Length;
+                                        sb.AppendLine(String.Format(ResourcesHelper.GetResource("Res_OrderNumber_DingDanHao", WordsType.Space) + "{0}：{1}", f.Item1, f.Item3));
                                     }
-                                };
-                                // The dialog is modal, so this command blocks until the tag view
-                                // model asks to close.
-                                tagModel.RequestClose += (o, e) => addTagWnd.Close();
-                                addTagWnd.ShowDialog();
+
+                                    MessageBoxUtils.WPFMessageBox.Show(sb.ToString(), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true, false);
+                                }
                             }
                         }
-                    });
-                }
-
-                return this._AddSingleTagCommand;
-            }
-        }
-
-        /// <summary>
-        /// 给多个选择的订单添加标签
-        /// </summary>
-        ICommand _AddTagToSelectedOrderCommand;
-        /// <summary>
-        /// 给多个选择的订单添加标签
-        /// </summary>
-        public ICommand AddTagToSelectedOrderCommand
-        {
-            get
-            {
-                if (this._AddTagToSelectedOrderCommand == null)
-                {
-                    this._AddTagToSelectedOrderCommand = new RelayCommand((param) =>
+                    }
+                    else
                     {
-                        // Tagging several orders needs the tag selection mode, which
-                        // SetTagSelectionIterationCommmand turns on; otherwise the command does
-                        // nothing.
-                        if (this.TagSelectionManager.IsEditingIteration)
-                        {
-                            var tagModel = new AddTagViewModel("ORDER");
+                        // When ret is false the whole request failed, and only its message is
+                        // shown.
+                        MessageBoxUtils.WPFMessageBox.Show(msg, ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true, false);
+                    }
+                }));
+            });
+        }
 
-                            tagModel.ItemList = this.TagSelectionManager.GetSelectedItems<OrderUpdateViewModel>()
-                                .Select(x => x.OrderNo).ToList();
-
-                            // With nothing selected, no dialog opens and the tag selection mode
-                            // stays on.
-                            if (tagModel.ItemList == null || tagModel.ItemList.Count == 0) return;
-
-                            var addTagWnd = new DefaultWindow
-                            {
-                                Title = ResourcesHelper.GetResource("Res_AddTag"),
-                                ShowInTaskbar = false,
-                                ResizeMode = ResizeMode.NoResize,
-                                WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                                Owner = Application.Current.MainWindow,
-                                Padding = new Thickness(0, 0, 0, 0),
-                                Width = 283,
-                                Height = 175,
-                                Content = tagModel
-                            };
-
-                            // Closing the dialog also leaves the tag selection mode, so the next
-                            // multi-tag starts from a fresh selection.
-                            tagModel.RequestClose += (o, e) =>
-                            {
-                                TagSelectionManager.IsEditingIteration = false;
-                                addTagWnd.Close();
-                            };
-                            addTagWnd.ShowDialog();
-                        }
-                    });
-                }
-
-                return this._AddTagToSelectedOrderCommand;
+        /// <summary>
+        /// Batch cancel. Only orders that are not completed and whose trade side allows cancelling
+        /// are sent, and one confirmation covers the whole batch.
+        /// </summary>
+        public static void CancelOrderUpdate(IEnumerable<OrderUpdateViewModel> orders)
+        {
+            if (orders == null || !orders.Any())
+            {
+                return;
             }
+
+            // This query is deferred, so it is evaluated again at the Any check and again when the
+            // request is built. A status change in between is therefore picked up.
+            var allow = orders.Where(x => !((OrderStatus)x.Status).OrderIsCompleted() && x.TradeSide.OrderAllowCancelByTradeSide());
+            if (!allow.Any())
+            {
+                MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_NoOutstandingOrdersCanBeCancelled"), ResourcesHelper.GetResource("Res_Remind"), true);
+                return;
+            }
+
+            if (BasicSettingViewModel.ConfirmBeforeTradeCancel() && MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_AreYouSureToCancelTheOrder"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, true, false) != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            // Completion is checked once more so that orders completed while the confirmation
+            // dialog was open are left out.
+            CATSOrderUpdateExAdapter.CancelOrdersEx(allow.Where(x => !((OrderStatus)x.Status).OrderIsCompleted()).Select(x => new TradeCancelItem
+            {
+                Acct = x.Acct,
+                AcctType = x.AcctType,
+                OrderNoToCancel = x.OrderNo
+            }), (ret, msg, results) =>
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (ret)
+                    {
+                        if (results != null)
+                        {
+                            var fails = results.Where(x => x.Item2.IsEmpty()).ToList();
+                            if (fails != null && fails.Count > 0)
+                            {
+                                if (results.Count() == 1)
+                                {
+                                    MessageBoxUtils.WPFMessageBox.Show(fails[0].Item3, ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true, false);
+                                }
+                                else
+                                {
+                                    var sb = new StringBuilder();
+                                    sb.AppendLine(ResourcesHelper.GetResource("Res_ErrorsOccurredInTheFollowingCancellations", WordsType.Colon));
+                                    // The blank line separates the heading from the per-order
+                                    // list. The single-order path has no such line.
+                                    sb.AppendLine();
+                                    foreach (var f in fails)
+                                    {
+                                        sb.AppendLine(String.Format(ResourcesHelper.GetResource("Res_OrderNumber_DingDanHao", WordsType.Space) + "{0}：{1}", f.Item1, f.Item3));
+                                    }
+
+                                    MessageBoxUtils.WPFMessageBox.Show(sb.ToString(), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true, false);
+                                }
+                            }
+                        }
+                    }
+                    else
+                    {
+                        MessageBoxUtils.WPFMessageBox.Show(msg, ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true, false);
+                    }
+                }));
+            });
         }
 
         /// <summary>
-        /// Override to change how orders are cancelled; this version passes them straight to
-        /// OrderUpdateViewModel.CancelOrderUpdate.
+        /// A price of zero is shown as "--". Otherwise the price is formatted with PricePrecision
+        /// decimals, for example 12.5 with precision 2 gives "12.50".
         /// </summary>
-        protected virtual void DoCancelOrders(IEnumerable<OrderUpdateViewModel> orders)
+        public static string OrderPriceText(OrderUpdateViewModel orderUpdate)
         {
-            OrderUpdateViewModel.CancelOrderUpdate(orders);
+            if (orderUpdate == null)
+                return String.Empty;
+
+            if (orderUpdate.OrderPrice != 0)
+            {
+                return orderUpdate.OrderPrice.ToString("f" + orderUpdate.PricePrecision);
+            }
+
+            return "--";
         }
 
+        public static string OrderPriceTextEx(OrderUpdateViewModel orderUpdate)
+        {
+            if (orderUpdate == null)
+                return String.Empty;
 
+            // Order types that carry no price show their localized type name instead of a number.
+            if (!orderUpdate.OrderType.IsNeedPriceValue())
+            {
+                return ResourcesHelper.GetResource(orderUpdate.OrderType.OrderTypeToUIKey());
+            }
+            else
+                return OrderPriceText(orderUpdate);
+        }
+
+        public static string AvgPriceText(OrderUpdateViewModel orderUpdate)
+        {
+            if (orderUpdate == null)
+                return String.Empty;
+            if (orderUpdate.AvgPrice != 0)
+            {
+                // Average price gets at least four decimals and two more than PricePrecision. For
+                // example, precision 2 gives "f4" and precision 3 gives "f5".
+                return orderUpdate.AvgPrice.ToString("f" + Math.Max(orderUpdate.PricePrecision + 2, 4));
+            }
+            else
+                return "--";
+        }
+
+        public bool Equals(OrderUpdateViewModel other)
+        {
+            return false;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+
+            if (ReferenceEquals(this, obj))
+            {
+                return true;
+            }
+
+            if (obj.GetType() != this.GetType())
+            {
+                return false;
+            }
+
+            return Equals((OrderUpdateViewModel)obj);
+        }
 
         /// <summary>
-        /// 订单指令选择管理器
+        /// Both operators go through object.Equals, which handles null on either side before
+        /// calling the override.
         /// </summary>
-        public OrderUpdatesSelectionManager SelectionManager { get; set; }
+        public static bool operator ==(OrderUpdateViewModel left, OrderUpdateViewModel right)
+        {
+            return Equals(left, right);
+        }
+
+        public static bool operator !=(OrderUpdateViewModel left, OrderUpdateViewModel right)
+        {
+            return !Equals(left, right);
+        }
 
         /// <summary>
-        /// 订单指令标签选择管理器
+        /// The hash uses only OrderNo, and a null order number hashes to 0.
         /// </summary>
-        public OrderUpdatesTagSelectionManager TagSelectionManager { get; set; }
-
-        ReadOnlyObservableCollection<OrderUpdateViewModel> _View;
-        public ReadOnlyObservableCollection<OrderUpdateViewModel> View => _View;
+        public override int GetHashCode()
+        {
+            return OrderNo?.GetHashCode() ?? 0;
+        }
 
         /// <summary>
-        /// Holds the whole pipeline; Dispose releases it before completing the filter subject, so
-        /// no filter change arrives after the pipeline has gone.
+        /// Unhooks the status handler and disposes the progress view model. The flag makes repeat
+        /// calls do nothing.
         /// </summary>
-        private readonly IDisposable _Subscription;
-        private readonly BehaviorSubject<Func<OrderUpdateViewModel, bool>> _FilterSubject;
-
-        public OrderUpdateCollectionForWindowViewModel(Dispatcher dispatcher, Func<OrderUpdateViewModel, bool> filter = null)
-        {
-
-            ViewLock = new object();
-
-            var scheduler = new SchedulerProvider(dispatcher);
-
-
-            // The combined predicate applies OrderViewFilter first and the optional constructor
-            // filter second; a null filter means only OrderViewFilter decides. Being a
-            // BehaviorSubject, it hands this predicate to the Filter operator as soon as the
-            // pipeline subscribes.
-            _FilterSubject = new BehaviorSubject<Func<OrderUpdateViewModel, bool>>(item => OrderViewFilter(item) && (filter == null || filter(item)));
-
-
-            // Pipeline order matters: updates are batched on the background scheduler for 50 ms,
-            // filtered and sorted off the UI thread, and only then marshalled to the main thread
-            // for Bind, so the bound collection is changed only on the dispatcher thread. Null
-            // updates are dropped before the filter subject runs, so OrderViewFilter and the
-            // caller's filter never see null.
-            _Subscription = CATSOrderUpdateExAdapter.Singleton.SubOrderupdate().Connect()
-                .ObserveOn(scheduler.Background)
-                .Batch(System.TimeSpan.FromMilliseconds(50))
-                .Filter(ou => ou != null)
-                .Filter(_FilterSubject)
-                .SortBy(ou => ou.OrderTime, SortDirection.Descending, SortOptimisations.ComparesImmutableValuesOnly, 100)
-                .ObserveOn(scheduler.MainThread)
-                .Bind(out _View, resetThreshold: 25)
-                .DisposeMany()
-                .Subscribe()
-                ;
-
-            // Both selection managers wrap the default CollectionView of the same read-only
-            // collection, and they share ViewLock with this view model.
-            SelectionManager = new OrderUpdatesSelectionManager((System.Windows.Data.CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(this.View), ViewLock);
-
-            TagSelectionManager = new OrderUpdatesTagSelectionManager((System.Windows.Data.CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(this.View), ViewLock);
-
-        }
-
-        public object ViewLock;
-
-        public void RefreshView()
-        {
-
-            // Pushing the same predicate again makes the DynamicData Filter re-evaluate every
-            // item, so changes that OrderViewFilter depends on take effect without building a new
-            // predicate.
-            var filter = _FilterSubject.Value;
-            _FilterSubject.OnNext(filter);
-        }
-        protected virtual bool OrderViewFilter(OrderUpdateViewModel order)
-        {
-            return true;
-        }
-
-        public List<OrderUpdateViewModel> GetViewOrderUpdates()
-        {
-            return View.Cast<OrderUpdateViewModel>().ToList();
-        }
-
         public void Dispose()
         {
-            _Subscription.Dispose();
-            _FilterSubject.Dispose();
+            if (this._disposed)
+                return;
+
+            this.StatusChangedEvent -= this.OrderUpdateViewModel_StatusChangedEvent;
+            this.ArcProgressViewModel?.Dispose();
+
+            this._disposed = true;
+
+            // The finalizer has nothing left to do once disposal has run.
+            GC.SuppressFinalize(this);
         }
 
-
-
-
-    }
-
-
-
-    /// <summary>
-    /// This variant wraps an ObservableCollection owned by the caller rather than building its own
-    /// pipeline. All access to the view goes through ViewLock, which the caller may share with
-    /// whoever writes to the source.
-    /// </summary>
-    public class OrderUpdateCollectionSoruceViewModel : BaseViewModel, System.Windows.IWeakEventListener
-    {
-        public ICommand _CancelAllOrderCommand;
-
-        ICommand _CancelSelectedOrderCommand;
-
-        public ICommand CancelAllOrderCommand
+        ~OrderUpdateViewModel()
         {
-            get
-            {
-                if (_CancelAllOrderCommand == null)
-                {
-                    _CancelAllOrderCommand = new RelayCommand((param) =>
-                    {
-                        DoCancelOrders(View.Cast<OrderUpdateViewModel>());
-                    });
-                }
-                return _CancelAllOrderCommand;
-            }
-        }
-
-        public ICommand CancelSelectedOrderCommand
-        {
-            get
-            {
-                if (_CancelSelectedOrderCommand == null)
-                {
-                    _CancelSelectedOrderCommand = new RelayCommand((param) =>
-                    {
-                        if (!this.SelectionManager.IsEditingIteration)
-                            return;
-                        DoCancelOrders(this.SelectionManager.GetSelectedItems<OrderUpdateViewModel>());
-                        if (string.IsNullOrEmpty(param as string))
-                            this.SelectionManager.IsEditingIteration = false;
-                    });
-                }
-                return _CancelSelectedOrderCommand;
-            }
-        }
-
-        /// <summary>
-        /// 当前这条数据对象
-        /// </summary>
-        OrderUpdateViewModel _CurrentSelectedItem;
-        public OrderUpdateViewModel CurrentSelectedItem
-        {
-            get
-            {
-                return this._CurrentSelectedItem;
-            }
-            set
-            {
-                if (this._CurrentSelectedItem != value)
-                {
-                    this._CurrentSelectedItem = value;
-                    this.OnPropertyChanged("CurrentSelectedItem");
-                }
-            }
-        }
-
-        bool _OrderSelectionIsEditingIteration = false;
-        public bool OrderSelectionIsEditingIteration
-        {
-            get
-            {
-                return this._OrderSelectionIsEditingIteration;
-            }
-            set
-            {
-                if (this._OrderSelectionIsEditingIteration != value)
-                {
-                    this._OrderSelectionIsEditingIteration = value;
-                    this.OnPropertyChanged("OrderSelectionIsEditingIteration");
-                }
-            }
-        }
-
-        /// <summary>
-        /// 进入多个订单单号选择模式
-        /// </summary>
-        ICommand _SetTagSelectionIterationCommmand = null;
-        /// <summary>
-        /// 进入多个订单单号选择模式
-        /// </summary>
-        public ICommand SetTagSelectionIterationCommmand
-        {
-            get
-            {
-                if (this._SetTagSelectionIterationCommmand == null)
-                {
-                    this._SetTagSelectionIterationCommmand = new RelayCommand((param) =>
-                    {
-                        this.TagSelectionManager.IsEditingIteration = true;
-
-                    });
-                }
-                return this._SetTagSelectionIterationCommmand;
-            }
-        }
-
-        /// <summary>
-        /// 给单个订单添加标签
-        /// </summary>
-        ICommand _AddSingleTagCommand = null;
-        /// <summary>
-        /// 给单个订单添加标签
-        /// </summary>
-        public ICommand AddSingleTagCommand
-        {
-            get
-            {
-                if (this._AddSingleTagCommand == null)
-                {
-                    _AddSingleTagCommand = new RelayCommand((param) =>
-                    {
-
-                        if (param != null && param is OrderUpdateViewModel)
-                        {
-                            var item = param as OrderUpdateViewModel;
-                            if (item != null && !ExtensionMethods.IsNullOrEmptyOrWhiteSpace(item.OrderNo))
-                            {
-
-                                var tagModel = new AddTagViewModel("ORDER");
-                                tagModel.ItemList.Add(item.OrderNo);
-                                if (!ExtensionMethods.IsNullOrEmptyOrWhiteSpace(item.Tag))
-                                {
-                                    tagModel.Tag = item.Tag;
-                                }
-
-                                var addTagWnd = new DefaultWindow
-                                {
-                                    Title = ResourcesHelper.GetResource("Res_AddTag"),
-                                    ShowInTaskbar = false,
-                                    ResizeMode = ResizeMode.NoResize,
-                                    WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                                    Owner = Application.Current.MainWindow,
-                                    Padding = new Thickness(0, 0, 0, 0),
-                                    Width = 270,
-                                    Height = 140,
-                                    Content = tagModel
-                                };
-
-                                addTagWnd.Loaded += (sender, arg) =>
-                                {
-                                    var textbox = WPFHelper.FindElement<TextBox>(addTagWnd, "_tagname");
-                                    if (textbox != null)
-                                    {
-                                        textbox.SelectionStart = textbox.Text.Length;
-                                    }
-                                };
-                                tagModel.RequestClose += (o, e) => addTagWnd.Close();
-                                addTagWnd.ShowDialog();
-                            }
-                        }
-                    });
-                }
-
-                return this._AddSingleTagCommand;
-            }
-        }
-
-        /// <summary>
-        /// 给多个选择的订单添加标签
-        /// </summary>
-        ICommand _AddTagToSelectedOrderCommand;
-        /// <summary>
-        /// 给多个选择的订单添加标签
-        /// </summary>
-        public ICommand AddTagToSelectedOrderCommand
-        {
-            get
-            {
-                if (this._AddTagToSelectedOrderCommand == null)
-                {
-                    this._AddTagToSelectedOrderCommand = new RelayCommand((param) =>
-                    {
-                        if (this.TagSelectionManager.IsEditingIteration)
-                        {
-                            var tagModel = new AddTagViewModel("ORDER");
-
-                            tagModel.ItemList = this.TagSelectionManager.GetSelectedItems<OrderUpdateViewModel>()
-                                .Select(x => x.OrderNo).ToList();
-
-                            if (tagModel.ItemList == null || tagModel.ItemList.Count == 0) return;
-
-                            var addTagWnd = new DefaultWindow
-                            {
-                                Title = ResourcesHelper.GetResource("Res_AddTag"),
-                                ShowInTaskbar = false,
-                                ResizeMode = ResizeMode.NoResize,
-                                WindowStartupLocation = WindowStartupLocation.CenterOwner,
-                                Owner = Application.Current.MainWindow,
-                                Padding = new Thickness(0, 0, 0, 0),
-                                Width = 270,
-                                Height = 140,
-                                Content = tagModel
-                            };
-
-                            tagModel.RequestClose += (o, e) =>
-                            {
-                                TagSelectionManager.IsEditingIteration = false;
-                                addTagWnd.Close();
-                            };
-                            addTagWnd.ShowDialog();
-                        }
-                    });
-                }
-
-                return this._AddTagToSelectedOrderCommand;
-            }
-        }
-
-
-        protected virtual void DoCancelOrders(IEnumerable<OrderUpdateViewModel> orders)
-        {
-
-            // The enumeration of the view happens inside ViewLock, so the source cannot change
-            // while orders are cancelled.
-            lock (ViewLock)
-            {
-                OrderUpdateViewModel.CancelOrderUpdate(orders);
-            }
-        }
-
-
-        public object ViewLock { get; private set; }
-        public System.Windows.Data.CollectionView View { get; set; }
-        int _SourceCount = 0;
-
-        /// <summary>
-        /// 记录数据集的数量
-        /// </summary>
-        public int SourceCount
-        {
-            get
-            {
-                return _SourceCount;
-            }
-            set
-            {
-                if (_SourceCount != value)
-                {
-                    _SourceCount = value;
-                    this.OnPropertyChanged("SourceCount");
-                }
-            }
-        }
-
-        /// <summary>
-        /// 订单指令选择管理器
-        /// </summary>
-        public OrderUpdatesSelectionManager SelectionManager { get; set; }
-
-        /// <summary>
-        /// 订单指令标签选择管理器
-        /// </summary>
-        public OrderUpdatesTagSelectionManager TagSelectionManager { get; set; }
-
-        public OrderUpdateCollectionSoruceViewModel(System.Collections.ObjectModel.ObservableCollection<OrderUpdateViewModel> orderSource, object syncLock)
-        {
-            // When a lock is passed in, it must be the one the writers of orderSource use; without
-            // one, this instance makes a private lock.
-            ViewLock = (syncLock != null) ? syncLock : new object();
-
-            // The view is created before the selection managers, because they wrap this View and
-            // share ViewLock.
-            View = SyncNeedListCollecitonView.SafeCreateView(orderSource, ViewLock);
-
-            SelectionManager = new OrderUpdatesSelectionManager(this.View, ViewLock);
-
-            TagSelectionManager = new OrderUpdatesTagSelectionManager(this.View, ViewLock);
-
-            if (orderSource != null)
-            {
-                this.SourceCount = orderSource.Count;
-                var notifier = orderSource as System.Collections.Specialized.INotifyCollectionChanged;
-                if (notifier != null)
-                {
-                    // A weak listener keeps orderSource from holding this view model alive.
-                    System.Collections.Specialized.CollectionChangedEventManager.AddListener(notifier, this);
-                }
-            }
-
-            // ConfigView is virtual and is called from the constructor, so overrides run before
-            // the constructors of derived classes have finished.
-            ConfigView();
-        }
-
-        /// <summary>
-        /// These are the order properties whose changes make live filtering re-run OrderViewFilter;
-        /// an override must list every property its filter reads.
-        /// </summary>
-        protected virtual List<string> LiveFilteringProperties()
-        {
-            return new List<string>()
-            {
-                "CorrType",
-                "Status",
-            };
-        }
-
-        public bool ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
-        {
-            // SourceCount counts the whole source collection, not the filtered view; if the view's
-            // source is not an ObservableCollection of orders, the count stays unchanged.
-            var orderSource = this.View.SourceCollection as ObservableCollection<OrderUpdateViewModel>;
-            if (orderSource != null)
-            {
-                this.SourceCount = orderSource.Count;
-            }
-
-            return true;
-        }
-
-        /// <summary>
-        /// 过滤订单
-        /// </summary>
-        /// <param name="order"></param>
-        /// <returns></returns>
-        protected virtual bool OrderViewFilter(OrderUpdateViewModel order)
-        {
-            return true;
-        }
-
-        protected virtual void ConfigView()
-        {
-            lock (ViewLock)
-            {
-                // DeferRefresh batches the filter setup into a single refresh when the using block
-                // ends.
-                using (this.View.DeferRefresh())
-                {
-                    // Live filtering is set up only when the view is a ListCollectionView; for
-                    // other view types no filter is applied.
-                    var view = this.View as System.Windows.Data.ListCollectionView;
-                    if (view != null)
-                    {
-                        // Enable live filtering:
-                        view.IsLiveFiltering = true;
-
-                        // Watch only those properties that are used in the subsequent
-                        // filtering.
-                        if (view.LiveFilteringProperties.Count == 0)
-                            this.LiveFilteringProperties().ForEach(x => view.LiveFilteringProperties.Add(x));
-                        // Set the view's Filter method.
-                        view.Filter = item => OrderViewFilter(item as OrderUpdateViewModel);
-                    }
-                }
-
-            }
-        }
-        public void RefreshView()
-        {
-            lock (ViewLock)
-            {
-                // The refresh is skipped when there is no view or it has no source.
-                if (this.View?.SourceCollection != null)
-                {
-                    this.View.Refresh();
-                }
-            }
-        }
-
-        public List<OrderUpdateViewModel> GetViewOrderUpdates()
-        {
-            lock (ViewLock)
-            {
-                // The snapshot is taken inside the lock, so the list returned does not change when
-                // the source changes later.
-                return View.Cast<OrderUpdateViewModel>().ToList();
-            }
+            Dispose();
         }
     }
-
 }
