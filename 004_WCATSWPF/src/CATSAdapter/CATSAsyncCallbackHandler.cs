@@ -681,10 +681,10 @@ namespace WCATSWPF.CATSAdapter
             {
                 // Status 202 is reported as a cancel reject and 205 as a replace reject.
                 // Subscribers still receive the full unfiltered list, and nothing here is queued.
-                var onlyRejects = orders.Where(x => x.m_nStatus == 202 || x.m_nStatus == 205).ToList();
+                var onlyRejects = orders.Where(x => x.m_nStatus == (int)OrderStatus.CancelReject || x.m_nStatus == (int)OrderStatus.ReplaceReject).ToList();
                 foreach (var reject in onlyRejects)
                 {
-                    var actionName = reject.m_nStatus == 202 ? ResourcesHelper.GetResource("Res_CancelReject") : ResourcesHelper.GetResource("Res_ReplaceReject");
+                    var actionName = reject.m_nStatus == (int)OrderStatus.CancelReject ? ResourcesHelper.GetResource("Res_CancelReject") : ResourcesHelper.GetResource("Res_ReplaceReject");
                     ClientAlertManager.Singleton.AppendLocalAlert($"{actionName}:{reject.strAcctType}_{reject.strAcct} {ResourcesHelper.GetResource("Res_Order")}:{reject.m_strOriginalOrderNo} {reject.m_strText}");
                 }
                 Singleton.OrderUpdateCancelRejected?.Invoke(orders);

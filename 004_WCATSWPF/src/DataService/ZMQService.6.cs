@@ -496,9 +496,9 @@ namespace WCATSWPF.DataService
                     // A status 5 update whose text starts with "1001" or "2001" is treated as a
                     // risk-control failure. Any other update falls through and counts as a
                     // success.
-                    if (x.m_nStatus == 5)
+                    if (x.m_nStatus == (int)Const.OrderStatus.Reject)
                     {
-                        if (x.m_strText.StartsWith("1001") || x.m_strText.StartsWith("2001"))
+                        if (x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix) || x.m_strText.StartsWith(CATSBizBase.CounterRejectPrefix))
                         {
                             //risk control failed
                             if (rc.ContainsTobeProcessedOrderNo(x.m_strOrderNo))
@@ -556,7 +556,7 @@ namespace WCATSWPF.DataService
                 }
                 if (rc != null && rc.IsOrderRCEnable)
                 {
-                    if (!x.m_strText.StartsWith("1001"))
+                    if (!x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix))
                     {
                         rc.FailCancelRR();
                     }

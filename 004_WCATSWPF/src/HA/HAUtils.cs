@@ -135,15 +135,15 @@ namespace WCATSWPF.HA
             execStatis.m_nCancelQty = ous.Sum(x => x.m_nCancelQty);
             // Rejected orders (status 5) contribute nothing. Otherwise the remainder is clamped at
             // zero, e.g. 100 ordered, 30 filled and 20 cancelled gives 50 pending.
-            execStatis.m_nPendingQty = ous.Sum(x => x.m_nStatus == 5 ? 0 : System.Math.Max(0, x.m_nOrderQty - x.m_nFilledQty - x.m_nCancelQty));
-            execStatis.m_nRejectQty = ous.Sum(x => x.m_nStatus == 5 ? 1 : 0);
+            execStatis.m_nPendingQty = ous.Sum(x => x.m_nStatus == (int)OrderStatus.Reject ? 0 : System.Math.Max(0, x.m_nOrderQty - x.m_nFilledQty - x.m_nCancelQty));
+            execStatis.m_nRejectQty = ous.Sum(x => x.m_nStatus == (int)OrderStatus.Reject ? 1 : 0);
             execStatis.m_nOrderCnt = ous.Count;
-            execStatis.m_nCancelCnt = ous.Sum(x => x.m_nStatus == 4 ||
-                x.m_nStatus == 3 ? 1 : 0);
-            execStatis.m_nFilledCnt = ous.Sum(x => x.m_nStatus == 2 ? 1 : 0);
-            execStatis.m_nPendingCnt = ous.Sum(x => x.m_nStatus == 0 ||
-                x.m_nStatus == 1 ? 1 : 0);
-            execStatis.m_nRejectCnt = ous.Sum(x => x.m_nStatus == 5 ? 1 : 0);           
+            execStatis.m_nCancelCnt = ous.Sum(x => x.m_nStatus == (int)OrderStatus.Canceled ||
+                x.m_nStatus == (int)OrderStatus.PartialCanceled ? 1 : 0);
+            execStatis.m_nFilledCnt = ous.Sum(x => x.m_nStatus == (int)OrderStatus.Filled ? 1 : 0);
+            execStatis.m_nPendingCnt = ous.Sum(x => x.m_nStatus == (int)OrderStatus.New ||
+                x.m_nStatus == (int)OrderStatus.PartialFilled ? 1 : 0);
+            execStatis.m_nRejectCnt = ous.Sum(x => x.m_nStatus == (int)OrderStatus.Reject ? 1 : 0);           
 
             double dblOrderPrice = ous.Sum(x => x.m_nOrderQty * x.m_dblOrderPrice);
             // This is a quantity-weighted average, e.g. 100 at 10 and 300 at 12 give 4200 / 400 =

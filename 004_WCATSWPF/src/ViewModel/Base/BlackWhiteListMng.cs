@@ -215,11 +215,11 @@ namespace WCATSWPF.ViewModel.Base
                 // Only opening orders count; closing orders add nothing to either limit.
                 if (white.LongLimitQty > 0 && WHelper.IsBuyTradeSide(order.m_strTradeSide) && WHelper.IsOpenTradeSide(order.m_strTradeSide))
                 {
-                    buyOrderQty = order.m_nStatus == 5 ? 0 : order.m_nOrderQty - order.m_nFilledQty - order.m_nCancelQty;
+                    buyOrderQty = order.m_nStatus == (int)OrderStatus.Reject ? 0 : order.m_nOrderQty - order.m_nFilledQty - order.m_nCancelQty;
                 }
                 if (white.ShortLimitQty > 0 && !WHelper.IsBuyTradeSide(order.m_strTradeSide) && WHelper.IsOpenTradeSide(order.m_strTradeSide))
                 {
-                    sellOrderQty = order.m_nStatus == 5 ? 0 : order.m_nOrderQty - order.m_nFilledQty - order.m_nCancelQty;
+                    sellOrderQty = order.m_nStatus == (int)OrderStatus.Reject ? 0 : order.m_nOrderQty - order.m_nFilledQty - order.m_nCancelQty;
                 }
                 return new Tuple<int, int>(buyOrderQty, sellOrderQty);
             });

@@ -201,7 +201,7 @@ namespace WCATSWPF.ViewModel.OTC
                 if (rc != null && rc.IsRCEnable)
                 {
                     // 交易所拒绝
-                    if (x.m_nStatus == 5 && (x.m_strText.StartsWith("1001") || x.m_strText.StartsWith("2001")))
+                    if (x.m_nStatus == (int)OrderStatus.Reject && (x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix) || x.m_strText.StartsWith(CATSBizBase.CounterRejectPrefix)))
                     {
                         if (rc.ContainsTobeProcessedOrderNo(x.m_strOrderNo))
                         {
@@ -251,7 +251,7 @@ namespace WCATSWPF.ViewModel.OTC
                     AcctToRCMap.TryGetValue(x.strAcctType + "_" + x.strAcct, out rc);
                 }
                 // 当前账号存在报撤单风控信息,并且非未知错误1001
-                if (rc != null && rc.IsRCEnable && !x.m_strText.StartsWith("1001"))
+                if (rc != null && rc.IsRCEnable && !x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix))
                 {
                     // 错误的撤单
                     rc.FailCancelRR(1);

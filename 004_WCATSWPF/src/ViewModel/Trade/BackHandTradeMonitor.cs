@@ -118,7 +118,7 @@ namespace WCATSWPF.ViewModel.Trade
         {
             OrderUpdateViewModel orderItem = CATSOrderUpdateExAdapter.Singleton.GetOrderByOrderNo(SourceOrderNo);
             // Only fully filled source orders (status 2) are monitored.
-            if (orderItem != null && orderItem.Status == 2)//需要对原始单完成的情况进行监控
+            if (orderItem != null && orderItem.Status == (int)OrderStatus.Filled)//需要对原始单完成的情况进行监控
             {
                 Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(orderItem.Symbol);
 
@@ -320,7 +320,7 @@ namespace WCATSWPF.ViewModel.Trade
                 }
 
                 OrderUpdateViewModel orderItem = CATSOrderUpdateExAdapter.Singleton.GetOrderByOrderNo(SourceOrderNo);
-                if (orderItem != null && orderItem.Status == 2)//需要对原始单完成的情况进行监控
+                if (orderItem != null && orderItem.Status == (int)OrderStatus.Filled)//需要对原始单完成的情况进行监控
                 {
                     BackHandTradeParamViewModel paramVM = new BackHandTradeParamViewModel();
                     if ((WHelper.IsBuyTradeSide(orderItem.TradeSide) && paramVM.IsBackHandSellCheck) ||

@@ -224,7 +224,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             // ticket's current order.
             List<OrderUpdateViewModel> pendOrders = _OrderUpdates?
                 .Where(x => CATSBizBase.IsA5OPR0Acct(x.AcctType)
-                && x.Acct == StockTrade.Order?.Account && x.Symbol == StockTrade.Order.Symbol && (x.Status == 0 || x.Status == 1))
+                && x.Acct == StockTrade.Order?.Account && x.Symbol == StockTrade.Order.Symbol && (x.Status == (int)Const.OrderStatus.New || x.Status == (int)Const.OrderStatus.PartialFilled))
                 .ToList();
             // With no pending orders the method returns after the clear, which leaves every level
             // blank.
@@ -236,7 +236,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             {
                 // Status 0 counts the whole order quantity, while status 1 counts only the rest;
                 // for example, 500 ordered with 200 filled leaves 300.
-                int CjlToFill = (item.Status == 0) ?
+                int CjlToFill = (item.Status == (int)Const.OrderStatus.New) ?
                     item.OrderQty : item.OrderQty - item.FilledQty;
 
                 // Only sell-side orders are summed per price, because buys never sit on the ask

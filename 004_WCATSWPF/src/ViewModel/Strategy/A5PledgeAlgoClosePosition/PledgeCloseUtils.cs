@@ -87,7 +87,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             // An order is counted if it is an unfilled new order (status 0, full quantity) or if
             // it has any fill (filled quantity only), whatever its other status.
             List<OrderUpdateViewModel> items = CATSOrderUpdateExAdapter.Singleton.SubOrders(null)
-                .Where(x => x.AcctType == acctType && x.Acct == acct && x.Symbol == symbol && !WHelper.IsBuyTradeSide(x.TradeSide) && (x.FilledQty > 0 || x.Status == 0))
+                .Where(x => x.AcctType == acctType && x.Acct == acct && x.Symbol == symbol && !WHelper.IsBuyTradeSide(x.TradeSide) && (x.FilledQty > 0 || x.Status == (int)Const.OrderStatus.New))
                 .ToList();
             if (items != null && items.Count() > 0)
             {
@@ -97,7 +97,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 var manualItems = items.Where(x => !WHelper.IsAlgoOrder(x.CorrType));
                 foreach (var item in algoItems)
                 {
-                    if (item.Status == 0)
+                    if (item.Status == (int)Const.OrderStatus.New)
                         algoQty += item.OrderQty;
                     else
                         algoQty += item.FilledQty;
@@ -105,7 +105,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 }
                 foreach (var item in manualItems)
                 {
-                    if (item.Status == 0)
+                    if (item.Status == (int)Const.OrderStatus.New)
                         manualQty += item.OrderQty;
                     else
                         manualQty += item.FilledQty;
@@ -142,7 +142,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             double lastPrice = WHelper.GetCommodityLastPrice(symbol);
             double multi = CATSBizBase.GetCommodityMultiplier(symbol, "");
             List<OrderUpdateViewModel> items = CATSOrderUpdateExAdapter.Singleton.SubOrders(null)
-                .Where(x => x.AcctType == acctType && x.Acct == acct && x.Symbol == symbol && !WHelper.IsBuyTradeSide(x.TradeSide) && (x.FilledQty > 0 || x.Status == 0))
+                .Where(x => x.AcctType == acctType && x.Acct == acct && x.Symbol == symbol && !WHelper.IsBuyTradeSide(x.TradeSide) && (x.FilledQty > 0 || x.Status == (int)Const.OrderStatus.New))
                 .ToList();
             if (items != null && items.Count() > 0)
             {
@@ -152,7 +152,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 // Each term is cut to int before it is added.
                 foreach (var item in algoItems)
                 {
-                    if (item.Status == 0)
+                    if (item.Status == (int)Const.OrderStatus.New)
                         algoAmt += (int)(item.OrderQty * lastPrice * multi);
                     else
                         algoAmt += (int)(item.FilledQty * lastPrice * multi);
@@ -160,7 +160,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 }
                 foreach (var item in manualItems)
                 {
-                    if (item.Status == 0)
+                    if (item.Status == (int)Const.OrderStatus.New)
                         manualAmt += (int)(item.OrderQty * lastPrice * multi);
                     else
                         manualAmt += (int)(item.FilledQty * lastPrice * multi);

@@ -302,7 +302,7 @@ namespace WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy
         private string GetVoiceString(CATSBizOrderUpdate order)
         {
             //{品种}{下单价格}元{买入/卖出}开仓|平仓{下单数量}股报单
-            if (order.m_nStatus != 0)
+            if (order.m_nStatus != (int)OrderStatus.New)
                 return string.Empty;
             var text = WHelper.GetCommodityName(order.m_strSymbol) +
                   ResourcesHelper.GetResource("Res_With", WordsType.SpaceBefore | WordsType.SpaceAfter) + order.m_dblOrderPrice + ResourcesHelper.GetResource("Res_Element", WordsType.SpaceBefore | WordsType.SpaceAfter) +

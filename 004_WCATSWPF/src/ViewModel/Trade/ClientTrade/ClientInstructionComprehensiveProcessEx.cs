@@ -159,9 +159,9 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 }
                 if (rc != null && rc.IsRCEnable)
                 {
-                    if (x.m_nStatus == 5)
+                    if (x.m_nStatus == (int)OrderStatus.Reject)
                     {
-                        if (x.m_strText.StartsWith("1001") || x.m_strText.StartsWith("2001"))
+                        if (x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix) || x.m_strText.StartsWith(CATSBizBase.CounterRejectPrefix))
                         {
                             if (rc.ContainsTobeProcessedOrderNo(x.m_strOrderNo))
                             {
@@ -196,7 +196,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 }
                 if (rc != null && rc.IsRCEnable)
                 {
-                    if (!x.m_strText.StartsWith("1001"))
+                    if (!x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix))
                     {
                         rc.FailCancelRR(1);
                     }

@@ -329,7 +329,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         {
             // Only updates with status 5 that carry text are written to this file; every other
             // update is silently skipped, so no record and no log entry result.
-            if (update.Status != 5)
+            if (update.Status != (int)OrderStatus.Reject)
             {
                 return;
             }

@@ -202,9 +202,9 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 
                 // Only status 5 with text starting "1001" or "2001" counts as a failed order.
                 // Every other update, including other status-5 texts, counts as success.
-                if (x.m_nStatus == 5)
+                if (x.m_nStatus == (int)OrderStatus.Reject)
                 {
-                    if (x.m_strText.StartsWith("1001") || x.m_strText.StartsWith("2001"))
+                    if (x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix) || x.m_strText.StartsWith(CATSBizBase.CounterRejectPrefix))
                     {
                         if (rc.ContainsTobeProcessedOrderNo(x.m_strOrderNo))
                         {
@@ -248,7 +248,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 
                 // Any cancel reject whose text does not start with "1001" counts as a failed
                 // cancel.
-                if (!x.m_strText.StartsWith("1001"))
+                if (!x.m_strText.StartsWith(CATSBizBase.CatsRejectPrefix))
                 {
                     rc.FailCancelRR();
                 }
