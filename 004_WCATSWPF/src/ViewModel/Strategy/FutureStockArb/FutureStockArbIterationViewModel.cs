@@ -25,11 +25,11 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
         }
 
         //允许手工平仓条件
-        static HashSet<int> _AllowCloseStatus = new HashSet<int> { 3, 6 };
+        static HashSet<int> _AllowCloseStatus = new HashSet<int> { IFArbitrageHelper.STATUS_OPEN_OK, IFArbitrageHelper.STATUS_ADJUST_OK };
         //允许强平条件
-        static HashSet<int> _AllowForceCloseStatus = new HashSet<int> { 3, 6, 4, 7, 10 };
+        static HashSet<int> _AllowForceCloseStatus = new HashSet<int> { IFArbitrageHelper.STATUS_OPEN_OK, IFArbitrageHelper.STATUS_ADJUST_OK, IFArbitrageHelper.STATUS_OPEN_FAILED, IFArbitrageHelper.STATUS_ADJUST_FAILED, IFArbitrageHelper.STATUS_CLOSE_FAILED };
         //允许展期条件
-        static HashSet<int> _AllowRolloverStatus = new HashSet<int> { 3, 6, };
+        static HashSet<int> _AllowRolloverStatus = new HashSet<int> { IFArbitrageHelper.STATUS_OPEN_OK, IFArbitrageHelper.STATUS_ADJUST_OK, };
 
         #region 属性定义
         private string _ArbitrageId;
@@ -712,7 +712,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                 return double.NaN;
             }
             //开仓状态的才统计
-            iterations = iterations.Where(x => x.Status == 3).ToList();
+            iterations = iterations.Where(x => x.Status == IFArbitrageHelper.STATUS_OPEN_OK).ToList();
             if (iterations == null || iterations.Count == 0)
             {
                 return double.NaN;
