@@ -438,7 +438,7 @@ namespace WCATSWPF
                 Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(model.SymbolFull);
                 // The hedge flag is sent only for commodity types 05, 06 and 07. The key falls
                 // back to the standard name when the algo has no hedgeFlag parameter.
-                if (commodity != null && (commodity.m_strCommodityType == "05" || commodity.m_strCommodityType == "06" || commodity.m_strCommodityType == "07"))
+                if (commodity != null && (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_IF || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_CF || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_TF))
                 {
                     //sec or sif
                     if (!String.IsNullOrEmpty(model.HedgeFlag))

@@ -1511,7 +1511,7 @@ namespace CATSBizManager_CSharp
                             _CommodityMap[com.m_strCommodityCode] = com;
                             // Instruments of type "04" are cached but left out of the symbol
                             // index.
-                            if (com.m_strCommodityType != "04")
+                            if (com.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                             {
                                 string symbol = ExtractSymbol(com.m_strCommodityCode);
                                 if (symbol == null)

@@ -728,7 +728,7 @@ namespace WCATSWPF.CATSAdapter
             // For this commodity type and subtype, amount is quantity times 100, a fixed face
             // value; price and multiplier are ignored. Otherwise, for example, 200 filled at 10.5
             // with multiplier 1 gives FillAmount 2100.
-            if (commodity != null && commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34")
+            if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
             {
                 vm.FillAmount = stat.m_nFilledQty * 100d;
                 vm.OrderAmount = stat.m_nOrderQty * 100d;

@@ -170,7 +170,7 @@ namespace WCATSWPF.CATSAdapter
                         {
                             // Commodity types "05" and "06" go to the futures side. Every other
                             // known type goes to the stock side.
-                            if (commodity.m_strCommodityType == "05" || commodity.m_strCommodityType == "06")
+                            if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_IF || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_CF)
                             {
                                 FutureMarketValue += (detail.MarketValue != null && !detail.MarketValue.IsNaN) ? detail.MarketValue.Value : 0.0;
                             }

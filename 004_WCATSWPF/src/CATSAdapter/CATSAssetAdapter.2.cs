@@ -324,7 +324,7 @@ public partial class CATSAssetAdapter
                 foreach (var s in nonFutureSymbols.ToList())
                 {
                     var c = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(s);
-                    if (c != null && c.m_strCommodityType == "08" && !string.IsNullOrEmpty(c.m_sUnderlying))
+                    if (c != null && c.m_strCommodityType == CATSBizBase.COM_TYPE_SO && !string.IsNullOrEmpty(c.m_sUnderlying))
                         nonFutureSymbols.Add(c.m_sUnderlying);
                 }
 
@@ -344,14 +344,14 @@ public partial class CATSAssetAdapter
                 var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(s);
                 // Commodities of type "03" with subtype "32" never get a snapshot subscription. A
                 // symbol with no commodity record is still subscribed.
-                if (!_SubMDSnapshotList.ContainsKey(s) && (comm == null || comm.m_strCommodityType != "03" || comm.m_strCommoditySubType != "32"))
+                if (!_SubMDSnapshotList.ContainsKey(s) && (comm == null || comm.m_strCommodityType != CATSBizBase.COM_TYPE_BONDS || comm.m_strCommoditySubType != CATSBizBase.COM_SUBTYPE_BZQ))
                 {
                     nonFutureSymbolsMap.Add(s);
                 }
 
                 // For type "08" commodities, the underlying is subscribed too, even when the
                 // position's own symbol is already subscribed.
-                if (comm != null && comm.m_strCommodityType == "08" && !string.IsNullOrEmpty(comm.m_sUnderlying) && !_SubMDSnapshotList.ContainsKey(comm.m_sUnderlying))
+                if (comm != null && comm.m_strCommodityType == CATSBizBase.COM_TYPE_SO && !string.IsNullOrEmpty(comm.m_sUnderlying) && !_SubMDSnapshotList.ContainsKey(comm.m_sUnderlying))
                 {
                     nonFutureSymbolsMap.Add(comm.m_sUnderlying);
                 }

@@ -95,12 +95,12 @@ namespace WCATSWPF.CATSAdapter
                     Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(position.SymbolFull);
                     if(commodity != null)
                     {
-                        if (commodity.m_strCommodityType == "01")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK)
                             stockTotalValue += position.MarketValue.Value;
-                        if (commodity.m_strCommodityType == "02")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_FUND)
                             fundTotalValue += position.MarketValue.Value;
                         // Only type "03" with subtype "32" is counted as repurchase.
-                        if (commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "32")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BZQ)
                             repurchaseTotalValue += position.MarketValue.Value;
                     }
                 }
@@ -140,11 +140,11 @@ namespace WCATSWPF.CATSAdapter
                     Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(position.SymbolFull);
                     if (commodity != null)
                     {
-                        if (commodity.m_strCommodityType == "01")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK)
                             a5StockTotalValue += position.MarketValue.Value;
-                        if (commodity.m_strCommodityType == "02")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_FUND)
                             a5FundTotalValue += position.MarketValue.Value;
-                        if (commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "32")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BZQ)
                             a5RepurchaseTotalValue += position.MarketValue.Value;
                     }
                 }

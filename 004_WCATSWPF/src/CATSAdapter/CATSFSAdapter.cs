@@ -286,7 +286,7 @@ namespace WCATSWPF.CATSAdapter
                     var Com = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(MDViewModel.SymbolFull);
                     // Commodity types "05" and "08" use the previous settlement price as the
                     // reference close, as the query path does.
-                    double zrsp = (Com?.m_strCommodityType == "05" || Com?.m_strCommodityType == "08") ? (MDViewModel.PrevSettlementPrice.Value) : (MDViewModel.Zrsp.Value);
+                    double zrsp = (Com?.m_strCommodityType == CATSBizBase.COM_TYPE_IF || Com?.m_strCommodityType == CATSBizBase.COM_TYPE_SO) ? (MDViewModel.PrevSettlementPrice.Value) : (MDViewModel.Zrsp.Value);
                     Parameter.UpdateData(CombinFSPoints(), zrsp, MDViewModel.Zgcj.Value, MDViewModel.Zdcj.Value, MDViewModel.Jrkp.Value);
                 }
             }
@@ -384,7 +384,7 @@ namespace WCATSWPF.CATSAdapter
             double unit = CATSBizBase.GetCommodityMultiplier(com, "");
             // Commodity type "03" on SH has volume multiplied by 10 in both the average-price
             // divisor and the stored volume.
-            bool isETF = ((com != null) && com.m_strCommodityType == "03" && com.m_strExchange == "SH");
+            bool isETF = ((com != null) && com.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && com.m_strExchange == "SH");
             var items = new List<FSPoint>();
             int ptr = 0;
             bool hasParseDone = false;
@@ -484,7 +484,7 @@ namespace WCATSWPF.CATSAdapter
                             if (MDViewModel != null && MDViewModel.Zjcj != null && MDViewModel.SymbolFull == Parameter.Stock.CodeWidthMarket)
                             {
                                 var Com = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(MDViewModel.SymbolFull);
-                                double zrsp = (Com?.m_strCommodityType == "05" || Com?.m_strCommodityType == "08") ? (MDViewModel.PrevSettlementPrice.Value) : (MDViewModel.Zrsp.Value);
+                                double zrsp = (Com?.m_strCommodityType == CATSBizBase.COM_TYPE_IF || Com?.m_strCommodityType == CATSBizBase.COM_TYPE_SO) ? (MDViewModel.PrevSettlementPrice.Value) : (MDViewModel.Zrsp.Value);
 
                                 // Update runs on the UI dispatcher because it rebuilds the chart
                                 // data that the UI binds to.

@@ -254,7 +254,7 @@ namespace WCATSWPF.CATSAdapter
                         model.Cjsl = new UICjl(md.m_nVolume, dblLotSize);
                         model.Cjje = new UICjl(md.m_dblTurnover, dblLotSize);
                         // Commodity type "04" never shows an average price.
-                        if (rawCommodity != null && rawCommodity.m_strCommodityType == "04")
+                        if (rawCommodity != null && rawCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
                         {
                             model.Cjjj = new UIPrice(double.NaN) { NAString = "--" };
                         }

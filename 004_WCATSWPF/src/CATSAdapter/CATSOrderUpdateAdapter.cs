@@ -201,7 +201,7 @@ namespace WCATSWPF.CATSAdapter
                 // For commodity type "03" with subtype "34", the filled amount is quantity times
                 // 100 with no price factor. For example, 5 filled gives 500 regardless of the
                 // average price.
-                if (commodity != null && commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34")
+                if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                 {
                     isPriceForAmount = false;
                     multiplier = 100d;

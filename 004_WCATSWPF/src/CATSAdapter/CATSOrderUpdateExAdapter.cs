@@ -316,7 +316,7 @@ namespace WCATSWPF.CATSAdapter
                 bool isPriceForAmount = true;
                 // For commodity type "03" with subtype "34", filled amount is quantity times 100
                 // and ignores price. For example, a fill of 10 gives 1000.
-                if (instrumentInfo != null && instrumentInfo.m_strCommodityType == "03" && instrumentInfo.m_strCommoditySubType == "34")
+                if (instrumentInfo != null && instrumentInfo.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && instrumentInfo.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                 {
                     isPriceForAmount = false;
                     mulitplier = 100;

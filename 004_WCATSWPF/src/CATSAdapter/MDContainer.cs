@@ -222,7 +222,7 @@ namespace WCATSWPF.CATSAdapter {
                         }
                         var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(md.m_strSymbol);
                         var preDismutation = CATSBizBase.GetCommodityMultiplier(commodity, "");
-                        bool isBzz = commodity != null && commodity.m_strCommodityType == "03";
+                        bool isBzz = commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS;
                         bool isBzzSh = isBzz && commodity.m_strExchange == "SH";
                         var cjslMultiplier = CATSBizBase.GetCommodityLotSize(commodity, "");
                         var priceDecimal = string.Format("f{0}", WHelper.GetPricePrecision(commodity));
@@ -232,8 +232,8 @@ namespace WCATSWPF.CATSAdapter {
                         // For the listed commodity types, change and colouring are measured
                         // against the previous settlement price. All other types use the previous
                         // close.
-                        var lastClosePrice = commodity!=null && (commodity.m_strCommodityType == "05" || commodity.m_strCommodityType == "06" || commodity.m_strCommodityType == "07" ||
-                            commodity.m_strCommodityType == "08" || commodity.m_strCommodityType == "09" ||  commodity.m_strCommodityType == "0O") 
+                        var lastClosePrice = commodity!=null && (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_IF || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_CF || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_TF ||
+                            commodity.m_strCommodityType == CATSBizBase.COM_TYPE_SO || commodity.m_strCommodityType == "09" ||  commodity.m_strCommodityType == "0O") 
                             ? md.m_dblPrevSettlement : md.m_dblPrevClosePrice;
                         vm.Zrsp = new UIPrice(md.m_dblPrevClosePrice, lastClosePrice, priceDecimal);
 
@@ -261,7 +261,7 @@ namespace WCATSWPF.CATSAdapter {
 
                         vm.Cjje = new UICjl(md.m_dblTurnover, cjslMultiplier);
 
-                        if (commodity != null && (commodity.m_strCommodityType == "04" || (commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34"))) {
+                        if (commodity != null && (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX || (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG))) {
                                 vm.Cjjj = new UIPrice(double.NaN) { NAString = "--" };
                         } else {
                             // Average trade price is turnover / (volume × multiplier). For
@@ -276,7 +276,7 @@ namespace WCATSWPF.CATSAdapter {
                         vm.DTJ = md.m_dblLowLimited != 0d? new UIPrice(md.m_dblLowLimited, lastClosePrice, priceDecimal) : new UIPrice(double.NaN){NAString = "--"};
 
 
-                        if (commodity!=null && ((commodity.m_strCommodityType == "01") || commodity.m_strCommodityType == "02")) {
+                        if (commodity!=null && ((commodity.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK) || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_FUND)) {
                             if (commodity.m_nCirculationVol != 0) {
                                 // When the last price is 0, market value falls back to the base
                                 // price so it still shows a figure before the first trade.
@@ -328,7 +328,7 @@ namespace WCATSWPF.CATSAdapter {
                             vm.HSL = new UIPrice(double.NaN);
                         }
 
-                        vm.SYL = commodity!=null && commodity.m_strCommodityType == "01"? new UIPrice(md.m_dblPeRatio1) : new UIPrice(double.NaN);
+                        vm.SYL = commodity!=null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK? new UIPrice(md.m_dblPeRatio1) : new UIPrice(double.NaN);
 
                         // The range is divided by the base price. For example, high 11 and low 10
                         // on a base of 10 gives 0.1, shown as 10.00%.
@@ -435,11 +435,11 @@ namespace WCATSWPF.CATSAdapter {
                         vm.MarketUpdateTime = md.m_strTime;
                         var totalAsk = 0d;
                         var totalBid = 0d;
-                        var lastClosePrice = commodity != null && commodity.m_strCommodityType == "05"? md.m_dblPrevSettlement : md.m_dblPrevClosePrice;
+                        var lastClosePrice = commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_IF? md.m_dblPrevSettlement : md.m_dblPrevClosePrice;
                         // Only as many levels as both the UI rows and the feed provide are
                         // touched. Rows beyond that keep their old values.
                         var count = Math.Min(vm.BidBookItems.Count, md.m_dblBidPrice.Length);
-                        bool isBzz = commodity!=null && commodity.m_strCommodityType == "03";
+                        bool isBzz = commodity!=null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS;
                         bool isBzzSh = isBzz && commodity.m_strExchange == "SH";
                         for (var i = 0; i < count; ++i) {
                             var item = vm.BidBookItems[i];

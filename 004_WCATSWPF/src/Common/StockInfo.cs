@@ -81,7 +81,7 @@ namespace WCATSWPF.Common
         public bool isIndex()
         {
             Commodity tempCommodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(this.CodeWidthMarket);
-            if (tempCommodity != null && tempCommodity.m_strCommodityType == "04")
+            if (tempCommodity != null && tempCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
             {
                 return true;
             }

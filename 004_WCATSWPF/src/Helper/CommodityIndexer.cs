@@ -283,7 +283,7 @@ namespace WCATSWPF.Helper
                     case "SH":
                     case "SZ":
 
-                        if (commodity.m_strCommodityType == "01") //股票
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK) //股票
                         {
                             rankStockExchange = 1;
                         }

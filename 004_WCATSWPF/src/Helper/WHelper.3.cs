@@ -669,7 +669,7 @@ namespace WCATSWPF.Helper
                 var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbolFull);
                 // Only type "08" counts, so commodity and futures options never report call or put
                 // here.
-                if (commodity != null && commodity.m_strCommodityType == "08" && commodity.m_sCallOrPut == "C")
+                if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_SO && commodity.m_sCallOrPut == "C")
                 {
                     return true;
                 }
@@ -682,7 +682,7 @@ namespace WCATSWPF.Helper
             if (!string.IsNullOrEmpty(symbolFull))
             {
                 var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbolFull);
-                if (commodity != null && commodity.m_strCommodityType == "08" && commodity.m_sCallOrPut == "P")
+                if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_SO && commodity.m_sCallOrPut == "P")
                 {
                     return true;
                 }

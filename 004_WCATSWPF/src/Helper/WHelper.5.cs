@@ -182,7 +182,7 @@ namespace WCATSWPF.Helper
             }
             var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
             if (commodity != null &&
-                commodity.m_strCommodityType == "03")//基金
+                commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS)//基金
             {
                 unit = ResourcesHelper.GetResource("Res_Sheet");//--张
                 if (acctType != null && IsGWStockAcct(acctType))

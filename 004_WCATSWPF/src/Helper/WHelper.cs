@@ -743,7 +743,7 @@ namespace WCATSWPF.Helper
 
             // Commodity type "03" with sub type "32" always reports 100 as the previous close,
             // before the stored value is checked.
-            if (c!=null && c.m_strCommodityType == "03" && c.m_strCommoditySubType == "32")
+            if (c!=null && c.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && c.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BZQ)
                 return (double)100;
 
             // Returns 0 both for a missing commodity and for a stored zero, so callers cannot tell
@@ -825,7 +825,7 @@ namespace WCATSWPF.Helper
                 // "IC" and "IM" and 300 otherwise, and all other types use 1.
                 if (c.m_dblMultiplier == 0d)
                 {
-                    if (c.m_strCommodityType == "05")
+                    if (c.m_strCommodityType == CATSBizBase.COM_TYPE_IF)
                     {
                         if (c.m_strCommoditySubType == "IC" || c.m_strCommoditySubType == "IM")
                         {
@@ -944,7 +944,7 @@ namespace WCATSWPF.Helper
             if (c != null)
             {
                 // Types "05", "06" and "07" count as futures; an unknown symbol is not a future.
-                return c.m_strCommodityType == "05" || c.m_strCommodityType == "06" || c.m_strCommodityType == "07";
+                return c.m_strCommodityType == CATSBizBase.COM_TYPE_IF || c.m_strCommodityType == CATSBizBase.COM_TYPE_CF || c.m_strCommodityType == CATSBizBase.COM_TYPE_TF;
             }
 
             return false;
@@ -954,7 +954,7 @@ namespace WCATSWPF.Helper
             Commodity c = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(strSymbol);
             if (c != null)
             {
-                return c.m_strCommodityType == "04";
+                return c.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX;
             }
 
             return false;
@@ -964,7 +964,7 @@ namespace WCATSWPF.Helper
             if (c != null)
             {
                 // Index type "04" is always shown with two decimals regardless of its tick size.
-                if (c.m_strCommodityType == "04")
+                if (c.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
                     return 2;//TR-36828 价格全部保留两位小数
                 // Precision follows the number of decimals in the tick size, e.g. tick 0.005 gives
                 // 3.
@@ -1100,7 +1100,7 @@ namespace WCATSWPF.Helper
                 return false;
 
             bool IsCompetionTime = false;
-            if (comm.m_strCommodityType == "01")
+            if (comm.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK)
             {
                 // Stock only: any time at or before 09:25 counts as the opening auction.
                 // AddHours(9.5) is 09:30 and the -5 minutes brings it to 09:25.

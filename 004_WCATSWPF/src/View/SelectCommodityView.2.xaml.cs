@@ -112,7 +112,7 @@ namespace WCATSWPF.View
                             // during AddRange.
                             var items = CommodityIndexer.GetInstance().Search(Search, null, "")
                             .Where(p => 
-                            p.m_strCommodityType == "01" && p.m_strCommoditySubType == "10")
+                            p.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK && p.m_strCommoditySubType == "10")
                             .Select(p => new CommodityEntry(p));
                             Searches.Clear();
                             Searches.AddRange(items);

@@ -613,7 +613,7 @@ namespace WCATSWPF.ViewModel
                      {
                          if (x.m_strCommodityCode.Substring(0, 3) == "600" || x.m_strCommodityCode.Substring(0, 3) == "601" || x.m_strCommodityCode.Substring(0, 3) == "300" || x.m_strCommodityCode.Substring(0, 3) == "000" || x.m_strCommodityCode.Substring(0, 3) == "002")
                          {
-                             if (x.m_strCommodityType == "01")
+                             if (x.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK)
                              {
                                  return x.m_strExchange == "SH" || x.m_strExchange == "SZ";
                              }
@@ -969,9 +969,9 @@ namespace WCATSWPF.ViewModel
                 return;
             }
 
-            if (commodity.m_strCommodityType == "05"
-                || commodity.m_strCommodityType == "06"
-                || commodity.m_strCommodityType == "07")
+            if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_IF
+                || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_CF
+                || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_TF)
             {
                 //海外标的
                 if (WHelper.IsOverseaFutureExchange(commodity.m_strExchange))

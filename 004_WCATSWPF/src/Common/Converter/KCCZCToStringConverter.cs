@@ -26,10 +26,10 @@ namespace WCATSWPF.Common.Converter
             {
                 // Only commodity type "01" with subtype "1e", "14" or "1g" can carry the flags
                 // checked below.
-                if (lxdmM.m_strCommodityType == "01"
-                    && (lxdmM.m_strCommoditySubType == "1e"
-                    || lxdmM.m_strCommoditySubType == "14"
-                    || lxdmM.m_strCommoditySubType == "1g"))
+                if (lxdmM.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK
+                    && (lxdmM.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_KCB
+                    || lxdmM.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BTSG
+                    || lxdmM.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_KCBCDR))
                 {
                     if (!string.IsNullOrEmpty(lxdmM.m_strExt))
                     {

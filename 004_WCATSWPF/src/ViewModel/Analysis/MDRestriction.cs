@@ -467,7 +467,7 @@ namespace WCATSWPF.ViewModel.Analysis
             {
                 // Precision n gives e.g. "{0:f2}" for n = 2, so 12.5 shows as "12.50".
                 m_format.PriceFormat = "{0:f" + WHelper.GetPricePrecision(symbol) .ToString()+ "}";
-                if (comm.m_strCommodityType == "03")
+                if (comm.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS)
                 {
                     if (comm.m_strExchange == "SH")
                     {

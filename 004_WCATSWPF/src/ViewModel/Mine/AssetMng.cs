@@ -335,7 +335,7 @@ namespace WCATSWPF.ViewModel.Mine
                 {
                     // Products of commodity type "03" with subtype "32" are not subscribed. If the
                     // commodity is unknown, the symbol is still subscribed.
-                    if (!(tCommodity != null && tCommodity.m_strCommodityType == "03" && tCommodity.m_strCommoditySubType == "32"))    //回购产品不需要申请行情
+                    if (!(tCommodity != null && tCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && tCommodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BZQ))    //回购产品不需要申请行情
                         newAddedSymbols.Add(pos.m_strSymbol);
                 }
             }
@@ -395,7 +395,7 @@ namespace WCATSWPF.ViewModel.Mine
 
                 if (!_SubMDSnapshotList.ContainsKey(pos.m_strSymbol))
                 {
-                    if(!(tCommodity != null && tCommodity.m_strCommodityType == "03" && tCommodity.m_strCommoditySubType == "32"))    //回购产品不需要申请行情
+                    if(!(tCommodity != null && tCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && tCommodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BZQ))    //回购产品不需要申请行情
                         newAddedSymbols.Add(pos.m_strSymbol);
                 }
             }
@@ -862,18 +862,18 @@ namespace WCATSWPF.ViewModel.Mine
                     // market value and profit included.
                     if (tCommodity != null)
                     {
-                        if (tCommodity.m_strCommodityType == "01")
+                        if (tCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK)
                         {
                             // Assumes MarketValue and Pnl have values. Reading Value on an empty
                             // one throws.
                             tStockValue += tPosition.MarketValue.Value;
                         }
-                        if (tCommodity.m_strCommodityType == "02")
+                        if (tCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_FUND)
                         {
                             tFundValue += tPosition.MarketValue.Value;
                         }   
                         //回购计算方法
-                        if (tCommodity.m_strCommodityType == "03" && tCommodity.m_strCommoditySubType == "32")
+                        if (tCommodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && tCommodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_BZQ)
                         {
                             tRepoValue += tPosition.MarketValue.Value;
                         }

@@ -305,7 +305,7 @@ namespace WCATSWPF.ViewModel.OTC
          {
             Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
             // Commodity type "04" never gets an estimate.
-            if (commodity != null && commodity.m_strCommodityType != "04")
+            if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
             {
                // A NaN or zero price gives 0, so the division below never runs on it.
                if (!double.IsNaN(Order.PriceValue) && Order.PriceValue != 0 && AccountComprehensiveInfo != null)
@@ -341,7 +341,7 @@ namespace WCATSWPF.ViewModel.OTC
                   }
                   double multiplier = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
 
-                  if (commodity.m_strCommoditySubType == "34")
+                  if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                   {
                      // For commodity subtype "34" the price is not used; funds are divided by a
                      // fixed 100 and then rounded down to whole lots. For example, funds 25,000
@@ -386,7 +386,7 @@ namespace WCATSWPF.ViewModel.OTC
          Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
          // The estimate is shown only for priced, quantity-based orders on commodities that are
          // neither futures nor options, and never for type "04".
-         if (commodity != null && commodity.m_strCommodityType != "04" 
+         if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX 
             && !WHelper.IsFutureCommodityType(commodity.m_strCommodityType) && !WHelper.IsOptionCommodityType(commodity.m_strCommodityType)
             && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
          {

@@ -984,10 +984,10 @@ namespace WCATSWPF.ViewModel.SecuritiesLending {
             if (string.IsNullOrEmpty(commodityType)) {
                 return string.Empty;
             } else {
-                if (commodityType == "05" || commodityType == "06" ||
-                    commodityType == "07") {
+                if (commodityType == CATSBizBase.COM_TYPE_IF || commodityType == CATSBizBase.COM_TYPE_CF ||
+                    commodityType == CATSBizBase.COM_TYPE_TF) {
                     return "2";
-                } else if (commodityType == "08") {
+                } else if (commodityType == CATSBizBase.COM_TYPE_SO) {
                     return "3";
                 } else {
                     return "1";

@@ -268,7 +268,7 @@ namespace WCATSWPF.ViewModel.Strategy
                             // Rows matching this type and subtype use a fixed price of 100 instead
                             // of the previous close. When the commodity is not found, IsHK stays
                             // false.
-                            IsHK = commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34";
+                            IsHK = commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG;
                         }
 
 

@@ -821,7 +821,7 @@ namespace WCATSWPF.ViewModel.Strategy
                         var c = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(m.Symbol);
                         if (c != null)
                         {
-                            IsConvertibleBond = c.m_strCommodityType == "03" && c.m_strCommoditySubType == "34";
+                            IsConvertibleBond = c.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && c.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG;
                         }
                         if (WHelper.IsBuyTradeSide(m.TradeSide))
                         {
@@ -862,7 +862,7 @@ namespace WCATSWPF.ViewModel.Strategy
                         var c = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(m.Symbol);
                         if (c != null)
                         {
-                            IsConvertibleBond = c.m_strCommodityType == "03" && c.m_strCommoditySubType == "34";
+                            IsConvertibleBond = c.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && c.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG;
                         }
                     }
                     // In this branch every component is added to the total that matches the

@@ -1876,11 +1876,11 @@ namespace WCATSWPF.ViewModel.Strategy
 
             // Groups commodity type codes into classes: 05, 06 and 07 form one class, 08 is a
             // second, and every other code is a third. Only whether classes are equal is used.
-            if (commodityType == "05" || commodityType == "06" || commodityType == "07")
+            if (commodityType == CATSBizBase.COM_TYPE_IF || commodityType == CATSBizBase.COM_TYPE_CF || commodityType == CATSBizBase.COM_TYPE_TF)
             {
                 return "2";
             }
-            if (commodityType == "08")
+            if (commodityType == CATSBizBase.COM_TYPE_SO)
             {
                 return "3";
             }

@@ -51,7 +51,7 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         Commodity commodity = string.IsNullOrEmpty(_Symbol) ? null : CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(_Symbol);
                         if (commodity != null
-                            && commodity.m_strCommodityType == "03"
+                            && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS
                             && commodity.m_strExchange == "SH")
                         {
                             this.CurrentSymbolLotSize = CATSBizBase.GetCommodityLotSize(Symbol, AcctType);

@@ -325,12 +325,12 @@ namespace WCATSWPF.ViewModel.Trade
             if (!string.IsNullOrEmpty(Order.Symbol))
             {
                 Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-                if (commodity != null && commodity.m_strCommodityType != "04")
+                if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                 {
                     if (Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0 && AccountComprehensiveInfo != null)
                     {
                         double dblMultiplier = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
-                        if (commodity.m_strCommoditySubType == "34")
+                        if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             // Sub-type "34" ignores price and multiplier and divides the balance
                             // by a fixed 100 before lot rounding, e.g. balance 123456, lot 10 →
@@ -375,7 +375,7 @@ namespace WCATSWPF.ViewModel.Trade
             }
 
             Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-            if (commodity != null && commodity.m_strCommodityType != "04" && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
+            if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
             {
                 return true;
             }

@@ -390,7 +390,7 @@ namespace WCATSWPF.ViewModel.Trade
                     )
                 {
                     Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(this.Symbol);
-                    if (commodity == null || commodity.m_strCommodityType == "04")
+                    if (commodity == null || commodity.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
                     {
                         return false;
                     }

@@ -129,14 +129,14 @@ namespace WCATSWPF.ViewModel.Trade
                 Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
                 // Commodities of type "04" get no reference quantity; the value is reset and
                 // hidden.
-                if (commodity != null && commodity.m_strCommodityType != "04")
+                if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                 {
                     // Needs a usable price: limit-type orders only, not NaN and not zero, which
                     // also keeps the division below finite.
                     if (Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0 && AccountComprehensiveInfo != null)
                     {
                         double multiplier = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
-                        if (commodity.m_strCommoditySubType == "34")
+                        if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             // Sub-type "34" ignores the price and divides the balance by a fixed
                             // 100. Example: balance 25,050, lot 10 gives 250 / 10 * 10 = 250.
@@ -181,7 +181,7 @@ namespace WCATSWPF.ViewModel.Trade
                 return false;
             }
             Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-            if (commodity != null && commodity.m_strCommodityType != "04" && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
+            if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
             {
                 return true;
             }

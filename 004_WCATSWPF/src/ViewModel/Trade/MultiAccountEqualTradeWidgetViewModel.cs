@@ -320,13 +320,13 @@ namespace WCATSWPF.ViewModel.Trade
             {
                 Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
                 // Type "04" commodities get no reference quantity.
-                if (commodity != null && commodity.m_strCommodityType != "04")
+                if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                 {
                     // Price must be needed, not NaN and nonzero, which keeps the divisor finite.
                     if (Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0 && AccountComprehensiveInfo != null)
                     {
                         double multiplier = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
-                        if (commodity.m_strCommoditySubType == "34")
+                        if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             // Sub-type "34" divides by a fixed 100 instead of the price. Example:
                             // balance 25,050, lot 10 gives 250.
@@ -368,7 +368,7 @@ namespace WCATSWPF.ViewModel.Trade
                 return false;
             }
             Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-            if (commodity != null && commodity.m_strCommodityType != "04" && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
+            if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
             {
                 return true;
             }

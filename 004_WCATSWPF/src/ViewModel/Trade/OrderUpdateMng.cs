@@ -433,7 +433,7 @@ namespace WCATSWPF.ViewModel.Trade
                         {
                             var sym2 = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
                             var multiplier = CATSBizBase.GetCommodityMultiplier(sym2, acctType);
-                            if (sym2 != null && sym2.m_strCommodityType == "03" && sym2.m_strCommoditySubType == "34")
+                            if (sym2 != null && sym2.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && sym2.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                             {
                                 // This uses the same fixed 100 per unit rule as
                                 // CalExecStatisDatas, regardless of the last price.
@@ -490,7 +490,7 @@ namespace WCATSWPF.ViewModel.Trade
             // For this commodity type and subtype, amounts are 100 per unit of quantity, and price
             // and multiplier are ignored. GetPnl applies the same rule to open positions, so the
             // two places must change together.
-            if (comm != null && comm.m_strCommodityType == "03" && comm.m_strCommoditySubType == "34")
+            if (comm != null && comm.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
             {
                 datas.m_dblOrderAmt = ous.Sum(x => x.OrderQty * 100);
                 datas.m_dblFilledAmt = ous.Sum(x => x.FilledQty * 100);

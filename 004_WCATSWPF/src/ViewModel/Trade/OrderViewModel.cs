@@ -94,7 +94,7 @@ namespace WCATSWPF.ViewModel.Trade
                 //====================
                 Commodity symCommodityObj = CATSBizManager.GetInstance().GetCatsMDManager()
                     .GetCommodity(this.Symbol);
-                if (symCommodityObj == null || symCommodityObj.m_strCommodityType == "04")
+                if (symCommodityObj == null || symCommodityObj.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
                 {
                     return false;
                 }

@@ -232,7 +232,7 @@ namespace WCATSWPF.ViewModel.Trade
             {
                 Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
                 // Commodity type "04" gets no reference quantity and nothing is shown.
-                if (commodity != null && commodity.m_strCommodityType != "04")
+                if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                 {
                     // Market orders, or a price that is NaN or 0, give 0, which also avoids
                     // dividing by zero.
@@ -240,7 +240,7 @@ namespace WCATSWPF.ViewModel.Trade
                     {
                         double dbCommodityMultiplier = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
 
-                        if (commodity.m_strCommoditySubType == "34")
+                        if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             // 期权标的，期权金相当于每股可买多少钱
                             RqSaleBalanceBuyReferenceMaxBuyStockQty = ((int)(RqSaleBalanceRemainAmount / 100)) / (int)Order.CurrentSymbolLotSize * (int)Order.CurrentSymbolLotSize;
@@ -282,7 +282,7 @@ namespace WCATSWPF.ViewModel.Trade
             Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
             // Money amount orders are also excluded, because their input is an amount rather than
             // a share count.
-            if (commodity != null && commodity.m_strCommodityType != "04"
+            if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX
                 && !Order.IsMoneyAmount && Order.IsNeedPriceValue() && !double.IsNaN(Order.PriceValue) && Order.PriceValue != 0)
             {
                 return true;

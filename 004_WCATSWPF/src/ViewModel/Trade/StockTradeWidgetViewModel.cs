@@ -1069,7 +1069,7 @@ namespace WCATSWPF.ViewModel.Trade
                         // Commodity type "04" and an unknown symbol both use the base-currency
                         // fund. Any currency code other than "0", "2" or "1" leaves the balance at
                         // 0, so the amount becomes 0.
-                        if (fundType != null && fundType.m_strCommodityType != "04")
+                        if (fundType != null && fundType.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                         {
                             if (fundType.m_sCurrency == "0")
                             {
@@ -1122,7 +1122,7 @@ namespace WCATSWPF.ViewModel.Trade
                             {
                                 double balanceValue = 0;
                                 var fundType = !string.IsNullOrEmpty(Order.Symbol) ? CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol) : null;
-                                if (fundType != null && fundType.m_strCommodityType != "04")
+                                if (fundType != null && fundType.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                                 {
                                     if (fundType.m_sCurrency == "0")
                                     {

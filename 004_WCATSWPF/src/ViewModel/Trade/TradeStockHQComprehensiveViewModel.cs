@@ -73,18 +73,18 @@ namespace WCATSWPF.ViewModel.Trade
                     // containing the prefix, so the list holds up to six items in IF, IH, IC
                     // order. A prefix with no matches adds nothing.
                     IEnumerable<ModelCATSEditCommodity> IF_list = WCATSWPF.Helper.CommodityIndexer.GetInstance().Search("IF", null)
-                        .Where(x => x.m_strCommodityType == "05" && x.m_strCommodityCode.Contains("IF"))
+                        .Where(x => x.m_strCommodityType == CATSBizBase.COM_TYPE_IF && x.m_strCommodityCode.Contains("IF"))
                         .Select(x => new ModelCATSEditCommodity(x))
                         .Take(2);
 
                     ////merge subSet IH & IC
                     IEnumerable<ModelCATSEditCommodity> IH_list = WCATSWPF.Helper.CommodityIndexer.GetInstance().Search("IH", null)
-                        .Where(x => x.m_strCommodityType == "05" && x.m_strCommodityCode.Contains("IH"))
+                        .Where(x => x.m_strCommodityType == CATSBizBase.COM_TYPE_IF && x.m_strCommodityCode.Contains("IH"))
                         .Select(x => new ModelCATSEditCommodity(x))
                         .Take(2);
 
                     IEnumerable<ModelCATSEditCommodity> IC_list = WCATSWPF.Helper.CommodityIndexer.GetInstance().Search("IC", null)
-                        .Where(x => x.m_strCommodityType == "05" && x.m_strCommodityCode.Contains("IC"))
+                        .Where(x => x.m_strCommodityType == CATSBizBase.COM_TYPE_IF && x.m_strCommodityCode.Contains("IC"))
                         .Select(x => new ModelCATSEditCommodity(x))
                         .Take(2);
 

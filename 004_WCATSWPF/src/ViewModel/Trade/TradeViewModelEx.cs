@@ -341,7 +341,7 @@ namespace WCATSWPF.ViewModel.Trade
             }
 
             // Commodity types 05, 06 and 07 go to a futures-style tab, chosen by exchange below.
-            if (comm.m_strCommodityType == "05" || comm.m_strCommodityType == "06" || comm.m_strCommodityType=="07")
+            if (comm.m_strCommodityType == CATSBizBase.COM_TYPE_IF || comm.m_strCommodityType == CATSBizBase.COM_TYPE_CF || comm.m_strCommodityType==CATSBizBase.COM_TYPE_TF)
             {
                 if (comm.m_strExchange == "SGE00" || comm.m_strExchange == "SGE01" || comm.m_strExchange == "SGE02")
                 {
@@ -396,7 +396,7 @@ namespace WCATSWPF.ViewModel.Trade
                     SelectedTab = tab;
                 }
             }
-            else if (comm.m_strCommodityType == "08")
+            else if (comm.m_strCommodityType == CATSBizBase.COM_TYPE_SO)
             {
                 var tab = Tabs.FirstOrDefault(x => ((HeaderedContentViewModel)x).Header as string == _OptionTradeTitle) as HeaderedContentViewModel;
                 if (tab == null)

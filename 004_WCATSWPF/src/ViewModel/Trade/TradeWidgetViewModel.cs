@@ -376,7 +376,7 @@ namespace WCATSWPF.ViewModel.Trade
                 CATSBizManager_CSharp.Commodity Commodity = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
                 // Commodities of type "04" never get a reference quantity and the hint is hidden.
                 // An unknown commodity is handled the same way.
-                if (Commodity != null && Commodity.m_strCommodityType != "04") // 不是基金
+                if (Commodity != null && Commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX) // 不是基金
                 {
                     // A missing, NaN or zero price would make the division meaningless, so the
                     // quantity is reset to 0 instead.
@@ -412,7 +412,7 @@ namespace WCATSWPF.ViewModel.Trade
                         }
 
                         double multiplier = CATSBizManager_CSharp.CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
-                        if (Commodity.m_strCommoditySubType == "34")
+                        if (Commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             // 优先股
                             ReferenceMaxBuyStockQty = (int)(currentAccountEnabledBalance / 100) / ((int)Order.CurrentSymbolLotSize) * ((int)Order.CurrentSymbolLotSize);
@@ -453,7 +453,7 @@ namespace WCATSWPF.ViewModel.Trade
             {
                 CATSBizManager_CSharp.Commodity Commodity = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
                 if (Commodity != null && // 必须是可以交易的标的
-                    Commodity.m_strCommodityType != "04" && // 不能是基金
+                    Commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX && // 不能是基金
                     Order.IsMoneyAmount == false && // 必须按数量交易
                     Order.IsNeedPriceValue() && // 必须需要委托价格
                     double.IsNaN(Order.PriceValue) == false &&

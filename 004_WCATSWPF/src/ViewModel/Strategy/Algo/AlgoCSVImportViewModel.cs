@@ -873,7 +873,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                         {
                             // Type "03" with subtype "34" is priced at a flat 100 per unit instead
                             // of the previous close.
-                            isMainBoardM3 = (commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34");
+                            isMainBoardM3 = (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG);
                         }
 
                         // 主板做市商批计算总交易金额的时候每只按照100元来计算

@@ -878,7 +878,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                     // For this commodity type and subtype the filled amount is 100
                                     // per filled unit rather than quantity times VWAP times
                                     // multiplier.
-                                    if (commodity != null && commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34")
+                                    if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                                     {
                                         allAmt = dependTotalFilledQty * 100;
                                     }
@@ -1105,7 +1105,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     double productMultiply = CATSBizBase.GetCommodityMultiplier(commodity, AccountType);
                     // For this commodity type and subtype the fill amount is counted as 100 per
                     // filled unit instead of quantity times VWAP times multiplier.
-                    if (commodity != null && commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34")
+                    if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                     {
                         isYYSD = true;
                     }

@@ -71,7 +71,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             if (CurrentETF == null)
             {
                 var comm = CATSBizManager_CSharp.CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(this.Symbol);
-                if (comm.m_strCommodityType == "02" && (comm.m_strCommoditySubType == "21" || comm.m_strCommoditySubType == "23"))
+                if (comm.m_strCommodityType == CATSBizBase.COM_TYPE_FUND && (comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_ETF || comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZETF))
                 {
                     args.Confirm = MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_NoPurchaseRedemptionCodeFoundContinue"), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.YesNo, true) == MessageBoxResult.Yes;
 

@@ -93,7 +93,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             // Keeps commodities of type "02" and subtype "21" that carry the marker and are not
             // excluded, sorted by code so the list order is stable.
             GoldETFSymbols = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity()
-                .Where(x => x.m_strCommodityType == "02" && x.m_strCommoditySubType == "21" && x.m_strExt.Contains(GoldETFText) && !NotShowGoldETFList.Contains(x.m_strCommodityCode)).Select(y => y.m_strCommodityCode).Order().ToList();
+                .Where(x => x.m_strCommodityType == CATSBizBase.COM_TYPE_FUND && x.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_ETF && x.m_strExt.Contains(GoldETFText) && !NotShowGoldETFList.Contains(x.m_strCommodityCode)).Select(y => y.m_strCommodityCode).Order().ToList();
 
             // The subscription is made before Init receives the symbol list.
             CATSGoldETFExpectEarningAdapter.SubETFExpectEaring();

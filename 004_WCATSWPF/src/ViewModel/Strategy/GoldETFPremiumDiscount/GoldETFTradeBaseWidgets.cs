@@ -208,7 +208,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                 return;
             }
             Commodity? commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-            if (commodity != null && commodity.m_strCommodityType != "04")
+            if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
             {
                 if (Order.IsNeedPriceValue())
                 {
@@ -223,7 +223,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                             balance = CurrentAccount.CurrentAccountFund != null ? CurrentAccount.CurrentAccountFund.EnabledBalance : 0;
                         }
                         double exchangeRate = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
-                        if (commodity.m_strCommoditySubType == "34")
+                        if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             // Subtype "34" sizes from balance / 100 rather than the order price.
                             // For example, balance 123456 gives 1234, and with a lot of 100 that

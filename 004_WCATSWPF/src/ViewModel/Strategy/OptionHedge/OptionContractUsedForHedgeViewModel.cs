@@ -253,7 +253,7 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
 
             FutureContractSource = new List<ContractBaseInfo>();
             // Only CFFEX commodities of type "05" are offered as futures to hedge with.
-            IEnumerable<Commodity> list = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList().Where(x => x.m_strExchange == "CFFEX" && x.m_strCommodityType == "05");
+            IEnumerable<Commodity> list = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList().Where(x => x.m_strExchange == "CFFEX" && x.m_strCommodityType == CATSBizBase.COM_TYPE_IF);
             if (list != null)
             {
                 foreach (var item in list.ToList())

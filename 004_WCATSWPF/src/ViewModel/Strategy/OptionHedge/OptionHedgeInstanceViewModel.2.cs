@@ -726,7 +726,7 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                 // Futures are recognised by exchange and commodity type code. The list is built
                 // once, before the loop, and reused for every group.
                 var allFutureCommodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList().Where(
-                    x => x.m_strExchange == "CFFEX" && x.m_strCommodityType == "05");
+                    x => x.m_strExchange == "CFFEX" && x.m_strCommodityType == CATSBizBase.COM_TYPE_IF);
                 foreach (var item in dicHedgeOptionSpecified)
                 {
                     double cashDeltaMax = 0, cashDeltaMin = 0, cashDeltaTargetMax = 0, cashDeltaTargetMin = 0;

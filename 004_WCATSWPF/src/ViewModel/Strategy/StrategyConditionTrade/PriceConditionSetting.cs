@@ -180,7 +180,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyConditionTrade
                     {
                         // Commodity type "04" always uses a tick size of 1, whatever its listed
                         // tick size is.
-                        if (commodity.m_strCommodityType == "04")
+                        if (commodity.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
                         {
                             CurrentSymbolTickSize = 1;
                         }

@@ -763,8 +763,8 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
 						Commodity tempCOMM = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(item.SymbolFull);
 						if (tempCOMM != null)
 						{
-							isBond = (tempCOMM.m_strCommodityType == "03"
-									&& tempCOMM.m_strCommoditySubType == "34");
+							isBond = (tempCOMM.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS
+									&& tempCOMM.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG);
 						}
 
 						if (item.TradeSide.IsBuyTradeSide())

@@ -1339,7 +1339,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                         // Commodity type "03" with subtype "34" takes a fixed target of targetQty
                         // * 100 and ignores price and multiplier. Every other commodity uses price
                         // * qty * multiplier.
-                        if (c != null && c.m_strCommodityType == "03" && c.m_strCommoditySubType == "34")//对于国内选择权，价格按照成交价格
+                        if (c != null && c.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && c.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)//对于国内选择权，价格按照成交价格
                         {
                             totalTargetAmt += (targetQty * 100);
                         }

@@ -31,7 +31,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
             // Repo instruments are commodities of sub type "34" whose spell starts with "R-" or
             // "GC"; the trade widgets build the same list with the same filter, so change both
             // together.
-            var repoCodeList = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().Where(x => x.m_strCommoditySubType == "34" && (x.m_strCommoditySpell.StartsWith("R-") || x.m_strCommoditySpell.StartsWith("GC"))).ToList();
+            var repoCodeList = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().Where(x => x.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG && (x.m_strCommoditySpell.StartsWith("R-") || x.m_strCommoditySpell.StartsWith("GC"))).ToList();
 
             var mds = CATSMDSnapshotAdapter.BatchSubCommonMD(repoCodeList.Select(x => x.m_strCommodityCode).ToList());
             // ToDictionary throws on a repeated SymbolFull, and the lookups below throw
@@ -119,7 +119,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
         protected override void DispatchToTradeWidgetSymbolChanged()
         {
             var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
-            if (comm != null && comm.m_strCommoditySubType == "34")
+            if (comm != null && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
             {
                 base.DispatchToTradeWidgetSymbolChanged();
             }
@@ -127,7 +127,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
         protected override void DispatchToAccountComprehensiveInfoSymbolChanged()
         {
             var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
-            if (comm != null && comm.m_strCommoditySubType == "34")
+            if (comm != null && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
             {
                 base.DispatchToAccountComprehensiveInfoSymbolChanged();
             }
@@ -135,7 +135,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
         protected override void DispatchToCommonMarketDataSymbolChanged()
         {
             var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
-            if (comm != null && comm.m_strCommoditySubType == "34")
+            if (comm != null && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
             {
                 base.DispatchToCommonMarketDataSymbolChanged();
             }
@@ -143,7 +143,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
         protected override void DispatchToHQListSymbolChanged()
         {
             var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
-            if (comm != null && comm.m_strCommoditySubType == "34")
+            if (comm != null && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
             {
                 base.DispatchToHQListSymbolChanged();
             }

@@ -26,7 +26,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
                         // Besides the base checks, the order is valid only when its symbol is a
                         // sub type "34" repo instrument.
                         var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Symbol);
-                        return comm != null && comm.m_strCommoditySubType == "34";
+                        return comm != null && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG;
                     }
                     return false;
                 }
@@ -78,7 +78,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
             _orderEx.CorrType = "CLIENT_GZNHG_ORDER";
             Order.SymbolChanged += Order_SymbolChanged;
             this.PropertyChanged += ReverseRepoTradeWidgeViewModel_PropertyChanged;
-            GZNHGSymbols = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().Where(x => x.m_strCommoditySubType == "34" && (x.m_strCommoditySpell.StartsWith("R-") || x.m_strCommoditySpell.StartsWith("GC"))).Select(x => x.m_strCommodityCode).ToList();
+            GZNHGSymbols = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().Where(x => x.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG && (x.m_strCommoditySpell.StartsWith("R-") || x.m_strCommoditySpell.StartsWith("GC"))).Select(x => x.m_strCommodityCode).ToList();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
             if (!string.IsNullOrEmpty(Order.Symbol))
             {
                 var comm = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-                if (comm != null && comm.m_strCommoditySubType == "34")
+                if (comm != null && comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                 {
                     double accountbuyingpower = 0.0;
                     // Non-CYMEREL accounts take the enabled balance of the fund in the commodity's

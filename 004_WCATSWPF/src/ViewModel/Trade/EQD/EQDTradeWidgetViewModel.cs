@@ -112,7 +112,7 @@ namespace WCATSWPF.ViewModel.Trade.EQD
             if (!string.IsNullOrEmpty(Order.Symbol))
             {
                 var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
-                if (commodity != null && commodity.m_strCommodityType != "04")
+                if (commodity != null && commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX)
                 {
                     //1.价格不为0
                     //2.账户综合信息情况不为null
@@ -148,7 +148,7 @@ namespace WCATSWPF.ViewModel.Trade.EQD
                         double commodityMultiplier = CATSBizBase.GetCommodityMultiplier(Order.Symbol, Order.AcctType);
 
                         // Subtype "34" divides the balance by 100 instead of by the price.
-                        if (commodity.m_strCommoditySubType == "34")
+                        if (commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                         {
                             ReferenceMaxBuyStockQty = ((int)(enabledBalance / 100)) / (int)Order.CurrentSymbolLotSize * (int)Order.CurrentSymbolLotSize;
                         }
@@ -188,7 +188,7 @@ namespace WCATSWPF.ViewModel.Trade.EQD
             }
             var commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(Order.Symbol);
             if (commodity != null &&
-                commodity.m_strCommodityType != "04" &&
+                commodity.m_strCommodityType != CATSBizBase.COM_TYPE_INDEX &&
                 !WHelper.IsFutureCommodityType(commodity.m_strCommodityType) &&
                 !WHelper.IsOptionCommodityType(commodity.m_strCommodityType) &&
                 !Order.IsMoneyAmount &&

@@ -44,7 +44,7 @@ namespace WCATSWPF.ViewModel.Trade.FJJJ
 
             Commodity commodity = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
             // Only commodities of type "02" are accepted as funds. An unknown symbol is rejected.
-            return commodity != null && commodity.m_strCommodityType == "02";
+            return commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_FUND;
         }
 
         protected override bool Submit()

@@ -22,7 +22,7 @@ namespace WCATSWPF.ViewModel.Trade.FJJJ
 
             Commodity fundInfo = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
             // An unknown commodity counts as not a fund, so its order is hidden.
-            return fundInfo != null && fundInfo.m_strCommodityType == "02";
+            return fundInfo != null && fundInfo.m_strCommodityType == CATSBizBase.COM_TYPE_FUND;
         }
 
         protected override bool OrderViewFilter(OrderUpdateViewModel order)

@@ -32,7 +32,7 @@ namespace WCATSWPF.ViewModel.Trade.FJJJ
             }
 
             Commodity fundInfo = CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity(symbol);
-            return fundInfo != null && fundInfo.m_strCommodityType == "02";
+            return fundInfo != null && fundInfo.m_strCommodityType == CATSBizBase.COM_TYPE_FUND;
         }
 
         void ChangePositionViewFilter()

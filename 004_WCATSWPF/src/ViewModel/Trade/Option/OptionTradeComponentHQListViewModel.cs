@@ -86,7 +86,7 @@ namespace WCATSWPF.ViewModel.Trade.Option
                     IList<string> symbolList = new List<string>();
                     // The option tab lists every commodity of type "08" known to the market data
                     // manager. It is rebuilt in full on each tab switch.
-                    foreach (var commodity in CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList().Where(x=>x.m_strCommodityType=="08"))
+                    foreach (var commodity in CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().ToList().Where(x=>x.m_strCommodityType==CATSBizBase.COM_TYPE_SO))
                     {
                         symbolList.Add(commodity.m_strCommodityCode);
                     }

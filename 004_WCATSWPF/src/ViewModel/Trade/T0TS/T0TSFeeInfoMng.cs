@@ -127,8 +127,8 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
             {
                 // These type and subtype codes mark ETFs. An ETF is charged commission only, with
                 // no stamp duty and no transfer fee.
-                isETF = (comm.m_strCommodityType == "02" &&
-                    (comm.m_strCommoditySubType == "21" || comm.m_strCommoditySubType == "23"));
+                isETF = (comm.m_strCommodityType == CATSBizBase.COM_TYPE_FUND &&
+                    (comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_ETF || comm.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZETF));
             }
             if (isETF)
             {

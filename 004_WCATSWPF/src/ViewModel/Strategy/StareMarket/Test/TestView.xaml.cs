@@ -120,7 +120,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.Test
                             // deferred and runs inside AddRange, after Clear.
                             var li = Helper.CommodityIndexer.GetInstance()
                                 .Search(Search)
-                                .Where(p => p.m_strCommodityType == "01" && p.m_strCommoditySubType == "10")
+                                .Where(p => p.m_strCommodityType == CATSBizBase.COM_TYPE_STOCK && p.m_strCommoditySubType == "10")
                                 .Select(p => new View.CommodityEntry(p));
 
                             Searches.Clear();

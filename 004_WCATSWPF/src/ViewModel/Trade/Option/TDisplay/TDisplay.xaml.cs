@@ -453,7 +453,7 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
 			// grouped, keyed by their underlying symbol.
 			foreach (var option in CATSBizManager.GetInstance().GetCatsMDManager().GetCommodity().Where(x =>
 			{
-				return x.m_strCommodityType == "08";
+				return x.m_strCommodityType == CATSBizBase.COM_TYPE_SO;
 			}))
 			{
 				List<Commodity> optList = null;
