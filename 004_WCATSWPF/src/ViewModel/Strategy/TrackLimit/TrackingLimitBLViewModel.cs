@@ -626,15 +626,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             {
                 if (insEx.SelectedTabName == AlgoInstanceExtraViewModel._TabName_FS)
                 {
-                    this.InstanceExtraViewTabIndex = 0;
+                    this.InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                 }
                 else if (insEx.SelectedTabName == AlgoInstanceExtraViewModel._TabName_Stat)
                 {
-                    this.InstanceExtraViewTabIndex = 1;
+                    this.InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.状态;
                 }
                 else if (insEx.SelectedTabName == AlgoInstanceExtraViewModel._TabName_OrderList)
                 {
-                    this.InstanceExtraViewTabIndex = 2;
+                    this.InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                 }
             }
         }
@@ -652,7 +652,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                             // Opening through this command always lands on tab 0, the FS tab.
                             this.IsShowingInstanceExtraView = true;
 
-                            this.InstanceExtraViewTabIndex = 0;
+                            this.InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                         }));
                 }
                 return this._ShowInstanceExtraViewCommand;
@@ -689,7 +689,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                             // A double click opens the panel on tab 2, the order list.
                             this.IsShowingInstanceExtraView = true;
 
-                            this.InstanceExtraViewTabIndex = 2;
+                            this.InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
 
                         }));
                 }
@@ -728,15 +728,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                 && this.CurrentSelectedInstance.IsShowingStat
                 && this.CurrentSelectedInstance.InstanceExtraViewModel != null)
             {
-                if (this._InstanceExtraViewTabIndex == 0)
+                if (this._InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.综合)
                 {
                     this.CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_FS;
                 }
-                else if (this._InstanceExtraViewTabIndex == 1)
+                else if (this._InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.状态)
                 {
                     this.CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_Stat;
                 }
-                else if (this._InstanceExtraViewTabIndex == 2)
+                else if (this._InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.成交)
                 {
                     this.CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_OrderList;
                 }

@@ -280,13 +280,13 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
         void InstanceExtraViewModel_TabChangedEvent(object sender, EventArgs e) {
             if (sender is AlgoInstanceExtraViewModel avm) {
                 if (avm.SelectedTabName == AlgoInstanceExtraViewModel._TabName_FS) {
-                    InstanceExtraViewTabIndex = 0;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                 }
                 else if (avm.SelectedTabName == AlgoInstanceExtraViewModel._TabName_Stat) {
-                    InstanceExtraViewTabIndex = 1;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.状态;
                 }
                 else if (avm.SelectedTabName == AlgoInstanceExtraViewModel._TabName_OrderList) {
-                    InstanceExtraViewTabIndex = 2;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                 }
             }
         }
@@ -482,7 +482,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
                             IsShowingInstanceExtraView = true;
                             // Opening from the button always starts on the first tab (FS); a
                             // double-click opens on the order list (index 2).
-                            InstanceExtraViewTabIndex = 0;
+                            InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                         }
                     );
                 }
@@ -511,7 +511,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
                     _LeftDoubleClickCommand = new RelayCommand(
                         (param) => {
                             IsShowingInstanceExtraView = true;
-                            InstanceExtraViewTabIndex = 2;
+                            InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                         }
                     );
                 }
@@ -538,13 +538,13 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
             // setters.
             if (IsShowingInstanceExtraView && CurrentSelectedInstance != null && CurrentSelectedInstance.IsShowingStat && CurrentSelectedInstance.InstanceExtraViewModel != null) {
                 // 0表示FS，1表示Stat，2表示OrderList
-                if (_InstanceExtraViewTabIndex == 0) {
+                if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.综合) {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_FS;
                 }
-                else if (_InstanceExtraViewTabIndex == 1) {
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.状态) {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_Stat;
                 }
-                else if (_InstanceExtraViewTabIndex == 2) {
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.成交) {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_OrderList;
                 }
             }

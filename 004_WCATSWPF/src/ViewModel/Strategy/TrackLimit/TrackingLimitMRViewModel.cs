@@ -493,15 +493,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             {
                 if (instanceExtraViewModel.SelectedTabName == AlgoInstanceExtraViewModel._TabName_FS)
                 {
-                    InstanceExtraViewTabIndex = 0;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                 }
                 else if (instanceExtraViewModel.SelectedTabName == AlgoInstanceExtraViewModel._TabName_Stat)
                 {
-                    InstanceExtraViewTabIndex = 1;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.状态;
                 }
                 else if (instanceExtraViewModel.SelectedTabName == AlgoInstanceExtraViewModel._TabName_OrderList)
                 {
-                    InstanceExtraViewTabIndex = 2;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                 }
             }
         }
@@ -519,7 +519,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                             // applied once the extra view model exists.
                             IsShowingInstanceExtraView = true;
                             // The show command always opens on the FS tab, index 0.
-                            InstanceExtraViewTabIndex = 0;
+                            InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                         });
                 }
                 return _ShowInstanceExtraViewCommand;
@@ -553,7 +553,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                         {
                             // A double-click opens the panel on the OrderList tab, index 2.
                             IsShowingInstanceExtraView = true;
-                            InstanceExtraViewTabIndex = 2;
+                            InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                         });
                 }
                 return _LeftDoubleClickCommand;
@@ -584,15 +584,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
         {
             if (IsShowingInstanceExtraView && CurrentSelectedInstance != null && CurrentSelectedInstance.IsShowingStat && CurrentSelectedInstance.InstanceExtraViewModel != null)
             {
-                if (_InstanceExtraViewTabIndex == 0)
+                if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.综合)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_FS;
                 }
-                else if (_InstanceExtraViewTabIndex == 1)
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.状态)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_Stat;
                 }
-                else if (_InstanceExtraViewTabIndex == 2)
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.成交)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_OrderList;
                 }

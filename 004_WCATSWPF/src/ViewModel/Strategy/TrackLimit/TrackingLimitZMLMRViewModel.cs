@@ -627,15 +627,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             {
                 if (instanceExtraViewModel.SelectedTabName == AlgoInstanceExtraViewModel._TabName_FS)
                 {
-                    InstanceExtraViewTabIndex = 0;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                 }
                 else if (instanceExtraViewModel.SelectedTabName == AlgoInstanceExtraViewModel._TabName_Stat)
                 {
-                    InstanceExtraViewTabIndex = 1;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.状态;
                 }
                 else if (instanceExtraViewModel.SelectedTabName == AlgoInstanceExtraViewModel._TabName_OrderList)
                 {
-                    InstanceExtraViewTabIndex = 2;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                 }
             }
         }

@@ -527,15 +527,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             {
                 if (vm.SelectedTabName == AlgoInstanceExtraViewModel._TabName_FS)
                 {
-                    InstanceExtraViewTabIndex = 0;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                 }
                 else if (vm.SelectedTabName == AlgoInstanceExtraViewModel._TabName_Stat)
                 {
-                    InstanceExtraViewTabIndex = 1;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.状态;
                 }
                 else if (vm.SelectedTabName == AlgoInstanceExtraViewModel._TabName_OrderList)
                 {
-                    InstanceExtraViewTabIndex = 2;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                 }
             }
 
@@ -553,7 +553,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                         IsShowingInstanceExtraView = true;
                         // The index is set after the panel is open; if it is already 0 the setter
                         // does nothing, and the tab set while opening is kept.
-                        InstanceExtraViewTabIndex = 0;
+                        InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                     });
                 }
                 return _ShowInstanceExtraViewCommand;
@@ -587,7 +587,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                     {
                         IsShowingInstanceExtraView = true;
                         // A double-click opens the panel on the order list tab.
-                        InstanceExtraViewTabIndex = 2;
+                        InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                     });
                 }
                 return _LeftDoubleClickCommand;
@@ -618,15 +618,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             if (IsShowingInstanceExtraView == true && CurrentSelectedInstance is not null && CurrentSelectedInstance.IsShowingStat == true
                 && CurrentSelectedInstance.InstanceExtraViewModel is not null)
             {
-                if (_InstanceExtraViewTabIndex == 0)
+                if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.综合)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_FS;
                 }
-                else if (_InstanceExtraViewTabIndex == 1)
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.状态)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_Stat;
                 }
-                else if (_InstanceExtraViewTabIndex == 2)
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.成交)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_OrderList;
                 }

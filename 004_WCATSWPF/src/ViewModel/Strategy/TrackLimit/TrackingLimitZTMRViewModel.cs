@@ -583,15 +583,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             {
                 if (ee.SelectedTabName == AlgoInstanceExtraViewModel._TabName_FS)
                 {
-                    InstanceExtraViewTabIndex = 0;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                 }
                 else if (ee.SelectedTabName == AlgoInstanceExtraViewModel._TabName_Stat)
                 {
-                    InstanceExtraViewTabIndex = 1;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.状态;
                 }
                 else if (ee.SelectedTabName == AlgoInstanceExtraViewModel._TabName_OrderList)
                 {
-                    InstanceExtraViewTabIndex = 2;
+                    InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                 }
             }
         }
@@ -609,7 +609,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                     _ShowInstanceExtraViewCommand = new RelayCommand((param) =>
                     {
                         IsShowingInstanceExtraView = true;
-                        InstanceExtraViewTabIndex = 0;
+                        InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.综合;
                     });
                 }
                 return _ShowInstanceExtraViewCommand;
@@ -644,7 +644,7 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
                     _LeftDoubleClickCommand = new RelayCommand((param) =>
                     {
                         IsShowingInstanceExtraView = true;
-                        InstanceExtraViewTabIndex = 2;
+                        InstanceExtraViewTabIndex = (int)InstanceExtraViewTabEnum.成交;
                     });
                 }
                 return _LeftDoubleClickCommand;
@@ -678,15 +678,15 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit
             if (IsShowingInstanceExtraView && CurrentSelectedInstance != null
                 && CurrentSelectedInstance.IsShowingStat && CurrentSelectedInstance.InstanceExtraViewModel != null)
             {
-                if (_InstanceExtraViewTabIndex == 0)
+                if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.综合)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_FS;
                 }
-                else if (_InstanceExtraViewTabIndex == 1)
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.状态)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_Stat;
                 }
-                else if (_InstanceExtraViewTabIndex == 2)
+                else if (_InstanceExtraViewTabIndex == (int)InstanceExtraViewTabEnum.成交)
                 {
                     CurrentSelectedInstance.InstanceExtraViewModel.SelectedTabName = AlgoInstanceExtraViewModel._TabName_OrderList;
                 }
