@@ -311,9 +311,9 @@ namespace WCATSWPF.ViewModel.Strategy
                     _SymbolType = value;
                     this.OnPropertyChanged("SymbolType");
                     //if Type changed , selected Account change
-                    if (_SymbolType == 1 ||
-                        _SymbolType == 2 ||
-                        _SymbolType == 3 )
+                    if (_SymbolType == (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.STOCK ||
+                        _SymbolType == (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.FUTURE ||
+                        _SymbolType == (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.GGT )
                     {
                         // Switches to the first account that matches the new symbol type, but only
                         // when the current one does not match. If none matches, the selection is
@@ -343,7 +343,7 @@ namespace WCATSWPF.ViewModel.Strategy
             // SymbolType of 1 to 3.
             if (string.IsNullOrEmpty(acctType))
             {
-                return 0;
+                return (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.NOSELECT;
             }
             else
             {
@@ -351,19 +351,19 @@ namespace WCATSWPF.ViewModel.Strategy
                 // 3.
                 if (WHelper.IsGGTAcct(acctType))
                 {
-                    return 3;
+                    return (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.GGT;
                 }
                 if (CATSBizBase.IsStockAcct(acctType) || CATSBizBase.IsCreditAcct(acctType))
                 {
-                    return 1;
+                    return (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.STOCK;
                 }
                 else if (CATSBizBase.IsFutureAcct(acctType))
                 {
-                    return 2;
+                    return (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.FUTURE;
                 }
                 else
                 {
-                    return 0;
+                    return (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.NOSELECT;
                 }
             }
         }
@@ -375,21 +375,21 @@ namespace WCATSWPF.ViewModel.Strategy
             {
                 if (WHelper.IsFutureSymbol(SymbolFull))
                 {
-                    SymbolType = 2;
+                    SymbolType = (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.FUTURE;
                 }
                 else if (WHelper.IsGGTSymbol(SymbolFull))
                 {
-                    SymbolType = 3;
+                    SymbolType = (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.GGT;
                 }
                 else
                 {
-                    SymbolType = 1;
+                    SymbolType = (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.STOCK;
                 }
             }
             else
             {
                 // A value of 0 does not change the selected account.
-                SymbolType = 0;
+                SymbolType = (int)CATSCommonTradingAdapter.ENUM_SYMBOLTYPE.NOSELECT;
             }
         }
 

@@ -158,7 +158,7 @@ namespace WCATSWPF.ViewModel.Strategy
         {
             // Only futures (SymbolType 2) fold the open/close choice into the side code. Every
             // other type sends TradeSide exactly as it was picked.
-            if (SymbolType == 2)
+            if (SymbolType == (int)ENUM_SYMBOLTYPE.FUTURE)
             {
                 return AlgoAddViewModelEx.GetFutureTradeSideWidthOpenClose(WHelper.IsBuyTradeSide(TradeSide), CheckedOpenCloseName);
             }
