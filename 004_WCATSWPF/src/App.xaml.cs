@@ -131,7 +131,7 @@ namespace WCATSWPF
                 // LoginResult 0 is success. Any other value leaves the login dialog open.
                 model.LoginResultChanged += (o, e) =>
                 {
-                    if (model.LoginResult == 0)
+                    if (model.LoginResult == WConst.OperSucc)
                     {
                         BasicSettingViewModel.UpdateTheme();
                         BasicSettingViewModel.SyncFontSettingToConfig();
