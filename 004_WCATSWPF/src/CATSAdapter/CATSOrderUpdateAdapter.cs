@@ -879,7 +879,6 @@ namespace WCATSWPF.CATSAdapter
             bool needsorted = false;
             lock (_AdapterLock)
             {
-                // fix TV-47682 WCATS:symbol订阅太多导致Res_AllSymbols内存泄漏
                 var key = symbolFull;
                 // A null or empty symbol shares the single "AllSymbols" entry, so views that
                 // subscribe without a symbol reuse one adapter instead of each creating their own.
@@ -923,7 +922,6 @@ namespace WCATSWPF.CATSAdapter
         {
             lock (_AdapterLock)
             {
-                // fix TV-47682 WCATS:symbol订阅太多导致Res_AllSymbols内存泄漏
                 var key = symbolFull;
                 if (string.IsNullOrEmpty(key))
                 {

@@ -791,7 +791,7 @@ namespace WCATSWPF.Helper
             // Returns empty when the position is missing or its cost price is NaN, so such
             // positions show a blank cost rather than "NaN".
             if (CATSBizManager.GetInstance().GetCatsAcctManager().GetAcctPositonCopy(strAccounttype, strAccount, strSymbol, out outPostion)
-                && outPostion != null && !(double.IsNaN(outPostion.m_dblCostPrice)))//调整首仓成本价不显示问题 TR-27518
+                && outPostion != null && !(double.IsNaN(outPostion.m_dblCostPrice)))
             {
                 // The "n" format adds group separators, e.g. 12345.6 with precision 2 gives
                 // "12,345.60".
@@ -965,7 +965,7 @@ namespace WCATSWPF.Helper
             {
                 // Index type "04" is always shown with two decimals regardless of its tick size.
                 if (c.m_strCommodityType == CATSBizBase.COM_TYPE_INDEX)
-                    return 2;//TR-36828 价格全部保留两位小数
+                    return 2;//价格全部保留两位小数
                 // Precision follows the number of decimals in the tick size, e.g. tick 0.005 gives
                 // 3.
                 return c.m_dblTickSize.GetPrecision();

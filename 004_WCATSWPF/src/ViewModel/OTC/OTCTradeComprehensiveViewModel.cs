@@ -122,7 +122,7 @@ namespace WCATSWPF.ViewModel.OTC
             set { UpdateProperty(ref _WhiteListSwapVm, value, nameof(WhiteListSwapVm)); }
         }
 
-        private bool _ShowWhiteList = true;//bug#76974 (OTC增加互换持仓交易列表，除白名单数据查询外其他数据无需查询)
+        private bool _ShowWhiteList = true;// false for a swap account, whose white list is not queried
 
         public bool ShowWhiteList
         {
@@ -212,7 +212,7 @@ namespace WCATSWPF.ViewModel.OTC
 
             LayoutInvisible();
 
-            // bug#76974 (OTC增加互换持仓交易列表，除白名单数据查询外其他数据无需查询)
+            // The stock white list is queried only for an account that is not a swap account.
             if (AccountComprehensiveInfo.CurrentAccount != null)
             {
                 if (CATSBizBase.IsSWAPAcct(AccountComprehensiveInfo.CurrentAccount.AcctType))
@@ -237,7 +237,8 @@ namespace WCATSWPF.ViewModel.OTC
 
         private void AccountComprehensiveInfo_AccountChanged(object sender, EventArgs e)
         {
-            // bug#76974 (OTC增加互换持仓交易列表，除白名单数据查询外其他数据无需查询)
+            // The stock white list is queried only for a non-swap account; a swap account opens the
+            // swap position tab.
             if (AccountComprehensiveInfo.CurrentAccount != null)
             {
                 if (CATSBizBase.IsSWAPAcct(AccountComprehensiveInfo.CurrentAccount.AcctType))
@@ -310,7 +311,7 @@ namespace WCATSWPF.ViewModel.OTC
                 {
                     WhiteListSwapVm = new OTCGetWhiteListSwapViewModel();
                 }
-                //bug#76974 (OTC增加互换持仓交易列表，除白名单数据查询外其他数据无需查询)
+                // The white list is queried only while it is shown, so never for a swap account.
                 if (ShowWhiteList)
                 {
                     WhiteListSwapVm.CurrentAccount = this.AccountComprehensiveInfo.CurrentAccount;
@@ -393,7 +394,6 @@ namespace WCATSWPF.ViewModel.OTC
                         {
                             IsQueryingPosition = true;
 
-                            //bug#76476
                             var modelAccts = this.AccountComprehensiveInfo.GetAccountList();
 
                             // Accounts are refreshed one by one on a worker thread with a

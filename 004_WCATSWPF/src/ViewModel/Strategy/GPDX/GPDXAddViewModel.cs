@@ -279,7 +279,6 @@ namespace WCATSWPF.ViewModel.Strategy.GPDX
 
                 SetInitStopClosePnl();
 
-                // ISSUE-10846
                 // 选中交易账户之后，参与单量的限制应该根据交易账户所属交易所的市场类型来确定.
                 if (SymbolFull.IsNullOrEmptyOrWhiteSpace() == false && this.ParamViewModel != null)
                 {
