@@ -262,10 +262,10 @@ public partial class CATSAssetAdapter
                     }
                     else if (x is AccountStockPositionViewModel)
                     {
-                        var xxx = (AccountStockPositionViewModel)x;
-                        if (!String.IsNullOrEmpty(xxx.Direction))
+                        var stockPosition = (AccountStockPositionViewModel)x;
+                        if (!String.IsNullOrEmpty(stockPosition.Direction))
                         {
-                            return !existPosKeys.Contains(xx.Account + "_" + xx.AccountType + "_" + xx.SymbolFull + "_" + xxx.Direction);
+                            return !existPosKeys.Contains(xx.Account + "_" + xx.AccountType + "_" + xx.SymbolFull + "_" + stockPosition.Direction);
                         }
                         else
                         {

@@ -112,10 +112,10 @@ namespace WCATSWPF.CATSAdapter
         {
             List<ViewModel.Trade.AssureTargetViewModel> ret = new();
 
-            var rrr = await QueryAssureTarget(acctType, acct, symbol);
-            if (rrr.nRetCode == 0)
+            var queryRet = await QueryAssureTarget(acctType, acct, symbol);
+            if (queryRet.nRetCode == 0)
             {
-                ret.AddRange(rrr.retVal.Select(x => new ViewModel.Trade.AssureTargetViewModel()
+                ret.AddRange(queryRet.retVal.Select(x => new ViewModel.Trade.AssureTargetViewModel()
                 {
                     AccountType = acctType,
                     Account = acct,

@@ -416,33 +416,33 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
                 if (this._WrapStatusFilterSourceUpdatedCommand == null) {
                     this._WrapStatusFilterSourceUpdatedCommand = new RelayCommand(
                         (o) => {
-                            System.Collections.Generic.List<StrategyStatus> sss = new System.Collections.Generic.List<StrategyStatus>();
+                            System.Collections.Generic.List<StrategyStatus> wrapStatus = new System.Collections.Generic.List<StrategyStatus>();
                             foreach (AlgoFilterItem i in this.WrapStatusFilterItems) {
                                 if ((string)i.FilterProperty == _WrapStatusReadyText) {
                                     if (i.IsChecked) {
-                                        sss.Add(StrategyStatus.Ready);
+                                        wrapStatus.Add(StrategyStatus.Ready);
                                     }
                                 }
                                 else if ((string)i.FilterProperty == _WrapStatusExecutingText) {
                                     if (i.IsChecked) {
-                                        sss.Add(StrategyStatus.Executing);
+                                        wrapStatus.Add(StrategyStatus.Executing);
                                     }
                                 }
                                 else if ((string)i.FilterProperty == _WrapStatusStopText) {
                                     if (i.IsChecked) {
-                                        sss.Add(StrategyStatus.Stopped);
+                                        wrapStatus.Add(StrategyStatus.Stopped);
                                     }
                                 }
                             }
 
                             // As with message levels, an empty selection clears the filter instead
                             // of hiding every instance.
-                            if (sss.Count == 0) {
+                            if (wrapStatus.Count == 0) {
                                 WrapStatusFilter = null;
                                 HasSetWrapStatusFilter = false;
                             }
                             else {
-                                WrapStatusFilter = sss;
+                                WrapStatusFilter = wrapStatus;
                                 HasSetWrapStatusFilter = true;
                             }
 

@@ -156,40 +156,40 @@ namespace WCATSWPF.ViewModel.Trade.EQD
         {
             List<CATSBizManager_CSharp.AlgoTypeInfo> algoTypelist = new List<CATSBizManager_CSharp.AlgoTypeInfo>();
 
-            CATSBizManager_CSharp.AlgoTypeInfo task1 = new CATSBizManager_CSharp.AlgoTypeInfo();
-            task1.sAlgoType = BenchmarkAlgoType;
-            task1.sAlgoTypeName = BenchmarkAlgoType;
-            task1.sDescription = ResourcesHelper.GetResource("Res_BenchmarkAlgorithm");
-            task1.sAlgoFlag = "0";
-            algoTypelist.Add(task1);
+            CATSBizManager_CSharp.AlgoTypeInfo benchmarkAlgo = new CATSBizManager_CSharp.AlgoTypeInfo();
+            benchmarkAlgo.sAlgoType = BenchmarkAlgoType;
+            benchmarkAlgo.sAlgoTypeName = BenchmarkAlgoType;
+            benchmarkAlgo.sDescription = ResourcesHelper.GetResource("Res_BenchmarkAlgorithm");
+            benchmarkAlgo.sAlgoFlag = "0";
+            algoTypelist.Add(benchmarkAlgo);
 
-            CATSBizManager_CSharp.AlgoTypeInfo task2 = new CATSBizManager_CSharp.AlgoTypeInfo();
-            task2.sAlgoType = DMAOrderType;
-            task2.sAlgoTypeName = DMAOrderType;
-            task2.sDescription = ResourcesHelper.GetResource("Res_DMAAlgorithm");
-            task2.sAlgoFlag = "0";
-            algoTypelist.Add(task2);
+            CATSBizManager_CSharp.AlgoTypeInfo dmaAlgo = new CATSBizManager_CSharp.AlgoTypeInfo();
+            dmaAlgo.sAlgoType = DMAOrderType;
+            dmaAlgo.sAlgoTypeName = DMAOrderType;
+            dmaAlgo.sDescription = ResourcesHelper.GetResource("Res_DMAAlgorithm");
+            dmaAlgo.sAlgoFlag = "0";
+            algoTypelist.Add(dmaAlgo);
 
-            CATSBizManager_CSharp.AlgoTypeInfo task3 = new CATSBizManager_CSharp.AlgoTypeInfo();
-            task3.sAlgoType = AuctionAlgoType;
-            task3.sAlgoTypeName = AuctionAlgoType;
-            task3.sDescription = ResourcesHelper.GetResource("Res_AUCTIONAlgorithm");
-            task3.sAlgoFlag = "0";
-            algoTypelist.Add(task3);
+            CATSBizManager_CSharp.AlgoTypeInfo auctionAlgo = new CATSBizManager_CSharp.AlgoTypeInfo();
+            auctionAlgo.sAlgoType = AuctionAlgoType;
+            auctionAlgo.sAlgoTypeName = AuctionAlgoType;
+            auctionAlgo.sDescription = ResourcesHelper.GetResource("Res_AUCTIONAlgorithm");
+            auctionAlgo.sAlgoFlag = "0";
+            algoTypelist.Add(auctionAlgo);
 
-            CATSBizManager_CSharp.AlgoTypeInfo task4 = new CATSBizManager_CSharp.AlgoTypeInfo();
-            task4.sAlgoType = LiquiditySeekingAlgoType;
-            task4.sAlgoTypeName = LiquiditySeekingAlgoType;
-            task4.sDescription = ResourcesHelper.GetResource("Res_LiquiditySeekingAlgorithm");
-            task4.sAlgoFlag = "0";
-            algoTypelist.Add(task4);
+            CATSBizManager_CSharp.AlgoTypeInfo liquiditySeekingAlgo = new CATSBizManager_CSharp.AlgoTypeInfo();
+            liquiditySeekingAlgo.sAlgoType = LiquiditySeekingAlgoType;
+            liquiditySeekingAlgo.sAlgoTypeName = LiquiditySeekingAlgoType;
+            liquiditySeekingAlgo.sDescription = ResourcesHelper.GetResource("Res_LiquiditySeekingAlgorithm");
+            liquiditySeekingAlgo.sAlgoFlag = "0";
+            algoTypelist.Add(liquiditySeekingAlgo);
 
-            CATSBizManager_CSharp.AlgoTypeInfo task5 = new CATSBizManager_CSharp.AlgoTypeInfo();
-            task5.sAlgoType = ParticipationAlgoType;
-            task5.sAlgoTypeName = ParticipationAlgoType;
-            task5.sDescription = ResourcesHelper.GetResource("Res_MarketParticipationAlgorithm");
-            task5.sAlgoFlag = "0";
-            algoTypelist.Add(task5);
+            CATSBizManager_CSharp.AlgoTypeInfo participationAlgo = new CATSBizManager_CSharp.AlgoTypeInfo();
+            participationAlgo.sAlgoType = ParticipationAlgoType;
+            participationAlgo.sAlgoTypeName = ParticipationAlgoType;
+            participationAlgo.sDescription = ResourcesHelper.GetResource("Res_MarketParticipationAlgorithm");
+            participationAlgo.sAlgoFlag = "0";
+            algoTypelist.Add(participationAlgo);
 
             return algoTypelist;
         }
