@@ -201,7 +201,7 @@ namespace WCATSWPF.CATSAdapter
                 // For commodity type "03" with subtype "34", the filled amount is quantity times
                 // 100 with no price factor. For example, 5 filled gives 500 regardless of the
                 // average price.
-                if (commodity != null && commodity.m_strCommodityType == "03" && commodity.m_strCommoditySubType == "34")
+                if (commodity != null && commodity.m_strCommodityType == CATSBizBase.COM_TYPE_BONDS && commodity.m_strCommoditySubType == CATSBizBase.COM_SUBTYPE_GZNHG)
                 {
                     isPriceForAmount = false;
                     multiplier = 100d;
@@ -879,7 +879,6 @@ namespace WCATSWPF.CATSAdapter
             bool needsorted = false;
             lock (_AdapterLock)
             {
-                // fix TV-47682 WCATS:symbol订阅太多导致Res_AllSymbols内存泄漏
                 var key = symbolFull;
                 // A null or empty symbol shares the single "AllSymbols" entry, so views that
                 // subscribe without a symbol reuse one adapter instead of each creating their own.
@@ -923,7 +922,6 @@ namespace WCATSWPF.CATSAdapter
         {
             lock (_AdapterLock)
             {
-                // fix TV-47682 WCATS:symbol订阅太多导致Res_AllSymbols内存泄漏
                 var key = symbolFull;
                 if (string.IsNullOrEmpty(key))
                 {
