@@ -1752,29 +1752,28 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     {
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
-                    var temp1 = _instance.InputParam;
                     // The two "over" sub-types always monitor with price type "3" and no fixed
                     // monitor price. The threshold travels as a ratio, with diff type "2".
                     _instance.InputParam.MonitorPriceType = "3";
                     _instance.InputParam.MonitorPrice = "";
-                    _instance.MonitorSymbolFull = temp1.MonitorSymbol = oneParam.MoniterSymbolFull;
-                    temp1.MonitorPrice2DiffType = "2";
-                    temp1.MonitorPrice2DiffValue = oneParam.MonitorDiffPriceValue;
-                    temp1.TradePrice = TradePriceValue;
-                    temp1.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp1.TradeSymbol = SymbolFull;
-                    temp1.TradeSide = GetTradeSide();
-                    temp1.TradeAmount = TradeAmount;
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = oneParam.MoniterSymbolFull;
+                    _instance.InputParam.MonitorPrice2DiffType = "2";
+                    _instance.InputParam.MonitorPrice2DiffValue = oneParam.MonitorDiffPriceValue;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
                     // The custom price sends diff type "1" with offset 0. Any other type sends "2"
                     // with the user's offset, matching TradePriceValue being "0" in that case.
-                    temp1.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp1.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
                     // The instance key is the current time in file-time units (100 ns). Two
                     // instances built in the same tick would share a key.
-                    temp1.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
                     // The hedge flag is empty for non-futures accounts, as set by the account
                     // change handler.
-                    temp1.HedgeFlag = CheckedHedgeFlag;
+                    _instance.InputParam.HedgeFlag = CheckedHedgeFlag;
                     break;
                 #endregion 升至套牌
                 #region 行至套牌
@@ -1809,21 +1808,20 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     {
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
-                    var temp2 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = "3";
                     _instance.InputParam.MonitorPrice = "";
-                    _instance.MonitorSymbolFull = temp2.MonitorSymbol = twoParam.MoniterSymbolFull;
-                    temp2.MonitorPrice2DiffType = "2";
-                    temp2.MonitorPrice2DiffValue = twoParam.MonitorDiffPriceValue;
-                    temp2.TradePrice = TradePriceValue;
-                    temp2.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp2.TradeSymbol = SymbolFull;
-                    temp2.TradeSide = GetTradeSide();
-                    temp2.TradeAmount = TradeAmount;
-                    temp2.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp2.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp2.InstanceKey = DateTime.Now.ToFileTime().ToString();
-                    temp2.HedgeFlag = CheckedHedgeFlag;
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = twoParam.MoniterSymbolFull;
+                    _instance.InputParam.MonitorPrice2DiffType = "2";
+                    _instance.InputParam.MonitorPrice2DiffValue = twoParam.MonitorDiffPriceValue;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.HedgeFlag = CheckedHedgeFlag;
                     break;
                 #endregion 行至套牌
                 #region 上升趋势
@@ -1874,24 +1872,23 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     {
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
-                    var temp3 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = threeParam.MonitorPriceType;
                     // A fixed monitor price is only sent when the monitor price type is "1".
                     // Otherwise the field is empty.
                     _instance.InputParam.MonitorPrice = threeParam.MonitorPriceType.Equals("1") ? threeParam.MonitorPrice.ToString() : "";
-                    _instance.MonitorSymbolFull = temp3.MonitorSymbol = threeParam.MoniterSymbolFull;
-                    temp3.MonitorPrice2DiffType = ((int)threeParam.MonitorDiffPriceType).ToString();
-                    temp3.MonitorPrice2DiffValue = threeParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? threeParam.UpOverAbsolute.ToString() : threeParam.UpOverPrecent.ToString();
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = threeParam.MoniterSymbolFull;
+                    _instance.InputParam.MonitorPrice2DiffType = ((int)threeParam.MonitorDiffPriceType).ToString();
+                    _instance.InputParam.MonitorPrice2DiffValue = threeParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? threeParam.UpOverAbsolute.ToString() : threeParam.UpOverPrecent.ToString();
 
-                    temp3.TradePrice = TradePriceValue;
-                    temp3.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp3.TradeSymbol = SymbolFull;
-                    temp3.TradeSide = GetTradeSide();
-                    temp3.TradeAmount = TradeAmount;
-                    temp3.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp3.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp3.InstanceKey = DateTime.Now.ToFileTime().ToString();
-                    temp3.HedgeFlag = CheckedHedgeFlag;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.HedgeFlag = CheckedHedgeFlag;
                     break;
                 #endregion 上升趋势
                 #region 下跌趋势
@@ -1941,23 +1938,22 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                     {
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
-                    var temp4 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = fourParam.MonitorPriceType;
                     _instance.InputParam.MonitorPrice = fourParam.MonitorPriceType.Equals("1") ? fourParam.MonitorPrice.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp4.MonitorSymbol = fourParam.MoniterSymbolFull;
-                    temp4.MonitorPrice2DiffType = ((int)fourParam.MonitorDiffPriceType).ToString();
-                    temp4.MonitorPrice2DiffValue = fourParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? fourParam.UpOverAbsolute.ToString() : fourParam.UpOverPrecent.ToString();
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = fourParam.MoniterSymbolFull;
+                    _instance.InputParam.MonitorPrice2DiffType = ((int)fourParam.MonitorDiffPriceType).ToString();
+                    _instance.InputParam.MonitorPrice2DiffValue = fourParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? fourParam.UpOverAbsolute.ToString() : fourParam.UpOverPrecent.ToString();
 
-                    temp4.TradePrice = TradePriceValue;
-                    temp4.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp4.TradeSymbol = SymbolFull;
-                    temp4.TradeSide = GetTradeSide();
-                    temp4.TradeAmount = TradeAmount;
-                    temp4.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp4.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp4.InstanceKey = DateTime.Now.ToFileTime().ToString();
-                    temp4.HedgeFlag = CheckedHedgeFlag;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.HedgeFlag = CheckedHedgeFlag;
                     break;
                 #endregion 下跌趋势
                 #region 超点反弹
@@ -2006,23 +2002,22 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
 
-                    var temp5 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = fiveParam.MonitorPriceType;
                     _instance.InputParam.MonitorPrice = fiveParam.MonitorPriceType.Equals("1") ? fiveParam.MonitorPrice.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp5.MonitorSymbol = fiveParam.MoniterSymbolFull;
-                    temp5.MonitorPrice2DiffType = ((int)fiveParam.MonitorDiffPriceType).ToString();
-                    temp5.MonitorPrice2DiffValue = fiveParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? fiveParam.UpOverAbsolute.ToString() : fiveParam.UpOverPrecent.ToString();
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = fiveParam.MoniterSymbolFull;
+                    _instance.InputParam.MonitorPrice2DiffType = ((int)fiveParam.MonitorDiffPriceType).ToString();
+                    _instance.InputParam.MonitorPrice2DiffValue = fiveParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? fiveParam.UpOverAbsolute.ToString() : fiveParam.UpOverPrecent.ToString();
 
-                    temp5.TradePrice = TradePriceValue;
-                    temp5.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp5.TradeSymbol = SymbolFull;
-                    temp5.TradeSide = GetTradeSide();
-                    temp5.TradeAmount = TradeAmount;
-                    temp5.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp5.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp5.InstanceKey = DateTime.Now.ToFileTime().ToString();
-                    temp5.HedgeFlag = CheckedHedgeFlag;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.HedgeFlag = CheckedHedgeFlag;
                     break;
                 #endregion 超点反弹
                 #region 超跌回落
@@ -2071,23 +2066,22 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
 
-                    var temp6 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = sixParam.MonitorPriceType;
                     _instance.InputParam.MonitorPrice = sixParam.MonitorPriceType.Equals("1") ? sixParam.MonitorPrice.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp6.MonitorSymbol = sixParam.MoniterSymbolFull;
-                    temp6.MonitorPrice2DiffType = ((int)sixParam.MonitorDiffPriceType).ToString();
-                    temp6.MonitorPrice2DiffValue = sixParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? sixParam.UpOverAbsolute.ToString() : sixParam.UpOverPrecent.ToString();
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = sixParam.MoniterSymbolFull;
+                    _instance.InputParam.MonitorPrice2DiffType = ((int)sixParam.MonitorDiffPriceType).ToString();
+                    _instance.InputParam.MonitorPrice2DiffValue = sixParam.MonitorDiffPriceType == TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS ? sixParam.UpOverAbsolute.ToString() : sixParam.UpOverPrecent.ToString();
 
-                    temp6.TradePrice = TradePriceValue;
-                    temp6.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp6.TradeSymbol = SymbolFull;
-                    temp6.TradeSide = GetTradeSide();
-                    temp6.TradeAmount = TradeAmount;
-                    temp6.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp6.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp6.InstanceKey = DateTime.Now.ToFileTime().ToString();
-                    temp6.HedgeFlag = CheckedHedgeFlag;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.HedgeFlag = CheckedHedgeFlag;
                     break;
                 #endregion 超跌回落
                 #region 单量下单
@@ -2135,22 +2129,21 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         throw new Exception(ResourcesHelper.GetResource("Res_PleaseSelectPriceType"));
                     }
 
-                    var temp7 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = sevenParam.MonitorPriceType;
                     _instance.InputParam.MonitorVol = sevenParam.MonitorPriceType.Equals((10).ToString()) ? sevenParam.MonitorNumber.ToString() : "";
                     _instance.InputParam.MonitorAmt = sevenParam.MonitorPriceType.Equals((11).ToString()) ? sevenParam.MonitorAmt.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp7.MonitorSymbol = sevenParam.MoniterSymbolFull;
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = sevenParam.MoniterSymbolFull;
 
-                    temp7.TradePrice = TradePriceValue;
-                    temp7.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp7.TradeSymbol = SymbolFull;
-                    temp7.TradeSide = GetTradeSide();
-                    temp7.TradeAmount = TradeAmount;
-                    temp7.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp7.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
                     // DLXD sends no hedge flag.
-                    temp7.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
 
                     break;
                 #endregion djxd
@@ -2191,7 +2184,6 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         , this.SymbolFull));
                     }
 
-                    var temp9 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = nineParam.MonitorPriceType;
 
                     // When the monitor price is derived rather than typed, it comes from the cost
@@ -2209,36 +2201,36 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 
                     _instance.InputParam.MonitorPrice = nineParam.MonitorPriceType.Equals("1") ? nineParam.MonitorPrice.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp9.MonitorSymbol = nineParam.MoniterSymbolFull;
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = nineParam.MoniterSymbolFull;
 
                     // Cost price is sent with two decimals, whatever the tick size.
-                    temp9.CostPrice = nineParam.CostPrice.ToString("F2");
-                    temp9.CostPriceFlag = nineParam.CostPriceFlag;
+                    _instance.InputParam.CostPrice = nineParam.CostPrice.ToString("F2");
+                    _instance.InputParam.CostPriceFlag = nineParam.CostPriceFlag;
 
                     // Here the diff type and value are passed on as the panel stores them. XQZY
                     // instead converts the enum to its int string.
-                    temp9.MonitorPrice2DiffType = nineParam.MonitorDiffPriceType;
-                    temp9.MonitorPrice2DiffValue = nineParam.MonitorDiffPriceValue;
+                    _instance.InputParam.MonitorPrice2DiffType = nineParam.MonitorDiffPriceType;
+                    _instance.InputParam.MonitorPrice2DiffValue = nineParam.MonitorDiffPriceValue;
 
-                    temp9.TradePrice = TradePriceValue;
-                    temp9.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp9.TradeSymbol = SymbolFull;
-                    temp9.TradeSide = GetTradeSide();
-                    temp9.TradeAmount = TradeAmount;
-                    temp9.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp9.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp9.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
 
                     // Only the target sub-types send auto-cancel and replace settings.
-                    temp9.AutoCancelSec = AutoCancelSec.ToString();
-                    temp9.ReplaceMaxCount = ReplaceMaxCount.ToString();
+                    _instance.InputParam.AutoCancelSec = AutoCancelSec.ToString();
+                    _instance.InputParam.ReplaceMaxCount = ReplaceMaxCount.ToString();
 
-                    temp9.ReplacePrice = ReplacePriceValue;
-                    temp9.ReplacePriceType = ToPriceOrerType.ToPriceType(ReplacePriceTypeList.IndexOf(ReplacePriceType)).ToString();
-                    temp9.ReplacePriceDiffType = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.ReplacePrice = ReplacePriceValue;
+                    _instance.InputParam.ReplacePriceType = ToPriceOrerType.ToPriceType(ReplacePriceTypeList.IndexOf(ReplacePriceType)).ToString();
+                    _instance.InputParam.ReplacePriceDiffType = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "1" : "2";
                     // The replace order follows the same rule as the trade price: custom sends "1"
                     // and "0", while other types send "2" and the offset.
-                    temp9.ReplacePriceDiffValue = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "0" : ReplacePriceDiffValue.ToString();
+                    _instance.InputParam.ReplacePriceDiffValue = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "0" : ReplacePriceDiffValue.ToString();
                     break;
                 #endregion
                 #region 目标止盈_高点回落触发
@@ -2357,7 +2349,6 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         , this.SymbolFull));
                     }
 
-                    var temp10 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = tenParam.MonitorPriceType;
 
                     if (tenParam.MonitorPriceType.Equals("1") && !tenParam.IsSpecifiedPrice)
@@ -2373,30 +2364,30 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
 
                     _instance.InputParam.MonitorPrice = tenParam.MonitorPriceType.Equals("1") ? tenParam.MonitorPrice.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp10.MonitorSymbol = tenParam.MoniterSymbolFull;
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = tenParam.MoniterSymbolFull;
 
-                    temp10.CostPrice = tenParam.CostPrice.ToString("F2");
-                    temp10.CostPriceFlag = tenParam.CostPriceFlag;
+                    _instance.InputParam.CostPrice = tenParam.CostPrice.ToString("F2");
+                    _instance.InputParam.CostPriceFlag = tenParam.CostPriceFlag;
 
-                    temp10.MonitorPrice2DiffType = tenParam.MonitorDiffPriceType;
-                    temp10.MonitorPrice2DiffValue = tenParam.MonitorDiffPriceValue;
+                    _instance.InputParam.MonitorPrice2DiffType = tenParam.MonitorDiffPriceType;
+                    _instance.InputParam.MonitorPrice2DiffValue = tenParam.MonitorDiffPriceValue;
 
-                    temp10.TradePrice = TradePriceValue;
-                    temp10.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp10.TradeSymbol = SymbolFull;
-                    temp10.TradeSide = GetTradeSide();
-                    temp10.TradeAmount = TradeAmount;
-                    temp10.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp10.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp10.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
 
-                    temp10.AutoCancelSec = AutoCancelSec.ToString();
-                    temp10.ReplaceMaxCount = ReplaceMaxCount.ToString();
+                    _instance.InputParam.AutoCancelSec = AutoCancelSec.ToString();
+                    _instance.InputParam.ReplaceMaxCount = ReplaceMaxCount.ToString();
 
-                    temp10.ReplacePrice = ReplacePriceValue;
-                    temp10.ReplacePriceType = ToPriceOrerType.ToPriceType(ReplacePriceTypeList.IndexOf(ReplacePriceType)).ToString();
-                    temp10.ReplacePriceDiffType = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "1" : "2";
-                    temp10.ReplacePriceDiffValue = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "0" : ReplacePriceDiffValue.ToString();
+                    _instance.InputParam.ReplacePrice = ReplacePriceValue;
+                    _instance.InputParam.ReplacePriceType = ToPriceOrerType.ToPriceType(ReplacePriceTypeList.IndexOf(ReplacePriceType)).ToString();
+                    _instance.InputParam.ReplacePriceDiffType = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.ReplacePriceDiffValue = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "0" : ReplacePriceDiffValue.ToString();
                     break;
                 #endregion
                 #region 目标止损_高点回落触发
@@ -2429,33 +2420,32 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                         , this.SymbolFull));
                     }
 
-                    var temp12 = _instance.InputParam;
                     _instance.InputParam.MonitorPriceType = tweelveParam.MonitorPriceType;
                     // ZZZS never derives the monitor price. It sends the panel's MonitorPrice as
                     // is.
                     _instance.InputParam.MonitorPrice = tweelveParam.MonitorPriceType.Equals("1") ? tweelveParam.MonitorPrice.ToString() : "";
 
-                    _instance.MonitorSymbolFull = temp12.MonitorSymbol = tweelveParam.MoniterSymbolFull;
+                    _instance.MonitorSymbolFull = _instance.InputParam.MonitorSymbol = tweelveParam.MoniterSymbolFull;
 
-                    temp12.MonitorPrice2DiffType = tweelveParam.MonitorDiffPriceType;
-                    temp12.MonitorPrice2DiffValue = tweelveParam.MonitorDiffPriceValue;
+                    _instance.InputParam.MonitorPrice2DiffType = tweelveParam.MonitorDiffPriceType;
+                    _instance.InputParam.MonitorPrice2DiffValue = tweelveParam.MonitorDiffPriceValue;
 
-                    temp12.TradePrice = TradePriceValue;
-                    temp12.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
-                    temp12.TradeSymbol = SymbolFull;
-                    temp12.TradeSide = GetTradeSide();
-                    temp12.TradeAmount = TradeAmount;
-                    temp12.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
-                    temp12.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
-                    temp12.InstanceKey = DateTime.Now.ToFileTime().ToString();
+                    _instance.InputParam.TradePrice = TradePriceValue;
+                    _instance.InputParam.TradePriceType = ToPriceOrerType.ToPriceType(PriceTypeList.IndexOf(TradePriceType));
+                    _instance.InputParam.TradeSymbol = SymbolFull;
+                    _instance.InputParam.TradeSide = GetTradeSide();
+                    _instance.InputParam.TradeAmount = TradeAmount;
+                    _instance.InputParam.TradePriceDiffType = TradePriceType.Equals(PriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.TradePriceDiffValue = TradePriceType.Equals(PriceTypeList[0]) ? 0 : TradePriceDiffValue;
+                    _instance.InputParam.InstanceKey = DateTime.Now.ToFileTime().ToString();
 
-                    temp12.AutoCancelSec = AutoCancelSec.ToString();
-                    temp12.ReplaceMaxCount = ReplaceMaxCount.ToString();
+                    _instance.InputParam.AutoCancelSec = AutoCancelSec.ToString();
+                    _instance.InputParam.ReplaceMaxCount = ReplaceMaxCount.ToString();
 
-                    temp12.ReplacePrice = ReplacePriceValue;
-                    temp12.ReplacePriceType = ToPriceOrerType.ToPriceType(ReplacePriceTypeList.IndexOf(ReplacePriceType)).ToString();
-                    temp12.ReplacePriceDiffType = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "1" : "2";
-                    temp12.ReplacePriceDiffValue = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "0" : ReplacePriceDiffValue.ToString();
+                    _instance.InputParam.ReplacePrice = ReplacePriceValue;
+                    _instance.InputParam.ReplacePriceType = ToPriceOrerType.ToPriceType(ReplacePriceTypeList.IndexOf(ReplacePriceType)).ToString();
+                    _instance.InputParam.ReplacePriceDiffType = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "1" : "2";
+                    _instance.InputParam.ReplacePriceDiffValue = ReplacePriceType.Equals(ReplacePriceTypeList[0]) ? "0" : ReplacePriceDiffValue.ToString();
 
                     break;
                     #endregion
