@@ -1263,18 +1263,17 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             }
 
             var reqRet = await CATSAwaitAdapter.QueryAccountInfo(ClosePositionAccount.AcctType, ClosePositionAccount.Account);
-            var ret2 = reqRet;
-            if (ret2.nRetCode == 0)
+            if (reqRet.nRetCode == 0)
             {
                 if (AccountInfo == null)
                 {
                     AccountInfo = new AccountInfoViewModel();
                 }
-                AccountInfo.BranchNo = ret2.retVal.branchNo;
-                AccountInfo.BranchName = ret2.retVal.branchName;
-                AccountInfo.ClientName = ret2.retVal.clientName;
-                AccountInfo.ClientStatus = ret2.retVal.clientStatus;
-                AccountInfo.FullName = ret2.retVal.fullName;
+                AccountInfo.BranchNo = reqRet.retVal.branchNo;
+                AccountInfo.BranchName = reqRet.retVal.branchName;
+                AccountInfo.ClientName = reqRet.retVal.clientName;
+                AccountInfo.ClientStatus = reqRet.retVal.clientStatus;
+                AccountInfo.FullName = reqRet.retVal.fullName;
                 AccountInfo.FundAccount = ClosePositionAccount.Account;
 
                 lock (_AccountsSync)
@@ -1298,7 +1297,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             {
                 await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_LoginError") + ret2.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_LoginError") + reqRet.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
                 }));
             }
         }
