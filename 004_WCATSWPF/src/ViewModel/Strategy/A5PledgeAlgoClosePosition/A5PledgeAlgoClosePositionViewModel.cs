@@ -774,8 +774,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             string logoninfoEx = $"UserID={OperatorNo}|UserForceLogin=1";
 
             CRetVal<List<CATSStockAcct>> loginRet = await CATSAccountInfoAdapter.TradeAcctLoginEx(ClosePositionAccount.AcctType, ClosePositionAccount.Account, OperatorPasswd, logoninfoEx);
-            var ret = loginRet;
-            if (ret.nRetCode == 0)
+            if (loginRet.nRetCode == 0)
             {
                 FundAccountIsLogined = false;
                 ClosePositionAccount.IsLogined = true;
@@ -789,7 +788,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 {
                     m_strAcctType = ClosePositionAccount.AcctType,
                     m_strAcct = ClosePositionAccount.Account,
-                    m_listStockAcct = ret.retVal
+                    m_listStockAcct = loginRet.retVal
                 });
                 CATSAccountInfoAdapter.Refresh();
 
@@ -815,7 +814,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 SelectedFundAccount = null;
                 await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FundAccountLoginFailed") + "：" + ret.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FundAccountLoginFailed") + "：" + loginRet.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
                 }));
             }
         }
@@ -1115,12 +1114,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         void SaveLoginedFundAccount()
         {
             RegistryKey subKey = null;
-            var key = regKey;
-            using (subKey = Registry.CurrentUser.OpenSubKey(key, true))
+            using (subKey = Registry.CurrentUser.OpenSubKey(regKey, true))
             {
                 if (subKey == null)
                 {
-                    subKey = Registry.CurrentUser.CreateSubKey(key);
+                    subKey = Registry.CurrentUser.CreateSubKey(regKey);
                 }
                 subKey.SetValue(loginedFundAccountKey, ParseLoginedAccountToString());
             }
