@@ -512,8 +512,7 @@ namespace WCATSWPF.ViewModel
             get
             {
                 var updconfig = UpdaterLauncher.GetUpdaterSection();
-                var t = updconfig;
-                return !UpdaterLauncher.IsProduceUpdateSection(t);
+                return !UpdaterLauncher.IsProduceUpdateSection(updconfig);
             }
         }
         #endregion
