@@ -389,8 +389,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                     }
                     if (events.Length > 0)
                     {
-                        var wes = events;
-                        if (!WaitHandle.WaitAll(wes, TimeSpan.FromSeconds(10)))
+                        if (!WaitHandle.WaitAll(events, TimeSpan.FromSeconds(10)))
                         {
                             throw new Exception(ConstParam.OrderServerError);
                         }
