@@ -547,10 +547,9 @@ public class AssureSecurityTransferViewModel : BaseViewModel
     {
         if (CreditPositionView != null && CreditPositionView is AccountCreditPositionView view)
         {
-            var compactView = view;
-            if (compactView.CompactView != null && compactView.CompactView.CurrentItem != null && compactView.CompactView.CurrentItem is AccountCreditCompactViewModel)
+            if (view.CompactView != null && view.CompactView.CurrentItem != null && view.CompactView.CurrentItem is AccountCreditCompactViewModel)
             {
-                var item = compactView.CompactView.CurrentItem as AccountCreditCompactViewModel;
+                var item = view.CompactView.CurrentItem as AccountCreditCompactViewModel;
                 Symbol = item.Stock_code;
             }
         }
