@@ -130,8 +130,6 @@ namespace WCATSWPF.CATSAdapter
             string sReqName = "NewZZSvc_" + sSvcName;
 
             var retData = new CRetVal<List<CustomerContactInfo>> { retVal = new List<CustomerContactInfo>() };
-            var AcctType = acctType;
-            var Fundaccount = acct;
 
             FlatBufferBuilder builder = new FlatBufferBuilder(1024);
             var df = new Offset<zentevia.ColVal>[]//字段赋值
@@ -190,8 +188,8 @@ namespace WCATSWPF.CATSAdapter
                         }
                         // The account type and account from the caller overwrite any same-named
                         // columns the reply may have set.
-                        item.AcctType = AcctType;
-                        item.FundAccount = Fundaccount;
+                        item.AcctType = acctType;
+                        item.FundAccount = acct;
                         retData.retVal.Add(item);
                     }
                 }
@@ -221,8 +219,6 @@ namespace WCATSWPF.CATSAdapter
             string sReqName = GetAgreeMarginServiceReqName(sSvcName);
 
             var retData = new CRetVal<List<QueryBasketDetailViewModel>> { retVal = new List<QueryBasketDetailViewModel>() };
-            var AcctType = acctType;
-            var Fundaccount = acct;
             FlatBufferBuilder builder = new FlatBufferBuilder(1024);
             var headers = SetAgreeMarginCommonParam(acctType, acct, builder);//设置通用的请求头
 
@@ -286,10 +282,10 @@ namespace WCATSWPF.CATSAdapter
                                 Helper.WHelper.AppendEventLog(LogLevel.Error, "error : {0}", ex.Message);
                             }
                         }
-                        item.FundAcctType = AcctType;
+                        item.FundAcctType = acctType;
                         // FundAccount on each item is the raw acct argument, which can differ from
                         // the looked-up account number that was sent in the request.
-                        item.FundAccount = Fundaccount;
+                        item.FundAccount = acct;
                         retData.retVal.Add(item);
                     }
                 }
@@ -321,8 +317,6 @@ namespace WCATSWPF.CATSAdapter
             string sReqName = GetAgreeMarginServiceReqName(sSvcName);
 
             var retData = new CRetVal<List<QueryBasketViewModel>> { retVal = new List<QueryBasketViewModel>() };
-            var AcctType = acctType;
-            var Fundaccount = acct;
             FlatBufferBuilder builder = new FlatBufferBuilder(1024);
 
             var fundaccount = SecuritiesLendingHelper.GetFundAcctInfo(acctType, acct)?.FundAccount;
@@ -380,8 +374,8 @@ namespace WCATSWPF.CATSAdapter
                                 Helper.WHelper.AppendEventLog(LogLevel.Error, "error : {0}", ex.Message);
                             }
                         }
-                        item.FundAcctType = AcctType;
-                        item.FundAccount = Fundaccount;
+                        item.FundAcctType = acctType;
+                        item.FundAccount = acct;
                         retData.retVal.Add(item);
                     }
                 }
