@@ -488,8 +488,7 @@ namespace WCATSWPF.CATSAdapter
                 // The account type and account are sent in the TerminalNum and TerminalUpdateDate
                 // header columns.
                 api.FirstAdd("TerminalNum", acctType);
-                var sAcct = acct;
-                api.FirstAdd("TerminalUpdateDate", sAcct);
+                api.FirstAdd("TerminalUpdateDate", acct);
                 api.FirstAdd("EntrustGroup", "1"); 
                 // Date and time come from two separate DateTime.Now reads. Around midnight they
                 // can straddle the day change.
