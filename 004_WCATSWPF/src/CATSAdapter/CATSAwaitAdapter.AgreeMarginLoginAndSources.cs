@@ -359,8 +359,6 @@ namespace WCATSWPF.CATSAdapter
                 return;
             }
 
-            var acctType = sAcctType;
-            var acct = sAcct;
             // Returns early when a cached entry already exists, so the fetch runs only for
             // accounts not yet cached.
             var token = SecuritiesLendingHelper.GetFundAcctInfo(sAcctType, sAcct);
@@ -369,7 +367,7 @@ namespace WCATSWPF.CATSAdapter
                 return;
             }
 
-            await SecuritiesLendingHelper.UpdateFundAcctInfo(new CATSSubAcct { acctType = acctType, acct = acct });
+            await SecuritiesLendingHelper.UpdateFundAcctInfo(new CATSSubAcct { acctType = sAcctType, acct = sAcct });
 
             // The flag makes the account events subscribe only once per process. Without it, each
             // new token init would add another handler, and every login or logout would refresh or
