@@ -774,8 +774,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             string logoninfoEx = $"UserID={OperatorNo}|UserForceLogin=1";
 
             CRetVal<List<CATSStockAcct>> loginRet = await CATSAccountInfoAdapter.TradeAcctLoginEx(ClosePositionAccount.AcctType, ClosePositionAccount.Account, OperatorPasswd, logoninfoEx);
-            var ret = loginRet;
-            if (ret.nRetCode == 0)
+            if (loginRet.nRetCode == 0)
             {
                 FundAccountIsLogined = false;
                 ClosePositionAccount.IsLogined = true;
@@ -789,7 +788,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 {
                     m_strAcctType = ClosePositionAccount.AcctType,
                     m_strAcct = ClosePositionAccount.Account,
-                    m_listStockAcct = ret.retVal
+                    m_listStockAcct = loginRet.retVal
                 });
                 CATSAccountInfoAdapter.Refresh();
 
@@ -815,7 +814,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
                 SelectedFundAccount = null;
                 await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FundAccountLoginFailed") + "：" + ret.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_FundAccountLoginFailed") + "：" + loginRet.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
                 }));
             }
         }
@@ -1115,12 +1114,11 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
         void SaveLoginedFundAccount()
         {
             RegistryKey subKey = null;
-            var key = regKey;
-            using (subKey = Registry.CurrentUser.OpenSubKey(key, true))
+            using (subKey = Registry.CurrentUser.OpenSubKey(regKey, true))
             {
                 if (subKey == null)
                 {
-                    subKey = Registry.CurrentUser.CreateSubKey(key);
+                    subKey = Registry.CurrentUser.CreateSubKey(regKey);
                 }
                 subKey.SetValue(loginedFundAccountKey, ParseLoginedAccountToString());
             }
@@ -1263,18 +1261,17 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             }
 
             var reqRet = await CATSAwaitAdapter.QueryAccountInfo(ClosePositionAccount.AcctType, ClosePositionAccount.Account);
-            var ret2 = reqRet;
-            if (ret2.nRetCode == 0)
+            if (reqRet.nRetCode == 0)
             {
                 if (AccountInfo == null)
                 {
                     AccountInfo = new AccountInfoViewModel();
                 }
-                AccountInfo.BranchNo = ret2.retVal.branchNo;
-                AccountInfo.BranchName = ret2.retVal.branchName;
-                AccountInfo.ClientName = ret2.retVal.clientName;
-                AccountInfo.ClientStatus = ret2.retVal.clientStatus;
-                AccountInfo.FullName = ret2.retVal.fullName;
+                AccountInfo.BranchNo = reqRet.retVal.branchNo;
+                AccountInfo.BranchName = reqRet.retVal.branchName;
+                AccountInfo.ClientName = reqRet.retVal.clientName;
+                AccountInfo.ClientStatus = reqRet.retVal.clientStatus;
+                AccountInfo.FullName = reqRet.retVal.fullName;
                 AccountInfo.FundAccount = ClosePositionAccount.Account;
 
                 lock (_AccountsSync)
@@ -1298,7 +1295,7 @@ namespace WCATSWPF.ViewModel.Strategy.A5PledgeAlgoClosePosition
             {
                 await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_LoginError") + ret2.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
+                    MessageBoxUtils.WPFMessageBox.Show(ResourcesHelper.GetResource("Res_LoginError") + reqRet.sErrorMsg, ResourcesHelper.GetResource("Res_Remind"), true);
                 }));
             }
         }
