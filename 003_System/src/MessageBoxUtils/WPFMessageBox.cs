@@ -351,7 +351,7 @@ namespace MessageBoxUtils
             // Returns the first name match in depth-first order, and the comparison is
             // case-sensitive. Cast<T> throws if the matched element is not a T, and the result is
             // default when nothing matches.
-            return (T)AllChildren(parentContainer).OfType<FrameworkElement>().Where(x => x.Name.Equals(controlName)).Cast<T>().FirstOrDefault();
+            return AllChildren(parentContainer).OfType<FrameworkElement>().Where(x => x.Name.Equals(controlName)).Cast<T>().FirstOrDefault();
         }
 
 		private static void PlayMessageBeep(MessageBoxImage icon)

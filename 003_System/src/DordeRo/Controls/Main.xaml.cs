@@ -65,7 +65,7 @@ namespace DordeRo.Controls
 
         public static readonly DependencyProperty MaximumProperty =
             DependencyProperty.Register("Maximum", typeof(long), typeof(LongUpDownComboBox),
-                                        new UIPropertyMetadata((long)long.MaxValue, null, null));
+                                        new UIPropertyMetadata(long.MaxValue, null, null));
 
         public static readonly DependencyProperty IncrementProperty =
             DependencyProperty.Register("Increment", typeof(long), typeof(LongUpDownComboBox),
@@ -73,11 +73,11 @@ namespace DordeRo.Controls
 
         public static readonly DependencyProperty FormatStringProperty =
             DependencyProperty.Register("FormatString", typeof(string), typeof(LongUpDownComboBox),
-                                        new UIPropertyMetadata((string)string.Empty, null));
+                                        new UIPropertyMetadata(string.Empty, null));
 
         public static readonly DependencyProperty ShowButtonSpinnerProperty =
             DependencyProperty.Register("ShowButtonSpinner", typeof(bool), typeof(LongUpDownComboBox),
-                                        new UIPropertyMetadata((bool)false, null));
+                                        new UIPropertyMetadata(false, null));
         #endregion Class Properties
 
         #region methods
