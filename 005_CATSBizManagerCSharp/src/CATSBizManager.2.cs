@@ -96,7 +96,7 @@ namespace CATSBizManager_CSharp
         }
         static public int CATSBiz_GetStrDef(string sect, string name, string def_val, out string ret_val)
         {
-            return (int)CATSAPI.get_string_def(sect, name, def_val, out ret_val);
+            return CATSAPI.get_string_def(sect, name, def_val, out ret_val);
         }
 
         private Dictionary<long, Object> _ObjCache = new Dictionary<long, object>();

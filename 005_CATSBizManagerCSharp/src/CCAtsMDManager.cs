@@ -3905,7 +3905,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror("{0}",e.ToString());
                 }
 
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck();
             }
@@ -3991,7 +3991,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror("{0}",e.ToString());
                 }
 
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck();
             }
@@ -4068,7 +4068,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror("{0}",e.ToString());
                 }
 
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck();
             }

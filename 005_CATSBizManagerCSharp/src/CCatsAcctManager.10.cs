@@ -90,7 +90,7 @@ namespace CATSBizManager_CSharp
                     // never propagates back into the API's callback thread.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Reached only when Execute itself refused the request; in that case the callback
                 // is not expected to run.
@@ -166,7 +166,7 @@ namespace CATSBizManager_CSharp
                     // other callbacks.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute returns nonzero, meaning no callback is expected for this
                 // request.
@@ -253,7 +253,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -373,7 +373,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -475,7 +475,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -539,7 +539,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -611,7 +611,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -688,7 +688,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -763,7 +763,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -843,7 +843,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -946,7 +946,7 @@ namespace CATSBizManager_CSharp
                     // Receiver exceptions are logged and swallowed here.
                     CATSBizManager.CATSBiz_logerror(eCB.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 // Runs only when Execute refused the request.
                 BizAfterExecCheck(ExceptionLevel.Normal);

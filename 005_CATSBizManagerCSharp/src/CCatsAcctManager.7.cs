@@ -28,7 +28,7 @@ namespace CATSBizManager_CSharp {
 			if(c.m_strCommodityType==COM_TYPE_BONDS) { 
 				if(c.m_strCommoditySubType==COM_SUBTYPE_BZQ) {
 					p.m_dblLastPrice = 100;
-					p.m_dblMarketValue = (((((System.Double)p.m_dblLastPrice))*(p.m_nCurrentQty)));
+					p.m_dblMarketValue = ((p.m_dblLastPrice*(p.m_nCurrentQty)));
 					p.m_dblIncomeBalance = 0.0;
 					p.m_bHasUpdateByMarket_C = (true);
 					p.m_bHasUpdate = (true);
@@ -48,7 +48,7 @@ namespace CATSBizManager_CSharp {
 				// Multiplied in decimal so price × quantity × multiplier avoids binary rounding
 				// drift; a multiplier of 0 counts as 1. Example: 3.21 × 1000 × 1 gives exactly
 				// 3210.
-				p.m_dblMarketValue = (double)(((Decimal)market.m_dblLastPrice)*((Decimal)p.m_nCurrentQty)*(Decimal)((!(multiplier!=0.0)?1:multiplier)));
+				p.m_dblMarketValue = (double)(((Decimal)market.m_dblLastPrice)*p.m_nCurrentQty*(Decimal)((!(multiplier!=0.0)?1:multiplier)));
 				if (IsEQDAcct(acctType)) {
 					// 场内期权用权利金计算浮盈
 					if (Math.Abs(p.m_nCurrentQty) > 1E-06 && Math.Abs(multiplier) > 1E-06 && p.m_dblPositionCost != 0.0)
@@ -275,7 +275,7 @@ namespace CATSBizManager_CSharp {
 								var p = item.Item3;
 								needSendAssetUpdateNotify = true;
 								p.m_dblLastPrice = 100;
-								p.m_dblMarketValue = (((((System.Double)p.m_dblLastPrice)) * (p.m_nCurrentQty)));
+								p.m_dblMarketValue = ((p.m_dblLastPrice * (p.m_nCurrentQty)));
 								p.m_dblIncomeBalance = 0.0;
 							}
 						}
@@ -338,7 +338,7 @@ namespace CATSBizManager_CSharp {
 			CRetVal<int> retVal = new CRetVal<int>();
 			retVal.nId = nId;
 			retVal.retVal = (int)(long)0;
-			retVal.arg = (long)0;
+			retVal.arg = 0;
 
 			// A nonzero return means the request was not queued; the callback then never runs and
 			// pAnsCB is never invoked.
@@ -370,7 +370,7 @@ namespace CATSBizManager_CSharp {
 			var itemList = new List<CATSAcctRiskSetting>();
 			retVal.nId = nId;
 			retVal.retVal = itemList;
-			retVal.arg = (long)0;
+			retVal.arg = 0;
 			if (CATSAPI_Acc.CATSAPI_Execute_QueryAccountRisk(bizManager.GetHandle(), (x) => {
 				System.Int32 errorId=0;
 				System.String errorMsg="";
@@ -414,7 +414,7 @@ namespace CATSBizManager_CSharp {
 			CRetVal<int> retVal = new CRetVal<int>();
 			retVal.nId = nId;
 			retVal.retVal = (int)(long)0;
-			retVal.arg = (long)0;
+			retVal.arg = 0;
 			// The password, code and login parameter are masked in the log; only account
 			// identifiers are written.
 			CATSBizManager.CATSBiz_loginfo($"Biz SetVertificateCode({retVal.nId}):acctType={info.acctType},acct={info.acct},vertificateCode=***,loginParam=***");
@@ -451,7 +451,7 @@ namespace CATSBizManager_CSharp {
 			CRetVal<int> retVal = new CRetVal<int>();
 			retVal.nId = nId;
 			retVal.retVal = (int)(long)0;
-			retVal.arg = (long)0;
+			retVal.arg = 0;
 			if (CATSAPI_Acc.CATSAPI_Execute_UpdateUsageLog(bizManager.GetHandle(), (x) => {
 				int errorId = 0;
 				string errorMsg = "";

@@ -190,7 +190,7 @@ namespace CATSBizManager_CSharp
 				}
 
 				return;
-			}, (IntPtr)0) != 0)
+			}, 0) != 0)
 			{
 				// BizAfterExecCheck runs only when Execute returns nonzero. In that case the
 				// callback may never run, so pAnsCB should not be relied on to fire.

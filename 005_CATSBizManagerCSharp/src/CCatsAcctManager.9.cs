@@ -235,7 +235,7 @@ namespace CATSBizManager_CSharp
                 // through nRetCode.
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_ESAcctLoginContact(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_ESAcctLoginContact(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -287,7 +287,7 @@ namespace CATSBizManager_CSharp
                 }
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_EQDFetchContractList(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_EQDFetchContractList(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -344,7 +344,7 @@ namespace CATSBizManager_CSharp
                 }
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_QuerySymbolWhiteOrBlackList(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_QuerySymbolWhiteOrBlackList(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -383,7 +383,7 @@ namespace CATSBizManager_CSharp
                 }
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_DeleteSymbolWhiteOrBlackList(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_DeleteSymbolWhiteOrBlackList(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -433,7 +433,7 @@ namespace CATSBizManager_CSharp
                 }
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_UpdateSymbolWhiteOrBlackList(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_UpdateSymbolWhiteOrBlackList(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -463,7 +463,7 @@ namespace CATSBizManager_CSharp
                 }
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_ReloadGYT0WhiteList(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_ReloadGYT0WhiteList(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -493,7 +493,7 @@ namespace CATSBizManager_CSharp
                 }
                 try { pAnsCB(retVal); } catch (Exception ex) { CATSBizManager.CATSBiz_logerror(ex.ToString());}
             });
-            if (0 != CATSAPI_Acc.CATSAPI_Execute_ReloadGYT0PlusWhiteList(bizManager.GetHandle(), p_rsph_cb, (IntPtr)0))
+            if (0 != CATSAPI_Acc.CATSAPI_Execute_ReloadGYT0PlusWhiteList(bizManager.GetHandle(), p_rsph_cb, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }

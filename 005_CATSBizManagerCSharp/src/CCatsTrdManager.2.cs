@@ -77,7 +77,7 @@ namespace CATSBizManager_CSharp
             // submission failed right away, and BizAfterExecCheck handles that failure. The
             // request id is returned in either case, so it can be matched against retVal.nId in
             // the callback.
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_DirectReturnLoan(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_DirectReturnLoan(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -189,7 +189,7 @@ namespace CATSBizManager_CSharp
                 }
 
             };
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_DirectReturnLoan(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_DirectReturnLoan(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -281,7 +281,7 @@ namespace CATSBizManager_CSharp
                 }
 
             };
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_OrderBatch(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_OrderBatch(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -360,7 +360,7 @@ namespace CATSBizManager_CSharp
                 }
 
             };
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_OrderBatchByOrderSingle(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_OrderBatchByOrderSingle(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -439,7 +439,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(err.ToString());
                 }
             };
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_OrderBatchByPriceType(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_OrderBatchByPriceType(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -498,7 +498,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(err.ToString());
                 }
             };
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_QueryMaxOrderVolume(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_QueryMaxOrderVolume(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
@@ -830,7 +830,7 @@ namespace CATSBizManager_CSharp
                 }
 
             };
-            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_BankTransfer(bizManager.GetHandle(), cb, new IntPtr((Int64)arg));
+            int ret = CATSAPI.CATSAPI_Trade.CATSAPI_Execute_BankTransfer(bizManager.GetHandle(), cb, new IntPtr(arg));
             if (ret != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);

@@ -61,7 +61,7 @@ namespace CATSBizManager_CSharp
             // arg travels twice: once inside retVal for the caller, and once cast to IntPtr as
             // native user data. On a 32-bit process, a value outside the Int32 range makes this
             // cast throw OverflowException.
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_SetOvernightOrder(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_SetOvernightOrder(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 // A non-zero return means the send itself failed, so the handler may never run.
                 // The request id is still returned below.
@@ -141,7 +141,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryOvernightOrder(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryOvernightOrder(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -203,7 +203,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryConvertibleBond(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryConvertibleBond(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -236,7 +236,7 @@ namespace CATSBizManager_CSharp
             CATSBizManager.CATSBiz_loginfo(String.Format("Biz QueryMarginTarget({0}):{1}", retVal.nId, CATSBizBase.DumpObjectSimple(req)));
             // The answer is read by QueryMarginTargetHandler: the cursor set, then the MarginTarget rows.
             CATSAPI_CSharp.TS_Notify_t pTradeNotify = new QueryMarginTargetHandler { kind = this, rspRetVal = retVal, rspCB = pAnsCB }.OnAnswer;
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryMarginTarget(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryMarginTarget(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -292,7 +292,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryAssureTarget(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryAssureTarget(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -351,7 +351,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryCommonPortfolio(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryCommonPortfolio(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -408,7 +408,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryCommonComponent(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryCommonComponent(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -474,7 +474,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_SaveCommonPortfolio(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_SaveCommonPortfolio(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -516,7 +516,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_DeleteCommonPortfolio(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_DeleteCommonPortfolio(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -564,7 +564,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_DeleteFutureStockArbitrage(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_DeleteFutureStockArbitrage(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -628,7 +628,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryETFPremiumBasketInfo(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_QueryETFPremiumBasketInfo(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -688,7 +688,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_SetETFPremiumBasketInfo(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_SetETFPremiumBasketInfo(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -754,7 +754,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_AdjustPMSPositionByManualOrder(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_AdjustPMSPositionByManualOrder(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -810,7 +810,7 @@ namespace CATSBizManager_CSharp
                     CATSBizManager.CATSBiz_logerror(e.ToString());
                 }
             };
-            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_IndexInfoQuery(bizManager.GetHandle(), (CATSAPI_CSharp.TS_Notify_t)pTradeNotify, (IntPtr)arg) != 0)
+            if (CATSAPI_CSharp.CATSAPI_Trade.CATSAPI_Execute_IndexInfoQuery(bizManager.GetHandle(), pTradeNotify, (IntPtr)arg) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }

@@ -523,7 +523,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString(), new object[] { });
                 }
-            }), (IntPtr)0) != 0)
+            }), 0) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -582,7 +582,7 @@ namespace CATSBizManager_CSharp
                 }
             }
 
-                ), (IntPtr)0) != 0)
+                ), 0) != 0)
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }

@@ -106,7 +106,7 @@ namespace CATSBizManager_CSharp
                 // never propagate back into the native callback.
                 try
                 {
-                    pAnsCB((CRetVal<List<AgreeMarginCanbeCanceledQueryRsp>>)retVal);
+                    pAnsCB(retVal);
                 }
                 catch (Exception e)
                 {
@@ -161,7 +161,7 @@ namespace CATSBizManager_CSharp
 
                 try
                 {
-                    pAnsCB((CRetVal<LoanSharesAmountCanbeBorrowedQueryRsp>)retVal);
+                    pAnsCB(retVal);
                 }
                 catch (Exception e)
                 {
@@ -265,7 +265,7 @@ namespace CATSBizManager_CSharp
 
                 try
                 {
-                    pAnsCB((CRetVal<List<AgreeMarginConfirmFinishedQueryRsp>>)retVal);
+                    pAnsCB(retVal);
                 }
                 catch (Exception e)
                 {
@@ -322,7 +322,7 @@ namespace CATSBizManager_CSharp
 
                 try
                 {
-                    pAnsCB((CRetVal<double>)retVal);
+                    pAnsCB(retVal);
                 }
                 catch (Exception e)
                 {
@@ -392,7 +392,7 @@ namespace CATSBizManager_CSharp
 
                 try
                 {
-                    pAnsCB((CRetVal<List<LoanSharesRatioQueryRsp>>)retVal);
+                    pAnsCB(retVal);
                 }
                 catch (Exception e)
                 {
@@ -451,7 +451,7 @@ namespace CATSBizManager_CSharp
 
                 try
                 {
-                    pAnsCB((CRetVal<LoanSharesRatioQueryNewRsp>)retVal);
+                    pAnsCB(retVal);
                 }
                 catch (Exception e)
                 {

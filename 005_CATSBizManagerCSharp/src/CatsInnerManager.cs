@@ -203,7 +203,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0);
+            }, 0);
             if (tmpRet != 0)
             {
                 string tmpErrMsg;
@@ -377,7 +377,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0);
+            }, 0);
             if (tmpRet != 0)
             {
                 string tmpErrMsg;
@@ -513,7 +513,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0);
+            }, 0);
             if (tmpRet != 0)
             {
                 string tmpErrMsg;
@@ -720,7 +720,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0);
+            }, 0);
             if (tmpRet != 0)
             {
                 string tmpErrMsg;
@@ -862,7 +862,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0);
+            }, 0);
             if (tmpRet != 0)
             {
                 string tmpErrMsg;
@@ -918,7 +918,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -964,7 +964,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1022,7 +1022,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1062,7 +1062,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1101,7 +1101,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1140,7 +1140,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1174,7 +1174,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1207,7 +1207,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1240,7 +1240,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1274,7 +1274,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1307,7 +1307,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1340,7 +1340,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1428,7 +1428,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1478,7 +1478,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1562,7 +1562,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1638,7 +1638,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1722,7 +1722,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1779,7 +1779,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1864,7 +1864,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -1943,7 +1943,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2032,7 +2032,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2123,7 +2123,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2183,7 +2183,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2339,7 +2339,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2381,7 +2381,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2433,7 +2433,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2545,7 +2545,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2591,7 +2591,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2633,7 +2633,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2689,7 +2689,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2890,7 +2890,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }
@@ -2954,7 +2954,7 @@ namespace CATSBizManager_CSharp
                 {
                     CATSBizManager.CATSBiz_logerror(ex.ToString());
                 }
-            }, (IntPtr)0))
+            }, 0))
             {
                 BizAfterExecCheck(ExceptionLevel.Normal);
             }

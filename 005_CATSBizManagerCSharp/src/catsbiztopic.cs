@@ -249,7 +249,7 @@ namespace CATSBizManager_CSharp
 
                         bizManager.OneTopicCancelSubComplete();
 
-                    }, (IntPtr)0) != 0)
+                    }, 0) != 0)
                     {
 
                         string strMsg = "";
