@@ -49,7 +49,7 @@ namespace CATSAPI_CSharp
         private static void _ExecCallback(IntPtr arg)
         {
             CATSCallbackWrapper wrapper = null;
-            long iSeq = (long)arg;
+            long iSeq = arg;
 
             lock (_Mutex)
             {
