@@ -741,23 +741,23 @@ namespace WCATSWPF.CATSAdapter
             // Cancel rate is measured against orders that were not rejected. For example, 10
             // orders, 2 rejected and 4 cancelled give 4/8 = 0.5. All denominators fall back to 0
             // when they are not positive.
-            vm.CancelPercent = (((stat.m_nOrderCnt - stat.m_nRejectCnt) > 0) ? (((double)stat.m_nCancelCnt) / ((double)(stat.m_nOrderCnt - stat.m_nRejectCnt))) : 0f);
-            vm.RejectPercent = ((stat.m_nOrderCnt > 0) ? (((double)stat.m_nRejectCnt) / ((double)stat.m_nOrderCnt)) : 0f);
-            vm.FillQtyPercent = ((stat.m_nOrderQty > 0) ? (((double)stat.m_nFilledQty) / ((double)stat.m_nOrderQty)) : 0f);
+            vm.CancelPercent = (((stat.m_nOrderCnt - stat.m_nRejectCnt) > 0) ? (stat.m_nCancelCnt / ((double)(stat.m_nOrderCnt - stat.m_nRejectCnt))) : 0f);
+            vm.RejectPercent = ((stat.m_nOrderCnt > 0) ? (stat.m_nRejectCnt / ((double)stat.m_nOrderCnt)) : 0f);
+            vm.FillQtyPercent = ((stat.m_nOrderQty > 0) ? (stat.m_nFilledQty / ((double)stat.m_nOrderQty)) : 0f);
             vm.RemainQty = stat.m_nTargetQty - stat.m_nFilledQty;
 
             double vCompletePercent = 0d;//完成比率最小按0算,没有小于0的比率
             //当目标数量大于0时计算成交进度
             if (stat.m_nTargetQty > 0)
             {
-                vCompletePercent = ((double)stat.m_nFilledQty) / ((double)stat.m_nTargetQty);
+                vCompletePercent = stat.m_nFilledQty / ((double)stat.m_nTargetQty);
             }
             else//否则按基于已下单活单计算成交进度
             {
                 int orderAvailQty = stat.m_nOrderQty - stat.m_nCancelQty - stat.m_nRejectQty;//委托有效数量（委托量-撤单量-拒绝量）
                 if (orderAvailQty > 0)
                 {
-                    vCompletePercent = ((double)stat.m_nFilledQty) / ((double)orderAvailQty);
+                    vCompletePercent = stat.m_nFilledQty / ((double)orderAvailQty);
                 }
             }
             vm.CompletePercent = vCompletePercent;

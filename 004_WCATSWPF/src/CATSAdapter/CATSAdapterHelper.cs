@@ -79,7 +79,7 @@ namespace WCATSWPF.CATSAdapter
             // search moves on.
             foreach(IInstanceContainer container in lstIIC)
             {
-                viewModel = container.FindInstanceByID(instanceID) as StrategyInstanceViewModel;
+                viewModel = container.FindInstanceByID(instanceID);
                 if (viewModel != null)
                     break;
             }

@@ -239,7 +239,7 @@ namespace WCATSWPF.CATSAdapter
                                 assetViewModel.Currency = fund.Currency;
                                 assetViewModel.Account = acct.Account;
                                 assetViewModel.AccountType = acct.AcctType;
-                                assetViewModel.Fund = fund as AccountOverseaFutureFundViewModel;
+                                assetViewModel.Fund = fund;
                                 assets.Add(assetViewModel);
                             }
                             else
@@ -285,7 +285,7 @@ namespace WCATSWPF.CATSAdapter
                                 assetViewModel.Currency = fund.Currency;
                                 assetViewModel.Account = acct.Account;
                                 assetViewModel.AccountType = acct.AcctType;
-                                assetViewModel.Fund = fund as AccountEQDFundViewModel;
+                                assetViewModel.Fund = fund;
                                 assets.Add(assetViewModel);
                             }
                             else
@@ -333,7 +333,7 @@ namespace WCATSWPF.CATSAdapter
                                 assetViewModel.Currency = fund.Currency;
                                 assetViewModel.Account = acct.Account;
                                 assetViewModel.AccountType = acct.AcctType;
-                                assetViewModel.Fund = fund as AccountYLGESSFundViewModel;
+                                assetViewModel.Fund = fund;
                                 assets.Add(assetViewModel);
                             }
                             else

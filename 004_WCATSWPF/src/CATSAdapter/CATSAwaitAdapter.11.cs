@@ -193,14 +193,14 @@ internal static partial class CATSAwaitAdapter
             {
                 WCATSWPF.Helper.WHelper.AppendEventLog(
                     WCATSWPF.Const.LogLevel.Warn, "查询信用公司约定购回登记单业务失败，"
-                    + CATSHelper.CRetCodeTypeToString((int)result.nRetCode)
+                    + CATSHelper.CRetCodeTypeToString(result.nRetCode)
                     + "-"
                     + "接口返回信息:"
                     + result.sErrorMsg);
                 // The original code and message are logged first, because these two lines replace
                 // them with the generic failure text the caller receives.
                 result.nRetCode = CRetCodeType.e_return_fail;
-                result.sErrorMsg = CATSHelper.CRetCodeTypeToString((int)CRetCodeType.e_return_fail);
+                result.sErrorMsg = CATSHelper.CRetCodeTypeToString(CRetCodeType.e_return_fail);
             }
         }
         return result;
@@ -392,13 +392,13 @@ internal static partial class CATSAwaitAdapter
         {
             WCATSWPF.Helper.WHelper.AppendEventLog(
                 WCATSWPF.Const.LogLevel.Warn, "查询信用公司-约定购回合同申请业务失败，"
-                + CATSHelper.CRetCodeTypeToString((int)result.nRetCode)
+                + CATSHelper.CRetCodeTypeToString(result.nRetCode)
                 + "-"
                 + "接口返回信息:"
                 + result.sErrorMsg);
             // The original code is logged above before it is replaced with the generic failure.
             result.nRetCode = CRetCodeType.e_return_fail;
-            result.sErrorMsg = CATSHelper.CRetCodeTypeToString((int)CRetCodeType.e_return_fail);
+            result.sErrorMsg = CATSHelper.CRetCodeTypeToString(CRetCodeType.e_return_fail);
         }
         return result;
     }
@@ -463,12 +463,12 @@ internal static partial class CATSAwaitAdapter
         {
             WCATSWPF.Helper.WHelper.AppendEventLog(
                 WCATSWPF.Const.LogLevel.Warn, "查询信用公司-约定购回合同申请业务失败，"
-                + CATSHelper.CRetCodeTypeToString((int)result.nRetCode)
+                + CATSHelper.CRetCodeTypeToString(result.nRetCode)
                 + "-"
                 + "接口返回信息:"
                 + result.sErrorMsg);
             result.nRetCode = CRetCodeType.e_return_fail;
-            result.sErrorMsg = CATSHelper.CRetCodeTypeToString((int)CRetCodeType.e_return_fail);
+            result.sErrorMsg = CATSHelper.CRetCodeTypeToString(CRetCodeType.e_return_fail);
         }
         return result;
     }
@@ -749,11 +749,11 @@ internal static partial class CATSAwaitAdapter
             else
             {
                 WCATSWPF.Helper.WHelper.AppendEventLog(
-                    WCATSWPF.Const.LogLevel.Warn, $"查询客户联系方式业务失败，{CATSHelper.CRetCodeTypeToString((int)result.nRetCode)}-接口返回信息:{result.sErrorMsg}");
+                    WCATSWPF.Const.LogLevel.Warn, $"查询客户联系方式业务失败，{CATSHelper.CRetCodeTypeToString(result.nRetCode)}-接口返回信息:{result.sErrorMsg}");
                 // The logged values are read before this overwrite. Afterwards the caller only
                 // sees the generic failure.
                 result.nRetCode = CRetCodeType.e_return_fail;
-                result.sErrorMsg = CATSHelper.CRetCodeTypeToString((int)CRetCodeType.e_return_fail);
+                result.sErrorMsg = CATSHelper.CRetCodeTypeToString(CRetCodeType.e_return_fail);
             }
         }
         return result;
@@ -896,14 +896,14 @@ internal static partial class CATSAwaitAdapter
         {
             WCATSWPF.Helper.WHelper.AppendEventLog(
                 WCATSWPF.Const.LogLevel.Warn, "查询可用权限业务查询请求失败，"
-                + CATSHelper.CRetCodeTypeToString((int)result.nRetCode)
+                + CATSHelper.CRetCodeTypeToString(result.nRetCode)
                 + "-"
                 + "接口返回信息:"
                 + result.sErrorMsg);
             // The caller gets the generic failure; the server's detail appears only in the warning
             // log above.
             result.nRetCode = CRetCodeType.e_return_fail;
-            result.sErrorMsg = CATSHelper.CRetCodeTypeToString((int)CRetCodeType.e_return_fail);
+            result.sErrorMsg = CATSHelper.CRetCodeTypeToString(CRetCodeType.e_return_fail);
         }
 
         return result;
@@ -970,11 +970,11 @@ internal static partial class CATSAwaitAdapter
             else
             {
                 WCATSWPF.Helper.WHelper.AppendEventLog(
-                    WCATSWPF.Const.LogLevel.Warn, $"查询信用资金实时查询失败，{CATSHelper.CRetCodeTypeToString((int)result.nRetCode)}-接口返回信息:{result.sErrorMsg}");
+                    WCATSWPF.Const.LogLevel.Warn, $"查询信用资金实时查询失败，{CATSHelper.CRetCodeTypeToString(result.nRetCode)}-接口返回信息:{result.sErrorMsg}");
                 // The caller gets the generic failure; the detail appears only in the log line
                 // above.
                 result.nRetCode = CRetCodeType.e_return_fail;
-                result.sErrorMsg = CATSHelper.CRetCodeTypeToString((int)CRetCodeType.e_return_fail);
+                result.sErrorMsg = CATSHelper.CRetCodeTypeToString(CRetCodeType.e_return_fail);
             }
         }
         return result;

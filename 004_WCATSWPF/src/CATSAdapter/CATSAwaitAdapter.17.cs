@@ -38,15 +38,15 @@ namespace WCATSWPF.CATSAdapter
             // forbids building a string while a table is open; creating each inside the
             // CreateColVal argument list keeps that order.
             listHeader.AddRange(new[] {
-                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString((string)"OP_SITE"),m_fbb.CreateString((string)SecuritiesLendingHelper.GetOpSite())),
-                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString((string)"OP_CODE"),m_fbb.CreateString((string)(fundAccount??""))),
-                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString((string)"ROUTE_ID"),m_fbb.CreateString((string)"W")),
-                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString((string)"OP_TOKEN"),m_fbb.CreateString("")),
+                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString("OP_SITE"),m_fbb.CreateString(SecuritiesLendingHelper.GetOpSite())),
+                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString("OP_CODE"),m_fbb.CreateString(fundAccount??"")),
+                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString("ROUTE_ID"),m_fbb.CreateString("W")),
+                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString("OP_TOKEN"),m_fbb.CreateString("")),
             });
             List<Offset<zentevia.ColVal>> listCommon = new List<Offset<zentevia.ColVal>>();
             listCommon.AddRange(new[] {
-                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString((string)"FundAccount"),m_fbb.CreateString((string)(fundAccount??""))),
-                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString((string)"OpStation"),m_fbb.CreateString((string)SecuritiesLendingHelper.GetOpSite())),
+                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString("FundAccount"),m_fbb.CreateString(fundAccount??"")),
+                zentevia.ColVal.CreateColVal(m_fbb,m_fbb.CreateString("OpStation"),m_fbb.CreateString(SecuritiesLendingHelper.GetOpSite())),
             });
 
             // Both rows use index 0; the header and the common row are told apart by their slot in
@@ -256,15 +256,15 @@ namespace WCATSWPF.CATSAdapter
             var usercolvals = new List<Offset<WOTC_EQDColVal>>();
             usercolvals.AddRange(new Offset<WOTC_EQDColVal>[]
             {
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"CONTRACT_ID"),m_fbb.CreateString((string)(acct??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"MARKET_TYPE"),m_fbb.CreateString((string)(exchange??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"ASSET_TYPE"),m_fbb.CreateString((string)(assettype??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"SECURITY_CODE"),m_fbb.CreateString((string)(securitycode??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"TRADE_TYPE"),m_fbb.CreateString((string)(tradetype??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"ORDER_ID"),m_fbb.CreateString((string)(orderid??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"ORDER_STATUS"),m_fbb.CreateString((string)(orderstatus??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"FINISH_FLAG"),m_fbb.CreateString((string)(finishflag??""))),
-                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString((string)"CONNECT_FLAG"),m_fbb.CreateString((string)(connectflag??""))),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("CONTRACT_ID"),m_fbb.CreateString(acct??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("MARKET_TYPE"),m_fbb.CreateString(exchange??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("ASSET_TYPE"),m_fbb.CreateString(assettype??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("SECURITY_CODE"),m_fbb.CreateString(securitycode??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("TRADE_TYPE"),m_fbb.CreateString(tradetype??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("ORDER_ID"),m_fbb.CreateString(orderid??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("ORDER_STATUS"),m_fbb.CreateString(orderstatus??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("FINISH_FLAG"),m_fbb.CreateString(finishflag??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("CONNECT_FLAG"),m_fbb.CreateString(connectflag??"")),
             });
 
             var index = 0;

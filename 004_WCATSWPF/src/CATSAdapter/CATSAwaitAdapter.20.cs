@@ -41,8 +41,8 @@ namespace WCATSWPF.CATSAdapter
             // Both the header and the body are wrapped as EQDRow tables. The header row goes in
             // the HeadAck slot and the parameters go in the request body slot. Swapping them
             // changes what the server reads.
-            Offset<EQDRow> eqdReqHeadAckColValOffset = EQDRow.CreateEQDRow(fbb, (int)0, EQDRow.CreateAstColValVector(fbb, eqdReqHeaders.ToArray()));
-            Offset<EQDRow> eqdReqColValOffset = EQDRow.CreateEQDRow(fbb, (int)0, EQDRow.CreateAstColValVector(fbb, reqColVals.ToArray()));
+            Offset<EQDRow> eqdReqHeadAckColValOffset = EQDRow.CreateEQDRow(fbb, 0, EQDRow.CreateAstColValVector(fbb, eqdReqHeaders.ToArray()));
+            Offset<EQDRow> eqdReqColValOffset = EQDRow.CreateEQDRow(fbb, 0, EQDRow.CreateAstColValVector(fbb, reqColVals.ToArray()));
 
             var eqdReqOffset = EQDRequest.CreateEQDRequest(fbb, fbb.CreateString(SvcGetMaxQuotaUs),
                 eqdReqHeadAckColValOffset,
@@ -143,8 +143,8 @@ namespace WCATSWPF.CATSAdapter
             reqColVals.AddRange([
             ]);
 
-            Offset<EQDRow> eqdReqHeadAckColValOffset = EQDRow.CreateEQDRow(fbb, (int)0, EQDRow.CreateAstColValVector(fbb, eqdReqHeaders.ToArray()));
-            Offset<EQDRow> eqdReqColValOffset = EQDRow.CreateEQDRow(fbb, (int)0, EQDRow.CreateAstColValVector(fbb, reqColVals.ToArray()));
+            Offset<EQDRow> eqdReqHeadAckColValOffset = EQDRow.CreateEQDRow(fbb, 0, EQDRow.CreateAstColValVector(fbb, eqdReqHeaders.ToArray()));
+            Offset<EQDRow> eqdReqColValOffset = EQDRow.CreateEQDRow(fbb, 0, EQDRow.CreateAstColValVector(fbb, reqColVals.ToArray()));
 
             var eqdReqOffset = EQDRequest.CreateEQDRequest(fbb, fbb.CreateString(SvcGetPartyInfo),
                 eqdReqHeadAckColValOffset,
@@ -233,8 +233,8 @@ namespace WCATSWPF.CATSAdapter
                             EQDColVal.CreateEQDColVal(fbb, fbb.CreateString("I_CODE"), fbb.CreateString(symbol ?? "")),
                         ]);
 
-            Offset<EQDRow> eqdReqHeadAckColValOffset = EQDRow.CreateEQDRow(fbb, (int)0, EQDRow.CreateAstColValVector(fbb, eqdReqHeaders.ToArray()));
-            Offset<EQDRow> eqdReqColValOffset = EQDRow.CreateEQDRow(fbb, (int)0, EQDRow.CreateAstColValVector(fbb, reqColVals.ToArray()));
+            Offset<EQDRow> eqdReqHeadAckColValOffset = EQDRow.CreateEQDRow(fbb, 0, EQDRow.CreateAstColValVector(fbb, eqdReqHeaders.ToArray()));
+            Offset<EQDRow> eqdReqColValOffset = EQDRow.CreateEQDRow(fbb, 0, EQDRow.CreateAstColValVector(fbb, reqColVals.ToArray()));
 
             var eqdReqOffset = EQDRequest.CreateEQDRequest(fbb, fbb.CreateString(SvcGetQuotaLocateList),
                 eqdReqHeadAckColValOffset,

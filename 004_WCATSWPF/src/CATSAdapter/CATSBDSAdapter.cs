@@ -196,7 +196,7 @@ namespace WCATSWPF.CATSAdapter
                 // is computed on a snapshot, not on a list that another thread may be changing.
                 lock (hist.SyncObject)
                 {
-                    curDataList = (from local in ((CollectionView)hist).SourceCollection.Cast<StrategyExecStatisDataViewModel>()
+                    curDataList = (from local in hist.SourceCollection.Cast<StrategyExecStatisDataViewModel>()
                                    select local).ToList();
                 }
                 var sum = StrategyExecStatisDataViewModel.GetSummaryInfo(curDataList);

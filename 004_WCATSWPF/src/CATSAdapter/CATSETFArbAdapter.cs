@@ -63,7 +63,7 @@ namespace WCATSWPF.CATSAdapter
         {
             // Anything that is not PremiumAlgoID, including an unknown or empty ID, becomes a
             // discount instance.
-            return info.algoId == PremiumAlgoID ? new ETFArbPremiumInstanceViewModel() : new ETFArbDiscountInstanceViewModel() as ETFInstanceViewModel;
+            return info.algoId == PremiumAlgoID ? new ETFArbPremiumInstanceViewModel() : new ETFArbDiscountInstanceViewModel();
         }
 
         /// <summary>

@@ -209,7 +209,7 @@ namespace WCATSWPF.CATSAdapter
             // Cancels are measured against orders that were not rejected, e.g. 10 orders, 2
             // rejected, 4 cancelled gives 0.5; zero accepted orders gives 0 instead of dividing by
             // zero.
-            vm.CancelPercent = (vm.OrderCount - vm.RejectCount) > 0 ? (double)vm.CancelCount / (double)(vm.OrderCount - vm.RejectCount) : 0;
+            vm.CancelPercent = (vm.OrderCount - vm.RejectCount) > 0 ? vm.CancelCount / (double)(vm.OrderCount - vm.RejectCount) : 0;
 
             vm.UpdateProfitRate();
         }

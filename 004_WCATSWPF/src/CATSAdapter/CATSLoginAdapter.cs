@@ -307,7 +307,7 @@ namespace WCATSWPF.CATSAdapter
         /// </summary>
         private bool IsRetSuccess(CRetVal<int> ret, string prefixMsg)
         {
-            if (ret.nRetCode != (int)WConst.OperSucc)
+            if (ret.nRetCode != WConst.OperSucc)
             {
                 ProcessLoginError(prefixMsg + ret.sErrorMsg);
 
@@ -318,7 +318,7 @@ namespace WCATSWPF.CATSAdapter
                 }
             }
 
-            return ret.nRetCode == (int)WConst.OperSucc;
+            return ret.nRetCode == WConst.OperSucc;
         }
 
         /// <summary>
@@ -637,7 +637,7 @@ namespace WCATSWPF.CATSAdapter
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 this.ViewModel.HostInfos = HostInfos?.ToList();
-                this.ViewModel.LoginResult = (int)WConst.OperSucc;
+                this.ViewModel.LoginResult = WConst.OperSucc;
             }));
         }
 
@@ -853,7 +853,7 @@ namespace WCATSWPF.CATSAdapter
                     window.ShowDialog();
 
                     CRetVal<int> _retVal = new CRetVal<int>();
-                    _retVal.nRetCode = vm.IsCheckSuccess ? (int)WConst.OperSucc : (int)WConst.OperFail;
+                    _retVal.nRetCode = vm.IsCheckSuccess ? WConst.OperSucc : WConst.OperFail;
                     _retVal.sErrorMsg = vm.IsCheckSuccess ? "" : "CATS账号二次认证失败";
                     tcs.TrySetResult(_retVal);
                 }));
@@ -957,7 +957,7 @@ namespace WCATSWPF.CATSAdapter
                 // Runs after the outer modal closes. confirm can only have been set by the nested
                 // consent window shown from within the outer dialog.
                 CRetVal<int> _retVal = new CRetVal<int>();
-                _retVal.nRetCode = confirm ? (int)WConst.OperSucc : (int)WConst.OperFail;
+                _retVal.nRetCode = confirm ? WConst.OperSucc : WConst.OperFail;
                 _retVal.sErrorMsg = confirm ? "" : ResourcesHelper.GetResource("Res_RALVEVELConsentLetterConfirmationFailed");
                 tcs.TrySetResult(_retVal);
             }));
@@ -988,7 +988,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 return new CRetVal<int>
                 {
-                    nRetCode = (int)(versionRet?.nRetCode ?? (int)WConst.OperFail),
+                    nRetCode = versionRet?.nRetCode ?? WConst.OperFail,
                     sErrorMsg = versionRet?.sErrorMsg ?? "获取协议版本失败"
                 };
             }
@@ -1051,7 +1051,7 @@ namespace WCATSWPF.CATSAdapter
                         {
                             tcs.TrySetResult(new CRetVal<int>
                             {
-                                nRetCode = (int)(saveRet?.nRetCode ?? (int)WConst.OperFail),
+                                nRetCode = saveRet?.nRetCode ?? WConst.OperFail,
                                 sErrorMsg = saveRet?.sErrorMsg ?? "保存协议版本失败"
                             });
                             vmRiskBook.OnRequestClose();
@@ -1083,7 +1083,7 @@ namespace WCATSWPF.CATSAdapter
                         if (!tcs.Task.IsCompleted)
                             tcs.TrySetResult(new CRetVal<int>
                             {
-                                nRetCode = (int)WConst.OperFail,
+                                nRetCode = WConst.OperFail,
                                 sErrorMsg = ResourcesHelper.GetResource("Res_RALVEVELConsentLetterConfirmationFailed")
                             });
                         vmRiskBook.Dispose();
@@ -1131,7 +1131,7 @@ namespace WCATSWPF.CATSAdapter
                 {
                     tcs.TrySetResult(new CRetVal<int>
                     {
-                        nRetCode = (int)WConst.OperFail,
+                        nRetCode = WConst.OperFail,
                         sErrorMsg = $"显示协议窗口失败: {ex.Message}"
                     });
                 }
@@ -1263,7 +1263,7 @@ namespace WCATSWPF.CATSAdapter
                 ret.sErrorMsg = queryRet.sErrorMsg;
                 // Privileges are merged by function id, so entries from an earlier login that this
                 // query does not return are kept.
-                if (queryRet.nRetCode == (int)WConst.OperSucc)
+                if (queryRet.nRetCode == WConst.OperSucc)
                 {
                     queryRet.retVal.ForEach(y =>
                     {
@@ -1283,7 +1283,7 @@ namespace WCATSWPF.CATSAdapter
                 CRetVal<Dictionary<string, string>> queryRet = await CATSAwaitAdapter.QuerySystemParamDic("WCATS", string.Empty);
                 ret.nRetCode = queryRet.nRetCode;
                 ret.sErrorMsg = queryRet.sErrorMsg;
-                if (queryRet.nRetCode == (int)WConst.OperSucc)
+                if (queryRet.nRetCode == WConst.OperSucc)
                 {
                     foreach (var key in queryRet.retVal.Keys)
                     {
@@ -1364,7 +1364,7 @@ namespace WCATSWPF.CATSAdapter
                     if (categorys.Contains(category))
                     {
                         var queryRet = await CATSAwaitAdapter.QueryAcctParam(string.Empty, string.Empty, category, string.Empty);
-                        if (queryRet.nRetCode == (int)WConst.OperSucc)
+                        if (queryRet.nRetCode == WConst.OperSucc)
                         {
                             items.AddRange(queryRet.retVal);
                             categorys.Remove(category);
@@ -1377,7 +1377,7 @@ namespace WCATSWPF.CATSAdapter
             {
                 WCATSWPF.Helper.AcctParamHelper.GetInstance().InitParams(items);
             }
-            return new CRetVal<int> { nRetCode = (int)WConst.OperSucc, sErrorMsg = "" };
+            return new CRetVal<int> { nRetCode = WConst.OperSucc, sErrorMsg = "" };
         }
         #endregion 查询账户参数Logic
         #region 查询集中度和风控配置
@@ -1387,7 +1387,7 @@ namespace WCATSWPF.CATSAdapter
             do
             {
                 await MDRestriction.Singleton.LoadData();
-                ret.nRetCode = (int)WConst.OperSucc;
+                ret.nRetCode = WConst.OperSucc;
                 ret.sErrorMsg = string.Empty;
             } while (ret.nRetCode != (int)ECode.Success && CheckTryTimesAndSleep(ref retryTimes));
             return ret;

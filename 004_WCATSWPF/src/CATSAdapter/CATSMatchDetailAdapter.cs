@@ -207,9 +207,9 @@ namespace WCATSWPF.CATSAdapter
                 Time = WHelper.IntToDatetime(detail.m_nDate, detail.m_nTime / 1000),
                 Price = new UIPrice(detail.m_dblPrice, WHelper.GetCommodityPreclosePrice(detail.m_strSymbol), pricePrecision),
                 Qty = detail.m_nVolume,
-                QtyDisplay = (int)Math.Round((double)detail.m_nVolume / (double)pankouFormat.VolUnit, 0),
+                QtyDisplay = (int)Math.Round(detail.m_nVolume / (double)pankouFormat.VolUnit, 0),
                 Increment = detail.m_nIncrePosition,
-                IncrementDisplay = (int)Math.Round((double)detail.m_nIncrePosition / (double)pankouFormat.VolUnit, 0),
+                IncrementDisplay = (int)Math.Round(detail.m_nIncrePosition / (double)pankouFormat.VolUnit, 0),
                 Prop = detail.m_nProp,
                 PropText = CATSMatchDetailAdapter.ConvertPropToText(detail.m_nProp, detail.m_strSymbol)
             };

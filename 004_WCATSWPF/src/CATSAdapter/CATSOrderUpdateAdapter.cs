@@ -530,10 +530,10 @@ namespace WCATSWPF.CATSAdapter
             WHelper.AppendEventLog(LogLevel.Info, "DispatchReset order update done");
             // Refresh listeners are raised asynchronously on the UI thread, so a dispatch running
             // on a callback thread never blocks on the UI.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _EventWrapper.DoHandler(null, new EventArgs());
-            }));
+            });
         }
 
         public void OnDispatch(List<CATSBizOrderUpdate> orders)
@@ -587,10 +587,10 @@ namespace WCATSWPF.CATSAdapter
                 }
             }
 
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _EventWrapper.DoHandler(null, new EventArgs());
-            }));
+            });
         }
 
         /// <summary>
@@ -635,10 +635,10 @@ namespace WCATSWPF.CATSAdapter
                 }
             }
 
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 _EventWrapper.DoHandler(null, new EventArgs());
-            }));
+            });
         }
         #endregion
 

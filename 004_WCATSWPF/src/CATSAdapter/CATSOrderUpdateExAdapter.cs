@@ -172,7 +172,7 @@ namespace WCATSWPF.CATSAdapter
                 catch (CATSBizException ex)
                 {
                     WHelper.AppendEventLog(LogLevel.Error, "Subscription account " + subAcct.acct + " Order flow failed, please log in the system again:" + ex.ErrorMsg);
-                    ClientAlertManager.Singleton.AppendLocalAlert((string)ResourcesHelper.GetResource("Res_SubscriptionAccount") + subAcct.acct + (string)ResourcesHelper.GetResource("Res_OrderFlowFailure") + ex.ErrorMsg, "");
+                    ClientAlertManager.Singleton.AppendLocalAlert(ResourcesHelper.GetResource("Res_SubscriptionAccount") + subAcct.acct + ResourcesHelper.GetResource("Res_OrderFlowFailure") + ex.ErrorMsg, "");
                 }
             });
         }
@@ -234,7 +234,7 @@ namespace WCATSWPF.CATSAdapter
             catch (CATSBizException ex)
             {
                 WHelper.AppendEventLog(LogLevel.Error, "Subscription cep account " + subAcct.acct + " Order flow failed, please log in the system again:" + ex.ErrorMsg);
-                ClientAlertManager.Singleton.AppendLocalAlert((string)ResourcesHelper.GetResource("Res_SubscriptionCEPOrderUpdateError") + subAcct.acct + (string)ResourcesHelper.GetResource("Res_OrderFlowFailure") + ex.ErrorMsg, "");
+                ClientAlertManager.Singleton.AppendLocalAlert(ResourcesHelper.GetResource("Res_SubscriptionCEPOrderUpdateError") + subAcct.acct + ResourcesHelper.GetResource("Res_OrderFlowFailure") + ex.ErrorMsg, "");
             }
         }
         public static void RegisterWeakRefreshEvent(EventHandler handler)
@@ -471,14 +471,14 @@ namespace WCATSWPF.CATSAdapter
                     }
                     else
                     {
-                        callback?.Invoke(false, (string)ResourcesHelper.GetResource("Res_CancellationRequestSubmissionFailedErrorMessage")! + "\n" + cb.sErrorMsg, null);
+                        callback?.Invoke(false, ResourcesHelper.GetResource("Res_CancellationRequestSubmissionFailedErrorMessage")! + "\n" + cb.sErrorMsg, null);
                     }
                 });
             }
             catch (CATSBizException ex)
             {
                 WHelper.AppendEventLog(LogLevel.Error, "batch cancel order exception![{0}]", ex.ErrorMsg);
-                callback?.Invoke(false, string.Format((string)ResourcesHelper.GetResource("Res_CancellationFailedPleaseTryAgainLaterErrorMessage")! + "\n{0}", ex.ErrorMsg), null);
+                callback?.Invoke(false, string.Format(ResourcesHelper.GetResource("Res_CancellationFailedPleaseTryAgainLaterErrorMessage")! + "\n{0}", ex.ErrorMsg), null);
             }
         }
         public static async Task QueryCEPOrderUpdates(string acctType, string acct)

@@ -49,7 +49,7 @@ namespace WCATSWPF.CATSAdapter
             // An autoCancelSec of 0 is sent when auto-cancel is off.
             if (vm.IsAutoCancel)
             {
-                orderInfo.autoCancelSec = ((double)vm.AutoCancelSec);
+                orderInfo.autoCancelSec = vm.AutoCancelSec;
             }
             else
             {
@@ -146,7 +146,7 @@ namespace WCATSWPF.CATSAdapter
             orderInfo.nTicks = vm.PriceTicks;
             if (vm.IsAutoCancel)
             {
-                orderInfo.autoCancelSec = ((double)vm.AutoCancelSec);
+                orderInfo.autoCancelSec = vm.AutoCancelSec;
             }
             else
             {

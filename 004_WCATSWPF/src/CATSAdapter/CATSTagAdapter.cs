@@ -248,7 +248,7 @@ public class CATSTagAdapter
             };
             // Pushed updates arrive through BizSubTagCallback, and val only logs the result of the
             // subscribe call.
-            catsAcctManager.SubTag(category, (T_CatsPubNotify<List<TagRspItem>>)CATSIntervalAsyncCallbackHandler.BizSubTagCallback, val, 0L);
+            catsAcctManager.SubTag(category, CATSIntervalAsyncCallbackHandler.BizSubTagCallback, val, 0L);
         }
         catch (CATSBizException e)
         {

@@ -199,7 +199,7 @@ namespace WCATSWPF.CATSAdapter
                 ulong tickVol = (ulong)WHelper.GetCommodityTickSize(vm.SymbolFull);
                 if (tickVol == 0)
                 {
-                    tickVol = (ulong)100;
+                    tickVol = 100;
                 }
             
                 // A null or empty parameter map leaves the instance unchanged.

@@ -287,11 +287,11 @@ namespace WCATSWPF.CATSAdapter
                 sellData = execDatas.FirstOrDefault(x => !x.Tradeside.IsBuyTradeSide());
             }
             // A missing side counts as zero, so with no statistics every figure resets to 0.
-            vm.FilledQtyLong = (int)(buyData?.FilledQty ?? 0);
+            vm.FilledQtyLong = buyData?.FilledQty ?? 0;
             vm.FilledAmtLong = buyData?.FillAmount ?? 0;
             vm.FilledAvgPriceLong = buyData?.AvgFilledPrice?.Value ?? 0;
 
-            vm.FilledQtyShort = (int)(sellData?.FilledQty ?? 0);
+            vm.FilledQtyShort = sellData?.FilledQty ?? 0;
             vm.FilledAmtShort = sellData?.FillAmount ?? 0;
             vm.FilledAvgPriceShort = sellData?.AvgFilledPrice?.Value ?? 0;
 

@@ -103,7 +103,7 @@ namespace WCATSWPF.CATSAdapter
             IList<StrategyExecStatisDataViewModel> rows;
             lock (view.SyncObject)
             {
-                rows = ((CollectionView)view).SourceCollection.Cast<StrategyExecStatisDataViewModel>().ToList();
+                rows = view.SourceCollection.Cast<StrategyExecStatisDataViewModel>().ToList();
             }
             var sum = StrategyExecStatisDataViewModel.MergeExecStatisData(rows);
             vm.OrderQty = new UICjl(sum?.OrderQty ?? 0, 100);

@@ -285,7 +285,7 @@ namespace WCATSWPF.CATSAdapter {
                                 // Turnover rate is volume / circulating volume. It is only reached
                                 // when m_nCirculationVol is nonzero, which keeps it from dividing
                                 // by zero.
-                                vm.HSL = commodity.m_sCirculationVol == "--" ? new UIPrice(double.NaN) { NAString = "--" } : new UIPrice((double)md.m_nVolume / (double)commodity.m_nCirculationVol, (double)md.m_nVolume / (double)commodity.m_nCirculationVol, "p2");
+                                vm.HSL = commodity.m_sCirculationVol == "--" ? new UIPrice(double.NaN) { NAString = "--" } : new UIPrice(md.m_nVolume / (double)commodity.m_nCirculationVol, md.m_nVolume / (double)commodity.m_nCirculationVol, "p2");
 
                             } else {
                                 vm.CirculationVol = new UICjl(double.NaN, 1) { NAString = "--" };
