@@ -585,7 +585,7 @@ namespace WCATSWPF.ViewModel.Strategy
                         // 设置定时器
                         _SymbolFilterTimer = new DispatcherTimer();
                         _SymbolFilterTimer.Interval = TimeSpan.FromMilliseconds(20);
-                        _SymbolFilterTimer.Tick += (EventHandler)((sender, arg) =>
+                        _SymbolFilterTimer.Tick += (sender, arg) =>
                         {
                             // TimeSpan.Milliseconds is only the 0-999 part, not the total; for
                             // example 1.1 s gives 100, so the check passes only when the remainder
@@ -600,7 +600,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                 // next FilterString change; it is created only once.
                                 OperateFilterTimer(false);
                             }
-                        });
+                        };
                         _SymbolFilterTimer.Start();
                     }
                 }

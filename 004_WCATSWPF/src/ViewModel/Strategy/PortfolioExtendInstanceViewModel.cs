@@ -644,7 +644,7 @@ namespace WCATSWPF.ViewModel.Strategy
         /// </summary>
         public bool CanPauseResume(object param)
         {
-            if ((StrategyStatus)Status == StrategyStatus.Strategy_Running)
+            if (Status == StrategyStatus.Strategy_Running)
             {
                 if (this.FacadeStatus == "1" || this.FacadeStatus == "3")
                     return !IsPaused || ResumingVM == null || ResumingVM.ResumeParam.IsValid;

@@ -36,7 +36,7 @@ namespace WCATSWPF.ViewModel.Strategy
                         // percentage.
                         if (this.TargetQty!=0)
                         {
-                            per = (double)this.FilledQty / (double)this.TargetQty;
+                            per = this.FilledQty / (double)this.TargetQty;
                            
                         }
                         this.ArcProgressViewModel.Percent = per;

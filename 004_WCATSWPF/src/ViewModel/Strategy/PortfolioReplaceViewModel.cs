@@ -41,10 +41,10 @@ namespace WCATSWPF.ViewModel.Strategy
                     // Requerying is posted to the dispatcher so it runs after the change
                     // notification has settled. ReplaceCommand's CanExecute then re-reads
                     // IsValide.
-                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         CommandManager.InvalidateRequerySuggested();
-                    }));
+                    });
                 }
             }
         }
@@ -65,10 +65,10 @@ namespace WCATSWPF.ViewModel.Strategy
                     OnPropertyChanged("PriceTypeIndex");
                     // Re-evaluates ReplaceCommand's enabled state, since IsValide depends on
                     // PriceTypeIndex.
-                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         CommandManager.InvalidateRequerySuggested();
-                    }));
+                    });
                 }
             }
         }
@@ -175,10 +175,10 @@ namespace WCATSWPF.ViewModel.Strategy
                         // dispatcher and uses the error icon only when ret is false.
                         CATSHYPortfolioAdapter.DoReplaceOrder(Instance, this, new Action<bool, string>((ret, msg) =>
                         {
-                            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                            Application.Current.Dispatcher.BeginInvoke(() =>
                             {
                                 MessageBoxUtils.WPFMessageBox.Show(msg, ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, ret ? MessageBoxImage.None : MessageBoxImage.Error, true);
-                            }));
+                            });
                         }));
                         // The dialog closes right after DoReplaceOrder is called, without waiting
                         // for the callback, so the outcome appears after the dialog is gone.

@@ -355,7 +355,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     double percent = 0;
                     if (TargetQty != 0 && ExecStatisData != null)
                     {
-                        percent = (double)ExecStatisData.FilledQty / (double)TargetQty;
+                        percent = ExecStatisData.FilledQty / (double)TargetQty;
                     }
                     ArcProgressViewModel.Percent = percent;
                 });
@@ -603,7 +603,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     double percent = 0;
                     if (TargetQty != 0)
                     {
-                        percent = (double)FilledQty / (double)TargetQty;
+                        percent = FilledQty / (double)TargetQty;
                     }
                     ArcProgressViewModel.Percent = percent;
                 });
@@ -615,7 +615,7 @@ namespace WCATSWPF.ViewModel.Strategy
                     double percent = 0;
                     if (TargetQty != 0)
                     {
-                        percent = (double)FilledQty / (double)TargetQty;
+                        percent = FilledQty / (double)TargetQty;
                     }
                     ArcProgressViewModel.Percent = percent;
                 });

@@ -837,10 +837,10 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                             {
                                 // A value that fails to parse becomes -1, which then takes part in
                                 // the sums as is.
-                                long dependTotalFilledQty = CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyExecutedParamKey]).ToLong(-1) : 0;
-                                long dependTotalPendingQty = CalRemainQtyParamDic[_QtyPendingParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyPendingParamKey]).ToLong(-1) : 0;
-                                long dependTotalOrdQty = CalRemainQtyParamDic[_QtyOrderParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyOrderParamKey]).ToLong(-1) : 0;
-                                double algoVwap = CalRemainQtyParamDic[_AlgoVWAPParamKey] != null ? ((string)CalRemainQtyParamDic[_AlgoVWAPParamKey]).ToDouble(-1) : 0;
+                                long dependTotalFilledQty = CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? CalRemainQtyParamDic[_QtyExecutedParamKey].ToLong(-1) : 0;
+                                long dependTotalPendingQty = CalRemainQtyParamDic[_QtyPendingParamKey] != null ? CalRemainQtyParamDic[_QtyPendingParamKey].ToLong(-1) : 0;
+                                long dependTotalOrdQty = CalRemainQtyParamDic[_QtyOrderParamKey] != null ? CalRemainQtyParamDic[_QtyOrderParamKey].ToLong(-1) : 0;
+                                double algoVwap = CalRemainQtyParamDic[_AlgoVWAPParamKey] != null ? CalRemainQtyParamDic[_AlgoVWAPParamKey].ToDouble(-1) : 0;
 
                                 int thisOrderQty = ExecStatisData != null ? ExecStatisData.OrderQty : 0;
                                 int thisPendingQty = ExecStatisData != null ? ExecStatisData.PendingQty : 0;
@@ -1117,10 +1117,10 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                             if (instance is AlgoInstanceViewModel)
                             {
                                 var childAlgoInstance = instance as AlgoInstanceViewModel;
-                                long execQty = childAlgoInstance.CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? ((string)childAlgoInstance.CalRemainQtyParamDic[_QtyExecutedParamKey]).ToLong(-1) : 0;
+                                long execQty = childAlgoInstance.CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? childAlgoInstance.CalRemainQtyParamDic[_QtyExecutedParamKey].ToLong(-1) : 0;
                                 dependTotalFilledQty += execQty;
-                                dependTotalPendingQty += childAlgoInstance.CalRemainQtyParamDic[_QtyPendingParamKey] != null ? ((string)childAlgoInstance.CalRemainQtyParamDic[_QtyPendingParamKey]).ToLong(-1) : 0;
-                                dependTotalOrdQty += childAlgoInstance.CalRemainQtyParamDic[_QtyOrderParamKey] != null ? ((string)childAlgoInstance.CalRemainQtyParamDic[_QtyOrderParamKey]).ToLong(-1) : 0;
+                                dependTotalPendingQty += childAlgoInstance.CalRemainQtyParamDic[_QtyPendingParamKey] != null ? childAlgoInstance.CalRemainQtyParamDic[_QtyPendingParamKey].ToLong(-1) : 0;
+                                dependTotalOrdQty += childAlgoInstance.CalRemainQtyParamDic[_QtyOrderParamKey] != null ? childAlgoInstance.CalRemainQtyParamDic[_QtyOrderParamKey].ToLong(-1) : 0;
 
                                 if (isYYSD)
                                 {
@@ -1131,7 +1131,7 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                                     // Fill amount per child is its executed quantity times its own
                                     // VWAP times the product multiplier, e.g. 200 at 10.5 with
                                     // multiplier 1 adds 2100.
-                                    dependFillAmt += execQty * (childAlgoInstance.CalRemainQtyParamDic[_AlgoVWAPParamKey] != null ? ((string)childAlgoInstance.CalRemainQtyParamDic[_AlgoVWAPParamKey]).ToDouble(-1) : 0) * productMultiply;
+                                    dependFillAmt += execQty * (childAlgoInstance.CalRemainQtyParamDic[_AlgoVWAPParamKey] != null ? childAlgoInstance.CalRemainQtyParamDic[_AlgoVWAPParamKey].ToDouble(-1) : 0) * productMultiply;
                                 }
                             }
                         }
@@ -1140,15 +1140,15 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     {
                         // ToInt is used here while the quantity sums use ToLong, so an executed
                         // quantity beyond the int range parses differently in the two places.
-                        dependFillAmt += (CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyExecutedParamKey]).ToInt(-1) : 0) * 100;
+                        dependFillAmt += (CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? CalRemainQtyParamDic[_QtyExecutedParamKey].ToInt(-1) : 0) * 100;
                     }
                     else
                     {
-                        dependFillAmt += (CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyExecutedParamKey]).ToInt(-1) : 0) * (CalRemainQtyParamDic[_AlgoVWAPParamKey] != null ? ((string)CalRemainQtyParamDic[_AlgoVWAPParamKey]).ToDouble(-1) : 0) * productMultiply;
+                        dependFillAmt += (CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? CalRemainQtyParamDic[_QtyExecutedParamKey].ToInt(-1) : 0) * (CalRemainQtyParamDic[_AlgoVWAPParamKey] != null ? CalRemainQtyParamDic[_AlgoVWAPParamKey].ToDouble(-1) : 0) * productMultiply;
                     }
-                    dependTotalFilledQty += CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyExecutedParamKey]).ToLong(-1) : 0;
-                    dependTotalPendingQty += CalRemainQtyParamDic[_QtyPendingParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyPendingParamKey]).ToLong(-1) : 0;
-                    dependTotalOrdQty += CalRemainQtyParamDic[_QtyOrderParamKey] != null ? ((string)CalRemainQtyParamDic[_QtyOrderParamKey]).ToLong(-1) : 0;
+                    dependTotalFilledQty += CalRemainQtyParamDic[_QtyExecutedParamKey] != null ? CalRemainQtyParamDic[_QtyExecutedParamKey].ToLong(-1) : 0;
+                    dependTotalPendingQty += CalRemainQtyParamDic[_QtyPendingParamKey] != null ? CalRemainQtyParamDic[_QtyPendingParamKey].ToLong(-1) : 0;
+                    dependTotalOrdQty += CalRemainQtyParamDic[_QtyOrderParamKey] != null ? CalRemainQtyParamDic[_QtyOrderParamKey].ToLong(-1) : 0;
 
                     // The merged statistics take precedence; the plain statistics are used only
                     // when no merged data exists.

@@ -245,10 +245,10 @@ namespace WCATSWPF.ViewModel.Strategy.Algo
                     // The unauthorized item is cleared asynchronously, after the current setter
                     // returns, so the bound selector is not changed while its own selection change
                     // is still being processed. The code below still runs for the disabled item.
-                    System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         SelectedAlgoItem = null;
-                    }));
+                    });
                 }
             }
             else

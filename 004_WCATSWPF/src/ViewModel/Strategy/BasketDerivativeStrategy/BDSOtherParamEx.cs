@@ -41,7 +41,7 @@ namespace WCATSWPF.ViewModel.Strategy.BasketDerivativeStrategy
         /// <summary>
         /// 标题取自资源字典，在创建时读取一次；若资源中没有该键，则为 null。
         /// </summary>
-        private string _CurrentBasisTitle = ResourcesHelper.GetResource("Res_CurrentBasis") as string;
+        private string _CurrentBasisTitle = ResourcesHelper.GetResource("Res_CurrentBasis");
 
         public UIPrice CurrentBasis
         {

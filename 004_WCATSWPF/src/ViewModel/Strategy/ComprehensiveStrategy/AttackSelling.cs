@@ -346,7 +346,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
                 // Runs after the try block, so it sorts only when switching on succeeded.
                 if (_IsAuto)
                 {
-                    Helpers.Sort((ListCollectionView)this.View, true, new[] { new KeyValuePair<string, ListSortDirection>("InstanceSession.Results.Count", ListSortDirection.Descending) });
+                    Helpers.Sort(this.View, true, new[] { new KeyValuePair<string, ListSortDirection>("InstanceSession.Results.Count", ListSortDirection.Descending) });
                 }
             }
         }

@@ -56,7 +56,7 @@ namespace WCATSWPF.ViewModel.Strategy.ComprehensiveStrategy
 
             // Rows are sorted by the quantity allocated in the current session, largest first, so
             // allocated stocks come to the top after a run.
-            Helpers.Sort((ListCollectionView)View,
+            Helpers.Sort(View,
                 (name, old) => ListSortDirection.Descending, "BuySession.Qty");
 
             OrderUpdateMng = comprehensiveStrategyViewModel.GetOrderUpdateMng(CategoryEnum.Category_LZMR, false);

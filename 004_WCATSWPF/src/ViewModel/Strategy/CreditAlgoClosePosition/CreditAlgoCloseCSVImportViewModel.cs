@@ -326,7 +326,7 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
                     MessageBoxUtils.WPFMessageBox.Show(string.Join("\r\n", resultVal.ToArray()), ResourcesHelper.GetResource("Res_Remind"));
                 }), new object[] { });
             }
-            WHelper.AppendEventLog(LogLevel.Warn, $"{startInstanceList.Count} strategyinstance start total {((TimeSpan)(DateTime.Now - beforeDt)).TotalMilliseconds} ms");
+            WHelper.AppendEventLog(LogLevel.Warn, $"{startInstanceList.Count} strategyinstance start total {(DateTime.Now - beforeDt).TotalMilliseconds} ms");
         }
 
       

@@ -1527,7 +1527,7 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
 
                         // The stored last price is NaN when the source price was zero, which makes
                         // the close quantity calculation return 0 for this symbol.
-                        position.lastPrice = (double)stockPosition.LastPrice.Value;
+                        position.lastPrice = stockPosition.LastPrice.Value;
 
                         lock (QueryStockPositionsSyncObject)
                         {

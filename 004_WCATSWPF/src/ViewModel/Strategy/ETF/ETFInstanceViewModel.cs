@@ -2633,7 +2633,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 Dictionary<string, float> indexWeightQty = new Dictionary<string, float>();
                 foreach (var etfDetailItem in etfDetailJson.Models)
                 {
-                    indexWeightQty[etfDetailItem.Symbol] = (float)etfDetailItem.RealQty;
+                    indexWeightQty[etfDetailItem.Symbol] = etfDetailItem.RealQty;
                 }
 
                 if (indexWeightQty.Count == 0)

@@ -61,7 +61,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             // Scrolls only while auto-scroll is on, a grid has been attached and its DataContext
             // is this same view model, so a grid bound to another instance is never scrolled.
             if (Instance != null && Instance.IsRunLogAutoScrollToLast && _LogDataGrid != null && Instance.RunLogsView != null &&
-                (Object)this == _LogDataGrid.DataContext)
+                this == _LogDataGrid.DataContext)
             {
                 var count = _LogDataGrid.Items.Count;
                 // Skips the work when the row count equals the count at the last scroll, so the

@@ -88,7 +88,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             {
                 // The command's CanExecute reads SelectedCount, so WPF must be told to requery
                 // when the selection changes.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() => CommandManager.InvalidateRequerySuggested()));
+                Application.Current.Dispatcher.BeginInvoke(() => CommandManager.InvalidateRequerySuggested());
             }
         }
 

@@ -209,7 +209,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         {
             // The view from the factory is cast to SyncNeedListCollecitonView. A different
             // concrete type would throw here.
-            SyncNeedListCollecitonView syncNeedList  = (SyncNeedListCollecitonView)StrategyViewModelFactory.GetInstance().CreateStrategyTypeInstancesView(StrategyType.ETFArbitrage);
+            SyncNeedListCollecitonView syncNeedList  = StrategyViewModelFactory.GetInstance().CreateStrategyTypeInstancesView(StrategyType.ETFArbitrage);
             // Only registered instances with a valid account are listed, and locally created
             // instances are excluded. Each item starts with NeedToShow equal to the instance's
             // IsForceToShow flag.

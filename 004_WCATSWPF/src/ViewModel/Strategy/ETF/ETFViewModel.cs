@@ -373,13 +373,13 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             {
                 // Deferred to the dispatcher so the flag is set on the UI thread after the add
                 // notification has finished.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     foreach (var item in e.NewItems)
                     {
                         (item as ETFInstanceViewModel).IsLocalCreatedInstance = IsLocalCreateInstance(item as ETFInstanceViewModel);
                     }
-                }));
+                });
             }
         }
 
@@ -540,18 +540,18 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
 
                 // Selects the last added item after the current change notification has completed,
                 // since moving the current position inside the handler is deferred.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     //为了使新添加的交易实例，自动选中
                     InstanceView.MoveCurrentTo(e.NewItems[e.NewItems.Count - 1]);
-                }));
+                });
             }
 
             // The count is refreshed for every kind of change, not only additions.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 InstanceViewCount = InstanceView.Count;
-            }));
+            });
         }
         #endregion
 
@@ -701,7 +701,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             // Either way the pending symbol is released so creation can be tried again.
             etfArbInstanceVM.DoStart((ret, msg) =>
             {
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     WHelper.AppendEventLog(LogLevel.Info, $"DoStart callback....ret={ret}, msg={msg}");
                     if (!ret)
@@ -724,7 +724,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                     {
                         _DiscountCreatingSymbols.Remove(earningItem.SymbolFull);
                     }
-                }));
+                });
             });
         }
 
@@ -740,12 +740,12 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 ETFExpectEarningItemViewModel selectedExpect = ETFMonitor.ExpectEarnings.FirstOrDefault(a => a.SymbolFull.Equals(CurrentSelectedInstance.SymbolFull));
                 if (selectedExpect != null)
                 {
-                    System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         ETFMonitor.SelectedModel = selectedExpect;
                         if (ETFMonitor.monitorDataGrid != null)
                             ETFMonitor.monitorDataGrid.ScrollIntoView(selectedExpect);
-                    }));
+                    });
                 }
             }
         }

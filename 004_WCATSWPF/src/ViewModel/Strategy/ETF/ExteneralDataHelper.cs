@@ -706,7 +706,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             string respBody = "";
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.CreateHttp(httpUrl);
+                HttpWebRequest request = WebRequest.CreateHttp(httpUrl);
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 // With ASCII encoding, any non-ASCII character in the body is sent as '?'.

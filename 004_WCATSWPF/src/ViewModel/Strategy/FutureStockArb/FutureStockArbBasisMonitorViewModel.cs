@@ -467,10 +467,10 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
             // own refresh, so a burst of changes causes repeated, harmless passes of UpdateFilter.
             Task.Delay(50).ContinueWith(x =>
             {
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     UpdateFilter();
-                }));
+                });
             });
         }
 
@@ -497,10 +497,10 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 
             Task.Delay(50).ContinueWith(x =>
             {
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     UpdateFilter();
-                }));
+                });
             });
         }
 
@@ -720,10 +720,10 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
         {
             // Collection changes may arrive on a worker thread, so the filter list is updated on
             // the UI dispatcher.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 UpdateFilterItems();
-            }));
+            });
         }
         #endregion
 

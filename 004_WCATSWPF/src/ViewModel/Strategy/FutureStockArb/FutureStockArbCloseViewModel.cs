@@ -269,7 +269,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                 if (OtherParam != null && OtherParam is FutureStockArbOpenOtherParam)
                 {
                     FutureStockArbParamHelper.SaveCloseETFOtherDefaultParam(
-                        OtherParam as FutureStockArbOpenOtherParam);
+                        OtherParam);
                 }
             }
         }

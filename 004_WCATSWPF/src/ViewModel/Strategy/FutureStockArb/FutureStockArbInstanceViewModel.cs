@@ -450,7 +450,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
 
                                     otherparam = new FutureStockArbOpenOtherParamViewModel();
 
-                                    FutureStockArbParamHelper.CopyOtherParam(this.OtherParam as FutureStockArbOpenOtherParam, otherparam as FutureStockArbOpenOtherParam);
+                                    FutureStockArbParamHelper.CopyOtherParam(this.OtherParam, otherparam);
                                 }
 
                                 openViewModel = new ContentViewModel(new FutureStockArbViewOpenParamViewModel(futureparam, pairparam, otherparam));

@@ -633,7 +633,7 @@ namespace WCATSWPF.ViewModel.Strategy.FutureStockArb
                             WindowStartupLocation = WindowStartupLocation.CenterOwner,
                             Owner = Application.Current.MainWindow,
                             Padding = new Thickness(0, 0, 0, 0),
-                            Width = (int)(600),
+                            Width = 600,
                             Height = 500,
                             Content = viewModel,
                         };

@@ -180,7 +180,7 @@ public class GXPair3InstanceViewModel : StrategyInstanceViewModel, IStrategyInst
         if (Param.TargetQty > 0)
         {
             // Example: TargetQty 1000, long filled 600, short filled 400 gives 1000 / 2000 = 0.5.
-            ArcProgressViewModel.Percent = (double)(FilledQtyShort + FilledQtyLong) / (2.0 * Param.TargetQty);
+            ArcProgressViewModel.Percent = (FilledQtyShort + FilledQtyLong) / (2.0 * Param.TargetQty);
         }
         else
         {

@@ -413,7 +413,7 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                 // The new view's filter is applied on the UI thread, queued after the property
                 // change completes.
                 Application.Current.Dispatcher.BeginInvoke(
-                (Action)delegate ()
+                delegate ()
                 {
                     UpdateRunlogViewFilter();
                 });

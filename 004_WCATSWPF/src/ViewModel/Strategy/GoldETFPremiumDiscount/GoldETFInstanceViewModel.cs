@@ -671,13 +671,13 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
             // The comprehensive view models are loaded before accounts and the symbol are pushed
             // into their widgets, since the widgets exist only after LoadCommand.
             GWTradeComprehensive = new GWGoldETFTradeComprehensiveViewModel(InstanceID);
-            ((GWGoldETFTradeComprehensiveViewModel)GWTradeComprehensive).LoadCommand.Execute(null);
+            GWTradeComprehensive.LoadCommand.Execute(null);
             // Set before the market data subscription so the first quote can pre-fill prices.
             NeedToFillPriceWithMarket = true;
             UpdateGWMarketData(SymbolFull);
 
             YLGESSTradeComprehensive = new YLGESSGoldETFTradeComprehensiveViewModel(InstanceID);
-            ((YLGESSGoldETFTradeComprehensiveViewModel)YLGESSTradeComprehensive).LoadCommand.Execute(null);
+            YLGESSTradeComprehensive.LoadCommand.Execute(null);
 
             SetGWAccount();
             SetYLGESSAccount();

@@ -73,12 +73,12 @@ namespace WCATSWPF.ViewModel.Strategy.GoldETFPremiumDiscount
                     var logCount = this._LogDataGrid.Items.Count;
                     // Skips the scroll when the row count has not changed since the last scroll,
                     // so a user who scrolls up is not pulled back every tick; force bypasses this.
-                    if (logCount <= 0 || (!force && LatestScrollItemsCount == (long)logCount))
+                    if (logCount <= 0 || (!force && LatestScrollItemsCount == logCount))
                         return;
 
                     {
                         this.Instance.SelectedRunLogItem = this.Instance.LatestRunLog;
-                        LatestScrollItemsCount = (long)logCount;
+                        LatestScrollItemsCount = logCount;
                         _LogDataGrid.ScrollIntoView(_LogDataGrid.Items[logCount - 1]);
                     }
                 }

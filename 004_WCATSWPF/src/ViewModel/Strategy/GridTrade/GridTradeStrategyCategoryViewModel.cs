@@ -492,10 +492,10 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                         HasSetWrapStatusFilter = this.WrapStatusFilter != null;
                         // The refresh is deferred 50 ms and then posted to the dispatcher, so it
                         // runs on the UI thread after the current binding update settles.
-                        Task.Delay(50).ContinueWith(x => Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Task.Delay(50).ContinueWith(x => Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             UpdateFilter();
-                        })));
+                        }));
                     });
                 }
                 return _WrapStatusFilterSourceUpdatedCommand;
@@ -575,10 +575,10 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                             this.MessageLevelFilter = result;
 
                         HasSetMessageFilter = this.MessageLevelFilter != null;
-                        Task.Delay(50).ContinueWith(x => Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Task.Delay(50).ContinueWith(x => Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             UpdateFilter();
-                        })));
+                        }));
 
                     });
                 }
@@ -805,10 +805,10 @@ namespace WCATSWPF.ViewModel.Strategy.GridTrade
                     OnPropertyChanged("IsAccountGroup");
                     // Regrouping is deferred and run on the UI thread, while the setting is saved
                     // right away.
-                    Task.Delay(50).ContinueWith(x => Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    Task.Delay(50).ContinueWith(x => Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         RefreshGroup();
-                    })));
+                    }));
                     WHelper.ModifyConfiguration(SettingConst.GUI_GridTrade_AccountGroup_Check, _IsAccountGroup ? "1" : "0", "");
                 }
             }

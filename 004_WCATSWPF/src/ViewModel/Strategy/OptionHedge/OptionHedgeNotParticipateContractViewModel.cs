@@ -102,7 +102,7 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
 
             foreach (var item in dictAcctPosition)
             {
-                CATSBizTradeAcctPosition apos = item as CATSBizTradeAcctPosition;
+                CATSBizTradeAcctPosition apos = item;
                 if (apos != null)
                 {
                     // Positions whose symbol has no known commodity are skipped and never listed.

@@ -316,7 +316,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
                     }
                 }
 
-                (_data as ObservableCollection<ClosePositionStatisticsDailyViewModleEntry>).AddRange(execDatas.Keys);
+                _data.AddRange(execDatas.Keys);
 
                 this.View?.Refresh();
             }

@@ -81,7 +81,7 @@ namespace WCATSWPF.ViewModel.Strategy.PledgeAlgoClosePosition
         {
             // A null culture passed to GetResource selects the current UI culture; an unknown
             // currency gives whatever key CurrencyToUIKey maps it to.
-            MoneyTypeDesc = System.ResourcesHelper.GetResource(WHelper.CurrencyToUIKey(moneytype), (System.Globalization.CultureInfo)null);
+            MoneyTypeDesc = System.ResourcesHelper.GetResource(WHelper.CurrencyToUIKey(moneytype), null);
         }
 
         public string MoneyTypeDesc

@@ -473,7 +473,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             try
             {
                 //构建上传文件请求
-                HttpWebRequest request = (HttpWebRequest)WebRequest.CreateHttp(url);
+                HttpWebRequest request = WebRequest.CreateHttp(url);
 
                 request.Headers.Add("appId", appId);
                 request.Headers.Add("nonce", nonce);
@@ -600,7 +600,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
             try
             {
-                System.Net.HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.CreateHttp(url);
+                System.Net.HttpWebRequest request = System.Net.WebRequest.CreateHttp(url);
 
                 request.Headers.Add("appId", appId);
                 request.Headers.Add("nonce", nonce);
@@ -690,7 +690,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
             try
             {
-                System.Net.HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.CreateHttp(url);
+                System.Net.HttpWebRequest request = System.Net.WebRequest.CreateHttp(url);
                 request.Headers.Add("appId", appId);
                 request.Headers.Add("nonce", nonce);
                 request.Headers.Add("signature", signature);
@@ -754,7 +754,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
             try
             {
-                System.Net.HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.CreateHttp(url);
+                System.Net.HttpWebRequest request = System.Net.WebRequest.CreateHttp(url);
 
                 request.Headers.Add("appId", appId);
                 request.Headers.Add("nonce", nonce);

@@ -433,7 +433,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 Height = 96,
                 Padding = new Thickness(0),
             };
-            DordeRo.ExtensionWindowProperty.SetHasCloseBtn((DependencyObject)window, false);
+            DordeRo.ExtensionWindowProperty.SetHasCloseBtn(window, false);
             DateTime startTime = DateTime.Now;
             DispatcherTimer timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(50);

@@ -1877,7 +1877,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             };
 
             // On a failed login, the window stays open and the account shows as needing login.
-            vm.LoginResultChanged += (EventHandler)((o, e) =>
+            vm.LoginResultChanged += (o, e) =>
             {
                 if (vm.LoginResult == 0)
                 {
@@ -1890,7 +1890,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                     LoginOnSuccessed(o, e);
                     LoginAccount = "需要登录";
                 }
-            });
+            };
 
             vm.RequestClose += (o, e) =>
             {

@@ -88,7 +88,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
         /// The sub-type comes from the stored entry, so GetDbEntry must succeed. An instance whose
         /// entry cannot be found throws here.
         /// </summary>
-        public InstanceLevel Type { get => (InstanceLevel)(GetDbEntry() as StareMarketInstanceDbBuyEntry).InstanceSubType; }
+        public InstanceLevel Type { get => (InstanceLevel)GetDbEntry().InstanceSubType; }
 
         public StareMarketInstanceDbBuyEntry GetDbEntry()
         {
@@ -99,7 +99,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
             // A child with no DbEntry of its own looks itself up by InstanceId among its parent's
             // stored children. A missing match means the stored data disagree, so this throws
             // instead of returning null.
-            var t = ((Parent.DbEntry).Children as IEnumerable<StareMarketInstanceDbBuyEntry>).FirstOrDefault(p => p.InstanceId == InstanceId);
+            var t = (Parent.DbEntry).Children.FirstOrDefault(p => p.InstanceId == InstanceId);
             if (t == null)
                 throw new Exception(ResourcesHelper.GetResource("Res_DatabaseInconsistency") + InstanceId);
             return t;
@@ -398,7 +398,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                             buyParam.Reg();
                             buyParam.BusyViewModel = vm.BusyViewModel;
                             var win = GetWindow(vm);
-                            ((Window)win).Title = ResourcesHelper.GetResource("Res_Amend") + Helpers.GetStrategyResource(StrategyType) + ResourcesHelper.GetResource("Res_Example_ShiLi");
+                            win.Title = ResourcesHelper.GetResource("Res_Amend") + Helpers.GetStrategyResource(StrategyType) + ResourcesHelper.GetResource("Res_Example_ShiLi");
                             win.Loaded += (sender, arg) =>
                     {
 

@@ -171,7 +171,7 @@ public class SymbolInstanceGroup : ViewModelBase, WCATSWPF.Contracts.ISymbolMD, 
     /// Returns the five-day average with the latest price as the fifth day, or null when the 4-day
     /// sum or the price is not usable.
     /// </summary>
-    public double? DownAverage5Days => GetPrice(false) is double price ? (Sum4Days.Value + price) / (4 + 1) : (double?)null;
+    public double? DownAverage5Days => GetPrice(false) is double price ? (Sum4Days.Value + price) / (4 + 1) : null;
 
     public void RaiseDownAverage5DaysChanged()
     {

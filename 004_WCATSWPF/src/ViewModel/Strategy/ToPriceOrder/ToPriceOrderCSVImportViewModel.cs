@@ -1328,7 +1328,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
         private string CheckTradePriceType(string v)
         {
             if (string.IsNullOrEmpty(v) || !ToPriceOrerType.OptionPriceTypeList.Contains(v))
-                Helpers.ThrowValues(Res.Res_PriceType, v, ResourcesHelper.GetResource("1|2|3|4|5|8|9|10|11|12|13|14|15|16|17|18", (CultureInfo)null) ?? "");
+                Helpers.ThrowValues(Res.Res_PriceType, v, ResourcesHelper.GetResource("1|2|3|4|5|8|9|10|11|12|13|14|15|16|17|18", null) ?? "");
             return v;
         }
 
@@ -1824,7 +1824,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             // filled gives 750, and (750 + 99) / 100 * 100 gives 800. The long casts keep the
             // subtraction and the +99 from overflowing int. A negative remainder greater than -100
             // truncates to 0.
-            var remainAmount = (int)(((long)line.TradeAmount - (long)item.InputParam.FinalAmount + 99) / 100 * 100);
+            var remainAmount = (int)((line.TradeAmount - (long)item.InputParam.FinalAmount + 99) / 100 * 100);
             buf.AddRange(new object[] { line.Symbol, line.GetTradeSide(), remainAmount, line.TradePriceType });
             if (line.TradePriceTextBoxVisible)
             {

@@ -142,7 +142,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
                             // set, since setting it may create the model; the tab handler is
                             // attached only on that first creation so it is not subscribed twice.
                             bool first = (CurrentSelectedInstance.InstanceExtraViewModel == null) ? true : false;
-                            (CurrentSelectedInstance as ToPriceOrder.ToPriceOrderInstanceViewModel).IsShowingStat = true;
+                            CurrentSelectedInstance.IsShowingStat = true;
                             if (first)
                             {
                                 if (CurrentSelectedInstance.InstanceExtraViewModel != null)
@@ -280,7 +280,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             if (IsShowingInstanceExtraView)
             {
                 if (CurrentSelectedInstance != null
-                    && (CurrentSelectedInstance as ToPriceOrder.ToPriceOrderInstanceViewModel).IsShowingStat)
+                    && CurrentSelectedInstance.IsShowingStat)
                 {
                     if (CurrentSelectedInstance.InstanceExtraViewModel != null)
                     {

@@ -282,7 +282,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             // Takes the first instance in view order as the initial selection, but only when
             // nothing is selected yet. The backing field is set directly, so no change notice is
             // raised and no tab handler is attached.
-            foreach (ToPriceOrderInstanceViewModel instanceViewModel in this.InstanceView as ListCollectionView)
+            foreach (ToPriceOrderInstanceViewModel instanceViewModel in this.InstanceView)
             {
                 if (_CurrentSelectedInstance != null)
                 {

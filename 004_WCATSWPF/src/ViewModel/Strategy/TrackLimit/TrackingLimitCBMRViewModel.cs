@@ -172,9 +172,9 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
 
                             // 策略消息州态切换时会产生大量的消息通知，采用延迟后进行批量刷新
                             Task.Delay(50).ContinueWith((x) => {
-                                System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() => {
+                                System.Windows.Application.Current.Dispatcher.BeginInvoke(() => {
                                     UpdateFilter();
-                                }));
+                                });
                             });
                         }
                     );
@@ -351,9 +351,9 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
                     // Regrouping is delayed and dispatched like the filter refresh; the
                     // configuration write below happens immediately, before the regroup runs.
                     Task.Delay(50).ContinueWith((x) => {
-                        System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() => {
+                        System.Windows.Application.Current.Dispatcher.BeginInvoke(() => {
                             RefreshGroup();
-                        }));
+                        });
                     });
                     // Persisted as "1" or "0".
                     WHelper.ModifyConfiguration(SettingConst.GUI_GridTrade_AccountGroup_Check, _IsAccountGroup ? "1" : "0", "");
@@ -448,9 +448,9 @@ namespace WCATSWPF.ViewModel.Strategy.TrackLimit {
 
                             // 策略消息州态切换时会产生大量的消息通知，采用延迟后进行批量刷新
                             Task.Delay(50).ContinueWith((x) => {
-                                System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() => {
+                                System.Windows.Application.Current.Dispatcher.BeginInvoke(() => {
                                     UpdateFilter();
-                                }));
+                                });
                             });
                         }
                     );

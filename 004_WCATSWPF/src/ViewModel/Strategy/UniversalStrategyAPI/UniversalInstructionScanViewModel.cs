@@ -477,7 +477,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 {
                                     if (vm != null)
                                     {
-                                        (vm as StrategyInstanceViewModel).DoOperation(StrategyOperationType.Stop, null);
+                                        vm.DoOperation(StrategyOperationType.Stop, null);
                                     }
                                 }
                             }
@@ -491,7 +491,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 {
                                     if (vm != null)
                                     {
-                                        (vm as StrategyInstanceViewModel).DoOperation(StrategyOperationType.Pause, null);
+                                        vm.DoOperation(StrategyOperationType.Pause, null);
                                     }
                                 }
                             }
@@ -505,7 +505,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                                 {
                                     if (vm != null)
                                     {
-                                        (vm as StrategyInstanceViewModel).DoOperation(StrategyOperationType.Resume, null);
+                                        vm.DoOperation(StrategyOperationType.Resume, null);
                                     }
                                 }
                             }

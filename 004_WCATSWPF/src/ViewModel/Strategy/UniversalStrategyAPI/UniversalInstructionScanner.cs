@@ -238,7 +238,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI
                 string sourceID = Path.GetFileNameWithoutExtension(x);
                 WHelper.AppendEventLog(LogLevel.Info,
                     "universal strategy: stop sourceID {0}",
-                    new object[1] { (object)sourceID });
+                    new object[1] { sourceID });
                 sourceIDList.Add(sourceID);
             });
             return sourceIDList;

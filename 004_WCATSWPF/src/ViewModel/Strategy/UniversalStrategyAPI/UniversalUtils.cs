@@ -1494,8 +1494,8 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
             param.StartTime = dic.ContainsKey(_FutureMarketMake_StartTimeKey) ? DateTime.ParseExact(dic[_FutureMarketMake_StartTimeKey], "HHmmssfff", System.Globalization.CultureInfo.InvariantCulture) : param.StartTime;
             param.EndTime = dic.ContainsKey(_FutureMarketMake_EndTimeKey) ? DateTime.ParseExact(dic[_FutureMarketMake_EndTimeKey], "HHmmssfff", System.Globalization.CultureInfo.InvariantCulture) : param.EndTime;
             param.TickSize = dic.ContainsKey(_FutureMarketMake_TickSizeKey) ? dic[_FutureMarketMake_TickSizeKey].ToDecimal(-1) : param.TickSize;
-            param.MaxSingleLegVolume = (dic.ContainsKey(_FutureMarketMake_MaxSingleLegVolKey) ? dic[_FutureMarketMake_MaxSingleLegVolKey].ToInt(-1) : (int)param.MaxSingleLegVolume);
-            param.OrderVolume = dic.ContainsKey(_FutureMarketMake_OrderVolKey) ? dic[_FutureMarketMake_OrderVolKey].ToInt(-1) : (int)param.OrderVolume;
+            param.MaxSingleLegVolume = (dic.ContainsKey(_FutureMarketMake_MaxSingleLegVolKey) ? dic[_FutureMarketMake_MaxSingleLegVolKey].ToInt(-1) : param.MaxSingleLegVolume);
+            param.OrderVolume = dic.ContainsKey(_FutureMarketMake_OrderVolKey) ? dic[_FutureMarketMake_OrderVolKey].ToInt(-1) : param.OrderVolume;
             param.CancelTimeOut = dic.ContainsKey(_FutureMarketMake_CancelTimeout) ? dic[_FutureMarketMake_CancelTimeout].ToDouble(-1) : param.CancelTimeOut;
         }
         #endregion

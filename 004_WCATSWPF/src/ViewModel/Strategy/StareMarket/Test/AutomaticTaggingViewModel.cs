@@ -85,7 +85,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket.Test
                 try
                 {
                     var w = scrollViewer.GetChildrenEx<System.Windows.Controls.ScrollContentPresenter>().First();
-                    var bitmap = (w as System.Windows.Controls.ContentPresenter).Content as System.Windows.UIElement;
+                    var bitmap = w.Content as System.Windows.UIElement;
                     var rtb = (System.Windows.Media.Imaging.RenderTargetBitmap)Common.WPFHelper.GetSnapshotBitmap(bitmap);
                     bs.Add(rtb);
                 }

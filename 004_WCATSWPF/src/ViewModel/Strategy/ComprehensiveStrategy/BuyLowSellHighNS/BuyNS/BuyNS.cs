@@ -398,7 +398,7 @@ public class Session : ViewModelBase, IDisposable
         List<OrderParamViewModel> orders = new List<OrderParamViewModel>();
         foreach (var obj in list)
         {
-            var instance = ((Instance)obj.Key);
+            var instance = obj.Key;
             var instanceSession = instance.BuyInstanceSession;
             try
             {
