@@ -49,7 +49,7 @@ namespace WCATSWPF.ViewModel
             }
         }
 
-        private double _Height = (double)NORMAL_HEIGHT;     //界面高
+        private double _Height = NORMAL_HEIGHT;     //界面高
         public double Height
         {
             get { return _Height; }

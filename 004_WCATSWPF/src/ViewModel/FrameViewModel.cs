@@ -333,7 +333,7 @@ namespace WCATSWPF.ViewModel
             {
                 System.Drawing.Point mp = WHelper.GetMousePosition();
                 w.Left = mp.X - w.ActualWidth / 2;
-                w.Top = (double)(mp.Y - 8);
+                w.Top = mp.Y - 8;
             }
         }
 

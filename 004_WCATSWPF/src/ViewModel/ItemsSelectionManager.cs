@@ -28,7 +28,7 @@ namespace WCATSWPF.ViewModel
       // result is a snapshot list.
       lock (ViewLock)
       {
-        return ((IEnumerable)ItemsView)
+        return ItemsView
           .Cast<object>()
           .Where(x => x is ISelectableItem)
           .Select(x => x as ISelectableItem)

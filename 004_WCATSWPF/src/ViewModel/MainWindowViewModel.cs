@@ -314,7 +314,7 @@ namespace WCATSWPF.ViewModel
                 // Each new outage gets a fresh deadline of 10000 ms plus a random whole second
                 // from 0 to 9 s, so 10000 to 19000 ms. This spreads out when many clients switch
                 // servers after the same outage.
-                int nRandom = ((int)new Random().Next(0, 10)) * 1000;
+                int nRandom = new Random().Next(0, 10) * 1000;
                 this.DisconnectIntervalMS = ConstantDisconnectIntervalMS + nRandom;
             }
 
@@ -1332,10 +1332,10 @@ namespace WCATSWPF.ViewModel
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "SubClientNotify_pub:{0}", WHelper.DumpObjectSimple(pubNofity));
 
-                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         ClientAlertManager.Singleton.AppendAlert(pubNofity);
-                    }));
+                    });
                 }), pAnsCB: new T_CatsBizNotify<int>((cb) =>
                 {
                     WHelper.AppendEventLog(LogLevel.Info, "SubClientNotifyCB:{0},{1}", cb.nRetCode, cb.sErrorMsg);
@@ -1360,7 +1360,7 @@ namespace WCATSWPF.ViewModel
                             {
                                 WHelper.AppendEventLog(LogLevel.Info, "QueryCATSNotification count : {0}", pubNofity.retVal.Count);
 
-                                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                Application.Current.Dispatcher.BeginInvoke(() =>
                                 {
                                     var list = pubNofity.retVal.Select(x =>
                                     {
@@ -1401,7 +1401,7 @@ namespace WCATSWPF.ViewModel
                                     }
 
 
-                                }));
+                                });
 
                             }));
             }
@@ -2576,7 +2576,7 @@ namespace WCATSWPF.ViewModel
         {
             if (destTab != null && destTab.ParentTab != null)
             {
-                var parentTab = Singleton.GetHeaderedContentByHeaderText((destTab.ParentTab as FrameViewModelEx).GetHeaderName());
+                var parentTab = Singleton.GetHeaderedContentByHeaderText(destTab.ParentTab.GetHeaderName());
                 if (parentTab != null)
                 {
                     Singleton.SelectedTab = parentTab;

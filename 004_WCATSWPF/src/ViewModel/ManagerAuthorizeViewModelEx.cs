@@ -241,7 +241,7 @@ namespace WCATSWPF.ViewModel
 
             // refresh UI, see: https://stackoverflow.com/questions/70085711/cant-access-wpf-ui-elements-after-task-await
             // see: https://stackoverflow.com/questions/8481745/updating-wpf-ui-using-async-await
-            await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            await Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 IsInTransaction = false;
                 group?.RefreshStatus();
@@ -296,7 +296,7 @@ namespace WCATSWPF.ViewModel
                         this.IsInTransaction = true;
                     }
                 }
-            }));
+            });
         }
 
         public event EventHandler Updated;
@@ -365,7 +365,7 @@ namespace WCATSWPF.ViewModel
                     return;
                 }
             };
-            ((INotifyCollectionChanged)AuthorizedViewSource.View).CollectionChanged += (sender, arg) =>
+            AuthorizedViewSource.View.CollectionChanged += (sender, arg) =>
             {
                 AuthorizedCount = AuthorizedViewSource.View.Cast<AuthorizeItemViewModelGroup>().Count();
             };
@@ -390,7 +390,7 @@ namespace WCATSWPF.ViewModel
                     return;
                 }
             };
-            ((INotifyCollectionChanged)UnauthorizedViewSource.View).CollectionChanged += (sender, arg) =>
+            UnauthorizedViewSource.View.CollectionChanged += (sender, arg) =>
             {
                 UnauthorizedCount = UnauthorizedViewSource.View.Cast<AuthorizeItemViewModelGroup>().Count();
             };

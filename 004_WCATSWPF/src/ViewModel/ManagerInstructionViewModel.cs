@@ -774,7 +774,7 @@ namespace WCATSWPF.ViewModel
             {
                 using (CollctionView.DeferRefresh())
                 {
-                    ListCollectionView viewInstance = this.CollctionView as ListCollectionView;
+                    ListCollectionView viewInstance = this.CollctionView;
                     if (viewInstance != null)
                     {
                         // Live filtering on Status moves an instruction out of the pending view as

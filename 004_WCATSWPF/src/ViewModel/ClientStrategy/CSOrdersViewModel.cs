@@ -48,9 +48,9 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                     {
                         // The rebuild is queued on the dispatcher, so it runs after the property
                         // change notification instead of inside the setter.
-                        Application.Current.Dispatcher.BeginInvoke((Action)(() => {
+                        Application.Current.Dispatcher.BeginInvoke(() => {
                             this.LoadOrders();
-                        }), null);
+                        }, null);
                     }
                 }
             }

@@ -80,7 +80,7 @@ namespace WCATSWPF.ViewModel.ClientStrategy
         }
         public bool ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
         {
-            ViewCount = ((System.Windows.Data.CollectionView)this.InstanceView).Count;
+            ViewCount = this.InstanceView.Count;
             return true;
         }
 

@@ -294,10 +294,10 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                     // Readers run on pool threads, and Logs is bound to
                                                     // the UI, so every append is queued to the
                                                     // dispatcher.
-                                                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                    Application.Current.Dispatcher.BeginInvoke(() =>
                                                     {
                                                         AppendLog(output);
-                                                    }));
+                                                    });
                                                 }
                                             });
 
@@ -311,10 +311,10 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                         break;
                                                     }
 
-                                                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                    Application.Current.Dispatcher.BeginInvoke(() =>
                                                     {
                                                         AppendLog(error);
-                                                    }));
+                                                    });
                                                 }
                                             });
 
@@ -325,7 +325,7 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                 // queue their last lines before the end marker is
                                                 // queued behind them.
                                                 Thread.Sleep(10);
-                                                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                Application.Current.Dispatcher.BeginInvoke(() =>
                                                 {
                                                     AppendLog(ResourcesHelper.GetResource("Res_EndOfStrategy"));
                                                     StopLogScrollTimer();
@@ -350,7 +350,7 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                     ExecutingInstID = string.Empty;
                                                     IsExecuting = false;
                                                     IsStoppingCS = false;
-                                                }));
+                                                });
                                             });
                                             #endregion
                                         }
@@ -989,10 +989,10 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                         break;
                                                     }
 
-                                                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                    Application.Current.Dispatcher.BeginInvoke(() =>
                                                     {
                                                         AppendLog(output);
-                                                    }));
+                                                    });
                                                 }
                                             });
 
@@ -1006,10 +1006,10 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                         break;
                                                     }
 
-                                                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                    Application.Current.Dispatcher.BeginInvoke(() =>
                                                     {
                                                         AppendLog(error);
-                                                    }));
+                                                    });
                                                 }
                                             });
 
@@ -1017,7 +1017,7 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                             {
                                                 PythonProcess.WaitForExit();
                                                 Thread.Sleep(10);
-                                                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                Application.Current.Dispatcher.BeginInvoke(() =>
                                                 {
                                                     AppendLog(ResourcesHelper.GetResource("Res_EndOfStrategy"));
                                                     StopLogScrollTimer();
@@ -1046,7 +1046,7 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                                                     ExecutingInstID = string.Empty;
                                                     IsExecuting = false;
                                                     IsStoppingCS = false;
-                                                }));
+                                                });
                                             });
                                             #endregion
                                         }
@@ -1622,10 +1622,10 @@ namespace WCATSWPF.ViewModel.ClientStrategy
                     this.OnPropertyChanged("StrategyStatus");
                     // Queued to the dispatcher so the requery also happens when the status is set
                     // from a non-UI thread. Stop and parameter commands depend on this value.
-                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         CommandManager.InvalidateRequerySuggested();
-                    }));
+                    });
                 }
             }
         }

@@ -61,7 +61,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             AgreeExtensionConfirmCollectionView = SyncNeedListCollecitonView.SafeCreateView(_Margins, _MarginsSync);
             // Lets the bound collection be accessed from threads other than the UI thread under
             // _MarginsSync.
-            BindingOperations.EnableCollectionSynchronization(_Margins as IEnumerable<AgreeMarginConfirmRspViewModel>, _MarginsSync);//手机屏幕旋转时可能导致Bindings.Engine.Items已经"Detached"崩溃；
+            BindingOperations.EnableCollectionSynchronization(_Margins, _MarginsSync);//手机屏幕旋转时可能导致Bindings.Engine.Items已经"Detached"崩溃；
         }
 
         private ICommand _ConfirmExtensionCommand;

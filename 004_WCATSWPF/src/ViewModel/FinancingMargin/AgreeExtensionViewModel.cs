@@ -111,7 +111,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             AccountComprehensiveInfo = new CreditAccountComprehensiveInfoViewModel();
             AccountComprehensiveInfo.AccountChanged += AccountComprehensiveInfo_AccountChanged;
          
-            ConfirmRspCollctionView = SyncNeedListCollecitonView.SafeCreateView(ConfirmRspCollection, objLock) as SyncNeedListCollecitonView;
+            ConfirmRspCollctionView = SyncNeedListCollecitonView.SafeCreateView(ConfirmRspCollection, objLock);
             // The filter keeps rows whose StockCode contains SymbolFilter and whose EndDate
             // contains EndDate; an empty filter matches everything. A null field throws, the
             // exception is caught, and the row is hidden.

@@ -125,10 +125,10 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 {
                     _ClearShowOrdersCommand = new RelayCommand(param =>
                     {
-                        System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             this.Orders.Clear();
-                        }));
+                        });
                     });
                 }
 
@@ -285,21 +285,21 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     {
                         // Process events may arrive off the UI thread, and Orders is bound to the
                         // view, so updates are posted to the dispatcher.
-                        Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             foreach (var item in orders)
                             {
                                 this.Orders.Add(item);
                             }
-                        }));
+                        });
                     };
 
                     ((PaymentInstructionComprehensiveProcessEx)this.InstructionProcess).WaitingEvent += (count) =>
                     {
-                        Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             this.WaitingInstructionCount = count;
-                        }));
+                        });
                     };
 
                     // When the process stops, its result writer is closed so the result file is
@@ -347,7 +347,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                             // the command's click handling finishes first.
                             Task.Delay(50).ContinueWith(action => 
                             {
-                                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                Application.Current.Dispatcher.BeginInvoke(() =>
                                 {
                                     var settingDialogModel = new AutoScanRepaymentSettingViewModel();
                                     settingDialogModel.ConfirmText = "Res_Running";
@@ -376,7 +376,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                                     };
 
                                     dialogHost.ShowDialog();
-                                }));
+                                });
                             });
                         }
                         else // stop

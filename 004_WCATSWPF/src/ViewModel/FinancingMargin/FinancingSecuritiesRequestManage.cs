@@ -1452,7 +1452,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                         {
                             var msg = $"{System.ResourcesHelper.GetResource("Res_CollateralTransfer")}{System.ResourcesHelper.GetResource("Res_Submitted", System.WordsType.LowerCase)}";
                             WHelper.AppendEventLog(LogLevel.Info, $"{msg}");
-                            MessageBoxUtils.WPFMessageBox.Show((string)msg ?? "", System.ResourcesHelper.GetResource("Res_Remind"), true);
+                            MessageBoxUtils.WPFMessageBox.Show(msg ?? "", System.ResourcesHelper.GetResource("Res_Remind"), true);
                         }
                         else
                         {

@@ -410,7 +410,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
             cashInterestRepaymentReqViewModel.Req.PendfareIdStr = "";
             cashInterestRepaymentReqViewModel.SelectedPayType = CashInterestRepaymentReqViewModel._PayType_EachCompact;
-            cashInterestRepaymentReqViewModel.InterestType = ResourcesHelper.GetResource("Res_ToBeDeducted", (System.Globalization.CultureInfo)null);
+            cashInterestRepaymentReqViewModel.InterestType = ResourcesHelper.GetResource("Res_ToBeDeducted", null);
             cashInterestRepaymentReqViewModel.TotalNeedPayBalance = Convert.ToDouble(this.Pend_fare);
             cashInterestRepaymentReqViewModel.Req.OccurBalance = Convert.ToDouble(this.Pend_fare);
 
@@ -436,7 +436,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
             DefaultWindow defaultWindow = new DefaultWindow()
             {
-                Title = ResourcesHelper.GetResource("Res_ToBeDeducted", (System.Globalization.CultureInfo)null),
+                Title = ResourcesHelper.GetResource("Res_ToBeDeducted", null),
                 Content = cashInterestRepaymentReqViewModel,
                 Width = 760,
                 Height = 300,
@@ -465,7 +465,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
             sellingSecuritiesToRepayInterestReqViewModel.Req.CompactId = this.Compact_id;
             sellingSecuritiesToRepayInterestReqViewModel.SelectedPayType = SellingSecuritiesToRepayInterestReqViewModel._PayType_EachCompact;
-            sellingSecuritiesToRepayInterestReqViewModel.InterestType = ResourcesHelper.GetResource("Res_ToBeDeducted", (System.Globalization.CultureInfo)null);
+            sellingSecuritiesToRepayInterestReqViewModel.InterestType = ResourcesHelper.GetResource("Res_ToBeDeducted", null);
           
             sellingSecuritiesToRepayInterestReqViewModel.Req.SetAccount(this.Fund_account, sellingSecuritiesToRepayInterestReqViewModel.Req.AcctType);
    
@@ -485,7 +485,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
             
             DefaultWindow defaultWindow = new DefaultWindow()
             {
-                Title = ResourcesHelper.GetResource("Res_ToBeDeducted", (System.Globalization.CultureInfo)null),
+                Title = ResourcesHelper.GetResource("Res_ToBeDeducted", null),
                 Content = sellingSecuritiesToRepayInterestReqViewModel,
                 Width = 760,
                 Height = 300,

@@ -406,7 +406,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 if (SelectionManager != null)
                 {
                     SelectionManager.IsAllSelected = false;
-                    foreach (var item in CreditCompactView as IEnumerable)
+                    foreach (var item in CreditCompactView)
                     {
                         var v = item as AccountCreditCompactViewModel;
                         if (v != null)
@@ -439,7 +439,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 else
                 {
                     var TotalNeedPayBalance = 0.0;
-                    foreach (var item in CreditCompactView as IEnumerable)
+                    foreach (var item in CreditCompactView)
                     {
                         var v = item as AccountCreditCompactViewModel;
                         if (SelectedTabItemIndex == 1)
@@ -469,7 +469,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     if (SelectionManager != null)
                     {
                         SelectionManager.IsAllSelected = false;
-                        foreach (var item in CreditCompactView as IEnumerable)
+                        foreach (var item in CreditCompactView)
                         {
                             var v = item as AccountCreditCompactViewModel;
                             if (v != null)
@@ -485,7 +485,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     if (SelectionManager != null)
                     {
                         SelectionManager.IsAllSelected = false;
-                        foreach (var item in CreditCompactView as IEnumerable)
+                        foreach (var item in CreditCompactView)
                         {
                             var v = item as AccountCreditCompactViewModel;
                             if (v != null)
@@ -635,7 +635,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 string actetype = ReqVM.CreditAccountComprehensiveInfo.CurrentAccount.AcctType;
                 if (SelectedTabItemIndex == 1)
                 {
-                    foreach (var item in CreditCompactView as IEnumerable)
+                    foreach (var item in CreditCompactView)
                     {
                         var v = item as AccountCreditCompactViewModel;
                         // Matches the tab 1 view filter except for the positive-amount test, so
@@ -649,7 +649,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                 }
                 else if (SelectedTabItemIndex == 2)
                 {
-                    foreach (var item in CreditCompactView as IEnumerable)
+                    foreach (var item in CreditCompactView)
                     {
                         var v = item as AccountCreditCompactViewModel;
                         if (v.Account == acc && v.AccountType == actetype &&

@@ -74,7 +74,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
                     // loop.
                     if (vm?.SymbolFull == Order.Symbol)
                     {
-                        TotalTransferQty = (int)vm.TransferableQuantity;
+                        TotalTransferQty = vm.TransferableQuantity;
 
                         break;
                     }
@@ -616,7 +616,7 @@ namespace WCATSWPF.ViewModel.FinancingMargin
 
                                            if (vm?.SymbolFull == Order.Symbol)
                                            {
-                                               TotalTransferQty = (int)vm.TransferableQuantity;
+                                               TotalTransferQty = vm.TransferableQuantity;
 
                                                break;
                                            }

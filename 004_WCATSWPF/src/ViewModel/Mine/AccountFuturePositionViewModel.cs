@@ -151,7 +151,7 @@ namespace WCATSWPF.ViewModel.Mine
                     // State 0 means no direction: first price, a cleared price, or either side
                     // NaN.
                     int num = 0;
-                    if (this._LastPrice != (UIPrice) null && value != (UIPrice) null &&
+                    if (this._LastPrice != null && value != null &&
                         (!double.IsNaN(this._LastPrice.Value) && !double.IsNaN(value.Value)))
                         num = this._LastPrice.Value < value.Value ? 1 : -1;
                     this._LastPrice = value;

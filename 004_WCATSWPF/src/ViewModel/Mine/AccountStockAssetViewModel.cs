@@ -565,7 +565,7 @@ namespace WCATSWPF.ViewModel.Mine
             {
                 // DeferRefresh makes the view refresh once, when the using block ends, instead of
                 // after each of the settings below.
-                using (((CollectionView)positionView).DeferRefresh())
+                using (positionView.DeferRefresh())
                 {
                     positionView.IsLiveFiltering = true;
                     // The summary account shows the positions of all stock accounts, grouped by
@@ -573,7 +573,7 @@ namespace WCATSWPF.ViewModel.Mine
                     // both match.
                     if (Account == WCATSWPF.CATSAdapter.CATSAssetAdapter._AccountSummaryString)
                     {
-                        ((CollectionView)positionView).Filter = (object item) =>
+                        positionView.Filter = (object item) =>
                         {
                             // In the filters an item that is not a BasePositionViewModel gives
                             // null here and then throws. GetPositionsCopy, by contrast, skips such
@@ -581,11 +581,11 @@ namespace WCATSWPF.ViewModel.Mine
                             BasePositionViewModel positionVM = item as BasePositionViewModel;
                             return CATSBizManager_CSharp.CATSBizBase.IsStockAcct(positionVM.AccountType);
                         };
-                        ((CollectionView)positionView).GroupDescriptions.Add(new PropertyGroupDescription("Account"));
+                        positionView.GroupDescriptions.Add(new PropertyGroupDescription("Account"));
                     }
                     else
                     {
-                        ((CollectionView)positionView).Filter = (object item) =>
+                        positionView.Filter = (object item) =>
                         {
                             BasePositionViewModel positionVM = item as BasePositionViewModel;
                             return positionVM.Account == Account && positionVM.AccountType == AccountType;

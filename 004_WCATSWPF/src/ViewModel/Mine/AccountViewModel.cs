@@ -96,7 +96,7 @@ namespace WCATSWPF.ViewModel.Mine
 
             // Add and delete controls are shown only in debug builds, and the two always share one
             // value.
-            IsAddAccountVisible = (CatsInfo as CATSAccountInfoViewModel).IsDebugVersion();
+            IsAddAccountVisible = CatsInfo.IsDebugVersion();
             IsDeleteAccountVisible = IsAddAccountVisible;
         }
         /// <summary>

@@ -123,7 +123,7 @@ namespace WCATSWPF.ViewModel.Mine {
                 // retry.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() => { 
                     IsVerfying = false;
-                    ErrorMsg = ResourcesHelper.GetResource("Res_ValidationException", WordsType.Message, (System.Globalization.CultureInfo)null) + e.ErrorMsg;
+                    ErrorMsg = ResourcesHelper.GetResource("Res_ValidationException", WordsType.Message, null) + e.ErrorMsg;
                 }));
                 return;
             }

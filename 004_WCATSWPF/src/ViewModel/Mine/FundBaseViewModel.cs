@@ -407,7 +407,7 @@ namespace WCATSWPF.ViewModel.Mine {
             CloseProfit = new Common.UIPrice(closeProfit, 0d, "n2");
             PositionProfit = new Common.UIPrice(positionProfit, 0d, "n2");
             // The label shows the member count, for example "...(3)" for three accounts.
-            Account = ResourcesHelper.GetResource("Res_AccountSummary", (System.Globalization.CultureInfo)null) + "(" + _Funds.Count.ToString() + ")";
+            Account = ResourcesHelper.GetResource("Res_AccountSummary", null) + "(" + _Funds.Count.ToString() + ")";
         }
         #endregion
     }

@@ -115,8 +115,8 @@ namespace WCATSWPF.ViewModel.Mine
 						if (OldPwd != OriginPwd)
 						{
 							MessageBoxUtils.WPFMessageBox.Show(
-								ResourcesHelper.GetResource("Res_PasswordIsIncorrect", (CultureInfo)null),
-								ResourcesHelper.GetResource("Res_Remind", (CultureInfo)null),
+								ResourcesHelper.GetResource("Res_PasswordIsIncorrect", null),
+								ResourcesHelper.GetResource("Res_Remind", null),
 								true);
 						}
 						else OldPwdChecked = true;
@@ -184,7 +184,7 @@ namespace WCATSWPF.ViewModel.Mine
 			string msg = string.Empty;
 			if (string.IsNullOrEmpty(pwd))
 			{
-				msg = ResourcesHelper.GetResource("Res_PasswordCannotBeEmpty", (CultureInfo)null);
+				msg = ResourcesHelper.GetResource("Res_PasswordCannotBeEmpty", null);
 			}
 			return msg;
 		}
@@ -200,24 +200,24 @@ namespace WCATSWPF.ViewModel.Mine
 			if (OldPwd != OriginPwd)
 			{
 				MessageBoxUtils.WPFMessageBox.Show(
-					ResourcesHelper.GetResource("Res_OldPasswordIsWrong", (CultureInfo)null),
-					ResourcesHelper.GetResource("Res_Remind", (CultureInfo)null),
+					ResourcesHelper.GetResource("Res_OldPasswordIsWrong", null),
+					ResourcesHelper.GetResource("Res_Remind", null),
 					true);
 				return false;
 			}
 			else if (NewPwd != ConfirmPwd)
 			{
 				MessageBoxUtils.WPFMessageBox.Show(
-					ResourcesHelper.GetResource("Res_ConfirmPasswordAndNewPasswordAreNotSame", (CultureInfo)null),
-					ResourcesHelper.GetResource("Res_Remind", (CultureInfo)null),
+					ResourcesHelper.GetResource("Res_ConfirmPasswordAndNewPasswordAreNotSame", null),
+					ResourcesHelper.GetResource("Res_Remind", null),
 					true);
 				return false;
 			}
 			else if (OldPwd == NewPwd)
 			{
 				MessageBoxUtils.WPFMessageBox.Show(
-					ResourcesHelper.GetResource("Res_TheNewPasswordCanTBeTheSameAsTheOldPassword", (CultureInfo)null),
-					ResourcesHelper.GetResource("Res_Remind", (CultureInfo)null),
+					ResourcesHelper.GetResource("Res_TheNewPasswordCanTBeTheSameAsTheOldPassword", null),
+					ResourcesHelper.GetResource("Res_Remind", null),
 					true);
 				return false;
 			}
@@ -228,7 +228,7 @@ namespace WCATSWPF.ViewModel.Mine
 				{
 					MessageBoxUtils.WPFMessageBox.Show(
 						result,
-						ResourcesHelper.GetResource("Res_Remind", (CultureInfo)null),
+						ResourcesHelper.GetResource("Res_Remind", null),
 						true);
 					return false;
 				}

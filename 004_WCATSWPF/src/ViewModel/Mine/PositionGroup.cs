@@ -287,7 +287,7 @@ namespace WCATSWPF.ViewModel.Mine
 		}
 		protected virtual PositionGroup CreatePositionGroup(CollectionViewGroup viewGroup)
 		{
-			return new PositionGroup(viewGroup.Items as ReadOnlyObservableCollection<object>, this._CollectionSynchronizationLock)
+			return new PositionGroup(viewGroup.Items, this._CollectionSynchronizationLock)
 			{
 				DisplayName = (string)viewGroup.Name
 			};

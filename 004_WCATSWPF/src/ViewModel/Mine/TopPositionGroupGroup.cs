@@ -36,31 +36,31 @@ namespace WCATSWPF.ViewModel.Mine
                 // The cast assumes the view group's items arrive as a read-only observable
                 // collection; any other type would throw here. The parent lock is shared so one
                 // lock guards the whole tree.
-                var group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                var group = new StockPositionGroupGroup(viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("Account", new AccountGroupNameConverter());
                 return group;
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Bonds)
             {                
-                PositionGroupGroup group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                PositionGroupGroup group = new StockPositionGroupGroup(viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("CommditySubType", new CommditySubTypeConverter());
                 return group;
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Fund)
             {                
-                PositionGroupGroup group = new StockPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                PositionGroupGroup group = new StockPositionGroupGroup(viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("CommditySubType", new CommditySubTypeConverter());
                 return group;
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Future)
             {                
-                PositionGroupGroup group = new FuturePositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                PositionGroupGroup group = new FuturePositionGroupGroup(viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
                 group.SetGroupPropertyName("CommodityType", new FutureCommodityTypeConverter());
                 return group;
             }
             else if (name == Common.Converter.CommodityTypeConverter._Top_GroupType_Option)
             {                
-                return new OptionPositionGroupGroup((System.Collections.ObjectModel.ReadOnlyObservableCollection<object>)viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
+                return new OptionPositionGroupGroup(viewGroup.Items, this._CollectionSynchronizationLock) { DisplayName = (string)viewGroup.Name };
             }
 
 

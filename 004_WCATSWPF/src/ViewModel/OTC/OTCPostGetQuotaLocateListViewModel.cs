@@ -115,7 +115,7 @@ namespace WCATSWPF.ViewModel.OTC
                                         loginFailMsg += item.Key + "-" + putresult?.sErrorMsg + "\r\n";
                                     }
                                 }
-                                else if (!batchFailed && Math.Ceiling((double)item.Value.Count / (double)batchSize) == ForeachCount)
+                                else if (!batchFailed && Math.Ceiling(item.Value.Count / (double)batchSize) == ForeachCount)
                                 {
                                     foreach (ModelAccount userAcct in UserIdAcctList[item.Key])
                                     {

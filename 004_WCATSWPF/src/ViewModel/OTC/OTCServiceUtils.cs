@@ -712,7 +712,7 @@ namespace WCATSWPF.ViewModel.OTC
             byte[] array = Guid.NewGuid().ToByteArray();
             foreach (byte b in array)
             {
-                num *= (int)(b + 1);
+                num *= b + 1;
             }
             return string.Format("{0:x}", num - DateTime.Now.Ticks);
         }

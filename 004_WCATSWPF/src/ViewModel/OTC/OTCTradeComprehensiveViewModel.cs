@@ -493,7 +493,7 @@ namespace WCATSWPF.ViewModel.OTC
                     //担心是由于布局（动态创父级TabItem）导致弹出窗口后聚焦在其他的控件上，因此再次把聚焦事件加到Dispatcher队列中
                     Task.Delay(50).ContinueWith(t =>
                     {
-                        Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Application.Current.Dispatcher.BeginInvoke(() =>
                             {
                                 //股权修改订单面板聚焦处理
                                 DoubleUpDown control = WPFHelper.FindElement<DoubleUpDown>(win, "_inputamountapply");
@@ -501,7 +501,7 @@ namespace WCATSWPF.ViewModel.OTC
                                 {
                                     control.Focus();
                                 }
-                            }));
+                            });
                     });
                 };
             // Closing is driven by the dialog content. ShowDialog blocks until then.

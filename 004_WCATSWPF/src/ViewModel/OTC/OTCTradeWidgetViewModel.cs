@@ -493,10 +493,10 @@ namespace WCATSWPF.ViewModel.OTC
                OnPropertyChanged("IsGGTSymbol");
                // Command availability is rechecked, because money-amount switching depends on this
                // flag.
-               Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+               Application.Current.Dispatcher.BeginInvoke(() =>
                {
                   CommandManager.InvalidateRequerySuggested();
-               }));
+               });
                if (IsGGTSymbol)
                {
                   // Connect symbols are forced to quantity entry, which matches
@@ -545,10 +545,10 @@ namespace WCATSWPF.ViewModel.OTC
             {
                _IsHKZSymbol = value;
                OnPropertyChanged("IsHKZSymbol");
-               Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+               Application.Current.Dispatcher.BeginInvoke(() =>
                {
                   CommandManager.InvalidateRequerySuggested();
-               }));
+               });
                if (IsHKZSymbol)
                {
                   Order.IsMoneyAmount = false;
@@ -570,7 +570,7 @@ namespace WCATSWPF.ViewModel.OTC
             {
                _IsHighTouchOrder = value;
                OnPropertyChanged("IsHighTouchOrder");
-               Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+               Application.Current.Dispatcher.BeginInvoke(() =>
                {
                   if (IsHighTouchOrder)
                   {
@@ -582,7 +582,7 @@ namespace WCATSWPF.ViewModel.OTC
                         IsHighTouchOrder = false;
                      }
                   }
-               }));
+               });
             }
          }
       }
@@ -679,7 +679,7 @@ namespace WCATSWPF.ViewModel.OTC
                // the text unchanged.
                Task.Delay(100).ContinueWith(x =>
                {
-                  Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                  Application.Current.Dispatcher.BeginInvoke(() =>
                   {
                      if (SelectContractTypeText == _OptionFlag)
                      {
@@ -733,7 +733,7 @@ namespace WCATSWPF.ViewModel.OTC
                         }
                      }
                      UpdateAlgoList();
-                  }));
+                  });
                });
             }
          }
@@ -752,7 +752,7 @@ namespace WCATSWPF.ViewModel.OTC
                OnPropertyChanged("CompoText");
                Task.Delay(100).ContinueWith(x=>
                {
-                  Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                  Application.Current.Dispatcher.BeginInvoke(() =>
                   {
                      if (SelectContractTypeText == _OptionFlag)
                      {
@@ -784,7 +784,7 @@ namespace WCATSWPF.ViewModel.OTC
                            CurrentSubContract = SelectSubContract.ContractID;
                         }
                      }
-                  }));
+                  });
                });
             }
          }
@@ -1685,7 +1685,7 @@ namespace WCATSWPF.ViewModel.OTC
                   if (batch != null)
                   {
                      // 转换符号
-                     var catsRet = await CATSAwaitAdapter.TransferPB2CatsSymbol(acctType, batch.Select(x => (string)$"{x.Symbol},{(string)x.Exchange},{(string)x.AssetType}").ToList());
+                     var catsRet = await CATSAwaitAdapter.TransferPB2CatsSymbol(acctType, batch.Select(x => $"{x.Symbol},{x.Exchange},{x.AssetType}").ToList());
                      // 将转换后的符号添加到缓存
                      if (catsRet != null)
                      {

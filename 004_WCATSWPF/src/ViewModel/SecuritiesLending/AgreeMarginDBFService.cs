@@ -263,7 +263,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
         /// running types, for example "A,B", followed by the unable-to-modify notice.
         /// </summary>
         public string ToolTip => IsDbfEmpty
-            ? null as string
+            ? null
             : $"{string.Join(@",",DBFItems.Where(p=>p.Value).Select(p=> $"{Helpers.GetCustomAttributeDescription(p.Key).GetResource()}"))} {"Res_WritingUnableToModify".GetResource()}";
 
         private void RaiseToolTipChanged()

@@ -361,7 +361,7 @@ OnPropertyChanged(nameof(CheckedEntrustOrderText));
 // lets the binding settle before the refresh runs back on the UI thread.
 var currentDispatcher=Dispatcher.CurrentDispatcher;
 Task.Delay(100).ContinueWith(x=> {
-currentDispatcher.BeginInvoke((Delegate)new Action(() => { this.RefreshExistenceEntrustDataCommand.Execute(null); }));});
+currentDispatcher.BeginInvoke(new Action(() => { this.RefreshExistenceEntrustDataCommand.Execute(null); }));});
 }}
 }
 public ItemsSelectionManager EntrustOrderSelectionManager{get; set;}
@@ -528,7 +528,7 @@ if(sb.ToString().Length>0)
 MessageBoxUtils.WPFMessageBox.Show(sb.ToString(),ResourcesHelper.GetResource("Res_Remind"),true);}
 // Re-queries CanExecute on the UI dispatcher so buttons disabled by IsQueryDelayRate become
 // enabled again.
-await Application.Current.Dispatcher.BeginInvoke((Delegate)new Action(() => {CommandManager.InvalidateRequerySuggested();}));
+await Application.Current.Dispatcher.BeginInvoke(new Action(() => {CommandManager.InvalidateRequerySuggested();}));
 }
 
 public void ImportGiveBackData()
@@ -848,7 +848,7 @@ if(IsContainBusiCode(mod))ExistenceRspDataSource.Add(mod);}
 {
 WHelper.AppendEventLog(LogLevel.Error, "NewZZSvc_NC0009 message query error :" + qRet?.nRetCode+ "-" + qRet?.sErrorMsg);
 MessageBoxUtils.WPFMessageBox.Show($"借入合约查询失败:[{qRet?.nRetCode}]{qRet?.sErrorMsg}", ResourcesHelper.GetResource("Res_Remind"), true);}
-await Application.Current.Dispatcher.BeginInvoke((Delegate)new Action(() => {CommandManager.InvalidateRequerySuggested();}));
+await Application.Current.Dispatcher.BeginInvoke(new Action(() => {CommandManager.InvalidateRequerySuggested();}));
 }
 public async void DelayExistenceData()
 {
@@ -929,7 +929,7 @@ mod.ForwardQty=(Convert.ToInt32(Convert.ToDouble(mod.LeftQty ))-Convert.ToInt32(
 }
 }
 }
-await Application.Current.Dispatcher.BeginInvoke((Delegate)new Action(() => {CommandManager.InvalidateRequerySuggested();}));
+await Application.Current.Dispatcher.BeginInvoke(new Action(() => {CommandManager.InvalidateRequerySuggested();}));
 if(DelayDataSource == null || DelayDataSource.Count == 0)
 {
 MessageBoxUtils.WPFMessageBox.Show("选择的数据不符合做展期操作",ResourcesHelper.GetResource("Res_Remind"), true);
@@ -1016,7 +1016,7 @@ MessageBoxUtils.WPFMessageBox.Show($"提交结果: [失败= {failcount } 条],[�
 IsDelayDay=false;
 IsDelayTo=false;
 DelayDay=string.Empty;
-await Application.Current.Dispatcher.BeginInvoke((Delegate)new Action(() => {CommandManager.InvalidateRequerySuggested();}));
+await Application.Current.Dispatcher.BeginInvoke(new Action(() => {CommandManager.InvalidateRequerySuggested();}));
 }
 }
 private async Task<Tuple<Int32, String>> RequestNC0004Data(AgreeMarginCompactViewModel mod)
@@ -1094,7 +1094,7 @@ mod.ReturnMsg=ret.Item2;
 }});
 IsDataReturning=false;
 MessageBoxUtils.WPFMessageBox.Show($"提交结果: [失败= {failcount} 条],[成功= {successcount} 条].", ResourcesHelper.GetResource("Res_Remind"), true);
-await Application.Current.Dispatcher.BeginInvoke((Delegate)new Action(() => { CommandManager.InvalidateRequerySuggested();}));
+await Application.Current.Dispatcher.BeginInvoke(new Action(() => { CommandManager.InvalidateRequerySuggested();}));
 }
 }
 
@@ -1180,7 +1180,7 @@ qRet.retVal.ForEach(p =>
 WHelper.AppendEventLog(LogLevel.Error, "NewZZSvc_NC0008 message query error : " + qRet?.sErrorMsg);
 MessageBoxUtils.WPFMessageBox.Show("委托查询失败"+$":{qRet?.nRetCode}-{qRet?.sErrorMsg}",ResourcesHelper.GetResource("Res_Remind"), true);
 }
-await Application.Current.Dispatcher.BeginInvoke((Delegate)new Action(()=> {CommandManager.InvalidateRequerySuggested();}));
+await Application.Current.Dispatcher.BeginInvoke(new Action(()=> {CommandManager.InvalidateRequerySuggested();}));
 }
 
 public ICommand _importgivebackdatacommand;

@@ -58,10 +58,10 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                     // The switch runs about 100 ms later, after the change notification below, so
                     // the tab can update before the child page is built and shown.
                     Task.Delay(100).ContinueWith(x =>
-                      CurrentDispatcher.BeginInvoke((Action)(() =>
+                      CurrentDispatcher.BeginInvoke(() =>
                        {
                            SwitchTabPage();
-                       }))
+                       })
                     );
                     OnPropertyChanged("SelectedTabName");
                 }

@@ -92,11 +92,11 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             SelectionManagerWillApply = new ItemsSelectionManager(AgreeMarginWillApplyView, AgreeMarginWillApplyView.SyncObject);
             // The initial edit state is set through the dispatcher, so it runs after construction
             // has finished and the views exist.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 SelectionManager.EditCommand.Execute("0");
                 SelectionManagerWillApply.EditCommand.Execute("0");
-            }));
+            });
             SelectionManagerWillApply.SelectionChanged += SelectionManagerWillApply_SelectionChanged;
 
 
@@ -693,10 +693,10 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                             // added only after their fee-rate lookup returns, so
                                             // they appear after the failed rows and in order of
                                             // completion.
-                                            await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                            await Application.Current.Dispatcher.BeginInvoke(() =>
                                             {
                                                 this.ContractVoucherVmCollection.Add(tempmodel);
-                                            }));
+                                            });
                                         }
 
 
@@ -728,7 +728,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                                 try
                                                 {
                                                     var result = await ResponseNC0201Data(tempmodel);
-                                                    await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                    await Application.Current.Dispatcher.BeginInvoke(() =>
                                                     {
                                                         try
                                                         {
@@ -835,14 +835,14 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                                             ErrorCount = errorModels.Count;
                                                             this.ContractVoucherVmCollection.Add(tempmodel);
                                                         }
-                                                    }));
+                                                    });
 
 
                                                 }
                                                 catch (Exception ex)
                                                 {
 
-                                                    await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                                                    await Application.Current.Dispatcher.BeginInvoke(() =>
                                                     {
                                                         // 请求异常处理
                                                         tempmodel.RowIndex = currentRowIndex;
@@ -851,7 +851,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                                                         errorModels.Add(tempmodel);
                                                         ErrorCount = errorModels.Count;
                                                         this.ContractVoucherVmCollection.Add(tempmodel);
-                                                    }));
+                                                    });
                                                 }
                                             });
 
@@ -1045,13 +1045,13 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                     // 查询成功且仍为竞价模式时，修改竞价预占费
                     if (tempmodel.BID_FLAG == "1")
                     {
-                        await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        await Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             // The preset rate is stored with two decimals; for example 1.5 becomes
                             // "1.50".
                             tempmodel.CurrentRateViewMod.PreRate = retPricing.retVal.PreRate.ToString("0.00");
                             
-                        }));
+                        });
                         return;
                     }
                     

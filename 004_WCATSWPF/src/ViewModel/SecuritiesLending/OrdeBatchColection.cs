@@ -961,7 +961,7 @@ namespace WCATSWPF.ViewModel.SecuritiesLending {
                             BuyPrice = tokens[3],
                             SellPrice = tokens[4],
                             Remark = tokens[5],
-                        } as PortfolioComponetViewModel);
+                        });
                     });
                     if (errMsgs.Count > 0) {
                         WPFMessageBox.Show(string.Format(ResourcesHelper.GetResource("Res_ErrorInImportingDataTheDetailsAreAsFollows", WordsType.Error)+"\r\n{0}", string.Join("\r\n", errMsgs)), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error, true);

@@ -483,7 +483,7 @@ namespace WCATSWPF.ViewModel.TCA
                     {
                         // The callback can arrive off the UI thread, so grid updates and the flag
                         // reset are marshalled onto the dispatcher.
-                        Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             if (cb.nRetCode == (int)CATSBizErrCode.CATSBIZ_OK)
                             {
@@ -497,7 +497,7 @@ namespace WCATSWPF.ViewModel.TCA
                             }
                             // Cleared on both success and error so another query can be started.
                             IsQuerying = false;
-                        }));
+                        });
                     }
                 );
             }

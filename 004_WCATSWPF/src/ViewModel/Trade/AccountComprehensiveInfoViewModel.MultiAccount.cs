@@ -97,10 +97,10 @@ namespace WCATSWPF.ViewModel.Trade
             SelectionManager.PropertyChanged += SelectionManager_PropertyChanged;
             // Deferred to the dispatcher so the edit command runs after construction and binding
             // have finished.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 SelectionManager.EditCommand.Execute(0.ToString());
-            }));
+            });
         }
 
         private void MultiSelectAccountComprehensiveInfoViewModel_SelectChanged(object sender, EventArgs e)
@@ -109,7 +109,7 @@ namespace WCATSWPF.ViewModel.Trade
             // WPF views must be created on the dispatcher thread.
             Task.Delay(100).ContinueWith(x =>
             {
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     MultiAccountPositionView = CreateMultiAccountPositionView();
                     if (MultiAccountPositionView != null)
@@ -118,7 +118,7 @@ namespace WCATSWPF.ViewModel.Trade
                         // alive after each rebuild.
                         WeakEventManager<SyncNeedListCollecitonView, System.EventArgs>.AddHandler(MultiAccountPositionView, nameof(MultiAccountPositionView.CurrentChanged), OnCurrentAccountPositionViewCurrentChanged);
                     }
-                }));
+                });
             });
         }
 

@@ -395,10 +395,10 @@ namespace WCATSWPF.ViewModel.Trade
                     Fin_used_quota = retv.retVal.m_dblFin_used_quota == 0 ? 0.01 : Math.Ceiling(retv.retVal.m_dblFin_used_quota / 10000) * 10000;
                     Slo_used_quota = retv.retVal.m_dblSlo_used_quota == 0 ? 0.01 : Math.Ceiling(retv.retVal.m_dblSlo_used_quota / 10000) * 10000;
                     this.RefreshComand.Execute(null);
-                    await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    await Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         CommandManager.InvalidateRequerySuggested();
-                    }));
+                    });
                     return;
                 }
                 else
@@ -819,10 +819,10 @@ namespace WCATSWPF.ViewModel.Trade
                     MessageBoxUtils.WPFMessageBox.Show($"{ResourcesHelper.GetResource("Res_ApplyFail", null)}:[{retv?.nRetCode}]{retv?.sErrorMsg}", ResourcesHelper.GetResource("Res_Remind", null), true);
                 }
 
-                await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                await Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     CommandManager.InvalidateRequerySuggested();
-                }));
+                });
 
 
             }
@@ -988,10 +988,10 @@ namespace WCATSWPF.ViewModel.Trade
                                 MessageBoxUtils.WPFMessageBox.Show("额度申请撤销成功", ResourcesHelper.GetResource("Res_Remind", null), true);
                                 RefreshComand.Execute(null);
                             }
-                            await Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                            await Application.Current.Dispatcher.BeginInvoke(() =>
                             {
                                 CommandManager.InvalidateRequerySuggested();
-                            }));
+                            });
                         }
                     });
                 }

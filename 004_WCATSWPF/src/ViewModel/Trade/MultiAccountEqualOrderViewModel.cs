@@ -138,7 +138,7 @@ namespace WCATSWPF.ViewModel.Trade
                                                                          // The batch callback is marshalled to the UI thread
                                                                          // because it builds a message and updates order
                                                                          // state.
-                                                                         System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)delegate ()
+                                                                         System.Windows.Application.Current.Dispatcher.BeginInvoke(delegate ()
                                                                          {
                                                                              StringBuilder strBlr = new StringBuilder();
                                                                              if (ret == true)

@@ -234,7 +234,7 @@ namespace WCATSWPF.ViewModel.Trade
                 if (orderSource is INotifyCollectionChanged) {
                     // A weak listener, so the source collection does not keep this view model
                     // alive.
-                    CollectionChangedEventManager.AddListener(orderSource as INotifyCollectionChanged, this);
+                    CollectionChangedEventManager.AddListener(orderSource, this);
                 }
             }
             ConfigView();

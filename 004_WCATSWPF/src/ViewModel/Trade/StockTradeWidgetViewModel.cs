@@ -257,7 +257,7 @@ namespace WCATSWPF.ViewModel.Trade
                     }
                     else if (ClientInstructionUtils.IsCancelInstruction(x))
                     {
-                        return new ClientCancelInstructionWrapper(x) as IClientInstructionWrapper;
+                        return new ClientCancelInstructionWrapper(x);
                     }
                     return null;
                 })?.Where((x) => x != null)?.ToList(), "");
@@ -419,7 +419,7 @@ namespace WCATSWPF.ViewModel.Trade
                     }
                     else if (OTCClientInstructionUtils.IsCancelInstruction(x))
                     {
-                        return new OTCClientOrderInstructionWrapper(x) as IOTCClientInstructionWrapper;
+                        return new OTCClientOrderInstructionWrapper(x);
                     }
                     return null;
                 })?.Where((x) => x != null)?.ToList();

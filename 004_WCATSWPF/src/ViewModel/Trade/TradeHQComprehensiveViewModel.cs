@@ -324,7 +324,7 @@ namespace WCATSWPF.ViewModel.Trade
                     if (bEnable)
                     {
                         this._DispatchTimer = new DispatcherTimer();
-                        this._DispatchTimer.Interval = TimeSpan.FromMilliseconds((double)10);
+                        this._DispatchTimer.Interval = TimeSpan.FromMilliseconds(10);
                         this._DispatchTimer.Tick += (sender, arg) =>
                         {
                             lock (this._DispatchFlagLock)
@@ -335,21 +335,21 @@ namespace WCATSWPF.ViewModel.Trade
                                 {
                                     this._DispathToFSChartFlag = false;
                                     Application.Current.Dispatcher.BeginInvoke(
-                                        (Action)(() =>
+                                        () =>
                                         {
                                             this.DispathToFSChartSymbolChanged();
                                         }
-                                    ));
+                                    );
                                 }
                                 else if (this._DispatchToDetailListFlag)
                                 {
                                     this._DispatchToDetailListFlag = false;
                                     Application.Current.Dispatcher.BeginInvoke(
-                                        (Action)(() =>
+                                        () =>
                                         {
                                             this.DispatchToDetailListSymbolChanged();
                                         }
-                                    ));
+                                    );
                                 }
                                 else
                                 {
@@ -422,7 +422,7 @@ namespace WCATSWPF.ViewModel.Trade
         protected override void OnFirstLoad(object param)
         {
             DispatcherTimer timer = new DispatcherTimer();
-            timer.Interval = TimeSpan.FromMilliseconds((double)10);
+            timer.Interval = TimeSpan.FromMilliseconds(10);
             timer.Tick += (o, e) =>
             {
                 timer.Stop();
@@ -458,13 +458,13 @@ namespace WCATSWPF.ViewModel.Trade
                 {
                     var tickSymbol = this.DetailReceiver.Symbol;
                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
-                        (Action)(() =>
+                        () =>
                         {
                             if (tickSymbol == this.DetailReceiver.Symbol)
                             {
                                 this.MatchDetailList.Insert(0, detail);
                             }
-                        }));
+                        });
                 };
                 CATSMatchDetailAdapter.SubMatchDetail(this.DetailReceiver);
                 if (!string.IsNullOrEmpty(this.Symbol))

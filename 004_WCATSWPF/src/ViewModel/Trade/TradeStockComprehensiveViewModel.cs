@@ -89,7 +89,7 @@ namespace WCATSWPF.ViewModel.Trade
             Task.Delay(100).ContinueWith(x =>
             {
                 Application.Current.Dispatcher.BeginInvoke(
-                 (Action)(() =>
+                 () =>
                  {
                      IList<DataModel.ModelAccount> accounts = this.AccountComprehensiveInfoForMultiSelect.GetSelectedAccount();
                      MultiAccountOnlineStockTradeOrderListViewModel _idelist = this.OnlineStockTradeOrderList as MultiAccountOnlineStockTradeOrderListViewModel;
@@ -130,7 +130,7 @@ namespace WCATSWPF.ViewModel.Trade
                              }
                          }
                      }
-                 }));
+                 });
             });
         }
     }

@@ -638,7 +638,7 @@ namespace WCATSWPF.ViewModel.Trade
                     }
 
                     // The valuation query uses a fixed price of 100, not the entered price.
-                    var response = await CATSAwaitAdapter.BondRiskCheck(Order.AcctType, Order.Account, WHelper.ExtractExchange(Order.Symbol), WHelper.RipExchange(Order.Symbol), (float)100);
+                    var response = await CATSAwaitAdapter.BondRiskCheck(Order.AcctType, Order.Account, WHelper.ExtractExchange(Order.Symbol), WHelper.RipExchange(Order.Symbol), 100);
                     if (token.IsCancellationRequested || requestId != _currentRequestId)
                     {
                         return;

@@ -115,7 +115,7 @@ namespace WCATSWPF.ViewModel.Trade.Bond
             IsQuerying = false;
 
             // 查询结束之后，刷新全局命令 
-            await Application.Current.Dispatcher.BeginInvoke((Action)(() => { CommandManager.InvalidateRequerySuggested(); }));
+            await Application.Current.Dispatcher.BeginInvoke(() => { CommandManager.InvalidateRequerySuggested(); });
         }
 
         async public void Refresh(string symbol)

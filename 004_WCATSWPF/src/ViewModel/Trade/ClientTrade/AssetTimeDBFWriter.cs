@@ -128,7 +128,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                         // cost / current quantity / contract multiplier, e.g. 200000 / 10 / 10 =
                         // 2000. A zero quantity gives 0 instead of a division by zero.
                         var costPrice = ((CATSBizBase.IsFutureAcct(acctType) || CATSBizBase.IsFixEQDAcct(acctType) || CATSBizBase.IsGFixEQDAcct(acctType)) ?
-                            (position.m_nCurrentQty == 0 ? 0 : position.m_dblPositionCost / (double)position.m_nCurrentQty / CATSBizBase.GetCommodityMultiplier(position.m_strSymbol, acctType))
+                            (position.m_nCurrentQty == 0 ? 0 : position.m_dblPositionCost / position.m_nCurrentQty / CATSBizBase.GetCommodityMultiplier(position.m_strSymbol, acctType))
                             : position.m_dblCostPrice);
                         lock (_lock)
                         {

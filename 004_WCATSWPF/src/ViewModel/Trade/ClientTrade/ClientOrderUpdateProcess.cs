@@ -504,14 +504,14 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         /// </summary>
         private bool CheckStatusUpdateValide(OrderStatus statusOld, OrderStatus statusNew)
         {
-            if ((int)statusOld == 0)
+            if (statusOld == 0)
             {
                 return true;
             }
 
             if (statusOld == OrderStatus.PartialFilled)
             {
-                return (int)statusNew != 0;
+                return statusNew != 0;
             }
 
             if (statusOld == OrderStatus.Filled)

@@ -106,7 +106,7 @@ namespace WCATSWPF.ViewModel.Trade.FJJJ
                 var info = FJJJArbCommon.GradeFundInfos.FirstOrDefault(x => x.sPSymbol == this.Order.Symbol);
                 if (info != null && this.AccountComprehensiveInfo != null && this.AccountComprehensiveInfo.CurrentAccountPositionView != null)
                 {
-                    var View = ((IEnumerable)this.AccountComprehensiveInfo.CurrentAccountPositionView).Cast<AccountStockPositionViewModel>();
+                    var View = this.AccountComprehensiveInfo.CurrentAccountPositionView.Cast<AccountStockPositionViewModel>();
                     var collA = View.FirstOrDefault(m => m.SymbolFull == info.sCaSymbol);
                     var qtyA = collA == null ? 0 : collA.EnabledQty;
 

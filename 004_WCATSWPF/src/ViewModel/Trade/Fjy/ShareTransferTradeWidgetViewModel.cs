@@ -139,10 +139,10 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
                     // The re-query is queued on the UI dispatcher because IsSubmitting can be set
                     // from a continuation. Without it, a button bound to TransferCommand would not
                     // re-read its !IsSubmitting guard until some other input happened.
-                    Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
+                    Application.Current.Dispatcher.BeginInvoke(() =>
                     {
                         CommandManager.InvalidateRequerySuggested();
-                    }));
+                    });
                 }
             }
         }
@@ -215,10 +215,10 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
                         }
                         // The prompt is shown through the dispatcher because code after an await
                         // is not guaranteed to run on the UI thread.
-                        await Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
+                        await Application.Current.Dispatcher.BeginInvoke(() =>
                         {
                             ShowPropmtMsg(msg);
-                        }));
+                        });
 
                         // The submit lock is held about one more second after the prompt, then
                         // released on the UI thread. This guard is true whenever this point is
@@ -226,10 +226,10 @@ namespace WCATSWPF.ViewModel.Trade.Fjy
                         if(IsSubmitting)
                         {
                             await Task.Delay(1000).ContinueWith(x => 
-                            Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
+                            Application.Current.Dispatcher.BeginInvoke(() =>
                             {
                                 IsSubmitting = false;
-                            })));
+                            }));
                         }
                     }
                 }, param => !IsSubmitting));

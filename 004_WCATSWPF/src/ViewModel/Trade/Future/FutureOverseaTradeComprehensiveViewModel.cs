@@ -80,7 +80,7 @@ namespace WCATSWPF.ViewModel.Trade.Future
         }
         protected void OnPositionViewCurrentChanged(object sender, EventArgs e)
         {
-            this.SelectedPositionItem = this.PositionView != null ? ((CollectionView)this.PositionView).CurrentItem as BasePositionViewModel : null;
+            this.SelectedPositionItem = this.PositionView != null ? this.PositionView.CurrentItem as BasePositionViewModel : null;
         }
         protected override void InitPositionView()
         {
@@ -91,7 +91,7 @@ namespace WCATSWPF.ViewModel.Trade.Future
                 // refreshes once when the block ends, not after each change.
                 using (posiView.DeferRefresh())
                 {
-                    posiView.IsLiveFiltering = (bool?)true;
+                    posiView.IsLiveFiltering = true;
                     // Live filtering on CurrentQty makes a row leave the view as soon as its
                     // quantity drops to zero, with no manual refresh.
                     posiView.LiveFilteringProperties.Add("CurrentQty");

@@ -218,7 +218,7 @@ namespace WCATSWPF.ViewModel.Trade.Future
         private void OnOrderTextChange()
         {
             if (this.AccountComprehensiveInfo != null && this.AccountComprehensiveInfo.CurrentAccountPositionView != null)
-                ((CollectionView)this.AccountComprehensiveInfo.CurrentAccountPositionView).Filter = Filter;
+                (this.AccountComprehensiveInfo.CurrentAccountPositionView).Filter = Filter;
         }
         private bool Filter(object item)
         {
@@ -258,7 +258,7 @@ namespace WCATSWPF.ViewModel.Trade.Future
             if (this.AccountComprehensiveInfo != null && this.AccountComprehensiveInfo.CurrentAccountPositionView != null)
             {
                 AccountComprehensiveInfo.AccountChanged += AccountComprehensiveInfo_AccountChanged;
-                ((CollectionView)this.AccountComprehensiveInfo.CurrentAccountPositionView).Filter = Filter;
+                this.AccountComprehensiveInfo.CurrentAccountPositionView.Filter = Filter;
             }
         }
 
@@ -269,7 +269,7 @@ namespace WCATSWPF.ViewModel.Trade.Future
         private void AccountComprehensiveInfo_AccountChanged(object sender, EventArgs e)
         {
             if (this.AccountComprehensiveInfo != null && this.AccountComprehensiveInfo.CurrentAccountPositionView != null)
-                ((CollectionView)this.AccountComprehensiveInfo.CurrentAccountPositionView).Filter = Filter;
+                (this.AccountComprehensiveInfo.CurrentAccountPositionView).Filter = Filter;
         }
 
         /// <summary>

@@ -110,12 +110,12 @@ namespace WCATSWPF.ViewModel.Trade.Option
                         if (TabSelectedIndex == 0)
                         {
                             //普通转备兑
-                            DoSwitch(OptionOperateMode.NormalToCovered, (NormalCallShortPositinView as CollectionView).CurrentItem as AccountOptionPositionViewModel);
+                            DoSwitch(OptionOperateMode.NormalToCovered, NormalCallShortPositinView.CurrentItem as AccountOptionPositionViewModel);
                         }
                         else if (TabSelectedIndex == 1)
                         {
                             //备兑转普通
-                            DoSwitch(OptionOperateMode.CoveredToNormal, (CoveredCallShortPositionView as CollectionView).CurrentItem as AccountOptionPositionViewModel);
+                            DoSwitch(OptionOperateMode.CoveredToNormal, CoveredCallShortPositionView.CurrentItem as AccountOptionPositionViewModel);
                         }
                     }), new System.Predicate<object>((param) =>
                     {

@@ -61,28 +61,28 @@ namespace WCATSWPF.ViewModel.Trade.ScanOrder
         public void WriteRecord(int rowIndex, FundInfo f)
         {
             DBFLib.DBF_ClearRecordBuffer(libPtr);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)0, TYPE_FUND, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)1, f.AcctType, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)2, f.Acct, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)3, f.FundAcct, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)4, f.Currency, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)5, f.CurrentBalance.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)6, f.EnabledBalance.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)7, f.CurrMargin.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)8, f.FrozenMargin.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 0, TYPE_FUND, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 1, f.AcctType, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 2, f.Acct, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 3, f.FundAcct, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 4, f.Currency, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 5, f.CurrentBalance.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 6, f.EnabledBalance.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 7, f.CurrMargin.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 8, f.FrozenMargin.ToString(), _columns);
             // The clearing amount and adjustment amount are added together and formatted with two
             // decimals. For example, 100.5 plus -0.25 is written as "100.25".
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)9, (f.ClearAmt + f.AdjustAmt).ToString("f2"), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 9, (f.ClearAmt + f.AdjustAmt).ToString("f2"), _columns);
             // Column 10 is empty only when both times are blank. Otherwise it is "fund|position",
             // for example "093000|" when only the fund time is set.
             if (ExtensionMethods.IsNullOrEmptyOrWhiteSpace(f.FundLastTime)
                 && ExtensionMethods.IsNullOrEmptyOrWhiteSpace(f.PositionLastTime))
             {
-                DBFLib.DBF_SetField_TrimLength(libPtr, (uint)10, string.Empty, _columns);
+                DBFLib.DBF_SetField_TrimLength(libPtr, 10, string.Empty, _columns);
             }
             else
             {
-                DBFLib.DBF_SetField_TrimLength(libPtr, (uint)10, f.FundLastTime + "|" + f.PositionLastTime, _columns);
+                DBFLib.DBF_SetField_TrimLength(libPtr, 10, f.FundLastTime + "|" + f.PositionLastTime, _columns);
             }
 
             if (rowIndex >= 0)
@@ -101,18 +101,18 @@ namespace WCATSWPF.ViewModel.Trade.ScanOrder
         public void WriteRecord(int rowIndex, PositionInfo p)
         {
             DBFLib.DBF_ClearRecordBuffer(libPtr);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)0, TYPE_POSITION, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)1, p.AcctType, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)2, p.Acct, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)3, p.Symbol, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)4, p.CurrentQty.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)5, p.EnabledQty.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)6, p.CostPrice.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)7, p.Direction, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)8, p.HedgeFlag, _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)9, p.YdPosition.ToString(), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)10, p.MarketValue.ToString("f2"), _columns);
-            DBFLib.DBF_SetField_TrimLength(libPtr, (uint)11, p.Currency, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 0, TYPE_POSITION, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 1, p.AcctType, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 2, p.Acct, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 3, p.Symbol, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 4, p.CurrentQty.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 5, p.EnabledQty.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 6, p.CostPrice.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 7, p.Direction, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 8, p.HedgeFlag, _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 9, p.YdPosition.ToString(), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 10, p.MarketValue.ToString("f2"), _columns);
+            DBFLib.DBF_SetField_TrimLength(libPtr, 11, p.Currency, _columns);
             if (rowIndex >= 0)
             {
                 DBFLib.DBF_WriteRecord(libPtr, rowIndex);

@@ -97,7 +97,7 @@ namespace WCATSWPF.ViewModel.Trade.ScanOrder
         public static int DBF_GetField(IntPtr hHandle, uint index, out string fieldText)
         {
             StringBuilder sbFieldText = new StringBuilder("", 512);
-            int iRet = get_field_Internal(hHandle, index, sbFieldText, (uint)512);
+            int iRet = get_field_Internal(hHandle, index, sbFieldText, 512);
 
             fieldText = sbFieldText.ToString();
             return iRet;

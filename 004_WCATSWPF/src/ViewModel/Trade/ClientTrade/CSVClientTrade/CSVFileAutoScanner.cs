@@ -40,7 +40,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.CSVClientTrade
                 if (bEnable)
                 {
                     _ScanTimer = new System.Windows.Threading.DispatcherTimer();
-                    _ScanTimer.Interval = TimeSpan.FromMilliseconds((double)this.InstructionScanInterval);
+                    _ScanTimer.Interval = TimeSpan.FromMilliseconds(this.InstructionScanInterval);
                     // DispatcherTimer ticks run on the dispatcher thread, so each scan and the
                     // InstructionReadEvent handlers run there and a slow folder read holds up that
                     // thread.

@@ -531,7 +531,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
             // The directory is only checked for being non-empty. Whether it exists is not checked.
             if (string.IsNullOrEmpty(InstructionInputDir))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDirectoryWhereTheCSVFileIsLocated", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDirectoryWhereTheCSVFileIsLocated", null);
             }
             else
             {
@@ -542,7 +542,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
         {
             if (!IsDbfFileName(OrderOutputFile))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", null);
             }
             else
             {
@@ -553,7 +553,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
         {
             if (!IsDbfFileName(AssetOutputFile))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", null);
             }
             else
             {
@@ -564,7 +564,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
         {
             if (!IsDbfFileName(TradeOutputFile))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", null);
             }
             else
             {
@@ -575,7 +575,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
         {
             if (!IsDbfFileName(CreditCompactFile))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", null);
             }
             else
             {
@@ -586,7 +586,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
         {
             if (!IsDbfFileName(CreditEnsloSecuQtyFile))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", null);
             }
             else
             {
@@ -597,7 +597,7 @@ public class CSVScanParam : BaseViewModel, IDataErrorInfo
         {
             if (!IsDbfFileName(SecuImpawnAmtFile))
             {
-                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", (CultureInfo)null);
+                return ResourcesHelper.GetResource("Res_PleaseSpecifyTheDBFFile", null);
             }
             else
             {

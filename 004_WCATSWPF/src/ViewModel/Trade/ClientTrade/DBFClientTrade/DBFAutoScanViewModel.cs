@@ -1199,7 +1199,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFClientTrade
                         }
                         else if (ClientInstructionUtils.IsCancelInstruction(x))
                         {
-                            return new ClientCancelInstructionWrapper(x) as IClientInstructionWrapper;
+                            return new ClientCancelInstructionWrapper(x);
                         }
                         return null;
                     }).Where((x) => { return x != null; }).ToList(), Param.InstructionInputFile);

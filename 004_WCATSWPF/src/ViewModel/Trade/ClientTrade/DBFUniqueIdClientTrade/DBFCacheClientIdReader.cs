@@ -49,7 +49,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade.DBFUniqueIdClientTrade
 
         public int GetRecordNumber()
         {
-            return (int)DBFLib.DBF_GetRecordNumber(libPtr);
+            return DBFLib.DBF_GetRecordNumber(libPtr);
         }
 
         /// <summary>

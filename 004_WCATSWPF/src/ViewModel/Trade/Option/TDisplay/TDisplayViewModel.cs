@@ -307,8 +307,8 @@ namespace WCATSWPF.ViewModel.Trade.Option.TDisplay
         {
             // A resize recomputes visible columns but keeps the current first column, so the
             // scroll position survives; with no fields the enum default is the start.
-            AdjustCallShowFields(this.CallShowFields != null && this.CallShowFields.Count > 0 ? (TDisplayValueEnum)this.CallShowFields[0].ValueType : default(TDisplayValueEnum));
-            AdjustPutShowFields(this.PutShowFields != null && this.PutShowFields.Count > 0 ? (TDisplayValueEnum)this.PutShowFields[0].ValueType : default(TDisplayValueEnum));
+            AdjustCallShowFields(this.CallShowFields != null && this.CallShowFields.Count > 0 ? this.CallShowFields[0].ValueType : default(TDisplayValueEnum));
+            AdjustPutShowFields(this.PutShowFields != null && this.PutShowFields.Count > 0 ? this.PutShowFields[0].ValueType : default(TDisplayValueEnum));
         }
         void AdjustCallShowFields(TDisplayValueEnum callFirst)
         {
