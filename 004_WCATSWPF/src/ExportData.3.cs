@@ -480,8 +480,8 @@ namespace WCATSWPF
                     {
                         // The cast to object makes StringBuilder use the value's own ToString for
                         // these shown prices.
-                        sb.Append((object)d.InputParam.ShowUpSpreadPrice).Append(",");//"Res_SellSpread"
-                        sb.Append((object)d.InputParam.ShowDownSpreadPrice).Append(",");//"Res_BuySpread"
+                        sb.Append(d.InputParam.ShowUpSpreadPrice).Append(",");//"Res_SellSpread"
+                        sb.Append(d.InputParam.ShowDownSpreadPrice).Append(",");//"Res_BuySpread"
                     }
 
                     sb.Append(d.InputParam.SingleBuyQty).Append(",");//"Res_SingleOrderQuantity"

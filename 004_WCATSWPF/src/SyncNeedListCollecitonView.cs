@@ -84,7 +84,7 @@ namespace WCATSWPF
                     if ((dispatcherObject != null) && (dispatcherObject.Dispatcher != null) && (dispatcherObject.Dispatcher.CheckAccess() == false))
                     {
                         // Invoke handler in the target dispatcher's thread
-                        dispatcherObject.Dispatcher.BeginInvoke((Action)(() => nh.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset))), DispatcherPriority.DataBind);
+                        dispatcherObject.Dispatcher.BeginInvoke(() => nh.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)), DispatcherPriority.DataBind);
 
                     }
                     else // Execute handler as is

@@ -268,7 +268,7 @@ namespace WCATSWPF.Common
 
         public static string PickDataContext(this UIElement elem)
         {
-            Point ptMousePosition = Mouse.GetPosition((IInputElement)elem);
+            Point ptMousePosition = Mouse.GetPosition(elem);
 
             StringBuilder sb = new StringBuilder();
             HitTestFilterCallback htFilter = new HitTestFilterCallback(item =>
@@ -296,7 +296,7 @@ namespace WCATSWPF.Common
 
         public static List<string> PickWord(this UIElement elem)
         {
-            Point ptMousePosition = Mouse.GetPosition((IInputElement)elem);
+            Point ptMousePosition = Mouse.GetPosition(elem);
 
             List<DependencyObject> list = new List<DependencyObject>();
             HitTestFilterCallback htFilter = new HitTestFilterCallback(item =>

@@ -34,7 +34,7 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
         {
             if (_ConfirmCommand == null)
             {
-                _ConfirmCommand = new RelayCommand((Action<object>)delegate
+                _ConfirmCommand = new RelayCommand(delegate
                 {
                     DetachEntitys();
                     this.ConfirmEvent?.Invoke(this, new EventArgs());
@@ -51,7 +51,7 @@ public class OrdersConfirmViewModelEx : CloseableViewModel
         {
             if (_CancelCommand == null)
             {
-                _CancelCommand = new RelayCommand((Action<object>)delegate
+                _CancelCommand = new RelayCommand(delegate
                 {
                     DetachEntitys();
                     this.CancelEvent?.Invoke(this, new EventArgs());

@@ -281,7 +281,7 @@ namespace WCATSWPF.DataService
         private void ConfirmInstructionEntity(InstructionEntity entity)
         {
             string message = string.Empty;
-            if (CheckInstructionRisk(new List<ViewModel.Strategy.UniversalStrategyAPI.UniversalInstruction> { (ViewModel.Strategy.UniversalStrategyAPI.UniversalInstruction)entity.Instruction }, out message))
+            if (CheckInstructionRisk(new List<ViewModel.Strategy.UniversalStrategyAPI.UniversalInstruction> { entity.Instruction }, out message))
             {
                 ViewModel.Strategy.UniversalStrategyAPI.UniversalAPI.ExecuteInstruction(entity.Instruction, (ret, msg) =>
                 {

@@ -70,7 +70,7 @@ internal sealed class KeyboardShieldController
 
     internal static KeyboardShieldController ActiveController => _active;
 
-    internal Dispatcher Dispatcher => ((DispatcherObject)_owner).Dispatcher;
+    internal Dispatcher Dispatcher => _owner.Dispatcher;
 
     // ------------------------------------------------------------ 自身校验判定
     // IsKeyboardFocused 判定焦点仍在本控件；
@@ -81,7 +81,7 @@ internal sealed class KeyboardShieldController
         {
             // The hook is global, so all three conditions must hold: the control has keyboard
             // focus, its window is still known, and WPF reports that window as active.
-            if (_window == null || !((UIElement) _owner).IsKeyboardFocused || !_window.IsActive)
+            if (_window == null || !_owner.IsKeyboardFocused || !_window.IsActive)
             {
                 return false;
             }
@@ -221,7 +221,7 @@ internal sealed class KeyboardShieldController
 
     private void OnWindowActivated(Object sender, EventArgs e)
     {
-        if (((UIElement) _owner).IsKeyboardFocused)
+        if (_owner.IsKeyboardFocused)
         {
             Activate();
         }
@@ -261,8 +261,8 @@ internal sealed class KeyboardShieldController
     private void Unbind()
     {
         Deactivate();
-        ((UIElement) _owner).GotKeyboardFocus  -= OnGotKeyboardFocus;
-        ((UIElement) _owner).LostKeyboardFocus -= OnLostKeyboardFocus;
+        _owner.GotKeyboardFocus  -= OnGotKeyboardFocus;
+        _owner.LostKeyboardFocus -= OnLostKeyboardFocus;
         _owner.Loaded                        -= OnLoaded;
         _owner.Unloaded                      -= OnUnloaded;
         UnbindWindow();
@@ -353,7 +353,7 @@ internal sealed class KeyboardShieldController
             return;
         }
 
-        if (!((UIElement) _owner).IsKeyboardFocused)
+        if (!_owner.IsKeyboardFocused)
         {
             Deactivate(); // 焦点已离开：陈旧激活态就地熄灭
             return;
@@ -383,7 +383,7 @@ internal sealed class KeyboardShieldController
             return;
         }
 
-        if (!((UIElement) _owner).IsKeyboardFocused)
+        if (!_owner.IsKeyboardFocused)
         {
             Deactivate();
             return;
@@ -414,7 +414,7 @@ internal sealed class KeyboardShieldController
             return;
         }
 
-        if (!((UIElement) _owner).IsKeyboardFocused)
+        if (!_owner.IsKeyboardFocused)
         {
             Deactivate();
             return;
@@ -459,7 +459,7 @@ internal sealed class KeyboardShieldController
             return;
         }
 
-        if (!((UIElement) _owner).IsKeyboardFocused)
+        if (!_owner.IsKeyboardFocused)
         {
             Deactivate();
             return;

@@ -143,7 +143,7 @@ internal static class PasswordShieldHook
 
         // Key down and key up of every other key are swallowed, so no other program sees them.
         KeyboardShieldController.CountSwallowed();
-        return (IntPtr)1;
+        return 1;
     }
 
     private static Boolean IsDown(UInt32 vk) => (GetKeyState((Int32)vk) & 0x8000) != 0;

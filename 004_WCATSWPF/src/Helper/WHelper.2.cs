@@ -386,7 +386,7 @@ namespace WCATSWPF.Helper
                 // A property is included only when the named attribute member exists and is a true
                 // bool; a missing attribute counts as false, while a non-bool value throws on the
                 // cast.
-                if ((bool)(customValue != null ? (bool)customValue : false))
+                if (customValue != null ? (bool)customValue : false)
                 {
                     if (pInfo.PropertyType.IsValueType || pInfo.PropertyType.Name.StartsWith("String"))
                     {

@@ -744,7 +744,7 @@ namespace WCATSWPF.Helper
             // Commodity type "03" with sub type "32" always reports 100 as the previous close,
             // before the stored value is checked.
             if (c!=null && c.m_strCommodityType == "03" && c.m_strCommoditySubType == "32")
-                return (double)100;
+                return 100;
 
             // Returns 0 both for a missing commodity and for a stored zero, so callers cannot tell
             // them apart.

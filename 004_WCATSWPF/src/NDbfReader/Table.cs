@@ -181,7 +181,7 @@ namespace WCATSWPF.NDbfReader
         protected override decimal? DoLoad(byte[] buffer, int offset, Encoding encoding)
         {
             string value = encoding.GetString(buffer, offset, Size).Trim(' ', '\0');
-            return value.Length == 0 ? (decimal?)null : decimal.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+            return value.Length == 0 ? null : decimal.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

@@ -25,7 +25,7 @@ namespace WCATSWPF.Common.Commands {
         /// as null instead of being wrapped.
         /// </summary>
         public AsyncCommand(Func<Task> executeMethod, Func<bool> canExecuteMethod, bool allowMultipleExecution, bool? useCommandManager = null)
-            : base(executeMethod != null ? new Func<object, Task>(o => executeMethod()) : (Func<object, Task>)null, canExecuteMethod != null ? new Func<object, bool>(o => canExecuteMethod()) : null, allowMultipleExecution, useCommandManager) {
+            : base(executeMethod != null ? new Func<object, Task>(o => executeMethod()) : null, canExecuteMethod != null ? new Func<object, bool>(o => canExecuteMethod()) : null, allowMultipleExecution, useCommandManager) {
         }
     }
 }

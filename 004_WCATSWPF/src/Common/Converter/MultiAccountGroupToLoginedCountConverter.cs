@@ -30,7 +30,7 @@ namespace WCATSWPF.Common.Converter
                         int loginCount = 0;
                         // Expects every item in the group to be a ModelAccount held in a
                         // ReadOnlyObservableCollection.
-                        foreach (var item in group.Items as ReadOnlyObservableCollection<object>)
+                        foreach (var item in group.Items)
                         {
                             if ((item as ModelAccount).IsAccountValide) loginCount++;
                         }
