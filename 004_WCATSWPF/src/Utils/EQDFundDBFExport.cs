@@ -31,7 +31,7 @@ namespace WCATSWPF.Utils
         }
 		
 		/// <summary>
-		/// 如果增加或删除字段要同时更新Const.cs中的DBFEQDFundIdx
+		/// 如果增加或删除字段要同时更新DBFColumnIdx.cs中的DBFEQDFundIdx
 		/// </summary>
         protected override void ToRecord(AccountEQDFundViewModel eqdFund)
         {

@@ -6,7 +6,7 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
     public class StrategyCloseParam
     {
         /// <summary>
-        /// 策略类型 参考 StrategyType.cs
+        /// 策略类型 参考 ViewModelEnums.cs 中的 StrategyType
         /// </summary>
         public string StrategyType { get; set; }
 
