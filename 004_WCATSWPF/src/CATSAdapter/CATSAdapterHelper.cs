@@ -368,6 +368,7 @@ namespace WCATSWPF.CATSAdapter
                 { "FutureRollingForwardStrategy", StrategyType.GaltalioArbitrage },
                 { "AJESPJYCL",StrategyType.Buy_AutoFollowOrder},
                 { CATSGridTradeAdapter.GRIDTRADE_AlgoID, StrategyType.GridTrade},
+                { "ZZTBCL", StrategyType.Track_Limit},
                 { PortfolioCommon.AlgoID, StrategyType.Trade_Compose},
                 { CATSSingleOrderStrategyAdapter.STRATEGY_SINGLEORDER, StrategyType.SingleOrder},
                 { CATSFutureMarketMakeAdapter.FutureMarketMake_AlgoID, StrategyType.FutureMarketMake},

@@ -19,5 +19,12 @@ namespace WCATS.Tests.Adapters
             Assert.Equal(StrategyType.GoldETF, CATSAdapterHelper.GetStrategyTypeByAlgoID("GoldArbitrageStrategy"));
             Assert.Throws<Exception>(() => CATSAdapterHelper.GetStrategyTypeByAlgoID("NoSuchAlgo"));
         }
+
+        [Fact]
+        public void TheTrackingLimitAlgoIdMapsBackToTrackLimit()
+        {
+            // GetAlgoID gives this id for a tracking-limit instance
+            Assert.Equal(StrategyType.Track_Limit, CATSAdapterHelper.GetStrategyTypeByAlgoID(CATSTrackingLimitAdapter.AlgoIDZTBYJ));
+        }
     }
 }
