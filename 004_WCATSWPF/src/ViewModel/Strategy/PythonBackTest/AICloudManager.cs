@@ -685,7 +685,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
 
             string url = AICloudManager.loadHttpAPIUrl("TaskList");
-            url = url + "?parameter=" + parameter;
+            url = url + "?parameter=" + System.Net.WebUtility.UrlEncode(parameter);
             string output = string.Empty;
 
             try
