@@ -333,8 +333,8 @@ namespace WCATSWPF.CATSAdapter
         }
 
         /// <summary>
-        /// Only acctType and acct reach the request; the remaining parameters are not written into
-        /// the message.
+        /// Every filter is sent as its own column; null filters become empty strings so each column
+        /// is always present.
         /// </summary>
         public static async Task<CRetVal<List<EqdQuotaAdjustItem>>> EqdQuotaAdjust(string acctType, string acct, string occrdate, string exchange, string symbol, string assettype)
         {
@@ -345,10 +345,14 @@ namespace WCATSWPF.CATSAdapter
 
             var usercolvalHeaders = await SetReqHeaderCommonParam1(acctType, acct, m_fbb);
 
-            // An empty common row is sent, so the server receives no filter beyond the header.
             var usercolvals = new List<Offset<WOTC_EQDColVal>>();
             usercolvals.AddRange(new Offset<WOTC_EQDColVal>[]
             {
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("OCCUR_DATE"),m_fbb.CreateString(occrdate??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("CONTRACT_ID"),m_fbb.CreateString(acct??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("MARKET_TYPE"),m_fbb.CreateString(exchange??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("INST_CODE"),m_fbb.CreateString(symbol??"")),
+                WOTC_EQDColVal.CreateEQDColVal(m_fbb,m_fbb.CreateString("ASSET_TYPE"),m_fbb.CreateString(assettype??"")),
             });
 
             var index = 0;
