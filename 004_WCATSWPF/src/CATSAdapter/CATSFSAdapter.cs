@@ -107,10 +107,11 @@ namespace WCATSWPF.CATSAdapter
                         _mdViewModel.RegisterWeakRefreshEvent(_MDViewModelUpdatedHandler);
                     }
 
-                    // Locally built minutes belong to the old view model, so they are dropped and
-                    // the next query has to confirm alignment again.
+                    // Locally built minutes and the previous quote belong to the old view model, so
+                    // they are dropped and the next query has to confirm alignment again.
                     _LocalCalculateFSPoint = false;
                     TagMDList.Clear();
+                    PrevTime = 0;
                     if (_mdViewModel != null && _mdViewModel.Zjcj != null && _mdViewModel.SymbolFull == Parameter.Stock.CodeWidthMarket)
                     {
                         UpdateCommand.Execute(null);
