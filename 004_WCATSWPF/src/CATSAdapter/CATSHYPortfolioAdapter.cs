@@ -55,12 +55,14 @@ namespace WCATSWPF.CATSAdapter
                     vm.Parameter.Parameter = new PortfolioParameterViewModel();
                 }
                 // 写入交易参数
+                // The update's own acctType, where sent, decides how its tradeSide is read.
+                var acctType = mParams.ContainsKey("acctType") ? mParams["acctType"] : vm.AccountType;
                 if (mParams.ContainsKey("tradeSide"))
                 {
                     // Option and future accounts carry open/close in tradeSide. The open/close
                     // name is split out first, then the side is reduced to "1" for buy or "2" for
                     // sell.
-                    if (CATSBizBase.IsOptionAcct(vm.AccountType) || CATSBizBase.IsFutureAcct(vm.AccountType))
+                    if (CATSBizBase.IsOptionAcct(acctType) || CATSBizBase.IsFutureAcct(acctType))
                     {
                         vm.Parameter.CheckedOpenCloseName = vm.Parameter.GetOpenCloseNameByTradeSide(mParams["tradeSide"]);
                         if (WHelper.IsBuyTradeSide(mParams["tradeSide"]))
@@ -72,7 +74,7 @@ namespace WCATSWPF.CATSAdapter
                             vm.Parameter.TradeSide = "2";
                         }
                     }
-                    else if (CATSBizBase.IsEQDAcct(vm.AccountType))
+                    else if (CATSBizBase.IsEQDAcct(acctType))
                     {
                         // EQD accounts use their own side codes, converted back here. Other
                         // account types store the raw value unchanged.
