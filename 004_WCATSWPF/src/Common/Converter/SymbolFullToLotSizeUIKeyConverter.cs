@@ -12,8 +12,8 @@ namespace WCATSWPF.Common.Converter
     public class SymbolFullToLotSizeUIKeyConverter : IMultiValueConverter
     {
         /// <summary>
-        /// Expects lot size, symbol and a third string in that order; the third value is the
-        /// receiver of GetQtyUnitText and the symbol its argument.
+        /// Expects lot size, symbol and account type in that order; the unit text comes from
+        /// GetQtyUnitText on the symbol and account type.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
@@ -29,7 +29,7 @@ namespace WCATSWPF.Common.Converter
                 long.TryParse(values[0].ToString(), out cacheLotSize);
 
                 string symbol = values[1] as string;
-                unitText = (values[2] as string).GetQtyUnitText(symbol);
+                unitText = symbol.GetQtyUnitText(values[2] as string);
             }
 
             return $"{cacheLotSize:n0} {unitText}";
