@@ -401,9 +401,9 @@ namespace WCATSWPF
                 {
                     sb.Append(item.BeginDate).Append(",");
                     sb.Append(item.EndDate).Append(",");
-                    // EndDate fills both the expiry column and the return-date column; the header
-                    // lists them as two separate columns.
-                    sb.Append(item.EndDate).Append(",");
+                    // The return-date column takes SubEndDate, the date that goes with the early
+                    // return rate (SubFareRatio) as EndDate goes with the contract rate.
+                    sb.Append(item.SubEndDate).Append(",");
                     // No trailing tab is added to codes or accounts in this export, so spreadsheet
                     // programs may reformat them.
                     sb.Append(item.StockCode).Append(",");

@@ -75,9 +75,9 @@ namespace WCATSWPF
                     sb.Append(Common.Lang.ResourcesHelper.GetResource(WHelper.AgreeMarginPostponeFlagToUIKey(p.PostponeFlag), null)).Append(",");
                     sb.Append(p.PostponeTimes).Append(",");
                     sb.Append(p.EndDate).Append(",");
-                    // Both the expiry-date column and the return-date column are filled from
-                    // EndDate.
-                    sb.Append(p.EndDate).Append(",");
+                    // The return-date column takes SubEndDate, the date that goes with
+                    // SubFareRatio as EndDate goes with FareRatio.
+                    sb.Append(p.SubEndDate).Append(",");
                     sb.Append(p.PromiseFare).Append(",");
                     sb.Append(p.FareRatio).Append(",");
                     sb.Append(p.SubFareRatio).Append(",");
