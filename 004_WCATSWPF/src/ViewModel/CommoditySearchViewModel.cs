@@ -55,9 +55,8 @@ namespace WCATSWPF.ViewModel
 
         protected IEnumerable<string> AcceptTypesList
         {
-            // Null AcceptTypes yields no entries, so no type restriction applies. An empty string splits into one empty entry, so Any()
-            // is true and only commodities with an empty type pass.
-            get { return AcceptTypes == null ? Enumerable.Empty<string>() : AcceptTypes.Split(','); }
+            // Null or empty AcceptTypes yields no entries, so no type restriction applies.
+            get { return string.IsNullOrEmpty(AcceptTypes) ? Enumerable.Empty<string>() : AcceptTypes.Split(','); }
         }
 
         private void OnSearchTextChanged()
