@@ -152,7 +152,12 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
             Param.LoadUIParam(false);
             // The template is copied over the target file before any flag is set, so a wrong
             // extension or a missing template throws here and leaves the running state unchanged.
-            CopyDbf();
+            // While an export is running the shared writer has the file open, so it is not copied.
+            lock (_dic)
+            {
+                if (IsDbfEmpty)
+                    CopyDbf();
+            }
             try
             {
                 lock (_dic)
@@ -189,7 +194,8 @@ namespace WCATSWPF.ViewModel.SecuritiesLending
                 throw new Exception(
                     $"{"Res_PathDoesNotExist".GetResource(WordsType.VoiceKey)}{Helpers.PathService.AgreeMarginCompactDBFFileName}");
             WHelper.EnsureDirectoryThrowException(Param.AgreeMarginCompactFile);
-            // The copy overwrites an existing target file, so each start begins from the template.
+            // The copy overwrites an existing target file, so a start with no export running begins
+            // from the template.
             File.Copy(Helpers.PathService.AgreeMarginCompactDBFFileName, Param.AgreeMarginCompactFile, true);
         }
 
