@@ -134,11 +134,11 @@ public class ComprehensiveStrategyViewModel : ViewModelBase, ISymbolMD, IBasicMD
         // overlap the next one.
         _timer = new System.Threading.Timer((_) =>
         {
-            AccountSymbol.ProfitAndLossOfTheDay = AllStockMng.GetPnl(SnapshotMDMng);
-            // Futures profit falls back to 0 while the futures panel has no order manager.
-            AccountSymbol.ProfitAndLossOfTheDayFuture = comprehensiveCategoryStrategyViewModel.Future.OrderUpdateMng?.GetPnl(SnapshotMDMng) ?? 0;
             try
             {
+                AccountSymbol.ProfitAndLossOfTheDay = AllStockMng.GetPnl(SnapshotMDMng);
+                // Futures profit falls back to 0 while the futures panel has no order manager.
+                AccountSymbol.ProfitAndLossOfTheDayFuture = comprehensiveCategoryStrategyViewModel.Future.OrderUpdateMng?.GetPnl(SnapshotMDMng) ?? 0;
                 // Iterated without the lock used in GetCategoryPosition, so an add during the loop
                 // can throw; the catch logs it and the timer still re-arms.
                 foreach (var item in CategoryPositions)
