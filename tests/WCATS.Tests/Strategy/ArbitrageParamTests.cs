@@ -1,4 +1,5 @@
 using WCATSWPF.ViewModel.Strategy.ArbitragePortfolioStrategy;
+using WCATSWPF.ViewModel.Strategy.ETF;
 using WCATSWPF.ViewModel.Strategy.ESFutureStrategy;
 using WCATSWPF.ViewModel.Strategy.FutureStockArb;
 using WCATSWPF.ViewModel.Strategy.Pairs3;
@@ -111,6 +112,14 @@ namespace WCATS.Tests.Strategy
             Assert.Empty(ArbUtils.ParseSerializeStr(string.Join(sep, "1", "2", "a", "x")));
             Assert.Empty(ArbUtils.ParseSerializeStr(string.Join(sep, "0", "1")));
             Assert.Empty(ArbUtils.ParseSerializeStr(null));
+        }
+
+        // ETF arbitrage: a fixed fund price with four decimals is taken like one with three.
+        [Fact]
+        public void EtfFundPriceWithFourDecimalsIsTaken()
+        {
+            var p = new ETFArbParam { ETFPrice = 1.2345 };
+            Assert.Equal(1.2345, p.ETFPrice);
         }
     }
 }

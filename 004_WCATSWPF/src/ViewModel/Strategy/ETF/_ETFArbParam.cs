@@ -58,10 +58,10 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             {
                 if(_ETFPrice != value)
                 {
-                    // A value whose invariant text has exactly four decimals is silently rejected,
-                    // so the old price stays and no change is raised. Example: 1.2345 is dropped;
-                    // 1.234 and 1.23456 are accepted.
-                    if (!IsDoubleWithFourDecimalPlaces(value))
+                    // A value whose invariant text has more than four decimals is silently rejected,
+                    // so the old price stays and no change is raised. Example: 1.23456 is dropped;
+                    // 1.234 and 1.2345 are accepted.
+                    if (IsDoubleWithFourDecimalPlaces(value))
                     {
                         _ETFPrice = value;
                         OnPropertyChanged(nameof(ETFPrice));
@@ -71,12 +71,13 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         }
 
         /// <summary>
-        /// Counts digits after the "." in the invariant-culture text. A value printed in exponent
-        /// form, such as 1E-05, has no "." and counts as 0 places.
+        /// Counts digits after the "." in the invariant-culture text of 15 significant digits, so a
+        /// spinner step such as 1.118 + 1 counts 3. A value printed in exponent form, such as 1E-05,
+        /// has no "." and counts as 0 places.
         /// </summary>
         public bool IsDoubleWithFourDecimalPlaces(double number)
         {
-            string numberString = number.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            string numberString = number.ToString("G15", System.Globalization.CultureInfo.InvariantCulture);
 
             int decimalPlaces = 0;
             if (numberString.Contains("."))
@@ -85,7 +86,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 decimalPlaces = parts[1].Length;
             }
 
-            return decimalPlaces == 4;
+            return decimalPlaces <= 4;
         }
 
         /// <summary>
