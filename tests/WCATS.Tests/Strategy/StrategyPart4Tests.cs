@@ -1,4 +1,6 @@
+using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.GPDX;
+using WCATSWPF.ViewModel.Strategy.MultiStrategy;
 using WCATSWPF.ViewModel.Strategy.PortfolioService;
 using WCATSWPF.ViewModel.Strategy.StareMarket;
 using WCATSWPF.ViewModel.Strategy.ZTBGM;
@@ -74,6 +76,30 @@ namespace WCATS.Tests.Strategy
             Assert.Equal(0.02, p.TrendReverseThreshold, 10);
             p.TrendReverseThreshold = double.NaN;
             Assert.True(double.IsNaN(p.HundredTrendReverseThreshold));
+        }
+
+        // Multi-strategy basket: a row's trade side must be one of the known sides; other text
+        // is the wrong-direction error. (The row's constructor builds WPF prices: left unbuilt.)
+        [Fact]
+        public void MultiStrategyRowWithAnUnknownTradeSideIsAWrongDirection()
+        {
+            var row = (PortfolioExtendComponetViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(PortfolioExtendComponetViewModel));
+            row.TradeSide = "FA";
+            Assert.True(MultiStrategyPortfolioElementValidator.IsFieldValide(MultiStrategyPortfolioElementFields.TradeSide, row));
+            row.TradeSide = "buy";
+            Assert.False(MultiStrategyPortfolioElementValidator.IsFieldValide(MultiStrategyPortfolioElementFields.TradeSide, row));
+            Assert.Equal("Res_WrongDirection", MultiStrategyPortfolioElementValidator.GetErrorDescription(MultiStrategyPortfolioElementFields.TradeSide, row));
+        }
+
+        // A strategy notification line is "timestamp,level,message"; the message may hold commas.
+        [Fact]
+        public void NotificationMessageKeepsItsCommas()
+        {
+            var n = new StrategyNotification("_NOTI_1");
+            n.ParseParam("20230621 084418402,2,order 1, 2 and 3 rejected");
+            Assert.Equal(new System.DateTime(2023, 6, 21, 8, 44, 18, 402), n.Time);
+            Assert.Equal("2", n.Level);
+            Assert.Equal("order 1, 2 and 3 rejected", n.Message);
         }
     }
 }

@@ -571,6 +571,7 @@ namespace WCATSWPF.ViewModel.Strategy
                                                 execStatisData.FilledQty.ToString(""),
                                                 execStatisData.RemainQty.ToString(""),
                                                 execStatisData.CancelQty.ToString(""),
+                                                execStatisData.RejectQty.ToString(""),
                                                 execStatisData.OrderCount.ToString(""),
                                                 execStatisData.OrderPrice.ToString(),
                                                 execStatisData.AvgFilledPrice.ToString(),

@@ -47,9 +47,9 @@ namespace WCATSWPF.ViewModel.Strategy
                 return;
             }
 
-            string[] list = param.Split(_Notification_Sep);
+            string[] list = param.Split(_Notification_Sep, 3);
 
-            // A message containing a comma splits into more than three parts and the whole line is
+            // At most three parts, so commas stay in the message; a line with fewer parts is
             // ignored, leaving all fields unchanged.
             if(list != null && list.Length == 3)
             {

@@ -137,8 +137,9 @@ namespace WCATSWPF.ViewModel.Strategy.MultiStrategy
 
         private static bool IsTradeSideValide(PortfolioExtendComponetViewModel element)
         {
-            // Any non-empty text passes; the side value itself is not checked against a list.
-            return !string.IsNullOrEmpty(element.TradeSide);
+            // Only the sides the CSV import accepts for some account type pass.
+            return !string.IsNullOrEmpty(element.TradeSide)
+                && new List<string> { "1", "2", "A", "B", "C", "D", "E30", "E40", "FA", "FB", "FC", "FD", "FG", "FH" }.Contains(element.TradeSide);
         }
 
         /// <summary>

@@ -199,9 +199,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
         }
 
         /// <summary>
-        /// Returns pnl, pnl ratio, asset and debt as sums, skipping NaN values and null items. An
-        /// empty or null list gives all NaN, but a list whose values are all NaN gives zeros. The
-        /// ratio is a plain sum, so ratios of 0.1 and 0.2 give 0.3.
+        /// Returns pnl, pnl ratio, asset and debt, skipping NaN values and null items. An empty or
+        /// null list gives all NaN, but a list whose values are all NaN gives zeros (the ratio
+        /// NaN). The ratio is the summed pnl over the summed cost net asset, as the page total.
         /// </summary>
         private static Tuple<double, double, double, double> CalculateStatisData(IList<ClientHoldingViewModel> instances)
         {
@@ -211,7 +211,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             }
 
             double pnl = 0.0;
-            double pnlRatio = 0.0;
+            double cost = 0.0;
             double totalAsset = 0.0;
             double totalDebt = 0.0;
             foreach (var instance in instances)
@@ -222,9 +222,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                     {
                         pnl += instance.Pnl.Value;
                     }
-                    if (!double.IsNaN(instance.PnlRatio.Value))
+                    if (!double.IsNaN(instance.CostNetAsset.Value))
                     {
-                        pnlRatio += instance.PnlRatio.Value;
+                        cost += instance.CostNetAsset.Value;
                     }
                     if (!double.IsNaN(instance.TotalAsset.Value))
                     {
@@ -237,7 +237,7 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                 }
             }
 
-            return new Tuple<double, double, double, double>(pnl, pnlRatio, totalAsset, totalDebt);
+            return new Tuple<double, double, double, double>(pnl, cost != 0 ? pnl / cost : double.NaN, totalAsset, totalDebt);
         }
 
         // instance group 修改回调
