@@ -122,5 +122,18 @@ namespace WCATS.Tests.Strategy
             var inst = new UniversalInstruction { AcctType = "S0", Account = "1001", StockAcct = "A123456789", SymbolFull = "600000.SH", TradeSide = "1" };
             Assert.Equal("A123456789", inst.Clone().StockAcct);
         }
+
+        // An intraday instruction lacking its algorithm type or its start/end time fails the checks
+        // and gets its message instead of throwing.
+        [Fact]
+        public void IntradayParamWithoutTimesOrTypeIsInvalid()
+        {
+            var check = typeof(UniversalUtils).GetMethod("CheckDTradeParam", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.False((bool)check.Invoke(null, new object[] { "AlgoType=HX_DTrade;startTime=093000;symbol_1=600000.SH" }));
+            var inst = new UniversalInstruction { StrategyType = "dtrade", Param = "AlgoType=none;endTime=145500" };
+            Assert.Equal("暂不支持该日内算法", UniversalUtils.GetErrorDescription(UniversalInstructionFields.Param, inst));
+            inst.Param = "endTime=145500";
+            Assert.False(UniversalUtils.CheckInstructionType(inst));
+        }
     }
 }

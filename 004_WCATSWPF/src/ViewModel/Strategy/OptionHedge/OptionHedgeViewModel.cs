@@ -680,7 +680,7 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                     if (vm.OptionAccountComprehensiveInfo.CurrentAccount != null)
                     {
                         vm.GroupCollectionVM.OptionAcctType = vm.OptionAccountComprehensiveInfo.CurrentAccount.AcctType;
-                        vm.GroupCollectionVM.OptionAcctType = vm.OptionAccountComprehensiveInfo.CurrentAccount.Account;
+                        vm.GroupCollectionVM.OptionAccount = vm.OptionAccountComprehensiveInfo.CurrentAccount.Account;
 
                     }
                 };

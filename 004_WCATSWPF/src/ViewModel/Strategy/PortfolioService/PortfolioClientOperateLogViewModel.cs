@@ -90,20 +90,20 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                         {
                             lock (_SyncClientOperateLogLock)
                             {
-                                _ClientOperateLogSource.Clear();
                                 // Drops replies from older requests: only a reply whose parameters
                                 // equal the latest stored ones fills the list. The concatenated
                                 // strings can also match for different splits, e.g. "1"+"23" and
                                 // "12"+"3".
                                 if (acctType + acct + prodCode == _AcctType + _Acct + _prodCode)
                                 {
+                                    _ClientOperateLogSource.Clear();
                                     _ClientOperateLogSource.AddRange(ClientOperateLogs);
                                 }
                             }
                         }
                         else
                         {
-                            // Unlike the success path, failed or empty replies clear the list only
+                            // As on the success path, failed or empty replies clear the list only
                             // when they belong to the latest request.
                             lock (_SyncClientOperateLogLock)
                             {

@@ -673,15 +673,15 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
                     {
                         lock (_SyncCreditContractLock)
                         {
-                            this._CreditContractSource.Clear();
                             // LoadCreditContract can be called again before an earlier query
                             // returns. The arguments of this call are compared with the most
-                            // recently stored query fields, and rows are added only when they
+                            // recently stored query fields, and the list is replaced only when they
                             // match, so a stale reply cannot fill the list with another query's
-                            // contracts. The list is still cleared either way.
+                            // contracts nor clear the newer ones.
                             if ($"{acctType}{acct}{beginDate}{endDate}{queryType}{queryBeginDate}{queryEndDate}" ==
                                 $"{this._AcctType}{this._Acct}{this._beginDate}{this._endDate}{this._queryType}{this._queryBeginDate}{this._queryEndDate}")
                             {
+                                this._CreditContractSource.Clear();
                                 this._CreditContractSource.AddRange(CreditContracts);
                             }
                         }

@@ -415,7 +415,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
                                 // the 15-minute window, and the integer HHmmss value enforces the
                                 // bounds. Example: startTime 093000 and endTime 145500 pass both;
                                 // endTime 093500 with that start fails the window.
-                                var timespan = dicParam[_DTrade_EndTime].ToDateTime() - dicParam[_DTrade_StartTime].ToDateTime();
+                                var timespan = dicParam.GetValueOrDefault(_DTrade_EndTime).ToDateTime() - dicParam.GetValueOrDefault(_DTrade_StartTime).ToDateTime();
 
                                 if (!_T0StrategyTypeMap.ContainsKey(algoId)) {
                                     // The checks below run in a fixed order, and the first failing
@@ -429,7 +429,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
                                 }
                                 // The limit is compared as an HHmmss integer, so 145500 is the
                                 // latest accepted end time.
-                                if (dicParam[_DTrade_EndTime].ToInt() > 145500) {
+                                if (dicParam.GetValueOrDefault(_DTrade_EndTime).ToInt() > 145500) {
                                     return "Res_TheEndTimeCannotBeLaterThan1455";
                                 }
                                 if (timespan.TotalMinutes < 15) {
@@ -444,7 +444,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
                                     return "Res_ThisAlgorithmIsNotAuthorized";
                                 }
 
-                                if (dicParam[_DTrade_StartTime].ToInt() < 90500) {
+                                if (dicParam.GetValueOrDefault(_DTrade_StartTime).ToInt() < 90500) {
                                     return "IllegalStartTimeTheCurrentTimeIsBefore905AM";
                                 }
 
@@ -580,7 +580,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
                 var dicParam = ToDictionary(instruction.Param);
                 // For dtrade the privilege comes from the intraday type mapped from AlgoType in
                 // Param, not from StrategyType.
-                var algoTye = dicParam[_DTrade_AlgoType];
+                var algoTye = dicParam.GetValueOrDefault(_DTrade_AlgoType, string.Empty);
                 if (!_T0StrategyTypeMap.ContainsKey(algoTye)) {
                     return false;
                 }
@@ -614,7 +614,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
                 }
             } else if (_DTrade_TypeKey == instruction.StrategyType){
                 var dicParam = ToDictionary(instruction.Param);
-                var algoId = dicParam[_DTrade_AlgoType];
+                var algoId = dicParam.GetValueOrDefault(_DTrade_AlgoType, string.Empty);
                 if (!_T0StrategyTypeMap.ContainsKey(algoId)) {
                     return false;
                 }
@@ -1851,7 +1851,7 @@ namespace WCATSWPF.ViewModel.Strategy.UniversalStrategyAPI {
             var dicParam = ToDictionary(param);
             if (dicParam.ContainsKey(_DTrade_AlgoType)) {
                 bool keyFlag = false;
-                var timespan = dicParam[_DTrade_EndTime].ToDateTime() - dicParam[_DTrade_StartTime].ToDateTime();
+                var timespan = dicParam.GetValueOrDefault(_DTrade_EndTime).ToDateTime() - dicParam.GetValueOrDefault(_DTrade_StartTime).ToDateTime();
                 // Whitelist size is the number of symbol_ prefixed keys, and it must be from 1 to
                 // 2000.
                 var cnt = dicParam.Where(kvp => kvp.Key.StartsWith(_DTrade_Symbol)).ToList().Count;
