@@ -92,8 +92,8 @@ namespace WCATSWPF.ViewModel.Trade
             }
             if (this.IsDirty)
             {
-                UpdateExecStatis();
                 this.IsDirty = false;
+                UpdateExecStatis();
             }
         }
         private void UpdateExecStatis()

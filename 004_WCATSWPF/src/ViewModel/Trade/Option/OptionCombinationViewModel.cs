@@ -164,10 +164,13 @@ namespace WCATSWPF.ViewModel.Trade.Option
                         {
                             SelectedOptionCombinationType = ocType;
                         }
+                        else
+                        {
+                            SelectedOptionCombinationType = null;
+                        }
                     }
                     // When no earlier choice survives, the first type is selected so the pack
-                    // command has a strategy to use. When the list is empty, the selection is left
-                    // as it was.
+                    // command has a strategy to use. When the list is empty, nothing is selected.
                     if (SelectedOptionCombinationType == null && OptionCombinationTypes.Count > 0)
                     {
                         SelectedOptionCombinationType = OptionCombinationTypes[0];

@@ -151,8 +151,8 @@ namespace WCATSWPF.ViewModel.Trade.T0TS
         {
             if (IsDirty)
             {
-                UpdateExecStatis();
                 IsDirty = false;
+                UpdateExecStatis();
             }
         }
         private void UpdateExecStatis()
