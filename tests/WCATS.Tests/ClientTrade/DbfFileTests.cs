@@ -276,5 +276,20 @@ namespace WCATS.Tests.ClientTrade
                 ids.Close();
             }
         }
+
+        [Fact]
+        public void RepaymentResultWriterReleasesItsFileOnClose()
+        {
+            string file = WriteDbf("payment_result.dbf", new[] { ("CLIENT_ID", 'C', 10), ("BALANCE", 'N', 14), ("CODE", 'C', 8), ("CAUSE", 'C', 40), ("WTIME", 'C', 23), ("STIME", 'C', 23) });
+            var writer = new WCATSWPF.ViewModel.FinancingMargin.PaymentInvalidInstructionWriter(file);
+            writer.WritePaymentInstruction(new WCATSWPF.ViewModel.FinancingMargin.PaymentInvalidInstructionItem { ClientId = "C01", OccurBalance = "100", Code = "E1", Message = "bad" });
+            writer.Close();
+            Assert.Equal("C01", ReadRows(file, 10)[0][0].Trim());
+            // no descriptor of this process points at the file any more (Linux, where the tests run)
+            Assert.DoesNotContain(Directory.GetFiles("/proc/self/fd"), fd =>
+            {
+                try { return new FileInfo(fd).LinkTarget == file; } catch (IOException) { return false; }
+            });
+        }
     }
 }

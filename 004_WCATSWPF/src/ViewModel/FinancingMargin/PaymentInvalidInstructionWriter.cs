@@ -28,12 +28,13 @@ namespace WCATSWPF.ViewModel.FinancingMargin
         }
 
         /// <summary>
-        /// Only clears the handle. No native close call is made here.
+        /// Closes the native file and clears the handle, so later calls do nothing.
         /// </summary>
         public void Close()
         {
             if (libPtr != IntPtr.Zero)
             {
+                DBFLib.DBF_Close(libPtr);
                 libPtr = IntPtr.Zero;
             }
         }

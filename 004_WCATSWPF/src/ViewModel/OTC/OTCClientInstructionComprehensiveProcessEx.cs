@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using CATSBizManager_CSharp;
@@ -35,6 +36,16 @@ namespace WCATSWPF.ViewModel.OTC
         /// account raises it.
         /// </summary>
         private static ISet<string> HasUploadUsageMessage { get; set; } = new HashSet<string>();
+        /// <summary>
+        /// The instance that queued each throttled instruction. The queues sit in the shared rc
+        /// objects, so whichever instance's thread dequeues an instruction hands it to this one.
+        /// </summary>
+        private static ConditionalWeakTable<OTCClientInstruction, OTCClientInstructionComprehensiveProcessEx> RCInstructionOwners = new ConditionalWeakTable<OTCClientInstruction, OTCClientInstructionComprehensiveProcessEx>();
+
+        private OTCClientInstructionComprehensiveProcessEx OwnerOf(OTCClientInstruction inst)
+        {
+            return RCInstructionOwners.TryGetValue(inst, out var owner) ? owner : this;
+        }
 
         public enum AcctTypeEnum : int
         {
@@ -354,7 +365,11 @@ namespace WCATSWPF.ViewModel.OTC
                     }
                 }
                 //然后输出。
-                base.OnProcessInstruction(queuedInsts);
+                // Each instruction goes out through the instance that queued it.
+                foreach (var owned in queuedInsts.GroupBy(OwnerOf))
+                {
+                    owned.Key.ProcessDequeuedRCInstructions(owned.ToList());
+                }
 
                 //风控埋点
                 if (notFirst && queuedInsts.Count > 0)
@@ -373,15 +388,15 @@ namespace WCATSWPF.ViewModel.OTC
                     }
                 }
 
-                // On stop, everything still held is logged and dropped, so the count below becomes
-                // 0 and the loop ends.
+                // On stop, this instance's instructions still held are logged and dropped; another
+                // instance's stay queued for it.
                 if (IsStoped)
                 {
                     List<OTCClientInstruction> abortList = new List<OTCClientInstruction>();
                     rcs.ForEach(x =>
                     {
-                        abortList.AddRange(x.CopyRCInstructions());
-                        x.ClearRCInstructions();
+                        abortList.AddRange(x.CopyRCInstructions().Where(i => OwnerOf(i) == this));
+                        x.ClearRCInstructions(i => OwnerOf(i) == this);
                     });
                     LogAbortInstructions(abortList);
                 }
@@ -399,6 +414,20 @@ namespace WCATSWPF.ViewModel.OTC
             WHelper.AppendEventLog(LogLevel.Info, "process rc instructions finish");
         }
 
+
+        /// <summary>
+        /// Sends instructions this instance queued through its own base; once it has stopped they
+        /// are logged as aborted instead.
+        /// </summary>
+        private void ProcessDequeuedRCInstructions(List<OTCClientInstruction> insts)
+        {
+            if (IsStoped)
+            {
+                LogAbortInstructions(insts);
+                return;
+            }
+            base.OnProcessInstruction(insts);
+        }
 
         private void LogAbortInstructions(IEnumerable<OTCClientInstruction> insts)
         {
@@ -429,6 +458,7 @@ namespace WCATSWPF.ViewModel.OTC
                 if (rc != null && rc.IsRCEnable)
                 {
                     rcInsts.Add(inst);
+                    RCInstructionOwners.AddOrUpdate(inst, this);
                     rc.Enqueue(inst);
                 }
             }

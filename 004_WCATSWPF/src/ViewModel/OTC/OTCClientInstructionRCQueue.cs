@@ -89,11 +89,11 @@ namespace WCATSWPF.ViewModel.OTC
 			}
 		}
 
-		public void Clear()
+		public void Clear(Predicate<OTCClientInstruction> match = null)
 		{
 			lock (QueueLock)
 			{
-				Queue.Clear();
+				Queue.RemoveAll(match ?? (x => true));
 			}
 		}
 	}

@@ -278,19 +278,20 @@ namespace WCATSWPF.ViewModel.OTC
         }
 
         /// <summary>
-        /// The shared queue is always cleared, even when exchange queues exist.
+        /// The shared queue is always cleared, even when exchange queues exist. With a filter only
+        /// the instructions that match are removed.
         /// </summary>
-        public void ClearRCInstructions()
+        public void ClearRCInstructions(Predicate<OTCClientInstruction> match = null)
         {
             if (this.ExchangeToSpeedQueueDic.Count > 0)
             {
                 foreach (var speedQueueRC in this.ExchangeToSpeedQueueDic.Values)
                 {
-                    speedQueueRC.Clear();
+                    speedQueueRC.Clear(match);
                 }
             }
 
-            this.SpeedQueue.Clear();
+            this.SpeedQueue.Clear(match);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
@@ -28,6 +29,13 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         private static object RCMapLock { get; set; } = new Object();
         private static Dictionary<string, ClientOrderRC> AcctToRCMap = new Dictionary<string, ClientOrderRC>();
         private static ISet<string> HasUploadUsageMessage { get; set; } = new HashSet<string>();
+        // The instance that queued each throttled instruction: the queues sit in the shared RCs,
+        // so whichever instance's thread dequeues an instruction hands it back to this one.
+        private static ConditionalWeakTable<ClientInstruction, ClientInstructionComprehensiveProcessEx> RCInstructionOwners = new ConditionalWeakTable<ClientInstruction, ClientInstructionComprehensiveProcessEx>();
+        private ClientInstructionComprehensiveProcessEx OwnerOf(ClientInstruction inst)
+        {
+            return RCInstructionOwners.TryGetValue(inst, out var owner) ? owner : this;
+        }
         private int _WaitingInstructionCount;
         private ClientOrderRC GetRC(string acctType, string acct)//RC实际上在管理账户维度的速率和频率，如果账户没有RC，本身可以直接交易
         {
@@ -281,7 +289,10 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                     }
                 }
 
-                base.OnProcessInstruction(allInstList);
+                foreach (var owned in allInstList.GroupBy(OwnerOf))
+                {
+                    owned.Key.ProcessDequeuedRCInstructions(owned.ToList());
+                }
 
                 if (bIsAbondant && allInstList.Count > 0)
                 {
@@ -296,13 +307,14 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                     }
                 }
 
+                // Only this instance's queued instructions are aborted; another instance's stay.
                 if (base.IsStoped)
                 {
                     List<ClientInstruction> abortList = new List<ClientInstruction>();
                     orderRcs.ForEach(x =>
                     {
-                        abortList.AddRange(x.CopyRCInstructions());
-                        x.ClearRCInstructions();
+                        abortList.AddRange(x.CopyRCInstructions().Where(i => OwnerOf(i) == this));
+                        x.ClearRCInstructions(i => OwnerOf(i) == this);
                     });
                     this.LogAbortInstructions(abortList);
                 }
@@ -317,6 +329,20 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             }
 
             WHelper.AppendEventLog(LogLevel.Info, "process rc instructions finish");
+        }
+
+        /// <summary>
+        /// Sends instructions this instance queued through its own base; once stopped they are
+        /// logged as aborted instead.
+        /// </summary>
+        private void ProcessDequeuedRCInstructions(List<ClientInstruction> insts)
+        {
+            if (base.IsStoped)
+            {
+                this.LogAbortInstructions(insts);
+                return;
+            }
+            base.OnProcessInstruction(insts);
         }
 
         private void LogAbortInstructions(IEnumerable<ClientInstruction> insts)
@@ -348,6 +374,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 if (rc != null && rc.IsRCEnable)//没有RC就直接处理
                 {
                     rcInsts.Add(inst);
+                    RCInstructionOwners.AddOrUpdate(inst, this);
                     rc.Enqueue(inst);
                 }
             }

@@ -113,11 +113,11 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
 			}
 		}
 
-		public void Clear()
+		public void Clear(Predicate<ClientInstruction> match = null)
 		{
 			lock (QueueLock)
 			{
-				Queue.Clear();
+				Queue.RemoveAll(match ?? (x => true));
 			}
 		}
 	}

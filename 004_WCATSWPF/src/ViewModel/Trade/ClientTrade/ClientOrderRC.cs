@@ -237,17 +237,20 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
             return this.SpeedQueue.CopyQueue();
         }
 
-        public void ClearRCInstructions()
+        /// <summary>
+        /// Clears every queue, or only the instructions that match when a filter is given.
+        /// </summary>
+        public void ClearRCInstructions(Predicate<ClientInstruction> match = null)
         {
             if (this.ExchangeToSpeedQueueDic.Count > 0)
             {
                 foreach (var queue in this.ExchangeToSpeedQueueDic.Values)
                 {
-                    queue.Clear();
+                    queue.Clear(match);
                 }
             }
 
-            this.SpeedQueue.Clear();
+            this.SpeedQueue.Clear(match);
         }
         public int GetRCInstructionsCount()
         {

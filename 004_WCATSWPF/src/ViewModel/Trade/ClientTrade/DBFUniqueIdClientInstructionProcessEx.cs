@@ -3,6 +3,7 @@ using MessageBoxUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -29,6 +30,17 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         private static object RCMapLock { get; set; } = new object();
 
         private static ISet<string> HasUploadUsageMessage { get; set; } = new HashSet<string>();
+
+        /// <summary>
+        /// The instance that queued each throttled instruction. The queues sit in the shared
+        /// controllers, so whichever instance's loop dequeues an instruction hands it to this one.
+        /// </summary>
+        private static ConditionalWeakTable<ClientInstruction, DBFUniqueIdClientInstructionProcessEx> RCInstructionOwners = new ConditionalWeakTable<ClientInstruction, DBFUniqueIdClientInstructionProcessEx>();
+
+        private DBFUniqueIdClientInstructionProcessEx OwnerOf(ClientInstruction inst)
+        {
+            return RCInstructionOwners.TryGetValue(inst, out var owner) ? owner : this;
+        }
 
         public enum AcctTypeEnum
         {
@@ -307,9 +319,10 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
         }
 
         /// <summary>
-        /// Each pass takes whatever every account's controller releases and hands it to the base.
-        /// It repeats every 2 ms until no instruction is queued. After a stop, anything still
-        /// queued is logged as aborted and cleared, so the loop then ends.
+        /// Each pass takes whatever every account's controller releases and hands each instruction
+        /// to the instance that queued it. It repeats every 2 ms until no instruction is queued.
+        /// After a stop, this instance's instructions still queued are logged as aborted and
+        /// cleared.
         /// </summary>
         private void ProcessRCInstructions()
         {
@@ -333,7 +346,10 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                         insts.AddRange(inst);
                     }
                 }
-                base.OnProcessInstruction(insts);
+                foreach (var owned in insts.GroupBy(OwnerOf))
+                {
+                    owned.Key.ProcessDequeuedRCInstructions(owned.ToList());
+                }
 
                 // needWarn is set only after a pass that left instructions waiting. The warning is
                 // therefore logged only when throttling actually delayed orders, and once per
@@ -353,13 +369,15 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                     }
                 }
 
+                // Only this instance's queued instructions are aborted; another instance's stay
+                // queued for it.
                 if (IsStoped)
                 {
                     var abortList = new List<ClientInstruction>();
                     rcs.ForEach(x =>
                     {
-                        abortList.AddRange(x.CopyRCInstructions());
-                        x.ClearRCInstructions();
+                        abortList.AddRange(x.CopyRCInstructions().Where(i => OwnerOf(i) == this));
+                        x.ClearRCInstructions(i => OwnerOf(i) == this);
                     });
                     LogAbortInstructions(abortList);
                 }
@@ -375,6 +393,20 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 Thread.Sleep(2);
             }
             WHelper.AppendEventLog(LogLevel.Info, $"process rc dbf uniqueid instructions finish");
+        }
+
+        /// <summary>
+        /// Sends dequeued instructions that this instance queued, through its own base and
+        /// correlation id; once it has stopped they are logged as aborted instead.
+        /// </summary>
+        private void ProcessDequeuedRCInstructions(List<ClientInstruction> insts)
+        {
+            if (IsStoped)
+            {
+                LogAbortInstructions(insts);
+                return;
+            }
+            base.OnProcessInstruction(insts);
         }
 
         private void LogAbortInstructions(IEnumerable<ClientInstruction> insts)
@@ -410,6 +442,7 @@ namespace WCATSWPF.ViewModel.Trade.ClientTrade
                 }
 
                 rcInsts.Add(inst);
+                RCInstructionOwners.AddOrUpdate(inst, this);
                 rc.Enqueue(inst);
             }
 
