@@ -467,9 +467,6 @@ namespace WCATSWPF.ViewModel.OTC
                 StringEscapeHandling = StringEscapeHandling.Default
             };
             string jData = JsonConvert.SerializeObject(locateList, Newtonsoft.Json.Formatting.None, jsonset);
-            // All backslashes are stripped from the serialized JSON. Any escape sequence, such as
-            // an escaped quote inside REMARK, loses its backslash.
-            jData = jData.Replace(@"\", "");
 
             var ret = await CATSAwaitAdapter.OTCPutIntentQuotaApply(CurrentAccount.AcctType, CurrentAccount.Account, inputForm, jData);
             IsQuerying = false;
