@@ -416,15 +416,14 @@ namespace WCATSWPF.ViewModel.Trade
             }
             else
             {
-                // Any other type looks for a header no constructed tab carries, so this branch
-                // returns without action unless such a tab is added elsewhere.
-                var tab = Tabs.FirstOrDefault(x => ((HeaderedContentViewModel)x).Header as string == _StockComprehensiveTitle) as HeaderedContentViewModel;
+                // Any other type goes to the stock trading tab.
+                var tab = Tabs.FirstOrDefault(x => ((HeaderedContentViewModel)x).Header as string == _StockTradeTitle) as HeaderedContentViewModel;
                 if (tab == null)
                 {
                     return;
                 }
                 tab.DoGenerate();
-                var content = tab.Content as TradeStockHQLayoutComprehensiveViewModel;
+                var content = tab.Content as TradeStockLayoutComprehensiveViewModel;
                 if (content == null)
                 {
                     return;

@@ -69,14 +69,23 @@ namespace WCATSWPF.ViewModel.Strategy.StrategyOpenClose
                     if (seqList != null)
                     {
                         // Market data subscriptions may fill in later, so the timer waits until
-                        // every snapshot has its previous close before sizing.
+                        // every snapshot has its previous close before sizing. If one is still
+                        // missing after about 10 s (e.g. a restricted or unknown symbol), the
+                        // wait ends and null is reported.
                         List<BasicMDViewModel> mds = CATSMDSnapshotAdapter.BatchSubCommonMD(this.Symbols.ToList()).ToList();
                         var symbolMdMap = new Dictionary<string, BasicMDViewModel>();
                         mds.ForEach(x => symbolMdMap[x.SymbolFull] = x);
                         DispatcherTimer timer = new DispatcherTimer();
                         timer.Interval = TimeSpan.FromMilliseconds(100);
+                        int ticks = 0;
                         timer.Tick += (o, e) =>
                         {
+                            if (mds.Count > 0 && ++ticks > 100)
+                            {
+                                timer.Stop();
+                                callback?.Invoke(null);
+                                return;
+                            }
                             // The check runs before the pending list is filtered, so the result is
                             // built one tick after the last snapshot is ready, about 100 ms later.
                             if (mds.Count == 0)
