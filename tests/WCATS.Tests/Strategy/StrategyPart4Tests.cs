@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Reflection;
+using CATSBizManager_CSharp;
 using WCATSWPF.ViewModel.Strategy;
 using WCATSWPF.ViewModel.Strategy.GPDX;
 using WCATSWPF.ViewModel.Strategy.MultiStrategy;
@@ -33,6 +36,19 @@ namespace WCATS.Tests.Strategy
                 config.Param.Value = bad;
                 Assert.ThrowsAny<System.Exception>(() => config.Check());
             }
+        }
+
+        // Stare-market sell: an enabled quantity of one lot or less (an odd-lot remainder) is sold
+        // whole; above one lot the ratio's share is rounded down to whole lots.
+        [Fact]
+        public void StareMarketSellQuantitySellsAnOddLotWhole()
+        {
+            var md = CATSBizManager.GetInstance().GetCatsMDManager();
+            var field = (string name) => typeof(CCatsMDManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(md);
+            lock (field("_CommodityMutex"))
+                ((Dictionary<string, Commodity>)field("_CommodityMap"))["688990.SH"] = new Commodity { m_strCommodityCode = "688990.SH", m_dblLotSize = 100 };
+            Assert.Equal(80, SellViewModel.GetQty(80, 0.5, "688990.SH"));
+            Assert.Equal(200, SellViewModel.GetQty(550, 0.5, "688990.SH"));
         }
 
         // Portfolio service: a component's full symbol is its code plus the exchange suffix of its

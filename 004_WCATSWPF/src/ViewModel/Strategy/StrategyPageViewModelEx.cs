@@ -463,6 +463,7 @@ namespace WCATSWPF.ViewModel.Strategy
                 { PortfolioService, StrategyType.PortfolioService},//组合下单服务
                 { LLT0Plus, StrategyType.LLT0Plus},//指令T0
                 {TLT0_ZY,StrategyType.TLT0_ZY },
+                {PairTrading3,StrategyType.PairTrading3 },
 
                 { A5CreditAlgoClosePosition, StrategyType.A5CreditAlgoClosePosition },
                 { A5PledgeAlgoClosePosition, StrategyType.A5PledgeAlgoClosePosition },

@@ -122,10 +122,10 @@ namespace WCATSWPF.ViewModel.Trade
 
             while (remainPriceTimes > 0)
             {
-                // With a scope of 0, shake is fixed at 1, so every slice is AmountValueEachTime
-                // plus one step; otherwise shake is drawn from -scope to +scope inclusive, e.g.
-                // scope 2 gives -2..2.
-                shake = RandomVolatilityScope==0? 1 : rnd.Next(0 - (int)RandomVolatilityScope, (int)RandomVolatilityScope + 1);
+                // With a scope of 0, shake is fixed at 0, so every slice is AmountValueEachTime;
+                // otherwise shake is drawn from -scope to +scope inclusive, e.g. scope 2 gives
+                // -2..2.
+                shake = RandomVolatilityScope==0? 0 : rnd.Next(0 - (int)RandomVolatilityScope, (int)RandomVolatilityScope + 1);
                 if (remainPriceTimes > itemAmountValue)
                 {
                     // Falls back to the plain per-order size when the shifted size would be zero

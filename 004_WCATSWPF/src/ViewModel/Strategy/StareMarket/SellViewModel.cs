@@ -748,9 +748,9 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
         }
         /// <summary>
         /// Rounds a sell quantity down to whole lots. When the whole enabled quantity is at most
-        /// one lot, all of it is sold regardless of ratio. Example: lot 100, enabled 550, ratio 0.5
-        /// gives 275, rounded to 200. Enabled 80 gives 80 before rounding, which floors to 0 and is
-        /// rejected. With isThrow false, every rejection returns 0 instead of throwing.
+        /// one lot, all of it is sold regardless of ratio and without rounding. Example: lot 100,
+        /// enabled 550, ratio 0.5 gives 275, rounded to 200. Enabled 80 (an odd lot) gives 80. With
+        /// isThrow false, every rejection returns 0 instead of throwing.
         /// </summary>
         public static double GetQty(double enabledQty, double positionRatio, string symbol, bool isThrow = true)
         {
@@ -766,7 +766,7 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
             double qty;
             if (enabledQty <= c.m_dblLotSize)
             {
-                qty = enabledQty;
+                return enabledQty;
             }
             else
             {
