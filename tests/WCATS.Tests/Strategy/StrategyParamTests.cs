@@ -112,5 +112,14 @@ namespace WCATS.Tests.Strategy
             p = new EstimatedTotalAmountExceededParamViewModel { MonitorDiffPriceTypeText = "Res_AbsoluteValue" };
             Assert.Equal("1", p.MonitorPrice2DiffType);
         }
+
+        // A fresh estimated-amount parameter (no kind chosen yet) reads as a ratio, as its siblings do.
+        [Fact]
+        public void FreshEstimatedAmountParameterReadsItsDifferenceKindAsRatio()
+        {
+            var p = new EstimatedTotalAmountExceededParamViewModel();
+            Assert.Equal(TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO, p.MonitorDiffPriceType);
+            Assert.Equal("2", p.MonitorPrice2DiffType);
+        }
     }
 }

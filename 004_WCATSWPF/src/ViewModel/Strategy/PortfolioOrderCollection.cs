@@ -588,15 +588,15 @@ namespace WCATSWPF.ViewModel.Strategy
                                 {
                                     CATSAdapter.CATSPortfolioListAdapter.RefreshPortfolios(order.Portfolio.PortfolioType);
                                     order.Portfolio.IsLocalPortfolio = false;
+                                    Application.Current.Dispatcher.BeginInvoke(() =>
+                                    {
+                                        PortfolioViewCommand.Execute(null);
+                                    });
                                 }
                                 else
                                 {
                                     MessageBoxUtils.WPFMessageBox.Show((string.Format(ResourcesHelper.GetResource("Res_FailedToSaveCombination_BaoCunZuHeShiBai") + "{0}", msg)), ResourcesHelper.GetResource("Res_Remind"), MessageBoxButton.OK, MessageBoxImage.Error);
                                 }
-                                Application.Current.Dispatcher.BeginInvoke(() =>
-                                {
-                                    PortfolioViewCommand.Execute(null);
-                                });
                             });
                         }
                     });

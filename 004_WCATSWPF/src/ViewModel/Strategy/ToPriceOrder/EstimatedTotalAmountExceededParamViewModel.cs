@@ -137,9 +137,9 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             get
             {
                 // The getter overwrites the backing field from MonitorDiffPriceTypeText on every
-                // read, so a value assigned through the setter is lost on the next get. This
-                // throws a NullReferenceException while the text is still null.
-                monitorDiffPriceType = MonitorDiffPriceTypeText.Equals("Res_AbsoluteValue") ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
+                // read, so a value assigned through the setter is lost on the next get. While the
+                // text is still null it reads as offset scale.
+                monitorDiffPriceType = "Res_AbsoluteValue".Equals(MonitorDiffPriceTypeText) ? TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_ABS : TradePriceDiffTypeEnum.PRICE_DIFF_TYPE_RATIO;
                 return monitorDiffPriceType;
             }
             set
@@ -158,8 +158,7 @@ namespace WCATSWPF.ViewModel.Strategy.ToPriceOrder
             get
             {
                 // When the field is empty, the code is derived from the enum's integer value and
-                // cached. Reading this before MonitorDiffPriceTypeText is set therefore throws
-                // through MonitorDiffPriceType.
+                // cached. Read before MonitorDiffPriceTypeText is set, it is the offset scale code.
                 if (string.IsNullOrWhiteSpace(monitorPrice2DiffType))
                 {
                     monitorPrice2DiffType = ((int)MonitorDiffPriceType).ToString();
