@@ -10,6 +10,8 @@ namespace WCATSWPF
     public class BizManagerFactory
     {
         private static Dictionary<string, CATSBizManager> bizManagers = new Dictionary<string, CATSBizManager>();
+        // The connect task of each manager, so a second request waits for the same connection.
+        private static Dictionary<string, Task<CATSBizManager>> bizManagerTasks = new Dictionary<string, Task<CATSBizManager>>();
 
         public static String ReadInforFromHttp(string strUri)
         {
@@ -131,6 +133,7 @@ namespace WCATSWPF
                 Int32.TryParse(WCATSWPF.Helper.WHelper.iniReadWriter.ReadString("config", "debugmode", ""), out debugMode);
                 bizManager = new CATSBizManager();
                 bizManagers[strKey] = bizManager;
+                bizManagerTasks[strKey] = tcs.Task;
                 bizManager.Init(debugMode, Dummy, 0, Dummy, 0, Dummy, 0, Dummy, 0);
 
                 CatsConnectReqField req = new CatsConnectReqField
@@ -148,22 +151,33 @@ namespace WCATSWPF
                 };
                 
                 WHelper.AppendEventLog(LogLevel.Debug, "new bizmanager connect with: trading:{0}:{1}, hq:{2}:{3}, serverName:{4}", req.tradingServerAddr, req.tradingServerPort, req.hqServerAddr, req.hqServerPort, req.serverName); 
-                bizManager.GetCatsAcctManager().CatsConnect(req, rsp =>
+                try
                 {
-                    if (rsp.nRetCode == 0)
+                    bizManager.GetCatsAcctManager().CatsConnect(req, rsp =>
                     {
-                        tcs.TrySetResult(bizManager);
-                    }
-                    else
-                    {
-                        bizManagers.Remove(strKey);
-                        tcs.TrySetException(new Exception(string.Format("new bizmanager connect fail:{0}", rsp.sErrorMsg)));
-                    }
-                }, 0);
+                        if (rsp.nRetCode == 0)
+                        {
+                            tcs.TrySetResult(bizManager);
+                        }
+                        else
+                        {
+                            bizManagers.Remove(strKey);
+                            tcs.TrySetException(new Exception(string.Format("new bizmanager connect fail:{0}", rsp.sErrorMsg)));
+                        }
+                    }, 0);
+                }
+                catch (Exception ex)
+                {
+                    // A connect refused at once leaves no connection to wait for: a request waiting
+                    // on it fails too, and the next request starts a new one.
+                    bizManagers.Remove(strKey);
+                    tcs.TrySetException(ex);
+                    throw;
+                }
             }
             else
             {
-                tcs.TrySetResult(bizManagers[strKey]);
+                return bizManagerTasks[strKey];
             }
 
             return tcs.Task;

@@ -216,8 +216,8 @@ namespace WCATSWPF.CATSAdapter
 
         /// <summary>
         /// Collects every page, 100 rows at a time, until the cursor is empty. At most 2000 pages
-        /// are fetched. A failed page stops the loop and returns the rows gathered so far, so a
-        /// failure looks like a short list rather than an error.
+        /// are fetched. A failed page throws, so the interval limiter neither caches nor returns a
+        /// short list: the caller gets the last full result, or null.
         /// </summary>
         private static async Task<List<AccountCreditCompactViewModel>> QueryInner(string acctType, string acct, Dictionary<string, string> otherStrParams)
         {
@@ -230,7 +230,7 @@ namespace WCATSWPF.CATSAdapter
                 var queryRet = await QueryInner(acctType, acct, positionStr, 100, otherStrParams);
                 if (queryRet.nRetCode != 0)
                 {
-                    break;
+                    throw new Exception(queryRet.sErrorMsg);
                 }
 
                 // retVal is only read after a zero return code. Failure results carry a null
@@ -250,7 +250,7 @@ namespace WCATSWPF.CATSAdapter
 
         /// <summary>
         /// Unfiltered and uncached full fetch. It has the same 2000-page cap but no SELREVEX pause
-        /// between pages.
+        /// between pages. A failed page gives null, not the rows gathered so far.
         /// </summary>
         private static async Task<List<AccountCreditCompactViewModel>> QueryInner2(string acctType, string acct)
         {
@@ -263,7 +263,7 @@ namespace WCATSWPF.CATSAdapter
                 var queryRet = await QueryInner2(acctType, acct, positionStr, 100);
                 if (queryRet.nRetCode != 0)
                 {
-                    break;
+                    return null;
                 }
 
                 positionStr = queryRet.retVal.Item1;

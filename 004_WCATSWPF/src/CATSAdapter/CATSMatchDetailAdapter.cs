@@ -17,7 +17,9 @@ namespace WCATSWPF.CATSAdapter
         /// <summary>
         /// Holds every receiver, keyed by the symbol it had when subscribed. Entries are weak
         /// references, so a view that is collected drops out without unsubscribing. Item1 is not
-        /// updated when the symbol changes, so matching always reads target.Symbol instead.
+        /// updated when the symbol changes, so matching always reads target.Symbol instead. The
+        /// feed thread reads it while the UI thread changes it, so it is changed and copied only
+        /// under its own lock, and walked as a copy.
         /// </summary>
         private static readonly List<Tuple<string, WeakReference<MatchDetailReceiver>>> _ReceiverList
             = new List<Tuple<string, WeakReference<MatchDetailReceiver>>>();
@@ -138,7 +140,10 @@ namespace WCATSWPF.CATSAdapter
             // The receiver is registered before the feed subscription, so pushed records that
             // arrive right after subscribing already find it. The handler is a static method, so
             // the event does not make the receiver hold the adapter alive.
-            _ReceiverList.Add(new Tuple<string, WeakReference<MatchDetailReceiver>>(receiver.Symbol, new WeakReference<MatchDetailReceiver>(receiver)));
+            lock (_ReceiverList)
+            {
+                _ReceiverList.Add(new Tuple<string, WeakReference<MatchDetailReceiver>>(receiver.Symbol, new WeakReference<MatchDetailReceiver>(receiver)));
+            }
             receiver.SymbolChanged += receiver_SymbolChanged;
             // Replays the records the manager already holds, so a new view starts filled before
             // live pushes arrive.
@@ -155,15 +160,21 @@ namespace WCATSWPF.CATSAdapter
             {
                 return;
             }
-            // The list is changed inside this foreach. The method returns straight after Remove,
-            // so the enumerator is never advanced after the change.
-            foreach (Tuple<string, WeakReference<MatchDetailReceiver>> tuple in _ReceiverList)
+            Tuple<string, WeakReference<MatchDetailReceiver>>[] receivers;
+            lock (_ReceiverList)
+            {
+                receivers = _ReceiverList.ToArray();
+            }
+            foreach (Tuple<string, WeakReference<MatchDetailReceiver>> tuple in receivers)
             {
                 MatchDetailReceiver target;
                 if (tuple.Item2.TryGetTarget(out target) && target == receiver)
                 {
                     UnSubMatchDetail(receiver.Symbol);
-                    _ReceiverList.Remove(tuple);
+                    lock (_ReceiverList)
+                    {
+                        _ReceiverList.Remove(tuple);
+                    }
                     return;
                 }
             }
@@ -229,7 +240,12 @@ namespace WCATSWPF.CATSAdapter
             // Stays false when no live receiver watches this symbol. The symbol is then dropped at
             // the feed below.
             var hasReceiver = false;
-            foreach (var tuple in _ReceiverList)
+            Tuple<string, WeakReference<MatchDetailReceiver>>[] receivers;
+            lock (_ReceiverList)
+            {
+                receivers = _ReceiverList.ToArray();
+            }
+            foreach (var tuple in receivers)
             {
                 MatchDetailReceiver target;
                 if (tuple.Item2.TryGetTarget(out target))
@@ -242,8 +258,8 @@ namespace WCATSWPF.CATSAdapter
                 }
                 else
                 {
-                    // Dead entries are only collected here and removed after the loop, because
-                    // removing inside the foreach would throw.
+                    // Dead entries are only collected here and removed after the loop, under the
+                    // lock.
                     invalidReceivers.Add(tuple);
                 }
             }
@@ -251,7 +267,10 @@ namespace WCATSWPF.CATSAdapter
             //清理失效订阅
             if (invalidReceivers.Count > 0)
             {
-                _ReceiverList.RemoveAll(x => invalidReceivers.Contains(x));
+                lock (_ReceiverList)
+                {
+                    _ReceiverList.RemoveAll(x => invalidReceivers.Contains(x));
+                }
             }
 
             // A push for a symbol nobody watches any more, including one whose receivers were all

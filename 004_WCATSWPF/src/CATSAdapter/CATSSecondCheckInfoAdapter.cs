@@ -86,20 +86,20 @@ namespace WCATSWPF.CATSAdapter
             {
                 return;
             }
-            // The three questions become dictionary keys. If two questions are the same, or any
-            // question is null, the initializer throws before the request is sent. That exception
-            // is not a CATSBizException, so it is not caught below.
-            SecondLoginCheckInfo checkInfo = new SecondLoginCheckInfo() {
-                sMobile = viewModel.MobileNumber,
-                m_Question = new Dictionary<string, string>() {
-                    {viewModel.Question1, viewModel.Answer1 },
-                    {viewModel.Question2, viewModel.Answer2 },
-                    {viewModel.Question3, viewModel.Answer3 }
-                }
-            };
-
             try
             {
+                // The three questions become dictionary keys. If two questions are the same, or any
+                // question is null, the initializer throws before the request is sent; the save
+                // then fails through the callback, below.
+                SecondLoginCheckInfo checkInfo = new SecondLoginCheckInfo() {
+                    sMobile = viewModel.MobileNumber,
+                    m_Question = new Dictionary<string, string>() {
+                        {viewModel.Question1, viewModel.Answer1 },
+                        {viewModel.Question2, viewModel.Answer2 },
+                        {viewModel.Question3, viewModel.Answer3 }
+                    }
+                };
+
                 // The result is logged and also shown as a window. The callback is marshalled to
                 // the UI thread so the caller can update controls directly.
                 CATSBizManager.GetInstance().GetCatsAcctManager().SetSecondLoginCheckInfo(checkInfo, setResult =>
@@ -137,6 +137,16 @@ namespace WCATSWPF.CATSAdapter
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         callback(false, ResourcesHelper.GetResource("Res_FailedToSaveSecurityLoginSettingsPleaseTryAgainLater") + Environment.NewLine + ex.ErrorMsg);
+                    }));
+                }
+            }
+            catch (ArgumentException ex)
+            {
+                if (callback != null)
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        callback(false, ResourcesHelper.GetResource("Res_ErrorSavingSecurityLoginSettings") + Environment.NewLine + ex.Message);
                     }));
                 }
             }

@@ -1501,9 +1501,9 @@ namespace WCATSWPF.ViewModel.Strategy.A5CreditAlgoClosePosition
                 return;
             }
             IsQueryingCompact = true;
-            // The result is used without a null check, so the adapter is expected to return a list
-            // even when there are no contracts.
+            // A failed query gives null and leaves the lists as they are.
             List<AccountCreditCompactViewModel> compacts = await CATSCreditCompactAdapter.Query(ClosePositionAccount.AcctType, ClosePositionAccount.Account);
+            if (compacts != null)
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 lock (QueryCreditAssetCompactsSyncObject)

@@ -1597,6 +1597,8 @@ namespace WCATSWPF.ViewModel.Strategy.CreditAlgoClosePosition
             IsQueryingCompact = true;
             var compacts = await WCATSWPF.CATSAdapter.CATSCreditCompactAdapter.Query2(CATSBizBase.ACCT_TYPE_HS_CREDIT_CLOSE, ClosePositionAccount.Account);
 
+            // A failed query gives null and leaves the lists as they are.
+            if (compacts != null)
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 lock (QueryCreditAssetCompactsSyncObject)
