@@ -449,12 +449,11 @@ namespace CATSBizManager_CSharp
                         CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "msgLevel", out rt.Level);
                         string sDate;
                         CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "startDate", out sDate);
-                        // ParseExact throws on an empty or badly formed date. That exception is
-                        // not caught inside this loop, so the callback would not be reached for
-                        // this response.
-                        rt.StartDate = DateTime.ParseExact(sDate, "yyyyMMdd", CultureInfo.InvariantCulture);
+                        // An empty or badly formed date is left at DateTime.MinValue, so the row
+                        // is kept and the callback is still reached for this response.
+                        DateTime.TryParseExact(sDate, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out rt.StartDate);
                         CATSAPI.CATSAPI_GetCStrField(bizManager.GetHandle(), "endDate", out sDate);
-                        rt.EndDate = DateTime.ParseExact(sDate, "yyyyMMdd", CultureInfo.InvariantCulture);
+                        DateTime.TryParseExact(sDate, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out rt.EndDate);
 
                         respField.Add(rt);
                     }
