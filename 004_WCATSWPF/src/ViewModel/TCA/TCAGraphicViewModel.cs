@@ -701,7 +701,7 @@ namespace WCATSWPF.ViewModel.TCA
         /// This aligns the data to one entry per session minute. Both lists are assumed to be
         /// sorted by time, because the cursor i only moves forward.
         /// </summary>
-        private IList<T> FillFullData<T>(List<Int32> sessions, IList<T> datas) where T : ITradingSessionData
+        private IList<T> FillFullData<T>(List<Int32> sessions, IList<T> datas) where T : ITradingSessionData, new()
         {
             List<T> ret = new List<T>();
             if (datas != null && datas.Count > 0)
@@ -727,9 +727,8 @@ namespace WCATSWPF.ViewModel.TCA
                     else
                     {
                         // When the first minute has no data, there is nothing to copy, so the slot
-                        // holds default(T), which is null for reference types. Callers filter out
-                        // null entries.
-                        ret.Add(default(T));
+                        // holds an empty entry with zero values, which marks an empty minute.
+                        ret.Add(new T { Time = sessions[j] });
                     }
                     j++;
                 }
