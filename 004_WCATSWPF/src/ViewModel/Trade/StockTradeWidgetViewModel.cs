@@ -1505,8 +1505,7 @@ namespace WCATSWPF.ViewModel.Trade
 
                         AccountComprehensiveInfo.StockAccountChanged += AccountComprehensiveInfo_StockAccountChanged;
                     }
-                    // This runs even when the new value is null, but UpdateOrderAccountInfo
-                    // dereferences AccountComprehensiveInfo without a null check.
+                    // This runs even when the new value is null; the order's account is then cleared.
                     UpdateOrderAccountInfo();
                 }
             }
@@ -1529,7 +1528,7 @@ namespace WCATSWPF.ViewModel.Trade
 
         private void UpdateOrderAccountInfo()
         {
-            if (AccountComprehensiveInfo.CurrentAccount != null)
+            if (AccountComprehensiveInfo?.CurrentAccount != null)
             {
                 Order.Account = AccountComprehensiveInfo.CurrentAccount.Account;
                 Order.AcctType = AccountComprehensiveInfo.CurrentAccount.AcctType;

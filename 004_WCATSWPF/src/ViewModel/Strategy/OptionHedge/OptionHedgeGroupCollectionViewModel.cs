@@ -187,7 +187,9 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                                     vm.CashDeltaTargetValueMax = existVm.CashDeltaTargetValueMax;
                                     vm.CashDeltaTargetValueMin = existVm.CashDeltaTargetValueMin;
 
-                                    vm.ParticiateHedgeContractVm = existVm.ParticiateHedgeContractVm;
+                                    // The dialog edits its own copy of the participating list, so
+                                    // the group keeps its list until Confirmed replaces the group.
+                                    vm.ParticiateHedgeContractVm.SelectedContractList = new ObservableCollection<OptionBaseInfo>(existVm.ParticiateHedgeContractVm.SelectedContractList);
                                     vm.UsedForContractVM.IsSwitchUndering = false;
                                     vm.UsedForContractVM.LoadOptionContractSource(existVm.Underlying);
                                     vm.UsedForContractVM.SelectedUsedForContractList = existVm.UsedForContractVM.SelectedUsedForContractList;
@@ -215,8 +217,8 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                                     // Keeps a reference to the participating list and a separate
                                     // view model holding the used-for settings, both read before
                                     // the dialog can change anything. Canceled restores the dialog
-                                    // from these, and both handlers re-register contracts from
-                                    // oldParticiateContract.
+                                    // from these; Canceled and RequestClose re-register contracts
+                                    // from oldParticiateContract.
                                     OptionHedgeSelectListViewModel oldParticiateContract = existVm.ParticiateHedgeContractVm;
                                     OptionContractUsedForHedgeViewModel oldUsedForContract = new OptionContractUsedForHedgeViewModel();
                                     oldUsedForContract.SelectedUsedForContractList = existVm.UsedForContractVM.SelectedUsedForContractList;
@@ -283,16 +285,14 @@ namespace WCATSWPF.ViewModel.Strategy.OptionHedge
                                                 }
                                             }
                                         }
-                                        // Re-registers the participating contracts from the list
-                                        // kept before the dialog opened, not from the edited list.
-                                        // The check reads the count of the old list, so when the
-                                        // group had no participating contracts nothing is added
-                                        // back.
+                                        // Registers the participating contracts of the edited
+                                        // list, which the group now holds; an empty list adds
+                                        // nothing.
                                         lock (OptionHedgeUtils.g_SyncGroupContractObj)
                                         {
-                                            if (vm.ParticiateHedgeContractVm.SelectedContractList != null && oldParticiateContract.SelectedContractList.Count > 0)
+                                            if (vm.ParticiateHedgeContractVm.SelectedContractList != null && vm.ParticiateHedgeContractVm.SelectedContractList.Count > 0)
                                             {
-                                                OptionHedgeUtils.g_ExistGroupContractInfo.AddRange(oldParticiateContract.SelectedContractList);
+                                                OptionHedgeUtils.g_ExistGroupContractInfo.AddRange(vm.ParticiateHedgeContractVm.SelectedContractList);
                                             }
                                         }
                                         window.Close();

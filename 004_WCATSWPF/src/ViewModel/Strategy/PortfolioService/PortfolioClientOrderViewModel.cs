@@ -41,6 +41,9 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             {
                 return;
             }
+            // The instance shown when the query is sent; a reply that arrives after another
+            // instance was selected is dropped.
+            string instnId = _instnId;
             string ReturnAlgoId = string.Empty;
             CRetVal<List<ClientOrderItem>> ret = new CRetVal<List<ClientOrderItem>>();
             List<PortfolioClientOrderViewModel> ClientOrders = new List<PortfolioClientOrderViewModel>();
@@ -70,16 +73,20 @@ namespace WCATSWPF.ViewModel.Strategy.PortfolioService
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (instnId != _instnId)
+                    {
+                        return;
+                    }
                     if (ret?.nRetCode == 0)//success
                     {
                         if (ret?.retVal != null)
                         {
                             lock (_SyncClientOrderLock)
                             {
-                                // Cleared before the check, so a mismatched reply leaves an empty
-                                // list.
+                                // Cleared before the check, so a reply whose orders belong to
+                                // another instance leaves an empty list.
                                 _ClientOrderSource.Clear();
-                                // History queries skip the algoId check and always show their
+                                // History queries skip the algoId check and show all their
                                 // rows.
                                 if (IsHisClientOrder)
                                 {

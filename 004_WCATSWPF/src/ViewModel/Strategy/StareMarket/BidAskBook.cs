@@ -90,11 +90,11 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
                 }
             };
             this.BBViewModel.RegisterWeakRefreshEvent(this._BidAskBookHandler);
-            // Cancelling the token detaches the refresh handler and ends the wait; the bid/ask
-            // subscription stays in place.
+            // Cancelling the token ends the book: it detaches the refresh handler, drops the
+            // bid/ask subscription and ends the wait.
             token.Register(() =>
             {
-                this.BBViewModel.UnRegisterWeakRefreshEvent(_BidAskBookHandler);
+                Close();
                 tcs.TrySetResult(null);
             });
             // Waits for a refresh only while either total is still null; with no refresh and no

@@ -43,6 +43,8 @@ namespace WCATSWPF.ViewModel.Strategy.StareMarket
             {
                 UnReg();
                 Helpers.UnSubscript(this);
+                CATSAssetAdapter.Singleton.UnRegisterAssetUpdate(AssetUpdateHandler);
+                CATSAssetAdapter.Singleton.UnSubMainlandStockAssets();
             }
             disposed = true;
         }
