@@ -508,10 +508,10 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                         HundredReplacePriceOffsetPercent = 0;
                     paramsDir.Add("tick_ETF", IsTicks ? PriceTicks.ToString() : "0");
                     paramsDir.Add("ratio_ETF",
-                        IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.00"));
+                        IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.0000"));
                     paramsDir.Add("tick_stock", IsReplaceTicks ? ReplacePriceTicks.ToString() : "0");
                     paramsDir.Add("ratio_stock",
-                        IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.00"));
+                        IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.0000"));
                 }
 
                 long thisTimeUseQty = IsUseAcctPosition ? UseQty.ToLong(-1) : 0;
@@ -637,11 +637,11 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 // buy order.
                 paramsDir.Add("tick_ETF", IsTicks ? PriceTicks.ToString() : "0");
                 paramsDir.Add("ratio_ETF",
-                    IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.00"));
+                    IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.0000"));
                 paramsDir.Add("tick_stock",
                     IsReplaceTicks ? ReplacePriceTicks.ToString() : "0");
                 paramsDir.Add("ratio_stock",
-                    IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.00"));
+                    IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.0000"));
             }
 
             try

@@ -612,8 +612,7 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
             if (IsSetPriceOffsetValue)
             {
                 // NaN or infinite offsets are reset to 0 on the view model itself before being
-                // sent. A percent offset of 1.5 is sent as "0.02" because of the two-decimal
-                // format.
+                // sent. A percent offset of 1.5 is sent as "0.0150" (the four-decimal format).
                 if (Helpers.IsNaNOrInfinityDouble(HundredPriceOffsetPercent))
                 {
                     HundredPriceOffsetPercent = 0;
@@ -627,9 +626,9 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 // Ticks and ratio are exclusive for each leg. Whichever one is not in use is sent
                 // as 0.
                 param.Add("tick_ETF", IsTicks ? PriceTicks.ToString() : "0");
-                param.Add("ratio_ETF", IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.00"));
+                param.Add("ratio_ETF", IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.0000"));
                 param.Add("tick_stock", IsReplaceTicks ? ReplacePriceTicks.ToString() : "0");
-                param.Add("ratio_stock", IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.00"));
+                param.Add("ratio_stock", IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.0000"));
             }
 
             try
@@ -854,9 +853,9 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                 }
 
                 param.Add("tick_ETF", IsTicks ? PriceTicks.ToString() : "0");
-                param.Add("ratio_ETF", IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.00"));
+                param.Add("ratio_ETF", IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.0000"));
                 param.Add("tick_stock", IsReplaceTicks ? ReplacePriceTicks.ToString() : "0");
-                param.Add("ratio_stock", IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.00"));
+                param.Add("ratio_stock", IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.0000"));
             }
 
             try

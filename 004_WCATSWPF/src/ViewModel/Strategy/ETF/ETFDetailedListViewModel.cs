@@ -285,6 +285,15 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                                         // commodity is unknown, LastClosePrice keeps its default.
                                         orderItem.LastClosePrice = commodity.m_dblPrevClose;
                                     }
+                                    // The last-month price comes from the service row of the same
+                                    // symbol, and the holding quantity from the local components,
+                                    // as CopyData sets them for service rows.
+                                    var serviceItem = ServiceOrderSource.Find(a => a.Symbol == orderItem.Symbol);
+                                    if (serviceItem != null)
+                                        orderItem.LastMonthPrice = serviceItem.LastMonthPrice;
+                                    var component = OrderItem?.components?.Find(a => a.SymbolFull == orderItem.Symbol);
+                                    if (component != null)
+                                        orderItem.Quantity = component.Quantity;
 
                                     SymbolSource.Add(orderItem.Symbol);
                                 }
@@ -293,10 +302,10 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                                 OrderSource.AddRange(tempOrderItems);
 
                                 double etfmv = 0;
-                                // LastMonthPrice and Quantity are never set on the imported items,
-                                // so they keep whatever defaults ETFDetailItemViewModel gives
-                                // them. Market value is the sum of RealQty × LastMonthPrice. For
-                                // example, 1000 × 12.5 + 200 × 30 = 18,500.00.
+                                // A symbol that the service rows or the local components lack
+                                // keeps the ETFDetailItemViewModel default there (NaN price, 0
+                                // quantity). Market value is the sum of RealQty × LastMonthPrice.
+                                // For example, 1000 × 12.5 + 200 × 30 = 18,500.00.
                                 OrderSource.ToList().ForEach(x =>
                                 {
                                     etfmv += x.RealQty * x.LastMonthPrice;

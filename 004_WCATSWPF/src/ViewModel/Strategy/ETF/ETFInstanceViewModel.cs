@@ -2341,8 +2341,8 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
         }
         /// <summary>
         /// Offsets are sent only when enabled, and either ticks or a ratio, never both. The percent
-        /// is divided by 100 and rounded to two decimals, so 0.5 becomes "0.01" and 0.4 becomes
-        /// "0.00".
+        /// is divided by 100 and rounded to four decimals, so 0.5 becomes "0.0050" and 0.3 becomes
+        /// "0.0030".
         /// </summary>
         protected virtual void DoUpdatePrice(string title)
         {
@@ -2363,9 +2363,9 @@ namespace WCATSWPF.ViewModel.Strategy.ETF
                         HundredReplacePriceOffsetPercent = 0;
                     }
                     args.Add("tick_ETF", IsTicks ? PriceTicks.ToString() : "0");
-                    args.Add("ratio_ETF", IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.00"));
+                    args.Add("ratio_ETF", IsTicks ? "0" : (HundredPriceOffsetPercent / 100).ToString("0.0000"));
                     args.Add("tick_stock", IsReplaceTicks ? ReplacePriceTicks.ToString() : "0");
-                    args.Add("ratio_stock", IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.00"));
+                    args.Add("ratio_stock", IsReplaceTicks ? "0" : (HundredReplacePriceOffsetPercent / 100).ToString("0.0000"));
                 }
                 DoArbAction("updatePrice", title, args);
             }

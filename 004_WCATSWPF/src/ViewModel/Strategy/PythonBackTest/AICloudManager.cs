@@ -437,7 +437,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
         public static string getTimeStamp()
         {
-            return Convert.ToInt64((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds).ToString();
+            return Convert.ToInt64((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds).ToString();
 
         }
 
@@ -531,6 +531,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
             var urlParam = $"?taskId={taskId}&signature={signature}&appId={httpAPIAppId}&timestamp={timestamp}&nonce={httpAPINonce}";
             var url = loadHttpAPIUrl("TaskLog");
 
+            bool closed = false;
             using (var ws = new WebSocketSharp.WebSocket(url + urlParam))
             {
                 ws.EmitOnPing = true;
@@ -542,6 +543,7 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
 
                 ws.OnClose += (sender, e) =>
                 {
+                    closed = true;
                     Console.WriteLine("close...");
                 };
 
@@ -559,7 +561,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 };
 
                 ws.Connect();
-                Console.ReadKey(true);
+                while (!closed)
+                    System.Threading.Thread.Sleep(10);
             }
 
         }
@@ -763,8 +766,8 @@ namespace WCATSWPF.ViewModel.Strategy.PythonBackTest
                 request.Method = "GET";
 
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream());
+                using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream());
 
                
 
